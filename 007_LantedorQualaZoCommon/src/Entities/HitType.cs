@@ -1,0 +1,35 @@
+using Lantedor.QualaZo.Common.Enumerations;
+
+namespace Lantedor.QualaZo.Common.Entities
+{
+  /// <summary>
+  /// Specify the type of hit available <see cref="IHit"/>.
+  /// </summary>
+  public enum HitType
+  {
+
+    /// <summary>
+    /// The vehicle has a match on the hotlist from a downloaded (<see cref="DownloadType.Complete"/>, <see cref="DownloadType.Light"/>)
+    /// or a manual hotlist entry <see cref="ManualHotlistEntryType"/>
+    /// </summary>
+    Hotlist,
+
+    /// <summary>
+    /// The vehicle has been in the same spot for too much time
+    /// </summary>
+    Overtime,
+
+
+    /// <summary>
+    /// The vehicle has an invalid permit.
+    /// </summary>
+    Permit,
+
+
+    /// <summary>
+    /// The vehicle has been detected to have the same permit but at a different place
+    /// </summary>
+    SharedPermit
+
+  }
+}

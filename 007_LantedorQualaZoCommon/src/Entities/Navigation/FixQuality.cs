@@ -1,0 +1,38 @@
+namespace Lantedor.QualaZo.Common.Entities.Navigation
+{
+  /// <summary>
+  /// Enum inspired from iCAM enum GPSInfo. 3d fix is the highest quality.
+  /// </summary>
+  public enum FixQuality
+  {
+    /// <summary>
+    /// Do not trust actual position.
+    /// </summary>
+    DoNotTrust,
+
+    /// <summary>
+    /// Dead Reckoning
+    /// </summary>
+    DeadReckoning,
+
+    /// <summary>
+    /// 2D GPS Fix
+    /// </summary>
+    Gps2D,
+
+    /// <summary>
+    /// 3D GPS Fix
+    /// </summary>
+    Gps3D,
+
+    /// <summary>
+    /// Dead Reckoning mixed with a GPS fix.
+    /// </summary>
+    GpsDr,
+
+    /// <summary>
+    /// Time fix only
+    /// </summary>
+    TimeFixOnly
+  }
+}

@@ -1,0 +1,32 @@
+#region Using Directives
+
+using Lantedor.Sharp.Windows;
+
+#endregion Using Directives
+
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Enumeration of exit type after successful offload
+    /// </summary>
+    public enum OffloadExitType
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE")]
+        None,
+
+        /// <summary>
+        /// Exit
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_EXIT")]
+        Exit,
+
+        /// <summary>
+        /// Shutdown
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_SHUTDOWN")]
+        Shutdown
+    }
+}

@@ -1,0 +1,32 @@
+#region Using Directives
+
+using Lantedor.Sharp.Windows;
+
+#endregion Using Directives
+
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Describes different modes of offload method
+    /// </summary>
+    public enum OffloadType
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE")]
+        None,
+
+        /// <summary>
+        /// Local File
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_OFFLOAD_TYPE_LOCAL_FILE")]
+        LocalFile,
+
+        /// <summary>
+        /// Live Transfer through WCF Connection
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_OFFLOAD_TYPE_WCF")]
+        LiveTransfer
+    }
+}

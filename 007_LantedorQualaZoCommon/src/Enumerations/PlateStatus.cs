@@ -1,0 +1,25 @@
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Describe the plate status prior to the enforcement
+    /// </summary>
+    public enum PlateStatus
+    {
+        /// <summary>
+        /// Plate has been pounded
+        /// </summary>
+        Valid,
+        /// <summary>
+        /// Plate has been pounded too early
+        /// </summary>
+        NotActivated,
+        /// <summary>
+        /// Plate has been pounded too late
+        /// </summary>
+        Expired,
+        /// <summary>
+        /// Plate has not been pounded.
+        /// </summary>
+        NotChecked,
+    }
+}

@@ -1,0 +1,36 @@
+#region Using Directives
+
+using Lantedor.Sharp.Windows;
+using System;
+
+#endregion Using Directives
+
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Enumeration of the possible read type
+    /// </summary>
+    [Flags]
+    public enum ReadType
+    {
+        /// <summary>
+        /// Can be either permit or overtime
+        /// </summary>
+        Standard = 1,
+
+        /// <summary>
+        /// Permit
+        /// </summary>
+        Permit = 1 << 1,
+
+        /// <summary>
+        /// OverTime
+        /// </summary>
+        Overtime = 1 << 2,
+
+        /// <summary>
+        /// Shared Permit
+        /// </summary>
+        SharedPermit = 1 << 3
+    }
+}

@@ -1,0 +1,37 @@
+#region Using Directives
+
+using Lantedor.Sharp.Windows;
+using System.Reflection;
+
+#endregion Using Directives
+
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Describes potential user-generated actions.
+    /// </summary>
+    [Obfuscation(Exclude = true)]
+    public enum UserActionType
+    {
+        /// <summary>
+        /// No user action
+        /// </summary>
+        None,
+        /// <summary>
+        /// Vehicle has been enforced
+        /// </summary>
+        Enforced,
+        /// <summary>
+        /// Vehicle has not been enforced
+        /// </summary>
+        NotEnforced,
+        /// <summary>
+        /// Vehicle has been rejected
+        /// </summary>
+        Reject,
+        /// <summary>
+        /// Vehicle has been accepted
+        /// </summary>
+        Accepted
+    }
+}

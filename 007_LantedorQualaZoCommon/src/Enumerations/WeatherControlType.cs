@@ -1,0 +1,24 @@
+#region Using Directives
+
+using Lantedor.Sharp.Windows;
+
+#endregion Using Directives
+
+namespace Lantedor.QualaZo.Common.Enumerations
+{
+    /// <summary>
+    /// Describes the type of weather condition
+    /// </summary>
+    public enum WeatherControlType
+    {
+        /// <summary>
+        /// Sunny weather
+        /// </summary>
+        Sunny,
+
+        /// <summary>
+        /// Cloudy weather
+        /// </summary>
+        Cloudy
+    }
+}

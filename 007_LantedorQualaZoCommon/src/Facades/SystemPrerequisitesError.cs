@@ -1,0 +1,23 @@
+namespace Lantedor.QualaZo.Common.Facades
+{
+    /// <summary>
+    /// Describes the error that can occur when checking for system prerequisites
+    /// </summary>
+    public enum SystemPrerequisitesError
+    {
+        /// <summary>
+        /// An error occured while reading the prerequisites file
+        /// </summary>
+        CheckTimePrivilegeError = 0,
+
+        /// <summary>
+        /// An unknown error occured while trying to check for prerequisites
+        /// </summary>
+        CheckTimeUnknownError = 1,
+
+        /// <summary>
+        /// One or more component was not configured correctly
+        /// </summary>
+        CheckConfiguration = 2,
+    }
+}

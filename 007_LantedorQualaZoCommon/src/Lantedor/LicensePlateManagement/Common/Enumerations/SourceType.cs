@@ -1,0 +1,19 @@
+namespace Lantedor.LicensePlateManagement.Common.Enumerations
+{
+    /// <summary>
+    /// Defines the source of the data.
+    /// </summary>
+    [System.Reflection.Obfuscation(Exclude = true)]
+    public enum SourceType
+    {
+        /// <summary>
+        /// None.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Sharp.
+        /// </summary>
+        Sharp = 1
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Text;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Configuration;
+
+namespace Lantedor.QualaZo.Data
+{
+    /// <summary>
+    /// Builds a quoted, comma-separated list of UserActionType names for the hit kinds chosen for
+    /// offload.
+    /// </summary>
+    internal static class OffloadEventTypeExtension
+    {
+        /// <summary>
+        /// Gets the hit types to offload as a CSV string.
+        /// </summary>
+        public static string HitsToUserActionTypeCsv(this OffloadEventType e)
+        {
+            OffloadEventType flag = e;
+            var sb = new StringBuilder();
+            // Flags are tested in a fixed order, so HotlistHits | Overpayment gives "'HotlistHit',
+            // 'Overpayment'".
+            if ((flag & OffloadEventType.HotlistHits) == OffloadEventType.HotlistHits)
+            {
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.HotlistHit)}'");
+            }
+
+            if ((flag & OffloadEventType.Overtime) == OffloadEventType.Overtime)
+            {
+                // A separator goes in only once something has been written, so the list never
+                // starts with a comma.
+                if (sb.Length > 0)
+                {
+                    sb.Append(", ");
+                }
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Overtime)}'");
+            }
+
+            if ((flag & OffloadEventType.Overpayment) == OffloadEventType.Overpayment)
+            {
+                if (sb.Length > 0)
+                {
+                    sb.Append(", ");
+                }
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Overpayment)}'");
+            }
+
+            // With no matching flag the result is "''", so the list always holds at least one
+            // quoted item.
+            return string.IsNullOrEmpty(sb.ToString()) ? "''" : sb.ToString();
+        }
+    }
+}

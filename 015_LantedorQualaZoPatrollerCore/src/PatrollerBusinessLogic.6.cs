@@ -1,0 +1,808 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using QualaZo.Mobile.ServerContext;
+using Lantedor.QualaZo.CurbSense;
+using Lantedor.QualaZo.CurbSense.Implementations.Data;
+using Lantedor.QualaZo.CurbSense.Interfaces;
+using Lantedor.QualaZo.Common.Collection;
+using Lantedor.QualaZo.Common.Communication;
+using Lantedor.QualaZo.Common.Configuration;
+using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.Exceptions;
+using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Common.Helpers.Utilities;
+using Lantedor.QualaZo.Common.Imaging;
+using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
+using Lantedor.QualaZo.Common.Matching;
+using Lantedor.QualaZo.Common.Matching.Entities;
+using Lantedor.QualaZo.Common.Net;
+using Lantedor.QualaZo.Common.Properties;
+using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.DataSharing;
+using Lantedor.QualaZo.Matching;
+using Lantedor.QualaZo.Matching.Entities;
+using Lantedor.QualaZo.Patroller.Core.Addins;
+using Lantedor.QualaZo.Patroller.Core.Communication;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
+using Lantedor.QualaZo.Patroller.Core.Devices;
+using Lantedor.QualaZo.Patroller.Core.Net;
+using Lantedor.QualaZo.Patroller.Core.PayByPlate;
+using Lantedor.QualaZo.Patroller.Core.Sdk;
+using Lantedor.QualaZo.Patroller.Core.Services.Controller;
+using Lantedor.QualaZo.Patroller.Core.UI;
+using Lantedor.QualaZo.SecurityCenterProxy;
+using Lantedor.Diagnostics;
+using Lantedor.LicensePlateManagement.ApplicationState;
+using Lantedor.LicensePlateManagement.Common;
+using Lantedor.LicensePlateManagement.Common.Xml;
+using Lantedor.LicensePlateManagement.Json;
+using Lantedor.Sharp.Hal;
+using Lantedor.Sharp.Hal.Factory;
+using ConnectionState = Lantedor.LicensePlateManagement.Common.Security.ConnectionState;
+using DownloadInfo = Lantedor.QualaZo.Common.Facades.DownloadInfo;
+using PlatelistsUpdateCompletedEventArgs = Lantedor.QualaZo.Common.Facades.PlatelistsUpdateCompletedEventArgs;
+using Unit = Lantedor.QualaZo.Common.Entities.Unit;
+
+namespace Lantedor.QualaZo.Patroller.Core
+{
+    /// <summary>
+    ///     Patroller business logic class.
+    /// </summary>
+    public partial class PatrollerBusinessLogic
+    {
+        private void DetermineMotoScanMode()
+        {
+            var serviceManager = new ServiceManager(@"ServiceManager");
+            var services = serviceManager.GetServiceStatus(new List<string>()
+            {
+                "SharpHal"
+            });
+
+            // If any listed service is not reported as Running, the mode is read from the HAL
+            // client. Otherwise it comes from the installation-type flag. A failed HAL query
+            // leaves IsMotoScanMode unchanged and only posts a warning.
+            if (services.FirstOrDefault(s => s.ServiceStatus != ServiceStatus.Running) is not null)
+            {
+                HalClient = HalClientFactory.Create();
+                ConnectHalClient();
+                try
+                {
+                    IsMotoScanMode = HalClient.IsMotoScanModeOn();
+                }
+                catch (Exception e)
+                {
+                    m_messageManager.PostWarning(InitializationCategory, "IsMotoScanModeOn", e.Message);
+                }
+            }
+            else
+            {
+                IsMotoScanMode = SettingsManager.InstallationType.HasFlag(PatrollerInstallationType.MotoScan);
+            }
+        }
+
+        public async Task InitializeAsync()
+        {
+            // The moto-scan mode and contexts are set before the providers are created.
+            // Initialization then runs the CurbSense setup, the provider and adapter creation, and
+            // the settings provider strictly in this sequence.
+            DetermineMotoScanMode();
+            InitializeContext();
+            // CurbSense is built before providers and adapters exist. It reads UnitProvider.Unit
+            // and m_hitManager at this point, and any failure is caught and logged inside the
+            // method.
+            InitializeCurbSense();
+            await InitializeCreateProvidersAndAdapters();
+
+            if (DatabaseProvider != null)
+            {
+                // The settings provider is created only when a server name is present and a
+                // Security Center password is stored. In every case the method still marks itself
+                // initialized and raises Initialized.
+                if (UpdateSecurityCenterServerName())
+                {
+                    if (DatabaseInterop.GetSecuritycenterPassword() != null)
+                    {
+                        InitializePatrollerSettingsProvider();
+                    }
+                    else
+                    {
+                        // Report bad configuration
+                        m_messageManager.PostError(InitializationCategory, "Error: Patroller not paired to Security Center.");
+                    }
+                }
+                else
+                {
+                    // Server name is empty, display binary XML as string
+                    m_messageManager.PostError(InitializationCategory, string.Format(CultureInfo.InvariantCulture,"Error: Patroller server name is empty. Please ensure that your XML file contains a valid value: {0}", Encoding.UTF8.GetString(DatabaseProvider!.ConfigurationBinary)));
+                }
+            }
+
+            m_messageManager.PostInfo(InitializationCategory, "Patroller business logic initialized.");
+            // The initialized flag and event are set even when pairing or configuration errors
+            // were posted above, so subscribers cannot rely on this event alone to mean success.
+            m_isInitialized = true;
+            TriggerEvent(Initialized);
+        }
+
+        private void InitializeContext()
+        {
+            m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller contexts...");
+
+            var internalContexts = new List<IContext>();
+            if (PatrollerInstallationType.SupportsOvertime())
+            {
+                internalContexts.Add(new PayByPlateInternalContext());
+            }
+
+            m_contextManager = new ContextManager(internalContexts, DatabaseProvider);
+
+            // Without a server context, nothing is added to the event hubs and no validators are
+            // assigned. ServerContextValidator, HitValidator and VehicleValidator then keep their
+            // earlier values.
+            if (!m_contextManager.ExistsServerContext)
+            {
+                return;
+            }
+
+            AddToEventHubs(m_contextManager);
+
+            ServerContextValidator = m_contextManager;
+            HitValidator = m_contextManager;
+            VehicleValidator = m_contextManager;
+
+            m_messageManager.PostInfo(InitializationCategory, "Patroller contexts initialized.");
+        }
+
+        private async Task InitializeCreateProvidersAndAdapters()
+        {
+            m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller settings provider...");
+
+            IConfigurationService configuration = QualazoServices.Get<IConfigurationService>();
+
+            int count;
+
+            // This loop only exits once the stored configuration reports a read count above zero.
+            // While it is zero it retries every 500 ms with no upper limit, so startup waits here
+            // until the unit's settings have arrived.
+            do
+            {
+                PatrollerConfigurationXml patrollerConfiguration = DatabaseInterop.GetConfiguration();
+                PatrollerSettings = patrollerConfiguration.PatrollerSettings;
+                count = PatrollerSettings.ReadCount;
+                UnitProvider = new UnitProvider(new Unit(patrollerConfiguration.PatrollerSettingsGuid, patrollerConfiguration.PatrollerSettings.DisplayName, DatabaseProvider.UsageFlags),
+                    new Unit(patrollerConfiguration.PolicingSettingsGuid, patrollerConfiguration.PolicingSettings.DisplayName, DatabaseProvider.UsageFlags));
+
+                if (count > 0)
+                {
+                    m_messageManager.PostInfo(InitializationCategory, "Patroller settings found, read count {0}", count);
+                    configuration.ServerSideSettings.ReadRetention = PatrollerSettings.ReadRetention;
+                    configuration.ServerSideSettings.RealTimeReadRetention = PatrollerSettings.RealTimeReadRetention;
+                    configuration.ServerSideSettings.DeadEntryRetention = PatrollerSettings.DeadEntryRetention;
+                    configuration.ServerSideSettings.HitRetention = PatrollerSettings.HitRetention;
+                    configuration.ServerSideSettings.HotlistSettings = PatrollerSettings.HotlistSettings;
+                    configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
+                    configuration.ServerSideSettings.AvailableReadLimit = PatrollerSettings.AvailableReadLimit;
+                    // The privacy settings are cloned so the configuration service holds its own
+                    // instance, apart from the one inside PatrollerSettings.
+                    configuration.ServerSideSettings.PrivacyDataSettings = (PrivacyDataSettings)PatrollerSettings.PrivacyDataSettings.Get().Clone();
+                }
+                else
+                {
+                    m_messageManager.PostError(InitializationCategory, "Patroller settings not found");
+                    await Task.Delay(500);
+                    // Between retries the unit provider holds placeholder units with an empty GUID
+                    // and no usage flags. The next pass replaces them with the real settings
+                    // units.
+                    UnitProvider = new UnitProvider(new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None), new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None));
+                }
+
+                m_messageManager.PostInfo(InitializationCategory, "Patroller settings created.");
+            } while (count == 0);
+
+            InitializeMobileServerManager(configuration.NewWantedEntryProvider);
+            // The simple host may also be started from InitializeMobileServerManager when
+            // real-time read retention is off. On that path this is a second call, so it goes
+            // through the enable check again and builds a new interop.
+            InitializeSimpleHost(DatabaseInterop, configuration.NewWantedEntryProvider);
+            InitializeLauncher();
+
+            // This is applied again after the loop because the managers started above may have
+            // replaced PatrollerSettings. The server-side matching flag must follow the current
+            // hotlist settings.
+            configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
+
+            if (IsCurbSenseMode)
+            {
+                InitializeDataSharing();
+            }
+
+            InitializeReadsManager();
+
+            InitializeMlpiReadCounters(DatabaseInterop);
+
+            InitializeFormManagers();
+            StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
+        }
+
+        private void InitializeCurbSense()
+        {
+            try
+            {
+                if (!IsCurbSenseMode)
+                {
+                    return;
+                }
+
+                m_messageManager.PostInfo(InitializationCategory, "Initializing Curb Sense service...");
+
+                var curbSenseService = QualazoServices.Get<ICurbSenseService>();
+                ICurbSenseEntitiesDataProvider curbSenseEntitiesDataProvider = new CurbSenseEntitiesDataProvider(
+                    Logger.CurbSense,
+                    m_databaseAdapter,
+                    curbSenseService.State,
+                    UnitProvider.Unit.UnitId,
+                    new ImageStitcher(MessageManager.This));
+
+                var context = new CurbSenseContext(
+                    curbSenseService,
+                    Logger.CurbSense,
+                    SettingsManager.SettingEnableCurbSenseInfoLogs,
+                    SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                    UnitProvider.Unit.UnitId,
+                    SettingsManager.SettingRegionId,
+                    curbSenseEntitiesDataProvider,
+                    m_hitManager,
+                    UnitStateProvider,
+                    CameraImageProvider);
+
+                m_curbSense = new CurbSenseFacade(context);
+
+                curbSenseService.State.StateChanged += OnCurbSenseStateChanged;
+
+                m_messageManager.PostInfo(InitializationCategory, "Curb Sense service initialized.");
+            }
+            catch (Exception ex)
+            {
+                m_messageManager.PostError(InitializationCategory, "Cannot initialize Curb Sense service.", ex);
+            }
+        }
+
+        private void InitializeDataSharing()
+        {
+            if (!SettingsManager.SettingIsUseDataSharing)
+            {
+                return;
+            }
+
+            // A placeholder URI is used when none is configured, so the facade is still built.
+            // Callers must not assume the data-sharing endpoint is reachable.
+            string plateLinkUri = !String.IsNullOrEmpty(SettingsManager.SettingPlateLinkUri) ?
+            SettingsManager.SettingPlateLinkUri :
+            "http://fake.com";
+
+            m_dataSharing = new DataSharingFacade(new DataSharingContext()
+            {
+                DatabaseProvider = DatabaseProvider,
+                PatrollerId = UnitProvider.Unit.UnitId,
+                IsSharedPermitEnabled = SettingsManager.ReadType.HasFlag(ReadType.Shared),
+                IsTireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                HitManager = m_hitManager,
+                ZonesHub = m_zoneEventHub,
+                HitsHub = m_hitEventHub,
+                TireImagingWorkflow = ImmAdapter.TireImagingWorkflow,
+                IsDetailedLoggingActivated = SettingsManager.SettingEnablePlateLinkInfoLogs,
+                ZoneManager = ZoneManager.This,
+                ZoneProvider = ZoneProvider
+            },
+            plateLinkUri);
+
+            m_dataSharing.UploadCompleted += OnDataSharingUploadCompleted;
+            m_dataSharing.UploadStarted += OnDataSharingUploadStarted;
+            m_dataSharing.DownloadStarted += OnDataSharingDownloadStarted;
+            m_dataSharing.DownloadCompleted += OnDataSharingDownloadCompleted;
+            m_dataSharing.OvertimeVehicleDownloaded += OnDataSharingOvertimeVehicleDownloaded;
+            m_dataSharing.ConnectionStateChanged += OnDataSharingConnectionStateChanged;
+
+            // All handlers are attached before Enable so that no start or connection event raised
+            // during enabling is missed.
+            m_dataSharing.Enable();
+        }
+
+        private void InitializeFormManagers()
+        {
+            LiveReadsFormManager liveReadsForm = new LiveReadsFormManager();
+            HotlistHitFormManager hotlistHitForm = new HotlistHitFormManager();
+            OvertimeHitFormManager overtimeHitForm = new OvertimeHitFormManager();
+            OptionsFormManager optionsForm = new OptionsFormManager(liveReadsForm, new HitFormManager[] { hotlistHitForm, overtimeHitForm });
+
+            m_formManagers.Add(liveReadsForm);
+            m_formManagers.Add(hotlistHitForm);
+            m_formManagers.Add(overtimeHitForm);
+            m_formManagers.Add(optionsForm);
+
+            AddToEventHubs(liveReadsForm);
+
+            // The live reads form must already be in m_formManagers for GetFormManager to find it.
+            GetFormManager<LiveReadsFormManager>().UpdateReadType();
+        }
+
+        private void InitializeHitManager()
+        {
+            try
+            {
+                m_messageManager.PostInfo(InitializationCategory, "Initializing Hit manager...");
+
+                // This uses only the first entry of PatrollerSpecificSettings and converts its
+                // DuplicateHotlistDelay from minutes. For example, a value of 5 gives a 5-minute
+                // window.
+                TimeSpan? duplicateHotlistDelay = TimeSpan.FromMinutes(PatrollerSettings.PatrollerSpecificSettings[0].DuplicateHotlistDelay);
+                m_hitManager.UpdatePatrollerSettings(PatrollerSettings.HotlistSettings, PatrollerSettings.PermitSettings, duplicateHotlistDelay);
+                m_hitManager.DownloadInfoChanged += HandleDownloadInfoStatusChanged;
+
+                AddToEventHubs(m_hitManager);
+
+                // InitializeZoneProvider returns early if a provider already exists, so calling it
+                // here and from InitializeMobileServerManager creates only one adapter.
+                InitializeZoneProvider();
+
+                // The hit manager starts out told that connectivity is absent, until a real
+                // connection change is reported.
+                NotifyHitManagerOfConnectivityChange(false);
+
+                m_messageManager.PostInfo(InitializationCategory, "Hit manager initialized.");
+            }
+            catch (Exception ex)
+            {
+                m_messageManager.PostError(InitializationCategory, "Cannot initialize hit manager.", ex);
+                HitProvider = null;
+                SystemInfoProvider = null;
+                ZoneProvider = null;
+            }
+        }
+
+        private void InitializeImm()
+        {
+            try
+            {
+                m_messageManager.PostInfo(InitializationCategory, "Initializing IMM adapter...");
+
+                AddToEventHubs(ImmAdapter);
+                ImmAdapter.Initialize(m_databaseAdapter);
+
+                if (ImmAdapter.TireImagingWorkflow != null)
+                {
+                    AddToEventHubs(ImmAdapter.TireImagingWorkflow);
+
+                    // The unit ID is pushed only when a unit is known. Otherwise the workflow
+                    // keeps whatever unit it had.
+                    if (UnitProvider?.Unit != null)
+                    {
+                        ImmAdapter.TireImagingWorkflow.SetUnitId(UnitProvider.Unit.UnitId);
+                    }
+                }
+
+                m_messageManager.PostInfo(InitializationCategory, "IMM adapter initialized.");
+            }
+            catch (Exception ex)
+            {
+                m_messageManager.PostError(InitializationCategory, "Cannot initialize IMM adapter.", ex);
+            }
+        }
+
+        private void InitializeLive(ICameraImageProvider cameraProvider, Unit unit)
+        {
+            if (!SettingsManager.SettingEnableWCFService)
+            {
+                return;
+            }
+
+            m_messageManager.PostInfo(InitializationCategory, "Initializing Live...");
+
+            LiveAdapter.SecurityCenterClient.SettingPrivacyData = QualazoServices.Get<IConfigurationService>().ServerSideSettings.PrivacyDataSettings;
+
+            LiveAdapter.SecurityCenterClient.Error += HandleGatewayProxyError;
+            LiveAdapter.SecurityCenterClient.IsConnectedChanged += OnSecurityCenterClientIsConnectedChanged;
+            LiveAdapter.SecurityCenterClient.SetFailoverServers(PatrollerSettings.FailoverAddresses);
+
+            AddToEventHubs(LiveAdapter);
+
+            // The unit is connected to the gateway only after the error and connection handlers
+            // are attached and the failover servers are set, so early connection events reach
+            // those handlers.
+            LiveAdapter.ConnectUnitToGateway(Network.GetIpAddress(), unit, cameraProvider.PlateReaderInfos);
+            m_messageManager.PostInfo(InitializationCategory, "Live initialized.");
+        }
+
+        private void InitializeMlpiReadCounters(IDatabaseInterop databaseInterop)
+        {
+            // MLPI is not supported.
+            if (!SupportsMLPI)
+            {
+                return;
+            }
+
+            // Get read count per mlpi zone.
+            var mlpiReadCounts = databaseInterop.GetReadCountPerMlpiZone();
+
+            // Initialize counters.
+            m_readCounter.InitReadCounts(mlpiReadCounts);
+
+            // Enable counters.
+            m_readCounter.Enabled = true;
+        }
+
+        private void InitializeMobileServerManager(Communication.INewWantedEntryProvider newWantedProvider)
+        {
+            AddToEventHubs(m_databaseAdapter);
+            AddToEventHubs(m_positioningAdapter);
+
+            InitializeImm();
+            InitializeSimulator();
+
+            // Database grooming, hit manager, Live, offload and user sync all depend on a
+            // connected database. Without one they are skipped, but IsInitialized is still set to
+            // true.
+            if (m_databaseAdapter.IsDatabaseConnected)
+            {
+                m_messageManager.PostInfo(InitializationCategory, "Connected to database.");
+
+                UpdatePatrollerNameIfChanged();
+
+                InitializeZoneProvider();
+
+                m_messageManager.PostInfo(InitializationCategory, "Grooming database...");
+                // Old records are deleted before the hit manager starts, so matching does not load
+                // retention-expired data.
+                m_databaseAdapter.DeleteOldRecords();
+                m_messageManager.PostInfo(InitializationCategory, "Database groomed...");
+
+                InitializeHitManager();
+                // This falls back to the unknown unit when UnitProvider has no unit, so the
+                // gateway always receives a non-null unit.
+                InitializeLive(CameraImageProvider, UnitProvider.Unit ?? Unit.UnknownUnit);
+                InitializeOffload(ZoneProvider);
+                if (!SettingsManager.IsRealTimeReadRetentionEnabled)
+                {
+                    // This is started only when real-time read retention is disabled. The
+                    // unconditional call in InitializeCreateProvidersAndAdapters runs after this
+                    // one.
+                    InitializeSimpleHost(DatabaseInterop, newWantedProvider);
+                }
+
+                SynchronizeUsers();
+            }
+            else
+            {
+                m_messageManager.PostError(InitializationCategory, "Cannot connect to database.");
+            }
+
+            IsInitialized = true;
+            m_messageManager.PostInfo(InitializationCategory, "MobileServerManager initialized.");
+        }
+
+        private void InitializeOffload(Common.Communication.IZoneProvider zoneProvider)
+        {
+            if (SettingsManager.SettingOffloadType == OffloadType.None)
+            {
+                return;
+            }
+
+            m_messageManager.PostInfo(InitializationCategory, "Creating Offload adapter...");
+
+            var offloadAdapter = new OffloadAdapter(DatabaseInterop, ImmAdapter, zoneProvider, LiveAdapter, UserProvider, m_messageManager)
+            {
+                PrivacyDataSettings = QualazoServices.Get<IConfigurationService>().ServerSideSettings.PrivacyDataSettings
+            };
+            // The provider is assigned before the handlers are attached because the subscriptions
+            // go through OffloadProvider.
+            OffloadProvider = offloadAdapter;
+
+            m_messageManager.PostInfo(InitializationCategory, "Offload adapter created.");
+
+            m_messageManager.PostInfo(InitializationCategory, "Initializing Offload adapter...");
+
+            OffloadProvider.OffloadChanged += OnOffloadStatusChanged;
+            OffloadProvider.ExitAfterOffload += OnExitAfterOffload;
+
+            AddToEventHubs(OffloadProvider);
+
+            m_messageManager.PostInfo(InitializationCategory, "Offload adapter initialized.");
+        }
+
+        private void InitializePatrollerSettingsProvider()
+        {
+            PatrollerSettingsProvider = new SecurityCenterPatrollerSettingsProvider(LiveAdapter.SecurityCenterClient, ApplicationGuid);
+
+            AddToEventHubs(PatrollerSettingsProvider);
+
+            // The configuration service is registered as a listener, so it receives server setting
+            // updates.
+            PatrollerSettingsProvider.Add((IPatrollerSettingsListener)QualazoServices.Get<IConfigurationService>());
+
+            QualazoServices.Get<IStatusService>().ConfigurationChanged += OnPatrollerSettingsChanged;
+        }
+
+        private void InitializeReadsManager()
+        {
+            ReadsManager.Initialize();
+
+            AddToEventHubs(ReadsManager);
+
+            // This will start the read flush timer.
+            ReadsManager.Reset();
+        }
+
+        private void InitializeSimpleHost(IDatabaseInterop databaseInterop, Communication.INewWantedEntryProvider newWantedProvider)
+        {
+            if (!SettingsManager.SettingEnableSimpleHost)
+            {
+                return;
+            }
+
+            try
+            {
+                m_messageManager.PostInfo(InitializationCategory, "Initializing simple host service...");
+
+                var overtimeFormManager = GetFormManager<OvertimeHitFormManager>();
+                var hotlistFormManager = GetFormManager<HotlistHitFormManager>();
+
+                m_simpleHostServiceInterop = new SimpleHostServiceInterop(
+                    databaseInterop,
+                    newWantedProvider,
+                    m_hitManager,
+                    overtimeFormManager,
+                    hotlistFormManager);
+                m_simpleHostServiceInterop.ExternalExitRequested += OnExternalExitRequested;
+
+                var result = m_simpleHostServiceInterop.StartHosting();
+                // If StartHosting returns false, a warning is posted and the interop stays
+                // assigned with its exit handler attached.
+                if (result is false)
+                {
+                    m_messageManager.PostWarning(InitializationCategory, "Simple host service could not be started.");
+                    return;
+                }
+
+                m_messageManager.PostInfo(InitializationCategory, "Simple host service initialized and running.");
+            }
+            catch (Exception ex)
+            {
+                m_messageManager.PostWarning(InitializationCategory, "Could not load simple host service.", ex);
+            }
+        }
+
+        private void InitializeSimulator()
+        {
+            switch (SettingsManager.SettingUseSimulatorType)
+            {
+                case SimulatorType.Type:
+                    {
+                        m_odometrySimulator = new OdometrySimulator();
+                        // In Type mode the simulator emits an event once per second, starting with
+                        // zero rotational speed.
+                        m_odometrySimulator.EventTimeInterval = new TimeSpan(0, 0, 0, 1);
+                        m_odometrySimulator.RotationalSpeed = 0;
+
+                        // Note: order is important here.
+                        OdometryProvider = m_odometrySimulator;
+                        AddToEventHubs(m_odometrySimulator);
+                    }
+                    break;
+
+                case SimulatorType.File:
+                    {
+                        m_gpsOdometrySimulator = new GpsOdometrySimulator();
+
+                        // Note: order is important here.
+                        OdometryProvider = m_gpsOdometrySimulator;
+                        GpsProvider = m_gpsOdometrySimulator;
+                        AddToEventHubs(m_gpsOdometrySimulator);
+                    }
+                    break;
+            }
+        }
+
+        private void InitializeZoneProvider()
+        {
+            if (ZoneProvider != null)
+            {
+                return;
+            }
+
+            m_messageManager.PostInfo(InitializationCategory, "Initializing zone adapter...");
+
+            var zoneAdapter = new ZoneAdapter();
+
+            // Subscribe after instantiation to avoid getting event on initial creation
+            zoneAdapter.ReadTypeUpdateRequested += (sender, args) =>
+            {
+                GetFormManager<LiveReadsFormManager>().UpdateReadType();
+            };
+
+            ZoneProvider = zoneAdapter;
+
+            AddToEventHubs(ZoneProvider);
+
+            m_messageManager.PostInfo(InitializationCategory, "Zone adapter initialized.");
+        }
+
+        private void InstantiateHitManager(IDatabaseInterop databaseInterop)
+        {
+            var matchingOptions = new MatchingOptions()
+            {
+                AllowConsecutiveHotlistHits = SettingsManager.SettingAllowSameHitsInARow,
+                TireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                PastReadMatchingEnabled = SettingsManager.SettingIsPastReadMatchingEnabled,
+                PastReadMatchingMaxLookBack = TimeSpan.FromHours(SettingsManager.SettingPastReadMatchingMaximumLookBack),
+                UseOvertime = SettingsManager.SettingUseOvertime != OvertimeType.None,
+                UsePermits = SettingsManager.SettingUsePermit,
+                UsePermitRestrictions = PatrollerInstallationType.IsUniversityMode(),
+                UseHotlist = PatrollerInstallationType.SupportsHotlist(),
+                IsUserSelectableHotlistEnabled = SettingsManager.SettingIsUserSelectableHotlistEnabled,
+                IsTimeLimitPermittedParkingEnabled = SettingsManager.IsTimeLimitPermittedParkingEnabled,
+                OvertimePersistence = TimeSpan.FromHours(SettingsManager.SettingHoursOvertimePersist),
+                UseSharedPermits = SettingsManager.ReadType.HasFlag(ReadType.Shared),
+                MinutesToDueReads = SettingsManager.SettingMinutesToDueVehicles,
+                SamePositionRadius = SettingsManager.SettingSamePositionRadius
+            };
+
+            var matcherHandlersBuilder = new MatcherHandlersBuilder(DatabaseProvider)
+            {
+                DuplicateHitDelay = TimeSpan.FromMinutes(PatrollerSettings.PatrollerSpecificSettings[0]
+                    .DuplicateHotlistDelay)
+            };
+
+            // Get plate list provider.
+            IPlateListDataProvider securityCenterPlateListProvider = SettingsManager.SettingEnableWCFService ? LiveAdapter.SecurityCenterClient : null;
+            IPlateListDataProvider standalonePlateListDataProvider = SettingsManager.SettingEnableWCFService ? null : new StandalonePlateListProvider();
+
+            // The reads manager needs UnitProvider.Unit to be non-null at this point.
+            ReadsManager = new ReadsManager(databaseInterop, m_databaseAdapter, UnitProvider.Unit.UnitId)
+            {
+                RecordSearchDuration = SettingsManager.SettingRecordSearchDuration
+            };
+
+            var context = new HitManagerContext()
+            {
+                MatchingOptions = matchingOptions,
+                DatabaseProvider = m_databaseAdapter,
+                PlateListProvider = SettingsManager.IsStandalone ? (IPlateListProvider)standalonePlateListDataProvider : new SecurityCenterPlateListProvider(securityCenterPlateListProvider, UnitProvider.Unit.UnitId),
+                PlateListDataProvider = SettingsManager.IsStandalone ? standalonePlateListDataProvider : securityCenterPlateListProvider,
+                IsStandalone = SettingsManager.IsStandalone,
+                UnitId = UnitProvider.Unit.UnitId,
+                MatcherHandlersBuilder = matcherHandlersBuilder,
+                MustDecryptFile = SettingsManager.SettingsDumpDecryptedFile,
+                UseSimpleMatcher = SettingsManager.SettingsUseSimpleHotlistMatcher,
+                FuzzyMatcherThreshold = SettingsManager.SettingsFuzzyMatcherThreshold,
+                ManualHotlistEntryReader = m_databaseAdapter.ManualHotlistEntryReader,
+                PeriodicTransfer = TimeSpan.FromMinutes(SettingsManager.SettingsPeriodicTransfer),
+                HotlistSettings = PatrollerSettings.HotlistSettings,
+                ZoneManager = ZoneManager.This,
+                EnableMatchingInfoLogs = SettingsManager.SettingEnableMatchingInfoLogs
+            };
+
+            m_hitManager = new HitManager(context);
+            m_hitManager.HitSettingsChanged += OnHitSettingsChanged;
+
+            // Save the hit provider.
+            HitProvider = m_hitManager;
+            SystemInfoProvider = m_hitManager;
+        }
+
+        #region "Event hookup"
+
+        private void OnHitSettingsChanged(object sender, EventArgs e)
+        {
+            PatrollerSettingsChanged?.Invoke(this, e);
+        }
+
+        #endregion "Event hookup"
+
+        #region IService
+
+        /// <inheritdoc/>
+        void IService.Initialized()
+        {
+        }
+
+        /// <inheritdoc/>
+        void IService.Initializing()
+        {
+        }
+
+        #endregion IService
+
+        #region IPatroller
+
+        #region Hits
+
+        /// <inheritdoc/>
+        public Guid NewWantedPlateListGuid => m_hitManager.NewWantedPlateListGuid;
+
+        #endregion Hits
+
+        #region events
+
+        /// <inheritdoc/>
+        public event EventHandler NewWantedAdded;
+
+        /// <inheritdoc/>
+        public event EventHandler<PlatelistsUpdateCompletedEventArgs> PlateListsUpdateCompleted;
+
+        /// <inheritdoc/>
+        public event EventHandler UserSelectedHotlistChanged;
+
+        private void OnNewWantedAdded(object sender, EventArgs e)
+        {
+            TriggerEvent(NewWantedAdded);
+        }
+
+        private void OnPlateListsUpdateCompleted(object sender, Common.Matching.PlatelistsUpdateCompletedEventArgs e)
+        {
+            PlatelistsUpdateCompletedEventArgs eventArgs = BuildPlatelistsUpdateCompletedEventArgs(e);
+            // The arguments are raised to subscribers or queued for
+            // GetCachedPlatelistsUpdateCompletedEvents. UserSelectedHotlistChanged is always
+            // triggered afterwards.
+            RaiseOrCachePlateListsUpdateCompleted(eventArgs);
+            TriggerEvent(UserSelectedHotlistChanged);
+        }
+
+        /// <summary>
+        /// on demand pull all PlatelistsUpdateCompletedEvents events sequentially 
+        /// </summary>
+        public IEnumerable<PlatelistsUpdateCompletedEventArgs> GetCachedPlatelistsUpdateCompletedEvents()
+        {
+            // remove events from queue one at a time, enumerator will lazy evaluate one at a time
+            return m_platelistsUpdateCompletedCache.DequeueAll();
+        }
+
+        #endregion events
+
+        #region Retrieve
+
+        /// <inheritdoc/>
+        public List<DownloadInfo> GetDownloadInfo(bool includeCovert)
+        {
+            var result = new List<DownloadInfo>();
+            // Returns an empty list while no system info provider exists, for example after hit
+            // manager initialization fails.
+            if (SystemInfoProvider != null)
+            {
+                foreach (Common.Entities.DownloadInfo item in SystemInfoProvider.DownloadInfo(includeCovert))
+                {
+                    result.Add(item.ToInternal());
+                }
+            }
+
+            return result;
+        }
+
+        #endregion Retrieve
+
+        #region Matching
+
+        /// <inheritdoc/>
+        public bool HasPastReadToRematch()
+        {
+            // This looks back from now by the configured hours. A setting of 24 checks reads from
+            // the last day up to now.
+            var historicalSearchDuration = DateTime.Now - TimeSpan.FromHours(SettingsManager.SettingPastReadMatchingMaximumLookBack);
+            return DatabaseInterop != null && DatabaseInterop.GetReadsCount(historicalSearchDuration, DateTime.Now) > 0;
+        }
+
+        #endregion Matching
+
+        #endregion IPatroller
+    }
+}

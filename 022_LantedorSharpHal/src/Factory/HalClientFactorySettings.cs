@@ -1,0 +1,13 @@
+namespace Lantedor.Sharp.Hal.Factory
+{
+    /// <summary>
+    /// HalClientFactorySettings
+    /// </summary>
+    internal class HalClientFactorySettings
+    {
+        /// <summary>
+        /// Client
+        /// </summary>
+        public IHalClient Client { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+/*
+ * Declares a Prism publish-subscribe event whose payload is a BoardTypeId, together with the enum
+ * listing the three board types it can carry.
+ */
+using Prism.Events;
+
+namespace NavigationDiagnostics.Infrastructure.Events
+{
+    /// <summary>
+    /// Event for when board type is changed
+    /// </summary>
+    public class BoardTypeChangedEvent : PubSubEvent<BoardTypeId>
+    {
+    }
+}
+
+namespace NavigationDiagnostics.Infrastructure
+{
+    /// <summary>
+    /// Defines ID for board types.
+    /// </summary>
+    public enum BoardTypeId
+    {
+        SharpX,
+        SharpZ3_ADR,
+        SharpZ3_RTK
+    }
+}

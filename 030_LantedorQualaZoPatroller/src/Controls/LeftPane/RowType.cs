@@ -1,0 +1,19 @@
+using Lantedor.QualaZo.Common;
+using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Resource.Properties;
+using System.Windows.Forms;
+
+namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
+{
+    /// <summary>
+    /// Row type.
+    /// </summary>
+    internal enum RowType
+    {
+        /// <summary>
+        /// Row showing the map context image.
+        /// </summary>
+        MapContextImage,
+        Info
+    }
+}

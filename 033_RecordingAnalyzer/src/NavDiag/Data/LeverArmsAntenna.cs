@@ -1,0 +1,30 @@
+/*
+ * Holds an antenna lever arm as nullable X, Y and Z integers. Any axis may be null when unset.
+ */
+namespace RecordingAnalyzer.NavDiag.Data
+{
+    class LeverArmsAntenna
+    {
+        public LeverArmsAntenna()
+        {
+        }
+
+        public int? X
+        {
+            get;
+            set;
+        }
+
+        public int? Y
+        {
+            get;
+            set;
+        }
+
+        public int? Z
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+/*
+ * Holds a lever arm from the IMU to the VRP as nullable X, Y and Z integers. Any axis may be null.
+ */
+namespace RecordingAnalyzer.NavDiag.Data
+{
+    class LeverArmsImuToVrp
+    {
+        public LeverArmsImuToVrp()
+        {
+        }
+
+        public int? X
+        {
+            get;
+            set;
+        }
+
+        public int? Y
+        {
+            get;
+            set;
+        }
+
+        public int? Z
+        {
+            get;
+            set;
+        }
+    }
+}
