@@ -14,7 +14,12 @@ namespace MultiCameraReadFuserViewer
 
         public string ImageBase64 { get; }
 
-        public BitmapSource PlateImage { get; }
+        /// <summary>
+        /// Held as object, so that the class also loads where WPF is absent (the tests under Mono).
+        /// </summary>
+        public BitmapSource PlateImage => (BitmapSource)m_plateImage;
+
+        private readonly object m_plateImage;
 
         public string OriginalLogText { get; }
 
@@ -28,7 +33,7 @@ namespace MultiCameraReadFuserViewer
           DateTime timeStamp,
           float confidenceScore,
           string imageBase64,
-          BitmapSource image,
+          object image,
           string originalLogText)
         {
             PlateRead = read;
@@ -36,7 +41,7 @@ namespace MultiCameraReadFuserViewer
             TimeStamp = timeStamp;
             ConfidenceScore = confidenceScore;
             ImageBase64 = imageBase64;
-            PlateImage = image;
+            m_plateImage = image;
             OriginalLogText = originalLogText;
         }
     }

@@ -186,5 +186,33 @@ namespace Lantedor.QualaZo.Resource.Images
         /// Images/Large/City.png
         /// </summary>
         City,
+        /// <summary>
+        /// Images/Large/Editor.png
+        /// </summary>
+        Editor,
+        /// <summary>
+        /// Images/Large/Error16.png
+        /// </summary>
+        Error16,
+        /// <summary>
+        /// Images/Large/OverTimer16.png
+        /// </summary>
+        OverTimer16,
+        /// <summary>
+        /// Images/Large/TrayIconGreen16.png
+        /// </summary>
+        TrayIconGreen16,
+        /// <summary>
+        /// Images/Large/TrayIconRed16.png
+        /// </summary>
+        TrayIconRed16,
+        /// <summary>
+        /// Images/Large/QualaZoLicensePlateRecognitionMobile.png
+        /// </summary>
+        QualaZoLicensePlateRecognitionMobile,
+        /// <summary>
+        /// Images/Large/QualaZoCongifTool.png
+        /// </summary>
+        QualaZoCongifTool,
     }
 }

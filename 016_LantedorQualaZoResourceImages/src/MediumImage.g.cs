@@ -38,5 +38,13 @@ namespace Lantedor.QualaZo.Resource.Images
         /// Images/Medium/Cloud.png
         /// </summary>
         Cloud,
+        /// <summary>
+        /// Images/Medium/Search.png
+        /// </summary>
+        Search,
+        /// <summary>
+        /// Images/Medium/ClearSearch.png
+        /// </summary>
+        ClearSearch,
     }
 }

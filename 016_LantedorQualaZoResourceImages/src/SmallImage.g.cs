@@ -59,5 +59,11 @@ namespace Lantedor.QualaZo.Resource.Images
         Synchronizing,
         Synchronized,
         Disconnected,
+        PicklistSearch,
+        ToolAdd,
+        ToolDelete,
+        ToolGoTo,
+        QualaZoSmallIcon,
+        QualaZoCongifTool,
     }
 }

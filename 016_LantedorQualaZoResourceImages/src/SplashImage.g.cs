@@ -14,5 +14,9 @@ namespace Lantedor.QualaZo.Resource.Images
         /// Images/Splash/SplashBackground.png
         /// </summary>
         SplashBackground,
+        /// <summary>
+        /// Images/Splash/Logo.png
+        /// </summary>
+        Logo,
     }
 }

@@ -115,8 +115,9 @@ namespace Lantedor.LicensePlateManagement.Sharp.ApplicationState {
                 }
             }
             m_mutex.ReleaseMutex();
-            // Removes the trailing '\0' padding so only the written text remains.
-            return content.TrimEnd( '\0' );
+            // Keeps the text before the first '\0', the terminator SetContent writes, so neither
+            // the padding nor the tail of a longer earlier write is returned.
+            return content.Split( '\0' )[ 0 ];
         }
 
         public void SetContent( string data ) {

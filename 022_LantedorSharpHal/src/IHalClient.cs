@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using Lantedor.Sharp.Hal.Gpio.CommandManager;
+using static Lantedor.Sharp.Hal.Gpio.CommandManager;
 
 namespace Lantedor.Sharp.Hal
 {

@@ -23,6 +23,56 @@ namespace Lantedor.QualaZo.Common.Infrastructure.Enumerations
         /// <summary>
         /// The service failed to perform its duties to its consumers.
         /// </summary>
-        Error
+        Error,
+
+        /// <summary>
+        /// The service is working towards its operational state.
+        /// </summary>
+        Working,
+
+        /// <summary>
+        /// The service could not reach its operational state.
+        /// </summary>
+        Failed,
+
+        /// <summary>
+        /// The service runs as expected.
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// All the diagnostics are healthy.
+        /// </summary>
+        Nominal,
+
+        /// <summary>
+        /// Information only.
+        /// </summary>
+        Info,
+
+        /// <summary>
+        /// A message to show.
+        /// </summary>
+        Message,
+
+        /// <summary>
+        /// The service is running.
+        /// </summary>
+        Running,
+
+        /// <summary>
+        /// The checked value is valid.
+        /// </summary>
+        Valid,
+
+        /// <summary>
+        /// Nothing is known yet.
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// No error is reported.
+        /// </summary>
+        NoError
     }
 }

@@ -1,0 +1,88 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using Lantedor.QualaZo.Resource.Strings;
+using Lantedor.QualaZo.Resource.Strings.Configuration;
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class ResourceStringsTests
+    {
+        [Fact]
+        public void LanguageStringIsFoundInTwoCultures()
+        {
+            var previous = Language.Culture;
+            try
+            {
+                Language.Culture = CultureInfo.GetCultureInfo("en-US");
+                Assert.Equal("No cameras are configured.", Language.STE_PATROLLER_DIAGNOSTICS_CAMERAS_NOT_CONFIGURED);
+
+                // No French table ships: the lookup falls back to the neutral text.
+                Language.Culture = CultureInfo.GetCultureInfo("fr-FR");
+                Assert.Equal("Step {0} / {1}", Language.STE_LABEL_STEP_X_OF_Y);
+            }
+            finally
+            {
+                Language.Culture = previous;
+            }
+        }
+
+        [Fact]
+        public void SavedCultureIsLoadedBackAndApplied()
+        {
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Lantedor", "QualaZo", "Language.txt");
+            var saved = File.Exists(file) ? File.ReadAllText(file) : null;
+            var uiCulture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                LanguageHelper.SaveCulture(LanguageHelper.HebrewCulture);
+                Assert.Equal(LanguageHelper.HebrewCulture, LanguageHelper.LoadCulture());
+
+                LanguageHelper.Initialize();
+                Assert.Equal("he-IL", LanguageHelper.CurrentCulture.Name);
+                Assert.Equal("he-IL", Language.Culture.Name);
+                Assert.Equal("he-IL", Thread.CurrentThread.CurrentUICulture.Name);
+                Assert.Equal("No cameras are configured.", LanguageHelper.GetString("STE_PATROLLER_DIAGNOSTICS_CAMERAS_NOT_CONFIGURED"));
+
+                // A saved name that is no culture gives English.
+                File.WriteAllText(file, "not-a-culture");
+                Assert.Equal(LanguageHelper.EnglishCulture, LanguageHelper.LoadCulture());
+            }
+            finally
+            {
+                if (saved == null) File.Delete(file); else File.WriteAllText(file, saved);
+                LanguageHelper.OverrideLanguage(LanguageHelper.EnglishCulture);
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+                CultureInfo.DefaultThreadCurrentUICulture = null;
+            }
+        }
+
+        [Fact]
+        public void CurrentConfigurationIsReadFromTheProgramFolder()
+        {
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationBase.FileName);
+            File.WriteAllText(file,
+                "<ConfigurationBase xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:type=\"PatrollerConfiguration\">" +
+                "<Presentation><EnableVirtualKeyboard>true</EnableVirtualKeyboard><KeyboardCultures>fr-CA;en-US</KeyboardCultures></Presentation>" +
+                "<Mapping><GpsLatitudePrecision>7</GpsLatitudePrecision></Mapping>" +
+                "<Sharps><MinimumTimeChange>1500</MinimumTimeChange></Sharps></ConfigurationBase>");
+            try
+            {
+                var configuration = ConfigurationBase.GetCurrentConfiguration() as PatrollerConfiguration;
+
+                Assert.NotNull(configuration);
+                Assert.True(configuration.Presentation.EnableVirtualKeyboard);
+                Assert.Equal("fr-CA;en-US", configuration.Presentation.KeyboardCultures);
+                Assert.Equal(7, configuration.Mapping.GpsLatitudePrecision);
+                Assert.Equal(25, configuration.Mapping.RepositionOffset);
+                Assert.Equal(1500, configuration.Sharps.MinimumTimeChange);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
