@@ -48,7 +48,7 @@ namespace RecordingAnalyzer.Core
 			}
 			_dataFileName = dataFileName;
             // Read once here, so changing the setting later has no effect on this instance.
-            _disableGnuplot = ConfigUtil.GetConfig<bool>(APP_CONFIG_DISABLE_GNUPLOT, false);
+            _disableGnuplot = ConfigUtil.GetConfig(APP_CONFIG_DISABLE_GNUPLOT, false);
 		}
 		
 		public virtual void Initialize(Properties metadata, BaseProcessContext procCtxt)

@@ -175,7 +175,7 @@ namespace RecordingAnalyzer.Summarizer
         }
 
         /// <summary>
-        /// Runs "gnuplot -V" through cmd and appends the first line of its standard output to
+        /// Runs "gnuplot -V" through the shell and appends the first line of its standard output to
         /// "Gnuplot Version/". Only standard output is redirected, so if nothing is printed there
         /// the result is just the prefix.
         /// </summary>
@@ -183,8 +183,10 @@ namespace RecordingAnalyzer.Summarizer
         {
             string retVal = "Gnuplot Version/";
             Process p = new Process();
-            p.StartInfo.FileName = "cmd";
-            p.StartInfo.Arguments = "/c gnuplot -V";
+            // cmd is found on Windows only; elsewhere the same command line goes through sh.
+            bool isWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            p.StartInfo.FileName = isWindows ? "cmd" : "sh";
+            p.StartInfo.Arguments = isWindows ? "/c gnuplot -V" : "-c \"gnuplot -V\"";
             p.StartInfo.RedirectStandardInput = false;
             p.StartInfo.RedirectStandardOutput = true;
             p.StartInfo.CreateNoWindow = false;

@@ -31,7 +31,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
             // Elapsed time is the first column, so rows from every graph file share the same time
             // axis.
-            WriteField(this._procCtxt.ElapsedTimeInSec);
+            WriteField(((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec);
             WriteField(gpsStats.gps_pvt_fix);
             WriteField(gpsStats.gps_pvt_flags);
             WriteField(gpsStats.gps_pvt_numsv);

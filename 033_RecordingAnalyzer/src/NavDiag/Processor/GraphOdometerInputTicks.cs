@@ -62,7 +62,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
                     deltaInputTicks = -25;
                 }
 
-                double deltaTimeSec = this._procCtxt.ElapsedTimeInSec - this._lastElapsedTimeInSec;
+                double deltaTimeSec = ((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec - this._lastElapsedTimeInSec;
                 // Example: 100 ticks over 2 s give 100 / 2 * 0.3 = 15. A time step of 0.01 s or
                 // less, including zero or negative, writes the raw delta instead of dividing.
                 if (deltaTimeSec > 0.01)
@@ -76,10 +76,10 @@ namespace RecordingAnalyzer.NavDiag.Processor
             }
             // Baselines are updated after the deltas are computed, so the next row compares
             // against this one.
-            this._lastElapsedTimeInSec = this._procCtxt.ElapsedTimeInSec;
+            this._lastElapsedTimeInSec = ((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec;
             this._lastInputTicks = inputTicks;
 
-            WriteField(this._procCtxt.ElapsedTimeInSec);
+            WriteField(((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec);
             WriteField(odoStats.input_ticks);
             WriteField(deltaInputTicks);
             WriteField(deltaInputTicksPerSec);

@@ -29,7 +29,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
             this._hasData = true;
 
-            WriteField(this._procCtxt.ElapsedTimeInSec);
+            WriteField(((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec);
             // These signal minimum and maximum values are in the units their names give, followed
             // by the gain, offset and hysteresis settings.
             WriteField(odoStats.odo_sig_max_mv);

@@ -29,7 +29,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
             // This is the elapsed time that TimestampParser writes to the context, measured from
             // the start of the time window.
-            WriteField(this._procCtxt.ElapsedTimeInSec);
+            WriteField(((NavDiagProcessContext) this._procCtxt).ElapsedTimeInSec);
             WriteField(scSetupStatus.SetupState);
             WriteField(scSetupStatus.SetupInstruction);
             WriteField(scSetupStatus.SetupOutcome);

@@ -26,6 +26,18 @@ namespace RecordingAnalyzer.Ubx.Data
         public ErrorType Errors { get; set; }
 
         /// <summary>
+        /// Index of each target port in the per-target arrays.
+        /// </summary>
+        public enum PortIndex
+        {
+            I2C = 0,
+            UART1 = 1,
+            UART2 = 2,
+            USB = 3,
+            SPI = 4,
+        }
+
+        /// <summary>
         /// Errors use the top three bits and may be combined.
         /// </summary>
         public enum ErrorType : byte

@@ -16,8 +16,6 @@ using NVelocity.App;
 using CsvHelper;
 using CsvHelper.Configuration;
 using RecordingAnalyzer.Core;
-using RecordingAnalyzer.Ubx.Charting.Builder;
-using RecordingAnalyzer.Ubx.Charting.Builder.Color;
 using RecordingAnalyzer.Ubx.Data;
 
 namespace RecordingAnalyzer.Ubx.Processor

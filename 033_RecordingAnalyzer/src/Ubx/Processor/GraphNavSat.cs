@@ -53,7 +53,7 @@ namespace RecordingAnalyzer.Ubx.Processor
 
             // Assumes the context is a UbxProcessContext; any other context type throws
             // InvalidCastException here.
-            double elapsedTimeInSec = ((Data.UbxProcessContext)_procCtxt).ElapsedTimeInSec;
+            double elapsedTimeInSec = ((UbxProcessContext)_procCtxt).ElapsedTimeInSec;
             WriteField(elapsedTimeInSec);
             WriteField(data.iTOW);
             WriteField(data.NumSvs);

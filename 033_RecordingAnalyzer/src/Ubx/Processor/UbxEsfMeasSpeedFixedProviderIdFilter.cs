@@ -56,7 +56,7 @@ namespace RecordingAnalyzer.Ubx.Processor
         {
             EsfMeasData esfMeas = _procCtxt.ParsedRecord as EsfMeasData;
             // Records without a speed sample are neither counted nor altered.
-            if (esfMeas == null || !esfMeas.Data.ContainsKey(SensorDataType.Speed)) // ESF-MEAS SPEED
+            if (esfMeas == null || !esfMeas.Data.ContainsKey(SensorDataType.SPEED)) // ESF-MEAS SPEED
                 return;
 
             UInt32 providerId = esfMeas.ProviderId;

@@ -68,11 +68,11 @@ namespace RecordingAnalyzer.Ubx.Processor
         public override void Process()
         {
             EsfMeasData esfMeas = _procCtxt.ParsedRecord as EsfMeasData;
-            if (esfMeas == null || !esfMeas.Data.ContainsKey(SensorDataType.Speed)) // ESF-MEAS SPEED
+            if (esfMeas == null || !esfMeas.Data.ContainsKey(SensorDataType.SPEED)) // ESF-MEAS SPEED
                 return;
 
             UInt32 timetag = esfMeas.TimeTag;
-            int speed = esfMeas.Data[SensorDataType.Speed]; // mm/s
+            int speed = esfMeas.Data[SensorDataType.SPEED]; // mm/s
             if (_firstTime)
             {
                 _firstTime = false;

@@ -86,7 +86,9 @@ namespace RecordingAnalyzer.Ubx.Processor
                             hnrPvt.GroundSpeed,
                             heading,
                             hnrPvt.HeadMot * 1e-5,
-                            (byte)hnrPvt.Flags
+                            (byte)hnrPvt.Flags,
+                            null,
+                            null
                             );
             }
         }

@@ -36,11 +36,11 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
 
             MonTxbufData resp = new MonTxbufData();
 
-            // Six entries each; when the loop ends, Usage[i] comes from byte 12+i and PeakUsage[i]
-            // from byte 18+i of the payload, each a single byte.
+            // Six entries each: Pending[i] is the little-endian ushort at byte 2i, Usage[i] byte
+            // 12+i and PeakUsage[i] byte 18+i of the payload.
             for (int i = 0; i < 6; i++)
             {
-                resp.PeakUsage[i] = BitConverter.ToUInt16(buffer, offset + i * 2);
+                resp.Pending[i] = BitConverter.ToUInt16(buffer, offset + i * 2);
                 resp.Usage[i] = (UInt16)(buffer[offset + 12 + i] & 0xFF);
                 resp.PeakUsage[i] = (UInt16)(buffer[offset + 18 + i] & 0xFF);
             }

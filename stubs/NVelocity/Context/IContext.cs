@@ -1,0 +1,10 @@
+// Stand-in for NVelocity (NVelocity.Context): the variables a template merge reads and #set/#foreach write.
+namespace NVelocity.Context
+{
+    public interface IContext
+    {
+        object Put(string key, object value);
+
+        object Get(string key);
+    }
+}
