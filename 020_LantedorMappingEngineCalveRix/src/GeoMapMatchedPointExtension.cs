@@ -24,7 +24,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
       // Stays null until a non-null admin path is found. A LEFT match tries the left path first;
       // any other side tries the right path first.
       var cityAdminPath = default(GeoAdminPath);
-      if (matchPt.Side == GeoRoadLocation.RoadSide.LEFT)
+      if (matchPt.Side == GeoRoadLocation.RoadSide.Left)
       {
         if (matchPt.LeftAdminPath != null)
         {
@@ -76,7 +76,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
       // Zero means no civic number, because only values above zero are taken from either side.
       uint civicNumber = 0;
 
-      if (matchPt.Side == GeoRoadLocation.RoadSide.LEFT)
+      if (matchPt.Side == GeoRoadLocation.RoadSide.Left)
       {
         if (matchPt.LeftStreetNum > 0)
         {
@@ -109,7 +109,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
     {
       string postalCode = string.Empty;
 
-      if (matchPt.Side == GeoRoadLocation.RoadSide.LEFT)
+      if (matchPt.Side == GeoRoadLocation.RoadSide.Left)
       {
         if (!string.IsNullOrWhiteSpace(matchPt.LeftPostalCode))
         {
@@ -177,29 +177,29 @@ namespace Lantedor.Mapping.Engine.CalveRix
     /// </summary>
     public static GeoRoadLocation.RoadSide GetAddressRoadSide(this GeoMapMatchedPoint matchPt)
     {
-      if (matchPt.Side == GeoRoadLocation.RoadSide.LEFT)
+      if (matchPt.Side == GeoRoadLocation.RoadSide.Left)
       {
         if (matchPt.LeftStreetNum > 0)
         {
-          return GeoRoadLocation.RoadSide.LEFT;
+          return GeoRoadLocation.RoadSide.Left;
         }
         if (matchPt.RightStreetNum > 0)
         {
-          return GeoRoadLocation.RoadSide.RIGHT;
+          return GeoRoadLocation.RoadSide.Right;
         }
         // Neither side is numbered.
-        return GeoRoadLocation.RoadSide.RIGHT;
+        return GeoRoadLocation.RoadSide.Right;
       }
 
       if (matchPt.RightStreetNum > 0)
       {
-        return GeoRoadLocation.RoadSide.RIGHT;
+        return GeoRoadLocation.RoadSide.Right;
       }
       if (matchPt.LeftStreetNum > 0)
       {
-        return GeoRoadLocation.RoadSide.LEFT;
+        return GeoRoadLocation.RoadSide.Left;
       }
-      return GeoRoadLocation.RoadSide.RIGHT;
+      return GeoRoadLocation.RoadSide.Right;
     }
   }
 }

@@ -169,7 +169,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
             // The licence is loaded first, so a licence failure throws before any manager exists
             // and s_isLoaded stays false. Maps can only be opened after the manager is created.
             LoadLicense();
-            s_svsMgr = new SVSMgr(SVSMgr.MemType.MemFile, CacheSize);
+            s_svsMgr = new SVSMgr(SVSMgr.MemType.VM, CacheSize);
             LoadMaps();
 
             // Only reached when nothing above threw.
@@ -203,7 +203,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
             // maps. A folder with no map files loads nothing and raises no error.
             foreach (string svsFile in svsFiles)
             {
-                SVSMap map = s_svsMgr.Open(svsFile, SvsKey);
+                SVS map = s_svsMgr.Open(svsFile, SvsKey);
                 if (map == null)
                 {
                     Console.WriteLine(string.Format("Impossible to load CalveRix svs file : {0} , Error : {1}", svsFile, s_svsMgr.LastError));

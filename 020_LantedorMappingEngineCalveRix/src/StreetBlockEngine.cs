@@ -12,7 +12,7 @@ using Lantedor.Geometry;
 using Lantedor.Mapping.Interface;
 using Lantedor.Resources;
 using RenteRen;
-using RenteRen.Carto.Constants;
+using static RenteRen.Carto.Constants;
 using RenteRen.Geocoding;
 using System;
 using System.Collections.Generic;
@@ -256,11 +256,11 @@ namespace Lantedor.Mapping.Engine.CalveRix
     /// </summary>
     private string GetRoadName(RenteRen.Attribute[] attributes, uint classId)
     {
-      string roadName = CalveRixHelper.GetAttribute(attributes, AttributeCode.NBID_ATT_ROAD_NAME);
+      string roadName = CalveRixHelper.GetAttribute(attributes, AttCode.Name);
 
       if (string.IsNullOrEmpty(roadName) || ClassID.GetRoadType(classId) == (uint)RoadType.Motorway)
       {
-        roadName = CalveRixHelper.GetAttribute(attributes, AttributeCode.NBID_ATT_ROUTE_NUM_NAME);
+        roadName = CalveRixHelper.GetAttribute(attributes, AttCode.RouteNumber);
       }
 
       return roadName;
@@ -290,8 +290,8 @@ namespace Lantedor.Mapping.Engine.CalveRix
   {
     public override bool Accept(ushort attCode)
     {
-      return attCode == AttributeCode.NBID_ATT_ROAD_NAME ||
-              attCode == AttributeCode.NBID_ATT_ROUTE_NUM_NAME;
+      return attCode == AttCode.Name ||
+              attCode == AttCode.RouteNumber;
     }
   }
   #endregion

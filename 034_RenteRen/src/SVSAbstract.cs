@@ -10,7 +10,7 @@ namespace RenteRen
     /// Wrapper for a stored abstract shape; it holds no native state of its own, so disposal goes
     /// straight to the base.
     /// </summary>
-    public class SVSAbstract : SVSForm
+    public partial class SVSAbstract : SVSForm
     {
         /// <summary>
         /// The owned flag is passed to the base, which decides whether the native form is released.

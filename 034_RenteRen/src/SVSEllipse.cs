@@ -9,7 +9,7 @@ namespace RenteRen
     /// <summary>
     /// Ellipse wrapper; all native cleanup is left to the base class.
     /// </summary>
-    public class SVSEllipse : SVSForm
+    public partial class SVSEllipse : SVSForm
     {
         /// <summary>
         /// The owned flag tells the base whether it releases the native form.

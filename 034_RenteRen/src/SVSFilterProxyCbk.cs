@@ -183,7 +183,7 @@ using System.Runtime.InteropServices;
       classIDAndFormFilter = tmp.Target as ClassIDAndFormFilter;
       // The byte is cast directly to SVSForm.Type. A value that matches no member reaches Accept
       // as an unnamed enum value.
-      return classIDAndFormFilter.Accept(inClassID, (RenteRen.Fleet.SVSForm.Type) geoType);
+      return classIDAndFormFilter.Accept(inClassID, (RenteRen.SVSForm.Type) geoType);
     }
     //----------------------------------------------
     // Method Used to free allocated resources 

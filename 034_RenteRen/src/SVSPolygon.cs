@@ -9,7 +9,7 @@ namespace RenteRen
     /// <summary>
     /// Polygon wrapper; all native cleanup is left to the base class.
     /// </summary>
-    public class SVSPolygon : SVSForm
+    public partial class SVSPolygon : SVSForm
     {
         /// <summary>
         /// The owned flag tells the base whether it releases the native form.

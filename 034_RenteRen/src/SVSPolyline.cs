@@ -9,7 +9,7 @@ namespace RenteRen
     /// <summary>
     /// Polyline wrapper; all native cleanup is left to the base class.
     /// </summary>
-    public class SVSPolyline : SVSForm
+    public partial class SVSPolyline : SVSForm
     {
         /// <summary>
         /// The owned flag tells the base whether it releases the native form.

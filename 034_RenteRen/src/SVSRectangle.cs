@@ -9,7 +9,7 @@ namespace RenteRen
     /// <summary>
     /// Rectangle wrapper; it frees nothing itself and relies on the base for native cleanup.
     /// </summary>
-    public class SVSRectangle : SVSForm
+    public partial class SVSRectangle : SVSForm
     {
         /// <summary>
         /// The owned flag tells the base whether it releases the native form.

@@ -7,7 +7,7 @@ using System;
 
 namespace RenteRen
 {
-    internal class StrConv : IDisposable
+    internal partial class StrConv : IDisposable
     {
         // Private constructor to prevent instantiation
         private StrConv()

@@ -5,9 +5,10 @@
  * native pointer through internal accessors. Dispose leaves the native object alone, because
  * reallyDispose has an empty body.
  */
+using System;
+
 namespace RenteRen.Fleet
 {
-using System;
 
 
   //==================================================

@@ -18,7 +18,7 @@ namespace RenteRen.Fleet
     /// <item><description>Integer</description></item>
     /// </list>
     /// </remarks>
-	public class DynamicPOI: DynamicForm
+	public partial class DynamicPOI: DynamicForm
 	{
 		/// <summary>
 		/// Gets/sets the LABEL attribute value 
@@ -33,7 +33,7 @@ namespace RenteRen.Fleet
 		}
 
 		// required private constructor
-		private unsafe DynamicPOI(): base(0) { } 
+		private unsafe DynamicPOI(): base(null) { } 
 
 #region IDisposable region
 		/// <summary>

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 
 using RenteRen.Routing;
-using RenteRen.Drawing;
 using RenteRen.Geocoding;
 using RenteRen.Rendering;
 

@@ -1,6 +1,5 @@
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using RenteRen.Configuration;
 using RenteRen.Rendering;
 
 namespace RenteRen.Fleet
@@ -8,7 +7,7 @@ namespace RenteRen.Fleet
     /// <summary>
     ///  Class for View attachable to SVSMgr.
     /// </summary>
-    public class FleetView : View
+    public partial class FleetView : View
     {
         // members
         private FleetMgr mFleetMgr;

@@ -103,7 +103,7 @@ namespace RenteRen.Fleet
 		/// <summary>
 		/// Default constructor is never invoked directly from a client level.
 		/// </summary>
-		private unsafe StatePOI() : base(0L) {}
+		private unsafe StatePOI() : base(null) {}
 #endregion
 
 #region Internal Constructors
@@ -175,7 +175,7 @@ namespace RenteRen.Fleet
 		/// <summary>
 		/// Default constructor.
 		/// </summary>
-		private unsafe DynamicPolyline(): base(0L) {}
+		private unsafe DynamicPolyline(): base(null) {}
 #endregion
 
 #region Internal constructors
@@ -230,7 +230,7 @@ namespace RenteRen.Fleet
 		/// <summary>
 		/// Default constructor.
 		/// </summary>
-		private unsafe SecurityZone(): base(0L) {}
+		private unsafe SecurityZone(): base(null) {}
 #endregion
 
 #region Internal Constructors

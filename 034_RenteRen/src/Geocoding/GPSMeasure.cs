@@ -845,7 +845,7 @@ namespace RenteRen.Geocoding
 	/// <summary>
 	/// Class representing the matched position of a map-matched point.
 	/// </summary>
- 	public sealed class GeoMapMatchedPoint: GeoRoadLocation
+ 	public sealed partial class GeoMapMatchedPoint: GeoRoadLocation
 	{
 		/// <summary>
 		/// Road name for this map-matched point.

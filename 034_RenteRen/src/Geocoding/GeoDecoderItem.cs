@@ -2,12 +2,13 @@
  * Holds one decoded result: an object ID and its attributes. Disposing disposes both and then
  * drops them.
  */
+using System;
+
 namespace RenteRen.Geocoding
 {
-    using System;
     using System.Runtime.InteropServices;
 
-    public sealed class GeoDecoderItem : Object, IDisposable
+    public sealed partial class GeoDecoderItem : Object, IDisposable
     {
         internal ObjectID mObjID;
         internal Attribute[] mAttributes;
@@ -54,7 +55,7 @@ namespace RenteRen.Geocoding
             this.mObjID = objectID;
             // A null attribute array becomes an empty one, so until disposal callers can loop over
             // Attributes without a null check.
-            this.mAttributes = ((attributes != null) ? attributes : new RenteRen.Geocoding.Attribute[0]);
+            this.mAttributes = ((attributes != null) ? attributes : new RenteRen.Attribute[0]);
         }
         /// <summary>
         /// Same empty-array rule as above, with no object ID.
@@ -62,7 +63,7 @@ namespace RenteRen.Geocoding
         internal GeoDecoderItem()
         {
             this.mObjID = null;
-            this.mAttributes = new RenteRen.Geocoding.Attribute[0];
+            this.mAttributes = new RenteRen.Attribute[0];
         }
         protected void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
         {

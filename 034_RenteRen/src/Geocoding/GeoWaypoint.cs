@@ -1,6 +1,5 @@
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using RenteRen.Configuration;
 using RenteRen.Utils;
 
 namespace RenteRen.Geocoding

@@ -7,7 +7,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using RenteRen.Drawing;
 
 namespace RenteRen.Rendering
 {

@@ -10,7 +10,6 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Reflection;
-using RenteRen.Configuration;
 using RenteRen.Geocoding;
 using System.Windows.Forms;
 
@@ -329,7 +328,7 @@ bool redraw)
         public unsafe void ToImage(Stream stream, ImageFormat format)
         {
             Graphics g = null;
-            Image img = null;
+            System.Drawing.Image img = null;
 
             Size size = this.Size;
             // The bitmap is 16-bit RGB555, so the saved image keeps only 5 bits per colour channel

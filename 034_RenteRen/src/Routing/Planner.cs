@@ -10,11 +10,8 @@
 using System;
 using System.Linq;
 using RenteRen.Geocoding;
-using RenteRen.Globalization;
 using System.Windows.Forms;
-using RenteRen.Exceptions;
-using RenteRen.Utilities;
-using RenteRen.Carto.Constants;
+using static RenteRen.Carto.Constants;
 
 namespace RenteRen.Routing
 {

@@ -7,7 +7,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using RenteRenCs;
-using RenteRen.Mappers.WPF;
 using RenteRen.Utils.WPF;
 
 namespace RenteRen.Routing

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Runtime.InteropServices;
-using RenteRen.Drawing;
 
 namespace RenteRen.Routing
 {

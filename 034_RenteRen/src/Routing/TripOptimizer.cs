@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 
 using RenteRenCs;
 using RenteRen;
-using RenteRen.Mappers.WPF;
 using RenteRen.Utils.WPF;
 using RenteRen.Carto;
 

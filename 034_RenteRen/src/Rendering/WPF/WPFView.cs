@@ -14,7 +14,6 @@ using System.IO;
 using RenteRen;
 using RenteRen.Rendering;
 using RenteRen.Fleet;
-using RenteRen.Mappers.WPF;
 using RenteRen.Utils.WPF;
 
 namespace RenteRen.Rendering.WPF

@@ -1,0 +1,51 @@
+// Stand-in for the maker's Lantedor.Mapping.Interface map-engine contracts: the engine, its layers
+// and views, and the latitude/longitude rectangle of a view area. A renderer: plain contracts and
+// a working rectangle.
+using System;
+
+namespace Lantedor.Mapping.Interface
+{
+    public interface IMapEngine
+    {
+    }
+
+    public interface IMapObjectView
+    {
+    }
+
+    public interface IMapVisualObject
+    {
+    }
+
+    [Serializable]
+    public struct LatLngRectangle
+    {
+        public LatLngRectangle(double north, double west, double south, double east)
+        {
+            North = north;
+            West = west;
+            South = south;
+            East = east;
+        }
+
+        public double North { get; set; }
+
+        public double West { get; set; }
+
+        public double South { get; set; }
+
+        public double East { get; set; }
+
+        public bool Contains(double latitude, double longitude)
+        {
+            return latitude <= North && latitude >= South && longitude >= West && longitude <= East;
+        }
+    }
+}
+
+namespace Lantedor.Mapping.Interface.Layers
+{
+    public interface IMapLayer
+    {
+    }
+}

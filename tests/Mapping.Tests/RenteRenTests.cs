@@ -1,0 +1,29 @@
+using RenteRen.Carto;
+using RenteRen.Geocoding;
+using Xunit;
+
+namespace Mapping.Tests
+{
+    public class RenteRenTests
+    {
+        [Fact]
+        public void GpsPositionsConvertToMapUnitsRoundingAwayFromZero()
+        {
+            Assert.Equal(23, GPSMeasure.DDtoWGS84(2.25, 10));
+            Assert.Equal(-23, GPSMeasure.DDtoWGS84(-2.25, 10));
+            // 42 degrees 30.5 minutes and 42 degrees 30 minutes 30 seconds.
+            Assert.Equal(4250833, GPSMeasure.DMMtoWGS84(4230.5, 100000));
+            Assert.Equal(-4250833, GPSMeasure.DMMtoWGS84(-4230.5, 100000));
+            Assert.Equal(4250833, GPSMeasure.DMStoWGS84(423030, 100000));
+        }
+
+        [Fact]
+        public void RoadClassesGiveTheirNetworkAndRoadType()
+        {
+            Assert.True(Constants.ClassID.IsRoadNetwork(Constants.ClassID.RoadElementMin));
+            Assert.False(Constants.ClassID.IsRoadNetwork(Constants.ClassID.RoadElementMin - 1));
+            // The low byte of the offset from the first road class: 0x20 is a slip road.
+            Assert.Equal(0x20, Constants.ClassID.GetRoadType(Constants.ClassID.RoadElementMin + 0x120));
+        }
+    }
+}
