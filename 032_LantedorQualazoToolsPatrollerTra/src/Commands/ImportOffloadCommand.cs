@@ -1,0 +1,58 @@
+/*
+ * The buttons of the import offload page. The command parameter names the button; CanExecute asks the view
+ * model whether that button is enabled and Execute calls its click method. WPF asks CanExecute
+ * again whenever the command manager suggests a requery.
+ */
+using System;
+using System.Windows.Input;
+using Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels;
+
+namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Commands
+{
+    public class ImportOffloadCommand : ICommand
+    {
+        private readonly ImportOffloadViewModel m_viewModel;
+
+        public ImportOffloadCommand(ImportOffloadViewModel viewModel)
+        {
+            m_viewModel = viewModel;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            switch (parameter as string)
+            {
+                case "Back":
+                    return m_viewModel.CanClickBack;
+                case "Browse":
+                    return m_viewModel.CanClickBrowse;
+                case "Next":
+                    return m_viewModel.CanClickNext;
+            }
+
+            return false;
+        }
+
+        public void Execute(object parameter)
+        {
+            switch (parameter as string)
+            {
+                case "Back":
+                    m_viewModel.BackClicked();
+                    break;
+                case "Browse":
+                    m_viewModel.BrowseClicked();
+                    break;
+                case "Next":
+                    m_viewModel.NextClicked();
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+/*
+ * The buttons of the Patroller decision page. The command parameter names the button; CanExecute asks the view
+ * model whether that button is enabled and Execute calls its click method. WPF asks CanExecute
+ * again whenever the command manager suggests a requery.
+ */
+using System;
+using System.Windows.Input;
+using Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels;
+
+namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Commands
+{
+    public class PatrollerDecisionCommand : ICommand
+    {
+        private readonly PatrollerDecisionViewModel m_viewModel;
+
+        public PatrollerDecisionCommand(PatrollerDecisionViewModel viewModel)
+        {
+            m_viewModel = viewModel;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            switch (parameter as string)
+            {
+                case "Back":
+                    return m_viewModel.CanClickBack;
+                case "Export":
+                    return m_viewModel.CanClickExport;
+                case "Import":
+                    return m_viewModel.CanClickImport;
+            }
+
+            return false;
+        }
+
+        public void Execute(object parameter)
+        {
+            switch (parameter as string)
+            {
+                case "Back":
+                    m_viewModel.BackClicked();
+                    break;
+                case "Export":
+                    m_viewModel.ExportClicked();
+                    break;
+                case "Import":
+                    m_viewModel.ImportClicked();
+                    break;
+            }
+        }
+    }
+}
