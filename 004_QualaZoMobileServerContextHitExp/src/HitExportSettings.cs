@@ -1,7 +1,7 @@
-using Common = Lantedor.QualaZo.Common;
-
 namespace QualaZo.Mobile.ServerContext.HitExport
 {
+    using Common = Lantedor.QualaZo.Common;
+
     /// <summary>
     /// Settings for hit export context
     /// </summary>

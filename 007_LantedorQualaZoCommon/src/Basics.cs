@@ -69,12 +69,12 @@ namespace Lantedor.QualaZo.Common
         /// Conversion utility for meter to lat/long and back
         /// </summary>
         /// <param name="pReferencePoint">The reference point used to create the conversion factor.</param>
-        public Conversion(Geometry.Point2D pReferencePoint)
+        public Conversion(Lantedor.Geometry.Point2D pReferencePoint)
         {
             // Only the reference latitude (Y) matters, because a degree of longitude shrinks with
             // its cosine. Example: at 45°, 40075017 × 0.7071 / 360 ≈ 78715 m, against ≈ 111319 m
             // at the equator; latitude always uses 40007863 / 360 ≈ 111133 m.
-            double x = EquatorialCircumference * Math.Cos(pReferencePoint.Y * Math.PI / 180) / 360;
+            double x = EquatorialCircumference * System.Math.Cos(pReferencePoint.Y * System.Math.PI / 180) / 360;
             DegreeToMeterX = x;
             // At ±90° the cosine is not exactly zero, so x is about 6.8e-12 and this factor about
             // 1.5e11 rather than a division by zero.
@@ -87,7 +87,7 @@ namespace Lantedor.QualaZo.Common
         /// <param name="p1">The p1.</param>
         /// <param name="p2">The p2.</param>
         /// <returns></returns>
-        public static double Distance(Geometry.Point2D p1, Geometry.Point2D p2)
+        public static double Distance(Lantedor.Geometry.Point2D p1, Lantedor.Geometry.Point2D p2)
         {
             // The factor comes from p1's latitude, so Distance(p1, p2) and Distance(p2, p1) can
             // differ slightly when the latitudes differ; for many measurements in one area, reuse
@@ -102,7 +102,7 @@ namespace Lantedor.QualaZo.Common
         /// <param name="p1">The p1.</param>
         /// <param name="p2">The p2.</param>
         /// <returns></returns>
-        public static double DistanceSq(Geometry.Point2D p1, Geometry.Point2D p2)
+        public static double DistanceSq(Lantedor.Geometry.Point2D p1, Lantedor.Geometry.Point2D p2)
         {
             var conversion = new Conversion(p1);
             // Same per-call factor as Distance, taken from p1.
@@ -114,7 +114,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public static Geolocation.Heading Heading(Geometry.Segment2D s)
+        public static Lantedor.Geolocation.Heading Heading(Lantedor.Geometry.Segment2D s)
         {
             // The segment's From point sets the factor, as in Length and LengthSq.
             var c = new Conversion(s.From);
@@ -126,7 +126,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public static double Length(Geometry.Segment2D s)
+        public static double Length(Lantedor.Geometry.Segment2D s)
         {
             var conversion = new Conversion(s.From);
             return conversion.GetLength(s);
@@ -137,7 +137,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public static double LengthSq(Geometry.Segment2D s)
+        public static double LengthSq(Lantedor.Geometry.Segment2D s)
         {
             var conversion = new Conversion(s.From);
             return conversion.GetLengthSq(s);
@@ -148,12 +148,12 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="p">The p.</param>
         /// <returns></returns>
-        public Geometry.Point2D DegreeToMeter(Geometry.Point2D p)
+        public Lantedor.Geometry.Point2D DegreeToMeter(Lantedor.Geometry.Point2D p)
         {
             // Scales absolute coordinates, not offsets from the reference point: longitude -73 at
             // a 45° reference becomes about -5.75 million m. Only differences between points
             // converted by the same instance are meaningful distances.
-            return new Geometry.Point2D(DegreeToMeterX * p.X, DegreeToMeterY * p.Y);
+            return new Lantedor.Geometry.Point2D(DegreeToMeterX * p.X, DegreeToMeterY * p.Y);
         }
 
         /// <summary>
@@ -161,12 +161,12 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The 2D segment to convert</param>
         /// <returns></returns>
-        public Geometry.Segment2D DegreeToMeter(Geometry.Segment2D s)
+        public Lantedor.Geometry.Segment2D DegreeToMeter(Lantedor.Geometry.Segment2D s)
         {
             // Both endpoints use this instance's factor, not one from their own latitude, so
             // accuracy falls as the segment strays from the reference latitude.
-            return new Geometry.Segment2D(new Geometry.Point2D(DegreeToMeterX * s.From.X, DegreeToMeterY * s.From.Y),
-                                                 new Geometry.Point2D(DegreeToMeterX * s.To.X, DegreeToMeterY * s.To.Y));
+            return new Lantedor.Geometry.Segment2D(new Lantedor.Geometry.Point2D(DegreeToMeterX * s.From.X, DegreeToMeterY * s.From.Y),
+                                                 new Lantedor.Geometry.Point2D(DegreeToMeterX * s.To.X, DegreeToMeterY * s.To.Y));
         }
 
         /// <summary>
@@ -174,9 +174,9 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="v">The v.</param>
         /// <returns></returns>
-        public Geometry.Vector2D DegreeToMeter(Geometry.Vector2D v)
+        public Lantedor.Geometry.Vector2D DegreeToMeter(Lantedor.Geometry.Vector2D v)
         {
-            return new Geometry.Vector2D(DegreeToMeterX * v.X, DegreeToMeterY * v.Y);
+            return new Lantedor.Geometry.Vector2D(DegreeToMeterX * v.X, DegreeToMeterY * v.Y);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Lantedor.QualaZo.Common
         /// <param name="p1">The p1.</param>
         /// <param name="p2">The p2.</param>
         /// <returns></returns>
-        public double GetDistance(Geometry.Point2D p1, Geometry.Point2D p2)
+        public double GetDistance(Lantedor.Geometry.Point2D p1, Lantedor.Geometry.Point2D p2)
         {
             // Both points are scaled into meters first, because away from the equator a degree of
             // longitude and a degree of latitude differ in length.
@@ -198,7 +198,7 @@ namespace Lantedor.QualaZo.Common
         /// <param name="p1">The p1.</param>
         /// <param name="p2">The p2.</param>
         /// <returns></returns>
-        public double GetDistanceSq(Geometry.Point2D p1, Geometry.Point2D p2)
+        public double GetDistanceSq(Lantedor.Geometry.Point2D p1, Lantedor.Geometry.Point2D p2)
         {
             return DegreeToMeter(p1).GetDistanceSq(DegreeToMeter(p2));
         }
@@ -208,7 +208,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public Geolocation.Heading GetHeading(Geometry.Segment2D s)
+        public Lantedor.Geolocation.Heading GetHeading(Lantedor.Geometry.Segment2D s)
         {
             // The heading is taken after scaling, because in raw degrees the unequal axis lengths
             // would skew the angle. Example: 1° east and 1° north at 45° becomes 78715 m east and
@@ -221,7 +221,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="v">The v.</param>
         /// <returns></returns>
-        public Geolocation.Heading GetHeading(Geometry.Vector2D v)
+        public Lantedor.Geolocation.Heading GetHeading(Lantedor.Geometry.Vector2D v)
         {
             return DegreeToMeter(v).Heading;
         }
@@ -231,7 +231,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public double GetLength(Geometry.Segment2D s)
+        public double GetLength(Lantedor.Geometry.Segment2D s)
         {
             return DegreeToMeter(s).Length;
         }
@@ -241,7 +241,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="v">The v.</param>
         /// <returns></returns>
-        public double GetLength(Geometry.Vector2D v)
+        public double GetLength(Lantedor.Geometry.Vector2D v)
         {
             return DegreeToMeter(v).Length;
         }
@@ -251,7 +251,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
-        public double GetLengthSq(Geometry.Segment2D s)
+        public double GetLengthSq(Lantedor.Geometry.Segment2D s)
         {
             return DegreeToMeter(s).LengthSq;
         }
@@ -261,7 +261,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="v">The v.</param>
         /// <returns></returns>
-        public double GetLengthSq(Geometry.Vector2D v)
+        public double GetLengthSq(Lantedor.Geometry.Vector2D v)
         {
             return DegreeToMeter(v).LengthSq;
         }
@@ -271,11 +271,11 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="p">The p.</param>
         /// <returns></returns>
-        public Geometry.Point2D MeterToDegree(Geometry.Point2D p)
+        public Lantedor.Geometry.Point2D MeterToDegree(Lantedor.Geometry.Point2D p)
         {
             // Inverse of DegreeToMeter; a round trip gives back the original point, up to
             // rounding, only when both steps use the same instance.
-            return new Geometry.Point2D(MeterToDegreeX * p.X, MeterToDegreeY * p.Y);
+            return new Lantedor.Geometry.Point2D(MeterToDegreeX * p.X, MeterToDegreeY * p.Y);
         }
 
         /// <summary>
@@ -283,10 +283,10 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="s">The 2D segment to convert</param>
         /// <returns></returns>
-        public Geometry.Segment2D MeterToDegree(Geometry.Segment2D s)
+        public Lantedor.Geometry.Segment2D MeterToDegree(Lantedor.Geometry.Segment2D s)
         {
-            return new Geometry.Segment2D(new Geometry.Point2D(MeterToDegreeX * s.From.X, MeterToDegreeY * s.From.Y),
-                                                 new Geometry.Point2D(MeterToDegreeX * s.To.X, MeterToDegreeY * s.To.Y));
+            return new Lantedor.Geometry.Segment2D(new Lantedor.Geometry.Point2D(MeterToDegreeX * s.From.X, MeterToDegreeY * s.From.Y),
+                                                 new Lantedor.Geometry.Point2D(MeterToDegreeX * s.To.X, MeterToDegreeY * s.To.Y));
         }
 
         /// <summary>
@@ -294,9 +294,9 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="v">The v.</param>
         /// <returns></returns>
-        public Geometry.Vector2D MeterToDegree(Geometry.Vector2D v)
+        public Lantedor.Geometry.Vector2D MeterToDegree(Lantedor.Geometry.Vector2D v)
         {
-            return new Geometry.Vector2D(MeterToDegreeX * v.X, MeterToDegreeY * v.Y);
+            return new Lantedor.Geometry.Vector2D(MeterToDegreeX * v.X, MeterToDegreeY * v.Y);
         }
     }
 

@@ -3,9 +3,6 @@ using System.IO;
 using System.Runtime.Serialization;
 using Lantedor.Serialization;
 using System.Globalization;
-using Lantedor.TimeSynchronization;
-using LoggerTraceId = Lantedor.Sharp.Diagnostics.Logging.LoggerTraceId;
-using TraceLogger = Lantedor.Sharp.Diagnostics.Logging.TraceLogger;
 
 namespace Lantedor.QualaZo.Common
 {

@@ -141,7 +141,7 @@ namespace Lantedor.QualaZo.Common
         /// <param name="pMemberInfo">The property or field to validate.</param>
         /// <param name="pIsStructMember">When true, the member is part of a structure.</param>
         /// <returns>True if the member can be loaded, false otherwise.</returns>
-        public bool IsSupported(MemberInfo pMemberInfo, bool pIsStructMember)
+        public bool IsSupported(MemberInfo pMemberInfo, bool pIsStructMember = false)
         {
             // Settings whose path contains a ".Debug." segment are always skipped, and no error is
             // reported for them.

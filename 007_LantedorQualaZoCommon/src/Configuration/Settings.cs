@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
-using QualaZo.LPR.Config;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Reflection;
@@ -699,7 +698,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             // null.
             if (DefaultValue is Array defaultArray)
             {
-                for (int i = 0; i < Math.Min(defaultArray.Length, pSize); i++)
+                for (int i = 0; i < System.Math.Min(defaultArray.Length, pSize); i++)
                 {
                     output.SetValue(defaultArray.GetValue(i), i);
                 }

@@ -67,7 +67,7 @@ namespace Lantedor.QualaZo.Common.Diagnostics
 
         public void WriteError(string pMessage)
         {
-            m_messageManager.PostError(MessageCategory, pMessage, null);
+            m_messageManager.PostError(MessageCategory, pMessage, (System.Exception)null);
             m_eventLog.WriteEntry(pMessage, EventLogEntryType.Error);
         }
 

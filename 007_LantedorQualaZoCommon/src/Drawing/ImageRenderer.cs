@@ -44,7 +44,7 @@ namespace Lantedor.QualaZo.Common.Drawing
             /// </summary>
             public Point ConvertImageToPictureBox(Point imagePoint)
             {
-                var result = ConvertImageToPictureBox(new Geometry.Point2D(imagePoint.X, imagePoint.Y));
+                var result = ConvertImageToPictureBox(new Lantedor.Geometry.Point2D(imagePoint.X, imagePoint.Y));
                 return new Point((int)System.Math.Round(result.X), (int)System.Math.Round(result.Y));
             }
 
@@ -52,9 +52,9 @@ namespace Lantedor.QualaZo.Common.Drawing
             /// Returns a new list in the same order as the input; an empty input gives an empty
             /// list.
             /// </summary>
-            public System.Collections.Generic.List<Geometry.Point2D> ConvertImageToPictureBox(System.Collections.Generic.IEnumerable<Geometry.Point2D> imagePoints)
+            public System.Collections.Generic.List<Lantedor.Geometry.Point2D> ConvertImageToPictureBox(System.Collections.Generic.IEnumerable<Lantedor.Geometry.Point2D> imagePoints)
             {
-                var resultPoints = new System.Collections.Generic.List<Geometry.Point2D>();
+                var resultPoints = new System.Collections.Generic.List<Lantedor.Geometry.Point2D>();
                 foreach (var imagePoint in imagePoints)
                 {
                     resultPoints.Add(ConvertImageToPictureBox(imagePoint));

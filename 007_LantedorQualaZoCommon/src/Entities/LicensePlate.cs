@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using QualaZo.LPR.Interface;
 using Lantedor.QualaZo.Common.Configuration;
 using Lantedor.QualaZo.Common.Geometry;
-using LPR.Common.Utilities;
 
 namespace Lantedor.QualaZo.Common.Entities
 {

@@ -27,7 +27,7 @@ namespace Lantedor.QualaZo.Common.Entities
                 // Each access builds a new instance, so changing Name or PatrollerType on it never
                 // affects later callers. It still equals any other unit with an empty GUID,
                 // because equality uses only UnitId.
-                return new Unit(Guid.Empty, "Unknown", GdiColor.Blue, PatrollerSubType.Undefined);
+                return new Unit(Guid.Empty, "Unknown", GdiColor.Blue, PatrollerSubType.None);
             }
         }
         #endregion
@@ -91,7 +91,7 @@ namespace Lantedor.QualaZo.Common.Entities
         /// <param name="pName">The unit name.</param>
         /// <param name="unitId">The unit Id.</param>
         public Unit(string pName, Guid unitId)
-            : this(unitId, pName, GdiColor.Blue, PatrollerSubType.Undefined)
+            : this(unitId, pName, GdiColor.Blue, PatrollerSubType.None)
         {
         }
 

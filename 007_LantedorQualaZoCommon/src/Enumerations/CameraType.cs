@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Lantedor.Sharp.Windows;
 
 #endregion Using Directives
 

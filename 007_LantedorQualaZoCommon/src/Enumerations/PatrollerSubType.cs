@@ -1,5 +1,4 @@
 #region Using Directives
-using Lantedor.Sharp.Windows;
 using System;
 #endregion Using Directives
 

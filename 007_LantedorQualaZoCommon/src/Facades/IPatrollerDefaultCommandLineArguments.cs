@@ -1,4 +1,3 @@
-using Lantedor.Common;
 using Lantedor.Workspace;
 
 namespace Lantedor.QualaZo.Common.Facades

@@ -1,6 +1,5 @@
 using System;
 using Lantedor.Workspace;
-using Lantedor.Workspace.Commands;
 using QualaZo.Common.Utilities;
 
 namespace Lantedor.QualaZo.Common.Facades

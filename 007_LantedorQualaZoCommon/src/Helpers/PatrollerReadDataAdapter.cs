@@ -1,7 +1,6 @@
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
-using LPR.Common.Utilities;
 using System;
 
 namespace Lantedor.QualaZo.Common.Helpers

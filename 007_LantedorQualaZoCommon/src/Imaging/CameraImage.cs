@@ -475,8 +475,8 @@ namespace Lantedor.QualaZo.Common.Imaging
             m_cameraName = pCameraName ?? string.Empty;
             m_sourceName = pSourceName ?? string.Empty;
             m_imagePixelFormat = pCameraImagePixelFormat;
-            m_width = Math.Abs(pWidth);
-            m_height = Math.Abs(pHeight);
+            m_width = System.Math.Abs(pWidth);
+            m_height = System.Math.Abs(pHeight);
             IsCompressed = pIsCompressed;
             m_watermark = pWatermark;
 
@@ -499,7 +499,7 @@ namespace Lantedor.QualaZo.Common.Imaging
                 m_data = new byte[Size];
                 if (pStride == Stride)
                 {
-                    Buffer.BlockCopy(pData, 0, m_data, 0, Math.Min(pData.Length, m_data.Length));
+                    Buffer.BlockCopy(pData, 0, m_data, 0, System.Math.Min(pData.Length, m_data.Length));
                 }
                 else
                 {

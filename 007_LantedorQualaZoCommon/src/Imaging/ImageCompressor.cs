@@ -280,7 +280,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             {
                 m_width = pWidth;
                 m_height = pHeight;
-                m_stride = Math.Abs(pStride);
+                m_stride = System.Math.Abs(pStride);
                 m_isColor = pIsColor;
                 m_data = new byte[Size];
             }

@@ -210,7 +210,7 @@ namespace Lantedor.QualaZo.Common.Imaging
                             int pixelSize = 3;
                             // Stride can be negative for bottom-up bitmaps; its absolute value is
                             // used as the row length in bytes.
-                            var stride = (uint)Math.Abs(bmpData.Stride);
+                            var stride = (uint)System.Math.Abs(bmpData.Stride);
 
                             Parallel.For(0, bmpData.Height, (i, state) =>
                             {
@@ -226,7 +226,7 @@ namespace Lantedor.QualaZo.Common.Imaging
                                         // pixels have near-equal channels and pass this test.
                                         for (int l = 0; l < 2; l++)
                                         {
-                                            if (Math.Abs(Marshal.ReadByte(ptrLine, j + l) - Marshal.ReadByte(ptrLine, j + l + 1)) > 5)
+                                            if (System.Math.Abs(Marshal.ReadByte(ptrLine, j + l) - Marshal.ReadByte(ptrLine, j + l + 1)) > 5)
                                             {
                                                 imageContainsColor = true;
                                             }
@@ -352,8 +352,8 @@ namespace Lantedor.QualaZo.Common.Imaging
             // Every cell gets the largest width and height among the inputs, so smaller images
             // leave blank margins. For example inputs of 640x480 and 800x600 give a 1600x1200
             // canvas.
-            var width = Math.Max(images.Max(c => c?.Width) ?? 1, 1);
-            var height = Math.Max(images.Max(c => c?.Height) ?? 1, 1);
+            var width = System.Math.Max(images.Max(c => c?.Width) ?? 1, 1);
+            var height = System.Math.Max(images.Max(c => c?.Height) ?? 1, 1);
 
             // A size of 1 means no input had a usable size; this is only logged, and a 2x2 canvas
             // is still built.
@@ -414,9 +414,9 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// <returns></returns>
         private static RawImage StitchFourImages(DateTime latest, RawImage image1, RawImage image2, RawImage image3, RawImage image4)
         {
-            var width = Math.Max(Math.Max(image1.Width, image2.Width), Math.Max(image3.Width, image4.Width));
+            var width = System.Math.Max(System.Math.Max(image1.Width, image2.Width), System.Math.Max(image3.Width, image4.Width));
 
-            var height = Math.Max(Math.Max(image1.Height, image2.Height), Math.Max(image3.Height, image4.Height));
+            var height = System.Math.Max(System.Math.Max(image1.Height, image2.Height), System.Math.Max(image3.Height, image4.Height));
 
             // The four images share one cell size, the largest width and height among them, which
             // doubles to give the canvas size.
@@ -472,7 +472,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// <returns></returns>
         private static RawImage StitchThreeImages(DateTime latest, RawImage image1, RawImage image2, RawImage image3)
         {
-            var height = Math.Max(Math.Max(image1.Height, image2.Height), image3.Height);
+            var height = System.Math.Max(System.Math.Max(image1.Height, image2.Height), image3.Height);
 
             // The three images are laid side by side, so the canvas width is their widths added
             // together and its height is the tallest of them.
@@ -525,7 +525,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         {
             var width = image1.Width + image2.Width;
 
-            var height = Math.Max(image1.Height, image2.Height);
+            var height = System.Math.Max(image1.Height, image2.Height);
 
             var newHeight = height;
 

@@ -113,9 +113,9 @@ namespace Lantedor.QualaZo.Common.Sensors
         public static double DistanceInMeters(Point2D p1, Point2D p2)
         {
             var d = p1.X - p2.X;
-            var dist = Math.Sin(Deg2rad(p1.Y)) * Math.Sin(Deg2rad(p2.Y)) + Math.Cos(Deg2rad(p1.Y)) * Math.Cos(Deg2rad(p2.Y)) * Math.Cos(Deg2rad(d));
-            dist = Math.Acos(dist);
-            dist = dist / Math.PI * 180;
+            var dist = System.Math.Sin(Deg2rad(p1.Y)) * System.Math.Sin(Deg2rad(p2.Y)) + System.Math.Cos(Deg2rad(p1.Y)) * System.Math.Cos(Deg2rad(p2.Y)) * System.Math.Cos(Deg2rad(d));
+            dist = System.Math.Acos(dist);
+            dist = dist / System.Math.PI * 180;
             dist = dist * 60 * 1.1515 * 1.609344 * 1000;
             return dist;
         }
@@ -152,7 +152,7 @@ namespace Lantedor.QualaZo.Common.Sensors
         /// <returns>Angle in rad</returns>
         private static double Deg2rad(double pDeg)
         {
-            return (pDeg * Math.PI) / 180.0;
+            return (pDeg * System.Math.PI) / 180.0;
         }
     }
 }

@@ -1,3 +1,5 @@
+using Lantedor.QualaZo.Common.Communication;
+
 namespace QualaZo.Common.Utilities.Events
 {
     /// <summary>

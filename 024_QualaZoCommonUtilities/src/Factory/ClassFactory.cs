@@ -13,7 +13,7 @@ using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
 
-using QualaZo.Common.Utilities.Assemblies;
+using Lantedor.QualaZo.Common.Reflection;
 
 namespace QualaZo.Common.Utilities.Factory
 {

@@ -13,8 +13,7 @@ namespace QualaZo.Common.Utilities.Factory
     using System.IO;
     using System.Reflection;
 
-    using QualaZo.Common.Utilities.Assemblies;
-    using QualaZo.Common.Utilities.Reflection;
+    using Lantedor.QualaZo.Common.Reflection;
 
     public static class ContextFactory<T> where T : class
     {

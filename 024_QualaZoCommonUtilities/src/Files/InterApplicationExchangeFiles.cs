@@ -8,7 +8,7 @@
 using System;
 using System.IO;
 
-using QualaZo.Common.Utilities.Assemblies;
+using Lantedor.QualaZo.Common.Reflection;
 
 namespace QualaZo.Common.Utilities.Files
 {

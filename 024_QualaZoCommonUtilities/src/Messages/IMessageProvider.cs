@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using Lantedor.QualaZo.Common.Diagnostics;
 using QualaZo.Common.Utilities.Events;
 
 #pragma warning disable 0169, 3021
@@ -12,7 +13,7 @@ namespace QualaZo.Common.Utilities.Messages
     [System.CLSCompliant(false)]
     public interface IMessageProvider : IProvider<IMessageListener>
     {
-        event ProviderEventArgsDelegate<IMessageProvider, MessageEventArgs> _messageChanged;
+        event ProviderEventArgsDelegate<IMessageProvider, MessageChangedEventArgs> _messageChanged;
         Message Message { get; }
         List<Message> GetMessagesFromHistory(string[] pCategories);
     }

@@ -1,0 +1,53 @@
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using Lantedor.QualaZo.Common.Configuration;
+using QualaZo.Mobile.ServerContext.HitExport;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    public class ToolsTests
+    {
+        // The language picker starts through App's StartupUri "MainWindow.xaml", which WPF looks
+        // up as mainwindow.baml at the root of the program's resources.
+        [Fact]
+        public void LanguagePickerWindowIsWhereTheStartupUriLooks()
+        {
+            var program = Assembly.Load("Lantedor.QualaZo.Tools");
+            var resources = new ResourceManager("Lantedor.QualaZo.Tools.g", program)
+                .GetResourceSet(CultureInfo.InvariantCulture, true, false)
+                .Cast<DictionaryEntry>().Select(e => (string)e.Key);
+
+            Assert.Contains("mainwindow.baml", resources);
+        }
+
+        // The settings scanner finds the six hit-export settings and sets them from the
+        // assembly's .config file, leaving the others at their defaults.
+        [Fact]
+        public void HitExportSettingsAreReadFromTheAssemblyConfig()
+        {
+            var assembly = typeof(HitExportSettings).Assembly;
+            var file = assembly.Location.Substring(0, assembly.Location.LastIndexOf('.') + 1) + "config";
+            System.IO.File.WriteAllText(file,
+                "<configuration><appSettings>" +
+                "<add key=\"Mobile.Context.HitExport.Name of the created XML file\" value=\"Lot7.xml\" />" +
+                "</appSettings></configuration>");
+            try
+            {
+                var settings = new AssemblySetting(assembly);
+
+                Assert.Equal(6, settings.Variables.Count(v => v.Path.StartsWith(HitExportSettings.HitExportCombinedPrefix)));
+                Assert.Equal("Lot7.xml", HitExportSettings.FileName);
+                Assert.True(HitExportSettings.ClearExportedDataOnStartup);
+                Assert.False(HitExportSettings.CreateFileOnAccept);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+    }
+}
