@@ -24,5 +24,20 @@ namespace NavigationDiagnostics.Infrastructure
         /// Diag incorrect or Error/Failed, indicator is Red
         /// </summary>
         Error,
+
+        /// <summary>
+        /// No value to judge, indicator is black as for Disabled
+        /// </summary>
+        Unavailable = Disabled,
+
+        /// <summary>
+        /// Diag is good, same as Ok
+        /// </summary>
+        Good = Ok,
+
+        /// <summary>
+        /// Diag is usable but degraded, between Good and Warning, indicator is YellowGreen
+        /// </summary>
+        Fair,
     }
 }

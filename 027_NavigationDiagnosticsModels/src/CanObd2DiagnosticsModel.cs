@@ -218,5 +218,10 @@ namespace NavigationDiagnostics.Models
         {
             return m_dataAvailable ? m_mapKey2Value[FIELD_KEY_STATUS] : VALUE_NOT_AVAILABLE;
         }
+
+        public string GetAggregateData()
+        {
+            return null;
+        }
     }
 }

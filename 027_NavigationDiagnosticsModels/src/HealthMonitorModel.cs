@@ -31,7 +31,7 @@ namespace NavigationDiagnostics.Models
         {
             // Starts with the SD_OD layout until InitStatusDataDict is called with another board
             // type.
-            InitStatusDataDict(BoardTypeId.SD_OD);
+            InitStatusDataDict(BoardTypeId.SharpX);
         }
 
         public string Uri
@@ -48,7 +48,7 @@ namespace NavigationDiagnostics.Models
             // from Add when the method runs a second time.
             StatusData.Clear();
             // SD_OD layout: keys 0 to 13 follow the order of values in the monitor response.
-            if (boardType == BoardTypeId.SD_OD)
+            if (boardType == BoardTypeId.SharpX)
             {
                 // Each limit is looked up by the channel name plus _MIN or _MAX. Double.MinValue
                 // or Double.MaxValue is passed as the second argument, the widest bounds a double
@@ -118,7 +118,7 @@ namespace NavigationDiagnostics.Models
                 double vBatMin = Double.MinValue;
                 double vBatMax = Double.MaxValue;
                 // Any board type other than SD_OD and OD_M8L takes the F9R keys.
-                if (boardType == BoardTypeId.OD_M8L)
+                if (boardType == BoardTypeId.SharpZ3_ADR)
                 {
                     vBatMin = ConfigUtil.GetConfig("VBAT_MIN_M8L", Double.MinValue);
                     vBatMax = ConfigUtil.GetConfig("VBAT_MAX_M8L", Double.MaxValue);

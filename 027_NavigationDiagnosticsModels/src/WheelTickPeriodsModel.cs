@@ -128,5 +128,10 @@ namespace NavigationDiagnostics.Models
             // This exception ends the parse partway, after earlier values are already written.
             throw new Exception("Not a hex char: '" + ch + "'");
         }
+
+        public string GetAggregateData()
+        {
+            return null;
+        }
     }
 }

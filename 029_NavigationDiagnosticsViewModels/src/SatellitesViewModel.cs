@@ -23,7 +23,7 @@ using OxyPlot.Axes;
 using OxyPlot.Series;
 
 using NavigationDiagnostics.Models;
-using NavigationDiagnostics.Models.SatellitesModel;
+using static NavigationDiagnostics.Models.SatellitesModel;
 using NavigationDiagnostics.Infrastructure;
 using NavigationDiagnostics.Infrastructure.Events;
 

@@ -475,7 +475,7 @@ namespace NavigationDiagnostics.ViewModels
 
             // The key is read through ConfigUtil with false as the fallback, and the result is
             // logged so a run's log shows whether diagnostic stack recording was possible.
-            _enableDiagStack = ConfigUtil.GetConfig<bool>(CONFIG_KEY_ENABLE_DIAG_STACK, false); // Disabled by default.
+            _enableDiagStack = ConfigUtil.GetConfig(CONFIG_KEY_ENABLE_DIAG_STACK, false); // Disabled by default.
             LOGGER.Info("_enableDiagStack=" + _enableDiagStack);
 
             m_selectedInput = new SelectedInputModel();
@@ -1009,7 +1009,7 @@ namespace NavigationDiagnostics.ViewModels
                 OdoHysteresisFgcolor = OdoHysteresis.CurrentValueKnown ? FGCOLOR_ON : FGCOLOR_OFF;
                 OdoGainFgcolor = OdoGain.CurrentValueKnown ? FGCOLOR_ON : FGCOLOR_OFF;
                 OdoOffsetFgcolor = OdoOffset.CurrentValueKnown ? FGCOLOR_ON : FGCOLOR_OFF;
-                OdoHysteresisCorrFgcolor = OdoHysteresis.CurrentValueKnown ? FGCOLOR_ON : FGCOLOR_OFF;
+                OdoHysteresisCorrFgcolor = OdoHysteresisCorrection.CurrentValueKnown ? FGCOLOR_ON : FGCOLOR_OFF;
 
                 // All three flags are cleared first so at most one is set. A vehicle type not
                 // listed in the switch leaves none checked.

@@ -93,6 +93,7 @@ namespace NavigationDiagnostics.ViewModels
         private static readonly ILog LOGGER = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private readonly ITelemetryLoggerFactory m_telemetryLoggerFactory;
+        private ITelemetryLoggerService m_telemetryLogger;
 
         // Http 
         private readonly HttpTransactionLogger m_httpTransactionLogger;
@@ -1668,6 +1669,8 @@ namespace NavigationDiagnostics.ViewModels
                 {
                     m_httpTransactionLogger.LoggingEnabled = IsRecordingHttp;
                     m_RecordHttpfileName = m_httpTransactionLogger.LogFileName;
+                    m_telemetryLogger = m_telemetryLoggerFactory.Create(m_RecordHttpfileName.Replace("_http_log", "_telemetry_log"));
+                    m_telemetryLogger.Start();
 
                     // Update Time on screen every second
                     m_currentRecordNbSec = 0;
@@ -1730,6 +1733,7 @@ namespace NavigationDiagnostics.ViewModels
                     m_navigationCommService.Get(m_odoOffset);
 
                     m_httpTransactionLogger.LoggingEnabled = IsRecordingHttp;
+                    m_telemetryLogger?.Stop();
                     // stop timer
                     m_recordHttpTimer.Stop();
 

@@ -1,6 +1,6 @@
 /*
  * Declares a Prism publish-subscribe event whose payload is a BoardTypeId, together with the enum
- * listing the three board types it can carry.
+ * listing the three board types it can carry and the state of no board detected.
  */
 using Prism.Events;
 
@@ -23,6 +23,7 @@ namespace NavigationDiagnostics.Infrastructure
     {
         SharpX,
         SharpZ3_ADR,
-        SharpZ3_RTK
+        SharpZ3_RTK,
+        NotDetected
     }
 }

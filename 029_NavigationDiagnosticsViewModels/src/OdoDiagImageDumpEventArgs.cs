@@ -1,0 +1,11 @@
+/*
+ * Names the PNG file that the odometer diagnostics view model has just written.
+ */
+namespace NavigationDiagnostics.ViewModels
+{
+    public class OdoDiagImageDumpEventArgs : System.EventArgs
+    {
+        public string FileName { get; set; }
+        public OdoDiagImageDumpEventArgs(string fn) { this.FileName = fn; }
+    }
+}
