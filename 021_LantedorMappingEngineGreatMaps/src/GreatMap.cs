@@ -19,6 +19,7 @@ using Color = System.Windows.Media.Color;
 using GeoReference = Lantedor.Mapping.Interface.GeoReference;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using GMapControl = GMap.NET.WindowsPresentation.GMapControl;
+using Matrix = System.Windows.Media.Matrix;
 using Point = System.Windows.Point;
 
 namespace Lantedor.Mapping.Engine.GreatMaps

@@ -1,4 +1,5 @@
-using Lantedor.Windows.Data.Comparers;
+using NaturalSort.Extension;
+using System;
 using System.Linq;
 
 namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
@@ -12,7 +13,7 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 
         public WmsVersionAdapter(string version)
 		{
-			var comparer = new NaturalStringComparer();
+			var comparer = StringComparison.Ordinal.WithNaturalSort();
 			var compareResult = comparer.Compare(version, "1.3.0");
 			if (compareResult == 0 || compareResult > 0)
 			{
@@ -25,7 +26,7 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 		}
 
 		/// <summary>
-		/// A single attribute with Version None applies to every version. With several attributes,
+		/// A single attribute with Version Independent applies to every version. With several attributes,
 		/// the one matching this version wins; no match gives an empty name, which the builder then
 		/// skips.
 		/// </summary>
@@ -34,7 +35,7 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 			var attributes = EnumHelper.GetAttributesOfType<WmsValueAttribute>(key);
 			if (attributes != null && attributes.Any())
 			{
-				if (attributes.Length == 1 && attributes[0].Version == WmsVersion.None)
+				if (attributes.Length == 1 && attributes[0].Version == WmsVersion.Independent)
 				{
 					return attributes[0].Key;
 				}
