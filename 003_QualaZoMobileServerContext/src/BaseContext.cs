@@ -2,8 +2,8 @@ namespace QualaZo.Mobile.ServerContext
 {
     using Lantedor.QualaZo.Common;
     using Lantedor.QualaZo.Common.Communication;
+    using DownloadInfoStatusChangedEventArgs = Lantedor.QualaZo.Common.Facades.DownloadInfoStatusChangedEventArgs;
     using Lantedor.QualaZo.Common.Entities;
-    using Lantedor.QualaZo.Common.Messaging;
     using Lantedor.QualaZo.Common.Services;
     using Lantedor.QualaZo.Common.Windows;
     using System;

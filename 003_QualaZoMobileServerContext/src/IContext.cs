@@ -2,6 +2,7 @@ namespace QualaZo.Mobile.ServerContext
 {
     using Lantedor.QualaZo.Common;
     using Lantedor.QualaZo.Common.Communication;
+    using DownloadInfoStatusChangedEventArgs = Lantedor.QualaZo.Common.Facades.DownloadInfoStatusChangedEventArgs;
     using Lantedor.QualaZo.Common.Entities;
     using Lantedor.QualaZo.Common.Services;
     using System;

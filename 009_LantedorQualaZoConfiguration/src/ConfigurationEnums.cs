@@ -114,6 +114,7 @@ namespace Lantedor.QualaZo.Configuration
         /// The bit values differ from OffloadEventType (HitEnforced is 0x2 here, 0x01 there), so
         /// never cast one of these enums to the other.
         /// </summary>
+        Nothing             = 0x0,
         UnitState           = 0x1,
         HitEnforced         = 0x2,
         Vehicle             = 0x4,
@@ -138,5 +139,7 @@ namespace Lantedor.QualaZo.Configuration
         None = 0x0,
         Standard = 0x1,
         SharedPermit = 0x2,
+        VehicleWithReadDirection = 0x4,
+        VehicleLocationCalculatedFromLeftInternalCamera = 0x8,
     }
 }

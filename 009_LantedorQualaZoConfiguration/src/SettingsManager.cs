@@ -11,7 +11,6 @@ using Lantedor.QualaZo.Common.Reflection;
 using Lantedor.QualaZo.Common.Text.RegularExpressions;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.QualaZo.Resource.Strings;
-using Lantedor.QualaZo.Common.Log.PatrollerIO;
 
 namespace Lantedor.QualaZo.Configuration
 {
@@ -82,7 +81,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 1st external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera1Type",
            Comment = "Camera type of the 1st external camera")]
-        public static CameraType SettingCameraAType = CameraType.Axis;
+        public static CameraType SettingCameraAType = CameraType.AxisP3905RMKII;
 
         /// <summary>IP address of the 1st external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera1CamAddress",
@@ -119,7 +118,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 2nd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera2Type",
            Comment = "Camera type of the 2nd external camera")]
-        public static CameraType SettingCameraBType = CameraType.Axis;
+        public static CameraType SettingCameraBType = CameraType.AxisP3905RMKII;
 
         /// <summary>IP address of the 2nd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera2CamAddress",
@@ -156,7 +155,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 3rd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera3Type",
            Comment = "Camera type of the 3rd external camera")]
-        public static CameraType SettingCameraCType = CameraType.Axis;
+        public static CameraType SettingCameraCType = CameraType.AxisP3905RMKII;
 
         /// <summary>IP address of the 3rd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera3CamAddress",
@@ -193,7 +192,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 4th external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera4Type",
            Comment = "Camera type of the 4th external camera")]
-        public static CameraType SettingCameraDType = CameraType.Axis;
+        public static CameraType SettingCameraDType = CameraType.AxisP3905RMKII;
 
         /// <summary>IP address of the 4th external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera4CamAddress",
@@ -827,7 +826,7 @@ namespace Lantedor.QualaZo.Configuration
         /// If null or empty then the default path will be used when creating the database.</summary>
         [Common.Settings("Database.SQL2005.Folder",
             Comment = "The folder path where the database files will be created and replicated. If left empty, the database files will be created in the server default directory.",
-            RegularExpression = RegexType.Path)]
+            RegularExpression = RegexType.FolderPath)]
         public static string SettingFolder = GetDefaultSettingFolder();
 
         /// <summary>
@@ -1266,7 +1265,7 @@ namespace Lantedor.QualaZo.Configuration
 
         /// <summary>Offline source type</summary>
         [Common.Settings("Mobile.IMM.SourceType", Invisible = true)]
-        public static SourceType SettingSourceType = SourceType.LegacyMlpi;
+        public static SourceType SettingSourceType = SourceType.Sharp;
 
         /// <summary>Periodically in minute calculate the due vehicles and the return vehicles</summary>
         [Common.Settings("Hit.PeriodicTransfer",
@@ -1393,7 +1392,7 @@ namespace Lantedor.QualaZo.Configuration
         private const string defaultUsername = "admin";
         private const string defaultPassword = "1234";
         private const int defaultCameraPort = 554;
-        private const CameraType defaultCameraType = CameraType.Axis;
+        private const CameraType defaultCameraType = CameraType.AxisP3905RMKII;
         private const string defaultInitParams = "resolution=1024x768&rotation=0";
 
         #endregion
@@ -1434,7 +1433,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>
         /// Runs after every static field initializer in this class, so fields such as
         /// s_settingBaseFolder already hold their initial values. Until line 1420 runs,
-        /// s_settingsOptions is still PatrollerInstallationType.Standard, so any setter that
+        /// s_settingsOptions is still PatrollerInstallationType.LawEnforcement, so any setter that
         /// consults the installation type before then applies the Standard rules.
         /// </summary>
         static SettingsManager()
@@ -1449,7 +1448,7 @@ namespace Lantedor.QualaZo.Configuration
 
             // UseMaps has only a private setter. This sets SettingMappingMethod to Calverix when
             // the Mapped flag is present and to None otherwise.
-            UseMaps = s_settingsOptions.HasFlag(PatrollerInstallationType.Mapped);
+            UseMaps = s_settingsOptions.HasFlag(PatrollerInstallationType.SupportsMapInfo);
 
             // Replaces the false initial value of SettingHideNewWanted, so CurbSense installations
             // start with the New Wanted button hidden.
@@ -1525,7 +1524,7 @@ namespace Lantedor.QualaZo.Configuration
         public static bool IsAutoAcceptingHit(Common.Entities.HitType hitType)
         {
             // Never auto accept in infraction mode.
-            if ((s_settingsOptions & PatrollerInstallationType.Infraction) == 0)
+            if ((s_settingsOptions & InfractionInstallations) == 0)
             {
                 // The Infraction flag is tested with a bitwise AND, so any installation that
                 // includes Infraction among other flags returns false. For Hotlist hits the result
@@ -1550,7 +1549,7 @@ namespace Lantedor.QualaZo.Configuration
         public static bool IsByPassingEnforcementHit(Common.Entities.HitType hitType)
         {
             // Never bypass in infraction mode.
-            if ((s_settingsOptions & PatrollerInstallationType.Infraction) == 0)
+            if ((s_settingsOptions & InfractionInstallations) == 0)
             {
                 // Maps each hit type to its EnforceAfterAccept flag. Hit types not listed fall
                 // through to false.
@@ -1571,7 +1570,7 @@ namespace Lantedor.QualaZo.Configuration
         public static bool IsAutoEnforcingHit(Common.Entities.HitType hitType)
         {
             // Never auto enforce in infraction mode.
-            if ((s_settingsOptions & PatrollerInstallationType.Infraction) == 0)
+            if ((s_settingsOptions & InfractionInstallations) == 0)
             {
                 // Maps each hit type to its AutoEnforce property. Those properties raise their
                 // dependent flags when set to true, so a true result implies those flags were
@@ -1711,15 +1710,15 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // The tracking type is read once so both tests below see the same value.
                 TrackingHitVehicleReadType trackingType = SettingTrackingHitVehicleReadType;
-                ReadType readType = ReadType.None;
+                ReadType readType = default(ReadType);
                 // Any of the three flags gives a Hotlist base. Otherwise the result starts as
                 // ReadType.None.
                 if (s_settingsOptions.HasAtLeastOneFlag(
                     PatrollerInstallationType.CurbSense |
                     PatrollerInstallationType.Standalone |
-                    PatrollerInstallationType.Standard))
+                    PatrollerInstallationType.LawEnforcement))
                 {
-                    readType = ReadType.Hotlist;
+                    readType = ReadType.Standard;
                 }
 
                 // OR'ed in regardless of the installation branch. For example, an installation
@@ -1846,7 +1845,7 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Without the Overtime flag the value is pinned to 0.3 whatever is assigned, which
                 // matches the field's initial value.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingDistanceTravelledBeforeSaving = value;
                 }
@@ -1872,7 +1871,7 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Same rule as the parallel-parked distance: outside Overtime installations it is
                 // always 0.3.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingDistanceTravelledBeforeSavingAt45Angle = value;
                 }
@@ -1896,9 +1895,9 @@ namespace Lantedor.QualaZo.Configuration
                 // Any one of these four flags allows the value. Otherwise logging is forced off.
                 if (s_settingsOptions.HasAtLeastOneFlag(
                     PatrollerInstallationType.LawEnforcement |
-                    PatrollerInstallationType.Overtime |
-                    PatrollerInstallationType.Scofflaw |
-                    PatrollerInstallationType.Infraction))
+                    OvertimeInstallations |
+                    ScofflawInstallations |
+                    InfractionInstallations))
                 {
                     s_settingEnableOvertimeLogs = value;
                 }
@@ -1925,9 +1924,9 @@ namespace Lantedor.QualaZo.Configuration
                 // the initial value.
                 if (s_settingsOptions.HasAtLeastOneFlag(
                     PatrollerInstallationType.LawEnforcement |
-                    PatrollerInstallationType.Overtime |
-                    PatrollerInstallationType.Scofflaw |
-                    PatrollerInstallationType.Infraction))
+                    OvertimeInstallations |
+                    ScofflawInstallations |
+                    InfractionInstallations))
                 {
                     s_settingHoursOvertimePersist = value;
                 }
@@ -1957,8 +1956,8 @@ namespace Lantedor.QualaZo.Configuration
                 // not enough here, unlike the overtime settings above.
                 if (s_settingsOptions.HasAtLeastOneFlag(
                     PatrollerInstallationType.LawEnforcement |
-                    PatrollerInstallationType.Overtime |
-                    PatrollerInstallationType.Infraction) 
+                    OvertimeInstallations |
+                    InfractionInstallations) 
                     && !InstallationType.IsCurbSenseMode())
                 {
                     s_settingIsTimeLimitPermittedParkingEnabled = value;
@@ -1993,9 +1992,9 @@ namespace Lantedor.QualaZo.Configuration
                 // removed from whatever combination was requested. For example, Reads | Positions
                 // becomes Reads.
                 s_settingLive = value;
-                if ((s_settingsOptions & PatrollerInstallationType.Mlpi) != 0)
+                if ((s_settingsOptions & PatrollerInstallationType.MobileLicensePlateInventory) != 0)
                 {
-                    s_settingLive = s_settingLive & ~LiveType.Positions;
+                    s_settingLive = s_settingLive & ~LiveType.UnitState;
                 }
             }
         }
@@ -2058,7 +2057,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations the length is pinned to 11, the initial value.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingMaximumVehicleLength = value;
                 }
@@ -2081,7 +2080,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations the length is pinned to 5, the initial value.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingMaximumVehicleLengthAt45Angle = value;
                 }
@@ -2106,9 +2105,9 @@ namespace Lantedor.QualaZo.Configuration
                 // Outside these four installation types the value is pinned to 5 minutes.
                 if (s_settingsOptions.HasAtLeastOneFlag(
                     PatrollerInstallationType.LawEnforcement |
-                    PatrollerInstallationType.Overtime |
-                    PatrollerInstallationType.Scofflaw |
-                    PatrollerInstallationType.Infraction))
+                    OvertimeInstallations |
+                    ScofflawInstallations |
+                    InfractionInstallations))
                 {
                     s_settingMinutesToDueVehicles = value;
                 }
@@ -2149,7 +2148,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations tire image review is always off.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingReviewTireImages = value;
                 }
@@ -2172,7 +2171,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations the distance is pinned to 4, the initial value.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingTireCamToPlateDistance = value;
                 }
@@ -2195,7 +2194,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations the distance is pinned to 3, the initial value.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingTireCamToPlateDistanceAt45Angle = value;
                 }
@@ -2232,11 +2231,11 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Full overtime choice is allowed only for a non-Standalone Overtime installation.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0 && IsStandalone == false)
+                if ((s_settingsOptions & OvertimeInstallations) != 0 && IsStandalone == false)
                 {
                     s_settingsUseOvertime = value;
                 }
-                else if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | PatrollerInstallationType.Scofflaw | PatrollerInstallationType.Infraction)) != 0 && IsStandalone == false)
+                else if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | ScofflawInstallations | InfractionInstallations)) != 0 && IsStandalone == false)
                 {
                     // These installation types cannot switch to OvertimeWithTireImages. That
                     // request keeps the current value, while None and OvertimeWithoutTireImages
@@ -2268,7 +2267,7 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Unlike most restrictions here, Standalone alone is enough to accept the value,
                 // whatever other flags are set.
-                if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | PatrollerInstallationType.Overtime | PatrollerInstallationType.Scofflaw)) != 0 || IsStandalone)
+                if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | OvertimeInstallations | ScofflawInstallations)) != 0 || IsStandalone)
                 {
                     s_settingIsUseDataSharing = value;
                 }
@@ -2440,7 +2439,7 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Same rule as data sharing but also allows Infraction. Any other installation is
                 // forced to false.
-                if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | PatrollerInstallationType.Overtime | PatrollerInstallationType.Scofflaw | PatrollerInstallationType.Infraction)) != 0 || IsStandalone)
+                if ((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | OvertimeInstallations | ScofflawInstallations | InfractionInstallations)) != 0 || IsStandalone)
                 {
                     s_settingUsePermit = value;
                 }
@@ -2463,7 +2462,7 @@ namespace Lantedor.QualaZo.Configuration
             set
             {
                 // Outside Overtime installations the wheel imaging debug log is always off.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingWheelImagingDebugFile = value;
                 }
@@ -2553,7 +2552,7 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Outside Overtime installations enforcement is always Optional, so wheel imaging
                 // cannot be made mandatory there.
-                if ((s_settingsOptions & PatrollerInstallationType.Overtime) != 0)
+                if ((s_settingsOptions & OvertimeInstallations) != 0)
                 {
                     s_settingWheelImagingEnforced = value;
                 }
@@ -2583,9 +2582,9 @@ namespace Lantedor.QualaZo.Configuration
             {
                 // Options are set only for the installation types that support text-to-speech.
                 if ((InstallationType & PatrollerInstallationType.LawEnforcement) != 0 ||
-                    (InstallationType & PatrollerInstallationType.Overtime) != 0 ||
-                    (InstallationType & PatrollerInstallationType.Scofflaw) != 0 ||
-                    (InstallationType & PatrollerInstallationType.Infraction) != 0)
+                    (InstallationType & OvertimeInstallations) != 0 ||
+                    (InstallationType & ScofflawInstallations) != 0 ||
+                    (InstallationType & InfractionInstallations) != 0)
                 {
                     s_textToSpeechVoice = value;
                 }
@@ -2603,7 +2602,7 @@ namespace Lantedor.QualaZo.Configuration
             // True for any mapping method other than None, not only Calverix.
             get { return SettingMappingMethod != MappingMethodType.None; }// (pre V.7.0)
             // Can only express Calverix or None, so setting it overwrites any other mapping method.
-            private set { SettingMappingMethod = value ? MappingMethodType.Calverix : MappingMethodType.None; }// (pre V.7.0)
+            private set { SettingMappingMethod = value ? MappingMethodType.CalveRix : MappingMethodType.None; }// (pre V.7.0)
         }
 
         /// <summary>
@@ -2623,14 +2622,14 @@ namespace Lantedor.QualaZo.Configuration
                 s_settingTrackingHitVehicleReadType = value;
                 // VehicleWithReadDirection is dropped unless the installation has one of these
                 // four flags or is Standalone.
-                if (((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | PatrollerInstallationType.Overtime | PatrollerInstallationType.Scofflaw | PatrollerInstallationType.Infraction)) == 0) && (IsStandalone == false))
+                if (((s_settingsOptions & (PatrollerInstallationType.LawEnforcement | OvertimeInstallations | ScofflawInstallations | InfractionInstallations)) == 0) && (IsStandalone == false))
                 {
                     s_settingTrackingHitVehicleReadType &= ~TrackingHitVehicleReadType.VehicleWithReadDirection;
                 }
 
                 // VehicleLocationCalculatedFromLeftInternalCamera is kept only for Standard or
                 // Standalone installations.
-                if (((s_settingsOptions & PatrollerInstallationType.Standard) == 0) && (IsStandalone == false))
+                if (((s_settingsOptions & PatrollerInstallationType.LawEnforcement) == 0) && (IsStandalone == false))
                 {
                     s_settingTrackingHitVehicleReadType &= ~TrackingHitVehicleReadType.VehicleLocationCalculatedFromLeftInternalCamera;
                 }
@@ -2659,7 +2658,17 @@ namespace Lantedor.QualaZo.Configuration
         /// Standard only until the static constructor replaces it with the type read from the
         /// options file.
         /// </summary>
-        private static PatrollerInstallationType s_settingsOptions = PatrollerInstallationType.Standard;
+        private static PatrollerInstallationType s_settingsOptions = PatrollerInstallationType.LawEnforcement;
+
+        /// <summary>The overtime offers of PatrollerInstallationType: city parking, with or without wheel imaging.</summary>
+        private const PatrollerInstallationType OvertimeInstallations =
+            PatrollerInstallationType.CityParkingEnforcement | PatrollerInstallationType.CityParkingEnforcementWithWheelImaging;
+
+        /// <summary>No PatrollerInstallationType is a scofflaw offer.</summary>
+        private const PatrollerInstallationType ScofflawInstallations = PatrollerInstallationType.None;
+
+        /// <summary>No PatrollerInstallationType is an infraction offer.</summary>
+        private const PatrollerInstallationType InfractionInstallations = PatrollerInstallationType.None;
 
         #endregion
 

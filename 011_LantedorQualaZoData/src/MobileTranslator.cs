@@ -164,7 +164,7 @@ namespace Lantedor.QualaZo.Data
             {
                 // Point2D takes longitude first, as X, and latitude second, as Y.
                 return new Position(new Point2D(pUnitStateRow.longitude, pUnitStateRow.latitude),
-                    new Heading(pUnitStateRow.heading, AngleUnit.Degrees));
+                    new Heading(pUnitStateRow.heading, AngleUnit.Degree));
             }
 
             return null;
@@ -185,7 +185,7 @@ namespace Lantedor.QualaZo.Data
                 // Longitude from column 4 goes in as X, latitude from column 3 as Y.
                 return new Position(new Point2D(pUnitStateRowDataReader.GetDouble(4),
                     pUnitStateRowDataReader.GetDouble(3)),
-                    new Heading(pUnitStateRowDataReader.GetDouble(5), AngleUnit.Degrees));
+                    new Heading(pUnitStateRowDataReader.GetDouble(5), AngleUnit.Degree));
             }
 
             return null;

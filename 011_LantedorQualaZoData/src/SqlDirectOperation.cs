@@ -451,7 +451,7 @@ DEALLOCATE procCursor ";
 
         /// <summary>
         /// Reads sys.databases.state for the configured database through a new connection to
-        /// master. It returns NotFound when no row matches. It returns Unknown when the server
+        /// master. It returns Missing when no row matches. It returns Unknown when the server
         /// can't be reached or the value is not a byte.
         /// </summary>
         static private DatabaseState GetDatabaseState()
@@ -468,7 +468,7 @@ DEALLOCATE procCursor ";
                     object dbState = command.ExecuteScalar();
                     if (dbState == null)
                     {
-                        result = DatabaseState.NotFound;
+                        result = DatabaseState.Missing;
                     }
                     else if (dbState is byte)
                     {
@@ -486,7 +486,7 @@ DEALLOCATE procCursor ";
                                 result = DatabaseState.Recovering;
                                 break;
                             case 3:
-                                result = DatabaseState.Recovery_Pending;
+                                result = DatabaseState.RecoveryPending;
                                 break;
                             case 4:
                                 result = DatabaseState.Suspect;
@@ -662,15 +662,15 @@ DEALLOCATE procCursor ";
                             {
                                 var exception = new DatabaseNotAvailableException(sqlException);
                                 // Severity 20 or above is a fatal connection-level error, mapped
-                                // here to LoginFailed. Severity 14 is mapped to Started. For any
+                                // here to PermissionDenied. Severity 14 is mapped to Online. For any
                                 // other severity, the state is read from sys.databases on master.
                                 if (sqlException.Class >= 20)
                                 {
-                                    exception.DatabaseState = DatabaseState.LoginFailed;
+                                    exception.DatabaseState = DatabaseState.PermissionDenied;
                                 }
                                 else if (sqlException.Class == 14)
                                 {
-                                    exception.DatabaseState = DatabaseState.Started;
+                                    exception.DatabaseState = DatabaseState.Online;
                                 }
                                 else
                                 {

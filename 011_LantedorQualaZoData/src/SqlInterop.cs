@@ -26,7 +26,6 @@ using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Configuration;
 using Lantedor.QualaZo.Common.Data;
-using Lantedor.QualaZo.Common.DataAccess;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
@@ -35,7 +34,6 @@ using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
 using Lantedor.QualaZo.Common.Managers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
-using Lantedor.QualaZo.Common.Settings;
 using Lantedor.QualaZo.Data.DataSet;
 using Lantedor.QualaZo.Data.Extensions;
 using Lantedor.QualaZo.Data.Properties;
@@ -43,7 +41,6 @@ using Lantedor.QualaZo.Data.Queries;
 using Lantedor.QualaZo.Data.SqlClient;
 using Lantedor.QualaZo.Data.ValueObjects;
 using Lantedor.QualaZo.Configuration;
-using Lantedor.Diagnostics;
 using Lantedor.IO;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using Lantedor.LicensePlateManagement.Common.Entities;
@@ -55,6 +52,10 @@ using Lantedor.QualaZo.Common.Security.Permissions;
 using Lantedor.Security.Cryptography.PasswordHandler;
 using Newtonsoft.Json;
 using Timer = System.Timers.Timer;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
+using HitType = Lantedor.QualaZo.Common.Entities.HitType;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using UserStatus = Lantedor.LicensePlateManagement.Common.Enumerations.UserStatus;
 
 namespace Lantedor.QualaZo.Data
 {
@@ -1070,7 +1071,7 @@ namespace Lantedor.QualaZo.Data
                             "The database version is not compatible with this Patroller version. Please update the database.";
                         throw new DatabaseNotAvailableException(new Exception(message))
                         {
-                            DatabaseState = DatabaseState.WrongVersion
+                            DatabaseState = DatabaseState.IncompatibleVersion
                         };
                     }
                     // Reread to confirm the insert. A null here is only reported as a warning, and
@@ -1088,7 +1089,7 @@ namespace Lantedor.QualaZo.Data
                         "The database version is not compatible with this Patroller version. Please update the database.";
                     throw new DatabaseNotAvailableException(new Exception(message))
                     {
-                        DatabaseState = DatabaseState.WrongVersion
+                        DatabaseState = DatabaseState.IncompatibleVersion
                     };
                 }
             }

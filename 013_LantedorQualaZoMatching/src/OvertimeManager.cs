@@ -10,6 +10,7 @@ using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Matching.Matchers.Overtime;
 using Lantedor.Matcher.Strategies.Simple;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching
 {
@@ -53,7 +54,7 @@ namespace Lantedor.QualaZo.Matching
         /// </summary>
         /// <param name="read">The initial vehicle read.</param>
         /// <param name="hitRecord">The hit record used to build the hit.</param>
-        public Hit CheckForOvertimeAfterEdit(Vehicle read, HitRecord hitRecord)
+        public Common.Entities.Hit CheckForOvertimeAfterEdit(Vehicle read, HitRecord hitRecord)
         {
             if (read == null)
                 return null;

@@ -68,19 +68,19 @@ namespace Lantedor.QualaZo.Patroller.Common
                 return topic;
             }
 
-            if ((installationType & (PatrollerInstallationType.Multiple | PatrollerInstallationType.UnitedStates)) != 0)
+            if ((installationType & (PatrollerInstallationType.CityParkingEnforcement | PatrollerInstallationType.CityParkingEnforcementWithWheelImaging)) != 0)
             {
                 topic = topic.Replace(TopicInstallationTypeSuffix, "_City");
             }
-            else if ((installationType & PatrollerInstallationType.ParkingUniversity) != 0)
+            else if ((installationType & PatrollerInstallationType.UniversityParkingEnforcement) != 0)
             {
                 topic = topic.Replace(TopicInstallationTypeSuffix, "_University");
             }
-            else if ((installationType & PatrollerInstallationType.ParkingMLPI) != 0)
+            else if ((installationType & PatrollerInstallationType.MobileLicensePlateInventory) != 0)
             {
                 topic = topic.Replace(TopicInstallationTypeSuffix, "_MLPI");
             }
-            else if ((installationType & PatrollerInstallationType.Light) != 0)
+            else if ((installationType & PatrollerInstallationType.ParkingEnforcementEssential) != 0)
             {
                 topic = topic.Replace(TopicInstallationTypeSuffix, "_Light");
             }

@@ -4,6 +4,8 @@ namespace Lantedor.QualaZo.Patroller.Core
     using System.Collections.Generic;
     using Lantedor.QualaZo.Common.Entities;
     using Lantedor.QualaZo.Common.Facades;
+    using Mlpi = Lantedor.QualaZo.Common.Entities.Mlpi;
+    using MlpiLocation = Lantedor.QualaZo.Common.Entities.MlpiLocation;
 
     /// <summary>
     /// Count the number of reads in any given zone/row.

@@ -38,7 +38,7 @@ using Lantedor.QualaZo.Patroller.Core.Diagnostics;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Lantedor.Communication.Security.Cryptography;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
-using Lantedor.Sharp.Hal.Gpio.CommandManager;
+using static Lantedor.Sharp.Hal.Gpio.CommandManager;
 using Timer = System.Threading.Timer;
 
 namespace Lantedor.QualaZo.Patroller.Core

@@ -66,7 +66,7 @@ using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Lantedor.Communication.Security.Cryptography;
 using Lantedor.Sharp.Hal.Client;
-using Lantedor.Sharp.Hal.Gpio.CommandManager;
+using static Lantedor.Sharp.Hal.Gpio.CommandManager;
 using QualaZoLicense = Lantedor.QualaZo.Patroller.Core.Licensed.QualaZoLicense;
 using Newtonsoft.Json;
 using System;

@@ -7,7 +7,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
     {
         #region Properties
 
-        public AsyncType AsyncID => AsyncType.LPRHit;
+        public AsyncType AsyncID => AsyncType.AsyncHitEvent;
 
         public Guid HitId;
         /// <summary>

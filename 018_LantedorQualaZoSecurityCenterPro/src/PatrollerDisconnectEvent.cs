@@ -10,7 +10,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
         {
             get
             {
-                return AsyncType.PatrollerDisconnect;
+                return AsyncType.AsyncPatrollerDisconnectEvent;
             }
         }
 

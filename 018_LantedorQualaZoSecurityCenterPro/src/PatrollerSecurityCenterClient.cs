@@ -622,14 +622,14 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
         /// <param name="xmlParser">The plate parser to be used on the Patroller to parse the plates.</param>
         /// <param name="senderId">The GUID of the class that is requesting the data.</param>
         /// <returns>The packed byte array in GZip format.</returns>
-        public byte[] GetNbDeltaPacket(Guid plateListId, string outdatedHash, TextParser xmlParser, Guid senderId)
+        public byte[] GetNbDeltaPacket(Guid plateListId, string outdatedHash, Lantedor.Matcher.Strategies.Simple.TextParser xmlParser, Guid senderId)
         {
             if (m_disposed)
                 return null;
 
             try
             {
-                byte[] messageData = m_proxy.GetData(Lantedor.QualaZo.Common.Services.GeneratedProxy.DataType.DeltaListHotlist, false, false, outdatedHash, plateListId, senderId, ConvertForLpmService.Convert(xmlParser));
+                byte[] messageData = m_proxy.GetData(Lantedor.QualaZo.Common.Services.GeneratedProxy.DataType.Delta, false, false, outdatedHash, plateListId, senderId, ConvertForLpmService.Convert(xmlParser));
 
                 byte[] data = messageData;
                 return data == null
@@ -656,7 +656,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
             try
             {
                 var users = m_proxy.GetPatrollerUsers(unitId);
-                return users == null ? null : users.Select(user => new SecurityCenterUser(user.Id, user.FirstName + " " + user.LastName, user.LoginName, user.Password, AccessLevelType.ViewPlateInformation, null, user.IsActif ? UserStatus.Connect : UserStatus.Disconnect, user.PasswordExpirationDate, user.NeedChangePassword)).ToList<IUser>();
+                return users == null ? null : users.Select(user => new SecurityCenterUser(user.Id, user.FirstName + " " + user.LastName, user.LoginName, user.Password, AccessLevelType.Mobile, null, user.IsActif ? UserStatus.Actif : UserStatus.Inactif, user.PasswordExpirationDate, user.NeedChangePassword)).ToList<IUser>();
             }
             catch (Exception ex)
             {
@@ -1028,7 +1028,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
         {
             switch (data.AsyncID)
             {
-                case AsyncType.CreatePatroller:
+                case AsyncType.AsyncUnitCamerasSourceInfoContract:
                     {
                         if (m_proxy == null)
                         {
@@ -1045,7 +1045,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         IsConnected = connectionResult.IsSuccessful;
                         break;
                     }
-                case AsyncType.Vehicle:
+                case AsyncType.AsyncVehicle:
                     {
                         if (!IsConnected || ServerDatabaseIsDown || CommunicationDenied)
                             break;
@@ -1065,7 +1065,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                             }
                             if (SettingPrivacyData.LicensePlateNumber)
                             {
-                                vehicle.PlateNumber = Obfuscation.ObfuscateString(vehicle.PlateNumber);
+                                vehicle.PlateNumber = Common.Text.Obfuscation.ObfuscateString(vehicle.PlateNumber);
                                 vehicle.State = string.Empty;
                             }
                             if (SettingPrivacyData.TireImage)
@@ -1081,17 +1081,17 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         {
                             switch (readStatus)
                             {
-                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConvertionError:
+                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConversionError:
                                     MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Error converting read.");
                                     break;
-                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingVersions:
+                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingSoftwareVersion:
                                     MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Missing patroller software version.");
                                     break;
-                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ServerDatabaseDown:
+                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.DatabaseDown:
                                     MessageManager.This.PostError(ClientMessageSourceName, string.Format("Failed to process read on the server. Server database is down. Retrying in {0} minute(s)", m_timerRetryServerDatabaseTimeSpan.TotalMinutes));
                                     ServerDatabaseIsDown = true;
                                     return;
-                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.UnrecognizedPatroller:
+                                case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.SourceEntityNotRecognized:
                                     MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Patroller not recognized by the server. Fix the problem on the server and restart AutoPatroller.");
                                     CommunicationDenied = true;
                                     return;
@@ -1101,7 +1101,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         DeletePersistenceFiles(SettingVehicleFolderPath, vehicleData.VehicleId);
                         break;
                     }
-                case AsyncType.LogPatroller:
+                case AsyncType.AsyncHitEvent:
                     {
                         if (!IsConnected || ServerDatabaseIsDown || CommunicationDenied)
                             break;
@@ -1116,7 +1116,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                             if (SettingPrivacyData != null && PrivacyDataSettingsHelper.IsDataPrivacyEnabled(SettingPrivacyData))
                             {
                                 bool needToObfuscate = true;
-                                if (hitData.HitType == HitType.Watchlist)
+                                if (hitData.HitType == Common.Entities.HitType.Hotlist)
                                 {
                                     // We have to decide whether to apply privacy obfuscation or not.
                                     // These attributes will be present only for the expedited hits in permits, but never for regular watchlists.
@@ -1137,11 +1137,11 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                                         }
                                         if (SettingPrivacyData.LicensePlateNumber)
                                         {
-                                            hit.Read1.PlateNumber = Obfuscation.ObfuscateString(hit.Read1.PlateNumber);
+                                            hit.Read1.PlateNumber = Common.Text.Obfuscation.ObfuscateString(hit.Read1.PlateNumber);
                                             hit.Read1.State = string.Empty;
 
                                             string strMatchPlate = HitDataHelper.GetAttributeValueByName(hit.AttributesXml, "MatchPlate");
-                                            HitDataHelper.SetAttribute(hit, "MatchPlate", Obfuscation.ObfuscateString(strMatchPlate));
+                                            HitDataHelper.SetAttribute(hit, "MatchPlate", Common.Text.Obfuscation.ObfuscateString(strMatchPlate));
 
                                             string strPlateState = HitDataHelper.GetAttributeValueByName(hit.AttributesXml, "PlateState");
                                             if (!string.IsNullOrEmpty(strPlateState))
@@ -1167,7 +1167,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                                         }
                                         if (SettingPrivacyData.LicensePlateNumber)
                                         {
-                                            hit.Read2.PlateNumber = Obfuscation.ObfuscateString(hit.Read2.PlateNumber);
+                                            hit.Read2.PlateNumber = Common.Text.Obfuscation.ObfuscateString(hit.Read2.PlateNumber);
                                             hit.Read2.State = string.Empty;
                                         }
                                         if (SettingPrivacyData.TireImage)
@@ -1185,17 +1185,17 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                             {
                                 switch (hitStatus)
                                 {
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConvertionError:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConversionError:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process hit on the server. Error converting hit.");
                                         break;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingVersions:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingSoftwareVersion:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process hit on the server. Missing patroller software version.");
                                         break;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ServerDatabaseDown:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.DatabaseDown:
                                         MessageManager.This.PostError(ClientMessageSourceName, string.Format("Failed to process hit on the server. Server database is down. Retrying in {0} minute(s)", m_timerRetryServerDatabaseTimeSpan.TotalMinutes));
                                         ServerDatabaseIsDown = true;
                                         return;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.UnrecognizedPatroller:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.SourceEntityNotRecognized:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process hit on the server. Patroller not recognized by the server. Fix the problem on the server and restart AutoPatroller.");
                                         CommunicationDenied = true;
                                         return;
@@ -1206,7 +1206,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         DeletePersistenceFiles(SettingHitPathFolder, id);
                         break;
                     }
-                case AsyncType.LogPatrollerVehicle:
+                case AsyncType.AsyncVehicleEvent:
                     {
                         if (!IsConnected || ServerDatabaseIsDown || CommunicationDenied)
                             break;
@@ -1228,7 +1228,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                                 }
                                 if (SettingPrivacyData.LicensePlateNumber)
                                 {
-                                    vehicle.PlateNumber = Obfuscation.ObfuscateString(vehicle.PlateNumber);
+                                    vehicle.PlateNumber = Common.Text.Obfuscation.ObfuscateString(vehicle.PlateNumber);
                                     vehicle.State = string.Empty;
                                 }
                                 if (SettingPrivacyData.TireImage)
@@ -1244,17 +1244,17 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                             {
                                 switch (readStatus)
                                 {
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConvertionError:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConversionError:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Error converting read.");
                                         break;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingVersions:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingSoftwareVersion:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Missing patroller software version.");
                                         break;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ServerDatabaseDown:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.DatabaseDown:
                                         MessageManager.This.PostError(ClientMessageSourceName, string.Format("Failed to process read on the server. Server database is down. Retrying in {0} minute(s)", m_timerRetryServerDatabaseTimeSpan.TotalMinutes));
                                         ServerDatabaseIsDown = true;
                                         return;
-                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.UnrecognizedPatroller:
+                                    case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.SourceEntityNotRecognized:
                                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to process read on the server. Patroller not recognized by the server. Fix the problem on the server and restart AutoPatroller.");
                                         CommunicationDenied = true;
                                         return;
@@ -1265,7 +1265,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         DeletePersistenceFiles(SettingVehicleFolderPath, id);
                         break;
                     }
-                case AsyncType.DisconnectPatroller:
+                case AsyncType.AsyncPatrollerDisconnectEvent:
                     {
                         if (IsConnected)
                         {
@@ -1292,7 +1292,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         }
                         break;
                     }
-                case AsyncType.PositionChangePatroller:
+                case AsyncType.AsyncUnitState:
                     {
                         if (!IsConnected || ServerDatabaseIsDown || CommunicationDenied)
                             break;
@@ -1307,31 +1307,31 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
 
                         switch (state)
                         {
-                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConvertionError:
+                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConversionError:
                                 MessageManager.This.PostError(ClientMessageSourceName, "Failed to process position on the server. Error converting position.");
                                 break;
-                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingVersions:
+                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.MissingSoftwareVersion:
                                 MessageManager.This.PostError(ClientMessageSourceName, "Failed to process position on the server. Missing patroller software version.");
                                 break;
-                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ServerDatabaseDown:
+                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.DatabaseDown:
                                 MessageManager.This.PostError(ClientMessageSourceName, string.Format("Failed to process position on the server. Server database is down. Retrying in {0} minute(s)", m_timerRetryServerDatabaseTimeSpan.TotalMinutes));
                                 ServerDatabaseIsDown = true;
                                 return;
-                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.UnrecognizedPatroller:
+                            case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.SourceEntityNotRecognized:
                                 MessageManager.This.PostError(ClientMessageSourceName, "Failed to process position on the server. Patroller not recognized by the server. Fix the problem on the server and restart AutoPatroller.");
                                 CommunicationDenied = true;
                                 return;
                         }
                         break;
                     }
-                case AsyncType.KeepAlivePatroller:
+                case AsyncType.AsyncKeepAlivePatroller:
                     {
                         if (!IsConnected || m_proxy == null)
                             break;
 
                         var result = m_proxy.KeepAlivePatroller(((KeepAlivePatroller)data).UnitId, out bool successOperation);
 
-                        if (successOperation || result != Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.UnrecognizedPatroller)
+                        if (successOperation || result != Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.SourceEntityNotRecognized)
                             break;
 
                         MessageManager.This.PostError(ClientMessageSourceName, "Failed to keep alive patroller on the server. Patroller not recognized by the server. Fix the problem on the server and restart AutoPatroller.");
@@ -1350,7 +1350,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
         /// <param name="data">The data.</param>
         protected void HandleError(IAsyncObj data)
         {
-            if (data.AsyncID == AsyncType.PositionChangePatroller)
+            if (data.AsyncID == AsyncType.AsyncUnitState)
             {
                 // This type contains messages which must be resend when connection is up
                 // It is sometimes necessary to place the message in first position, in the case of Map Markers. Otherwise, a race condition might occur

@@ -343,13 +343,13 @@ namespace Lantedor.QualaZo.Patroller
             // These calls must come after base.Initialize so TryFindResource finds the theme
             // styles and builds on them. Resources.Add throws if a style for the same type is
             // already in the app resources, so each type can be registered only once.
-            InitializeStyle(typeof(TextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Default);
+            InitializeStyle(typeof(TextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
             // EditableTextBlock also needs to know which property the keyboard writes to, so the
             // "Text" overload is used.
-            InitializeStyle(typeof(EditableTextBlock), VirtualKeyboardHelper.SupportedKeyboardTypes.Default, "Text");
+            InitializeStyle(typeof(EditableTextBlock), VirtualKeyboardHelper.SupportedKeyboardTypes.Text, "Text");
             InitializeStyle(typeof(SliderTextbox), VirtualKeyboardHelper.SupportedKeyboardTypes.Numeric);
-            InitializeStyle(typeof(InfoTextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Default);
-            InitializeStyle(typeof(PasswordBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Default);
+            InitializeStyle(typeof(InfoTextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
+            InitializeStyle(typeof(PasswordBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
 
             VirtualKeyboard.CurrentCulture = LanguageHelper.CurrentCulture;
             EmoMessageBox.SetCurrentCulture(LanguageHelper.CurrentCulture);

@@ -1,5 +1,4 @@
 using Lantedor.QualaZo.Common.Diagnostics;
-using Lantedor.QualaZo.Common.Facades.Wpf;
 using Lantedor.Utils;
 using Lantedor.Windows.Data.CommandLine;
 

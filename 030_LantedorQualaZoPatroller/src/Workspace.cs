@@ -26,11 +26,7 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.QualaZo.Common.Facades;
     using Lantedor.QualaZo.Cloud.Infrastructure;
     using Lantedor.QualaZo.Common.Configuration;
-    using Lantedor.QualaZo.Common.Configuration.Enums;
     using Lantedor.QualaZo.Common.Data;
-    using Lantedor.QualaZo.Common.Data.Pipelines;
-    using Lantedor.QualaZo.Common.Data.ReadsPublishing;
-    using Lantedor.QualaZo.Common.Data.UI;
     using Lantedor.QualaZo.Common.Enumerations;
     using Lantedor.QualaZo.Common.Infrastructure.Extensions;
     using Lantedor.QualaZo.Common.Managers;
@@ -56,7 +52,6 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.QualaZo.Resource.Strings;
     using Lantedor.QualaZo.Resource.Strings.Configuration;
     using Lantedor.LicensePlateManagement.Common.Enumerations;
-    using Lantedor.Sdk.Credentials;
     using Lantedor.Utils.Audio;
     using Lantedor.Windows.Controls;
     using Lantedor.Windows.Controls.Options;

@@ -11,7 +11,6 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Common;
 using Lantedor.QualaZo.Patroller.Common.Extension;
-using Lantedor.QualaZo.Patroller.Common.Options;
 using Lantedor.QualaZo.PatrollerConfigTool.Properties;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.QualaZo.Resource.Strings.Configuration;
@@ -159,11 +158,11 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
                 System.Windows.Media.RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
             }
             
-            InitializeStyle(typeof(System.Windows.Controls.TextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Alphanumeric);
-            InitializeStyle(typeof(EditableTextBlock), VirtualKeyboardHelper.SupportedKeyboardTypes.Alphanumeric, nameof(EditableTextBlock.Text));
+            InitializeStyle(typeof(System.Windows.Controls.TextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
+            InitializeStyle(typeof(EditableTextBlock), VirtualKeyboardHelper.SupportedKeyboardTypes.Text, nameof(EditableTextBlock.Text));
             InitializeStyle(typeof(SliderTextbox), VirtualKeyboardHelper.SupportedKeyboardTypes.Numeric);
-            InitializeStyle(typeof(InfoTextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Alphanumeric);
-            InitializeStyle(typeof(System.Windows.Controls.PasswordBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Alphanumeric);
+            InitializeStyle(typeof(InfoTextBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
+            InitializeStyle(typeof(System.Windows.Controls.PasswordBox), VirtualKeyboardHelper.SupportedKeyboardTypes.Text);
             VirtualKeyboard.CurrentCulture = LanguageHelper.CurrentCulture;
             EmoMessageBox.SetCurrentCulture(LanguageHelper.CurrentCulture);
 

@@ -26,13 +26,13 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         /// Gets the application's icon.
         /// </summary>
         /// <value>The application's icon.</value>
-        public override ImageSource Icon => ImageProvider.GetImageSource(SmallImage.QualaZoCongifTool);
+        public override ImageSource Icon => ImageProvider.GetImageSource(SmallImage.PatrollerConfigTool);
 
         /// <summary>
         /// Gets the application's logo.
         /// </summary>
         /// <value>The application's logo.</value>
-        public override ImageSource Logo => ImageProvider.GetImageSource(LargeImage.QualaZoCongifTool);
+        public override ImageSource Logo => ImageProvider.GetImageSource(LargeImage.PatrollerConfigTool);
 
         /// <summary>
         /// Gets the application's title.

@@ -20,7 +20,6 @@ using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Common;
-using Lantedor.QualaZo.Patroller.Common.Options;
 using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Module.Options;
 using Lantedor.QualaZo.PatrollerConfigTool.Monitors;
@@ -149,7 +148,7 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         {
             get
             {
-                return Path.GetDirectoryName(Application.ExecutablePath);
+                return Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
             }
         }
 
@@ -220,7 +219,7 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         /// <summary>
         /// Does nothing unless the installation is standalone. Each setting is written only when it
         /// differs from the allowed value. Offload is the only case that keeps other values:
-        /// Instantaneous becomes Automatic, and any other offload type stays as it is.
+        /// LiveTransfer becomes LocalFile, and any other offload type stays as it is.
         /// </summary>
         private void OverrideStandaloneSettings()
         {
@@ -239,15 +238,15 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
                 }
 
                 // No Synchronous
-                if (SettingsManager.SettingOffloadType == Common.Enumerations.OffloadType.Instantaneous)
+                if (SettingsManager.SettingOffloadType == Common.Enumerations.OffloadType.LiveTransfer)
                 {
-                    SettingsManager.SettingOffloadType = Common.Enumerations.OffloadType.Automatic;
+                    SettingsManager.SettingOffloadType = Common.Enumerations.OffloadType.LocalFile;
                 }
 
                 // No Overtime
-                if (SettingsManager.SettingUseOvertime != OvertimeType.NotRequired)
+                if (SettingsManager.SettingUseOvertime != OvertimeType.None)
                 {
-                    SettingsManager.SettingUseOvertime = OvertimeType.NotRequired;
+                    SettingsManager.SettingUseOvertime = OvertimeType.None;
                 }
             }
         }
@@ -310,7 +309,7 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
             else
             {
                 //this is for old version without Patroller.Interops.xml.
-                SettingsInterop.LoadAssembliesInPath(Application.StartupPath);
+                SettingsInterop.LoadAssembliesInPath(System.Windows.Forms.Application.StartupPath);
             }
         }
 

@@ -9,7 +9,7 @@ using System.Windows.Media.Imaging;
 
 namespace Lantedor.Drawing
 {
-    public static class DrawUtil
+    public static partial class DrawUtil
     {
         /// <summary>Largest size with the aspect ratio of size that fits inside maxSize.</summary>
         public static System.Windows.Size SizeRectWithConstantAspectRatio(System.Windows.Size size, System.Windows.Size maxSize)
@@ -34,7 +34,7 @@ namespace Lantedor.Drawing
         }
     }
 
-    public static class ColorExtensions
+    public static partial class ColorExtensions
     {
         public static string ConvertARGBtoXString(this System.Drawing.Color color)
         {

@@ -6,7 +6,7 @@ using Lantedor.Geometry;
 namespace Lantedor.Geolocation
 {
     [Serializable]
-    public class Position
+    public partial class Position
     {
         public Position()
         {

@@ -6,7 +6,7 @@ using System.Globalization;
 namespace Lantedor.Geometry
 {
     [Serializable]
-    public struct Point3D
+    public partial struct Point3D
     {
         public Point3D(double x, double y, double z)
         {
@@ -48,7 +48,7 @@ namespace Lantedor.Geometry
     }
 
     [Serializable]
-    public struct Vector3D
+    public partial struct Vector3D
     {
         public Vector3D(double x, double y, double z)
         {
@@ -100,7 +100,7 @@ namespace Lantedor.Geometry
     }
 
     [Serializable]
-    public class Matrix
+    public partial class Matrix
     {
         private readonly double[,] m_values;
 
@@ -289,7 +289,7 @@ namespace Lantedor.Geometry
 
     /// <summary>4x4 rigid transform [R | t] built from a 3x3 rotation and a translation.</summary>
     [Serializable]
-    public class Homogeneous3DMatrix
+    public partial class Homogeneous3DMatrix
     {
         private readonly Matrix m_rotation;
         private readonly Vector3D m_translation;
@@ -313,7 +313,7 @@ namespace Lantedor.Geometry
     }
 
     [Serializable]
-    public struct Coordinate
+    public partial struct Coordinate
     {
         public static readonly Coordinate Empty = new Coordinate();
 

@@ -13,7 +13,7 @@ namespace Lantedor.Geolocation
     }
 
     [Serializable]
-    public struct Heading
+    public partial struct Heading
     {
         private double m_radian;
 

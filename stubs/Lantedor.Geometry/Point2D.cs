@@ -7,8 +7,11 @@ using Lantedor.Geolocation;
 namespace Lantedor.Geometry
 {
     [Serializable]
-    public struct Point2D
+    public partial struct Point2D
     {
+        /// <summary>The point (0, 0), standing for "no point".</summary>
+        public static readonly Point2D Empty = new Point2D();
+
         public Point2D(double x, double y)
         {
             X = x;
@@ -95,7 +98,7 @@ namespace Lantedor.Geometry
     }
 
     [Serializable]
-    public struct Vector2D
+    public partial struct Vector2D
     {
         public Vector2D(double x, double y)
         {
@@ -169,7 +172,7 @@ namespace Lantedor.Geometry
     }
 
     [Serializable]
-    public class Segment2D
+    public partial class Segment2D
     {
         public Segment2D(Point2D from, Point2D to)
         {
@@ -212,7 +215,7 @@ namespace Lantedor.Geometry
     /// Affine transform p * T = p.X * XAxis + p.Y * YAxis + Translation.
     /// </summary>
     [Serializable]
-    public class LinearTransform2D
+    public partial class LinearTransform2D
     {
         public LinearTransform2D(Vector2D xAxis, Vector2D yAxis, Vector2D translation)
         {

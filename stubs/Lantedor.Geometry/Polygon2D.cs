@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Lantedor.Geometry
 {
     [Serializable]
-    public class Polygon2D : List<Point2D>
+    public partial class Polygon2D : List<Point2D>
     {
         public Polygon2D()
         {
@@ -15,6 +15,12 @@ namespace Lantedor.Geometry
         public Polygon2D(IEnumerable<Point2D> pCollection)
             : base(pCollection)
         {
+        }
+
+        /// <summary>The vertices, in order.</summary>
+        public IList<Point2D> Points
+        {
+            get { return this; }
         }
 
         /// <summary>Even-odd ray casting test.</summary>

@@ -4,14 +4,14 @@ using System.Linq;
 
 namespace Lantedor.HashAlgorithms
 {
-    public interface IHash
+    public partial interface IHash
     {
         byte[] ComputeHash(byte[] data);
 
         bool VerifyHash(byte[] data, byte[] hash);
     }
 
-    public class SHA256 : IHash
+    public partial class SHA256 : IHash
     {
         public byte[] ComputeHash(byte[] data)
         {

@@ -5,20 +5,20 @@ using System;
 
 namespace Lantedor.Mapping.Interface
 {
-    public interface IMapEngine
+    public partial interface IMapEngine
     {
     }
 
-    public interface IMapObjectView
+    public partial interface IMapObjectView
     {
     }
 
-    public interface IMapVisualObject
+    public partial interface IMapVisualObject
     {
     }
 
     [Serializable]
-    public struct LatLngRectangle
+    public partial struct LatLngRectangle
     {
         public LatLngRectangle(double north, double west, double south, double east)
         {
@@ -45,7 +45,7 @@ namespace Lantedor.Mapping.Interface
 
 namespace Lantedor.Mapping.Interface.Layers
 {
-    public interface IMapLayer
+    public partial interface IMapLayer
     {
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 namespace Lantedor.Matcher.Strategies.Simple
 {
     [Serializable]
-    public class HotlistRecordAttribute
+    public partial class HotlistRecordAttribute
     {
         public HotlistRecordAttribute()
         {
@@ -36,7 +36,7 @@ namespace Lantedor.Matcher.Strategies.Simple
     }
 
     [Serializable]
-    public class HotlistRecord
+    public partial class HotlistRecord
     {
         private readonly List<HotlistRecordAttribute> m_attributes = new List<HotlistRecordAttribute>();
 

@@ -7,7 +7,7 @@ using System.Linq;
 namespace Lantedor.Matcher.Strategies.Simple
 {
     [Serializable]
-    public class Translation
+    public partial class Translation
     {
         public string From { get; set; }
 
@@ -26,12 +26,12 @@ namespace Lantedor.Matcher.Strategies.Simple
     }
 
     [Serializable]
-    public class TranslationCollection : List<Translation>
+    public partial class TranslationCollection : List<Translation>
     {
     }
 
     [Serializable]
-    public class Attribute
+    public partial class Attribute
     {
         public string Key { get; set; }
 
@@ -73,12 +73,12 @@ namespace Lantedor.Matcher.Strategies.Simple
     }
 
     [Serializable]
-    public class AttributeCollection : List<Attribute>
+    public partial class AttributeCollection : List<Attribute>
     {
     }
 
     [Serializable]
-    public class TextParser : ICloneable
+    public partial class TextParser : ICloneable
     {
         public TextParser()
         {

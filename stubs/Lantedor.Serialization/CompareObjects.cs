@@ -4,7 +4,7 @@ using System;
 
 namespace Lantedor.Serialization
 {
-    public static class CompareObjects
+    public static partial class CompareObjects
     {
         /// <summary>True when both strings are equal, null and empty counting as the same.</summary>
         public static bool CompareStringNullEmptySame(string a, string b)
@@ -25,7 +25,7 @@ namespace Lantedor.Serialization
 
     /// <summary>Marks an XML settings class whose readers tolerate unknown content from other versions.</summary>
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class XmlBackwardCompatibilityCheckAttribute : Attribute
+    public sealed partial class XmlBackwardCompatibilityCheckAttribute : Attribute
     {
     }
 }

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 
 namespace Lantedor.Serialization
 {
-    public static class SerializationHelper
+    public static partial class SerializationHelper
     {
         public static void SerializeString(this BinaryWriter stream, string value)
         {

@@ -5,71 +5,72 @@ using System;
 
 namespace Lantedor.Workspace
 {
-    public interface IWorkspace
+    public partial interface IWorkspace
     {
     }
 
-    public interface IWorkspaceExtension
+    public partial interface IWorkspaceExtension
     {
     }
 
-    public class InitializedEventArgs : EventArgs
+    public partial class InitializedEventArgs : EventArgs
+    {
+    }
+
+}
+
+namespace Lantedor.Workspace.Services
+{
+    public partial interface IService
     {
     }
 
     /// <summary>An asynchronous operation that can be cancelled.</summary>
-    public interface ICancelAsyncResult : IAsyncResult
+    public partial interface ICancelAsyncResult : System.IAsyncResult
     {
         void Cancel();
     }
 }
 
-namespace Lantedor.Workspace.Services
-{
-    public interface IService
-    {
-    }
-}
-
 namespace Lantedor.Workspace.Components
 {
-    public interface IComponent
+    public partial interface IComponent
     {
     }
 }
 
 namespace Lantedor.Workspace.Pages
 {
-    public interface IPage
+    public partial interface IPage
     {
     }
 
-    public interface IPageCollection
+    public partial interface IPageCollection
     {
     }
 }
 
 namespace Lantedor.Workspace.Options
 {
-    public interface IOptionsPage
+    public partial interface IOptionsPage
     {
     }
 
-    public interface IOptionsCollection
+    public partial interface IOptionsCollection
     {
     }
 }
 
 namespace Lantedor.Workspace.Monitors
 {
-    public interface IMonitor
+    public partial interface IMonitor
     {
     }
 }
 
 namespace Lantedor.Workspace.Monitors.Notifications
 {
-    public interface INotificationTrayCollection
+    public partial interface INotificationTrayCollection
     {
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 namespace QualaZo.LPR.Interface
 {
     [Serializable]
-    public abstract class PlateInfo
+    public abstract partial class PlateInfo
     {
         protected PlateInfo()
         {
@@ -38,7 +38,7 @@ namespace QualaZo.LPR.Interface
     }
 
     /// <summary>Handle of one read started on the engine, handed back when it ends.</summary>
-    public class LprResult
+    public partial class LprResult
     {
         public int LprCameraId { get; set; }
 

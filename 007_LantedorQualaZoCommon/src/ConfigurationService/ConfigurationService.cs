@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 
 namespace Lantedor.QualaZo.Common.ConfigurationService
 {

@@ -10,6 +10,9 @@ using Lantedor.QualaZo.Common.Security.Permissions;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
+using HitType = Lantedor.QualaZo.Common.Entities.HitType;
 
 namespace Lantedor.QualaZo.Common.Data
 {

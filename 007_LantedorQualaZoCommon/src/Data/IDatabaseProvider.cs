@@ -7,6 +7,8 @@ using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
+using HitType = Lantedor.QualaZo.Common.Entities.HitType;
 
 namespace Lantedor.QualaZo.Common.Data
 {

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Windows.Controls;
-using Lantedor.QualaZo.Common.Presentation;
 using Lantedor.Geometry;
 using Lantedor.Workspace;
 

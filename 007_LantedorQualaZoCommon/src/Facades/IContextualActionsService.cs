@@ -1,7 +1,6 @@
 #region using directives
 
 using System;
-using Lantedor.QualaZo.Common.Presentation;
 using Lantedor.Geometry;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Services;

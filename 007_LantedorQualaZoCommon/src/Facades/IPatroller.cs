@@ -1,6 +1,7 @@
 using Lantedor.QualaZo.Cloud.Infrastructure.Enumerations;
 using Lantedor.QualaZo.Cloud.Infrastructure.Events;
 using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Matching;

@@ -1,5 +1,6 @@
 using System;
 using QualaZo.Common.Objects.PlateReader.Service.Interface;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 
 namespace Lantedor.QualaZo.Common.Services
 {

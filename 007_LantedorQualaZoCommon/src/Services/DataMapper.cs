@@ -11,6 +11,7 @@ using QualaZo.Common.Objects.PlateReader.Service.Interface;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
+using CameraPurposeType = Lantedor.QualaZo.Common.Imaging.CameraPurposeType;
 
 namespace Lantedor.QualaZo.Common.Services
 {

@@ -11,7 +11,7 @@ namespace Lantedor.QualaZo.CurbSense.Entities
         /// Converts an enum from <see cref="Client.Generated.Models.ImageResolution"/>.
         /// Use a switch statement to make it easier to generate C# code that matches the name of enum constants.
         /// </summary>
-        public static ImageResolution FromModelString(string modelString)
+        public static ImageResolution FromModelString(this string modelString)
         {
             // The match is exact and case sensitive. An unknown, null or differently cased value
             // falls back to Default instead of throwing.

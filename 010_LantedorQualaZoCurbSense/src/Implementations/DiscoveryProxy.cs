@@ -61,7 +61,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations
 			var requestUri = Options.DiscoveryServiceUrl;
 			// The key is sent only when the environment is not the enum's default value; the
 			// default environment gets a null key.
-			var apiKey = Options.Environment != default(CloudEnvironment) ? OfficialFunctionKey : null;
+			var apiKey = Options.Environment != default(DeploymentEnvironment) ? OfficialFunctionKey : null;
 
 
 			var json = await helper.GetJsonAsync(requestUri, apiKey, cancellationToken).ConfigureAwait(false);
@@ -86,7 +86,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations
 		{
 			var helper = new LocalizedHttpCall(Options.Culture); // Configure the calls to use an authorized client with the option default localization.
 			var requestUri = Options.GetDiscoveryServiceQueryRegionUrl(regionId, featureId);
-			var apiKey = Options.Environment != default(CloudEnvironment) ? OfficialFunctionKey : null;
+			var apiKey = Options.Environment != default(DeploymentEnvironment) ? OfficialFunctionKey : null;
 
 
 			var json = await helper.GetJsonAsync(requestUri, apiKey, cancellationToken).ConfigureAwait(false);

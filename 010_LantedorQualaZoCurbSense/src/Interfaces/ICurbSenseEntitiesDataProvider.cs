@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.QualaZo.Common.Entities;
-using Lantedor.QualaZo.Common.Entities.DataObjects;
 using Lantedor.QualaZo.Common.Imaging;
-using Lantedor.QualaZo.Common.Interfaces.Entities;
 using Lantedor.QualaZo.CurbSense.ValueObjects.Filters;
 
 namespace Lantedor.QualaZo.CurbSense.Interfaces

@@ -13,7 +13,6 @@ using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Infrastructure;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions;
-using Lantedor.QualaZo.Common.Infrastructure.Extensions.System;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions.Threading;
 using Lantedor.QualaZo.Common.Infrastructure.Helpers;
 using Lantedor.QualaZo.Common.Timers;
@@ -666,7 +665,7 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
         {
             try
             {
-                var read = await m_entitiesDataProvider.GetReadAsync(readId, token: cancellationToken).ConfigureAwait(false);
+                var read = await m_entitiesDataProvider.GetReadAsync(readId, cancellationToken: cancellationToken).ConfigureAwait(false);
                 if (read == null)
                 {
                     m_logger.TraceEvent(TraceEventType.Information, 0, $"Discarding an evidence request for an unknown read '{readId}'.");
@@ -693,7 +692,7 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                 m_logger.TraceEvent(TraceEventType.Verbose, 0, $"Evidences will be uploaded for read '{read.PlateNumber}' ({readId}).");
 
                 int nbEvidencesUploadedForCurrentRead = 0;
-                IList<Tuple<CameraImage, string>> images = await m_entitiesDataProvider.GetReadEvidencesAsync(readId, token: cancellationToken).ConfigureAwait(false);
+                IList<Tuple<CameraImage, string>> images = await m_entitiesDataProvider.GetReadEvidencesAsync(readId, cancellationToken: cancellationToken).ConfigureAwait(false);
 
                 // With no images, the upload is still marked complete on the server so it stops
                 // requesting this read. The read is not marked as uploaded locally because this
@@ -759,10 +758,10 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                         }
                     }
 
-                    // This loop repeats while TryImagesCompleteAsync returns true and stops at its
-                    // first false. Each false comes after a 60-second wait.
-                    var complete = true;
-                    while (complete)
+                    // This loop repeats until TryImagesCompleteAsync returns true. Each false comes
+                    // after a 60-second wait.
+                    var complete = false;
+                    while (!complete)
                     {
                         complete = await TryImagesCompleteAsync(readId, read.CurbSenseCityId.Value, cancellationToken).ConfigureAwait(false);
                     }

@@ -442,7 +442,8 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                 m_currentRead.IsInErrorMode = true;
                 NotifyProgress();
 
-                var identity = await m_context.CurbSenseService.AuthenticationService.RefreshIdentityAsync(previousIdentity, cancellationToken).ConfigureAwait(false);
+                // A margin longer than any access token's life makes the service renew it now.
+                var identity = await m_context.CurbSenseService.AuthenticationService.GetOrRefreshIdentityAsync(TimeSpan.FromDays(1), cancellationToken).ConfigureAwait(false);
                 if (identity.IsError)
                 {
                     Logger.TraceEvent(TraceEventType.Warning, 0, TracePrefix + " failed to renew the access token: " + identity.Error);

@@ -16,6 +16,7 @@ using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using JetBrains.Annotations;
+using UserStatus = Lantedor.LicensePlateManagement.Common.Enumerations.UserStatus;
 
 #pragma warning disable 1591
 #region Types
@@ -77,7 +78,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
             Action updateUser = () =>
             {
                 WriteUser(vehicle.User.UserId, vehicle.User.FullName, vehicle.User.LoginName, string.Empty, false,
-                    UserStatus.OnDuty, SqlDateTime.MinValue.Value, false);
+                    UserStatus.Activated, SqlDateTime.MinValue.Value, false);
             };
 
             try
@@ -220,15 +221,15 @@ namespace Lantedor.QualaZo.Data.DataSet {
 
                 if (pVehicle.LprImage != null)
                 {
-                    WriteCameraImage(pVehicle.LprImage, ImagePurposeType.Lpr, pVehicle, pDbTransaction);
+                    WriteCameraImage(pVehicle.LprImage, ImagePurposeType.LPR, pVehicle, pDbTransaction);
                 }
                 if (pVehicle.ContextImage != null)
                 {
-                    WriteCameraImage(pVehicle.ContextImage, ImagePurposeType.ContextImage, pVehicle, pDbTransaction);
+                    WriteCameraImage(pVehicle.ContextImage, ImagePurposeType.Context, pVehicle, pDbTransaction);
                 }
                 if (pVehicle.OverviewOrTireImage != null)
                 {
-                    WriteCameraImage(pVehicle.OverviewOrTireImage, ImagePurposeType.OverviewOrTireImage, pVehicle, pDbTransaction);
+                    WriteCameraImage(pVehicle.OverviewOrTireImage, ImagePurposeType.Tire, pVehicle, pDbTransaction);
                 }
             }
         }

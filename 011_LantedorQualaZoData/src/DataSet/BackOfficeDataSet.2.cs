@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Text;
 using Lantedor.QualaZo.Common.Entities;
-using Lantedor.QualaZo.Common.Entity;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Identity;
 using Lantedor.QualaZo.Common.Security;
@@ -13,7 +12,7 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common;
 using System.Linq;
-using Lantedor.QualaZo.Common.Collections;
+using Lantedor.Matcher;
 
 namespace Lantedor.QualaZo.Data.DataSet
 {

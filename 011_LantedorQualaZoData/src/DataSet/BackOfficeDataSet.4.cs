@@ -304,7 +304,7 @@ namespace Lantedor.QualaZo.Data.DataSet
             QualazoDatabase.Database.AddInParameter(cmd, "AcceptedHitCanNotEnforce", DbType.Boolean, pHit.AcceptedHitCanNotEnforce);
             // The watermark is computed from the hit being written, so it must be built after all
             // hit fields are final.
-            QualazoDatabase.Database.AddInParameter(cmd, "Watermark", DbType.Binary, Hit.ComputeWatermark(pHit));
+            QualazoDatabase.Database.AddInParameter(cmd, "Watermark", DbType.Binary, Hit.ComputeWatermark(pHit, 1));
 
             QualazoDatabase.Database.AddParameter(cmd, "RETURN_VALUE", DbType.Int32, ParameterDirection.ReturnValue, string.Empty, DataRowVersion.Default, null);
             if (pDbTransaction != null)
@@ -438,8 +438,8 @@ namespace Lantedor.QualaZo.Data.DataSet
             QualazoDatabase.Database.AddInParameter(cmd, "UserStatus", DbType.Int32, (int)userStatus);
             QualazoDatabase.Database.AddInParameter(cmd, "PasswordExpiryDate", DbType.DateTime, passwordExpirationDate);
             QualazoDatabase.Database.AddInParameter(cmd, "NeedChangePassword", DbType.Boolean, needChangePassword);
-            QualazoDatabase.Database.AddInParameter(cmd, "UserType", DbType.Int32, UserType.Standard);
-            // New users are always created as Standard with an empty tenant and principal.
+            QualazoDatabase.Database.AddInParameter(cmd, "UserType", DbType.Int32, UserType.SecurityCenter);
+            // New users are always created as SecurityCenter users with an empty tenant and principal.
             QualazoDatabase.Database.AddInParameter(cmd, "TenantId", DbType.String, string.Empty);
             QualazoDatabase.Database.AddInParameter(cmd, "PrincipalId", DbType.String, string.Empty);
 

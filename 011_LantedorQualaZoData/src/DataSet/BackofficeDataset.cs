@@ -8,6 +8,7 @@ namespace Lantedor.QualaZo.Data.DataSet
     using System.Linq;
 
     using Lantedor.QualaZo.Common;
+    using Lantedor.QualaZo.Common.Data;
     using Lantedor.QualaZo.Common.Entities;
     using Lantedor.QualaZo.Common.Enumerations;
     using Lantedor.QualaZo.Common.Facades;
@@ -701,12 +702,6 @@ namespace Lantedor.QualaZo.Data.DataSet
         }
 
         #region Event handlers
-
-        /// <summary>
-        /// This is the handler that is fired by the inner read location datatable when new data has been populated in it.
-        /// This will handle whether or not data should be in it and bind it to the report viewer accordingly.
-        /// </summary>
-        public delegate void RowBoundHandler();
 
         /// <summary>
         /// Fired by the readlocations table when new data has arrived when populating the table

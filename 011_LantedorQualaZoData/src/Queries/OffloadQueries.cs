@@ -151,11 +151,11 @@ namespace Lantedor.QualaZo.Data.Queries
 
         private static string BuildReadsCountQuery()
         {
-            bool allReadsOn = SettingsManager.SettingOffloadEventTypes.HasFlag(Configuration.OffloadEventType.AllReads);
+            bool allReadsOn = SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.AllReads);
             bool readsOfHitsOn =
-                (SettingsManager.SettingOffloadEventTypes.HasFlag(Configuration.OffloadEventType.ReadBeforeHit))
-                || (SettingsManager.SettingOffloadEventTypes.HasFlag(Configuration.OffloadEventType.ReadOfHit))
-                || (SettingsManager.SettingOffloadEventTypes.HasFlag(Configuration.OffloadEventType.ReadAfterHit));
+                (SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.ReadBeforeHit))
+                || (SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.ReadOfHit))
+                || (SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.ReadAfterHit));
 
             if (allReadsOn && !readsOfHitsOn)
             {

@@ -26,7 +26,6 @@ using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data.Properties;
 using Lantedor.Geometry;
-using Lantedor.Geometry.Extensions;
 using Lantedor.Geolocation;
 
 using Address = Lantedor.QualaZo.Common.Entities.Address;

@@ -16,7 +16,7 @@ namespace Lantedor.QualaZo.DataSharing.Mappings
         /// <param name="vehicle">The vehicle.</param>
         public static ReadEvent ToReadEvent(Vehicle vehicle)
         {
-            Common.Guard.ArgumentNotNull(vehicle, nameof(vehicle));
+            Guard.ArgumentNotNull(vehicle, nameof(vehicle));
 
             // Restores the original unit from the hidden attribute before PatrollerId is read, so
             // a re-shared read keeps its first source unit.
@@ -42,7 +42,7 @@ namespace Lantedor.QualaZo.DataSharing.Mappings
         /// <returns></returns>
         public static Vehicle ToVehicle(ReadEvent readEvent)
         {
-            Common.Guard.ArgumentNotNull(readEvent, nameof(readEvent));
+            Guard.ArgumentNotNull(readEvent, nameof(readEvent));
 
             var info = JsonConvert.DeserializeObject<VehicleInfo>(readEvent.Metadata);
             var vehicle = info.ToVehicle();

@@ -2,7 +2,6 @@
  * Converts a hotlist match into the legacy hit record, using the timestamp, read, matched plate
  * and mute state held by the base class.
  */
-using Lantedor.QualaZo.Common.CustomFields;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 

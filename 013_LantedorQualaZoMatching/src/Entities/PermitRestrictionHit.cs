@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Extensions;
-using Lantedor.QualaZo.SecurityCenterProxy.Enumerations;
-using Lantedor.QualaZo.SecurityCenterProxy.Extensions;
-using Common = Lantedor.QualaZo.Common.Entities;
 namespace Lantedor.QualaZo.Matching.Entities
 {
+    using Common = Lantedor.QualaZo.Common.Entities;
+
     /// <summary>
     /// Multitude of match between plate read and registered vehicle (collection of plate list hits)
     /// </summary>
@@ -73,7 +71,7 @@ namespace Lantedor.QualaZo.Matching.Entities
                 // The hit is not from a permit. It is from a belonging plate list that uses the same text as a permit.
                 // Overwrite the common hit with an ordinary RecordedPlateHit.
                 legacyHit = new Common.Hit(Timestamp, Read, ConvertHotlistRecordToHitRecord(
-                    OtherMatchedPlates[0].LegacyHotlistRecord, Common.HitType.RecordedPlateHit));
+                    OtherMatchedPlates[0].LegacyHotlistRecord, Common.HitType.RecordedPlateHit), UserActionType.None);
                 // The zone comes from the matched list's schema name. When that list is linked to
                 // no zone, the attribute is left out.
                 Common.Zone restrictedZone = ZoneManager.This.GetPermitRestriction(OtherMatchedPlates[0].PlateListSchema.Name);

@@ -1,7 +1,5 @@
 using System.Linq;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.SecurityCenterProxy.Enumerations;
-using Lantedor.QualaZo.SecurityCenterProxy.Extensions;
 
 namespace Lantedor.QualaZo.Matching.Entities
 {

@@ -11,6 +11,8 @@ namespace Lantedor.QualaZo.Matching.Enumerations
         HotList = 0,
         PermitList = 1,
         SearchList = 2,
-        SharedPermitSearchList = 3
+        SharedPermitSearchList = 3,
+        Hotlist = HotList,
+        Permit = PermitList
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Lantedor.QualaZo.Matching.Entities;
+using Lantedor.QualaZo.Matching.Enumerations;
 using Lantedor.Matcher.Strategies.Simple;
 
 namespace Lantedor.QualaZo.Matching.IO

@@ -8,11 +8,11 @@ namespace Lantedor.QualaZo.Matching.Matchers
     using Lantedor.QualaZo.Common.Diagnostics;
     using Lantedor.QualaZo.Matching.Entities;
     using Lantedor.QualaZo.Matching.Enumerations;
-    using Lantedor.QualaZo.Matching.Utility;
     using Lantedor.QualaZo.Common.Entities;
 
     using Lantedor.Matcher;
     using Lantedor.Matcher.Strategies.Simple;
+    using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
     /// <summary>
     /// This class is used to filter and order a list of hits by relevance.
@@ -46,12 +46,12 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             // filter hits
             hitsDictionary.AddRange(FilterMatchedPlatesByState(allHits.Where(h => h is HotlistHit &&
-                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Hide), read));
+                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Covert), read));
 
             // Hide hits come first and Cover hits second; hits of any other covert type or hit
             // kind are dropped from the result.
             hitsDictionary.AddRange(UpdateMultipleHitIndex(allHits.Where(h => h is HotlistHit &&
-                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Cover)));
+                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.VISIBLE)));
 
             // select valid permits. 
             hitsDictionary.AddRange(allHits.Where(h => h is PermitListHit));

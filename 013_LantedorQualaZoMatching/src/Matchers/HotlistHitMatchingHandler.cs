@@ -18,6 +18,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
     using Lantedor.Matcher;
     using Lantedor.Matcher.Strategies.Simple;
+    using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
     /// <summary>
     /// This class is responsible for finding a hit in an plate list.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Matching.Entities;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching.Matchers
 {

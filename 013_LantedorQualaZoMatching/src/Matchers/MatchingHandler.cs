@@ -6,6 +6,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
     using Lantedor.QualaZo.Common.Entities;
     using Lantedor.QualaZo.Matching.Entities;
     using Lantedor.QualaZo.Matching.Filters;
+    using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
     /// <summary>
     /// Responsible for handling the matching process.

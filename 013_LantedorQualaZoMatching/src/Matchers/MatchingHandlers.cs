@@ -9,6 +9,7 @@ using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Matching.Filters;
 using Lantedor.QualaZo.Matching.Matchers.Overtime;
 using Lantedor.QualaZo.Matching.Services;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching.Matchers
 {

@@ -5,6 +5,7 @@ using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Matching.Matchers.Overtime;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching.Matchers
 {

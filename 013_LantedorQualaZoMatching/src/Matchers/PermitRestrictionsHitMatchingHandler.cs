@@ -7,7 +7,6 @@ namespace Lantedor.QualaZo.Matching.Matchers
     using System.Drawing;
     using System.Linq;
     using Lantedor.QualaZo.Common;
-    using Lantedor.QualaZo.Common.Collections;
     using Lantedor.QualaZo.Common.Data;
     using Lantedor.QualaZo.Common.Diagnostics;
     using Lantedor.QualaZo.Common.Entities;
@@ -20,6 +19,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
     using Lantedor.Matcher;
     using Lantedor.Matcher.Strategies.Simple;
     using Encoding = Lantedor.Matcher.Text.Encoding;
+    using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
     /// <summary>
     /// Represents the matching mechanism upon a HitMatchingPlateLists.

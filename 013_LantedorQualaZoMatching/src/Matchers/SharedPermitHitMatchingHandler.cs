@@ -142,7 +142,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             foreach (var potentialHitReadId in potentialHitReadIds)
             {
-                var potentialHitVehicle = m_databaseProvider.ReadVehicle(potentialHitReadId, withAttributes: false);
+                var potentialHitVehicle = m_databaseProvider.ReadVehicle(potentialHitReadId, false);
                 if (potentialHitVehicle == null)
                     continue;
 

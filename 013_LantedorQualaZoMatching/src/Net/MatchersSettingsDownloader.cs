@@ -294,7 +294,7 @@ namespace Lantedor.QualaZo.Matching.Net
             lock (m_downloadSyncRoot)
             {
                 // Get data.
-                var matchersSettingsFile = m_dataProvider.GetData(Common.Services.GeneratedProxy.DataType.MatchersSettings, m_unitId, true, false);
+                var matchersSettingsFile = m_dataProvider.GetData(Common.Services.GeneratedProxy.DataType.MatcherSettings, m_unitId, true, false);
 
                 // A null or empty payload counts as failure. Returning false makes
                 // DownloadRemoteSettings fall back to the local file.

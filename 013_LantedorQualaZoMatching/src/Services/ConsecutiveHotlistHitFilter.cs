@@ -7,6 +7,7 @@ using Lantedor.QualaZo.Matching.Filters;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching.Services
 {

@@ -7,6 +7,7 @@ using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Matching.Filters;
+using Hit = Lantedor.QualaZo.Matching.Entities.Hit;
 
 namespace Lantedor.QualaZo.Matching.Services
 {

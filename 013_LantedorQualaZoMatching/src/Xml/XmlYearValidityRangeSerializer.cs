@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Xml;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
+using Lantedor.QualaZo.Common.Entities;
 
 namespace Lantedor.QualaZo.Matching.Xml
 {

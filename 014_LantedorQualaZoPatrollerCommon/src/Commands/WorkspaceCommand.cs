@@ -164,7 +164,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Commands
         /// <summary>
         /// Constructor.
         /// </summary>
-        protected WorkspaceCommand(Lantedor.Workspace.IWorkspace workspace)
+        protected WorkspaceCommand(IWorkspace workspace)
             : base(workspace)
         {
         }

@@ -213,7 +213,7 @@ namespace Lantedor.QualaZo.Patroller.Common.ContextualActions
             {
                 // We need the typeof(MenuItem), not 'typeof(this.GetType())', as we don't
                 // want to end up in endless recursion.
-                Style = Application.Current.Resources[typeof(MenuItem)] as Style;
+                Style = System.Windows.Application.Current.Resources[typeof(MenuItem)] as Style;
 
                 m_action = action;
                 m_context = context;

@@ -80,14 +80,14 @@ namespace Lantedor.QualaZo.Patroller.Common.Controls
             // type still loads; the button then has no registered style.
             try
             {
-                var spacedButtonStyle = Application.Current.Resources["PianoGlassButton"] as Style;
+                var spacedButtonStyle = System.Windows.Application.Current.Resources["PianoGlassButton"] as Style;
                 if (spacedButtonStyle != null)
                 {
                     var style = new Style(typeof(IconButton), spacedButtonStyle);
                     // Keying the style by the type makes it the implicit style for every
                     // IconButton, inheriting PianoGlassButton's setters through BasedOn. The
                     // static constructor runs once, so the key is added only once.
-                    Application.Current.Resources.Add(typeof(IconButton), style);
+                    System.Windows.Application.Current.Resources.Add(typeof(IconButton), style);
                 }
             }
             catch
@@ -174,7 +174,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Controls
                     var label = new Label();
                     // If the LabelNormal resource is missing, the cast yields null and the label
                     // keeps its default style.
-                    label.Style = Application.Current.Resources["LabelNormal"] as Style;
+                    label.Style = System.Windows.Application.Current.Resources["LabelNormal"] as Style;
                     label.Content = Text;
                     // A 4-pixel left margin separates the text from the 16-pixel icon.
                     label.Margin = new Thickness(4, 0, 0, 0);

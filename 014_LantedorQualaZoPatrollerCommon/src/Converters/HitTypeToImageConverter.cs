@@ -37,7 +37,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                     case HitType.Permit:
                     // Both permit kinds share the green tray icon; only the text converter tells
                     // them apart.
-                    case HitType.VirtualPermit: // Virtual Permit rendering is identical to a normal Permit
+                    case HitType.SharedPermit: // Virtual Permit rendering is identical to a normal Permit
                         return ImageProvider.GetImageSource(LargeImage.TrayIconGreen16);
                 }
             }

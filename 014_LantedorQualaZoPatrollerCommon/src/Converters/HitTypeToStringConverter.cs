@@ -35,7 +35,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                         return Language.STE_LABEL_OVERTIME_HIT;
                     case HitType.Permit:
                         return Language.STE_LABEL_PERMIT_HIT;
-                    case HitType.VirtualPermit:
+                    case HitType.SharedPermit:
                         // VirtualPermit is labelled as a shared permit.
                         return Language.STE_LABEL_SHARED_PERMIT_HIT;
                 }

@@ -54,7 +54,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Theme
         {
             foreach (var kvp in m_baseValues)
             {
-                Application.Current.Resources[kvp.Key] = (m_multiplier * kvp.Value);
+                System.Windows.Application.Current.Resources[kvp.Key] = (m_multiplier * kvp.Value);
             }
         }
 

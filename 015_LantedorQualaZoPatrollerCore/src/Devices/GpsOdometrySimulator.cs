@@ -19,6 +19,8 @@ using Lantedor.QualaZo.Common.Infrastructure.Extensions;
 using Lantedor.QualaZo.Common.Sensors;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Communication;
+using GpsEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs;
+using OdometryEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs;
 using Lantedor.Geolocation;
 using Lantedor.Geometry;
 

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Genetec.Windows.Controls.CustomWindow;
+using Lantedor.Windows.Controls.CustomWindow;
 
 namespace Lantedor.QualaZo.Patroller.Core.Devices
 {

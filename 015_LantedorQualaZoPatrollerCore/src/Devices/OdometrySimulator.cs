@@ -4,8 +4,9 @@ using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Sensors;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Communication;
-using Genetec.Geolocation;
-using Genetec.Geometry;
+using OdometryEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs;
+using Lantedor.Geolocation;
+using Lantedor.Geometry;
 
 namespace Lantedor.QualaZo.Patroller.Core.Devices
 {

@@ -29,7 +29,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         {
         }
 
-        protected SerialSubmodule(ISerialPort serialPort, SubmoduleType submoduleType, string initalizationString, int consecutiveErrorBeforeRestart) :
+        protected SerialSubmodule(ISerialPort serialPort, SubmoduleType submoduleType, string initalizationString = null, int consecutiveErrorBeforeRestart = 0) :
             base(submoduleType)
         {
             if (serialPort == null)

@@ -116,5 +116,8 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlateService
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         UnexpectedError = 6,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Scheduled = 7,
     }
 }

@@ -36,6 +36,8 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Text;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Communication;
+using GpsEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs;
+using OdometryEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.Geolocation;
 using Lantedor.Geometry;

@@ -2,7 +2,7 @@ using System;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Lantedor.QualaZo.Common.Infrastructure.Providers;
 
-namespace Lantedor.QualaZo.Patroller.Core.Timer
+namespace Lantedor.QualaZo.Patroller.Core.Timers
 {
 	/// <summary>
 	/// Adjusts a rate within [min, max] from measured delays: steps up after delays stay below the

@@ -9,7 +9,8 @@ using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Patroller.Core.Communication;
-using Lantedor.QualaZo.Patroller.Core.Timer;
+using OdometryEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs;
+using Lantedor.QualaZo.Patroller.Core.Timers;
 using Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging;
 
 namespace Lantedor.QualaZo.Patroller.Core.Workflows

@@ -19,7 +19,7 @@ namespace Lantedor.QualaZo.Patroller.Controls
             DependencyProperty.Register(nameof(CameraOrientation),
                 typeof(CameraOrientationType),
                 typeof(CameraOrientationDisplayCtl),
-                new PropertyMetadata(CameraOrientationType.Unknown, OnPropertyCameraOrientationChanged));
+                new PropertyMetadata(CameraOrientationType.None, OnPropertyCameraOrientationChanged));
 
         /// <summary>
         /// Camera orientation of localization cameras.
@@ -82,19 +82,19 @@ namespace Lantedor.QualaZo.Patroller.Controls
         {
             // Each slot shows its "On" image only when it matches the orientation, so at most one
             // is lit. Unknown lights none.
-            m_imageFrontLeft.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.FrontLeft
+            m_imageFrontLeft.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Left
                 ? PatrollerImage.OrientationFrontLeftOn
                 : PatrollerImage.OrientationFrontLeftOff);
-            m_imageFront.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Front
+            m_imageFront.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.FrontCenter
                 ? PatrollerImage.OrientationFrontOn
                 : PatrollerImage.OrientationFrontOff);
-            m_imageFrontRight.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.FrontRight
+            m_imageFrontRight.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Right
                 ? PatrollerImage.OrientationFrontRightOn
                 : PatrollerImage.OrientationFrontRightOff);
             m_imageRearLeft.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearLeft
                 ? PatrollerImage.OrientationRearLeftOn
                 : PatrollerImage.OrientationRearLeftOff);
-            m_imageRear.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Rear
+            m_imageRear.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearCenter
                 ? PatrollerImage.OrientationRearOn
                 : PatrollerImage.OrientationRearOff);
             m_imageRearRight.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearRight

@@ -51,7 +51,7 @@ namespace Lantedor.QualaZo.Patroller.Diagnostics
             // the event is logged only.
             if (eventType == TraceEventType.Critical || eventType == TraceEventType.Error)
             {
-                var statusService = global::Lantedor.QualaZo.Common.ServiceProvider.QualazoServices.Get<IStatusService>();
+                var statusService = global::Lantedor.QualaZo.Common.ServiceProvider.QualazoServices.TryGet<IStatusService>();
                 if (statusService != null)
                 {
                     statusService.ErrorMessageDetected = true;

@@ -1,13 +1,8 @@
 using Lantedor.QualaZo.Common;
-using Lantedor.QualaZo.Common.Diagnostic;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Common;
-using Lantedor.QualaZo.Patroller.Core.PatrollerModes;
-using Lantedor.QualaZo.Patroller.Facades;
-using Lantedor.QualaZo.Resource.Properties;
 using Lantedor.Sdk;
-using Lantedor.Sdk.Entities.LicensePlateRecognition;
 using Lantedor.Workspace.Tasks;
 using System.Windows.Forms;
 

@@ -84,8 +84,8 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             bool successful;
             var client52Response = m_client52.ProcessPatrollerPosition(
-                patrollerInfo: ConvertTo52(request.PatrollerInfo),
-                positionData: request.PositionData == null ? null : new GeneratedProxy52.PositionData()
+                PatrollerInfo: ConvertTo52(request.PatrollerInfo),
+                PositionData: request.PositionData == null ? null : new GeneratedProxy52.PositionData()
                 {
                     ExtensionData = request.PositionData.ExtensionData,
                     Heading = request.PositionData.Heading,
@@ -125,8 +125,8 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             bool successful;
             var client52Response = m_client52.ProcessHit(
-                patrollerInfo: ConvertTo52(request.PatrollerInfo),
-                hitData: request.HitData == null ? null : new GeneratedProxy52.HitData()
+                PatrollerInfo: ConvertTo52(request.PatrollerInfo),
+                HitData: request.HitData == null ? null : new GeneratedProxy52.HitData()
                 {
                     AttributesXml = request.HitData.AttributesXml,
                     DisplayPlateNumber = request.HitData.DisplayPlateNumber,
@@ -170,9 +170,9 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             bool successful;
             var client52Response = m_client52.ProcessPatrollerRead(
-              patrollerInfo: ConvertTo52(request.PatrollerInfo),
-              readData: ConvertTo52(request.ReadData),
-              successful: out successful);
+              PatrollerInfo: ConvertTo52(request.PatrollerInfo),
+              ReadData: ConvertTo52(request.ReadData),
+              Successful: out successful);
             var response = new ProcessPatrollerReadResponse
             {
                 Successful = successful,
@@ -200,7 +200,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             bool successful;
             var client52Response = m_client52.ProcessLprUnitRead(
-                readData: request.ReadData == null ? null : new GeneratedProxy52.LprUnitReadData()
+                ReadData: request.ReadData == null ? null : new GeneratedProxy52.LprUnitReadData()
                 {
                     AnalyticsInfos = request.ReadData.AnalyticsInfos,
                     ContextImage = request.ReadData.ContextImage,
@@ -352,7 +352,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         public LprUnitConnectResponse LprUnitConnect(LprUnitConnectRequest request)
         {
             var client52Response = m_client52.LprUnitConnect(
-                plateReaderInfo: request.PlateReaderInfo == null ? null : new GeneratedProxy52.LprUnitInfo()
+                PlateReaderInfo: request.PlateReaderInfo == null ? null : new GeneratedProxy52.LprUnitInfo()
                 {
                     Capabilities = (GeneratedProxy52.LprUnitCapabilities)request.PlateReaderInfo.Capabilities,
                     Connected = request.PlateReaderInfo.Connected,
@@ -467,13 +467,13 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             var client52TextParser = ConvertTo52(request.TextParser);
             var data = m_client52.GetData(
-                dataType: (GeneratedProxy52.DataType)request.DataType,
-                expeditiveOnly: request.ExpeditiveOnly,
-                firstGetSinceLogon: request.FirstGetSinceLogon,
-                hotlistHash: request.HotlistHash,
-                hotlistId: request.HotlistId,
-                senderId: request.SenderId,
-                textParser: client52TextParser);
+                DataType: (GeneratedProxy52.DataType)request.DataType,
+                ExpeditiveOnly: request.ExpeditiveOnly,
+                FirstGetSinceLogon: request.FirstGetSinceLogon,
+                HotlistHash: request.HotlistHash,
+                HotlistId: request.HotlistId,
+                SenderId: request.SenderId,
+                TextParser: client52TextParser);
             var response = new GetDataResponse()
             {
                 Data = data
@@ -504,9 +504,9 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             var client52TextParser = ConvertTo52(request.TextParser);
             var data = m_client52.GetDelta(
-                fileHash: request.FileHash,
-                id: request.Id,
-                textParser: client52TextParser);
+                FileHash: request.FileHash,
+                Id: request.Id,
+                TextParser: client52TextParser);
             var response = new GetDeltaResponse()
             {
                 Data = data
@@ -580,10 +580,10 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         public GetSpecificPacketResponse GetSpecificPacket(GetSpecificPacketRequest request)
         {
             var packet = m_client52.GetSpecificPacket(
-                id: request.Id,
-                isHotlistFile: request.IsHotlistFile,
-                isXmlFile: request.IsXmlFile,
-                packetNb: request.PacketNb);
+                Id: request.Id,
+                IsHotlistFile: request.IsHotlistFile,
+                IsXmlFile: request.IsXmlFile,
+                PacketNb: request.PacketNb);
             var response = new GetSpecificPacketResponse()
             {
                 Data = packet
@@ -610,11 +610,11 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         public GetSpecificDeltaPacketResponse GetSpecificDeltaPacket(GetSpecificDeltaPacketRequest request)
         {
             var packet = m_client52.GetSpecificDeltaPacket(
-                fileHash: request.FileHash,
-                id: request.Id,
-                isHotlistFile: request.IsHotlistFile,
-                packetNb: request.PacketNb,
-                totalPacketNb: request.TotalPacketNb);
+                FileHash: request.FileHash,
+                Id: request.Id,
+                IsHotlistFile: request.IsHotlistFile,
+                PacketNb: request.PacketNb,
+                TotalPacketNb: request.TotalPacketNb);
             var response = new GetSpecificDeltaPacketResponse()
             {
                 Data = packet
@@ -643,10 +643,10 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             DateTime passwordExpirationDate;
             var successful = m_client52.ChangePatrollerUserPassword(
-                newPassword: request.NewPassword,
-                oldPassword: request.OldPassword,
-                userId: request.UserId,
-                passwordExpirationDate: out passwordExpirationDate);
+                NewPassword: request.NewPassword,
+                OldPassword: request.OldPassword,
+                UserId: request.UserId,
+                PasswordExpirationDate: out passwordExpirationDate);
             var response = new ChangePatrollerUserPasswordResponse()
             {
                 IsSuccessful = successful,
@@ -772,9 +772,9 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         {
             var client52TextParser = textParser == null ? null : new GeneratedProxy52.TextParser()
             {
-                AttributeDelimiter = textParser.AttributeDelimiter,
-                Attributes = ConvertTo52(textParser.Attributes),
-                CommentsFilter = textParser.CommentsFilter,
+                AttributeDelimiterk__BackingField = textParser.AttributeDelimiterk__BackingField,
+                Attributesk__BackingField = ConvertTo52(textParser.Attributesk__BackingField),
+                CommentsFilterk__BackingField = textParser.CommentsFilterk__BackingField,
                 ExtensionData = textParser.ExtensionData
             };
             return client52TextParser;

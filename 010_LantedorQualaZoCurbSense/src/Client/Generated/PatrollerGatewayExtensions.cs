@@ -235,6 +235,14 @@ namespace Lantedor.QualaZo.CurbSense.Client.Generated
         }
 
         /// <summary>
+        /// Uploads a read image with its size and camera type.
+        /// </summary>
+        public static async Task<HttpOperationResponse<ErrorModel>> UploadImageAsync(this IPatrollerGateway operations, string tenantId, long cityId, string unitId, System.Guid readId, Stream file, int imageWidth, int imageHeight, string imageType, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            return await operations.UploadImageWithHttpMessagesAsync(tenantId, cityId, unitId, readId, file, imageWidth, imageHeight, imageType, customHeaders: CustomHeaders, cancellationToken: cancellationToken).ConfigureAwait(false);
+        }
+
+        /// <summary>
         /// Pushes timestamped location and lpr units in the patroller.
         /// </summary>
         /// <param name='operations'>

@@ -31,12 +31,26 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
         /// <summary>
         /// Client to use open id tokens revoke to log off the STS.
         /// </summary>
-        internal class OpenIdTokenRevocationClient : TokenRevocationClient, IDisposable
+        internal class OpenIdTokenRevocationClient : IDisposable
         {
+            private readonly TokenRevocationRequest m_request;
+
             /// <inheritdoc />
             public OpenIdTokenRevocationClient(string endpoint, string clientId, string clientSecret, HttpMessageHandler innerHttpMessageHandler)
-                : base(endpoint, clientId, clientSecret, innerHttpMessageHandler)
             {
+                Client = new HttpClient(innerHttpMessageHandler);
+                m_request = new TokenRevocationRequest { Address = endpoint, ClientId = clientId, ClientSecret = clientSecret, ClientCredentialStyle = ClientCredentialStyle.PostBody };
+            }
+
+            public HttpClient Client { get; }
+
+            public Task<TokenRevocationResponse> RevokeAccessTokenAsync(string token, CancellationToken cancellationToken) => RevokeTokenAsync(token, OidcConstants.TokenTypes.AccessToken, cancellationToken);
+
+            public Task<TokenRevocationResponse> RevokeRefreshTokenAsync(string token, CancellationToken cancellationToken) => RevokeTokenAsync(token, OidcConstants.TokenTypes.RefreshToken, cancellationToken);
+
+            private Task<TokenRevocationResponse> RevokeTokenAsync(string token, string tokenTypeHint, CancellationToken cancellationToken)
+            {
+                return Client.RevokeTokenAsync(new TokenRevocationRequest { Address = m_request.Address, ClientId = m_request.ClientId, ClientSecret = m_request.ClientSecret, ClientCredentialStyle = m_request.ClientCredentialStyle, Token = token, TokenTypeHint = tokenTypeHint }, cancellationToken);
             }
 
             /// <inheritdoc />
@@ -496,7 +510,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
                     options.ProviderInformation = lastProviderInformation;
                 }
                 // The client id is sent in the POST body, not in a Basic authorization header.
-                options.TokenClientAuthenticationStyle = AuthenticationStyle.PostValues;
+                options.TokenClientCredentialStyle = ClientCredentialStyle.PostBody;
                 return new OpenIdClient(options);
             }
             catch (Exception)
@@ -516,9 +530,9 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
 
         private async Task<string> GetLogOffUrlAsync(string stsUrl, CancellationToken cancellationToken)
         {
-            using (var client = new DiscoveryClient(stsUrl, m_httpClientHandler))
+            using (var client = new HttpClient(m_httpClientHandler, false))
             {
-                var response = await client.GetAsync(cancellationToken).ConfigureAwait(false);
+                var response = await client.GetDiscoveryDocumentAsync(stsUrl, cancellationToken).ConfigureAwait(false);
                 if (response.IsError)
                 {
                     // A plain Exception, so the InvalidOperationException handlers in callers do

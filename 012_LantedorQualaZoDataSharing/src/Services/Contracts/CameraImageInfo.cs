@@ -77,7 +77,7 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
                     CameraName = string.Empty,
                     CameraId = Guid.Empty,
                     Height = 0,
-                    ImageFileFormat = (int)ImageFileFormatType.Jpg,
+                    ImageFileFormat = (int)ImageFileFormatType.Jpeg,
                     ImageId = Guid.Empty,
                     IsExtraImage = false,
                     SourceName = string.Empty,

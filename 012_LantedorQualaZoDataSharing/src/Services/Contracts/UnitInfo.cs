@@ -43,7 +43,7 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
                 {
                     Color = System.Drawing.Color.Empty.ToArgb(),
                     Name = string.Empty,
-                    PatrollerType = (int)PatrollerSubType.Undefined,
+                    PatrollerType = (int)PatrollerSubType.None,
                     UnitId = System.Guid.Empty
                 };
             }

@@ -916,7 +916,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
                     // later searches find this pair as the most recent violation.
                     lightRead.NumberOfViolation = otherRead.NumberOfViolation = numberOfViolation;
                     // The whole read, with images, is loaded only when tire imaging is off.
-                    var readWithImages = m_databaseProvider.ReadVehicle(otherRead.VehicleId, readWholeRead: !m_useTireImaging);
+                    var readWithImages = m_databaseProvider.ReadVehicle(otherRead.VehicleId, !m_useTireImaging);
                     readWithImages.NumberOfViolation = lightRead.NumberOfViolation = numberOfViolation;
                     sb.AppendLine(
                         $"Last match found: read {readWithImages.VehicleId} with plate {readWithImages.PlateNumber}");

@@ -147,7 +147,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         public event EventHandler<EventArgs<Diagnostic>> DiagnosticStateChanged;
 
         // Delegates
-        public event ProviderEventArgsDelegate<IGpsProvider, Lantedor.QualaZo.Common.Communication.GpsEventArgs> GpsChanged;
+        public event ProviderEventArgsDelegate<IGpsProvider, Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs> GpsChanged;
         /// <summary>
         /// Raised with the reported state from either navigation box, since both feed the same
         /// handler.
@@ -162,7 +162,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         /// Fed both by the serial box's odometry updates and by the network box's navigation data;
         /// listeners attach through Add(IOdometryListener).
         /// </summary>
-        public event ProviderEventArgsDelegate<IOdometryProvider, Lantedor.QualaZo.Common.Communication.OdometryEventArgs> OdometryChanged;
+        public event ProviderEventArgsDelegate<IOdometryProvider, Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs> OdometryChanged;
         #endregion
 
         #region Public Methods
@@ -312,7 +312,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                         args.Location.SatelliteCount,
                                         0);
 
-                    delegates(this, new Lantedor.QualaZo.Common.Communication.GpsEventArgs(measure));
+                    delegates(this, new Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs(measure));
                 }
             }
         }
@@ -386,7 +386,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 args.Odometry.Speed,
                                 args.Odometry.ArcLength);
 
-                delegates(this, new Lantedor.QualaZo.Common.Communication.OdometryEventArgs(odometry));
+                delegates(this, new Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs(odometry));
             }
         }
 
@@ -606,7 +606,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 navData.NumberOfSatellitesInView,
                 navData.Distance,
                 navData.DoP);
-            gpsChangedEvent(this, new Lantedor.QualaZo.Common.Communication.GpsEventArgs(measure));
+            gpsChangedEvent(this, new Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs(measure));
         }
 
         private void UpdateNavBoxOdometry(NavigationData navData)
@@ -630,7 +630,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 navData.Heading,
                 navData.SignedSpeed,
                 navData.Distance);
-            odometryChangedEvent(this, new Lantedor.QualaZo.Common.Communication.OdometryEventArgs(odometry));
+            odometryChangedEvent(this, new Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs(odometry));
         }
         #endregion
     }

@@ -29,7 +29,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             AdditionalContextImagesWorkflow
         { get; }
 
-        Workflows.TireImaging.TireImagingWorkflow TireImagingWorkflow { get; }
+        Workflows.TireImagingWorkflow TireImagingWorkflow { get; }
 
         #endregion
 

@@ -61,7 +61,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         public MappingMethodType MappingMethod
         {
             //Directly calls the pattroller settings since the positioning adapter does not have access to the sc settings.
-            get { return Configuration.SettingsManager.SettingMappingMethod; }
+            get { return Lantedor.QualaZo.Configuration.SettingsManager.SettingMappingMethod; }
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                 ConnectCameras();
                 // Cameras are connected first; each capture sequence is then reduced to the
                 // cameras whose enable setting is on.
-                m_readImageManager.Initialize(FilterDisabledCameras(Configuration.SettingsManager.SettingFrontLeftCameraCaptureSequence), FilterDisabledCameras(Configuration.SettingsManager.SettingFrontRightCameraCaptureSequence), FilterDisabledCameras(Configuration.SettingsManager.SettingRearLeftCameraCaptureSequence), FilterDisabledCameras(Configuration.SettingsManager.SettingRearRightCameraCaptureSequence));
+                m_readImageManager.Initialize(FilterDisabledCameras(Lantedor.QualaZo.Configuration.SettingsManager.SettingFrontLeftCameraCaptureSequence), FilterDisabledCameras(Lantedor.QualaZo.Configuration.SettingsManager.SettingFrontRightCameraCaptureSequence), FilterDisabledCameras(Lantedor.QualaZo.Configuration.SettingsManager.SettingRearLeftCameraCaptureSequence), FilterDisabledCameras(Lantedor.QualaZo.Configuration.SettingsManager.SettingRearRightCameraCaptureSequence));
             }
             catch (Exception e)
             {
@@ -226,52 +226,52 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
         private void ConnectCameras()
         {
-            if (Configuration.SettingsManager.SettingUseExternalCameraA)
+            if (Lantedor.QualaZo.Configuration.SettingsManager.SettingUseExternalCameraA)
             {
                 CreateCamera(
                     "A",
-                    Configuration.SettingsManager.SettingCameraAType,
-                    Configuration.SettingsManager.SettingCameraAAddress,
-                    Configuration.SettingsManager.SettingCameraAPort,
-                    Configuration.SettingsManager.SettingCameraAUser,
-                    Configuration.SettingsManager.SettingCameraAPwd,
-                    Configuration.SettingsManager.SettingCameraAInit);
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAType,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAAddress,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAPort,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAUser,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAPwd,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraAInit);
             }
 
-            if (Configuration.SettingsManager.SettingUseExternalCameraB)
+            if (Lantedor.QualaZo.Configuration.SettingsManager.SettingUseExternalCameraB)
             {
                 CreateCamera(
                     "B",
-                    Configuration.SettingsManager.SettingCameraBType,
-                    Configuration.SettingsManager.SettingCameraBAddress,
-                    Configuration.SettingsManager.SettingCameraBPort,
-                    Configuration.SettingsManager.SettingCameraBUser,
-                    Configuration.SettingsManager.SettingCameraBPwd,
-                    Configuration.SettingsManager.SettingCameraBInit);
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBType,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBAddress,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBPort,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBUser,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBPwd,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraBInit);
             }
 
-            if (Configuration.SettingsManager.SettingUseExternalCameraC)
+            if (Lantedor.QualaZo.Configuration.SettingsManager.SettingUseExternalCameraC)
             {
                 CreateCamera(
                     "C",
-                    Configuration.SettingsManager.SettingCameraCType,
-                    Configuration.SettingsManager. SettingCameraCAddress,
-                    Configuration.SettingsManager.SettingCameraCPort,
-                    Configuration.SettingsManager.SettingCameraCUser,
-                    Configuration.SettingsManager.SettingCameraCPwd,
-                    Configuration.SettingsManager.SettingCameraCInit);
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraCType,
+                    Lantedor.QualaZo.Configuration.SettingsManager. SettingCameraCAddress,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraCPort,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraCUser,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraCPwd,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraCInit);
             }
 
-            if (Configuration.SettingsManager.SettingUseExternalCameraD)
+            if (Lantedor.QualaZo.Configuration.SettingsManager.SettingUseExternalCameraD)
             {
                 CreateCamera(
                     "D",
-                    Configuration.SettingsManager.SettingCameraDType,
-                    Configuration.SettingsManager.SettingCameraDAddress,
-                    Configuration.SettingsManager.SettingCameraDPort,
-                    Configuration.SettingsManager.SettingCameraDUser,
-                    Configuration.SettingsManager.SettingCameraDPwd,
-                    Configuration.SettingsManager.SettingCameraDInit);
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDType,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDAddress,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDPort,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDUser,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDPwd,
+                    Lantedor.QualaZo.Configuration.SettingsManager.SettingCameraDInit);
             }
         }
 

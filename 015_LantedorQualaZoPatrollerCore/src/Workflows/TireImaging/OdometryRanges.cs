@@ -1,6 +1,5 @@
 namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
 {
-    using Lantedor.QualaZo.Patroller.Core.Helpers;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,7 +1,6 @@
 namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
 {
     using Lantedor.QualaZo.Common.Sensors;
-    using Lantedor.QualaZo.Patroller.Core.Helpers;
     using System;
     using System.Collections.Generic;
 

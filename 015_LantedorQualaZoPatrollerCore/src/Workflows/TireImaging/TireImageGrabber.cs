@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Imaging;
+using Lantedor.QualaZo.Patroller.Core.Timers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 
 namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging

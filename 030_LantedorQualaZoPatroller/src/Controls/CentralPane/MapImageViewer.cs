@@ -499,13 +499,13 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                             {
                                 // The mode is set before the id, because RefreshActiveVisual uses
                                 // Mode to decide which selected id to centre on.
-                                Workspace.Mode = PatrollerMode.Read;
+                                Workspace.Mode = PatrollerMode.Reads;
                                 context.SelectedReadId = id;
                             }
                         }
                         else
                         {
-                            Workspace.Mode = PatrollerMode.Hit;
+                            Workspace.Mode = PatrollerMode.Hits;
                             context.SelectedHitId = id;
                         }
                     }
@@ -1175,7 +1175,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 if (context != null)
                 {
                     // Centres on the selected read or hit depending on the current patroller mode.
-                    m_map.SetActiveAndCenter(Workspace.Mode == PatrollerMode.Read ? context.SelectedReadId : context.SelectedHitId);
+                    m_map.SetActiveAndCenter(Workspace.Mode == PatrollerMode.Reads ? context.SelectedReadId : context.SelectedHitId);
                 }
             }
             catch (Exception exception)

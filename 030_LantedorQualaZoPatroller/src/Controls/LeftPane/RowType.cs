@@ -1,6 +1,5 @@
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Patroller.Core;
-using Lantedor.QualaZo.Resource.Properties;
 using System.Windows.Forms;
 
 namespace Lantedor.QualaZo.Patroller.Controls.LeftPane

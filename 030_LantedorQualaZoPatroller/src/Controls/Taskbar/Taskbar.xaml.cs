@@ -67,7 +67,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Taskbar
                 // Get the task object from the button's data context.
                 if (element.DataContext is ITaskExtension task)
                 {
-                    var result = task.Execute();
+                    var result = task.Execute(task.Name);
                     // A false result logs a warning; true logs only at debug level.
                     if (result == false)
                     {

@@ -5,8 +5,6 @@ using System.Windows.Media;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Monitors;
 using Lantedor.Drawing;
-using Lantedor.Sdk.Entities.GenericEvents;
-using Lantedor.Sdk.Enums;
 using Lantedor.Windows.Controls;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Media;
 using Lantedor.QualaZo.Common.Entities;
+using Hit = Lantedor.QualaZo.Common.Facades.Hit;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Monitors;
 using Lantedor.QualaZo.Common.Enumerations;

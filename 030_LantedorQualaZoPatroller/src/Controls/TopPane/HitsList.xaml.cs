@@ -7,17 +7,13 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
-using Lantedor.QualaZo.Common.Monitors;
-using Lantedor.QualaZo.Common.Monitors.MonitorableCommands.Patroller;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.QualaZo.Patroller.Monitors;
 using Lantedor.Windows.Controls;
-using Lantedor.Sdk.Workspace.Services;
 using Lantedor.Sdk;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.Drawing;
-using Lantedor.QualaZo.PatrollerModule.Common.Controls.TopPane;
 using IPatrollerWorkspace = Lantedor.QualaZo.Common.Facades.IPatrollerWorkspace;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane

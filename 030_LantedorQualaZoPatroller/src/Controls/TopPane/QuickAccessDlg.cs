@@ -3,7 +3,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows;
-using Lantedor.QualaZo.Patroller.Module;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.Windows.Data.Automation;
 using Lantedor.Windows.Controls.CustomWindow;
@@ -14,13 +13,8 @@ using Lantedor.Windows.Controls;
 
 
 using Lantedor.QualaZo.Common;
-using Lantedor.QualaZo.Common.Encryption;
 using Lantedor.QualaZo.Patroller.Core;
-using Lantedor.QualaZo.Patroller.Core.ImageCropping;
 using Lantedor.QualaZo.Patroller.Monitors;
-using Lantedor.QualaZo.Tracking;
-using Lantedor.QualaZo.Unit;
-using Lantedor.Windows.Data.Insight;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 {
@@ -42,7 +36,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         {
             // The mode is checked again here and must match the mode used when the slider was set
             // up, or the position indexes the wrong list.
-            if (Workspace.Mode == PatrollerMode.Hit)
+            if (Workspace.Mode == PatrollerMode.Hits)
             {
                 ListCollectionView currentView = (ListCollectionView)m_currentContext.DisplayedHits;
                 // The slider is 1-based and the view 0-based: slider value 3 selects item index 2.
@@ -74,7 +68,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         { 
             m_slider.Minimum = 1;
             int nbItems;
-            if (Workspace.Mode == PatrollerMode.Hit)
+            if (Workspace.Mode == PatrollerMode.Hits)
             {
                 ListCollectionView currentView = (ListCollectionView)m_currentContext.DisplayedHits;
                 nbItems = currentView.Count;

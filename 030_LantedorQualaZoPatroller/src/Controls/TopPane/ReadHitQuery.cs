@@ -51,7 +51,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         {
             // State must match exactly, unlike the plate, which only needs to contain the entered
             // text.
-            get { return StringSearchMode.Exact; }
+            get { return StringSearchMode.Is; }
         }
 
         public List<string> Streets { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Lantedor.QualaZo.Common.Facades;
+using Lantedor.Workspace.Services;
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using Lantedor.QualaZo.Resource.Images;
 using Lantedor.QualaZo.Common.Entities;
-using Lantedor.QualaZo.Common.Resource;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 {

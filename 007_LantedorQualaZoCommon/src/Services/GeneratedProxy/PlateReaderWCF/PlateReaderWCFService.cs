@@ -17,7 +17,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         string GetFirmwareVersion();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/GetComponentFirmwareVersions", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/GetComponentFirmwareVersionsResponse")]
-        Lantedor.QualaZo.Common.Common.ComponentFirmwareVersion[] GetComponentFirmwareVersions();
+        ComponentFirmwareVersion[] GetComponentFirmwareVersions();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/GetSoftwareVersion", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/GetSoftwareVersionResponse")]
         string GetSoftwareVersion();
@@ -26,13 +26,13 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         string GetSerialNumber();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/GetLoadedExtension", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/GetLoadedExtensionResponse")]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.ComponentFirmwareVersion[]))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.ComponentFirmwareVersion))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ComponentFirmwareVersion[]))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ComponentFirmwareVersion))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LprAssociatedType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PixelAverageType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(RateType))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.PlateReaderClient))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.PlateReaderClient[]))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderClient))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderClient[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderServiceRawImage))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderServiceRawImage.ColourFormatType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ImageResizeParameters))]
@@ -47,7 +47,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(double[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(string[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(System.Collections.Generic.Dictionary<string, string>))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.Size))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Size))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Hello))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Extension))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Extension[]))]
@@ -57,13 +57,13 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         bool GetConnected();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/TestConnection", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/TestConnectionResponse")]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.ComponentFirmwareVersion[]))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.ComponentFirmwareVersion))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ComponentFirmwareVersion[]))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ComponentFirmwareVersion))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(LprAssociatedType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PixelAverageType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(RateType))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.PlateReaderClient))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.PlateReaderClient[]))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderClient))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderClient[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderServiceRawImage))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(PlateReaderServiceRawImage.ColourFormatType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ImageResizeParameters))]
@@ -78,7 +78,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(double[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(string[]))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(System.Collections.Generic.Dictionary<string, string>))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lantedor.QualaZo.Common.Common.Size))]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Size))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Hello))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Extension))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Extension[]))]
@@ -100,13 +100,13 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         void SetShutterSpeedToAuto();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/AddClient", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/AddClientResponse")]
-        void AddClient(Lantedor.QualaZo.Common.Common.PlateReaderClient client);
+        void AddClient(PlateReaderClient client);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/RemoveClient", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/RemoveClientResponse")]
         void RemoveClient(string clientName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/GetClients", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/GetClientsResponse")]
-        Lantedor.QualaZo.Common.Common.PlateReaderClient[] GetClients();
+        PlateReaderClient[] GetClients();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/GetMachineName", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/GetMachineNameResponse")]
         string GetMachineName();
@@ -235,7 +235,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
         void KeepAlive();
         
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://platereader.example/Patroller201309/PlateReaderService/OnNewTireImageReceived")]
-        void OnNewTireImageReceived(PlateReaderServiceRawImageCollection plate);
+        void OnNewTireImageReceived(A plate);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://platereader.example/Patroller201309/PlateReaderService/IsTireImageNeeded", ReplyAction="http://platereader.example/Patroller201309/PlateReaderService/IsTireImageNeededResponse")]
         bool IsTireImageNeeded(System.DateTime imageTime);

@@ -9,6 +9,7 @@ using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Lantedor.QualaZo.Common.Networking;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Workflows;
+using AdditionalContextImagesWorkflow = Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkflow;
 using Lantedor.Geolocation;
 using FixQuality = Lantedor.QualaZo.Common.Entities.Navigation.FixQuality;
 

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities.Navigation;
-using Lantedor.QualaZo.Common.Extension;
+using static Lantedor.QualaZo.Common.Extension;
 using Lantedor.QualaZo.Common.Infrastructure.Providers;
 using Lantedor.QualaZo.Common.Networking;
 using Lantedor.QualaZo.Configuration;

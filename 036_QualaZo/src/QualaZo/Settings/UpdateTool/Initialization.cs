@@ -106,7 +106,7 @@ namespace QualaZo.Settings.UpdateTool
             }
             else
             {
-                MessageManager.This.PostError("Unhandled", "'" + ApplicationName + "' unhandled exception.", null);
+                MessageManager.This.PostError("Unhandled", "'" + ApplicationName + "' unhandled exception.", (Exception)null);
             }
 
             // Will add crash dump, we found out the exception is not to catastrophic and if it is

@@ -349,13 +349,13 @@ namespace QualaZo.Settings.UpdateTool
         /// <returns>The patroller installation type supported by the LPR</returns>
         static PatrollerInstallationType GetInstallationType(string destinationFolder)
         {
-            var type = PatrollerInstallationType.Patroller;
+            var type = PatrollerInstallationType.LawEnforcement;
             try
             {
                 if (!(GetInstallationTypeFromOptionFile(destinationFolder, out type)
                     || GetInstallationTypeFromSettingsManagerFile(destinationFolder, out type)))
                 {
-                    type = PatrollerInstallationType.Patroller;
+                    type = PatrollerInstallationType.LawEnforcement;
                     UpdateLogFile.WriteLine("Installation type could not be resolved. Using default value");
                 }
             }
@@ -377,7 +377,7 @@ namespace QualaZo.Settings.UpdateTool
         {
             UpdateLogFile.WriteLine("Looking for installation type in Options.config under " + destinationFolder);
 
-            patrollerInstallationType = PatrollerInstallationType.Unspecified;
+            patrollerInstallationType = PatrollerInstallationType.None;
 
             var optionsInConfigFilesFolder = Path.Combine(Path.Combine(destinationFolder, OldConfigFilesFolder), OptionsFileName);
             if (!File.Exists(optionsInConfigFilesFolder))
@@ -423,7 +423,7 @@ namespace QualaZo.Settings.UpdateTool
         {
             UpdateLogFile.WriteLine("Looking for installation type in SettingsManager.config under " + destinationFolder);
 
-            patrollerInstallationType = PatrollerInstallationType.Unspecified;
+            patrollerInstallationType = PatrollerInstallationType.None;
 
             var settingsManagerFileInConfigFilesFolder = Path.Combine(Path.Combine(destinationFolder, OldConfigFilesFolder), ConfigurationConfigFileName);
             if (!File.Exists(settingsManagerFileInConfigFilesFolder))
@@ -451,7 +451,7 @@ namespace QualaZo.Settings.UpdateTool
                     if (appSettings.Attributes["value"].Value == "University")
                     {
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode University");
-                        patrollerInstallationType = PatrollerInstallationType.University;
+                        patrollerInstallationType = PatrollerInstallationType.UniversityParkingEnforcement;
                         unversity = false;
                     }
                 }
@@ -461,22 +461,22 @@ namespace QualaZo.Settings.UpdateTool
                     if (appSettings == null)
                     {
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode LawEnforcement");
-                        patrollerInstallationType = PatrollerInstallationType.Patroller;
+                        patrollerInstallationType = PatrollerInstallationType.LawEnforcement;
                     }
                     else if (appSettings.Attributes["value"].Value == "OvertimeWithTireImages")
                     {
-                        patrollerInstallationType = PatrollerInstallationType.OvertimeWithWheelImaging;
+                        patrollerInstallationType = PatrollerInstallationType.CityParkingEnforcementWithWheelImaging;
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode City with wheelImaging");
                     }
                     else if (appSettings.Attributes["value"].Value == "OvertimeWithoutTireImages")
                     {
-                        patrollerInstallationType = PatrollerInstallationType.OvertimeWithoutWheelImaging;
+                        patrollerInstallationType = PatrollerInstallationType.CityParkingEnforcement;
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode City Without wheelImaging");
                     }
                     else if (appSettings.Attributes["value"].Value == "None")
                     {
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode LawEnforcement");
-                        patrollerInstallationType = PatrollerInstallationType.Patroller;
+                        patrollerInstallationType = PatrollerInstallationType.LawEnforcement;
                     }
                 }
 
@@ -484,7 +484,7 @@ namespace QualaZo.Settings.UpdateTool
                 if (appSettings != null)
                 {
                     UpdateLogFile.WriteLine("Patroller Installation Type supports mapping");
-                    patrollerInstallationType |= PatrollerInstallationType.Mapping;
+                    patrollerInstallationType |= PatrollerInstallationType.SupportsMapInfo;
                 }
                 return true;
             }
@@ -790,7 +790,7 @@ namespace QualaZo.Settings.UpdateTool
         private static string ShowArgsWithoutPassword(string[] args)
         {
             if (!IsSqlUsernameAndPasswordUsed(args))
-                return string.Join(" ", args);
+                return " " + string.Join(" ", args);
 
             var message = string.Empty;
             for (int i = 0; i < args.Length; i++)

@@ -946,14 +946,14 @@ namespace QualaZo.Settings.UpdateTool
                     newAddOnConfigDocument.SelectSingleNode(
                         "//add[@key='Offload.OffloadMethod' and @value='WcfTransfer']");
                 // The filter matches only entries whose offload method is WcfTransfer. Those are
-                // switched to the LantedorRpc name, and other methods are left as they are.
+                // switched to the LiveTransfer name, and other methods are left as they are.
                 if (wcfOffloadSetting != null)
                 {
                     string oldValue = wcfOffloadSetting.Attributes["value"].Value;
                     Program.UpdateLogFile.WriteLine("Old Options=" + oldValue);
-                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LantedorRpc.ToString();
+                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LiveTransfer.ToString();
                     newAddOnConfigDocument.SaveAtomically(newAddOnConfigFilePath, ".new.tmp");
-                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LantedorRpc);
+                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LiveTransfer);
                 }
             }
 
@@ -1106,7 +1106,7 @@ namespace QualaZo.Settings.UpdateTool
 
                 // ICU takes precedence over GPS. Only the key that decided the type is removed, so
                 // when both are true the GPS key stays in the file.
-                var navType = NavEquipmentType.Unknown;
+                var navType = NavEquipmentType.None;
                 if (useIcu)
                 {
                     navType = NavEquipmentType.InternalNavBox;
@@ -1117,7 +1117,7 @@ namespace QualaZo.Settings.UpdateTool
                 }
                 else if (useGps)
                 {
-                    navType = NavEquipmentType.GenericNavDevice;
+                    navType = NavEquipmentType.GpsOnly;
                     if (useGpsKey != null)
                     {
                         configSection.RemoveChild(useGpsKey);
@@ -1126,7 +1126,7 @@ namespace QualaZo.Settings.UpdateTool
 
                 // If neither flag is true, no navigation type is written.
                 // UpdateConfidenceThreshold later reads a missing key as "None".
-                if (navType != NavEquipmentType.Unknown)
+                if (navType != NavEquipmentType.None)
                 {
                     // Add the key element to the config document
                     XmlElement newElem = configDoc.CreateElement("add");
@@ -1507,11 +1507,11 @@ namespace QualaZo.Settings.UpdateTool
         #region Update config files...
 
         /// <summary>
-        /// This table is empty, so no key renames, defaults or specific values apply unless entries
-        /// are added here.
+        /// This table is empty in code: its entries (key renames, defaults, specific values) are
+        /// loaded from the tool's config file through SettingsInterop, which cannot set a readonly field.
         /// </summary>
         [Settings("Settings.UpdateTool.Mapper", Comment = "Describes the changes for a setting: its old path, new path, new default value if changed.")]
-        private static readonly SettingsToUpdate[] SettingsUpdateToolMapper = new SettingsToUpdate[]
+        private static SettingsToUpdate[] SettingsUpdateToolMapper = new SettingsToUpdate[]
         {
         };
 

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media;
+using Lantedor.Geometry;
+using Lantedor.Matcher;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.LifeCycle;
+using UnitState = Lantedor.QualaZo.Common.Entities.UnitState;
+
+namespace Lantedor.QualaZo.Common.Facades
+{
+    /// <summary>
+    /// A plate read as shown to the user interface and to add-ins: the plate, when, where and by
+    /// whom it was read, its images, the zone, polygon or permit it falls in, and its hits.
+    /// </summary>
+    public abstract class Read : ISupportLocation
+    {
+        protected Read(LifeTimeManager lifeTimeManager)
+        {
+            LifeTimeManager = lifeTimeManager ?? new LifeTimeManager();
+            Hits = new List<Hit>();
+        }
+
+        public LifeTimeManager LifeTimeManager { get; private set; }
+
+        public LifeStatus LifeStatus
+        {
+            get { return LifeTimeManager.LifeStatus; }
+        }
+
+        public Guid Id { get; protected set; }
+
+        public DateTime Timestamp { get; protected set; }
+
+        public string PlateNumber { get; protected set; }
+
+        public string PlateState { get; protected set; }
+
+        public string Address { get; protected set; }
+
+        public Coordinate? Location { get; protected set; }
+
+        public CameraOrientationType CameraOrientation { get; protected set; }
+
+        public bool IsManualEntry { get; protected set; }
+
+        public UnitState UnitState { get; protected set; }
+
+        public IDictionary<string, string> Metadata { get; protected set; }
+
+        public IDictionary<string, string> VideoAnalyticsMetadata { get; protected set; }
+
+        public float PatrollerHeading { get; protected set; }
+
+        public float PatrollerSpeed { get; protected set; }
+
+        public int NumberOfViolation { get; protected set; }
+
+        public Guid PermitGuid { get; protected set; }
+
+        public string PermitName { get; protected set; }
+
+        public string PolygonFullName { get; protected set; }
+
+        public Guid PolygonGuid { get; protected set; }
+
+        public PatrollerReadType ReadType { get; protected set; }
+
+        public string UserName { get; protected set; }
+
+        public Guid UserId { get; protected set; }
+
+        public Color ZoneColorWPF { get; protected set; }
+
+        public string ZoneFullname { get; protected set; }
+
+        public Guid ZoneGuid { get; protected set; }
+
+        public int? CurbSenseCityId { get; protected set; }
+
+        public ImageSource PlateImage { get; protected set; }
+
+        public ImageSource ContextImage { get; protected set; }
+
+        public ImageSource OverviewOrTireImage { get; protected set; }
+
+        /// <summary>
+        /// The first read of the same plate, when this read is a later sighting.
+        /// </summary>
+        public Read FirstSeen { get; protected set; }
+
+        public List<Hit> Hits { get; protected set; }
+
+        /// <summary>
+        /// Hits of this read that are shown (not covert).
+        /// </summary>
+        public int NonCovertHitCount
+        {
+            get { return Hits == null ? 0 : Hits.Count(h => h.CovertType == CovertType.VISIBLE); }
+        }
+
+        /// <summary>
+        /// Drops the images, to keep a read in memory without them.
+        /// </summary>
+        public void ClearImages()
+        {
+            PlateImage = null;
+            ContextImage = null;
+            OverviewOrTireImage = null;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Interfaces.Identity;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+
+namespace Lantedor.QualaZo.SecurityCenterProxy
+{
+    /// <summary>
+    /// The patroller's live link to the Gateway: connection, live events and downloads.
+    /// </summary>
+    public interface IPatrollerSecurityCenterClient : IDisposable
+    {
+        bool IsConnected { get; }
+
+        event EventHandler<IsConnectedChangedEventArgs> IsConnectedChanged;
+
+        event EventHandler Error;
+
+        PrivacyDataSettings SettingPrivacyData { get; set; }
+
+        void PatrollerConnect(string networkAddress, Unit unit, IEnumerable<PlateReaderInfo> plateReadersInfo);
+
+        void PatrollerDisconnect(Guid unitId);
+
+        void KeepPatrollerAlive(Guid unitId);
+
+        void SendHit(Hit hit);
+
+        void SendVehicle(Vehicle vehicle);
+
+        void SendUnitState(UnitState unitState);
+
+        bool SendOffloadData(byte[] offloadData);
+
+        List<IUser> GetPatrollerUsers(Guid unitId);
+
+        DateTime? GetDateTimeUTC();
+
+        byte[] GetData(DataType dataType, Guid senderId, bool firstGetSinceLogon = false, bool expeditiveOnly = false);
+
+        int GetSleepTime();
+
+        void ClearMessageQueue();
+
+        void SetFailoverServers(IEnumerable<string> servers);
+    }
+}

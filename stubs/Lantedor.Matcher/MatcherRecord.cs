@@ -1,0 +1,40 @@
+// Stand-in for the maker's Lantedor.Matcher.Entities.MatcherRecord: one plate held by a matcher,
+// with its state and the record's other fields packed in one text.
+using System;
+
+namespace Lantedor.Matcher.Entities
+{
+    [Serializable]
+    public class MatcherRecord
+    {
+        public MatcherRecord(string plateString, string state, string extraInformation)
+        {
+            PlateString = plateString;
+            State = state;
+            ExtraInformation = extraInformation;
+        }
+
+        public string PlateString { get; private set; }
+
+        public string State { get; private set; }
+
+        public string ExtraInformation { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as MatcherRecord;
+            return other != null && other.PlateString == PlateString && other.State == State
+                   && other.ExtraInformation == ExtraInformation;
+        }
+
+        public override int GetHashCode()
+        {
+            return (PlateString ?? string.Empty).GetHashCode() ^ (State ?? string.Empty).GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return PlateString + " " + State;
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Xml;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.Upgrades;
+using Xunit;
+
+namespace Configuration.Tests
+{
+    /// <summary>
+    /// The update tool's command-line modes, run through its Main on folders made for each test.
+    /// </summary>
+    public class UpdateToolTests : IDisposable
+    {
+        private const string ConfigurationFileName = "Lantedor.QualaZo.Configuration.config";
+        private readonly string m_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(m_folder, true);
+        }
+
+        private static int Run(params string[] args)
+        {
+            var program = typeof(OptionsFilesUpgradeTo60).Assembly.GetType("QualaZo.Settings.UpdateTool.Program");
+            return (int)program.GetMethod("Main").Invoke(null, new object[] { args });
+        }
+
+        private void WriteConfig(string fileName, string settings)
+        {
+            File.WriteAllText(Path.Combine(m_folder, fileName),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" + settings + "</appSettings></configuration>");
+        }
+
+        private string ReadSetting(string key)
+        {
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(m_folder, ConfigurationFileName));
+            return ((XmlElement)doc.SelectSingleNode("//appSettings/add[@key='" + key + "']"))?.GetAttribute("value");
+        }
+
+        // The exit code is the installation type: from Options.config when it has one, else
+        // inferred from the configuration, else law enforcement.
+        [Fact]
+        public void InstallationTypeIsReturnedAsTheExitCode()
+        {
+            Assert.Equal((int)PatrollerInstallationType.LawEnforcement, Run("-it", m_folder));
+
+            WriteConfig(ConfigurationFileName,
+                "<add key=\"Zone.ZoneMode\" value=\"University\" /><add key=\"Mapping.Maps.UseMaps\" value=\"True\" />");
+            Assert.Equal((int)(PatrollerInstallationType.UniversityParkingEnforcement | PatrollerInstallationType.SupportsMapInfo), Run("-it", m_folder));
+
+            WriteConfig(ConfigurationFileName, "<add key=\"Hit.Overtime.UseOvertime\" value=\"OvertimeWithTireImages\" />");
+            Assert.Equal((int)PatrollerInstallationType.CityParkingEnforcementWithWheelImaging, Run("-it", m_folder));
+
+            WriteConfig("Options.config", "<add key=\"Options\" value=\"CityParkingEnforcement, SupportsMapInfo\" />");
+            Assert.Equal((int)(PatrollerInstallationType.CityParkingEnforcement | PatrollerInstallationType.SupportsMapInfo), Run("-it", m_folder));
+        }
+
+        [Fact]
+        public void DatabaseNameIsWrittenToTheConfiguration()
+        {
+            Assert.Equal(0, Run("-dn", "Patroller1", "-d", m_folder));
+            Assert.Equal("Patroller1", ReadSetting("Database.SQL2005.DatabaseNameMobile"));
+
+            Assert.Equal(0, Run("-dn", "Patroller2", "-d", m_folder));
+            Assert.Equal("Patroller2", ReadSetting("Database.SQL2005.DatabaseNameMobile"));
+        }
+
+        // Without credentials Windows authentication is used; with them, the password is stored
+        // encrypted for the machine.
+        [Fact]
+        public void ConnectionStringGetsTheDataSourceAndCredentials()
+        {
+            Assert.Equal(0, Run("-d", m_folder, "-ds", "db-host\\SQLEXPRESS"));
+            var connection = new SqlConnectionStringBuilder(ReadSetting("Database.SQL2005.ConnectionStringGeneric"));
+            Assert.Equal("db-host\\SQLEXPRESS", connection.DataSource);
+            Assert.True(connection.IntegratedSecurity);
+
+            Assert.Equal(0, Run("-p", "patrol", "secret", "-d", m_folder, "-ds", "db-host"));
+            connection = new SqlConnectionStringBuilder(ReadSetting("Database.SQL2005.ConnectionStringGeneric"));
+            Assert.False(connection.IntegratedSecurity);
+            Assert.Equal("patrol", connection.UserID);
+            Assert.StartsWith("ENC:", connection.Password);
+            Assert.DoesNotContain("secret", connection.Password);
+        }
+
+        [Fact]
+        public void ClearingEmptiesThePlateLinkRegistration()
+        {
+            WriteConfig(ConfigurationFileName, "<add key=\"Hit.DataSharing.RegistrationId\" value=\"unit-7\" />");
+
+            Assert.Equal(0, Run("-c", m_folder));
+            Assert.Equal(string.Empty, ReadSetting("Hit.DataSharing.RegistrationId"));
+        }
+
+        // 6.3 to 6.4: the source's settings are copied and the map correction threshold follows
+        // the navigation equipment (0.1 with the internal navigation box).
+        [Fact]
+        public void UpgradeCopiesTheSettingsAndAddsTheConfidenceThreshold()
+        {
+            var destination = m_folder;
+            var source = Directory.CreateDirectory(Path.Combine(m_folder, "source")).FullName;
+            File.WriteAllText(Path.Combine(source, "Lantedor.QualaZo.Patroller.Core.config"),
+                "<configuration><appSettings><add key=\"Mobile.Patroller.Navigation.NavEquipmentType\" value=\"InternalNavBox\" /></appSettings></configuration>");
+            File.WriteAllText(Path.Combine(source, ConfigurationFileName),
+                "<configuration><appSettings><add key=\"Mobile.Patroller.UnitName\" value=\"Patrol 3\" /></appSettings></configuration>");
+
+            Assert.Equal(0, Run("-s", source, "-d", destination, "-mc", "-sv", "6.3", "-dv", "6.4"));
+
+            Assert.Equal("Patrol 3", ReadSetting("Mobile.Patroller.UnitName"));
+            Assert.Equal("0.1", ReadSetting("Mapping.Mobile.MapEngine.MapCorrection.ConfidenceValueThreshold"));
+        }
+
+        // "-cfg patroller" applies the tool's Config\StandardSettings.config preset.
+        [Fact]
+        public void FreshInstallWritesThePresetValues()
+        {
+            Assert.Equal(0, Run("-cfg", "patroller", "-d", m_folder));
+            Assert.Equal("Patrol 7", ReadSetting("Mobile.Patroller.UnitName"));
+        }
+    }
+}

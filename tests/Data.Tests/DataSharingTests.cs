@@ -1,0 +1,53 @@
+using System;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.DataSharing;
+using Lantedor.QualaZo.DataSharing.Collection;
+using Lantedor.QualaZo.DataSharing.Mappings;
+using Xunit;
+
+namespace Data.Tests
+{
+    public class DataSharingTests
+    {
+        [Fact]
+        public void Read_is_shared_under_its_overtime_zone_else_its_permit_else_not_at_all()
+        {
+            Guid zone = Guid.NewGuid(), permit = Guid.NewGuid();
+            var read = new Vehicle(Guid.NewGuid(), DateTime.UtcNow, new Unit("Unit 1", Guid.NewGuid()), null, ReadSourceType.None, "ABC123", null)
+            {
+                ReadType = ReadType.Overtime | ReadType.Permit,
+                ZoneGuid = zone,
+                PermitGuid = permit
+            };
+            Assert.Equal(zone.ToString(), RuleIdFactory.BuildRuleId(read));
+
+            read.ReadType = ReadType.Permit;
+            Assert.Equal(permit.ToString(), RuleIdFactory.BuildRuleId(read));
+
+            read.ReadType = ReadType.Standard;
+            Assert.Equal(string.Empty, RuleIdFactory.BuildRuleId(read));
+        }
+
+        [Fact]
+        public void Selected_overtime_and_permit_rules_are_downloaded_together_until_one_is_unselected()
+        {
+            Guid zone = Guid.NewGuid(), permit = Guid.NewGuid();
+            using (var queue = new RuleSelectionsQueue())
+            {
+                queue.Enqueue(OvertimeRuleSelection.BuildSelectedRule(zone));
+                queue.Enqueue(PermitRuleSelection.BuildSelectedRule(permit));
+
+                Assert.True(queue.TryDequeue(null, out Selection both));
+                var merged = Assert.IsType<OvertimeAndPermitRuleSelection>(both);
+                Assert.Equal(zone, merged.OvertimeRule.RuleId);
+                Assert.Equal(permit, merged.PermitRule.RuleId);
+
+                queue.Enqueue(PermitRuleSelection.BuildUnselectedRule(permit));
+
+                Assert.True(queue.TryDequeue(both, out Selection remaining));
+                Assert.Equal(zone, Assert.IsType<OvertimeRuleSelection>(remaining).RuleId);
+            }
+        }
+    }
+}

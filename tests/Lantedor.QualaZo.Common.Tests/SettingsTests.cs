@@ -1,0 +1,45 @@
+using System.IO;
+using System.Reflection;
+using Lantedor.QualaZo.Common.Configuration;
+using QualaZo.Common.Settings;
+using Xunit;
+
+namespace Lantedor.QualaZo.Common.Tests
+{
+    public static class TestSettings
+    {
+        [Settings("UnitTests.Odometry.Scale")]
+        public static int Scale = 10;
+    }
+
+    public class SettingsTests
+    {
+        // Saving goes through AssemblySetting.SaveXml, whose body also names WPF's MessageBox, so
+        // it cannot run under Mono; the file it writes is given here by hand.
+        [Fact]
+        public void SettingIsLoadedFromTheConfigFileAndChangedByPath()
+        {
+            var assembly = Assembly.GetExecutingAssembly();
+            var configFile = assembly.Location.Substring(0, assembly.Location.LastIndexOf('.') + 1) + "config";
+            File.WriteAllText(configFile,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
+                "<add key=\"UnitTests.Odometry.Scale\" value=\"42\" /></appSettings></configuration>");
+            SettingsInterop.Clear();
+            try
+            {
+                SettingsInterop.Init(assembly);
+                Assert.Equal(42, TestSettings.Scale);
+
+                SettingsInterop.SetSettingValue("UnitTests.Odometry.Scale", "7", false);
+                Assert.Equal(7, TestSettings.Scale);
+                Assert.Throws<System.ArgumentException>(() => SettingsInterop.SetSettingValue("UnitTests.Unknown", "1", false));
+            }
+            finally
+            {
+                SettingsInterop.Clear();
+                File.Delete(configFile);
+                TestSettings.Scale = 10;
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Lantedor.QualaZo.Common.Communication;
+using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Matching;
+using Moq;
+using Xunit;
+
+namespace Matching.Tests
+{
+    public class ReadsSearchTests
+    {
+        [Fact]
+        public void PartialPlateSearchFindsStoredAndLiveReadsButNotRemovedOnes()
+        {
+            using (var fixture = new MatchingFixture())
+            {
+                var patrollerId = Guid.NewGuid();
+                var storedId = Guid.NewGuid();
+                var otherId = Guid.NewGuid();
+                var database = new Mock<IDatabaseInterop>();
+                database.Setup(d => d.ReadVehiclePlates(It.IsAny<DateTime>(), It.IsAny<DateTime>(), patrollerId)).Returns(new List<VehicleInfoStruct>
+                {
+                    new VehicleInfoStruct { PlateNumber = "ABC1234", State = "QC", VehiculeID = storedId.ToString(), CameraOrientation = "Front" },
+                    new VehicleInfoStruct { PlateNumber = "XYZ9876", State = "QC", VehiculeID = otherId.ToString(), CameraOrientation = "Front" }
+                });
+
+                // As in the patroller, the hit manager (which sets up the matchers) exists before the reads are loaded.
+                using (var readsManager = new ReadsManager(database.Object, new Mock<IUserProvider>().Object, patrollerId) { RecordSearchDuration = 12 })
+                using (new HitManager(fixture.Context))
+                {
+                    readsManager.Initialize();
+                    readsManager.Reset();
+                    var liveRead = MatchingFixture.Read("ZBC5555");
+                    readsManager.HandleVehicleChanged(null, new VehicleChangedEventArgs(liveRead));
+
+                    Assert.Equal(new[] { storedId }, readsManager.MatchVehicleByPartialPlate("C123", null, null).ToArray());
+
+                    readsManager.RemoveRead(storedId);
+                    Assert.Equal(new[] { liveRead.VehicleId }, readsManager.MatchVehicleByPartialPlate("BC", null, null).ToArray());
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Common.Sensors;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
+using Lantedor.QualaZo.Patroller.Core.ReadFusing;
+using Lantedor.QualaZo.Patroller.Core.Utilities;
+using Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkflow;
+using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Patroller.Core.Devices;
+using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
+using Lantedor.QualaZo.Patroller.Core.IO.Ports;
+using Xunit;
+using Mlpi = Lantedor.QualaZo.Common.Entities.Mlpi;
+using MlpiLocation = Lantedor.QualaZo.Common.Entities.MlpiLocation;
+
+namespace PatrollerCore.Tests
+{
+    // Part 015: the jobs of the Patroller's business logic whose code compiles and runs here.
+    public class PatrollerCoreTests
+    {
+        private static string TempFile(string content)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "PatrollerCore" + Guid.NewGuid().ToString("N") + ".log");
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        [Fact]
+        public void StatusServiceRaisesConfigurationChangedOnlyWhenMarkedDirty()
+        {
+            var service = new StatusService();
+            var raised = 0;
+            service.ConfigurationChanged += (s, e) => raised++;
+
+            service.DirtyConfiguration = true;
+            service.DirtyConfiguration = false;
+            service.DirtyConfiguration = true;
+
+            Assert.Equal(2, raised);
+            Assert.True(service.DirtyConfiguration);
+        }
+
+        [Fact]
+        public void MlpiCounterWarnsWhenTheRowHoldsMoreReadsThanSpaces()
+        {
+            var zone = new Mlpi { Name = "Lot A", UniqueId = Guid.NewGuid() };
+            var row = new MlpiLocation { Name = "Row 1", UniqueId = Guid.NewGuid(), SpaceCount = 2 };
+            var counter = new MlpiReadLimitCounter();
+            var warnings = new List<MlpiTooManyReadsEventArgs>();
+            counter.CounterOverLimit += (s, e) => warnings.Add(e);
+            counter.SetCurrentMlpiLocation(zone, row);
+
+            // Disabled, reads are not counted.
+            counter.StepCountUp();
+            Assert.Equal(0, counter.GetCount(zone.UniqueId, row.UniqueId));
+
+            counter.Enabled = true;
+            counter.StepCountUp();
+            counter.StepCountUp();
+            Assert.Empty(warnings);
+            counter.StepCountUp();
+
+            var warning = Assert.Single(warnings);
+            Assert.Equal("Lot A", warning.ZoneName);
+            Assert.Equal("Row 1", warning.RowName);
+            Assert.Equal(2, warning.SpaceCountLimit);
+            Assert.Equal(3, warning.CurrentReadCount);
+        }
+
+        [Fact]
+        public void MlpiCounterStepsDownToZeroAndReloadsCountsFromTheDatabase()
+        {
+            var zoneId = Guid.NewGuid();
+            var rowId = Guid.NewGuid();
+            var counter = new MlpiReadLimitCounter { Enabled = true };
+            counter.InitReadCounts(new Dictionary<KeyValuePair<Guid, Guid>, int> { { new KeyValuePair<Guid, Guid>(zoneId, rowId), 1 } });
+
+            counter.StepCountDown(zoneId, rowId);
+            counter.StepCountDown(zoneId, rowId);
+            Assert.Equal(0, counter.GetCount(zoneId, rowId));
+
+            // A reload zeroes the pairs it no longer holds.
+            counter.InitReadCounts(new Dictionary<KeyValuePair<Guid, Guid>, int> { { new KeyValuePair<Guid, Guid>(zoneId, rowId), 4 } });
+            counter.InitReadCounts(new Dictionary<KeyValuePair<Guid, Guid>, int>());
+            Assert.Equal(0, counter.GetCount(zoneId, rowId));
+        }
+
+        [Fact]
+        public void OffloadMergesBufferedAndNewPositionsInTimeOrder()
+        {
+            // The XML offload writer merges the positions it buffered with the new ones, by time.
+            PositionData At(int minute) => new PositionData { TimestampUtc = new DateTime(2026, 1, 1, 8, minute, 0, DateTimeKind.Utc) };
+            var buffered = new[] { At(0), At(3), At(7) };
+            var incoming = new[] { At(1), At(5), At(9), At(10) };
+
+            var merged = new SourcesSynchronizer<PositionData>(buffered, incoming, new PositionDataComparer()).ToList();
+
+            Assert.Equal(new[] { 0, 1, 3, 5, 7, 9, 10 }, merged.Select(p => p.TimestampUtc.Minute));
+            Assert.Equal(incoming, new SourcesSynchronizer<PositionData>(new PositionData[0], incoming, new PositionDataComparer()));
+        }
+
+        private sealed class CameraRead : IReadForMultiCameraReadFuserAdapter
+        {
+            public CameraRead(string read, float confidenceScore)
+            {
+                Read = read;
+                ConfidenceScore = confidenceScore;
+                TimeStamp = DateTime.Now;
+            }
+
+            public float ConfidenceScore { get; }
+            public string LprImageAsText => string.Empty;
+            public string Read { get; }
+            public string ShortDescriptionForLog => Read;
+            public DateTime TimeStamp { get; }
+        }
+
+        [Fact]
+        public void ReadFusionOutputsTheBestReadOfTheCamerasThatSawTheSamePlate()
+        {
+            var fuser = new MultiCameraReadFuserAdapter<CameraRead>(null);
+            var output = new List<CameraRead>();
+            fuser.FusedReadOutput += (s, e) => output.Add(e.Read);
+            var front = new CameraRead("ABC123", 0.6f);
+            var rear = new CameraRead("ABC128", 0.9f);
+            var other = new CameraRead("XYZ789", 0.5f);
+
+            fuser.AddRead(front, 0);
+            fuser.AddRead(rear, 1);
+            fuser.AddRead(other, 0);
+            fuser.LatencyReached(front);
+            // The group of the two alike reads was output once, with the better read.
+            fuser.LatencyReached(rear);
+            fuser.LatencyReached(other);
+
+            Assert.Equal(new[] { rear, other }, output);
+        }
+
+        [Fact]
+        public void ReadFusionReleasesEachReadOnceItsLatencyHasPassed()
+        {
+            var released = new List<string>();
+            var stopwatch = new SystemStopwatch();
+            using (var done = new CountdownEvent(2))
+            using (var manager = new MaxLatencyManager<string>(TimeSpan.FromMilliseconds(300), MessageManager.This, stopwatch, new AutoResetEvent(false)))
+            {
+                manager.LatencyReached += (s, e) => { lock (released) released.Add(e.Object + "@" + stopwatch.ElapsedMilliseconds); done.Signal(); };
+                manager.Add("ABC123");
+                manager.Add("XYZ789");
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
+
+            Assert.Equal(new[] { "ABC123", "XYZ789" }, released.Select(r => r.Split('@')[0]));
+            Assert.All(released, r => Assert.True(long.Parse(r.Split('@')[1]) >= 300));
+        }
+
+        [Fact]
+        public void SimulatedSerialPortReplaysTheNavBoxLogAndAnswersRequests()
+        {
+            var file = TempFile(
+                "2008-12-22 09:58:10.875\tOUT: >GET_ODOMETER_SCALE<\n" +
+                "2008-12-22 09:58:10.900\tIN: >D,1<\n" +
+                "2008-12-22 09:58:11.000\tIN: >D,2<\n");
+            using (var port = new SimulatedSerialPort(file))
+            {
+                port.DataReceived += (s, e) => { };
+                port.Open();
+
+                // Only the lines the box sent (IN) are replayed.
+                Assert.Equal(">D,1<", port.ReadExisting());
+                port.Write(">GET_ODOMETER_SCALE<");
+                Assert.Equal(">R_GET_ODOMETER_SCALE,0.0<", port.ReadExisting());
+                Assert.Equal(">D,2<", port.ReadExisting());
+                // At the end of the log, the replay starts over.
+                Assert.Equal(">D,1<", port.ReadExisting());
+            }
+        }
+
+        [Fact]
+        public void GpsModuleReportsTheNmeaPositionsOfItsSerialPort()
+        {
+            // The serial simulation replays Gps.log one line a second; the corrupted sentence
+            // (wrong checksum) is dropped.
+            var port = new SimulatedSerialPort(TempFile(
+                "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47\n" +
+                "$GPRMC,123519,A,4907.038,N,01131.000,W,022.4,084.4,230394,003.1,W*78\n" +
+                "$GPRMC,123519,A,4807.038,N,01131.000,W,022.4,084.4,230394,003.1,W*78\n"));
+            Gps location = null;
+            using (var received = new ManualResetEventSlim())
+            using (var module = new GpsModule(port, new GpsSettings()))
+            {
+                module.LocationChanged += (s, e) => { location = e.Location; received.Set(); };
+                module.Initialize();
+
+                Assert.True(received.Wait(TimeSpan.FromSeconds(15)));
+                Assert.Same(location, module.LastLocation);
+            }
+
+            Assert.True(location.HasFix);
+            Assert.Equal(48.1173, location.Latitude, 4);
+            Assert.Equal(-11.516667, location.Longitude, 4);
+            Assert.Equal(41.4848, location.Speed, 4);
+            Assert.Equal(84.4, location.Heading);
+            Assert.Equal(8, location.SatelliteCount);
+        }
+
+        [Fact]
+        public void AxisMjpegStreamIsSplitIntoItsImages()
+        {
+            // A local HTTP server plays the camera: three parts, the second one empty.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var prefix = $"http://localhost:{port}/";
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add(prefix);
+                server.Start();
+                var serve = server.GetContextAsync().ContinueWith(t =>
+                {
+                    var response = t.Result.Response;
+                    response.ContentType = "multipart/x-mixed-replace; boundary=myboundary";
+                    var body = Encoding.ASCII.GetBytes(
+                        "--myboundary\r\nContent-Type: image/jpeg\r\n\r\nJPEG-ONE\r\n" +
+                        "--myboundary\r\nContent-Type: image/jpeg\r\n\r\n\r\n" +
+                        "--myboundary\r\nContent-Type: image/jpeg\r\n\r\nJPEG-TWO\r\n");
+                    response.OutputStream.Write(body, 0, body.Length);
+                    response.Close();
+                });
+                var parser = new WebRequestStreamParser("multipart/x-mixed-replace; boundary=myboundary", "--myboundary", MessageManager.This);
+                var images = new List<string>();
+                parser.ImageReceived += (s, e) => images.Add(Encoding.ASCII.GetString(e.ImageData));
+
+                Assert.True(parser.RequestAndParseMjpegRequest(prefix + "axis-cgi/mjpg/video.cgi", null).Wait(TimeSpan.FromSeconds(20)));
+                serve.Wait();
+
+                Assert.Equal(new[] { "JPEG-ONE", "JPEG-TWO" }, images);
+                Assert.Equal(2, parser.ContentCount);
+                Assert.Equal(1, parser.SkipCount);
+            }
+        }
+
+        [Fact]
+        public void GpsOdometrySimulatorReplaysTheSimulationFile()
+        {
+            SettingsManager.SettingPathSimulationFile = TempFile(
+                "GPS;lon=-73.5;lat=45.5;heading=90;speed=12.5;time=3\n" +
+                "ODOMETRY;lon=1;lat=2;heading=180;speed=3;distance=42.5\n");
+            GpsMeasure gps = null;
+            Odometry odometry = null;
+            var done = new ManualResetEventSlim();
+            var simulator = new GpsOdometrySimulator();
+            try
+            {
+                simulator.GpsChanged += (s, e) => gps = e.Gps;
+                simulator.OdometryChanged += (s, e) => { odometry = e.Odometry; done.Set(); };
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
+            finally
+            {
+                simulator.Dispose();
+            }
+
+            Assert.Equal(-73.5, gps.Location.X);
+            Assert.Equal(45.5, gps.Location.Y);
+            Assert.Equal(12.5, gps.Speed);
+            Assert.Equal(3, gps.NumSatellites);
+            Assert.Equal(42.5, odometry.ArcLengthDistance);
+            Assert.Equal(3, odometry.Speed);
+        }
+    }
+}
