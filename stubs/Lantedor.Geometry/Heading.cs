@@ -51,6 +51,7 @@ namespace Lantedor.Geolocation
                 value %= 360.0;
                 return value < 0 ? value + 360.0 : value;
             }
+            set { m_radian = Normalize((90.0 - value) * Math.PI / 180.0); }
         }
 
         public double Sin { get { return Math.Sin(m_radian); } }
@@ -68,6 +69,12 @@ namespace Lantedor.Geolocation
         public double GetDifference(Heading pOther)
         {
             return Normalize(m_radian - pOther.m_radian);
+        }
+
+        /// <summary>Signed smallest turn, in degrees, from b to a.</summary>
+        public static Lantedor.Geometry.Angle operator -(Heading a, Heading b)
+        {
+            return new Lantedor.Geometry.Angle(a.GetDifference(b) * 180.0 / Math.PI);
         }
 
         public static bool operator ==(Heading a, Heading b)

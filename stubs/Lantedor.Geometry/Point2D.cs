@@ -115,9 +115,16 @@ namespace Lantedor.Geometry
             get { return X * X + Y * Y; }
         }
 
+        /// <summary>Setting the length rescales the vector, keeping its heading.</summary>
         public double Length
         {
             get { return Math.Sqrt(LengthSq); }
+            set
+            {
+                double length = Length;
+                X = X * value / length;
+                Y = Y * value / length;
+            }
         }
 
         public Heading Heading

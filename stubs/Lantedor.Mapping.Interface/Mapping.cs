@@ -28,6 +28,18 @@ namespace Lantedor.Mapping.Interface
             East = east;
         }
 
+        public static readonly LatLngRectangle Earth = new LatLngRectangle(90, -180, -90, 180);
+
+        public Lantedor.Geometry.Coordinate TopLeft
+        {
+            get { return new Lantedor.Geometry.Coordinate(North, West); }
+        }
+
+        public Lantedor.Geometry.Coordinate BottomRight
+        {
+            get { return new Lantedor.Geometry.Coordinate(South, East); }
+        }
+
         public double North { get; set; }
 
         public double West { get; set; }

@@ -106,15 +106,15 @@ namespace Lantedor.Serialization
 
         public static void SerializeByteArray(this BinaryWriter stream, byte[] value)
         {
-            stream.Write(value != null ? value.Length : -1);
+            // A missing array is written as an empty one, so reading never gives null.
+            stream.Write(value != null ? value.Length : 0);
             if (value != null)
                 stream.Write(value);
         }
 
         public static byte[] DeserializeByteArray(this BinaryReader stream)
         {
-            var length = stream.ReadInt32();
-            return length < 0 ? null : stream.ReadBytes(length);
+            return stream.ReadBytes(stream.ReadInt32());
         }
 
         /// <summary>Reads an object from its XML text, reporting unknown attributes, elements and nodes.</summary>
