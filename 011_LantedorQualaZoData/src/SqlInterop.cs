@@ -566,7 +566,7 @@ namespace Lantedor.QualaZo.Data
 
                     try
                     {
-                        rowCount = m_backOfficeDataSet.UpdateReadOdometry(plateNumber, timeStamp, odometry);
+                        rowCount = m_backOfficeDataSet.UpdateReadOdometry(plateNumber, timeStamp, odometry, null);
 
                         // No row was updated. This means either the participating Read does not exist, or it does not have a Unit State.
                         // Let's see if we can find it.
@@ -1008,7 +1008,7 @@ namespace Lantedor.QualaZo.Data
 
             lock (m_syncLock)
             {
-                m_backOfficeDataSet.WriteUser(userGuid, defaultUserName, defaultUserIdentifier, PasswordHandler.PreferredHandler.Encrypt(defaultUserPsswd), serverVersion, userStatus, passwordExpirationDate);
+                m_backOfficeDataSet.WriteUser(userGuid, defaultUserName, defaultUserIdentifier, PasswordHandler.PreferredHandler.Encrypt(defaultUserPsswd), serverVersion, userStatus, passwordExpirationDate, false);
             }
         }
 
@@ -1183,7 +1183,7 @@ namespace Lantedor.QualaZo.Data
             {
                 m_isDatabaseDiskTooFull = false;
                 m_isDatabaseDiskAlmostFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.Enough);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.Normal);
                 return;
             }
 
@@ -1194,12 +1194,12 @@ namespace Lantedor.QualaZo.Data
             if (availableBytesMb < m_diskSpaceForDegradedModeMb)
             {
                 m_isDatabaseDiskAlmostFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.Insufficient);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.DegradedMode);
             }
             else if (availableBytesMb < m_diskSpaceForWarningMb)
             {
                 m_isDatabaseDiskTooFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.Low);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.WarningLowSpace);
             }
 
             // Only the first poll in a band posts a message and raises the event. With no
@@ -1217,7 +1217,7 @@ namespace Lantedor.QualaZo.Data
                                                     "Database disk '{0}' only has {1} MB capacity left and disk space stauts: '{2}'. Patroller will not save reads in the database until disk space has been released.",
                                                     databaseDriveInfo.Name,
                                                     availableBytesMb,
-                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings)));
+                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk)));
             }
             else if (availableBytesMb < m_diskSpaceForWarningMb)
             {
@@ -1226,7 +1226,7 @@ namespace Lantedor.QualaZo.Data
                                                     "Database disk '{0}' only has {1} MB capacity left and disk space status: '{2}'.",
                                                     databaseDriveInfo.Name,
                                                     availableBytesMb,
-                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings)));
+                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk)));
             }
 
             // Raised for both bands. Its arguments carry the drive name and the free MB, not which
@@ -1240,7 +1240,7 @@ namespace Lantedor.QualaZo.Data
         /// </summary>
         private void CheckOffloadDiskSpace(IEnumerable<DriveInfo> allDrives)
         {
-            if (SettingsManager.SettingOffloadType == OffloadType.Disabled)
+            if (SettingsManager.SettingOffloadType == OffloadType.None)
             {
                 return;
             }
@@ -1267,7 +1267,7 @@ namespace Lantedor.QualaZo.Data
                     if (!m_isOffloadDiskFull)
                     {
                         m_isOffloadDiskFull = true;
-                        DiskMonitorManager.SetDiskStatus(DiskStatusOption.Offload, DiskMonitorStatus.Low);
+                        DiskMonitorManager.SetDiskStatus(DiskStatusOption.OffloadDisk, DiskMonitorStatus.WarningLowSpace);
                         m_messageManager.PostWarning("Disk space", string.Format(
                                                             "Offload disk '{0}' only has {1} MB capacity left. Without enough available space on disk, the offload could fail.",
                                                             offloadDriveInfo.Name,
@@ -1697,7 +1697,7 @@ namespace Lantedor.QualaZo.Data
             {
                 PatrollerId = u.UnitId,
                 PatrollerName = u.Name,
-                PatrollerType = u.PatrollerType,
+                PatrollerType = (PatrollerSubtype)u.PatrollerType,
                 SoftwareVersion = Product.Version.ToString(),
                 TimeZoneId = TimeZoneInfo.Local.Id
             }).ToList();
@@ -1967,18 +1967,18 @@ namespace Lantedor.QualaZo.Data
         public IEnumerable<PositionData> GetOrphanPositions(Guid patrollerId, DateTime? lastOffload)
         {
             // Returns positions that have coordinates and that no read references, oldest first;
-            // when lastOffload is given, only those strictly after it. The wrapper takes ownership
-            // of the reader together with the offload query timeout setting.
+            // when lastOffload is given, only those strictly after it. The query runs with the
+            // offload query timeout setting and the wrapper takes ownership of the reader.
             if (lastOffload == null)
             {
                 return new PatrollerPositionReaderWrapper(
                     m_sqlDirectOperation.ExecuteReaderText(
-                        $@"SELECT unitstateID, timestamp, latitude, longitude, heading, speed FROM UnitStates WHERE unitID = '{patrollerId}' AND NOT EXISTS (select unitStateID from Reads where UnitStates.unitStateID = Reads.unitStateID) AND NOT latitude IS NULL AND NOT longitude IS NULL ORDER BY timestamp"), SettingsManager.SettingOffloadQueryTimeout);
+                        $@"SELECT unitstateID, timestamp, latitude, longitude, heading, speed FROM UnitStates WHERE unitID = '{patrollerId}' AND NOT EXISTS (select unitStateID from Reads where UnitStates.unitStateID = Reads.unitStateID) AND NOT latitude IS NULL AND NOT longitude IS NULL ORDER BY timestamp", SettingsManager.SettingOffloadQueryTimeout));
             }
             
             return new PatrollerPositionReaderWrapper(
                 m_sqlDirectOperation.ExecuteReaderText(
-                    $@"SELECT unitstateID, timestamp, latitude, longitude, heading, speed FROM UnitStates WHERE unitID = '{patrollerId}' AND NOT EXISTS (select unitStateID from Reads where UnitStates.unitStateID = Reads.unitStateID) AND NOT latitude IS NULL AND NOT longitude IS NULL AND timeStamp > CONVERT(DATETIME, '{ConvertToSqlDate(lastOffload.Value)}', 21) ORDER BY timestamp"), SettingsManager.SettingOffloadQueryTimeout);
+                    $@"SELECT unitstateID, timestamp, latitude, longitude, heading, speed FROM UnitStates WHERE unitID = '{patrollerId}' AND NOT EXISTS (select unitStateID from Reads where UnitStates.unitStateID = Reads.unitStateID) AND NOT latitude IS NULL AND NOT longitude IS NULL AND timeStamp > CONVERT(DATETIME, '{ConvertToSqlDate(lastOffload.Value)}', 21) ORDER BY timestamp", SettingsManager.SettingOffloadQueryTimeout));
         }
 
         [Obsolete("Method to be removed from API since access privileges are not used.")]
@@ -2897,7 +2897,7 @@ namespace Lantedor.QualaZo.Data
             // allow writing past it, when the database-disk latch is set, or when the disk status
             // is Insufficient. The last test reads DiskMonitorManager directly, so it blocks
             // writes even when no subscriber caused the latch to be set.
-            return m_disposed || (m_databaseHasReachedSizeThreshold && !SettingsManager.SettingContinueWritingBeyondSizeThreshold) || m_isDatabaseDiskTooFull || DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings) == DiskMonitorStatus.Insufficient;
+            return m_disposed || (m_databaseHasReachedSizeThreshold && !SettingsManager.SettingContinueWritingBeyondSizeThreshold) || m_isDatabaseDiskTooFull || DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk) == DiskMonitorStatus.DegradedMode;
         }
 
         /// <summary>
@@ -2916,8 +2916,8 @@ namespace Lantedor.QualaZo.Data
             lock (m_syncLock)
             {
                 m_backOfficeDataSet.WriteUser(new Guid("04F46295-A54B-499C-80CD-201DD09A3E60"), "Default user", "Default",
-                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Valid,
-                                                     DateTime.MaxValue);
+                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Activated,
+                                                     DateTime.MaxValue, false);
             }
         }
 

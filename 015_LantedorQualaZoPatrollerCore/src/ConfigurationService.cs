@@ -159,7 +159,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             PatrollerInstallationType installationType;
             // ApplicationGuid must be known before the settings file is groomed, since grooming
             // keeps only the section whose Id matches it.
-            QualaZo.Common.OptionsFileHelper.LoadOptionsFile(out applicationGuid, out installationType, true);
+            OptionsFileHelper.LoadOptionsFile(out applicationGuid, out installationType, true);
             ApplicationGuid = applicationGuid;
             InstallationType = installationType;
 

@@ -193,7 +193,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         private IdentityModel.OidcClient.Browser.IBrowser CreateBrowser(System.Diagnostics.TraceSource logger, CurbSense.Enumerations.AuthenticationOperation operation)
         {
             // Returning null for any other operation leaves it to run without showing a browser.
-            if (operation != CurbSense.Enumerations.AuthenticationOperation.Default)
+            if (operation != CurbSense.Enumerations.AuthenticationOperation.LogOn)
             {
                 // Only log on on is supported.
                 return null;

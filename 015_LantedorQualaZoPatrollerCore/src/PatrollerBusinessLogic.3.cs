@@ -44,7 +44,7 @@ using Lantedor.LicensePlateManagement.Sharp.Shared.Data;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
-    public partial class PatrollerBusinessLogic : Common.Facades.IPatroller, IDisposable, ISupportAddress, ISupportLocation, IUnitStateListener, IListener, IHitListener, IOffloadListener, IHitProvider, IProvider<IHitListener>, IMessageListener, IVehicleListener, INewWantedEntryProvider, IProviderProvider, IService, Plate.IPlatelistManager, IUploadProgressIndicator
+    public partial class PatrollerBusinessLogic : Common.Facades.IPatroller, IDisposable, ISupportAddress, ISupportLocation, IUnitStateListener, IListener, IHitListener, IOffloadListener, IHitProvider, IProvider<IHitListener>, IMessageListener, IVehicleListener, INewWantedEntryProvider, IProviderProvider, IService, IPlatelistManager, IUploadProgressIndicator
     {
 
         #region message management

@@ -156,5 +156,26 @@ namespace Data.Tests
                 }
             }
         }
+        [Fact]
+        public async Task Evidences_of_a_read_are_its_plate_and_context_images_then_the_pieces_of_its_overview()
+        {
+            var readId = Guid.NewGuid();
+            CameraImage Image() => new CameraImage(DateTime.UtcNow, "Sharp", "Left", new byte[] { 1 }, 1);
+            CameraImage lpr = Image(), context = Image(), overview = Image(), tire1 = Image(), tire2 = Image();
+            var store = new Mock<Lantedor.QualaZo.Common.Data.IDatabaseProvider>();
+            store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.LPR)).Returns(lpr);
+            store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.Context)).Returns(context);
+            store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.Tire)).Returns(overview);
+            var stitcher = new Mock<IImageStitcher>();
+            stitcher.Setup(s => s.UnStitchImages(overview)).Returns(new List<CameraImage> { tire1, tire2 });
+            var provider = new Lantedor.QualaZo.CurbSense.Implementations.Data.CurbSenseEntitiesDataProvider(
+                new TraceSource("test"), store.Object, new Mock<IAuthenticationState>().Object, UnitId, stitcher.Object);
+
+            IList<Tuple<CameraImage, string>> evidences = await provider.GetReadEvidencesAsync(readId);
+
+            Assert.Equal(new[] { lpr, context, tire1, tire2 }, evidences.Select(e => e.Item1));
+            Assert.Equal(new[] { "Lpr", "Context", "Overview", "Overview" }, evidences.Select(e => e.Item2));
+            Assert.Empty(await provider.GetReadEvidencesAsync(readId, tireImageOnly: true));
+        }
     }
 }

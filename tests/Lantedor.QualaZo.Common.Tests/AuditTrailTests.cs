@@ -15,7 +15,7 @@ namespace Lantedor.QualaZo.Common.Tests
         {
             // The file sits beside the assembly that first built the manager.
             var candidates = new[] { typeof(PatrollerAuditTrailManager).Assembly, Assembly.GetExecutingAssembly() }
-                .Select(a => Path.Combine(Path.GetDirectoryName(a.Location), "PatrollerAuditTrails.csv")).ToList();
+                .Select(a => Path.Combine(Path.GetDirectoryName(a.Location), "PatrollerAuditTrails.csv")).Distinct().ToList();
             candidates.ForEach(File.Delete);
             var patrollerId = Guid.NewGuid();
             var userId = Guid.NewGuid();

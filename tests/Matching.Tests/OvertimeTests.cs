@@ -15,7 +15,7 @@ namespace Matching.Tests
     {
         private static Vehicle ChalkedRead(Zone zone, string plate, DateTime timestamp, double metresEast)
         {
-            var read = MatchingFixture.Read(plate, readType: ReadType.IsOvertime);
+            var read = MatchingFixture.Read(plate, readType: ReadType.Overtime);
             read.TimeStamp = timestamp;
             read.ZoneGuid = zone.UniqueId;
             read.ZoneFullName = zone.Name;

@@ -60,7 +60,7 @@ namespace Matching.Tests
                     hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
                     foreach (var plate in new[] { "ABC1234", "ZZZ9999" })
                     {
-                        var read = MatchingFixture.Read(plate, readType: ReadType.Plate | ReadType.License);
+                        var read = MatchingFixture.Read(plate, readType: ReadType.Permit);
                         read.PermitName = "Campus";
                         hitManager.CheckVehicleForHits(read);
                     }
@@ -91,7 +91,7 @@ namespace Matching.Tests
                     hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
                     foreach (var plate in new[] { "ABC1234", "DEF5678" })
                     {
-                        var read = MatchingFixture.Read(plate, readType: ReadType.Plate | ReadType.License);
+                        var read = MatchingFixture.Read(plate, readType: ReadType.Permit);
                         read.ZoneGuid = zone.UniqueId;
                         read.ZoneFullName = zone.Name;
                         hitManager.CheckVehicleForHits(read);
@@ -123,7 +123,7 @@ namespace Matching.Tests
                     hitManager.Initialize(false, null, null);
                     var hits = new List<LegacyHit>();
                     hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
-                    var read = MatchingFixture.Read("ABC1234", readType: ReadType.Plate | ReadType.License);
+                    var read = MatchingFixture.Read("ABC1234", readType: ReadType.Permit);
                     read.State = "QC";
                     read.PermitName = "Residents";
                     hitManager.CheckVehicleForHits(read);

@@ -18,6 +18,8 @@ using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkflow;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Common.Xml;
+using Lantedor.LicensePlateManagement.Common.Xml;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
 using Lantedor.QualaZo.Patroller.Core.IO.Ports;
@@ -50,6 +52,31 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(2, raised);
             Assert.True(service.DirtyConfiguration);
+        }
+
+        [Fact]
+        public void ConfigurationServiceKeepsOnlyThisPatrollersSettingsAndRenamesIt()
+        {
+            var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            var unitId = Guid.NewGuid();
+            File.WriteAllText(Path.Combine(baseDirectory, "Options.config"),
+                $"<configuration><appSettings><add key=\"ApplicationGuid\" value=\"{unitId}\" /></appSettings></configuration>");
+            var stored = new SystemConfigurationXml();
+            stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = Guid.NewGuid(), Name = "Other unit" });
+            stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = unitId, Name = "This unit" });
+            var settingsFile = Path.Combine(baseDirectory, "PatrollerSettings.xml");
+            File.WriteAllText(settingsFile, stored.Serialize());
+
+            var service = new ConfigurationService();
+            service.Initializing();
+
+            Assert.Equal(unitId, service.ApplicationGuid);
+            var kept = Assert.Single(service.ServerSideSettings.PatrollerSpecificSettings);
+            Assert.Equal("This unit", kept.Name);
+            Assert.Single(SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings);
+
+            service.UpdatePatrollerName("Unit 7");
+            Assert.Equal("Unit 7", SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings[0].Name);
         }
 
         [Fact]

@@ -84,6 +84,8 @@ namespace Lantedor.QualaZo.Common.Entities
             CurbSenseCityId = vehicle.CurbSenseCityId;
             Watermark = vehicle.Watermark;
             FirstSeen = vehicle.FirstSeen;
+            IsEdited = vehicle.IsEdited;
+            GnssCorrectedTimeStampUtc = vehicle.GnssCorrectedTimeStampUtc;
             AnalyticsInfoAttributes = new RecordAttributeList(vehicle.AnalyticsInfoAttributes.ToDictionary());
             foreach (var attribute in vehicle.m_attributes)
             {
@@ -178,6 +180,16 @@ namespace Lantedor.QualaZo.Common.Entities
         public bool IsProtected { get; set; }
 
         public int NumberOfViolation { get; set; }
+
+        /// <summary>
+        /// True once a user changed the read (plate, state or overtime).
+        /// </summary>
+        public bool IsEdited { get; set; }
+
+        /// <summary>
+        /// Time of the read corrected with the GNSS clock; DateTime.MinValue when not known.
+        /// </summary>
+        public DateTime GnssCorrectedTimeStampUtc { get; set; } = DateTime.MinValue;
 
         /// <summary>
         /// True when the read came from another unit through the read sharing ("hide_shared" attribute).
@@ -300,6 +312,53 @@ namespace Lantedor.QualaZo.Common.Entities
             {
                 return m_attributes.RemoveAll(a => a.Key == key) > 0;
             }
+        }
+
+        /// <summary>
+        /// Records the permit the read was taken under.
+        /// </summary>
+        public Vehicle AddPermitAttributes(Permit permit)
+        {
+            PermitGuid = permit.UniqueId;
+            PermitName = permit.Name;
+            return this;
+        }
+
+        /// <summary>
+        /// Records the polygon the read was taken in.
+        /// </summary>
+        public Vehicle AddPolygonAttributes(NamedPolygon2D polygon)
+        {
+            PolygonGuid = polygon.UniqueId;
+            PolygonFullName = polygon.Name;
+            return this;
+        }
+
+        /// <summary>
+        /// Records the zone the read was taken in, with its colour.
+        /// </summary>
+        public Vehicle AddZoneAttributes(Zone zone)
+        {
+            ZoneGuid = zone.UniqueId;
+            ZoneFullName = zone.Name;
+            ZoneColor = zone.ColorArgb;
+            return this;
+        }
+
+        /// <summary>
+        /// Records the inventory (MLPI) location of the read: its lot as the zone and its
+        /// location as the polygon.
+        /// </summary>
+        public Vehicle AddMlpiAttributes(MlpiLocation location)
+        {
+            if (location.MlpiParent != null)
+            {
+                ZoneGuid = location.MlpiParent.UniqueId;
+                ZoneFullName = location.MlpiParent.Name;
+            }
+            PolygonGuid = location.UniqueId;
+            PolygonFullName = location.Name;
+            return this;
         }
 
         /// <summary>

@@ -69,6 +69,24 @@ namespace Lantedor.QualaZo.Common.Entities
             return PermitRestrictions.Any(r => r.IsActive(dateTime));
         }
 
+        /// <summary>
+        /// True when one of the zone's permit restrictions names the permit.
+        /// </summary>
+        public bool RefersToPermit(string permitName)
+        {
+            return PermitRestrictions.Any(r => r.RefersToPermit(permitName));
+        }
+
+        /// <summary>
+        /// Start of the overtime cycle under way at the given time: that of the first ordered
+        /// overtime valid then, or null when none is.
+        /// </summary>
+        public DateTime? GetOvertimeCycleStart(DateTime timestamp)
+        {
+            var overtime = OrderedOvertimes.FirstOrDefault(o => o.IsValid(timestamp));
+            return overtime?.GetStartTimeOfOvertimeCycle(timestamp);
+        }
+
         public override string ToString()
         {
             return Name;

@@ -33,6 +33,16 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Handheld keyboard
         /// </summary>
-        HandheldKeyboard
+        HandheldKeyboard,
+
+        /// <summary>
+        /// Camera installed at a fixed site
+        /// </summary>
+        FixedHardware,
+
+        /// <summary>
+        /// Reads from a dongle
+        /// </summary>
+        Dongle
     }
 }

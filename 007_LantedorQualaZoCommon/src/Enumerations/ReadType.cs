@@ -30,6 +30,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Shared Permit
         /// </summary>
-        SharedPermit = 1 << 3
+        SharedPermit = 1 << 3,
+
+        /// <summary>
+        /// Read of a vehicle parked under a permit that only grants a limited time
+        /// </summary>
+        TimeLimitedPermittedParking = 1 << 4
     }
 }

@@ -31,6 +31,10 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Vehicle has been accepted
         /// </summary>
-        Accepted
+        Accepted,
+        /// <summary>
+        /// Hit raised for a plate looked up in a list
+        /// </summary>
+        Search
     }
 }

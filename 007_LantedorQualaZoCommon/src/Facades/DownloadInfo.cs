@@ -30,9 +30,9 @@ namespace Lantedor.QualaZo.Common.Facades
 
         public string SchemaFilePath { get; set; }
 
-        public DateTime LastWriteTime { get; set; }
+        public string LastWriteTime { get; set; }
 
-        public DateTime? SourceLastModified { get; set; }
+        public string SourceLastModified { get; set; }
 
         public PlateListUpdateType PlateListUpdateType { get; set; }
     }

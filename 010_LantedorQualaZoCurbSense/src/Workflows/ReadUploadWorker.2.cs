@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.QualaZo.Cloud.Infrastructure.ValueObjects.Communication;
-using Lantedor.QualaZo.Common.Infrastructure.Extensions;
 using Lantedor.QualaZo.CurbSense.Client.Generated;
 using Lantedor.QualaZo.CurbSense.Client.Generated.Models;
 using Lantedor.QualaZo.CurbSense.ValueObjects;
@@ -75,7 +74,7 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                     }
                     return;
                 }
-                catch (Exception exception) when (!exception.IsCancellationOrDisposed() && !cancellationToken.IsCancellationRequested)
+                catch (Exception exception) when (!cancellationToken.IsCancellationRequested)
                 {
                     AnalyzeUploadException(exception);
                     m_currentRead.IsInErrorMode = true;

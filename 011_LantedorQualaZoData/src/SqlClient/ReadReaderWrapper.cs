@@ -398,7 +398,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
                 // A new Unit is built for each row from the constructor's patroller ID, with an
                 // empty name, no colour and an undefined subtype. The same instance is given to
                 // both the UnitState and the read.
-                var patroller = new Unit(m_patrollerId, String.Empty, Color.Empty, PatrollerSubType.Undefined);
+                var patroller = new Unit(m_patrollerId, String.Empty, Color.Empty, PatrollerSubType.None);
 
                 // Only the user ID is filled in. A null userid gives a null user, and the same
                 // object goes to the position and the read.
@@ -428,7 +428,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
                         !m_dataReader.IsDBNull(GetColumnIndex(PositionLatitudeColumnName)) ? m_dataReader.GetDouble(GetColumnIndex(PositionLatitudeColumnName)) : 0.0),
                         new Heading(
                             !m_dataReader.IsDBNull(GetColumnIndex(PositionHeadingColumnName)) ? m_dataReader.GetDouble(GetColumnIndex(PositionHeadingColumnName)) : 0.0
-                            , AngleUnit.Degrees)),
+                            , AngleUnit.Degree)),
                     Unit = patroller,
                     User = user
                 };

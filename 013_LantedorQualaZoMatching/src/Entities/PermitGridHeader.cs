@@ -61,7 +61,7 @@ namespace Lantedor.QualaZo.Matching.Entities
 
             Title = title;
             // Defaults cover every day, with empty hours and an empty year range until set.
-            Days = DaysType.All;
+            Days = DaysType.Always;
             Hours = Hours.Empty;
             YearValidityRange = YearValidityRange.Empty;
         }

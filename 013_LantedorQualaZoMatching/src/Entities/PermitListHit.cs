@@ -45,7 +45,7 @@ namespace Lantedor.QualaZo.Matching.Entities
             {
                 // The hit record comes from the substitute permit's legacy record, not from the
                 // blank one.
-                var hit = new Lantedor.QualaZo.Common.Entities.Hit( Timestamp, Read, ConvertHotlistRecordToHitRecord( OtherMatchedPlates[0].LegacyHotlistRecord, HitType.PlateList ), UserActionType.Search, false );
+                var hit = new Lantedor.QualaZo.Common.Entities.Hit( Timestamp, Read, ConvertHotlistRecordToHitRecord( OtherMatchedPlates[0].LegacyHotlistRecord, HitType.Permit ), UserActionType.Search, false );
                 // The colour is taken from this hit's own list schema.
                 hit.HitRecord.AddAttribute( "hitcolor", PlateList.Schema.Color.ConvertARGBtoXString() );
                 hit.HitRecord.AddAttribute( "hide_transient_otherPermitOrZone", OtherMatchedPlates[0].PlateListSchema.Name ); // Tag the hit with a keyword identifying the plate list
@@ -54,7 +54,7 @@ namespace Lantedor.QualaZo.Matching.Entities
             else
             {
                 // Here the hit uses the matched record as is, with no extra attributes added.
-                return new Lantedor.QualaZo.Common.Entities.Hit( Timestamp, Read, ConvertHotlistRecordToHitRecord( MatchedPlate.LegacyHotlistRecord, HitType.PlateList ), UserActionType.Search, false );
+                return new Lantedor.QualaZo.Common.Entities.Hit( Timestamp, Read, ConvertHotlistRecordToHitRecord( MatchedPlate.LegacyHotlistRecord, HitType.Permit ), UserActionType.Search, false );
             }
         }
         #endregion

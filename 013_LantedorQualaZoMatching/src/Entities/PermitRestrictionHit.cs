@@ -69,9 +69,9 @@ namespace Lantedor.QualaZo.Matching.Entities
                 && OtherMatchedPlates[0].PlateNumber == Read.PlateNumber)
             {
                 // The hit is not from a permit. It is from a belonging plate list that uses the same text as a permit.
-                // Overwrite the common hit with an ordinary RecordedPlateHit.
+                // Overwrite the common hit with an ordinary plate list (hotlist) hit.
                 legacyHit = new Common.Hit(Timestamp, Read, ConvertHotlistRecordToHitRecord(
-                    OtherMatchedPlates[0].LegacyHotlistRecord, Common.HitType.RecordedPlateHit), UserActionType.None);
+                    OtherMatchedPlates[0].LegacyHotlistRecord, Common.HitType.Hotlist), UserActionType.None);
                 // The zone comes from the matched list's schema name. When that list is linked to
                 // no zone, the attribute is left out.
                 Common.Zone restrictedZone = ZoneManager.This.GetPermitRestriction(OtherMatchedPlates[0].PlateListSchema.Name);

@@ -48,7 +48,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
             hitsDictionary.AddRange(FilterMatchedPlatesByState(allHits.Where(h => h is HotlistHit &&
                                                                 ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Covert), read));
 
-            // Hide hits come first and Cover hits second; hits of any other covert type or hit
+            // Covert (Hide) hits come first and visible (Cover) hits second; hits of any other covert type or hit
             // kind are dropped from the result.
             hitsDictionary.AddRange(UpdateMultipleHitIndex(allHits.Where(h => h is HotlistHit &&
                                                                 ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.VISIBLE)));

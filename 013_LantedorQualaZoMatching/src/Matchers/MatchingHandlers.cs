@@ -211,7 +211,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 return false;
             }
 
-            if (!hit.Read.ReadType.HasFlag(ReadType.Primary))
+            if (!hit.Read.ReadType.HasFlag(ReadType.Standard))
             {
                 return false;
             }
@@ -253,12 +253,12 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 return false;
             }
 
-            if (!hit.Read.ReadType.HasFlag(ReadType.Primary))
+            if (!hit.Read.ReadType.HasFlag(ReadType.Standard))
             {
                 return false;
             }
 
-            if (!hit.Read.ReadType.HasFlag(ReadType.IsOvertime))
+            if (!hit.Read.ReadType.HasFlag(ReadType.Overtime))
             {
                 return false;
             }
@@ -291,7 +291,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 return false;
             }
 
-            if (hitAsOvertime.InitialRead.ReadType.HasFlag(ReadType.Primary) != hitAsOvertime.Read.ReadType.HasFlag(ReadType.Primary))
+            if (hitAsOvertime.InitialRead.ReadType.HasFlag(ReadType.Standard) != hitAsOvertime.Read.ReadType.HasFlag(ReadType.Standard))
             {
                 return true;
             }

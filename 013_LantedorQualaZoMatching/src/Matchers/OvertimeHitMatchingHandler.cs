@@ -34,7 +34,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             // Reads without the overtime flag never reach the matcher, so they are not stored as
             // initial reads.
-            if (!read.ReadType.HasFlag(ReadType.IsOvertime))
+            if (!read.ReadType.HasFlag(ReadType.Overtime))
             {
                 return new List<OvertimeHit>();
             }

@@ -58,7 +58,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             // Only license-plate reads are matched, so any other read type yields no hits and no
             // metadata is stored.
-            if (!read.ReadType.HasFlag(ReadType.License))
+            if (!read.ReadType.HasFlag(ReadType.Permit))
             {
                 return new List<Hit>();
             }
@@ -254,19 +254,19 @@ namespace Lantedor.QualaZo.Matching.Matchers
         private static PermitListHit BuildPermitListHit(MatchedPlate matchedPlate, MatchingContext matchingContext, bool isRecordAvailable)
         {
             var read = matchingContext.Read;
-            if (!read.ReadType.HasFlag(ReadType.License))
+            if (!read.ReadType.HasFlag(ReadType.Permit))
             {
                 return null;
             }
 
             if (isRecordAvailable)
             {
-                matchedPlate.AddAttribute(new HotlistRecordAttribute("HitType", HitType.Permit_list.ToString()));
+                matchedPlate.AddAttribute(new HotlistRecordAttribute("HitType", HitType.Permit.ToString()));
                 matchedPlate.AddAttribute(new HotlistRecordAttribute("hitcolor", matchingContext.PlateList.Schema.Color.ConvertARGBtoXString()));
 
                 return new PermitListHit(matchingContext.PlateList, read, matchedPlate);
             }
-            var attributes = new List<HotlistRecordAttribute> { new HotlistRecordAttribute("HitType", HitType.Permit_list.ToString()) };
+            var attributes = new List<HotlistRecordAttribute> { new HotlistRecordAttribute("HitType", HitType.Permit.ToString()) };
 
             attributes.Add(new HotlistRecordAttribute("hitcolor", matchingContext.PlateList.Schema.Color.ConvertARGBtoXString()));
 
@@ -711,7 +711,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             // Every plate gathered here receives the permit-list HitType attribute, which marks it
             // in the same way as a permit list hit.
-            matchedPlates.ForEach(mp => mp.AddAttribute(new HotlistRecordAttribute("HitType", HitType.Permit_list.ToString())));
+            matchedPlates.ForEach(mp => mp.AddAttribute(new HotlistRecordAttribute("HitType", HitType.Permit.ToString())));
 
             // Order of the results: an exact plate match comes first, then records with more
             // entries in LegacyHotlistRecord, then by list name, then by plate number. For

@@ -62,7 +62,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
             // that fills it checks for null first.
             var inactivePermitLists = SettingsManager.SkipInactivePermitsHitDetection ? null : new List<PlateList>();
             // Reads without the Plate flag match no permit lists at all, active or inactive.
-            if (!read.ReadType.HasFlag(ReadType.Plate))
+            if (!read.ReadType.HasFlag(ReadType.Permit))
             {
                 return new HitMatchingPlateLists();
             }

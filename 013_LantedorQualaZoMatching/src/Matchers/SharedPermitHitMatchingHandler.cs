@@ -157,7 +157,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                     }
                 }
 
-                var matchedPlates = plateListMatcher.FindMatchedPlates(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, ReadSourceType.LPR);
+                var matchedPlates = plateListMatcher.FindMatchedPlates(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, ReadSourceType.MobileCamera);
 
                 // A read that matches nothing already collected is new; it is recorded and added
                 // so later near-duplicates match it.
@@ -233,7 +233,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 {
                     AddTransientAttribute(readIdsToAttach, mp);
 
-                    mp.AddAttribute(new HotlistRecordAttribute("HitType", HitType.SharedPermitViolation.ToString()));
+                    mp.AddAttribute(new HotlistRecordAttribute("HitType", HitType.SharedPermit.ToString()));
                     // Only the first other read is linked as the vehicle read, although all of
                     // them are listed in the transient attribute.
                     mp.AddAttribute(new HotlistRecordAttribute("VehicleRead", readIdsToAttach.First().ToString()));

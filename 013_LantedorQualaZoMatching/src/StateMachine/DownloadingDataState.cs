@@ -105,7 +105,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             downloadInfo.Count = 0;
             downloadInfo.PlateListName = updateContext.LatestSchema.Name;
             downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert != CovertType.Covert;
-            downloadInfo.Status = DownloadInfoStatus.Downloading;
+            downloadInfo.Status = DownloadInfoStatus.InProgress;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, downloadInfo);
         }
 
@@ -126,7 +126,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 }
                 // Set only on a remote download; local updates keep whatever update type was
                 // already recorded.
-                updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.FullPlateList;
+                updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.Full;
             }
 
             GoToParsingState(updateContext);
@@ -156,7 +156,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                     // still parsed.
                     Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, $"[{updateContext.CurrentPlateList.Signature}] - Delta counters update.  : Add count : {downloadDeltaResult.DeltaCounters.AddCount}, Remove Count {downloadDeltaResult.DeltaCounters.RemoveCount} ");
                     updateContext.CurrentPlateList.DownloadInfo.DeltaCounters = downloadDeltaResult.DeltaCounters;
-                    updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.DeltaPlateList;
+                    updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.Delta;
                 }
 
 
@@ -186,7 +186,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 if (updateContext.IsLocalUpdate && !string.Equals(currentVersion.FileInfo.Hash, latestVersion.FileInfo.Hash))
                 {
                     // This is a local update and can only be a full file update
-                    updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.FullPlateList;
+                    updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.Full;
                     Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] - This is a Standalone full update.", updateContext.CurrentPlateList.Signature);
                 }
 

@@ -139,7 +139,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             emptyDownloadInfo.PlateListName = updateContext.CurrentPlateList.Schema.Name;
             // Any covert type other than NotCovert counts as covert.
             emptyDownloadInfo.IsCovert = !(updateContext.CurrentPlateList.Schema.IsCovert == Matcher.CovertType.VISIBLE);
-            emptyDownloadInfo.Status = DownloadInfoStatus.Parsing;
+            emptyDownloadInfo.Status = DownloadInfoStatus.InProgress;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, emptyDownloadInfo);
         }
 
@@ -250,7 +250,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             inProgressDownloadInfo.IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.VISIBLE);
             inProgressDownloadInfo.FilePath = plateListFilePath;
             inProgressDownloadInfo.SchemaFilePath = LocalFilePathBuilder.BuildPlateListSchemaFilePath(updateContext.CurrentPlateList.Version);
-            inProgressDownloadInfo.Status = DownloadInfoStatus.Parsing;
+            inProgressDownloadInfo.Status = DownloadInfoStatus.InProgress;
             // This flag is set only when the simple matcher is not the global default but this
             // list uses it anyway, for example because of its size.
             inProgressDownloadInfo.IsSimpleMatcherForced = !HotlistMatcherBuilder.UseSimpleMatcher && updateContext.CurrentPlateList.IsSimpleMatcherUsed;

@@ -34,7 +34,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             // Create a default download information
             var emptyDownloadInfo = new DownloadInfo
             {
-                Status = DownloadInfoStatus.Initializing,
+                Status = DownloadInfoStatus.NotStarted,
                 PlateListId = updateContext.LatestVersion.Id,
                 Count = 0,
                 HitType = updateContext.LatestVersion.PlateListType == Enumerations.PlateListType.HotList ? HitType.Hotlist : HitType.Permit,

@@ -13,14 +13,14 @@ namespace Lantedor.QualaZo.Matching.Xml
             // A missing attribute means all days, which mirrors Save, where AllDays is never
             // written.
             if (pNode.Attributes[AttributeName] == null)
-                return DaysType.AllDays;
+                return DaysType.Always;
 
             return Decode(pNode.Attributes[AttributeName].Value);
         }
 
         internal static void Save(XmlElement pElement, DaysType pDays)
         {
-            if (DaysType.AllDays != pDays)
+            if (DaysType.Always != pDays)
                 pElement.SetAttribute(AttributeName, Encode(pDays));
         }
 

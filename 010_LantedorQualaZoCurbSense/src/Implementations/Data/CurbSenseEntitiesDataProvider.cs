@@ -94,11 +94,11 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Data
             {
                 // The awaits run one after another, so only one task adds to the list at a time
                 // even though List is not thread-safe.
-                await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.Lpr), "Lpr")), cancellationToken).ConfigureAwait(false);
+                await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.LPR), "Lpr")), cancellationToken).ConfigureAwait(false);
                 await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.Context), "Context")), cancellationToken).ConfigureAwait(false);
                 // Images are added in a fixed order: Lpr, then Context, then one entry per piece
                 // split from the overview image, all tagged "Overview".
-                await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Overview), cancellationToken).ConfigureAwait(false);
+                await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Tire), cancellationToken).ConfigureAwait(false);
                 if (overviewImage != null)
                 {
                     // A null overview image skips splitting, but a null Lpr or Context image is

@@ -92,11 +92,11 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
             var zone = m_zoneManager.GetZone(read.ZoneGuid);
             if (zone == null)
             {
-                return EnforcementType.Radius;
+                return EnforcementType.SamePosition;
             }
 
             var overtime = zone.OrderedOvertimes.FirstOrDefault(o => o.IsValid(read.TimeStamp)) ?? zone.OrderedOvertimes.FirstOrDefault();
-            return overtime == null ? EnforcementType.Radius : overtime.EnforcementZone;
+            return overtime == null ? EnforcementType.SamePosition : overtime.EnforcementZone;
         }
 
         private bool ArePlatesSame(string first, string second)

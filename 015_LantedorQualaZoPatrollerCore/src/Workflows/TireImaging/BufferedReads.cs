@@ -1,7 +1,6 @@
 namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
 {
-    using QualaZo.Common.Objects.PlateReader.Service.Interface;
-    using Lantedor.QualaZo.Patroller.Core.Helpers;
+    using global::QualaZo.Common.Objects.PlateReader.Service.Interface;
     using System;
     using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using Lantedor.QualaZo.Common.Collection;
+using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Facades;

@@ -1,4 +1,5 @@
 using QualaZo.Common.Objects.PlateReader.Service.Interface;
+using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Imaging;
 using System;
 using System.Collections.Generic;

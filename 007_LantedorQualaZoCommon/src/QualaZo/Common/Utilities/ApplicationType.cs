@@ -49,5 +49,11 @@ namespace QualaZo.Common.Utilities
         /// </summary>
         [EnumMember]
         PatrollerConfigTool,
+
+        /// <summary>
+        /// Patroller LPR application
+        /// </summary>
+        [EnumMember]
+        LPR,
     }
 }

@@ -16,6 +16,10 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// accurate with 45 degree parking spot.
         /// It takes into account edges of parking lot and intersection distance calculations.
         /// </summary>
-        Angle45
+        Angle45,
+        /// <summary>
+        /// Front position, the default of a long-term overtime zone.
+        /// </summary>
+        Front
     }
 }
