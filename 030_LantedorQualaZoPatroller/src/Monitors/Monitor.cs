@@ -1,0 +1,47 @@
+/*
+ * One screen of the Patroller workspace: its window and the context the window's controls bind to.
+ * Workspace.CreateMonitor builds it and calls Initialize right away.
+ */
+using System.Windows.Forms;
+using Lantedor.QualaZo.Common.Facades;
+using Lantedor.Workspace;
+using Lantedor.Workspace.Monitors;
+
+namespace Lantedor.QualaZo.Patroller.Monitors
+{
+    public sealed class Monitor : MonitorBase
+    {
+        private MonitorWindow m_window;
+
+        /// <summary>
+        /// Gets the context of this monitor; null until Initialize.
+        /// </summary>
+        public PatrollerContext Context { get; private set; }
+
+        public void Initialize(IWorkspace workspace, int uniqueId, Screen screen)
+        {
+            Initialize(workspace);
+
+            IsDefault = screen.Primary;
+            UniqueId = uniqueId;
+
+            m_window = new MonitorWindow();
+            Context = new PatrollerContext(workspace as IPatrollerWorkspace, this, m_window);
+            m_window.Initialize(workspace, this, screen, Context);
+
+            Window = m_window;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+
+            if (disposing && m_window != null)
+            {
+                m_window.Dispose();
+                m_window = null;
+                Window = null;
+            }
+        }
+    }
+}
