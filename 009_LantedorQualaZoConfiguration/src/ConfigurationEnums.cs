@@ -100,7 +100,13 @@ namespace Lantedor.QualaZo.Configuration
         HitNotEnforced  = 0x02,
         HitRejected     = 0x04,
         Read            = 0x08,
-        UnitState       = 0x10
+        UnitState       = 0x10,
+        HotlistHits     = 0x20,
+        Overtime        = 0x40,
+        Overpayment     = 0x80,
+        ReadBeforeHit   = 0x100,
+        ReadOfHit       = 0x200,
+        ReadAfterHit    = 0x400
     }
 
     /// <summary>

@@ -77,6 +77,12 @@ namespace Lantedor.Geolocation
             return new Lantedor.Geometry.Angle(a.GetDifference(b) * 180.0 / Math.PI);
         }
 
+        /// <summary>Turns the heading by the angle (degrees, counter-clockwise), so (h + a) - h is a.</summary>
+        public static Heading operator +(Heading h, Lantedor.Geometry.Angle a)
+        {
+            return new Heading(h.m_radian + a.Degree * Math.PI / 180.0, AngleUnit.Radian);
+        }
+
         public static bool operator ==(Heading a, Heading b)
         {
             return a.m_radian == b.m_radian;

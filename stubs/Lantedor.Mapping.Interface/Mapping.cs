@@ -7,6 +7,8 @@ namespace Lantedor.Mapping.Interface
 {
     public partial interface IMapEngine
     {
+        /// <summary>Pixel of the coordinate in the engine's view; null when it cannot be placed.</summary>
+        System.Windows.Point? CoordinateToPixel(Lantedor.Geometry.Coordinate coordinate);
     }
 
     public partial interface IMapObjectView

@@ -12,6 +12,51 @@ namespace Lantedor.Mapping.Interface
         Point2D Start { get; set; }
 
         Point2D End { get; set; }
+
+        /// <summary>Direction of travel on the segment, in degrees.</summary>
+        double Bearing { get; }
+
+        /// <summary>Marks the segment as driven once more.</summary>
+        void Darken();
+    }
+
+    /// <summary>
+    /// A piece of the driven path. Two segments are equal when they join the same points in the
+    /// same order; each Darken counts one more pass over it.
+    /// </summary>
+    public class TrajectorySegment : ITrajectorySegment
+    {
+        public TrajectorySegment(Point2D start, Point2D end, double bearing)
+        {
+            Start = start;
+            End = end;
+            Bearing = bearing;
+        }
+
+        public Point2D Start { get; set; }
+
+        public Point2D End { get; set; }
+
+        public double Bearing { get; private set; }
+
+        /// <summary>Number of times the segment was darkened.</summary>
+        public int DarkenCount { get; private set; }
+
+        public void Darken()
+        {
+            DarkenCount++;
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as TrajectorySegment;
+            return other != null && other.Start == Start && other.End == End;
+        }
+
+        public override int GetHashCode()
+        {
+            return Start.GetHashCode() ^ (End.GetHashCode() * 397);
+        }
     }
 
     public static class Point2DExtensions

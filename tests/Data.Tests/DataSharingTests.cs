@@ -30,6 +30,26 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void Shared_read_goes_out_under_its_first_unit_and_comes_back_marked_shared_and_locked()
+        {
+            var sourceUnit = new Unit("Unit 1", Guid.NewGuid());
+            var read = new Vehicle(Guid.NewGuid(), DateTime.UtcNow, new Unit("Unit 2", Guid.NewGuid()), null, ReadSourceType.None, "ABC123", null)
+            {
+                ReadType = ReadType.Standard,
+                OldVehicleId = null
+            };
+            read.AddOrReplaceAttribute(new RecordAttribute("hide_SourceUnit", Newtonsoft.Json.JsonConvert.SerializeObject(Lantedor.QualaZo.DataSharing.Services.Contracts.UnitInfo.BuildFromUnit(sourceUnit))));
+
+            var readEvent = VehicleConverter.ToReadEvent(read);
+            Assert.Equal(sourceUnit.UnitId, readEvent.PatrollerId);
+
+            var received = VehicleConverter.ToVehicle(readEvent);
+            Assert.Equal("ABC123", received.PlateNumber);
+            Assert.True(received.IsSharedRead);
+            Assert.Throws<InvalidOperationException>(() => received.CheckForSharedRead());
+        }
+
+        [Fact]
         public void Selected_overtime_and_permit_rules_are_downloaded_together_until_one_is_unselected()
         {
             Guid zone = Guid.NewGuid(), permit = Guid.NewGuid();

@@ -2,6 +2,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.Data.DataSet;
 using Xunit;
 
@@ -9,6 +10,14 @@ namespace Data.Tests
 {
     public class DataTests
     {
+        [Fact]
+        public void Offloaded_hits_are_filtered_by_the_user_action_names_of_the_chosen_hit_kinds()
+        {
+            Assert.Equal("'HotlistHit', 'Overpayment'", (OffloadEventType.HotlistHits | OffloadEventType.Overpayment | OffloadEventType.Read).HitsToUserActionTypeCsv());
+            Assert.Equal("'Overtime'", OffloadEventType.Overtime.HitsToUserActionTypeCsv());
+            Assert.Equal("''", OffloadEventType.Read.HitsToUserActionTypeCsv());
+        }
+
         [Fact]
         public void Database_of_the_patroller_targets_the_configured_server_and_catalog_with_long_running_procedures()
         {

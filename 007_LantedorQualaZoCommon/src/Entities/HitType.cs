@@ -29,7 +29,17 @@ namespace Lantedor.QualaZo.Common.Entities
     /// <summary>
     /// The vehicle has been detected to have the same permit but at a different place
     /// </summary>
-    SharedPermit
+    SharedPermit,
+
+    /// <summary>
+    /// The vehicle has an invalid permit, within the grace period.
+    /// </summary>
+    PermitGrace,
+
+    /// <summary>
+    /// The vehicle has an invalid permit, past the grace period.
+    /// </summary>
+    PermitNonGrace
 
   }
 }

@@ -8,7 +8,7 @@ namespace Lantedor.QualaZo.Common.Entities
     /// the time the image was taken.
     /// </summary>
     [Serializable]
-    public class RawImage : IImage
+    public class RawImage : IImage, IDisposable
     {
         /// <summary>
         /// Pixel layout of the buffer; the names match the plate-reader service's ColourFormatType.
@@ -103,6 +103,15 @@ namespace Lantedor.QualaZo.Common.Entities
         public int? IndexStamp { get; set; }
 
         public bool IndexStampReliable { get; set; }
+
+        /// <summary>
+        /// Releases the image buffer.
+        /// </summary>
+        public void Dispose()
+        {
+            Data = null;
+            CompressedSize = 0;
+        }
 
         /// <summary>
         /// Makes this image a copy of source, reusing the data buffer when it has the right size.

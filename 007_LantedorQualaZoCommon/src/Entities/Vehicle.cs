@@ -298,11 +298,39 @@ namespace Lantedor.QualaZo.Common.Entities
             }
         }
 
-        public void AddAttributes(IEnumerable<RecordAttribute> attributes)
+        public Vehicle AddAttributes(IEnumerable<RecordAttribute> attributes)
         {
             foreach (var attribute in attributes)
             {
                 AddOrReplaceAttribute(attribute);
+            }
+            return this;
+        }
+
+        /// <summary>
+        /// Value of the attribute with the given key; null when the read does not have it.
+        /// </summary>
+        public string this[string key]
+        {
+            get
+            {
+                lock (m_attributes)
+                {
+                    var attribute = m_attributes.FirstOrDefault(a => a.Key == key);
+                    return attribute != null ? attribute.Value : null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Throws when the read came from another unit through the read sharing: such a read
+        /// cannot be changed here.
+        /// </summary>
+        public void CheckForSharedRead()
+        {
+            if (IsSharedRead)
+            {
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "The read {0} is shared by another unit and cannot be modified.", Identifier));
             }
         }
 
@@ -366,11 +394,19 @@ namespace Lantedor.QualaZo.Common.Entities
         /// </summary>
         public string SerializeAnalyticsInfoAttributes()
         {
-            if (AnalyticsInfoAttributes == null)
+            return SerializeAnalyticsInfoAttributes(AnalyticsInfoAttributes);
+        }
+
+        /// <summary>
+        /// Writes the given analytics attributes as "key=value" lines; empty for null.
+        /// </summary>
+        public static string SerializeAnalyticsInfoAttributes(IEnumerable<RecordAttribute> attributes)
+        {
+            if (attributes == null)
             {
                 return string.Empty;
             }
-            return string.Join(AnalyticsSeparator, AnalyticsInfoAttributes.Select(a => a.Key + AnalyticsKeyValueSeparator + a.Value));
+            return string.Join(AnalyticsSeparator, attributes.Select(a => a.Key + AnalyticsKeyValueSeparator + a.Value));
         }
 
         /// <summary>

@@ -50,6 +50,12 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// &quot;Rear Center&quot; camera orientation
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_REAR_CENTER")]
-        RearCenter
+        RearCenter,
+
+        /// <summary>
+        /// &quot;Roof&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Roof
     }
 }

@@ -70,6 +70,8 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Sensor wires installation
         /// </summary>
-        CurbSense = 1024
+        CurbSense = 1024,
+        LPR2Numeric = 2048,
+        MobileGSecGRfidStack = 4096
     }
 }

@@ -35,6 +35,18 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Hit raised for a plate looked up in a list
         /// </summary>
-        Search
+        Search,
+        /// <summary>
+        /// Hit raised by a hotlist match
+        /// </summary>
+        HotlistHit,
+        /// <summary>
+        /// Hit raised by an overtime rule
+        /// </summary>
+        Overtime,
+        /// <summary>
+        /// Hit raised by an overpayment rule
+        /// </summary>
+        Overpayment
     }
 }

@@ -56,9 +56,17 @@ namespace Lantedor.QualaZo.Common.Facades
 
         public string ProcessMessage { get; protected set; }
 
-        public Guid TireImage1 { get; protected set; }
+        public Guid TireImage1 { get; set; }
 
-        public Guid TireImage2 { get; protected set; }
+        public Guid TireImage2 { get; set; }
+
+        /// <summary>
+        /// True while the user has not yet acted on the hit.
+        /// </summary>
+        public bool IsActive
+        {
+            get { return UserAction == HitUserAction.None; }
+        }
 
         public Coordinate? Location { get; protected set; }
 

@@ -9,7 +9,7 @@ namespace Lantedor.QualaZo.Common.Helpers
   /// </summary>
   public class NumericConverter
   {
-    public static byte ToByte(string input, byte defaultValue)
+    public static byte ToByte(string input, byte defaultValue = 0)
     {
       if (String.IsNullOrEmpty(input))
         return defaultValue;
@@ -55,7 +55,7 @@ namespace Lantedor.QualaZo.Common.Helpers
       }
     }
 
-    public static int ToInt(string input, int defaultValue)
+    public static int ToInt(string input, int defaultValue = 0)
     {
       if (string.IsNullOrEmpty(input))
         return defaultValue;
@@ -86,6 +86,32 @@ namespace Lantedor.QualaZo.Common.Helpers
       {
         return defaultValue;
       }
+    }
+  }
+
+  /// <summary>
+  /// The NumericConverter parsing called on the text itself; zero by default.
+  /// </summary>
+  public static class NumericConverterExtensions
+  {
+    public static byte ToByte(this string input, byte defaultValue = 0)
+    {
+      return NumericConverter.ToByte(input, defaultValue);
+    }
+
+    public static double ToDouble(this string input, double defaultValue = 0)
+    {
+      return NumericConverter.ToDouble(input, defaultValue);
+    }
+
+    public static float ToFloat(this string input, float defaultValue = 0)
+    {
+      return NumericConverter.ToFloat(input, defaultValue);
+    }
+
+    public static int ToInt(this string input, int defaultValue = 0)
+    {
+      return NumericConverter.ToInt(input, defaultValue);
     }
   }
 }

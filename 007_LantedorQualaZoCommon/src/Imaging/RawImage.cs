@@ -26,6 +26,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         LPR,
         Context,
         Tire,
+        Overview,
     }
 
     /// <summary>
@@ -40,5 +41,6 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// </summary>
         GrayScale8bpp = 1,
         RGB24bpp = 16,
+        Indexed = 65536,
     }
 }

@@ -457,7 +457,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
                 var userAction = Enum.IsDefined(typeof(UserActionType), row.userAction) ? (UserActionType)Enum.Parse(typeof(UserActionType), row.userAction) : 0;
                 var hit = MobileTranslator.CreateHit(row, vehicle, hotlistCategory, hitAttributes, userAction);
 
-                if (hit.HitType == HitType.Overtime || hit.HitType == HitType.Duration)
+                if (hit.HitType == HitType.Overtime || hit.HitType == HitType.Overtime)
                 {
                     var vehicleOvertime = ReadVehicle(hit.VehicleOvertimeGuid, getImages, vehicleOvertimeImageIds);
                     if (vehicleOvertime == null)

@@ -151,7 +151,7 @@ namespace Lantedor.QualaZo.Data.Queries
 
         private static string BuildReadsCountQuery()
         {
-            bool allReadsOn = SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.AllReads);
+            bool allReadsOn = SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.Read);
             bool readsOfHitsOn =
                 (SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.ReadBeforeHit))
                 || (SettingsManager.SettingOffloadEventTypes.HasFlag(QualaZo.Configuration.OffloadEventType.ReadOfHit))

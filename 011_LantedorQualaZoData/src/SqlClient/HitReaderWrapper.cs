@@ -555,7 +555,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
             while (m_dataReader.Read())
             {
                 //Unit
-                var unit = new Unit(m_patrollerId, "", Color.Empty, PatrollerSubType.Standard);
+                var unit = new Unit(m_patrollerId, "", Color.Empty, PatrollerSubType.None);
 
                 //Read 1 User ID
                 var read1User = !m_dataReader.IsDBNull(GetColumnIndex(Read1UserIdColumnName)) ? new Common.Identity.SecurityCenterUser(m_dataReader.GetGuid(GetColumnIndex(Read1UserIdColumnName)), null, null, null, Common.Security.Permissions.AccessLevelType.ReadOnly, null) : null;

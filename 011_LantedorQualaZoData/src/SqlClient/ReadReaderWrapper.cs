@@ -402,7 +402,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
 
                 // Only the user ID is filled in. A null userid gives a null user, and the same
                 // object goes to the position and the read.
-                var user = !m_dataReader.IsDBNull(GetColumnIndex(UserIdColumnName)) ? new SecurityCenterUser(m_dataReader.GetGuid(GetColumnIndex(UserIdColumnName)), null, null, null, AccessLevelType.NONE, null) : null;
+                var user = !m_dataReader.IsDBNull(GetColumnIndex(UserIdColumnName)) ? new SecurityCenterUser(m_dataReader.GetGuid(GetColumnIndex(UserIdColumnName)), null, null, null, AccessLevelType.None, null) : null;
 
                 // A null unitstateid means the read has no patrol position, and UnitState stays
                 // null. Otherwise null speed, address parts, coordinates and heading default to 0

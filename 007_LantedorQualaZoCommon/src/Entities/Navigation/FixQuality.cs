@@ -33,6 +33,41 @@ namespace Lantedor.QualaZo.Common.Entities.Navigation
     /// <summary>
     /// Time fix only
     /// </summary>
-    TimeFixOnly
+    TimeFixOnly,
+
+    /// <summary>
+    /// The receiver is initializing.
+    /// </summary>
+    Init,
+
+    /// <summary>
+    /// Standard GPS fix.
+    /// </summary>
+    GpsFix,
+
+    /// <summary>
+    /// Differential GPS fix.
+    /// </summary>
+    DgpsFix,
+
+    /// <summary>
+    /// Real time kinematic fix.
+    /// </summary>
+    RtkFix,
+
+    /// <summary>
+    /// Fix quality code not known.
+    /// </summary>
+    Unknown,
+
+    /// <summary>
+    /// No fix reported.
+    /// </summary>
+    None,
+
+    /// <summary>
+    /// Position set from an edited reference location.
+    /// </summary>
+    ReferenceLocationEdit
   }
 }

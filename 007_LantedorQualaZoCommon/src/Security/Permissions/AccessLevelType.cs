@@ -33,6 +33,16 @@ namespace Lantedor.QualaZo.Common.Security.Permissions
         /// <summary>
         /// Mobile: This user has permission to view the mobile application.
         /// </summary>
-        Mobile = 0x005
+        Mobile = 0x005,
+
+        /// <summary>
+        /// None: The access level is not known.
+        /// </summary>
+        None = 0x006,
+
+        /// <summary>
+        /// Read only: This user may only view data.
+        /// </summary>
+        ReadOnly = 0x007
     }
 }

@@ -115,7 +115,7 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
                 Address = AddressInfo.BuildFromAddress(vehicle.Address),
                 LprImage = CameraImageInfo.BuildFromCameraImage(vehicle.LprImage),
                 ContextImage = CameraImageInfo.BuildFromCameraImage(vehicle.ContextImage),
-                OldVehicleId = vehicle.OldVehicleId,
+                OldVehicleId = vehicle.OldVehicleId.GetValueOrDefault(),
                 TireImages = new List<CameraImageInfo>
                 {
                     CameraImageInfo.BuildFromCameraImage(vehicle.OverviewOrTireImage)

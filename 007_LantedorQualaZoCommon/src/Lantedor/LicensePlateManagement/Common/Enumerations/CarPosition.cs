@@ -20,6 +20,7 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// Front position, the default of a long-term overtime zone.
         /// </summary>
-        Front
+        Front,
+        Unknown
     }
 }
