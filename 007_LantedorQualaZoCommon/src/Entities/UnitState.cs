@@ -9,8 +9,13 @@ namespace Lantedor.QualaZo.Common.Entities
     /// it and the distance travelled so far. MutableUnitState builds new ones from edited values.
     /// </summary>
     [Serializable]
-    public class UnitState
+    public class UnitState : Threading.IAsyncObj
     {
+        /// <summary>A unit state is queued for the gateway under its own kind and id.</summary>
+        public Threading.AsyncType AsyncID => Threading.AsyncType.AsyncUnitState;
+
+        public string Identifier => UnitStateId.ToString();
+
         public UnitState(Guid unitStateId)
         {
             UnitStateId = unitStateId;

@@ -20,7 +20,7 @@ namespace Lantedor.QualaZo.Common.Entities
     /// Expired when its time is up.
     /// </summary>
     [Serializable]
-    public class Vehicle : IExpirable
+    public class Vehicle : IExpirable, Threading.IAsyncObj
     {
         private const string AnalyticsSeparator = "\n";
         private const char AnalyticsKeyValueSeparator = '=';
@@ -92,6 +92,9 @@ namespace Lantedor.QualaZo.Common.Entities
                 m_attributes.Add(new RecordAttribute(attribute.Key, attribute.Value, attribute.ValueFormat, attribute.ValueType));
             }
         }
+
+        /// <summary>A vehicle is queued for the gateway under its own kind and id.</summary>
+        public Threading.AsyncType AsyncID => Threading.AsyncType.AsyncVehicle;
 
         public Guid VehicleId { get; set; }
 

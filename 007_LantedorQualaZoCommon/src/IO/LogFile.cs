@@ -223,6 +223,17 @@ namespace Lantedor.QualaZo.Common.IO
                 // The catch may run on any thread, so the message box is queued to the UI
                 // dispatcher instead of being shown here; the failed line itself is dropped and 0
                 // is returned.
+                ShowError(message);
+            }
+
+            return 0;
+        }
+
+        // Kept apart so that a console program without WPF (the update tool under Mono) can run
+        // WriteInLogFile: only this method needs the WPF assemblies.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowError(string message)
+        {
                 Application.Current.Dispatcher.SafeBeginInvoke(() =>
                                                                {
                                                                    EmoMessageBox.Show(Language.STE_TITLE_ERROR,
@@ -231,9 +242,6 @@ namespace Lantedor.QualaZo.Common.IO
                                                                                       EmoMessageBoxImage.Error,
                                                                                       null);
                                                                });
-            }
-
-            return 0;
         }
         #endregion
     }
