@@ -91,6 +91,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
         }
 
+#if DUPLICATE_OF_PATROLLERBUSINESSLOGIC_9 // duplicate of the fuller version in PatrollerBusinessLogic.9.cs
         public async Task InitializeAsync()
         {
             // The moto-scan mode and contexts are set before the providers are created.
@@ -134,6 +135,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             m_isInitialized = true;
             TriggerEvent(Initialized);
         }
+#endif
 
         private void InitializeContext()
         {
@@ -164,6 +166,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             m_messageManager.PostInfo(InitializationCategory, "Patroller contexts initialized.");
         }
 
+#if DUPLICATE_OF_PATROLLERBUSINESSLOGIC_9 // duplicate of the fuller version in PatrollerBusinessLogic.9.cs
         private async Task InitializeCreateProvidersAndAdapters()
         {
             m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller settings provider...");
@@ -234,6 +237,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             InitializeFormManagers();
             StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
         }
+#endif
 
         private void InitializeCurbSense()
         {

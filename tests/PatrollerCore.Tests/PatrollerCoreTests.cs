@@ -23,6 +23,11 @@ using Lantedor.LicensePlateManagement.Common.Xml;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
 using Lantedor.QualaZo.Patroller.Core.IO.Ports;
+using Lantedor.Geolocation;
+using Lantedor.Geometry;
+using Lantedor.QualaZo.Common.Geolocation;
+using Lantedor.QualaZo.Common.Mapping;
+using Lantedor.QualaZo.Patroller.Core.Positioning;
 using Xunit;
 using Mlpi = Lantedor.QualaZo.Common.Entities.Mlpi;
 using MlpiLocation = Lantedor.QualaZo.Common.Entities.MlpiLocation;
@@ -309,6 +314,43 @@ namespace PatrollerCore.Tests
             Assert.Equal(3, gps.NumSatellites);
             Assert.Equal(42.5, odometry.ArcLengthDistance);
             Assert.Equal(3, odometry.Speed);
+        }
+
+        [Fact]
+        public void GpsMatcherFitsTheOdometryToTheGpsTrack()
+        {
+            // Odometry drives along its own x axis while the GPS sees the car going north.
+            var matcher = new GpsMatcher();
+            var start = new DateTime(2020, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+            var lastGps = new Point2D();
+            for (var i = 0; i < 20; i++)
+            {
+                var time = start.AddSeconds(i);
+                matcher.HandleOdometryChanged(null, new Lantedor.QualaZo.Patroller.Core.Communication.OdometryEventArgs(new Odometry(time, new Point2D(i * 20.0, 0), new Heading(0), 0, i * 20.0)));
+                lastGps = new Point2D(-73.6, 45.5 + i * 20.0 / 111320.0);
+                matcher.HandleGpsChanged(null, new Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs(new GpsMeasure(time, lastGps, new Heading(90), 0, 8, 0)));
+            }
+
+            var diagnostics = new MapDiagnostics(null);
+            Assert.True(matcher.ComputeGpsMatch(diagnostics));
+            Assert.Equal(GpsState.GoodGps, diagnostics.GpsState);
+            Assert.Equal(lastGps.X, matcher.Position.Location.X, 5);
+            Assert.Equal(lastGps.Y, matcher.Position.Location.Y, 5);
+        }
+
+        [Fact]
+        public void NavBoxSanitizerCarriesTheDistanceOverAnAccumulatorReset()
+        {
+            var sanitizer = new Lantedor.QualaZo.Patroller.Core.Devices.Sensors.NavBoxDataSanitizer(MessageManager.This);
+            var distances = new List<long>();
+            foreach (var raw in new long[] { 100, 150, 20, 50 })
+            {
+                var data = new Lantedor.QualaZo.Patroller.Core.Devices.Sensors.NavigationData { Distance = raw };
+                sanitizer.SanitizeOdometry(data);
+                distances.Add(data.Distance);
+            }
+
+            Assert.Equal(new long[] { 100, 150, 150, 180 }, distances);
         }
     }
 }

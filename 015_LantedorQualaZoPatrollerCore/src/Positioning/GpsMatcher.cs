@@ -7,6 +7,7 @@ using Lantedor.QualaZo.Common.Math;
 using Lantedor.QualaZo.Common.Sensors;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.Geolocation;
+using Lantedor.Geometry;
 using System;
 
 namespace Lantedor.QualaZo.Patroller.Core.Positioning
@@ -197,7 +198,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                     m_noGpsCounter++;
 
                     if (m_noGpsCounter >= 3 && pMapDebugInfo != null)
-                        pMapDebugInfo.GpsState = GpsState.NoPoints;
+                        pMapDebugInfo.GpsState = GpsState.NoNewGpsPoints;
 
                     return false;
                 }
@@ -228,7 +229,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.TotalWeight < SettingMinNumGpsPoints)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.NotEnoughPoints;
+                    pMapDebugInfo.GpsState = GpsState.InsufficientGpsPoints;
 
                 return false;
             }
@@ -237,7 +238,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.Transform == null)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.NotLinear;
+                    pMapDebugInfo.GpsState = GpsState.DegenerateTransform;
 
                 return false;
             }
@@ -248,7 +249,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (scaleFactor <= 0.5 || scaleFactor >= 2)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.BadScaleFactor;
+                    pMapDebugInfo.GpsState = GpsState.NearDegenerateTransform;
 
                 return false;
             }
@@ -257,7 +258,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.GetIsRejected(0))
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.BadCurrentPoint;
+                    pMapDebugInfo.GpsState = GpsState.LastGpsPointRejected;
 
                 return false;
             }
@@ -266,7 +267,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.ErrorAverage > SettingMaxErrorAverage)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.BadError;
+                    pMapDebugInfo.GpsState = GpsState.ErrorAverageTooLarge;
 
                 return false;
             }
@@ -275,7 +276,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.SpreadAverage < SettingMinSpreadAverage)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.BadSpread;
+                    pMapDebugInfo.GpsState = GpsState.SpreadAverageTooSmall;
 
                 return false;
             }
@@ -284,13 +285,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (leastSquares.GetPointError(0) > SettingMaxErrorAverage)
             {
                 if (pMapDebugInfo != null)
-                    pMapDebugInfo.GpsState = GpsState.BadCurrentPointError;
+                    pMapDebugInfo.GpsState = GpsState.LastGpsErrorTooLarge;
 
                 return false;
             }
 
             if (pMapDebugInfo != null)
-                pMapDebugInfo.GpsState = GpsState.Good;
+                pMapDebugInfo.GpsState = GpsState.GoodGps;
 
             //
             // Only do the assignment when we're sure the conversion is reliable.

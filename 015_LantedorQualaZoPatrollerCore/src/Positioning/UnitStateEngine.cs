@@ -20,7 +20,6 @@ using System.Threading;
 using System.Timers;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Communication;
-using Lantedor.QualaZo.Common.Conversions;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
@@ -320,8 +319,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             {
                 var mapDiagnostic = m_currentMapDiagnostics;
 
-                var gpsState = mapDiagnostic.GpsState == GpsState.Undefined ? Language.STE_LABEL_UNAVAILABLE : mapDiagnostic.GpsState.ToString();
-                var mapCorrectionState = mapDiagnostic.MapCorrectionState == MapCorrectionState.Undefined ? Language.STE_LABEL_UNAVAILABLE : mapDiagnostic.MapCorrectionState.ToString();
+                var gpsState = mapDiagnostic.GpsState == GpsState.UndefinedState ? Language.STE_LABEL_UNAVAILABLE : mapDiagnostic.GpsState.ToString();
+                var mapCorrectionState = mapDiagnostic.MapCorrectionState == MapCorrectionState.UndefinedState ? Language.STE_LABEL_UNAVAILABLE : mapDiagnostic.MapCorrectionState.ToString();
 
                 if (m_positioningMode == PositioningMode.CombinedGpsAndOdometry)
                 {
@@ -897,7 +896,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         private void ComputeMapMatching(MutableUnitState pUnitState, MapDiagnostics mapDiagnostics, Conversion conversion)
         {
             // Nothing to do if there is no map or conversion.
-            mapDiagnostics.MapCorrectionState = MapCorrectionState.Undefined;
+            mapDiagnostics.MapCorrectionState = MapCorrectionState.UndefinedState;
             if (m_mapGeodecoder == null || conversion == null)
             {
                 return;
@@ -905,7 +904,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             if (pUnitState.Position == null)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.PositionUndefined;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.PositionNotDefined;
                 return;
             }
 
@@ -960,13 +959,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             if (mapMatchingPt == null)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.CorrectionNotAllowed;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.NoMatch;
                 return;
             }
 
             if (mapMatchingPt.ConfidenceValue < SettingsManager.SettingMapCorrectionConfidenceValueThreshold)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.ConfidenceValueInferior;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.Ambiguous;
                 return;
             }
 
@@ -974,7 +973,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             if (mapMatchingDistance > SettingsManager.SettingMaxDistanceError)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.TooFarFromRoad;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.TooFar;
                 return;
             }
 
@@ -982,7 +981,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             if (angleDifferenceWithMapHeading.GetAbsolute().Degree > SettingMaxAngleError)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.NotEmbedded;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.AngleTooLarge;
                 return;
             }
 
@@ -1001,7 +1000,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (Math.Abs(pUnitState.RadiusOfCurvature) < SettingMinRadiusOfCurvature)
             {
                 correctedHeading = pUnitState.Position.Heading;
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.NoAngularCorrection;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.Turning;
             }
             else
             {
@@ -1011,7 +1010,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                 correctedHeading = pUnitState.Position.Heading + (angleDifferenceWithMapHeading > maxAngle ? maxAngle :
                                                                  (angleDifferenceWithMapHeading < -maxAngle ? -maxAngle :
                                                                                                                angleDifferenceWithMapHeading));
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.AngleCorrection;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.FullCorrection;
             }
 
             pUnitState.Position = new Position(correctedPosition, correctedHeading)

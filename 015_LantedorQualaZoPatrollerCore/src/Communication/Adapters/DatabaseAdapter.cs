@@ -34,7 +34,7 @@ using Lantedor.QualaZo.Common.LifeCycle;
 using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Xml;
-using Lantedor.QualaZo.Patroller.Core.Matching;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.Common.Reflection;

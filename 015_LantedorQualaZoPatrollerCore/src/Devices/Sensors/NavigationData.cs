@@ -1,7 +1,6 @@
 using System;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Entities.Navigation;
-using Lantedor.QualaZo.Common.Models;
 using Lantedor.Geolocation;
 using Lantedor.Geometry;
 

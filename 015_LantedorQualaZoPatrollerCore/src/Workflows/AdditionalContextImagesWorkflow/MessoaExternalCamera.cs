@@ -553,7 +553,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             {
                 if (!task.Wait(TimeSpan.FromSeconds(5)))
                 {
-                    m_messageManager.PostWarning($"Timeout in {LogSourceName} while waiting completion of task '{taskName}' for external camera at address '{m_cameraApi.IpAddress}'.", null);
+                    m_messageManager.PostWarning($"Timeout in {LogSourceName} while waiting completion of task '{taskName}' for external camera at address '{m_cameraApi.IpAddress}'.", (Exception)null);
                 }
             }
             catch (OperationCanceledException)

@@ -2,7 +2,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
 {
     using Lantedor.QualaZo.Common.Data;
     using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
-    using Lantedor.QualaZo.Patroller.Core.Helpers;
     using System;
     using System.Collections.Generic;
 

@@ -6,6 +6,7 @@ using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Monitors;
 using Lantedor.Drawing;
 using Lantedor.Windows.Controls;
+using Lantedor.Workspace.Services;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 {
