@@ -19,6 +19,11 @@ namespace Lantedor.Geometry
             get { return m_degree; }
         }
 
+        public double Radian
+        {
+            get { return m_degree * Math.PI / 180.0; }
+        }
+
         public Angle GetAbsolute()
         {
             return new Angle(Math.Abs(m_degree));
@@ -32,6 +37,21 @@ namespace Lantedor.Geometry
         public static bool operator >=(Angle a, Angle b)
         {
             return a.m_degree >= b.m_degree;
+        }
+
+        public static bool operator <(Angle a, Angle b)
+        {
+            return a.m_degree < b.m_degree;
+        }
+
+        public static bool operator >(Angle a, Angle b)
+        {
+            return a.m_degree > b.m_degree;
+        }
+
+        public static Angle operator -(Angle a)
+        {
+            return new Angle(-a.m_degree);
         }
     }
 }

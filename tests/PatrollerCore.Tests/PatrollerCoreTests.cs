@@ -352,5 +352,20 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(new long[] { 100, 150, 150, 180 }, distances);
         }
+
+        [Fact]
+        public void SafeThreadedBufferDeliversQueuedItemsInOrderOnItsThread()
+        {
+            var received = new List<int>();
+            using (var done = new CountdownEvent(3))
+            using (var buffer = new Lantedor.QualaZo.Patroller.Core.IO.Lpr.SafeThreadedBuffer<int>(10, false, MessageManager.This))
+            {
+                buffer.ItemReceived += item => { received.Add(item); done.Signal(); };
+                buffer.Enqueue(new[] { 1, 2, 3 });
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
+
+            Assert.Equal(new[] { 1, 2, 3 }, received);
+        }
     }
 }

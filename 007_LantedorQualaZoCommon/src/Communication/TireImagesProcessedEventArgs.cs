@@ -13,6 +13,13 @@ namespace Lantedor.QualaZo.Common.Communication
             Odometry = odometry;
         }
 
+        public TireImagesProcessedEventArgs(double odometry)
+        {
+            ArcLengthDistance = odometry;
+        }
+
         public Odometry Odometry { get; private set; }
+
+        public double ArcLengthDistance { get; private set; }
     }
 }

@@ -220,6 +220,11 @@ namespace Lantedor.QualaZo.Common.Threading
         /// intact, while inserting above it shifts every member below the insertion point up by
         /// one.
         /// </summary>
-        AsyncUpdateZonesFile
+        AsyncUpdateZonesFile,
+
+        /// <summary>
+        /// The connection state changed.
+        /// </summary>
+        ConnectionChanged
     }
 }

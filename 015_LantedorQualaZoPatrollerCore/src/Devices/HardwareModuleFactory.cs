@@ -40,7 +40,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 if (simulationMode)
                 {
                     // Simulation mode only supports isolated gps or navbox (equipped with/out gps chipset)
-                    if (settings.NavEquipmentType == NavEquipmentType.IP)
+                    if (settings.NavEquipmentType == NavEquipmentType.InternalNavBox)
                     {
                         return BuildIpSimulation(settings, messageManager);
                     }
@@ -57,11 +57,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 }
 
                 // Then check NavBox
-                if (settings.NavEquipmentType == NavEquipmentType.IP)
+                if (settings.NavEquipmentType == NavEquipmentType.InternalNavBox)
                 {
                     hardwareIPNavBoxModule = BuildIpNavBoxModule(settings.IpNavBoxSettings, lprUnitCandidates, messageManager);
                 }
-                else if (settings.NavEquipmentType == NavEquipmentType.NavBoxGeotab)
+                else if (settings.NavEquipmentType == NavEquipmentType.ExternalNavBox)
                 {
                     // A Geotab NavBox is opened only when something consumes it, either odometry
                     // or a nonzero shutdown delay; otherwise it stays the inert default.

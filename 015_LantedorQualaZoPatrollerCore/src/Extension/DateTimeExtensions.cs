@@ -5,6 +5,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Extension
     public static class DateTimeExtensions
     {
         /// <summary>
+        /// A local time converted to UTC; a UTC or unspecified time is returned as it is.
+        /// </summary>
+        public static DateTime ToUtcIfLocal(this DateTime datetime)
+        {
+            return datetime.Kind == DateTimeKind.Local ? datetime.ToUniversalTime() : datetime;
+        }
+
+        /// <summary>
         /// The amount of millieconds since 00:00:00 on Sunday morning, considering the date given is in UTC.
         /// </summary>
         /// <param name="datetime">That date should be UTC</param>

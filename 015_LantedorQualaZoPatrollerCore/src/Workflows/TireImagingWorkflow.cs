@@ -240,13 +240,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 		/// </summary>
 		private void UpdateCurrentSelectedCamera(global::QualaZo.Common.Objects.PlateReader.Service.Interface.PlateReaderServiceManualLicensePlate newPlate)
 		{
-			if (string.IsNullOrEmpty(newPlate.ManualLprCameraName))
+			if (string.IsNullOrEmpty(newPlate.LprCameraName))
 				return;
 
 			// Only update the camera ID if the camera name is different between reads. (case change or sourceUrl change)
-			if (newPlate.ManualLprCameraName != LprCameraName || ((PlateReaderServiceLicensePlate)newPlate).SourceUrl != m_context.CameraSelector.CameraSourceUrl)
+			if (newPlate.LprCameraName != LprCameraName || ((PlateReaderServiceLicensePlate)newPlate).SourceUrl != m_context.CameraSelector.CameraSourceUrl)
 			{
-				LprCameraName = newPlate.ManualLprCameraName;
+				LprCameraName = newPlate.LprCameraName;
 				m_context.CameraSelector.UpdateCameraId(((PlateReaderServiceLicensePlate)newPlate).SourceUrl);
 			}
 
@@ -276,7 +276,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 				e.SourceUrl,
 				e.TireImage.AMember.Length,
 				e.TireImage.B.ToString("HH:mm:ss.ffff"),
-				e.TireImage.C ? ImagePixelFormatType.Format8bppGrayscale : ImagePixelFormatType.Format24bppRgb,
+				e.TireImage.C ? ImagePixelFormatType.GrayScale8bpp : ImagePixelFormatType.RGB24bpp,
 				e.TireImage.D,
 				e.TireImage.E,
 				e.TireImage.F,
@@ -303,7 +303,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 				pSource.B,
 				sourceUrl,
 				pSource.H, /* gnss coordinate string */
-				pSource.C ? ImagePixelFormatType.Format8bppGrayscale : ImagePixelFormatType.Format24bppRgb, /* pixel format */
+				pSource.C ? ImagePixelFormatType.GrayScale8bpp : ImagePixelFormatType.RGB24bpp, /* pixel format */
 				pSource.E,  /* width */
 				pSource.F,  /* height */
 				pSource.G,  /* stride */

@@ -4,6 +4,7 @@ using System.Threading;
 using Lantedor.QualaZo.Common.Collection;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions.Threading;
+using Lantedor.Extensions;
 using Lantedor.QualaZo.Patroller.Core.Extension;
 
 namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr

@@ -213,7 +213,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         private static CameraImage ConvertCompressedRawImageToCameraImage(RawImage rawImage)
         {
             // A null raw image passes through as null with no warning.
-            var convertedImage = rawImage == null ? null : new CameraImage(rawImage.TimeStamp, string.Empty, "Overview", ImagePixelFormatType.RGB24, rawImage.Width, rawImage.Height, rawImage.Stride, rawImage.Data, ImageFileFormatType.Jpg, true);
+            var convertedImage = rawImage == null ? null : new CameraImage(rawImage.TimeStamp, string.Empty, "Overview", ImagePixelFormatType.RGB24bpp, rawImage.Width, rawImage.Height, rawImage.Stride, rawImage.Data, ImageFileFormatType.Jpeg, true);
 
             // 10485760 bytes is 10 MiB; larger stitched images are dropped instead of attached.
             if (convertedImage?.CompressedData.Length > MaxCompressedImageSizeInBytes)
@@ -290,7 +290,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
                 switch (cameraType)
                 {
-                    case CameraType.Messoa:
+                    case CameraType.MessoaC251A:
                         {
                             // IPAddress.Parse accepts only a literal IP address; a host name
                             // throws and is logged below.
@@ -307,7 +307,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                             break;
                         }
 
-                    case CameraType.Axis:
+                    case CameraType.AxisP3905RMKII:
                         camera = new AxisExternalCamera(new WebRequestStreamParser("multipart/x-mixed-replace; boundary=myboundary", "--myboundary", MessageManager.This), MessageManager.This)
                         {
                             ServerName = address,

@@ -75,9 +75,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             // unconfigured, so its reads get an empty configuration.
             m_configurations.Clear();
             if (!string.IsNullOrWhiteSpace(frontLeft))
-                m_configurations.Add(CameraOrientationType.FrontLeft, frontLeft);
+                m_configurations.Add(CameraOrientationType.Left, frontLeft);
             if (!string.IsNullOrWhiteSpace(frontRight))
-                m_configurations.Add(CameraOrientationType.FrontRight, frontRight);
+                m_configurations.Add(CameraOrientationType.Right, frontRight);
             if (!string.IsNullOrWhiteSpace(rearLeft))
                 m_configurations.Add(CameraOrientationType.RearLeft, rearLeft);
             if (!string.IsNullOrWhiteSpace(rearRight))
