@@ -39,6 +39,8 @@ namespace Lantedor.QualaZo.Configuration
         /// </summary>
         [EnumerationAttribute(Visible = false)]
         CloudLogin = 4,
+        [EnumerationAttribute(Visible = false)]
+        UserNameAndInfo = 5,
     }
 
     /// <summary>
@@ -50,6 +52,7 @@ namespace Lantedor.QualaZo.Configuration
         Off,
         Normal,
         Verbose,
+        DetailedLogs,
     }
 
     /// <summary>
@@ -61,7 +64,9 @@ namespace Lantedor.QualaZo.Configuration
         None,
         OdometryOnly,
         GpsAndOdometry,
-        NavLog
+        NavLog,
+        Simulator,
+        Location
     }
 
     /// <summary>
@@ -82,7 +87,9 @@ namespace Lantedor.QualaZo.Configuration
     public enum WheelImagingEnforcedType
     {
         Mandatory,
-        Optional
+        Optional,
+
+        None
     }
 
     /// <summary>

@@ -51,10 +51,10 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             // The first two orientation options are for front facing cameras and the last two are for rear facing
             // cameras. Whenever we have more than one of thoses type, we are left right mode.
-            return (orientations.Contains(CameraOrientationType.LeftFacing) || orientations.Contains(CameraOrientationType.RearLeftFacing)) &&
-                (orientations.Contains(CameraOrientationType.RightFacing) || orientations.Contains(CameraOrientationType.RearRightFacing))
-                || (orientations.Contains(CameraOrientationType.RightFacing) || orientations.Contains(CameraOrientationType.RearRightFacing)) &&
-                (orientations.Contains(CameraOrientationType.LeftFacing) || orientations.Contains(CameraOrientationType.RearLeftFacing));
+            return (orientations.Contains(CameraOrientationType.Left) || orientations.Contains(CameraOrientationType.RearLeft)) &&
+                (orientations.Contains(CameraOrientationType.Right) || orientations.Contains(CameraOrientationType.RearRight))
+                || (orientations.Contains(CameraOrientationType.Right) || orientations.Contains(CameraOrientationType.RearRight)) &&
+                (orientations.Contains(CameraOrientationType.Left) || orientations.Contains(CameraOrientationType.RearLeft));
         }
 
         /// <summary>

@@ -42,7 +42,12 @@ namespace Lantedor.QualaZo.Patroller.Core
         public event EventHandler<UnitGpsPositionEventArgs> PositionChanged;
         public event EventHandler<ReadDeletedEventArgs> ReadDeleted;
         public event EventHandler<ReadEventArgs> ReadReceived;
-        public event EventHandler<RequestUserChangePasswordEventArg> RequestUserChangePassword;
+        public event EventHandler<RequestUserChangePasswordEventArg> RequestUserChangePassword
+        {
+            // Login reads the handlers from m_requestUserChangePassword.
+            add { m_requestUserChangePassword += value; }
+            remove { m_requestUserChangePassword -= value; }
+        }
         public event EventHandler STSLoginExpired;
         public event EventHandler ServerConnectionChanged;
         public event EventHandler<ShowDueReadsEventArgs> ShowDueReadsChanged;

@@ -29,47 +29,19 @@ using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Patroller.Core.Addins;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
-using Lantedor.QualaZo.Patroller.Core.Utility;
-using QualaZo.Mobile.ServerContext.Services;
-using Lantedor.QualaZo.Common.Facades.ServiceInterfaces;
 using Lantedor.QualaZo.Common.Services;
-using Lantedor.QualaZo.Patroller.Core.Authentication;
-using Lantedor.QualaZo.Patroller.Core.InfrastructureInitializer;
-using Lantedor.QualaZo.Patroller.Core.Parking;
-using Lantedor.QualaZo.Patroller.Core.Parking.ZoneEnforcement;
 using Lantedor.QualaZo.Patroller.Core.UI;
-using Lantedor.QualaZo.Patroller.Core.Utility.DeviceController;
-using Lantedor.QualaZo.Patroller.Core.Zones.MultiLprIdentification;
-using Lantedor.QualaZo.Patroller.Dispatchs;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
-using Lantedor.LicensePlateManagement.LPR;
-using Lantedor.LicensePlateManagement.Sharp.Communication.ValueObjects;
 using Lantedor.Matcher.Strategies.Simple;
-using Lantedor.QualaZo.Common.Communication.Services;
 using Lantedor.QualaZo.Common.Net;
 using Lantedor.Mapping.Interface;
 using Lantedor.Sharp.Hal.Gpio;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions;
-using QualaZo.Remote;
-using Lantedor.QualaZo.Plugins.Core;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
-using Lantedor.QualaZo.Patroller.Core.Utility.DataSharingController;
-using Lantedor.QualaZo.Patroller.Core.Utility.OffloadController;
 using Timer = System.Timers.Timer;
 using Hit = Lantedor.QualaZo.Common.Facades.Hit;
 using Message = Lantedor.QualaZo.Common.Facades.Message;
-using Lantedor.QualaZo.Patroller.Core.Utility.GatewaySettingsController;
-using Lantedor.QualaZo.Patroller.Core.Utility.PlateListManager;
-using Lantedor.QualaZo.Patroller.Core.Utility.RemoteShiftController;
-using Lantedor.QualaZo.Cloud.Infrastructure.Services;
 using Lantedor.QualaZo.Common.ServiceProvider;
-using Lantedor.QualaZo.Patroller.Core.Utility.CurbSenseController;
-using Lantedor.QualaZo.Patroller.Core.Utility.RtspStreaming;
-using Lantedor.QualaZo.Patroller.Core.Utility.TripManager;
-using Lantedor.QualaZo.Patroller.Core.Utility.DataCollection;
-using Lantedor.QualaZo.Patroller.Core.Utility.DiagnosticsController;
-using Lantedor.LicensePlateManagement.Sharp.ValueObjects;
-using Lantedor.QualaZo.Patroller.Core.Utility.VehicleLogin;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
@@ -79,6 +51,251 @@ namespace Lantedor.QualaZo.Patroller.Core
     public partial class PatrollerBusinessLogic : IPatroller, IDisposable, ISupportAddress, ISupportLocation, IUnitStateListener, IListener, IHitListener, IOffloadListener, IHitProvider, IProvider<IHitListener>, IMessageListener, IVehicleListener, INewWantedEntryProvider, IProviderProvider, IService, IPlatelistManager, IUploadProgressIndicator
     {
         #region IPatroller members
+
+        /// <summary>
+        /// Accepts the hit.
+        /// </summary>
+        /// <param name="hit">The hit to accept.</param>
+        public void AcceptHit(Hit hit)
+        {
+            LogHitGeneration(hit, UserActionType.Accepted);
+            Lantedor.QualaZo.Common.Entities.Hit internalHit = hit.ToInternal(DatabaseProvider, UnitProvider);
+            GetFormManager(internalHit.HitType).Accept(internalHit);
+        }
+
+        /// <summary>
+        /// Adds the specified <see cref="IHitListener"/> to the listeners of the hit changes.
+        /// </summary>
+        public void Add(IHitListener listener)
+        {
+            if (listener is null)
+            {
+                return;
+            }
+
+            HitChanged += listener.HandleHitChanged;
+        }
+
+        public bool AddManualHotlistEntry(Lantedor.QualaZo.Common.Entities.ManualHotlistEntry plateListEntry)
+        {
+            throw new Exception("Implementation needed for IHitProvider. Should not be used.");
+        }
+
+        /// <summary>
+        /// Adds a new wanted entry to the database and to the manual hotlist.
+        /// </summary>
+        /// <param name="newWanted">The new wanted created by CreateNewWanted.</param>
+        /// <returns>True if the entry was added.</returns>
+        public bool AddNewWanted(NewWanted newWanted)
+        {
+            HotlistRecord hotlistRecord = (HotlistRecord)newWanted.HotlistRecord;
+            ManualHotlistEntry manualHotlistEntry = new ManualHotlistEntry(newWanted.HotlistEntryId, newWanted.TimeStamp, hotlistRecord, UserProvider.User) { ExpirationInDays = newWanted.ExpirationDuration };
+
+            // As in EditNewWanted, int.MinValue marks "no expiration".
+            if (manualHotlistEntry.ExpirationInDays > int.MinValue)
+            {
+                DateTime expiryDate = DateTime.Now.AddDays(Math.Min(manualHotlistEntry.ExpirationInDays, 2000));
+                hotlistRecord.AddOrReplaceAttribute(new HotlistRecordAttribute("ExpiryDate", expiryDate.ToString("yyyy-MM-dd")));
+            }
+
+            DatabaseInterop.WriteManualHotlistEntry(manualHotlistEntry);
+            return HitProvider.AddManualHotlistEntry(manualHotlistEntry);
+        }
+
+        /// <summary>
+        /// Adds an object to every event hub whose provider or listener interface it implements.
+        /// </summary>
+        /// <param name="pObject">An object.</param>
+        public void AddToEventHubs(object pObject)
+        {
+            if (pObject is null)
+            {
+                return;
+            }
+
+            AddProvider(pObject);
+            if (pObject is IListener listener)
+            {
+                AddListener(listener);
+            }
+        }
+
+        /// <summary>
+        /// Notifies the listeners that a connection changed.
+        /// </summary>
+        public void AlertConnectionChanged()
+        {
+            TriggerEvent(ServerConnectionChanged);
+        }
+
+        /// <summary>
+        /// Accepts the hit without the user when the settings auto-accept its type.
+        /// </summary>
+        /// <returns>True if the hit was auto-accepted.</returns>
+        public bool AutoAcceptHit(Hit hit)
+        {
+            Lantedor.QualaZo.Common.Entities.Hit internalHit = hit.ToInternal(DatabaseProvider, UnitProvider);
+            if (!SettingsManager.IsAutoAcceptingHit(internalHit.HitType))
+            {
+                return false;
+            }
+
+            LogHitGeneration(hit, UserActionType.AutoAccept);
+            internalHit.UserAction = UserActionType.AutoAccept;
+            GetFormManager(internalHit.HitType).Accept(internalHit);
+            return true;
+        }
+
+        /// <summary>
+        /// Begins to get the auto exposure of the camera of the given orientation.
+        /// </summary>
+        public IAsyncResult BeginGetAutoExposure(CameraOrientationType orientation, AsyncCallback callback, object asyncState)
+        {
+            var asyncResult = new AsyncResult<bool>(callback, asyncState);
+            ThreadPool.QueueUserWorkItem(state => asyncResult.SetAsCompleted(GetAutoExposure(orientation)));
+            return asyncResult;
+        }
+
+        /// <summary>
+        /// Begins to get the exposure of the camera of the given orientation and type.
+        /// </summary>
+        public IAsyncResult BeginGetCameraExposure(CameraOrientationType orientation, PlateReaderCameraType cameraType, AsyncCallback callback, object asyncState)
+        {
+            var asyncResult = new AsyncResult<int>(callback, asyncState);
+            ThreadPool.QueueUserWorkItem(state => asyncResult.SetAsCompleted(GetCameraExposure(orientation, cameraType)));
+            return asyncResult;
+        }
+
+        /// <summary>
+        /// Begins to get a snapshot of a camera; End with EndGetSnapshot.
+        /// </summary>
+        public IAsyncResult BeginGetSnapshot(string plateReader, string camera)
+        {
+            return BeginGetSnapshot(plateReader, camera, null, null);
+        }
+
+        public IAsyncResult BeginGetSnapshot(string plateReader, string camera, Size size)
+        {
+            return BeginGetSnapshot(plateReader, camera, size, null, null);
+        }
+
+        public IAsyncResult BeginGetSnapshot(string plateReader, string camera, AsyncCallback callback, object asyncState)
+        {
+            var asyncResult = new SnapshotAsyncResult(callback, asyncState);
+            ThreadPool.QueueUserWorkItem(state => asyncResult.SetAsCompleted(CameraImageProvider.GetCameraImage(plateReader, camera)));
+            return asyncResult;
+        }
+
+        public IAsyncResult BeginGetSnapshot(string plateReader, string camera, Size size, AsyncCallback callback, object asyncState)
+        {
+            var maxSize = new System.Drawing.Size((int)size.Width, (int)size.Height);
+            var asyncResult = new SnapshotAsyncResult(callback, asyncState);
+            ThreadPool.QueueUserWorkItem(state => asyncResult.SetAsCompleted(CameraImageProvider.GetCameraImage(plateReader, camera, maxSize)));
+            return asyncResult;
+        }
+
+        public IAsyncResult BeginGetSnapshot(CameraOrientationType orientation, PlateReaderCameraType cameraType, AsyncCallback callback, object asyncState)
+        {
+            GetPlateReaderAndCameraFromOrientationAndCameraType(orientation, cameraType, out string plateReader, out string camera);
+            return BeginGetSnapshot(plateReader, camera, callback, asyncState);
+        }
+
+        public IAsyncResult BeginGetSnapshot(CameraOrientationType orientation, PlateReaderCameraType cameraType, Size size, AsyncCallback callback, object asyncState)
+        {
+            GetPlateReaderAndCameraFromOrientationAndCameraType(orientation, cameraType, out string plateReader, out string camera);
+            return BeginGetSnapshot(plateReader, camera, size, callback, asyncState);
+        }
+
+        /// <summary>
+        /// Begins a hit query: the hits of the reads that the query's time range holds.
+        /// </summary>
+        public IAsyncResult BeginHitQuery(IPatrollerQuery query)
+        {
+            return BeginHitQuery(query, null, null);
+        }
+
+        public IAsyncResult BeginHitQuery(IPatrollerQuery query, AsyncCallback callback, object asyncState)
+        {
+            return BeginReportQuery(query, callback, asyncState, () => DatabaseProvider.GetHitsOfVehicles(SearchReads(query)));
+        }
+
+        /// <summary>
+        /// Begins a read query: the reads of this patroller in the query's time range.
+        /// </summary>
+        public IAsyncResult BeginReadQuery(IPatrollerQuery query)
+        {
+            return BeginReadQuery(query, null, null);
+        }
+
+        public IAsyncResult BeginReadQuery(IPatrollerQuery query, AsyncCallback callback, object asyncState)
+        {
+            return BeginReportQuery(query, callback, asyncState, () => SearchReads(query));
+        }
+
+        /// <summary>
+        /// Begins a tire image query, processed in a background task.
+        /// </summary>
+        public IAsyncResult BeginTireImageQuery(ITireImagesQuery query)
+        {
+            return BeginTireImageQuery(query, null, null);
+        }
+
+        public IAsyncResult BeginTireImageQuery(ITireImagesQuery query, AsyncCallback callback, object asyncState)
+        {
+            return BeginReportQuery(query, callback, asyncState, () => ExecuteTireImageQueryAsync(query).Result);
+        }
+
+        /// <summary>
+        /// Resolves the hit as enforced without the user when the settings bypass enforcement for its type.
+        /// </summary>
+        /// <returns>True if the enforcement was bypassed.</returns>
+        public bool BypassEnforcementHit(Hit hit)
+        {
+            Lantedor.QualaZo.Common.Entities.Hit internalHit = hit.ToInternal(DatabaseProvider, UnitProvider);
+            if (!SettingsManager.IsByPassingEnforcementHit(internalHit.HitType))
+            {
+                return false;
+            }
+
+            LogHitGeneration(hit, UserActionType.Enforced);
+            GetFormManager(internalHit.HitType).Enforce(internalHit, true);
+            return true;
+        }
+
+        /// <summary>
+        /// Cancels the offload in progress.
+        /// </summary>
+        public void CancelOffload()
+        {
+            OffloadProvider?.CancelOffload();
+        }
+
+        /// <summary>
+        /// Changes the password of the logged user on the Security Center server.
+        /// </summary>
+        /// <returns>True if the server changed the password.</returns>
+        public bool ChangePassword(string oldPassword, string newPassword)
+        {
+            var securityCenterClient = LiveAdapter?.SecurityCenterClient;
+            if (securityCenterClient == null || !securityCenterClient.IsConnected)
+            {
+                return false;
+            }
+
+            var response = securityCenterClient.ChangePatrollerUserPassword(UserProvider.User.Id, oldPassword, newPassword);
+            if (response.IsSuccessful)
+            {
+                // The local users table keeps the new password for the next offline logon.
+                SynchronizeUsers();
+            }
+
+            return response.IsSuccessful;
+        }
+
+        public void CheckForOvertimeAfterEdit(Vehicle vehicle, HitRecord hitRecord)
+        {
+            throw new Exception("Implementation needed for IHitProvider. Should not be used.");
+        }
 
         /// <summary>
         /// Saves a vehicle information and searches / updates the platelist item if it is hit.

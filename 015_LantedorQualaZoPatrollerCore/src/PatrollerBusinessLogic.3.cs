@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using Lantedor.QualaZo.Cloud.Infrastructure.Events;
 using Microsoft.Rest;
 using Lantedor.QualaZo.CurbSense;
-using Lantedor.QualaZo.CurbSense.Communication;
 using Lantedor.QualaZo.CurbSense.Interfaces;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Communication;
@@ -31,16 +30,11 @@ using Lantedor.QualaZo.Common.Windows;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.DataSharing;
-using Lantedor.QualaZo.Matching.Plate;
 using Lantedor.QualaZo.Patroller.Core.Communication;
-using Lantedor.QualaZo.Patroller.Core.Communication.Persistence;
-using Lantedor.QualaZo.Patroller.Core.Device;
 using Lantedor.QualaZo.Patroller.Core.Enumerations;
 using Lantedor.QualaZo.Patroller.Core.Reports;
-using Lantedor.QualaZo.Patroller.Core.Settings;
 using Lantedor.QualaZo.Patroller.Core.UI;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
-using Lantedor.LicensePlateManagement.Sharp.Shared.Data;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
@@ -481,6 +475,11 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 RemoveListener(listener);
             }
+        }
+
+        public void RemoveRead(Guid readId)
+        {
+            throw new Exception("Implementation needed for IHitProvider. Should not be used.");
         }
 
         public System.Collections.Generic.IList<Guid> SearchAllHits()

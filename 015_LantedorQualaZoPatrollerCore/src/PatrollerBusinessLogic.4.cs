@@ -23,8 +23,6 @@ using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Identity;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
-using Lantedor.QualaZo.Common.Linq;
-using Lantedor.QualaZo.Common.NullObjects;
 using Lantedor.QualaZo.Common.Security.Permissions;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
@@ -37,10 +35,10 @@ using Lantedor.QualaZo.CurbSense.ValueObjects;
 using Lantedor.QualaZo.Matching;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Properties;
-using Lantedor.QualaZo.Patroller.Core.ServicesManagement;
 using Lantedor.QualaZo.Patroller.Core.UI;
 using Lantedor.LicensePlateManagement.Common.Xml;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
@@ -49,6 +47,31 @@ namespace Lantedor.QualaZo.Patroller.Core
     /// </summary>
     public partial class PatrollerBusinessLogic : IPatroller
     {
+        /// <summary>
+        /// Runs a report query on the thread pool; EndHitQuery, EndReadQuery and EndTireImageQuery
+        /// return its results.
+        /// </summary>
+        private IAsyncResult BeginReportQuery(IQuery query, AsyncCallback callback, object asyncState, Func<IList<Guid>> execute)
+        {
+            var asyncResult = new ReportQueryAsyncResult(query) { AsyncState = asyncState, Callback = callback };
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                try
+                {
+                    asyncResult.Results = execute();
+                }
+                catch (Exception ex)
+                {
+                    m_messageManager.PostError(LogSource, "The query failed.", ex);
+                    asyncResult.Results = new List<Guid>();
+                }
+
+                asyncResult.IsCompleted = true;
+                asyncResult.InvokeCallback();
+            });
+            return asyncResult;
+        }
+
         private bool CheckSystemPrerequisites()
         {
             if (SettingsManager.SettingDisableSCTimeSynchronization == false)
@@ -451,6 +474,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 m_patrollerSettingsEventHub.Remove(patrollerSettings);
             }
+        }
+
+        /// <summary>
+        /// The reads of this patroller within the time range of the query.
+        /// </summary>
+        private List<Guid> SearchReads(IPatrollerQuery query)
+        {
+            return DatabaseProvider.SearchVehicles(ApplicationGuid, false, query.TimeRange?.From, query.TimeRange?.To, null, null);
         }
 
         private void StartTimerCheckAllHotlistsParsedStatus()

@@ -36,10 +36,11 @@ using Lantedor.QualaZo.CurbSense.Interfaces;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
 using Lantedor.QualaZo.SecurityCenterProxy;
-using Lantedor.Communication.Security.Cryptography;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
 using static Lantedor.Sharp.Hal.Gpio.CommandManager;
+using Monitoring.Common;
 using Timer = System.Threading.Timer;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {

@@ -18,15 +18,12 @@ using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Exceptions;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Helpers.Utilities;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Lantedor.QualaZo.Common.Matching;
-using Lantedor.QualaZo.Common.Matching.Entities;
 using Lantedor.QualaZo.Common.Net;
-using Lantedor.QualaZo.Common.Properties;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.DataSharing;
@@ -39,17 +36,13 @@ using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.PayByPlate;
 using Lantedor.QualaZo.Patroller.Core.Sdk;
-using Lantedor.QualaZo.Patroller.Core.Services.Controller;
 using Lantedor.QualaZo.Patroller.Core.UI;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Lantedor.Diagnostics;
-using Lantedor.LicensePlateManagement.ApplicationState;
 using Lantedor.LicensePlateManagement.Common;
 using Lantedor.LicensePlateManagement.Common.Xml;
-using Lantedor.LicensePlateManagement.Json;
 using Lantedor.Sharp.Hal;
 using Lantedor.Sharp.Hal.Factory;
-using ConnectionState = Lantedor.LicensePlateManagement.Common.Security.ConnectionState;
 using DownloadInfo = Lantedor.QualaZo.Common.Facades.DownloadInfo;
 using PlatelistsUpdateCompletedEventArgs = Lantedor.QualaZo.Common.Facades.PlatelistsUpdateCompletedEventArgs;
 using Unit = Lantedor.QualaZo.Common.Entities.Unit;
@@ -91,52 +84,6 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
         }
 
-#if DUPLICATE_OF_PATROLLERBUSINESSLOGIC_9 // duplicate of the fuller version in PatrollerBusinessLogic.9.cs
-        public async Task InitializeAsync()
-        {
-            // The moto-scan mode and contexts are set before the providers are created.
-            // Initialization then runs the CurbSense setup, the provider and adapter creation, and
-            // the settings provider strictly in this sequence.
-            DetermineMotoScanMode();
-            InitializeContext();
-            // CurbSense is built before providers and adapters exist. It reads UnitProvider.Unit
-            // and m_hitManager at this point, and any failure is caught and logged inside the
-            // method.
-            InitializeCurbSense();
-            await InitializeCreateProvidersAndAdapters();
-
-            if (DatabaseProvider != null)
-            {
-                // The settings provider is created only when a server name is present and a
-                // Security Center password is stored. In every case the method still marks itself
-                // initialized and raises Initialized.
-                if (UpdateSecurityCenterServerName())
-                {
-                    if (DatabaseInterop.GetSecuritycenterPassword() != null)
-                    {
-                        InitializePatrollerSettingsProvider();
-                    }
-                    else
-                    {
-                        // Report bad configuration
-                        m_messageManager.PostError(InitializationCategory, "Error: Patroller not paired to Security Center.");
-                    }
-                }
-                else
-                {
-                    // Server name is empty, display binary XML as string
-                    m_messageManager.PostError(InitializationCategory, string.Format(CultureInfo.InvariantCulture,"Error: Patroller server name is empty. Please ensure that your XML file contains a valid value: {0}", Encoding.UTF8.GetString(DatabaseProvider!.ConfigurationBinary)));
-                }
-            }
-
-            m_messageManager.PostInfo(InitializationCategory, "Patroller business logic initialized.");
-            // The initialized flag and event are set even when pairing or configuration errors
-            // were posted above, so subscribers cannot rely on this event alone to mean success.
-            m_isInitialized = true;
-            TriggerEvent(Initialized);
-        }
-#endif
-
         private void InitializeContext()
         {
             m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller contexts...");
@@ -165,79 +112,6 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             m_messageManager.PostInfo(InitializationCategory, "Patroller contexts initialized.");
         }
-
-#if DUPLICATE_OF_PATROLLERBUSINESSLOGIC_9 // duplicate of the fuller version in PatrollerBusinessLogic.9.cs
-        private async Task InitializeCreateProvidersAndAdapters()
-        {
-            m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller settings provider...");
-
-            IConfigurationService configuration = QualazoServices.Get<IConfigurationService>();
-
-            int count;
-
-            // This loop only exits once the stored configuration reports a read count above zero.
-            // While it is zero it retries every 500 ms with no upper limit, so startup waits here
-            // until the unit's settings have arrived.
-            do
-            {
-                PatrollerConfigurationXml patrollerConfiguration = DatabaseInterop.GetConfiguration();
-                PatrollerSettings = patrollerConfiguration.PatrollerSettings;
-                count = PatrollerSettings.ReadCount;
-                UnitProvider = new UnitProvider(new Unit(patrollerConfiguration.PatrollerSettingsGuid, patrollerConfiguration.PatrollerSettings.DisplayName, DatabaseProvider.UsageFlags),
-                    new Unit(patrollerConfiguration.PolicingSettingsGuid, patrollerConfiguration.PolicingSettings.DisplayName, DatabaseProvider.UsageFlags));
-
-                if (count > 0)
-                {
-                    m_messageManager.PostInfo(InitializationCategory, "Patroller settings found, read count {0}", count);
-                    configuration.ServerSideSettings.ReadRetention = PatrollerSettings.ReadRetention;
-                    configuration.ServerSideSettings.RealTimeReadRetention = PatrollerSettings.RealTimeReadRetention;
-                    configuration.ServerSideSettings.DeadEntryRetention = PatrollerSettings.DeadEntryRetention;
-                    configuration.ServerSideSettings.HitRetention = PatrollerSettings.HitRetention;
-                    configuration.ServerSideSettings.HotlistSettings = PatrollerSettings.HotlistSettings;
-                    configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
-                    configuration.ServerSideSettings.AvailableReadLimit = PatrollerSettings.AvailableReadLimit;
-                    // The privacy settings are cloned so the configuration service holds its own
-                    // instance, apart from the one inside PatrollerSettings.
-                    configuration.ServerSideSettings.PrivacyDataSettings = (PrivacyDataSettings)PatrollerSettings.PrivacyDataSettings.Get().Clone();
-                }
-                else
-                {
-                    m_messageManager.PostError(InitializationCategory, "Patroller settings not found");
-                    await Task.Delay(500);
-                    // Between retries the unit provider holds placeholder units with an empty GUID
-                    // and no usage flags. The next pass replaces them with the real settings
-                    // units.
-                    UnitProvider = new UnitProvider(new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None), new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None));
-                }
-
-                m_messageManager.PostInfo(InitializationCategory, "Patroller settings created.");
-            } while (count == 0);
-
-            InitializeMobileServerManager(configuration.NewWantedEntryProvider);
-            // The simple host may also be started from InitializeMobileServerManager when
-            // real-time read retention is off. On that path this is a second call, so it goes
-            // through the enable check again and builds a new interop.
-            InitializeSimpleHost(DatabaseInterop, configuration.NewWantedEntryProvider);
-            InitializeLauncher();
-
-            // This is applied again after the loop because the managers started above may have
-            // replaced PatrollerSettings. The server-side matching flag must follow the current
-            // hotlist settings.
-            configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
-
-            if (IsCurbSenseMode)
-            {
-                InitializeDataSharing();
-            }
-
-            InitializeReadsManager();
-
-            InitializeMlpiReadCounters(DatabaseInterop);
-
-            InitializeFormManagers();
-            StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
-        }
-#endif
 
         private void InitializeCurbSense()
         {
@@ -706,6 +580,31 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         #region "Event hookup"
 
+        private void OnDatabaseDiskOccupancy(object sender, DiskOccupancyEventArgs e)
+        {
+            EventLauncher.Fire(DatabaseDiskOccupancy, this, e);
+        }
+
+        private void OnDatabaseFull(object sender, DatabaseFullEventArgs e)
+        {
+            EventLauncher.Fire(DatabaseFull, this, e);
+        }
+
+        private void OnDateTimeChanged(object sender, EventArgs e)
+        {
+            TriggerEvent(DateTimeChanged);
+        }
+
+        private void OnExitReady(object sender, ExitEventArgs e)
+        {
+            TriggerEvent(ExitReady);
+        }
+
+        private void OnGenerateZipFileCompleted(object sender, GenerateZipFileEventArgs e)
+        {
+            EventLauncher.Fire(GenerateZipFileCompleted, this, e);
+        }
+
         private void OnHitSettingsChanged(object sender, EventArgs e)
         {
             PatrollerSettingsChanged?.Invoke(this, e);
@@ -747,9 +646,44 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <inheritdoc/>
         public event EventHandler UserSelectedHotlistChanged;
 
+        private void OnLoggedOff()
+        {
+            TriggerEvent(LoggedOff);
+        }
+
+        private void OnLoggedOn()
+        {
+            TriggerEvent(LoggedOn);
+        }
+
+        private void OnMlpiReadCounterOverLimit(object sender, MlpiTooManyReadsEventArgs e)
+        {
+            EventLauncher.Fire(TooManyReadsInMlpiLocation, this, e);
+        }
+
         private void OnNewWantedAdded(object sender, EventArgs e)
         {
             TriggerEvent(NewWantedAdded);
+        }
+
+        private void OnOffloadDiskOccupancy(object sender, DiskOccupancyEventArgs e)
+        {
+            EventLauncher.Fire(OffloadDiskOccupancy, this, e);
+        }
+
+        private void OnParsingFileStarted(object sender, EventArgs e)
+        {
+            TriggerEvent(FileParsingStarted);
+        }
+
+        private void OnPatrollerSettingsChanged(object sender, EventArgs e)
+        {
+            TriggerEvent(PatrollerSettingsChanged);
+        }
+
+        private void OnPlateListsPropertiesLoaded(object sender, EventArgs e)
+        {
+            TriggerEvent(PlateListsPropertiesLoaded);
         }
 
         private void OnPlateListsUpdateCompleted(object sender, Common.Matching.PlatelistsUpdateCompletedEventArgs e)

@@ -11,15 +11,12 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.LifeCycle;
-using Lantedor.QualaZo.Common.Logs;
 using System.Xml;
 using Lantedor.QualaZo.Common.Matching;
 using Lantedor.QualaZo.Matching;
 using Lantedor.QualaZo.Matching.Entities;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.UI;
-using Lantedor.QualaZo.Infrastructure.Permissions;
-using Lantedor.LicensePlateManagement.Common.RequestApi;
 using Lantedor.LicensePlateManagement.Common.Xml;
 using Lantedor.QualaZo.CurbSense.Interfaces;
 

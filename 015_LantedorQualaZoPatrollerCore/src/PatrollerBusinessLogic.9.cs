@@ -1,6 +1,5 @@
 using Lantedor.QualaZo.CurbSense;
 using Lantedor.QualaZo.CurbSense.Interfaces;
-using Lantedor.QualaZo.CurbSense.LprValidation;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Configuration;
@@ -11,25 +10,17 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Helpers;
 using Lantedor.QualaZo.Common.Imaging;
-using Lantedor.QualaZo.Common.Imaging.Metadata;
 using Lantedor.QualaZo.Common.Infrastructure;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
-using Lantedor.QualaZo.Common.Interfaces.Identity.Enumerations;
 using Lantedor.QualaZo.Common.Matching;
-using Lantedor.QualaZo.Common.Mobile;
 using Lantedor.QualaZo.Common.Net;
-using Lantedor.QualaZo.Common.Reports.PostUploadEvents;
-using Lantedor.QualaZo.Common.Resources;
 using Lantedor.QualaZo.Common.Security.Permissions;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Common.Threading;
-using Lantedor.QualaZo.Common.Utilities;
-using Lantedor.QualaZo.Common.Utility;
-using Lantedor.QualaZo.Common.Validation;
 using Lantedor.QualaZo.Common.Windows;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data;
@@ -37,37 +28,17 @@ using Lantedor.QualaZo.Data.DataSet;
 using Lantedor.QualaZo.DataSharing;
 using Lantedor.QualaZo.Matching;
 using Lantedor.QualaZo.Matching.Entities;
-using Lantedor.QualaZo.Mobile.ServerContext;
-using Lantedor.QualaZo.Mobile.ServerContext.Retention;
-using Lantedor.QualaZo.Patroller.Core.AC;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
-using Lantedor.QualaZo.Patroller.Core.Communication.HAL;
-using Lantedor.QualaZo.Patroller.Core.Communication.SC;
 using Lantedor.QualaZo.Patroller.Core.Configuration;
-using Lantedor.QualaZo.Patroller.Core.CurbSense;
-using Lantedor.QualaZo.Patroller.Core.CurbSense.TicketEnforcement;
-using Lantedor.QualaZo.Patroller.Core.Data;
 using Lantedor.QualaZo.Patroller.Core.Devices;
-using Lantedor.QualaZo.Patroller.Core.DisclaimerForm;
-using Lantedor.QualaZo.Patroller.Core.Forms;
 using Lantedor.QualaZo.Patroller.Core.IO.Lpr;
-using Lantedor.QualaZo.Patroller.Core.Mapping;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
-using Lantedor.QualaZo.Patroller.Core.ReadFusing.VehicleMatching;
-using Lantedor.QualaZo.Patroller.Core.ReadFusing.VehicleToReadFuserEndPointProvider;
 using Lantedor.QualaZo.Patroller.Core.Reports;
-using Lantedor.QualaZo.Patroller.Core.Resources;
-using Lantedor.QualaZo.Patroller.Core.Speech;
-using Lantedor.QualaZo.Patroller.Core.TextTranslation;
-using Lantedor.QualaZo.Patroller.Core.User;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.SecurityCenterProxy;
-using Lantedor.Communication.Security.Cryptography;
-using Lantedor.Sharp.Hal.Client;
 using static Lantedor.Sharp.Hal.Gpio.CommandManager;
-using QualaZoLicense = Lantedor.QualaZo.Patroller.Core.Licensed.QualaZoLicense;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -78,8 +49,7 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using Lantedor.QualaZo.Patroller.Core.DataExport;
-using Lantedor.Sharp.Log;
+using System.Text;
 using Monitoring.Common;
 using Monitoring.Common.Facades.Patroller;
 
@@ -127,6 +97,9 @@ namespace Lantedor.QualaZo.Patroller.Core
                 ApplicationState.Restored += OnWindowStateChanged;
                 Time.DateTimeChanged += OnDateTimeChanged;
                 m_readCounter.CounterOverLimit += OnMlpiReadCounterOverLimit;
+
+                // The moto-scan mode is set before the providers are created.
+                DetermineMotoScanMode();
 
                 // Adapters must exist before the database state and the camera list can be checked
                 // below.
@@ -256,6 +229,50 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             m_messageManager.PostInfo(InitializationCategory, "Database adapter created.");
 
+            m_messageManager.PostInfo(InitializationCategory, "Initializing Patroller settings provider...");
+
+            IConfigurationService configuration = QualazoServices.Get<IConfigurationService>();
+
+            int count;
+
+            // This loop only exits once the stored configuration reports a read count above zero.
+            // While it is zero it retries every 500 ms with no upper limit, so startup waits here
+            // until the unit's settings have arrived.
+            do
+            {
+                PatrollerConfigurationXml patrollerConfiguration = DatabaseInterop.GetConfiguration();
+                PatrollerSettings = patrollerConfiguration.PatrollerSettings;
+                count = PatrollerSettings.ReadCount;
+                UnitProvider = new UnitProvider(new Unit(patrollerConfiguration.PatrollerSettingsGuid, patrollerConfiguration.PatrollerSettings.DisplayName, DatabaseProvider.UsageFlags),
+                    new Unit(patrollerConfiguration.PolicingSettingsGuid, patrollerConfiguration.PolicingSettings.DisplayName, DatabaseProvider.UsageFlags));
+
+                if (count > 0)
+                {
+                    m_messageManager.PostInfo(InitializationCategory, "Patroller settings found, read count {0}", count);
+                    configuration.ServerSideSettings.ReadRetention = PatrollerSettings.ReadRetention;
+                    configuration.ServerSideSettings.RealTimeReadRetention = PatrollerSettings.RealTimeReadRetention;
+                    configuration.ServerSideSettings.DeadEntryRetention = PatrollerSettings.DeadEntryRetention;
+                    configuration.ServerSideSettings.HitRetention = PatrollerSettings.HitRetention;
+                    configuration.ServerSideSettings.HotlistSettings = PatrollerSettings.HotlistSettings;
+                    configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
+                    configuration.ServerSideSettings.AvailableReadLimit = PatrollerSettings.AvailableReadLimit;
+                    // The privacy settings are cloned so the configuration service holds its own
+                    // instance, apart from the one inside PatrollerSettings.
+                    configuration.ServerSideSettings.PrivacyDataSettings = (PrivacyDataSettings)PatrollerSettings.PrivacyDataSettings.Get().Clone();
+                }
+                else
+                {
+                    m_messageManager.PostError(InitializationCategory, "Patroller settings not found");
+                    await Task.Delay(500);
+                    // Between retries the unit provider holds placeholder units with an empty GUID
+                    // and no usage flags. The next pass replaces them with the real settings
+                    // units.
+                    UnitProvider = new UnitProvider(new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None), new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None));
+                }
+
+                m_messageManager.PostInfo(InitializationCategory, "Patroller settings created.");
+            } while (count == 0);
+
             m_messageManager.PostInfo(InitializationCategory, "Creating devices adapter...");
 
             // Reads from files when the simulator type is Files. Otherwise it uses the configured
@@ -357,7 +374,26 @@ namespace Lantedor.QualaZo.Patroller.Core
                     // adapter starts using it.
                     securityCenterClient.GroomLiveFolder(SettingsManager.SettingRecordStorageDuration);
                     LiveAdapter = new LiveAdapter(this, securityCenterClient, new SystemStopwatch());
-                    InitializePatrollerSettingsProvider();
+
+                    // The settings provider is created only when a server name is present and a
+                    // Security Center password is stored.
+                    if (UpdateSecurityCenterServerName())
+                    {
+                        if (DatabaseInterop.GetSecuritycenterPassword() != null)
+                        {
+                            InitializePatrollerSettingsProvider();
+                        }
+                        else
+                        {
+                            // Report bad configuration
+                            m_messageManager.PostError(InitializationCategory, "Error: Patroller not paired to Security Center.");
+                        }
+                    }
+                    else
+                    {
+                        // Server name is empty, display binary XML as string
+                        m_messageManager.PostError(InitializationCategory, string.Format(CultureInfo.InvariantCulture,"Error: Patroller server name is empty. Please ensure that your XML file contains a valid value: {0}", Encoding.UTF8.GetString(DatabaseProvider!.ConfigurationBinary)));
+                    }
                 }
                 catch
                 {
@@ -383,6 +419,21 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 UserProvider.UserChanged += OnUserProviderUserChanged;
             }
+
+            // The simple host may also be started from InitializeMobileServerManager when
+            // real-time read retention is off; each call goes through the enable check and
+            // builds a new interop.
+            InitializeSimpleHost(DatabaseInterop, configuration.NewWantedEntryProvider);
+            InitializeLauncher();
+
+            // This is applied again because the managers started above may have replaced
+            // PatrollerSettings. The server-side matching flag must follow the current hotlist
+            // settings.
+            configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
+
+            InitializeReadsManager();
+
+            StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
         }
 #pragma warning restore 612, 1591
         #endregion

@@ -12,28 +12,19 @@ using System.Xml.XPath;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Addins;
 using Lantedor.QualaZo.Common.Addins.Contexts;
-using Lantedor.QualaZo.Common.QualaZoService;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Diagnostics;
-using Lantedor.QualaZo.Common.Devices;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
-using Lantedor.QualaZo.Common.Forms;
 using Lantedor.QualaZo.Common.Imaging;
-using Lantedor.QualaZo.Common.Maps;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services;
-using Lantedor.QualaZo.Common.Tools.Dotnet;
-using Lantedor.QualaZo.Common.Tools.IO;
 using Lantedor.QualaZo.Common.Xml;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.CurbSense;
 using Lantedor.QualaZo.CurbSense.Exceptions;
-using Lantedor.QualaZo.CurbSense.Helpers;
 using Lantedor.QualaZo.CurbSense.Interfaces;
-using Lantedor.QualaZo.CurbSense.Models;
-using Lantedor.QualaZo.CurbSense.Disk;
 using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.DataSharing;
 using Lantedor.QualaZo.Matching;
@@ -42,31 +33,20 @@ using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Enumerations;
-using Lantedor.QualaZo.Patroller.Core.Performance;
 using Lantedor.QualaZo.Patroller.Core.Sdk;
-using Lantedor.QualaZo.Patroller.Core.Threading;
 using Lantedor.QualaZo.Patroller.Core.UI;
-using Lantedor.QualaZo.Patroller.Core.UI.Helpers;
-using Lantedor.QualaZo.Patroller.Core.UI.MainFormControls;
-using Lantedor.QualaZo.Patroller.Core.UI.ZoneManagementControls;
-using Lantedor.QualaZo.Patroller.Core.Utils;
 using Lantedor.QualaZo.Patroller.Core.Xml;
 using Lantedor.QualaZo.Resource.Strings;
-using Lantedor.QualaZo.Security;
 using Lantedor.Diagnostics;
-using Lantedor.LicensePlateManagement.Common.Enums;
 using Lantedor.LicensePlateManagement.Common.Xml;
-using Lantedor.LicensePlateManagement.RepositoryTools;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
 using Lantedor.Mapping.Interface;
 using Lantedor.Matcher;
 using Lantedor.Sharp.Hal;
-using Lantedor.Sharp.Hal.Client;
 using Lantedor.Sharp.Hal.Gpio;
-using Lantedor.Sharp.Hal.Gps;
-using Lantedor.WCFCommon;
 using AVPatroller = Lantedor.QualaZo.Common.Facades;
 using AVUpLink = Lantedor.QualaZo.CurbSense;
+using Monitoring.Common;
 using TabControl = System.Windows.Forms.TabControl;
 
 namespace Lantedor.QualaZo.Patroller.Core
@@ -872,6 +852,15 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
         /// <summary>
+        /// Gets the odometry provider.
+        /// </summary>
+        public IOdometryProvider OdometryProvider
+        {
+            get { return m_odometryEventHub.Provider; }
+            private set { m_odometryEventHub.Provider = value; }
+        }
+
+        /// <summary>
         /// Gets the state of the offload file.
         /// </summary>
         public PatrollerOffloadStatusType OffloadState
@@ -890,6 +879,20 @@ namespace Lantedor.QualaZo.Patroller.Core
                 var serverConfiguration = QualazoServices.Get<IConfigurationService>().ServerSideSettings;
                 return new List<string>(serverConfiguration.GetRejectReasons(Common.Entities.HitType.Overtime));
             }
+        }
+
+        /// <summary>
+        /// Gets the patroller settings read from the database at start-up.
+        /// </summary>
+        public SystemConfigurationXml PatrollerSettings { get; private set; }
+
+        /// <summary>
+        /// Gets the provider of the patroller settings downloaded from Security Center.
+        /// </summary>
+        public IPatrollerSettingsProvider PatrollerSettingsProvider
+        {
+            get { return m_patrollerSettingsEventHub.Provider; }
+            private set { m_patrollerSettingsEventHub.Provider = value; }
         }
 
         /// <summary>
@@ -1179,7 +1182,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <summary>
         /// Gets the zone mode.
         /// </summary>
-        public ZoneModeType ZoneMode
+        public Common.Facades.ZoneModeType ZoneMode
         {
             get { return PatrollerInstallationType.ZoneMode(); }
         }

@@ -26,6 +26,7 @@ using Permit = Lantedor.QualaZo.Common.Facades.Permit;
 using Zone = Lantedor.QualaZo.Common.Facades.Zone;
 using PatrollerNamedPolygon2D = Lantedor.QualaZo.Common.Facades.PatrollerNamedPolygon2D;
 using Read = Lantedor.QualaZo.Common.Facades.Read;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {

@@ -174,6 +174,14 @@ namespace Lantedor.Sharp.Hal.Gpio
             RearLeft        = 4,
             RearRight       = 5,
             RearCenter      = 6,
+
+            RightFront = 7,
+
+            LeftFront = 8,
+
+            LeftRear = 9,
+
+            RightRear = 10
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the maker's Lantedor.Matcher.Entities.MatcherRecord: one plate held by a matcher,
-// with its state and the record's other fields packed in one text.
+// with its state and the record's other fields packed in one text, and the plate length it accepts.
 using System;
 
 namespace Lantedor.Matcher.Entities
@@ -12,6 +12,15 @@ namespace Lantedor.Matcher.Entities
             PlateString = plateString;
             State = state;
             ExtraInformation = extraInformation;
+        }
+
+        /// <summary>Longest plate the matcher keeps; longer text is not a plate.</summary>
+        public const int MaximumPlateLength = 16;
+
+        /// <summary>Whether a plate of this length can be matched: one to MaximumPlateLength characters.</summary>
+        public static bool IsLengthAcceptable(string plateString)
+        {
+            return !string.IsNullOrEmpty(plateString) && plateString.Length <= MaximumPlateLength;
         }
 
         public string PlateString { get; private set; }

@@ -22,6 +22,29 @@ namespace Lantedor.QualaZo.Common.Communication
         public TProvider Provider
         {
             get { lock (m_lock) { return m_providers.FirstOrDefault(); } }
+            set
+            {
+                // Setting replaces the first provider: the old one is removed and the new one
+                // receives every listener held.
+                lock (m_lock)
+                {
+                    var current = m_providers.FirstOrDefault();
+                    if (ReferenceEquals(current, value))
+                    {
+                        return;
+                    }
+                    Remove(current);
+                    if (value == null || m_providers.Contains(value))
+                    {
+                        return;
+                    }
+                    m_providers.Insert(0, value);
+                    foreach (var listener in m_listeners)
+                    {
+                        value.Add(listener);
+                    }
+                }
+            }
         }
 
         public IList<TProvider> Providers

@@ -12,5 +12,13 @@ namespace Lantedor.QualaZo.Common.Communication
     MLPI = 2,
     ParkingEnforcementEssential = 3,
     Motoscan = 4,
+    /// <summary>Reads are tied to the polygon (parking lot) the unit is in.</summary>
+    PolygonMode = 5,
+    /// <summary>Reads are tied to the overtime zone the user selected.</summary>
+    ShortTermMode = 6,
+    /// <summary>Reads are tied to the selected overtime zone, for long-term inventory.</summary>
+    OvertimeLpiMode = 7,
+    /// <summary>Zones are managed by the back office.</summary>
+    BackOffice = 8
   }
 }

@@ -39,7 +39,27 @@ namespace Lantedor.QualaZo.Common.Entities
     /// <summary>
     /// The vehicle has an invalid permit, past the grace period.
     /// </summary>
-    PermitNonGrace
+    PermitNonGrace,
+
+    /// <summary>
+    /// The plate read in a zone does not match the state of the previous read of the vehicle.
+    /// </summary>
+    BadState,
+
+    /// <summary>
+    /// Hit raised by a rule rather than by a plate list.
+    /// </summary>
+    RuleHit,
+
+    /// <summary>
+    /// Hit raised from outside through the SDK host.
+    /// </summary>
+    FixedHit,
+
+    /// <summary>
+    /// More reads of a plate than the time-limited parking allows.
+    /// </summary>
+    OverLimitNumberPlate
 
   }
 }

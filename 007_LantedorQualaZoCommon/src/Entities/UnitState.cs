@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Lantedor.Geolocation;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
 
@@ -21,6 +22,19 @@ namespace Lantedor.QualaZo.Common.Entities
             UnitStateId = unitStateId;
             TimeStamp = DateTime.Now;
             RadiusOfCurvature = double.NaN;
+        }
+
+        /// <summary>
+        /// A state sent as one line by the unit-state simulator: longitude, latitude, heading in
+        /// degrees and speed, separated by ';' and written with the invariant culture.
+        /// </summary>
+        public UnitState(string simulatedUnitState)
+            : this(Guid.NewGuid())
+        {
+            var values = simulatedUnitState.Split(';');
+            Position = new Position(new global::Lantedor.Geometry.Point2D(double.Parse(values[0], CultureInfo.InvariantCulture), double.Parse(values[1], CultureInfo.InvariantCulture)),
+                                    new Heading(double.Parse(values[2], CultureInfo.InvariantCulture))) { Timestamp = TimeStamp };
+            Speed = double.Parse(values[3], CultureInfo.InvariantCulture);
         }
 
         public UnitState(DateTime timeStamp, Unit unit, IUser user, Position position, double speed, Address address, double radiusOfCurvature, double arcLengthDistance, NavDoP dop)

@@ -231,6 +231,7 @@ namespace Lantedor.QualaZo.Common.Entities
         public IList<Hit> Hits
         {
             get { lock (m_hits) { return m_hits.ToList(); } }
+            set { lock (m_hits) { m_hits.Clear(); m_hits.AddRange(value ?? Enumerable.Empty<Hit>()); } }
         }
 
         /// <summary>

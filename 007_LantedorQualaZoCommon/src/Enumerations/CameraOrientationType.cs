@@ -56,6 +56,66 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// &quot;Roof&quot; camera orientation
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        Roof
+        Roof,
+
+        /// <summary>
+        /// &quot;Default&quot; camera orientation, counted on the right side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Default,
+
+        /// <summary>
+        /// &quot;Incident&quot; camera orientation, counted on the left side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Incident,
+
+        /// <summary>
+        /// &quot;Unknown&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Unknown,
+
+        /// <summary>
+        /// &quot;Rear&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Rear,
+
+        /// <summary>
+        /// First camera of the left side (read fusion)
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        LeftZero,
+
+        /// <summary>
+        /// Second camera of the left side (read fusion)
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        LeftOne,
+
+        /// <summary>
+        /// Front camera of the right side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        RightFront,
+
+        /// <summary>
+        /// Rear camera of the right side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        RightRear,
+
+        /// <summary>
+        /// Front camera of the left side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        LeftFront,
+
+        /// <summary>
+        /// Rear camera of the left side
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        LeftRear
     }
 }

@@ -29,6 +29,14 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Internal Navigation Box
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_INTERNAL_NAVBOX")]
-        InternalNavBox
+        InternalNavBox,
+        /// <summary>
+        /// Novatel receiver
+        /// </summary>
+        Novatel,
+        /// <summary>
+        /// GoTalk
+        /// </summary>
+        GoTalk
     }
 }

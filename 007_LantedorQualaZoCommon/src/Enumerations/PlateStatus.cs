@@ -21,5 +21,13 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Plate has not been pounded.
         /// </summary>
         NotChecked,
+        /// <summary>
+        /// The pay-by-plate lookup found the hit not valid.
+        /// </summary>
+        InfractionError,
+        /// <summary>
+        /// The pay-by-plate lookup could not be made or failed.
+        /// </summary>
+        InternalProviderError,
     }
 }

@@ -43,6 +43,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Reads from a dongle
         /// </summary>
-        Dongle
+        Dongle,
+
+        /// <summary>
+        /// Reads received from the cloud
+        /// </summary>
+        Cloud
     }
 }

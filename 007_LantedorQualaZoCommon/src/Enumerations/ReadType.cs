@@ -35,6 +35,16 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Read of a vehicle parked under a permit that only grants a limited time
         /// </summary>
-        TimeLimitedPermittedParking = 1 << 4
+        TimeLimitedPermittedParking = 1 << 4,
+
+        /// <summary>
+        /// Read entered by hand (manual capture)
+        /// </summary>
+        Manual = 1 << 5,
+
+        /// <summary>
+        /// Read flagged as a violation
+        /// </summary>
+        Violation = 1 << 6
     }
 }

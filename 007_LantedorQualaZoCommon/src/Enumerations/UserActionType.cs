@@ -47,6 +47,22 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Hit raised by an overpayment rule
         /// </summary>
-        Overpayment
+        Overpayment,
+        /// <summary>
+        /// Hit accepted automatically, without the user
+        /// </summary>
+        AutoAccept,
+        /// <summary>
+        /// Hit confirmed by the user
+        /// </summary>
+        Confirmed,
+        /// <summary>
+        /// Hit left without an answer from the user
+        /// </summary>
+        NoResponse,
+        /// <summary>
+        /// Hit raised and not yet handled by the user
+        /// </summary>
+        Hit
     }
 }

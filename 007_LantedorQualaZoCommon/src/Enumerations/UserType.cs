@@ -13,6 +13,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Used for Cloud to Cloud or SC to Cloud patroller sessions
         /// </summary>
-        Cloud = 2
+        Cloud = 2,
+
+        /// <summary>
+        /// Used for Windows domain users validated with Active Directory
+        /// </summary>
+        ActiveDirectory = 3
     }
 }

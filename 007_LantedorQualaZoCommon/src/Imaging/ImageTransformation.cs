@@ -9,7 +9,7 @@ namespace Lantedor.QualaZo.Common.Imaging
 {
     public static class ImageTransformation
     {
-        public static Image ByteArrayToImage(byte[] pByteArrayIn)
+        public static Image ByteArrayToImage(this byte[] pByteArrayIn)
         {
             // The stream is not disposed, because GDI+ needs the source stream to stay open for
             // the life of an Image built from it.
@@ -125,7 +125,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// </summary>
         /// <param name="pImageIn">Image to transform</param>
         /// <returns>The byte array of the image</returns>
-        public static byte[] ImageToByteArray(Image pImageIn)
+        public static byte[] ImageToByteArray(this Image pImageIn)
         {
             return pImageIn != null ? ImageToByteArray(pImageIn: pImageIn, pImageFormat: ImageFormat.Jpeg) : null;
         }

@@ -9,6 +9,8 @@ namespace Lantedor.QualaZo.Common.LifeCycle
         /// Transient objects can expire; Permanent ones stay alive.
         /// </summary>
         Transient,
-        Permanent
+        Permanent,
+        InOperative,
+        Delete
     }
 }

@@ -39,7 +39,7 @@ public static class Obfuscation
     /// </summary>
     /// <param name="input">The string to obfuscate.</param>
     /// <returns>The obfuscated string.</returns>
-    public static string ObfuscateString(string input)
+    public static string ObfuscateString(this string input)
 	{
 		// Early out if the input is null.
 		if (string.IsNullOrEmpty(input))

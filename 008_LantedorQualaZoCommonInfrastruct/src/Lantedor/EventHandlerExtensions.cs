@@ -9,6 +9,15 @@ namespace Lantedor
     /// </summary>
     public static class EventHandlerExtensions
     {
+        /// <summary>Raises the event on a thread-pool thread; the caller does not wait for the subscribers.</summary>
+        public static void FireAsync<T>(this EventHandler<T> handler, object sender, T args)
+        {
+            if (handler != null)
+            {
+                System.Threading.Tasks.Task.Run(() => handler(sender, args));
+            }
+        }
+
         public static void RaiseWithExceptionHandling<T>(this EventHandler<T> handler, object sender, T args, Action<Exception> errorHandler = null)
         {
             if (handler == null)

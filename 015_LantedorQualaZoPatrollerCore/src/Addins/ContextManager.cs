@@ -23,6 +23,7 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Configuration;
 using IContext = QualaZo.Mobile.ServerContext.IContext;
 using BaseContext = QualaZo.Mobile.ServerContext.BaseContext;
+using DownloadInfoStatusChangedEventArgs = Lantedor.QualaZo.Common.Facades.DownloadInfoStatusChangedEventArgs;
 
 namespace Lantedor.QualaZo.Patroller.Core.Addins
 {
@@ -514,7 +515,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Addins
                 if (vehicle.LprImage == null)
                 {
                     needToReload = true;
-                    vehicle.LprImage = m_databaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.LicensePlate);
+                    vehicle.LprImage = m_databaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.LPR);
 
                     if (vehicle.LprImage != null)
                     {

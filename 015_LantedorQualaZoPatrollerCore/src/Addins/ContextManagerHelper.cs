@@ -2,7 +2,6 @@ using Lantedor.QualaZo.Common.Lpr;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data;
-using Lantedor.QualaZo.Infrastructure.Domain;
 using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
 using Lantedor.QualaZo.Resource.Strings;

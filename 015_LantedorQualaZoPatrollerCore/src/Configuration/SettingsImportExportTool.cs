@@ -136,7 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                         // thread started by the task factory.
                         task.Wait();
 
-                        if (task.Result.Equals(CreationResult.Error))
+                        if (task.Result.Equals(CreationResult.Failed))
                         {
                             MessageManager.This.PostError("Settings Import Export", "Settings export has failed");
                             ErrorMessage = Language.STE_MESSAGE_SETTINGS_EXPORT_ERROR;
@@ -187,17 +187,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
 
                             // Stays Error when the backup fails, and in that case no import is
                             // attempted at all.
-                            var creationResult = CreationResult.Error;
+                            var creationResult = CreationResult.Failed;
 
                             var exportTask = settingsBuilder.BuildAsync(zipFilePath);
                             exportTask.Wait();
 
-                            if (exportTask.Result.Equals(CreationResult.Success))
+                            if (exportTask.Result.Equals(CreationResult.Succeeded))
                             {
-                                creationResult = CreationResult.Success;
+                                creationResult = CreationResult.Succeeded;
                                 if (!ImportSettings(filePath))
                                 {
-                                    creationResult = CreationResult.Error;
+                                    creationResult = CreationResult.Failed;
                                     ErrorMessage = $"{Language.STE_MESSAGE_SETTINGS_IMPORT_ERROR} {Language.STE_MESSAGE_SETTINGS_IMPORT_ERROR_RESTORE_OK}";
                                     // Restoring from the backup just taken is the rollback path;
                                     // it runs only after the first import has already removed its
@@ -209,7 +209,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                                 }
                             }
                              
-                            if (creationResult.Equals(CreationResult.Error))
+                            if (creationResult.Equals(CreationResult.Failed))
                             {
                                 MessageManager.This.PostError("Settings Import Export", $"Settings import has failed: {ErrorMessage}");
                             }
@@ -228,7 +228,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                             ErrorMessage = Language.STE_MESSAGE_SETTINGS_IMPORT_ERROR;
                             // An empty path tells listeners that no backup archive can be
                             // referenced.
-                            RaiseImportCompleted(CreationResult.Error, string.Empty);
+                            RaiseImportCompleted(CreationResult.Failed, string.Empty);
                         }
                     }
                 );

@@ -30,7 +30,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
     /// Create a GPS and Odometry data using a simulation file
     /// </summary>
     [SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance")]
-    class GpsOdometrySimulator : IGpsProvider, IOdometryProvider
+    class GpsOdometrySimulator : IGpsProvider, IOdometryProvider, IDisposable
     {
         #region Private constants
         // Device name used by the message manager

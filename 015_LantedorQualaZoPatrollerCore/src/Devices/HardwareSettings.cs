@@ -33,10 +33,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 // reflects the value at read time, which can differ from the captured type.
                 switch (SettingNavEquipmentType)
                 {
-                    case NavEquipmentType.Gps:
+                    case NavEquipmentType.GpsOnly:
                         return true;
 
-                    case NavEquipmentType.NavBoxGeotab:
+                    case NavEquipmentType.ExternalNavBox:
                         // A Geotab NavBox reports GPS through a separate serial GPS only when its
                         // UseGps option is set.
                         return SerialNavBoxSettings.UseGps;
@@ -56,15 +56,15 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             {
                 switch (SettingNavEquipmentType)
                 {
-                    case NavEquipmentType.Gps:
+                    case NavEquipmentType.GpsOnly:
                         return true;
 
-                    case NavEquipmentType.IP:
+                    case NavEquipmentType.InternalNavBox:
                         // The Location simulator forces location updates on, whatever the
                         // equipment's own positioning option says.
                         return IpNavBoxSettings.UsePositioning || (SettingsManager.SettingUseSimulatorType == SimulatorType.Location);
 
-                    case NavEquipmentType.NavBoxGeotab:
+                    case NavEquipmentType.ExternalNavBox:
                         return SerialNavBoxSettings.UseGps || (SettingsManager.SettingUseSimulatorType == SimulatorType.Location);
 
                     // This covers None and any other type: location then comes only from the
@@ -86,8 +86,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             {
                 switch (SettingNavEquipmentType)
                 {
-                    case NavEquipmentType.NavBoxGeotab:
-                    case NavEquipmentType.IP:
+                    case NavEquipmentType.ExternalNavBox:
+                    case NavEquipmentType.InternalNavBox:
                         return true;
 
                     default:
@@ -135,9 +135,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 var byPassOdometry = SettingsManager.InstallationType.HasFlag(PatrollerInstallationType.LPR2Numeric);
                 // Odometry needs positioning or GPS enabled as well as the device type. For
                 // example, Geotab with UseGps on but UseOdometry off gives false.
-                return ((nav == NavEquipmentType.IP) &&
+                return ((nav == NavEquipmentType.InternalNavBox) &&
                         (IpNavBoxSettings.UsePositioning) && !byPassOdometry) ||
-                       ((nav == NavEquipmentType.NavBoxGeotab) &&
+                       ((nav == NavEquipmentType.ExternalNavBox) &&
                         (SerialNavBoxSettings.UseGps) && SerialNavBoxSettings.UseOdometry);
             }
         }

@@ -140,6 +140,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         }
 
         /// <summary>
+        /// The first odometry update after a run starts captures the start tick; the first update
+        /// after it ends captures the end tick.
+        /// </summary>
+        private void OnUpdatedUI(object sender, EventArgs args)
+        {
+            if (m_runningCalibration && m_startTick == -1)
+                m_startTick = m_navBoxModule.OdometerCount;
+
+            if (!m_runningCalibration && m_startTick != -1 && m_endTick == -1)
+                m_endTick = m_navBoxModule.OdometerCount;
+        }
+
+        /// <summary>
         /// Starts or ends the calibration; when ending, computes the scale from the driven distance.
         /// </summary>
         public void ExecuteStartClibrationCommand(object sender, ExecutedRoutedEventArgs executedRoutedEventArgs)

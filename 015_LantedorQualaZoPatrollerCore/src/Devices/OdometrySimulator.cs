@@ -13,7 +13,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
     /// <summary>
     /// Provides a simulated odometry for testing purpose.
     /// </summary>
-    internal class OdometrySimulator : IOdometryProvider
+    internal class OdometrySimulator : IOdometryProvider, IDisposable
     {
         internal TimeSpan EventTimeInterval { get => m_eventInterval; set => m_eventInterval = value; }
         internal double RotationalSpeed { get; set; }

@@ -47,13 +47,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Net
                 {
                     var user = UserPrincipal.FindByIdentity(context, username);
                     // Lockout is checked before the password so that a locked account reports
-                    // AccountLocked instead of InvalidPassword; a user that is not found carries
+                    // AccountLocked instead of EnterPassword; a user that is not found carries
                     // on to ValidateCredentials.
                     if (user?.IsAccountLockedOut() == true)
                         return LoginResult.AccountLocked;
 
                     var isValid = context.ValidateCredentials(username, password, ContextOptions.Negotiate);
-                    return isValid ? LoginResult.Success : LoginResult.InvalidPassword;
+                    return isValid ? LoginResult.Successful : LoginResult.EnterPassword;
                 }
             }
             catch (PrincipalServerDownException)
@@ -64,21 +64,21 @@ namespace Lantedor.QualaZo.Patroller.Core.Net
                 }
                 catch
                 {
-                    return LoginResult.UnknownError;
+                    return LoginResult.Refused;
                 }
             }
             catch (NoMatchingPrincipalException)
             {
                 // The username was not found in AD
-                return LoginResult.UnknownError;
+                return LoginResult.Refused;
             }
         }
 
         private LoginResult LogonUsingCache(string username, string password)
         {
-            // Currently always returns UnknownError, so logging in with the domain down never
+            // Currently always returns Refused, so logging in with the domain down never
             // succeeds.
-            return LoginResult.UnknownError;
+            return LoginResult.Refused;
         }
     }
 }

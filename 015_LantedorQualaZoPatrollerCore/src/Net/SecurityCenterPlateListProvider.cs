@@ -122,10 +122,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Net
         {
             // The hotlists and permits are both fetched before the first-transfer flag is cleared,
             // so both requests carry the same flag value.
-            var hotlists = GetFileInfoCollection(DataType.HotList, includeOnlyModifiedLists);
+            var hotlists = GetFileInfoCollection(DataType.HotlistIds, includeOnlyModifiedLists);
             // When permits are not used, an empty list stands in for them, so a null result then
             // comes only from the hotlist fetch.
-            var permits = matchingOptions.UsePermits ? GetFileInfoCollection(DataType.Permit, includeOnlyModifiedLists) : new List<LprFileInfoXml>();
+            var permits = matchingOptions.UsePermits ? GetFileInfoCollection(DataType.PermitListIds, includeOnlyModifiedLists) : new List<LprFileInfoXml>();
 
             lock (m_connectedStatusSyncRoot)
             {

@@ -19,6 +19,7 @@ using Lantedor.QualaZo.Patroller.Core.PayByPlateService;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Diagnostics.Logging;
 
+using DownloadInfoStatusChangedEventArgs = Lantedor.QualaZo.Common.Facades.DownloadInfoStatusChangedEventArgs;
 using HitType = Lantedor.QualaZo.Common.Entities.HitType;
 using LastChanceLookupResult = Lantedor.QualaZo.Patroller.Core.PayByPlateService.LastChanceLookupResult;
 using PlateStatus = Lantedor.QualaZo.Common.Enumerations.PlateStatus;
@@ -128,7 +129,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             
             // Registration happens regardless of the PBP setting; each handler checks
             // UsePayByPlate itself.
-            ServiceProvider.QualazoServices.Register(this);
+            Common.ServiceProvider.QualazoServices.Register(this);
         }
 
         #endregion Construction & startup
@@ -494,7 +495,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             }
 
             // Build a flow document for the message
-            var content = FlowDocumentBuilder.ToFlowDocument(errorMessage, bold: !m_isUsingPayByPlatePermit);
+            var content = FlowDocumentBuilder.ToFlowDocument(errorMessage, isError: !m_isUsingPayByPlatePermit);
 
             if (!m_isUsingPayByPlatePermit)
             {
@@ -751,7 +752,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                                 var message = FlowDocumentBuilder.Build(Language.STE_MESSAGE_PATROLLER_WAITING_DOWNLOAD,
                                     showDetails ? result : null);
 
-                                m_popupManager.UpdateMessage(message, closeWhenHittingTimeout: true);
+                                m_popupManager.UpdateMessage(message, userCanClose: true);
                             }
                         }
                         else if (PayByPlateSettings.ShowWaitMessage)

@@ -60,7 +60,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                     AddPendingHit(hitInfo);
                     break;
                 case UserActionType.Confirmed:
-                case UserActionType.Rejected:
+                case UserActionType.Reject:
                 case UserActionType.NoResponse:
                     RemovePendingHit(hitInfo);
                     break;

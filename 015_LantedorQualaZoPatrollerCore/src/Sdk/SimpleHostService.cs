@@ -15,12 +15,12 @@ using Lantedor.QualaZo.Common.Facades;
 
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.ServiceProvider;
-using Lantedor.QualaZo.Matching.Common;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.Utils;
 using Lantedor.Matcher.Strategies.Simple;
 using Lantedor.LicensePlateManagement.Common.Xml;
 using Newtonsoft.Json;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
 
 namespace Lantedor.QualaZo.Patroller.Core.Sdk
 {
@@ -282,7 +282,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
             // For a HotList hit, VehicleOvertime is dereferenced without a null check. A missing
             // second read throws, and GetHitsXml turns that into a null document for the whole
             // batch.
-            if (hit.HitType == HitType.HotList)
+            if (hit.HitType == HitType.Hotlist)
             {
                 var elapsedTime = hit.VehicleOvertime.TimeStamp.Subtract(hit.Vehicle.TimeStamp);
                 // Validate that the time elapsed format doesn't overflow with Max hours.
@@ -381,7 +381,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                 }
 
                 XmlUtility.CreateElementAndSetValue(xmlDocument, xmlHitElement, "UserAction", pHit.UserAction.ToString());
-                if (pHit.HitType == HitType.HotList)
+                if (pHit.HitType == HitType.Hotlist)
                 {
                     var elapsedTime = pHit.VehicleOvertime.TimeStamp.Subtract(pHit.Vehicle.TimeStamp);
                     // Validate that the time elapsed format doesn't overflow with Max hours.
@@ -492,11 +492,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
 
             if (generateImageAndAttributes == false) { return; }
 
-            GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.LprImage, ImagePurposeType.LprImage);
-            GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.ContextImage, ImagePurposeType.ContextImage);
+            GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.LprImage, ImagePurposeType.LPR);
+            GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.ContextImage, ImagePurposeType.Context);
             if (vehicle.OverviewOrTireImage != null)
             {
-                GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.OverviewOrTireImage, ImagePurposeType.OverviewImage);
+                GetCameraImageXml(xmlDocument, xmlVehicleElement, vehicle.OverviewOrTireImage, ImagePurposeType.Overview);
             }
             GetAttributesXml(xmlDocument, xmlVehicleElement, vehicle.Attributes);
         }

@@ -8,8 +8,6 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Text;
 using Lantedor.QualaZo.Common.Win32;
-using Lantedor.QualaZo.Patroller.Core.PatrollerState;
-using Lantedor.QualaZo.Patroller.Core.UI.Controls;
 
 namespace Lantedor.QualaZo.Patroller.Core.UI
 {
@@ -208,7 +206,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         protected void OnHitChanged(HitChangedEventArgs e)
         {
             // We have to cancel the lifetime timer if the user enforces a vehicle
-            if (e.Hit.UserAction == UserActionType.Enforce)
+            if (e.Hit.UserAction == UserActionType.Enforced)
                 e.Hit.Vehicle.LifeTimeManager.CancelExpiration();
 
             // Handlers run synchronously on the caller's thread; with no subscribers nothing more
@@ -250,7 +248,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
 
             // The hit is changed in place, so any list or listener holding this same Hit object
             // now sees Accept.
-            hit.UserAction = UserActionType.Accept;
+            hit.UserAction = UserActionType.Accepted;
 
             // A second HitChanged, now carrying Accept, is raised on a thread-pool thread.
             // Listeners must therefore cope with being called off the calling thread, possibly
@@ -317,7 +315,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
             if (QualazoServices.Get<IConfigurationService>().ServerSideSettings.PrivacyDataSettings.LicensePlateNumber)
             {
                 bool obfuscate = true;
-                if (hit.HitRecord.HitType == HitType.HotlistHit)
+                if (hit.HitRecord.HitType == HitType.Hotlist)
                 {
                     string overridePrivacy = hit.HitRecord.Attributes["hide_OverridePrivacy"];
                     obfuscate = string.IsNullOrEmpty(overridePrivacy) || !bool.Parse(overridePrivacy);
@@ -325,11 +323,11 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
 
                 if (obfuscate)
                 {
-                    plate1 = Obfuscation.ObfuscateString(plate1);
+                    plate1 = Common.Text.Obfuscation.ObfuscateString(plate1);
                     // plate2 is null when the call comes through
                     // AddRejectReasonPlateEditedAttribute, so it is left as is.
                     if (plate2 != null)
-                        plate2 = Obfuscation.ObfuscateString(plate2);
+                        plate2 = Common.Text.Obfuscation.ObfuscateString(plate2);
                 }
             }
 
@@ -395,7 +393,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
 
             // The validator is told first. The hit is then resolved through ResolveHit, whose Hit
             // assignment can still drop it as a repeat.
-            ResolveHit(hit, enforced ? UserActionType.Enforce : UserActionType.NonEnforce);
+            ResolveHit(hit, enforced ? UserActionType.Enforced : UserActionType.NotEnforced);
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         {
             switch (pHit.HitType)
             {
-                case HitType.HotlistHit:
+                case HitType.Hotlist:
                     {
                         if (pHit.Vehicle.IsExpired)
                             return false;
@@ -73,7 +73,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                         return true;
                     }
 
-                case HitType.PermitHit:
+                case HitType.Permit:
                     // Permit hits are buffered without an expiry check and without an expiry
                     // handler.
                     m_permitHits.Add(pHit);
@@ -129,7 +129,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
             if (AddHitToList(e.Hit) && Hits != m_hotlistHits && Hits != m_permitHits)
             {
                 //Update hits count if a new hit was accepted. Showing hit if newly added hit is still displayed
-                Hits = e.Hit.HitType == HitType.HotlistHit ? m_hotlistHits : m_permitHits;
+                Hits = e.Hit.HitType == HitType.Hotlist ? m_hotlistHits : m_permitHits;
             }
         }
 

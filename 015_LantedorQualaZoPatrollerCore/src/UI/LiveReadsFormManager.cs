@@ -115,7 +115,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                 // Which selection counts as "zone selected" depends on the zone mode fixed at
                 // construction. In each mode an entry with an empty name counts as not selected.
                 if (m_zoneMode == ZoneModeType.PolygonMode) { var polygon = SelectedPolygon; return polygon != null && !string.IsNullOrEmpty(polygon.Name); }
-                if (m_zoneMode == ZoneModeType.MlpiMode) { var location = SelectedMLPILocation; return location != null && !string.IsNullOrEmpty(location.Name); }
+                if (m_zoneMode == ZoneModeType.MLPI) { var location = SelectedMLPILocation; return location != null && !string.IsNullOrEmpty(location.Name); }
                 if (m_zoneMode == ZoneModeType.ShortTermMode || m_zoneMode == ZoneModeType.OvertimeLpiMode) { var zone = SelectedZone; return zone != null && !string.IsNullOrEmpty(zone.Name); }
 
                 // Any other zone mode never counts as having a zone selected.
@@ -145,7 +145,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         public ReadType ReadType
         {
             // Without a vehicle provider the read type is Normal, and setting it does nothing.
-            get { return Provider.VehicleProvider != null ? Provider.VehicleProvider.ReadType : ReadType.Normal; }
+            get { return Provider.VehicleProvider != null ? Provider.VehicleProvider.ReadType : ReadType.Standard; }
             set { if (Provider.VehicleProvider != null) Provider.VehicleProvider.ReadType = value; }
         }
 
@@ -494,12 +494,12 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         /// </summary>
         public void UpdateReadType()
         {
-            ReadType newReadType = ReadType.Normal;
+            ReadType newReadType = ReadType.Standard;
 
             // The result starts as Normal. Normal is removed only when the current read type does
             // not have it, so Normal|Manual stays Normal|Manual and Manual alone stays Manual.
-            if ((ReadType & ReadType.Normal) == 0)
-                newReadType &= ~ReadType.Normal;
+            if ((ReadType & ReadType.Standard) == 0)
+                newReadType &= ~ReadType.Standard;
 
             if ((ReadType & ReadType.Manual) != 0)
                 newReadType |= ReadType.Manual;

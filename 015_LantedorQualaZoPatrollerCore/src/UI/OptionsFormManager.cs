@@ -9,7 +9,6 @@ using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Win32;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Communication;
-using Lantedor.QualaZo.Patroller.Core.Presenters;
 using Lantedor.QualaZo.Patroller.Core.UI.Presenters;
 using Lantedor.QualaZo.SecurityCenterProxy;
 
@@ -44,7 +43,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         /// <summary>
         /// Starts at OffloadStopped so the first non-stopped status is always treated as a change.
         /// </summary>
-        private OffloadStatusType m_oldOffloadStatus = OffloadStatusType.OffloadStopped;
+        private OffloadStatusType m_oldOffloadStatus = OffloadStatusType.None;
         private int m_zoneCount;
 
         /// <summary>
@@ -207,7 +206,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
 
             // A stop always re-enables cameras, even if it repeats, and it leaves
             // m_oldOffloadStatus unchanged.
-            if (e.OffloadStatus == OffloadStatusType.OffloadStopped)
+            if (e.OffloadStatus == OffloadStatusType.None)
             {
                 EnableCameraSelection(true);
                 return;
@@ -226,10 +225,10 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
             {
                 // On failure no exit action runs; cameras stay disabled until a stop or a later
                 // success.
-                case OffloadStatusType.OffloadFailed:
+                case OffloadStatusType.Failed:
                     return;
 
-                case OffloadStatusType.OffloadSucceeded:
+                case OffloadStatusType.Succeeded:
                     if (SettingsManager.SettingDeleteRecordsOnSuccessfulOffload)
                     {
                         // When a long-term overtime zone is configured and the offload held LTO
@@ -337,7 +336,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                 EnableCameraSelection(false);
             }
 
-            if (offloadType == OffloadType.WcfOffload)
+            if (offloadType == OffloadType.LiveTransfer)
             {
                 // A WCF offload needs a connected client. One reconnect attempt is made, with a
                 // wait of at most 5 s, then the connection is checked again.
@@ -396,18 +395,18 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
         {
             switch (pOffloadExit)
             {
-                case OffloadExitType.NoExit:
+                case OffloadExitType.None:
                     EnableCameraSelection(true);
                     break;
 
                 // Powers off Windows with force, then ends the process with code 0 right away.
-                case OffloadExitType.ShutdownComputer:
+                case OffloadExitType.Shutdown:
                     WindowsController.ExitWindows(RestartOptions.PowerOff, true);
                     Environment.Exit(0);
                     break;
 
                 // Cameras are left disabled because the application is expected to exit.
-                case OffloadExitType.ExitApp:
+                case OffloadExitType.Exit:
                     break;
 
                 default:

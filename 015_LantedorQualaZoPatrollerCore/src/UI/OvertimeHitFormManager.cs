@@ -69,7 +69,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                     if (foundHit.HitGuid == e.Hit.HitId)
                     {
                         if (e.Hit.UserAction == UserActionType.Confirmed ||
-                            e.Hit.UserAction == UserActionType.Rejected ||
+                            e.Hit.UserAction == UserActionType.Reject ||
                             e.Hit.UserAction == UserActionType.NoResponse)
                         {
                             lock (m_overtimePendingHit)
@@ -85,7 +85,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                     if (e.Hit.UserAction == UserActionType.None && !SettingsManager.IsAutoAcceptingHit(e.Hit.HitType))
                     {
                         MessageManager.This.PostInfo("OvertimeHitFormManager", $"Hit rejected because unresolved hits collection already contains hit with same overtime record. MatchPlate={e.Hit.HitRecord?.MatchPlateNumber ?? string.Empty}");
-                        ResolveHit(e.Hit, UserActionType.Rejected);
+                        ResolveHit(e.Hit, UserActionType.Reject);
                         return;
                     }
                 }

@@ -135,6 +135,15 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         SharedPermit = 3,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        CurrentRead = 4,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        AlternateRead = 5,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SilentHit = 6,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]

@@ -35,6 +35,7 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Xml;
 using Hit = Lantedor.QualaZo.Common.Entities.Hit;
+using Zone = Lantedor.QualaZo.Common.Entities.Zone;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.Common.Reflection;
@@ -239,7 +240,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          {
             // Short-circuit: when a login type is configured this returns true without reading the
             // database. The default user is looked up only when the login type is None.
-            return SettingsManager.SettingLogin != LoginType.None || DefaultUser != null;
+            return SettingsManager.SettingLogin != LoginType.NoLogin || DefaultUser != null;
          }
       }
 
@@ -476,7 +477,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
       /// </summary>
       public bool LoginNameRequired
       {
-         get { return SettingsManager.SettingLogin != LoginType.None; }
+         get { return SettingsManager.SettingLogin != LoginType.NoLogin; }
       }
 
       /// <summary>
@@ -494,7 +495,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
       /// </summary>
       public bool PasswordRequired
       {
-         get { return SettingsManager.SettingLogin == LoginType.Password; }
+         get { return SettingsManager.SettingLogin == LoginType.SecureLoginNameAndPassword; }
       }
 
       /// <summary>
@@ -635,7 +636,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
       /// </summary>
       public bool WindowsLoginUsed
       {
-         get { return SettingsManager.SettingLogin == LoginType.Windows; }
+         get { return SettingsManager.SettingLogin == LoginType.WindowsLogin; }
       }
       #endregion IDatabaseProvider Members
 
@@ -1136,7 +1137,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             }
 
             // Update vehicle attribute
-            if(hit.HitType == HitType.License) // Only update vehicle attributes when they could have changed.
+            if(hit.HitType == HitType.Hotlist) // Only update vehicle attributes when they could have changed.
             {
                // Both the read vehicle and the overtime vehicle are updated, because a License hit
                // links two reads.
@@ -1145,7 +1146,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                // Temporary images can be uploaded later.
                // Copy these temporary tire images into persistent image of the vehicle.
-               if (hit.HitType == HitType.License)
+               if (hit.HitType == HitType.Hotlist)
                {
                   if (hit.HitRecord.SelectedTireImage1 != Guid.Empty)
                   {
@@ -1155,7 +1156,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                      CameraImage image = m_databaseInterop.ReadTireImage(hit.HitRecord.SelectedTireImage1);
                      if (image != null)
                      {
-                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.TireOt, hit.VehicleOvertime);
+                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.Tire, hit.VehicleOvertime);
                      }
                   }
 
@@ -1164,7 +1165,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                      CameraImage image = m_databaseInterop.ReadTireImage(hit.HitRecord.SelectedTireImage2);
                      if (image != null)
                      {
-                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.TireOt, hit.Vehicle);
+                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.Tire, hit.Vehicle);
                      }
                   }
                }
@@ -1396,27 +1397,27 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
          switch (SettingsManager.SettingLogin)
          {
-            case LoginType.None:
+            case LoginType.NoLogin:
                // With no login configured, the default user is logged in without any name or
                // password check.
                return UnsecureLogin();
 
-            case LoginType.Windows:
+            case LoginType.WindowsLogin:
                // Windows, UserName and UserNameAndInfo all check only the user name here. Only the
                // Password type asks SecureLogin to verify the password.
                return SecureLogin(pLoginName, pPassword, false);
 
-            case LoginType.UserName:
+            case LoginType.SecureLoginName:
                return SecureLogin(pLoginName, pPassword, false);
 
-            case LoginType.Password:
+            case LoginType.SecureLoginNameAndPassword:
                return SecureLogin(pLoginName, pPassword, true);
 
             case LoginType.UserNameAndInfo:
                return SecureLogin(pLoginName, pPassword, false);
 
             default:
-               return LoginResult.Unable;
+               return LoginResult.Refused;
          }
       }
 
@@ -1586,7 +1587,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                locations.AddRange(
                   vehicleLocationsFromLto.Where(
                      longTermLocation => !locations.Exists(
-                        delegate (VehicleLocation vl) { return vl.VehicleId == longTermLocation.VehicleId; })));
+                        delegate (VehicleLocation vl) { return vl.ReadId == longTermLocation.ReadId; })));
             }
 
             return locations;
@@ -1910,7 +1911,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          IUser chosenUser = null;
          foreach (IUser possibleUser in possibleUsers)
          {
-            if (possibleUser.UserStatus != UserStatus.InActive)
+            if (possibleUser.UserStatus != UserStatus.Inactif)
             {
                if (chosenUser == null)
                {
@@ -2182,7 +2183,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          {
             MessageManager.This.PostWarning(DatabaseSourceName,
                 "Login refused: Empty user name.");
-            return LoginResult.Unable;
+            return LoginResult.Refused;
          }
 
          // Name lookup comes before the status checks, and those come before any password work, so
@@ -2192,22 +2193,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          {
             MessageManager.This.PostWarning(DatabaseSourceName,
                 "Login refused: Unknown username '" + loginName + "'");
-            return LoginResult.Unable;
+            return LoginResult.Refused;
          }
 
          // Check user status.
-         if (user.UserStatus == UserStatus.InActive)
+         if (user.UserStatus == UserStatus.Inactif)
          {
             MessageManager.This.PostWarning(DatabaseSourceName,
                 "Login refused: Inactive user account '" + loginName + "'.");
-            return LoginResult.InActive;
+            return LoginResult.AccountInactif;
          }
 
          if (user.UserStatus == UserStatus.Locked)
          {
             MessageManager.This.PostWarning(DatabaseSourceName,
                 "Login refused: Locked user account '" + loginName + "'.");
-            return LoginResult.Locked;
+            return LoginResult.AccountLocked;
          }
 
          // If we are not logging with name, we dont check the login name.
@@ -2216,7 +2217,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             MessageManager.This.PostWarning(
                 DatabaseSourceName,
                 "Login refused: Usernames don't match.");
-            return LoginResult.Unable;
+            return LoginResult.Refused;
          }
 
          // Check password if needed.
@@ -2226,14 +2227,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             if (string.IsNullOrEmpty(password))
             {
                MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Null password provided for username.");
-               return LoginResult.Empty;
+               return LoginResult.EnterPassword;
             }
 
             // Validate password.
             if (user.PasswordExpiryDate < DateTime.UtcNow)
             {
                 MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Password expired for user account.");
-                return LoginResult.Expired;
+                return LoginResult.PasswordExpired;
             }
 
             bool passwordIsValid;
@@ -2246,26 +2247,26 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                try
                {
                   var activeDirectoryResult = m_activeDirectory.Authenticate(loginName, password);
-                  if (activeDirectoryResult == LoginResult.NetworkError)
+                  if (activeDirectoryResult == LoginResult.CannotContactActiveDirectory)
                   {
                      MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Impossible to validate user account '" + loginName + "' with ActiveDirectory.");
-                     return LoginResult.NetworkError;
+                     return LoginResult.CannotContactActiveDirectory;
                   }
 
-                  if (activeDirectoryResult == LoginResult.Locked)
+                  if (activeDirectoryResult == LoginResult.AccountLocked)
                   {
                      MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Locking user account '" + loginName + "' (too many attempts).");
-                     return LoginResult.Locked;
+                     return LoginResult.AccountLocked;
                   }
 
-                  passwordIsValid = activeDirectoryResult == LoginResult.Succeeded;
+                  passwordIsValid = activeDirectoryResult == LoginResult.Successful;
                }
                catch (Exception exception)
                {
                   MessageManager.This.PostError(DatabaseSourceName,
                      "Login refused: Error while validating ActiveDirectory user account '" + loginName + "' : \"" +
                          exception.Message + "\".");
-                  return LoginResult.Unable;
+                  return LoginResult.Refused;
                }
             }
             else // Patroller user authentication.
@@ -2279,7 +2280,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                catch (SecurityBreachException)
                {
                   MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Locked user account (password must be reset in ConfigTool)");
-                  return LoginResult.Locked;
+                  return LoginResult.AccountLocked;
                }
             }
             
@@ -2305,12 +2306,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         m_databaseInterop.UpdateUser(user);
 
                         MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Locking user account '" + loginName + "' (too many attempts).");
-                        return LoginResult.Locked;
+                        return LoginResult.AccountLocked;
                      }
                   }
                }
                MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Invalid password for user account '" + loginName + "'.");
-               return LoginResult.Unable;
+               return LoginResult.Refused;
             }
          }
 
@@ -2335,7 +2336,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          }
          // NewPassword is returned only when the password was actually checked. Name-only logins
          // never ask for a password change.
-         LoginResult result = checkPassword && User.NeedChangePassword ? LoginResult.NewPassword : LoginResult.Succeeded;
+         LoginResult result = checkPassword && User.NeedChangePassword ? LoginResult.NeedToChangePassword : LoginResult.Successful;
          MessageManager.This.PostInfo(DatabaseSourceName, string.Format("Login accepted: {0}.", result));
          return result;
       }
@@ -2356,16 +2357,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
       private LoginResult UnsecureLogin()
       {
-         // Fails with Unable when there is no default user, so LoginType.None still needs one
+         // Fails with Refused when there is no default user, so LoginType.NoLogin still needs one
          // stored in the database.
          IUser user = DefaultUser;
          if (user == null)
          {
-            return LoginResult.Unable;
+            return LoginResult.Refused;
          }
 
          User = user;
-         return LoginResult.Succeeded;
+         return LoginResult.Successful;
       }
 
       /// <summary>

@@ -12,7 +12,6 @@ using System;
 using System.Windows.Forms;
 
 using Lantedor.QualaZo.Common;
-using Lantedor.QualaZo.Common.Commands;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Enumerations;
@@ -26,7 +25,6 @@ using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors;
-using Lantedor.QualaZo.Patroller.Core.Devices.VendorsNeedsManager;
 using Lantedor.Geolocation;
 using Lantedor.Geometry;
 using Lantedor.QualaZo.Common.Entities.Navigation;
@@ -81,7 +79,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     diags.Add(BuildGpsDiagnostic(GpsModule.IsOperational, GpsModule.LastLocation));
                 }
 
-                if (m_settings.NavEquipmentType == NavEquipmentType.SerialInterior)
+                if (m_settings.NavEquipmentType == NavEquipmentType.ExternalNavBox)
                 {
                     if (m_settings.ShutdownDelay > 0)
                     {
@@ -94,7 +92,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     }
                 }
 
-                if (m_settings.NavEquipmentType == NavEquipmentType.IpInterior)
+                if (m_settings.NavEquipmentType == NavEquipmentType.InternalNavBox)
                 {
                     if (m_settings.ShutdownDelay > 0)
                     {
@@ -307,7 +305,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     var measure = new GpsMeasure(
                                         args.Location.ReceptionTime,
                                         new Point2D(args.Location.Longitude, args.Location.Latitude),
-                                        new Heading(args.Location.Heading, AngleUnit.Degrees),
+                                        new Heading(args.Location.Heading, AngleUnit.Degree),
                                         args.Location.Speed,
                                         args.Location.SatelliteCount,
                                         0);
@@ -382,7 +380,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 var odometry = new Lantedor.QualaZo.Common.Sensors.Odometry(
                                 args.Odometry.ReceptionTime,
                                 new Point2D(args.Odometry.X, args.Odometry.Y),
-                                new Heading(args.Odometry.Heading, AngleUnit.Degrees),
+                                new Heading(args.Odometry.Heading, AngleUnit.Degree),
                                 args.Odometry.Speed,
                                 args.Odometry.ArcLength);
 
@@ -588,7 +586,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         private void UpdateNavBoxGps(NavigationData navData)
         {
             // Do not consider invalid coordinates
-            if (navData.FixQuality == FixQuality.Unassisted)
+            if (navData.FixQuality == FixQuality.DoNotTrust)
                 return;
 
             // Unlike the serial GPS path, this measure also carries Distance and DoP. The heading
@@ -612,7 +610,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         private void UpdateNavBoxOdometry(NavigationData navData)
         {
             // Do not consider invalid coordinates
-            if (navData.FixQuality == FixQuality.Unassisted)
+            if (navData.FixQuality == FixQuality.DoNotTrust)
                 return;
 
             var odometryChangedEvent = OdometryChanged;

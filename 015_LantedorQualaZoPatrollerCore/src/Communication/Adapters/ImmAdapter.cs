@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Threading.Tasks;
 using Lantedor.QualaZo.Common.Constants;
-using Lantedor.Matcher.Enumerations;
 using Lantedor.Mapping.Interface;
 using Lantedor.QualaZo.Common.Collection;
 using Lantedor.QualaZo.Common.Data;
@@ -19,11 +18,11 @@ using Lantedor.QualaZo.Common.Helpers;
 using Lantedor.QualaZo.Common.Net;
 using Constants = Lantedor.QualaZo.Common.Constants.Constants;
 using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using Size = System.Drawing.Size;
 using global::QualaZo.Common.Objects.PlateReader.Service.Interface;
 using Lantedor.Geometry;
 using Lantedor.Geolocation;
 using Lantedor.Sharp.Hal.Gpio;
-using Lantedor.Sharp.Hal.Interfaces;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
@@ -58,7 +57,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 	/// ImmAdapter class for the PatrollerService application.
 	/// This object also provides help for other controls and object to access PlateReader information.
 	/// </summary>
-	internal class ImmAdapter : IImmAdapter
+	internal class ImmAdapter : IImmAdapter, IDiagnosticProvider
 	{
 		#region Constants
 
@@ -165,7 +164,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			{
 				foreach (string lprCameraName in plateReaderInfo.LprCameraNames)
 				{
-					string tireCamera = plateReader.GetAssociatedCameraName(lprCameraName, LprAssociatedType.TireContextCamera);
+					string tireCamera = plateReader.GetAssociatedCameraName(lprCameraName, LprAssociatedType.Tire);
 					if (!string.IsNullOrEmpty(tireCamera))
 					{
 						//Set tire camera default state to false.
@@ -288,7 +287,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 							{
 								PlateReaderName = plateReaderName,
 								CameraName = cameraName,
-								CameraOrientation = purpose == PlateReaderCameraType.Plate ? GetConfiguredOrientation(plateReaderName, cameraName) : CameraOrientationType.None,
+								CameraOrientation = purpose == PlateReaderCameraType.Lpr ? GetConfiguredOrientation(plateReaderName, cameraName) : CameraOrientationType.None,
 								Purpose = purpose
 							});
 						}
@@ -343,7 +342,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 						plateReaderName, enabled ? "ENABLE" : "DISABLE", cameraName, e));
 				}
 
-				if (purpose == PlateReaderCameraType.Plate)
+				if (purpose == PlateReaderCameraType.Lpr)
 				{
 					SetTireImagingCamera(plateReader, plateReaderName, cameraName, enabled);
 				}
@@ -653,7 +652,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 		private long? m_currentCurbSenseCityId;
 		private ICitySelector m_curbSenseCitySelector;
 
-		private Vector2D m_overrideTranslation;
+		private Vector2D? m_overrideTranslation;
 		private Timer m_monitorOnlineCameraTimer;
 
 		public ThreadSafeDictionary<string, Dictionary<string, PlateReaderServiceCameraInfo>> CameraNameInfos
@@ -751,7 +750,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			}
 		}
 
-		public TireImagingWorkflow TireImagingWorkflow { get; private set; }
+		public Workflows.TireImagingWorkflow TireImagingWorkflow { get; private set; }
 
 		public AdditionalContextImagesWorkflow AdditionalContextImagesWorkflow { get; private set; }
 
@@ -904,7 +903,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			{
 				m_overrideTranslation = new Vector2D(new Heading(overrideOrientation), overrideDistance);
 				m_messageManager.PostWarning(SourceName, string.Format("Plate position will always use overridden translation {0:0.00}m at {1:0.0}degree",
-					m_overrideTranslation.Length, m_overrideTranslation.Heading.Degree));
+					m_overrideTranslation.Value.Length, m_overrideTranslation.Value.Heading.Degree));
 			}
 		}
 
@@ -1073,6 +1072,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			return exposures;
 		}
 
+		/// <summary>
+		/// Left/right mode as ApplicationCommonExtension.IsLeftRightMode rules it, for the LPR cameras online now.
+		/// </summary>
+		public bool IsLeftRightMode => ApplicationCommonExtension.IsLeftRightMode(this, GetConnectedLprCameras().Count());
+
 		public CameraImage GetCameraImage(string plateReaderName, string cameraName)
 		{
 			try
@@ -1098,7 +1102,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 					rawImage.Timestamp,
 					plateReaderName,
 					cameraName,
-					rawImage.IsColour ? ImagePixelFormatType.Argb32 : ImagePixelFormatType.Gray8,
+					rawImage.IsColour ? ImagePixelFormatType.RGB24bpp : ImagePixelFormatType.GrayScale8bpp,
 					rawImage.Width,
 					rawImage.Height,
 					rawImage.Stride,
@@ -1138,11 +1142,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 						return null;
 					}
 
-					var colorFormat = PlateReaderServiceRawImage.ColourFormatType.Gray8;
+					var colorFormat = PlateReaderServiceRawImage.ColourFormatType.GreyScale;
 
 					if (cameraInfo.IsColour)
 					{
-						colorFormat = PlateReaderServiceRawImage.ColourFormatType.Argb32;
+						colorFormat = PlateReaderServiceRawImage.ColourFormatType.RGB;
 					}
 
 					var imageResizeParams = new ImageResizeParameters
@@ -1168,7 +1172,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 						m_rawImage.Timestamp,
 						plateReaderName,
 						cameraName,
-						m_rawImage.IsColour ? ImagePixelFormatType.Argb32 : ImagePixelFormatType.Gray8,
+						m_rawImage.IsColour ? ImagePixelFormatType.RGB24bpp : ImagePixelFormatType.GrayScale8bpp,
 						m_rawImage.Width,
 						m_rawImage.Height,
 						m_rawImage.Stride,
@@ -1236,14 +1240,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				ArcLengthDistance = distanceGivenTime
 			}.ToReadOnly();
 
-			var vehicle = new Vehicle(timestamp, unit, user, ReadSourceType.Manual, plateNumber, unitState, GetReadLifeTimeManager(timestamp))
+			var vehicle = new Vehicle(timestamp, unit, user, ReadSourceType.MobileKeyboard, plateNumber, unitState, GetReadLifeTimeManager(timestamp))
 			{
 				ReadType = ReadType,
 				Location = vehicleLocation,
 				ContextImage = cameraImage,
 				State = plateState,
 				CameraOrientation = cameraOrientation,
-				CurbSenseCityId = m_currentCurbSenseCityId,
+				CurbSenseCityId = (int?)m_currentCurbSenseCityId,
 			};
 			UpdateVehicleAddressInformations(vehicle, vehicleLocation, unitState);
 
@@ -1456,7 +1460,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			var updatedVehicle = new Vehicle(vehicle)
 			{
 				IsEdited = true,
-				ReadSource = ReadSourceType.Manual,
+				ReadSource = ReadSourceType.MobileKeyboard,
 				TimeStamp = new SqlDateTime(vehicle.TimeStamp).Value,
 				IsUploadedToCloud = false,
 				OldVehicleId = vehicle.VehicleId
@@ -1489,7 +1493,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				// Copy images to assure all previous view will always have the image set at the Vehicle on which they are bind (new ones will be save)
 				if (updatedVehicle.LprImage == null)
 				{
-					updatedVehicle.LprImage = m_providerProvider.DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.Lpr);
+					updatedVehicle.LprImage = m_providerProvider.DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.LPR);
 				}
 
 				if (updatedVehicle.LprImage != null)
@@ -1607,7 +1611,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			}
 
 			// Manual and cloud reads skip every motion, length, confidence and city check below.
-			if (vehicle.ReadSource == ReadSourceType.Manual || vehicle.ReadSource == ReadSourceType.Cloud)
+			if (vehicle.ReadSource == ReadSourceType.MobileKeyboard || vehicle.ReadSource == ReadSourceType.Cloud)
 			{
 				//Manual read always valid and if from cloud. It was validated by the cloud service.
 				return true;
@@ -1661,7 +1665,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 		private Vehicle AddAttributes(Vehicle pVehicle)
 		{
 			if (m_providerProvider.ZoneProvider != null &&
-				m_providerProvider.ZoneProvider.ZoneMode == ZoneModeType.MLPIMode)
+				m_providerProvider.ZoneProvider.ZoneMode == ZoneModeType.MLPI)
 			{
 				pVehicle = AddMLPIAttribute(pVehicle, SelectedMLPILocation);
 			}
@@ -1783,7 +1787,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				adjustedReadTime,
 				bestPlate.SourceUrl,
 				bestPlate.LprCameraName,
-				bestPlate.LprSubImage.IsColour ? ImagePixelFormatType.Argb32 : ImagePixelFormatType.Gray8,
+				bestPlate.LprSubImage.IsColour ? ImagePixelFormatType.RGB24bpp : ImagePixelFormatType.GrayScale8bpp,
 				bestPlate.LprSubImage.Width,
 				bestPlate.LprSubImage.Height,
 				bestPlate.LprSubImage.Stride,
@@ -1804,7 +1808,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 						adjustedReadTime,
 						bestPlate.SourceUrl,
 						bestPlate.ContextCameraName,
-						bestPlate.ContextImage.IsColour ? ImagePixelFormatType.Argb32 : ImagePixelFormatType.Gray8,
+						bestPlate.ContextImage.IsColour ? ImagePixelFormatType.RGB24bpp : ImagePixelFormatType.GrayScale8bpp,
 						bestPlate.ContextImage.Width,
 						bestPlate.ContextImage.Height,
 						bestPlate.ContextImage.Stride,
@@ -1866,7 +1870,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				adjustedReadTime,
 				unit,
 				user,
-				ReadSourceType.LPR,
+				ReadSourceType.MobileCamera,
 				bestPlate.LprRead,
 				unitState,
 				GetReadLifeTimeManager(adjustedReadTime))
@@ -1878,7 +1882,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				State = bestPlate.State,
 				CameraOrientation = GetConfiguredOrientation(bestPlate.SourceUrl, bestPlate.LprCameraName),
 				AnalyticsInfoAttributes = new RecordAttributeList(customFields),
-				CurbSenseCityId = m_currentCurbSenseCityId
+				CurbSenseCityId = (int?)m_currentCurbSenseCityId
 			};
 
 			// MinValue means no GNSS delta has been received, so no corrected timestamp is set.
@@ -2008,13 +2012,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			//Not using the Clone function because it is compressing the data and we don't want that
 			this.m_convertedImage.Copy(source);
 			this.m_convertedImage.Data = source.YUVtoRGB();
-			this.m_convertedImage.ColourFormat = PlateReaderServiceRawImage.ColourFormatType.Argb32;
+			this.m_convertedImage.ColourFormat = PlateReaderServiceRawImage.ColourFormatType.RGB;
 
 			return new CameraImage(
 				this.m_convertedImage.Timestamp,
 				sourceUrl,
 				cameraName,
-				ImagePixelFormatType.Argb32,
+				ImagePixelFormatType.RGB24bpp,
 				this.m_convertedImage.Width,
 				this.m_convertedImage.Height,
 				this.m_convertedImage.Stride,
@@ -2225,7 +2229,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			return new Vector2D(angle, DefaultPlateDistance);
 		}
 
-		private Vector2D TryGetVehicleOffsetFromBestPlate(PlateReaderServiceLicensePlate bestPlate, UnitState unitState)
+		private Vector2D? TryGetVehicleOffsetFromBestPlate(PlateReaderServiceLicensePlate bestPlate, UnitState unitState)
 		{
 			if (bestPlate == null || unitState?.Position == null)
 				return null;
@@ -2607,12 +2611,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
 		private void InitializeTireDistanceCalculator(IDatabaseAdapter databaseAdapter)
 		{
-			if (SettingsManager.SettingUseOvertime != OvertimeType.Tire)
+			if (SettingsManager.SettingUseOvertime != OvertimeType.OvertimeWithTireImages)
 			{
 				return;
 			}
 
-			TireImagingWorkflow = new TireImagingWorkflow(databaseAdapter);
+			TireImagingWorkflow = new Workflows.TireImagingWorkflow(databaseAdapter);
 			if (TireImagingWorkflow == null)
 			{
 				throw new Exception("Cannot create TireDistanceCalculator");
@@ -2889,9 +2893,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
 				return new Diagnostic
 				(
-					title: Language.STE_LABEL_EXPANDO_ENTITYNAME_UC_CAMERAS,
+					category: Language.STE_LABEL_EXPANDO_ENTITYNAME_UC_CAMERAS,
 					state: state,
-					description: description
+					message: description
 				);
 
 			}

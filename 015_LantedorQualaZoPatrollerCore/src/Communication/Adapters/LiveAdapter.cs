@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 using Lantedor.QualaZo.Common.Communication;
+using Lantedor.Communication.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Infrastructure;
@@ -25,7 +26,6 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.SecurityCenterProxy;
-using Lantedor.Communication.Diagnostics;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Resource.Strings;
 
@@ -234,8 +234,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // So that a secondary role cannot send to the Gateway hits that were handled by the primary role.
             if (e?.Hit == null ||
-                (SettingsManager.SettingLive & (PrimaryLiveSecondarySetting.EventsHits | PrimaryLiveSecondarySetting.EventsHitsAlerts | PrimaryLiveSecondarySetting.EventsHitsViolations)) == 0 ||
-                ((e.Hit.UserAction == UserActionType.AutomaticFlag || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.Overt))
+                (SettingsManager.SettingLive & LiveType.Hit) == 0 ||
+                ((e.Hit.UserAction == UserActionType.AutoAccept || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
             {
                 return;
             }
@@ -248,24 +248,24 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 return;
             }
 
-            // Each user action needs its own flag. For example, with only EventsHitsAlerts set,
+            // Each user action needs its own flag. For example, with only HitNotEnforced set,
             // UserFlag hits are sent while violations and ignored hits are dropped.
             switch (e.Hit.UserAction)
             {
-                case UserActionType.UserFlag:
-                    if ((SettingsManager.SettingLive & PrimaryLiveSecondarySetting.EventsHitsAlerts) != 0)
+                case UserActionType.NotEnforced:
+                    if ((SettingsManager.SettingLive & LiveType.HitNotEnforced) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.UserViolation:
-                    if ((SettingsManager.SettingLive & PrimaryLiveSecondarySetting.EventsHitsViolations) != 0)
+                case UserActionType.Enforced:
+                    if ((SettingsManager.SettingLive & LiveType.HitEnforced) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.UserIgnore:
-                    if ((SettingsManager.SettingLive & PrimaryLiveSecondarySetting.EventsHits) != 0)
+                case UserActionType.Reject:
+                    if ((SettingsManager.SettingLive & LiveType.HitRejected) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
@@ -278,7 +278,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         public void HandleUnitStateChanged(IUnitStateProvider unitStateProvider, UnitStateChangedEventArgs unitStateEventArgs)
         {
             // So that a secondary role cannot send to the Gateway position updates that were handled by the primary role.
-            if ((SettingsManager.SettingLive & PrimaryLiveSecondarySetting.EventsPositions) != 0)
+            if ((SettingsManager.SettingLive & LiveType.UnitState) != 0)
             {
                 if (unitStateEventArgs?.UnitState?.Position != null)
                 {
@@ -295,7 +295,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         public void HandleVehicleChanged(IVehicleProvider pVehicleProvider, VehicleChangedEventArgs pVehicleEventArgs)
         {
             // So that a secondary role cannot send to the Gateway vehicle insert/update that were handled by the primary role.
-            if ((SettingsManager.SettingLive & PrimaryLiveSecondarySetting.EventsVehicles) != 0)
+            if ((SettingsManager.SettingLive & LiveType.Vehicle) != 0)
             {
                 if (pVehicleEventArgs?.Vehicle != null)
                 {

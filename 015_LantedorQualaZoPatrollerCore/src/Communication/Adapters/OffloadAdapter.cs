@@ -24,8 +24,6 @@ using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Extensions;
-using Lantedor.QualaZo.Common.Generated;
 using Lantedor.QualaZo.Common.Infrastructure.Enumerations;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
@@ -37,7 +35,6 @@ using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Common.Text;
 using Lantedor.QualaZo.Configuration;
-using Lantedor.QualaZo.Hit;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.QualaZo.SecurityCenterProxy;
@@ -139,7 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         /// Only HandleLastOffloadChanged and UpdateLastOffloadInfos write it. Idle never replaces
         /// it, so the diagnostic keeps reporting the last real result after a run returns to Idle.
         /// </summary>
-        private OffloadStatusType m_lastOffloadStatusType = OffloadStatusType.Idle;
+        private OffloadStatusType m_lastOffloadStatusType = OffloadStatusType.None;
         private string m_lastStartedOffload = string.Empty;
         private string m_lastSucceededOffload = string.Empty;
 
@@ -226,7 +223,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         /// <summary>
         ///     The current offload status
         /// </summary>
-        private OffloadStatusType m_offloadStatus = OffloadStatusType.Idle;
+        private OffloadStatusType m_offloadStatus = OffloadStatusType.None;
 
         /// <summary>
         ///     Thread used to send offload file(s).
@@ -285,11 +282,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 // Offload is normally set to the exact Hit type of the reads that the Patroller has processed.
                 // This is always true for
                 // 1. Stand alone Fixed systems. Stand alone Fixed systems are always Patrol mode but should behave as a permanent mounted camera system.
-                return (SettingsManager.SettingOffloadEventTypes & OffloadEventTypes.StandardHit) != OffloadEventTypes.None ||
+                return (SettingsManager.SettingOffloadEventTypes & (OffloadEventType.HitEnforced | OffloadEventType.HitNotEnforced | OffloadEventType.HitRejected)) != 0 ||
                        // 2. Std/Adv (Patrol mode) systems that have captured Hot List/Overtime alerts that they wish to offload.
-                       (SettingsManager.SettingOffloadEventTypes & OffloadEventTypes.Alert) != OffloadEventTypes.None ||
+                       (SettingsManager.SettingOffloadEventTypes & (OffloadEventType.HotlistHits | OffloadEventType.Overtime)) != 0 ||
                        // 3. Systems with "Test Permit" licensed and configured for LTO Mode.
-                       (SettingsManager.SettingOffloadEventTypes & OffloadEventTypes.PermitHit) != OffloadEventTypes.None;
+                       (SettingsManager.SettingOffloadEventTypes & OffloadEventType.Overpayment) != 0;
             }
         }
 
@@ -300,7 +297,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // Without the Read flag, OffloadReadsData loops over an empty list, so no read file is
             // closed or queued.
-            get { return (SettingsManager.SettingOffloadEventTypes & OffloadEventTypes.Read) != OffloadEventTypes.None; }
+            get { return (SettingsManager.SettingOffloadEventTypes & OffloadEventType.Read) != 0; }
         }
 
         /// <summary>
@@ -417,7 +414,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // Cancelled is accepted only from Ongoing. For example, a CancelOffload after
                     // a run has reached Completed, Failed or Idle leaves that status in place and
                     // only logs it.
-                    if (value == OffloadStatusType.Cancelled && m_offloadStatus != OffloadStatusType.Ongoing)
+                    if (value == OffloadStatusType.Cancelled && m_offloadStatus != OffloadStatusType.Started)
                     {
                         // Don't set status to canceled if status is anything else than Ongoing, e.g. Completed.
                         m_messageManager.PostInfo(LogSourceName, string.Format("Offload status not set because new value is Cancelled while previous one was: {0}.", m_offloadStatus));
@@ -453,13 +450,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         OffloadChanged?.Invoke(this, new OffloadChangedEventArgs(value, OffloadAvailable, SettingsManager.SettingOffloadExit));
                         break;
 
-                    case OffloadStatusType.Completed:
-                    case OffloadStatusType.Ongoing:
+                    case OffloadStatusType.Succeeded:
+                    case OffloadStatusType.Started:
                         m_messageManager.PostInfo(LogSourceName, message);
                         OffloadChanged?.Invoke(this, new OffloadChangedEventArgs(value, OffloadAvailable, SettingsManager.SettingOffloadExit));
                         break;
 
-                    case OffloadStatusType.Idle:
+                    case OffloadStatusType.None:
                         OffloadChanged?.Invoke(this, new OffloadChangedEventArgs(value, OffloadAvailable, SettingsManager.SettingOffloadExit));
                         break;
 
@@ -665,7 +662,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         private void OnExitAfterOffload(bool shutdown)
         {
             // The shutdown flag is true only for OffloadExitType.Shutdown and false for
-            // CloseOffload, as chosen in ExitOffload.
+            // Exit, as chosen in ExitOffload.
             ExitAfterOffload.FireAsync(this, new ExitEventArgs(shutdown));
         }
 
@@ -678,7 +675,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // Availability changes arrive from the timer independently of any run, so the event
             // carries Idle. The diagnostic raised is the connection entry, the first in
             // Diagnostics.
-            OffloadChanged?.Invoke(this, new OffloadChangedEventArgs(OffloadStatusType.Idle, offloadAvailable, SettingsManager.SettingOffloadExit));
+            OffloadChanged?.Invoke(this, new OffloadChangedEventArgs(OffloadStatusType.None, offloadAvailable, SettingsManager.SettingOffloadExit));
             DiagnosticStateChanged?.RaiseWithExceptionHandling(this, new EventArgs<Diagnostic>(Diagnostics.First()));
         }
 
@@ -698,7 +695,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 case OffloadType.None:
                     available = false;
                     break;
-                case OffloadType.ToFile:
+                case OffloadType.LocalFile:
                     // Only the root of the path is tested. For D:\Offload the check passes
                     // whenever drive D: exists, even if the folder itself does not. The messages
                     // below are posted only on a transition of OffloadAvailable.
@@ -715,7 +712,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                     break;
 
-                case OffloadType.ToServer:
+                case OffloadType.LiveTransfer:
                     // m_isLiveOffloadAvailable only selects the label in the connection
                     // diagnostic. For server offload, availability is decided by the folder check
                     // below, so a lost connection alone does not make offload unavailable.
@@ -800,7 +797,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             try
             {
                 // 1. Initialize the event listening, only used when using offload WCF
-                if (m_offloadType == OffloadType.ToServer)
+                if (m_offloadType == OffloadType.LiveTransfer)
                 {
                     // Make sure offload directory exists
                     BinaryFileWriterStrategy.CreateOffloadDirectory();
@@ -933,7 +930,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     }
 
                     // Cancel any outstanding offload operation
-                    if (OffloadStatus == OffloadStatusType.Ongoing)
+                    if (OffloadStatus == OffloadStatusType.Started)
                     {
                         // Records the cancellation in history and tells listeners before the
                         // workers are stopped.
@@ -1074,7 +1071,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // The failure reason is cleared and the status set to Ongoing before the task exists,
             // so listeners see the run start even if queuing it fails below.
             m_lastFailureReason = OffloadFailureReason.None;
-            OffloadStatus = OffloadStatusType.Ongoing;
+            OffloadStatus = OffloadStatusType.Started;
 
             try
             {
@@ -1091,7 +1088,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             catch (Exception e)
             {
                 OffloadStatus = OffloadStatusType.Failed;
-                m_lastFailureReason = OffloadFailureReason.Other;
+                m_lastFailureReason = OffloadFailureReason.GeneralError;
                 m_messageManager.PostError(LogSourceName, "Unable to queue the Offload processing", e);
             }
         }
@@ -1141,18 +1138,18 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // Idle is set first, so listeners see the run end before any exit request is raised.
             // The tire imaging workflow is told offloading has finished whatever the exit action.
-            OffloadStatus = OffloadStatusType.Idle;
+            OffloadStatus = OffloadStatusType.None;
 
             m_immAdapter?.TireImagingWorkflow?.FinishOffloading();
 
-            // NoExit and any unlisted value do nothing. CloseOffload and Shutdown raise
+            // None and any unlisted value do nothing. Exit and Shutdown raise
             // ExitAfterOffload with the shutdown flag false and true.
             switch (offloadExit)
             {
-                case OffloadExitType.NoExit:
+                case OffloadExitType.None:
                     break;
 
-                case OffloadExitType.CloseOffload:
+                case OffloadExitType.Exit:
                     OnExitAfterOffload(false);
                     break;
 
@@ -1174,12 +1171,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // retrying.
             m_currentWcfFailures++;
 
-            m_lastFailureReason = OffloadFailureReason.Communication;
+            m_lastFailureReason = OffloadFailureReason.ConnectionError;
 
             // A file is re-queued at the back only while at most 20 failures are counted and a run
             // is Ongoing. Otherwise it leaves the queue but stays on disk, and the next server run
             // finds it in its folder scan.
-            if (m_currentWcfFailures <= WcfMaxAttempts && m_offloadStatus == OffloadStatusType.Ongoing)
+            if (m_currentWcfFailures <= WcfMaxAttempts && m_offloadStatus == OffloadStatusType.Started)
             {
                 m_messageManager.PostWarning(LogSourceName, message + ". File transmission will be retried.");
 
@@ -1209,7 +1206,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // product and nothing is queued.
             writerContext.Close(header);
 
-            if (writerContext.OffloadType != OffloadType.ToServer)
+            if (writerContext.OffloadType != OffloadType.LiveTransfer)
             {
                 // No connection with the server, do not proceed
                 return;
@@ -1252,7 +1249,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // Idle leaves the result time and status untouched, so after ExitOffload returns to
             // Idle the diagnostic still shows, for example, Completed with its time.
             string timestampString = string.Format(CultureInfo.CurrentCulture, DateOutputFormat, timestamp);
-            if (offloadStatus != OffloadStatusType.Idle)
+            if (offloadStatus != OffloadStatusType.None)
             {
                 m_lastOffloadStatusType = offloadStatus;
                 m_lastOffloadResultTime = timestampString;
@@ -1261,11 +1258,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // Check the new status.
             switch (offloadStatus)
             {
-                case OffloadStatusType.Ongoing:
+                case OffloadStatusType.Started:
                     LastStartedOffload = timestampString;
                     break;
 
-                case OffloadStatusType.Completed:
+                case OffloadStatusType.Succeeded:
                     LastSucceededOffload = timestampString;
                     break;
 
@@ -1279,7 +1276,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // For server offload, cancelling drops every queued path and sets finished, so
                     // waits in ProcessOffloadThread and WaitForFreeDiskSpace return at once. The
                     // files themselves stay on disk.
-                    if (m_offloadType == OffloadType.ToServer)
+                    if (m_offloadType == OffloadType.LiveTransfer)
                     {
                         lock (m_offloadFiles)
                         {
@@ -1290,7 +1287,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     }
                     break;
 
-                case OffloadStatusType.Idle:
+                case OffloadStatusType.None:
                     break;
 
                 default:
@@ -1309,7 +1306,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         private bool IsIncompleteOffload()
         {
             // Only server offload leaves queue files behind, so file offload always reports false.
-            return m_offloadType == OffloadType.ToServer && Directory.GetFiles(OffloadFolder, "*.offload").Any();
+            return m_offloadType == OffloadType.LiveTransfer && Directory.GetFiles(OffloadFolder, "*.offload").Any();
         }
 
         /// <summary>
@@ -1330,7 +1327,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             //Otherwise (thread not running, offload cancel, error sending files to SC) will not attempt to recreate the offloadfiles.
 
             bool diskFullErrorRetryFlag = !m_disposed &&
-                m_offloadType == OffloadType.ToServer &&
+                m_offloadType == OffloadType.LiveTransfer &&
                 writerType == FileWriterType.Legacy;
 
             // Retry needs a live sender, because only it frees space by uploading and deleting
@@ -1409,14 +1406,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         if (lastStartedAttribute != null)
                         {
                             LastStartedOffload = lastStartedAttribute.Value;
-                            UpdateLastOffloadInfos(LastStartedOffload, OffloadStatusType.Ongoing);
+                            UpdateLastOffloadInfos(LastStartedOffload, OffloadStatusType.Started);
                         }
 
                         XmlAttribute lastSucceededAttribute = diagnosticsNode.Attributes[@"LastSucceeded"];
                         if (lastSucceededAttribute != null)
                         {
                             LastSucceededOffload = lastSucceededAttribute.Value;
-                            UpdateLastOffloadInfos(LastSucceededOffload, OffloadStatusType.Completed);
+                            UpdateLastOffloadInfos(LastSucceededOffload, OffloadStatusType.Succeeded);
                         }
 
                         XmlAttribute lastFailedAttribute = diagnosticsNode.Attributes[@"LastFailed"];
@@ -1464,7 +1461,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 {
                     // The first file is opened before the query, so an open failure or a
                     // cancellation happens before any database read.
-                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Hits);
+                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Hit);
                     cancellationToken.ThrowIfCancellationRequested();
 
                     var eventsBatch = 0;
@@ -1509,7 +1506,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                             if (PrivacyDataSettingsHelper.IsDataPrivacyEnabled(PrivacyDataSettings))
                             {
                                 bool sendPrivacy = true;
-                                if (hitData.HitType == Common.Services.GeneratedProxy.HitType.Hit)
+                                if (hitData.HitType == Common.Services.GeneratedProxy.HitType.Hotlist)
                                 {
                                     // A Hit-type hit whose hide_OverridePrivacy attribute is true
                                     // is written unchanged. A missing or false value keeps privacy
@@ -1585,7 +1582,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 // FinishOffloadFileProcessing for queuing.
                                 var header = new OffloadHeader
                                 {
-                                    DataType = OffloadDataType.Hits,
+                                    DataType = OffloadDataType.Hit,
                                     FirstEvent = firstEvent,
                                     LastEvent = lastEvent,
                                     NumberOfEvents = eventsBatch,
@@ -1604,7 +1601,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 // Checked before opening the next file, so a cancel that arrives
                                 // here stops at a file boundary.
                                 cancellationToken.ThrowIfCancellationRequested();
-                                writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Hits);
+                                writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Hit);
                                 firstEvent = DateTime.MinValue;
                             }
                         }
@@ -1617,7 +1614,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         // Send what's remaining
                         var header = new OffloadHeader
                         {
-                            DataType = OffloadDataType.Hits,
+                            DataType = OffloadDataType.Hit,
                             FirstEvent = firstEvent,
                             LastEvent = lastEvent,
                             NumberOfEvents = eventsBatch,
@@ -1671,7 +1668,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 retry = false;
                 try
                 {
-                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Positions);
+                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.PatrollerPosition);
                     cancellationToken.ThrowIfCancellationRequested();
 
                     var eventsBatch = 0;
@@ -1718,7 +1715,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                             {
                                 var header = new OffloadHeader
                                 {
-                                    DataType = OffloadDataType.Positions,
+                                    DataType = OffloadDataType.PatrollerPosition,
                                     FirstEvent = firstEvent,
                                     LastEvent = lastEvent,
                                     NumberOfEvents = eventsBatch,
@@ -1733,7 +1730,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                                 // Unlike the hits loop, no cancellation check comes before
                                 // reopening; the next item's check stops the loop.
-                                writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Positions);
+                                writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.PatrollerPosition);
                             }
                         }
                     }
@@ -1745,7 +1742,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         // Send what's remaining
                         var header = new OffloadHeader
                         {
-                            DataType = OffloadDataType.Positions,
+                            DataType = OffloadDataType.PatrollerPosition,
                             FirstEvent = firstEvent,
                             LastEvent = lastEvent,
                             NumberOfEvents = eventsBatch,
@@ -1796,7 +1793,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 IEnumerable<PatrollerReadData> reads = new List<PatrollerReadData>();
                 try
                 {
-                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Reads);
+                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Read);
                     cancellationToken.ThrowIfCancellationRequested();
 
                     var eventsBatch = 0;
@@ -1870,7 +1867,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 {
                                     var header = new OffloadHeader
                                     {
-                                        DataType = OffloadDataType.Reads,
+                                        DataType = OffloadDataType.Read,
                                         FirstEvent = firstEvent,
                                         LastEvent = lastEvent,
                                         NumberOfEvents = eventsBatch,
@@ -1883,7 +1880,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                     skippedEvents = totalEvents;
                                     eventsBatch = 0;
 
-                                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Reads);
+                                    writerContext.Open(LicensePlateManagement.Common.Enumerations.OffloadDataType.Read);
                                 }
                             }
                         }
@@ -1901,7 +1898,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         // Send what's remaining
                         var header = new OffloadHeader
                         {
-                            DataType = OffloadDataType.Reads,
+                            DataType = OffloadDataType.Read,
                             FirstEvent = firstEvent,
                             LastEvent = lastEvent,
                             NumberOfEvents = eventsBatch,
@@ -1950,7 +1947,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 retry = false;
                 try
                 {
-                    writerContext.Open(OffloadDataType.UserActivity);
+                    writerContext.Open(OffloadDataType.UserLogin);
                     cancellationToken.ThrowIfCancellationRequested();
 
                     var eventsBatch = 0;
@@ -1997,7 +1994,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                             {
                                 var header = new OffloadHeader
                                 {
-                                    DataType = OffloadDataType.UserActivity,
+                                    DataType = OffloadDataType.UserLogin,
                                     FirstEvent = firstEvent,
                                     LastEvent = lastEvent,
                                     NumberOfEvents = eventsBatch,
@@ -2010,7 +2007,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 skippedEvents = totalEvents;
                                 eventsBatch = 0;
 
-                                writerContext.Open(OffloadDataType.UserActivity);
+                                writerContext.Open(OffloadDataType.UserLogin);
                             }
                         }
                     }
@@ -2022,7 +2019,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         // Send what's remaining
                         var header = new OffloadHeader
                         {
-                            DataType = OffloadDataType.UserActivity,
+                            DataType = OffloadDataType.UserLogin,
                             FirstEvent = firstEvent,
                             LastEvent = lastEvent,
                             NumberOfEvents = eventsBatch,
@@ -2078,7 +2075,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 DeleteTemporaryOffloadFiles();
 
                 // If the thread offload to server, ensure that all the offloaded files are on the server.
-                if (offloadType == OffloadType.ToServer)
+                if (offloadType == OffloadType.LiveTransfer)
                 {
                     // Resetting the count releases a sender still waiting in
                     // SignalErrorAndWaitForAck from a previous run.
@@ -2174,7 +2171,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // XML files are written only for a standalone unit configured for file
                     // offload. Every other case, including all server offloads, uses the Legacy
                     // writer, the only type that may retry after a full disk.
-                    FileWriterType writerType = SettingsManager.IsStandalone && SettingsManager.SettingOffloadType == OffloadType.ToFile ? FileWriterType.Xml : FileWriterType.Legacy;
+                    FileWriterType writerType = SettingsManager.IsStandalone && SettingsManager.SettingOffloadType == OffloadType.LocalFile ? FileWriterType.Xml : FileWriterType.Legacy;
                     if (writerType == FileWriterType.Xml && PrivacyDataSettingsHelper.IsDataPrivacyEnabled(PrivacyDataSettings))
                     {
                         m_messageManager.PostWarning(LogSourceName, "Privacy is enabled. Some images may not be available in the offload.");
@@ -2200,7 +2197,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     }
                 }
 
-                if (offloadType == OffloadType.ToServer)
+                if (offloadType == OffloadType.LiveTransfer)
                 {
                     m_messageManager.PostInfo(LogSourceName, "Waiting for offloaded files transmission to finish.");
 
@@ -2237,7 +2234,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 }
 
                 // No errors during offloadning.
-                if (OffloadStatus != OffloadStatusType.Ongoing)
+                if (OffloadStatus != OffloadStatusType.Started)
                 {
                     // Failed or cancelled runs return here without updating the last offload time,
                     // so the next incremental run starts from the same point. The finally block
@@ -2254,7 +2251,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 // IsContainingLtoReads.
                 IsContainingLtoReads = ltoZone != null && m_databaseInterop.IsContainingLtoReads(ltoZone.Name);
 
-                OffloadStatus = OffloadStatusType.Completed;
+                OffloadStatus = OffloadStatusType.Succeeded;
 
                 // We successfully completed offload operation changes clearing the flag since allow user to launch without prompt
                 PendingOffloadDetectedAtStartup = false;
@@ -2264,7 +2261,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 // Only a cancellation of this run's token lands here. An
                 // OperationCanceledException for any other reason reaches the general catch and
                 // fails the run.
-                if (OffloadStatus == OffloadStatusType.Ongoing)
+                if (OffloadStatus == OffloadStatusType.Started)
                 {
                     OffloadStatus = OffloadStatusType.Cancelled;
                 }
@@ -2279,7 +2276,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                 // Offload if out of memory exception is throw.
                 OffloadStatus = OffloadStatusType.Failed;
-                m_lastFailureReason = OffloadFailureReason.Other;
+                m_lastFailureReason = OffloadFailureReason.GeneralError;
 
                 throw;
             }
@@ -2288,14 +2285,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 m_messageManager.PostError(LogSourceName, ex.Message, ex);
 
                 OffloadStatus = OffloadStatusType.Failed;
-                m_lastFailureReason = OffloadFailureReason.Other;
+                m_lastFailureReason = OffloadFailureReason.GeneralError;
             }
             finally
             {
                 // Whatever the outcome, server offload empties the queue and resets the failure
                 // count, which also releases a sender waiting in SignalErrorAndWaitForAck. Unsent
                 // files stay on disk for the next run.
-                if (offloadType == OffloadType.ToServer)
+                if (offloadType == OffloadType.LiveTransfer)
                 {
                     lock (m_offloadFiles)
                     {
@@ -2316,22 +2313,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // After a failure, the requested close or shutdown is kept only with
                     // continueAfterError. It follows a six-second pause that a cancellation cuts
                     // short; otherwise the unit stays running.
-                    if (continueAfterError && actionAfterOffload != OffloadExitType.NoExit)
+                    if (continueAfterError && actionAfterOffload != OffloadExitType.None)
                     {
                         cancellationToken.WaitHandle.WaitOne(6000);
                     }
                     else
                     {
-                        actionAfterOffload = OffloadExitType.NoExit;
+                        actionAfterOffload = OffloadExitType.None;
                     }
                 }
                 else if (OffloadStatus == OffloadStatusType.Cancelled)
                 {
-                    // After a cancel the action always ends as NoExit: when this condition is
-                    // false, continueAfterError is set and the action already is NoExit.
-                    if (!continueAfterError || actionAfterOffload != OffloadExitType.NoExit)
+                    // After a cancel the action always ends as None: when this condition is
+                    // false, continueAfterError is set and the action already is None.
+                    if (!continueAfterError || actionAfterOffload != OffloadExitType.None)
                     {
-                        actionAfterOffload = OffloadExitType.NoExit;
+                        actionAfterOffload = OffloadExitType.None;
                     }
                 }
 
@@ -2483,7 +2480,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                         // After a communication failure the sender pauses 5 seconds, stopping if
                         // disposed, and counts another failure while still disconnected. Starting
                         // from one failure, about 19 more passes of 5 seconds reach the cap of 20.
-                        if (m_lastFailureReason == OffloadFailureReason.Communication)
+                        if (m_lastFailureReason == OffloadFailureReason.ConnectionError)
                         {
                             if (m_disposedEvent.WaitOne(DiskSpaceErrorWaitTimeMilliseconds))
                             {
@@ -2498,7 +2495,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                                 continue;
                             }
                             // We are back connected
-                            if (m_lastFailureReason == OffloadFailureReason.Communication)
+                            if (m_lastFailureReason == OffloadFailureReason.ConnectionError)
                             {
                                 m_messageManager.PostWarning(LogSourceName, "Reconnected to server. Resuming sending files...");
                                 m_lastFailureReason = OffloadFailureReason.None;
@@ -2603,7 +2600,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                             m_currentWcfFailures++;
 
                             m_messageManager.PostError(LogSourceName, "Offload failed. Terminating offload.", ex);
-                            m_lastFailureReason = OffloadFailureReason.Other;
+                            m_lastFailureReason = OffloadFailureReason.GeneralError;
                             SignalErrorAndWaitForAck();
                         }
                     }
@@ -2749,16 +2746,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // imaging is told offloading finished.
                     m_offloadTask?.Wait();
 
-                    if (OffloadStatus == OffloadStatusType.Ongoing)
+                    if (OffloadStatus == OffloadStatusType.Started)
                     {
-                        OffloadStatus = OffloadStatusType.Idle;
+                        OffloadStatus = OffloadStatusType.None;
 
                         m_immAdapter?.TireImagingWorkflow?.FinishOffloading();
                     }
                 }
                 catch (OperationCanceledException)
                 {
-                    if (OffloadStatus == OffloadStatusType.Ongoing)
+                    if (OffloadStatus == OffloadStatusType.Started)
                     {
                         OffloadStatus = OffloadStatusType.Cancelled;
 
@@ -2772,7 +2769,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     // Task.Wait wraps task exceptions in an AggregateException, so a faulted task,
                     // including the rethrown OutOfMemoryException, is handled here. An Ongoing
                     // status becomes Failed, and a reason is set if none was recorded.
-                    if (OffloadStatus == OffloadStatusType.Ongoing)
+                    if (OffloadStatus == OffloadStatusType.Started)
                     {
                         OffloadStatus = OffloadStatusType.Failed;
 
@@ -2781,7 +2778,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                     if (m_lastFailureReason == OffloadFailureReason.None)
                     {
-                        m_lastFailureReason = OffloadFailureReason.Other;
+                        m_lastFailureReason = OffloadFailureReason.GeneralError;
                     }
 
                     m_messageManager.PostError(LogSourceName, "Offload processing failed.", e);

@@ -1,10 +1,7 @@
 using Lantedor.QualaZo.Common.Communication;
-using Lantedor.QualaZo.Common.Communication.Queries;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Infrastructure.Logging;
-using Lantedor.QualaZo.Common.Infrastructure.Operation;
 using Lantedor.QualaZo.Common.Sensors;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services;
@@ -182,7 +179,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // Mobile and Custom installations take the SmartNode path.
             if (configurationService.InstallationType.SupportsMaps())
             {
-                MapGeodecoder = MappingBuilder.BuildGeodecoder(MappingMethodType.TrueMap);
+                MapGeodecoder = MappingBuilder.BuildGeodecoder(MappingMethodType.CalveRix);
             }
             else //InstallationType.Mobile or InstallationType.Custom
             {

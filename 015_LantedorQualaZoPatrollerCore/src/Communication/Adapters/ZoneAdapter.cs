@@ -35,7 +35,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         private readonly Dictionary<DataType, byte[]> m_gatewaySettings = new Dictionary<DataType, byte[]>();
         private readonly object m_vehicleLock = new object();
         private readonly object m_zoneLock = new object();
-        private readonly bool m_isParkingEnforcementEssential = PatrollerInstallationTypeExtensions.GetSubType(QualazoServices.Get<IConfigurationService>().InstallationType).HasFlag(PatrollerSubType.ParkingEnforcementTraffic);
+        private readonly bool m_isParkingEnforcementEssential = PatrollerInstallationTypeExtensions.GetSubType(QualazoServices.Get<IConfigurationService>().InstallationType).HasFlag(PatrollerSubType.ParkingEnforcementEssential);
         private Point2D m_currentVehicleLocation;
         private bool m_gotZoneFromExternalSystem;
         private bool m_isPreferredLtoZoneDefined;
@@ -363,7 +363,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
             // Gateway bytes, when present, are written over the local zones.xml before parsing;
             // when absent, whatever file is already on disk is parsed instead.
-            var b = GetXmlSettingFromGateway(DataType.Zone);
+            var b = GetXmlSettingFromGateway(DataType.Zones);
             if (b == null)
             {
                 MessageManager.This.PostInfo("Zones Settings", "Could not download zones.xml file from SecurityCenter. Using existing file (if present).");

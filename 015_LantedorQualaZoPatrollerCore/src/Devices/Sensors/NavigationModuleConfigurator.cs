@@ -250,7 +250,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
             // The input source is set before any ongoing calibration is checked and aborted.
             NavClient.SetInputState(source);
 
-            if (NavClient.GetNavBoxData(5000).State.HasFlag(NavigationState.CalibrationOngoing))
+            if (NavClient.GetNavBoxData(5000).State.HasFlag(NavigationState.CalibrationInProgress))
             {
                 Logger.PostInfo(ModuleName, "Calibration was still in progress when requesting another one. Aborting the first one.");
 
@@ -259,7 +259,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 // Waits up to six checks one second apart, each read allowing 5000 ms; calibration
                 // is started even if the abort never completes.
                 var remainingAttempts = 6;
-                for (; remainingAttempts > 0 && NavClient.GetNavBoxData(5000).State.HasFlag(NavigationState.CalibrationOngoing); remainingAttempts--)
+                for (; remainingAttempts > 0 && NavClient.GetNavBoxData(5000).State.HasFlag(NavigationState.CalibrationInProgress); remainingAttempts--)
                 {
                     Thread.Sleep(1000);
                 }

@@ -15,13 +15,13 @@ using System.Reflection;
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Extensions;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag;
 using Lantedor.LicensePlateManagement.Common;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
 
 namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
 {

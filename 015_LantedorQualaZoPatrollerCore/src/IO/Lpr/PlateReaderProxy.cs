@@ -15,7 +15,6 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Threading;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
-using Lantedor.QualaZo.Config;
 using Lantedor.QualaZo.Configuration;
 
 using System;
@@ -504,7 +503,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
 
         /// <summary>
         /// Lookup that needs no connection, made by a linear scan comparing upper-cased names. For
-        /// example, "front" matches a setting named "FRONT". It returns Undefined when nothing
+        /// example, "front" matches a setting named "FRONT". It returns None when nothing
         /// matches; a null clientName throws from ToUpper and is not caught.
         /// </summary>
         public CameraOrientationType GetCameraOrientation(string clientName)
@@ -516,7 +515,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                     return value.Value;
                 }
             }
-            return CameraOrientationType.Undefined;
+            return CameraOrientationType.None;
         }
 
         public Dictionary<string, PlateReaderServiceCameraInfo> GetCamerasFromName()
@@ -1178,7 +1177,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 // reconnect.
                 if (!service.ExistsClient(Environment.MachineName))
                 {
-                    m_connectionState = ConnectionState.Disconnected;
+                    m_connectionState = ConnectionState.NotConnected;
                     ChangeStateAsync(ConnectionStatus.NotConnectedConnectionLost);
 
                     InitializeConnectionThread(); // new connection needed!
@@ -1198,7 +1197,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 // disconnected, a status change is queued and a reconnect thread is requested.
                 LogWarning("Faulted exception in TestConnection: " + ex.Message);
 
-                m_connectionState = ConnectionState.Disconnected;
+                m_connectionState = ConnectionState.NotConnected;
                 ChangeStateAsync(ConnectionStatus.NotConnectedConnectionLost);
 
                 InitializeConnectionThread(); // new connection needed!
@@ -1234,7 +1233,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
         {
             LogWarning("Channel Faulted.");
 
-            m_connectionState = ConnectionState.Disconnected;
+            m_connectionState = ConnectionState.NotConnected;
             ChangeStateAsync(ConnectionStatus.NotConnectedConnectionLost);
 
             InitializeConnectionThread();
@@ -1462,11 +1461,11 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 PlateReaderService = service;
 
                 // One mapped camera gives its orientation to the registration. Zero or several
-                // give Undefined. For example, a single "Cam1" mapped to Front sends Front, while
-                // two entries send Undefined.
+                // give None. For example, a single "Cam1" mapped to Front sends Front, while
+                // two entries send None.
                 var cameraOrientation = m_cameraOrientationMap.Count == 1
                     ? m_cameraOrientationMap.Values.FirstOrDefault()
-                    : CameraOrientationType.Undefined;
+                    : CameraOrientationType.None;
 
                 service.AddClient(new PlateReaderClient
                 {
@@ -1494,11 +1493,11 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
             {
                 // Warns only on the first failure after a non-disconnected state, so the 5-second
                 // retries while the reader stays down do not flood the log.
-                if (m_connectionState != ConnectionState.Disconnected)
+                if (m_connectionState != ConnectionState.NotConnected)
                 {
                     LogWarning("Error during PlateReader connection initialization: ", ex);
                 }
-                m_connectionState = ConnectionState.Disconnected;
+                m_connectionState = ConnectionState.NotConnected;
                 ChangeStateAsync(ConnectionStatus.NotConnectedConnectionLost);
             }
         }
@@ -1648,7 +1647,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                             break;
                         case ConnectionStatus.NotConnectedTimeout:
                             LogError("PlateReader connection status = TIMEOUT");
-                            connectionChanged.NotConnectedReason = NotConnectedReason.Timeout;
+                            connectionChanged.NotConnectedReason = NotConnectedReason.InitialTimeout;
                             break;
                         default:
                             LogError("Unable to connect to PlateReader (connection status = " + connectionStatus + ")");

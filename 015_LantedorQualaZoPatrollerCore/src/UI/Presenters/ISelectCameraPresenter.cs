@@ -61,8 +61,8 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <summary>
         /// Get the list of the camera orientations for selection.
         /// </summary>
-        /// <param name="enabledCameras">Whether enabled cameras are requested.</param>
-        List<CameraOrientationType> GetCameraOrientations(bool enabledCameras);
+        /// <param name="enabledCamerasOnly">Whether enabled cameras are requested.</param>
+        List<CameraOrientationType> GetCameraOrientations(bool enabledCamerasOnly);
 
         /// <summary>
         /// Set all the camera checkboxes to unchecked.
@@ -96,9 +96,9 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <summary>
         /// Set the camera checkboxes with the camera orientations.
         /// </summary>
-        /// <param name="pCameraOrientations">Camera orientations.</param>
-        /// <param name="pEnabled">Is checked.</param>
-        void SetCameraOrientations(List<CameraOrientationType> pCameraOrientations, bool pEnabled);
+        /// <param name="cameras">Camera orientations.</param>
+        /// <param name="enable">Is checked.</param>
+        void SetCameraOrientations(List<CameraOrientationType> cameras, bool enable);
     }
 
     #endregion

@@ -6,7 +6,6 @@ using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
-using Lantedor.QualaZo.Common.Imaging.ServiceProviders;
 
 namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
 {
@@ -87,7 +86,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a Back camera.</returns>
         public bool IsBackCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.Back);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearCenter);
         }
 
         /// <summary>
@@ -97,7 +96,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackLeft camera.</returns>
         public bool IsBackLeftCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.BackLeft);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearLeft);
         }
 
         /// <summary>
@@ -107,7 +106,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackRight camera.</returns>
         public bool IsBackRightCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.BackRight);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearRight);
         }
 
         /// <summary>
@@ -137,7 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from the Top camera.</returns>
         public bool IsTopCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.Top);
+            return IsCameraOriented(pVehicle, CameraOrientationType.Roof);
         }
 
         /// <summary>

@@ -113,10 +113,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             switch (imageResolution)
             {
                 // The 640x480 choice maps to a 640x360 stream resolution.
-                case ImageResolution.R640X480:
+                case ImageResolution.Low:
                     return "640x360";
 
-                case ImageResolution.R1920X1080:
+                case ImageResolution.High:
                     return "1920x1080";
 
                 // Any other value, including 1280x720, uses 1280x720.

@@ -66,7 +66,7 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
         /// XML or no match gives an empty string. The element name is not checked, so any child
         /// element with a matching name attribute counts.
         /// </summary>
-        public static string GetAttributeValueByName(string attributesXml, string attributeName)
+        public static string GetAttributeValueByName(this string attributesXml, string attributeName)
         {
             if (attributesXml != null)
             {

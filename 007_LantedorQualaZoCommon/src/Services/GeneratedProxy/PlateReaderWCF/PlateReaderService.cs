@@ -71,6 +71,15 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         UpdaterService = 5,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Patroller = 6,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        ALPRPlugin = 7,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        AutoDB = 8,
     }
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://qualazo.com/Patroller201309", ConfigurationName="Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF.CalibrationService")]

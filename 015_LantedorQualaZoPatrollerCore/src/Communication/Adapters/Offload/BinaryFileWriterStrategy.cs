@@ -7,7 +7,6 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Configuration;
-using Lantedor.Diagnostic;
 using Lantedor.IO;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.LicensePlateManagement.Common.Entities;
@@ -58,7 +57,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         public BinaryFileWriterStrategy(OffloadDataType offloadDataType, PatrollerInfo patrollerInfo)
         {
             Guard.EnumValueIsDefined(typeof(OffloadDataType), offloadDataType, "offloadDataType");
-            Guard.IsNot(offloadDataType, OffloadDataType.OffloadDataTypeUnknown, "offloadDataType");
+            Guard.IsNot(offloadDataType, OffloadDataType.None, "offloadDataType");
             Guard.ArgumentNotNull(patrollerInfo, "patrollerInfo");
 
             m_offloadDataType = offloadDataType;
@@ -160,7 +159,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         {
             lock (m_fileAccessSyncRoot)
             {
-                if (m_offloadDataType != OffloadDataType.Hits)
+                if (m_offloadDataType != OffloadDataType.Hit)
                 {
                     throw new InvalidOperationException("Patroller hits were not expected.");
                 }
@@ -173,7 +172,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         {
             lock (m_fileAccessSyncRoot)
             {
-                if (m_offloadDataType != OffloadDataType.Reads)
+                if (m_offloadDataType != OffloadDataType.Read)
                 {
                     throw new InvalidOperationException("Patroller reads were not expected.");
                 }
@@ -186,7 +185,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         {
             lock (m_fileAccessSyncRoot)
             {
-                if (m_offloadDataType != OffloadDataType.Positions)
+                if (m_offloadDataType != OffloadDataType.PatrollerPosition)
                 {
                     throw new InvalidOperationException("Patroller positions were not expected.");
                 }
@@ -324,7 +323,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         {
             // Positions and user logins are stored uncompressed; every other data type is
             // gzip-compressed.
-            m_isCompressed = m_offloadDataType != OffloadDataType.Positions && m_offloadDataType != OffloadDataType.UserLogin;
+            m_isCompressed = m_offloadDataType != OffloadDataType.PatrollerPosition && m_offloadDataType != OffloadDataType.UserLogin;
             if (!m_isCompressed)
             {
                 return;
@@ -391,14 +390,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
 
             if (m_isEncrypted)
             {
-                header.Info |= HeaderInfo.HeaderInfoEncryption;
+                header.Info |= HeaderInfo.Encrypted;
                 header.EncryptionIv = m_encryptionIv;
                 header.EncryptionKey = m_encryptionKey;
             }
 
             if (m_isCompressed)
             {
-                header.Info |= HeaderInfo.HeaderInfoCompression;
+                header.Info |= HeaderInfo.Compressed;
             }
         }
 
@@ -411,11 +410,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 // were already produced.
                 var header = new OffloadHeader
                 {
-                    DataType = OffloadDataType.OffloadDataTypeUnknown,
+                    DataType = OffloadDataType.None,
                     EncryptionIv = m_encryptionIv,
                     EncryptionKey = m_encryptionKey,
                     FirstEvent = DateTime.MinValue,
-                    Info = HeaderInfo.HeaderInfoNone,
+                    Info = HeaderInfo.None,
                     LastEvent = DateTime.MinValue,
                     NumberOfEvents = 0,
                     PatrollerInfo = patrollerInfo,

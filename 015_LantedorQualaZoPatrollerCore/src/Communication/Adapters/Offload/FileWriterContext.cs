@@ -82,7 +82,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
 
         public FileWriterContext(FileWriterType fileWriterType, PatrollerInfo patrollerInfo,
                                   IFileWriterFactory fileWriterFactory = null) :
-            this(fileWriterType, patrollerInfo, OffloadType.OffloadTypeUnknown, fileWriterFactory)
+            this(fileWriterType, patrollerInfo, OffloadType.None, fileWriterFactory)
         { }
 
         public static IFileWriterFactory DefaultFileWriterFactory { get; } = new FileWriterFactory();
@@ -247,7 +247,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         public void Open(OffloadDataType offloadDataType)
         {
             Guard.EnumValueIsDefined(typeof(OffloadDataType), offloadDataType, "offloadDataType");
-            Guard.IsNot(offloadDataType, OffloadDataType.OffloadDataTypeUnknown, "offloadDataType");
+            Guard.IsNot(offloadDataType, OffloadDataType.None, "offloadDataType");
             if (m_disposed)
             {
                 throw new ObjectDisposedException(nameof(FileWriterContext));

@@ -14,7 +14,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
     public enum FileWriterType
     {
         Legacy,
-        Xml
+        Xml,
+
+        Unknown
     }
 
     public interface IFileWriterFactory

@@ -5,10 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Xml;
 using Lantedor.QualaZo.Common.Entities;
-using Lantedor.QualaZo.Common.Licensing;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Configuration;
-using Lantedor.QualaZo.Infrastructure.Domain;
 using Lantedor.QualaZo.Patroller.Core.Xml.Serialization;
 using HitData = Lantedor.QualaZo.Common.Services.GeneratedProxy.HitData;
 using PatrollerInfo = Lantedor.QualaZo.Common.Services.GeneratedProxy.PatrollerInfo;
@@ -189,7 +187,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 if (m_disposed)
                     throw new ObjectDisposedException("XmlFileWriterStrategy has been disposed.");
 
-                if (m_currentOffloadDataType != OffloadDataType.Hits)
+                if (m_currentOffloadDataType != OffloadDataType.Hit)
                 {
                     throw new InvalidOperationException(string.Format("Select Hit data type before adding hit data. Current data type is {0}",
                         m_currentOffloadDataType));
@@ -226,7 +224,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 if (m_disposed)
                     throw new ObjectDisposedException("XmlFileWriterStrategy has been disposed.");
 
-                if (m_currentOffloadDataType != OffloadDataType.Reads)
+                if (m_currentOffloadDataType != OffloadDataType.Read)
                 {
                     throw new InvalidOperationException(String.Format("Select Read data type before adding read data. Current data type is {0}",
                         m_currentOffloadDataType));
@@ -250,7 +248,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 if (m_disposed)
                     throw new ObjectDisposedException("XmlFileWriterStrategy has been disposed.");
 
-                if (m_currentOffloadDataType != OffloadDataType.Positions)
+                if (m_currentOffloadDataType != OffloadDataType.PatrollerPosition)
                 {
                     throw new InvalidOperationException(String.Format("Select Patroller position data type before adding position data. Current data type is {0}",
                         m_currentOffloadDataType));
@@ -274,7 +272,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 if (m_disposed)
                     throw new ObjectDisposedException("XmlFileWriterStrategy has been disposed.");
 
-                if (m_currentOffloadDataType != OffloadDataType.Activities)
+                if (m_currentOffloadDataType != OffloadDataType.UserLogin)
                 {
                     throw new InvalidOperationException(String.Format("Select UserLogin data type before adding activity data. Current data type is {0}",
                         m_currentOffloadDataType));
@@ -386,10 +384,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         {
             switch (dataType)
             {
-                case OffloadDataType.Activities: return "Activities";
-                case OffloadDataType.Reads: return "Reads";
-                case OffloadDataType.Positions: return "Positions";
-                case OffloadDataType.Hits: return "Hits";
+                case OffloadDataType.UserLogin: return "Activities";
+                case OffloadDataType.Read: return "Reads";
+                case OffloadDataType.PatrollerPosition: return "Positions";
+                case OffloadDataType.Hit: return "Hits";
                 default:
                     throw new NotSupportedException(string.Format("OffloadDataType {0} is not supported", dataType));
             }

@@ -7,7 +7,6 @@ using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Matching.Entities;
-using Lantedor.QualaZo.ModuleManager;
 using Lantedor.Geometry;
 
 namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
@@ -54,7 +53,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
 
                     previousPolygon = m_currentPolygon;
                     m_currentPolygon = value;
-                    var service = ServiceProvider.QualazoServices.TryGet<IImmAdapter>();
+                    var service = Common.ServiceProvider.QualazoServices.TryGet<IImmAdapter>();
                     if (service?.TireImagingWorkflow != null)
                     {
                         // The tire imaging overtime flag is refreshed on every assignment, and the
@@ -116,12 +115,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             m_polygonsSelector.InPolygonsChanged += OnInPolygonsChanged;
             m_polygonsSelector.IsAutoselectActiveChanged += OnIsAutoselectActiveChanged;
 
-            var isEnforcementSequenceMode = ServiceProvider.QualazoServices.Get<IConfigurationService>().InstallationType.IsUniversityMode();
+            var isEnforcementSequenceMode = Common.ServiceProvider.QualazoServices.Get<IConfigurationService>().InstallationType.IsUniversityMode();
             m_zoneProvider = zoneProvider;
 
             // The module runs only in university installations with permits or overtime enabled;
             // this is fixed at construction, so later setting changes are not picked up.
-            IsModuleActive = isEnforcementSequenceMode && (SettingsManager.SettingUsePermit || SettingsManager.SettingUseOvertime != OvertimeType.NoOvertime);
+            IsModuleActive = isEnforcementSequenceMode && (SettingsManager.SettingUsePermit || SettingsManager.SettingUseOvertime != OvertimeType.None);
             // Goes through the selector, which raises AutoSelectChanged before any caller can
             // subscribe.
             IsAutoselectActive = SettingsManager.SettingAutoSelectZone;
@@ -173,7 +172,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             if (!IsModuleActive)
                 return new List<NamedPolygon2D>();
 
-            var overtimeEnabled = SettingsManager.SettingUseOvertime != OvertimeType.NoOvertime;
+            var overtimeEnabled = SettingsManager.SettingUseOvertime != OvertimeType.None;
             var permitEnabled = SettingsManager.SettingUsePermit;
 
             ICollection<NamedPolygon2D> activatedPolygons = new List<NamedPolygon2D>();

@@ -132,9 +132,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                         }
 
                         // A position is published only with a nonzero fix and at least one
-                        // satellite, or when the fix is TransmissionTimeMarkOnTime, which is
+                        // satellite, or when the fix is TimeFixOnly, which is
                         // accepted even with no satellites.
-                        if ((position.FixQuality != 0 && position.NumberOfSatellitesInView > 0) || position.FixQuality == FixQuality.TransmissionTimeMarkOnTime)
+                        if ((position.FixQuality != 0 && position.NumberOfSatellitesInView > 0) || position.FixQuality == FixQuality.TimeFixOnly)
                         {
                             m_timingLogger.Follow(position.GpsTimeUtc);
                             UpdateTimeDelta(position.GpsTimeUtc, dateTimeReceivedUtc);
@@ -372,7 +372,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                 Altitude = altitude,
                 NumberOfSatellitesInView = numberSatellites,
                 State = (NavigationState)navState,
-                Direction = direction ? Direction.Backward : Direction.Forward, // The direction flag indicates whether the vehicle is moving forward or backward. A 1 bit for this flag indicates a direction of reverse.
+                Direction = direction ? Direction.Reverse : Direction.Forward, // The direction flag indicates whether the vehicle is moving forward or backward. A 1 bit for this flag indicates a direction of reverse.
                 MobilityState = mobilityState, // The mobility state flag gives additional information about the general state of mobility. A value of 1 indicates that the vehicle may have motion that does not result in forward/reverse motion (e.g. circling, sliding), while a 0 indicates no other motion.
                 DoP = NavDopExtension.ParseV1HnrDop(hnrDop)
             };

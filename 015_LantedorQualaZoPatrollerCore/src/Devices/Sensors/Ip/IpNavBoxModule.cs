@@ -225,7 +225,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
 
                 foreach (NavigationState code in Enum.GetValues(typeof(NavigationState)))
                 {
-                    if (code == NavigationState.None)
+                    if (code == NavigationState.Nothing)
                     {
                         continue;
                     }
@@ -249,9 +249,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                         case TraceLevel.Error:
                             Logger.PostError(ModuleName, msg);
 
-                            // The message box only opens when the whole state equals StateTooHot,
+                            // The message box only opens when the whole state equals TemperatureCriticalExceeded,
                             // not when that flag is combined with others.
-                            if (state == NavigationState.StateTooHot)
+                            if (state == NavigationState.TemperatureCriticalExceeded)
                             {
                                 // Posted to the UI dispatcher because this runs on the polling
                                 // thread; BeginInvoke does not block polling while the box is
@@ -826,7 +826,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             switch (settingsNavigationDiagnosticLogs)
             {
                 case NavLogMode.Off:
-                case NavLogMode.Simple:
+                case NavLogMode.Normal:
                     NavClient.SetDiagnosticMode(DiagnosticMode.Normal);
                     break;
 
@@ -926,12 +926,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             {
                 IsOperational = true;
 
-                // Since the operational status of FixQuality.Invalid == FixQuality.None, we must check against both
-                IsGpsOperational = navBoxData.FixQuality != FixQuality.Invalid && navBoxData.FixQuality != FixQuality.None;
+                // Since the operational status of FixQuality.DoNotTrust == FixQuality.None, we must check against both
+                IsGpsOperational = navBoxData.FixQuality != FixQuality.DoNotTrust && navBoxData.FixQuality != FixQuality.None;
 
                 // Odometry counts as operational only when position comes from dead reckoning or
                 // there is no valid GPS fix.
-                IsOdoOperational = navBoxData.FixQuality == FixQuality.Invalid ||
+                IsOdoOperational = navBoxData.FixQuality == FixQuality.DoNotTrust ||
                                    navBoxData.FixQuality == FixQuality.DeadReckoning;
             }
         }
@@ -948,10 +948,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             {
                 IsOperational = true;
 
-                // Since the operational status of FixQuality.Invalid == FixQuality.None, we must check against both
-                IsGpsOperational = navData.FixQuality != FixQuality.Invalid && navData.FixQuality != FixQuality.None;
+                // Since the operational status of FixQuality.DoNotTrust == FixQuality.None, we must check against both
+                IsGpsOperational = navData.FixQuality != FixQuality.DoNotTrust && navData.FixQuality != FixQuality.None;
 
-                IsOdoOperational = navData.FixQuality == FixQuality.Invalid ||
+                IsOdoOperational = navData.FixQuality == FixQuality.DoNotTrust ||
                                    navData.FixQuality == FixQuality.DeadReckoning ||
                                    navData.FixQuality == FixQuality.ReferenceLocationEdit;
             }

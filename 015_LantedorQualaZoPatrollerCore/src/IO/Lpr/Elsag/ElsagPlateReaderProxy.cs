@@ -1,10 +1,10 @@
 using QualaZo.Common.Objects.PlateReader.Service.Interface;
 
+using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 using Lantedor.QualaZo.Configuration;
-using Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag.Data;
 
 using System;
 using System.Collections.Generic;
@@ -34,10 +34,10 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
 
         /// <summary>
-        /// Used when the host name has no ":" part, so the unit IP is only configurable through the
-        /// host name string.
+        /// Used when the host name has no ":" part; a "host:ip" host name overrides it.
         /// </summary>
-        private const string DefaultUnitIpAddress = "172.19.8.31";
+        [Settings("IO.Services.Elsag.DefaultUnitIpAddress", Comment = "IP address of the Elsag unit when the plate reader host name has no ':ip' part.")]
+        public static string SettingDefaultUnitIpAddress = "127.0.0.1";
         private const string ElsagMwpServiceName = "MWP";
         /// <summary>
         /// Ping timeout in milliseconds, kept well under the 10 s timer interval so one tick
@@ -71,7 +71,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
         public ElsagPlateReaderProxy(string hostName, IEnumerable<OrientationPerCameraSettings> orientationPerCameraSetting)
         {
             m_hostName = hostName;
-            m_unitIpAddress = m_hostName.Contains(":") ? m_hostName.Split(':')[1] : DefaultUnitIpAddress;
+            m_unitIpAddress = m_hostName.Contains(":") ? m_hostName.Split(':')[1] : SettingDefaultUnitIpAddress;
 
             if (orientationPerCameraSetting != null)
             {
@@ -156,7 +156,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
                     m_elsagSystemListener.IsListening = m_isConnected;
                     // This is invoked without a null check, so a transition with no subscribers
                     // throws inside the timer callback.
-                    ConnectionChanged(this, new ConnectionChangedEventArgs(GetMachineName(), m_isConnected));
+                    ConnectionChanged(this, new ConnectionChangedEventArgs(GetMachineName(), m_isConnected, GetSerialNumber()));
                 }
             }
         }
@@ -176,14 +176,14 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
             foreach (var entry in m_cameraOrientationMap)
             {
                 // The name comparison is case-insensitive. An unknown name yields
-                // LprOrientationNone rather than an error.
+                // None rather than an error.
                 if (entry.Key.ToUpper().Equals(clientName.ToUpper()))
                 {
                     return entry.Value;
                 }
             }
 
-            return CameraOrientationType.LprOrientationNone;
+            return CameraOrientationType.None;
         }
 
         public bool GetConnected()
@@ -196,7 +196,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
 
         public ConnectionState GetConnectedState()
         {
-            return GetConnected() ? ConnectionState.CONNECTED : ConnectionState.DISCONNECTED;
+            return GetConnected() ? ConnectionState.Connected : ConnectionState.NotConnected;
         }
 
         public string[] GetLprCameraNames()

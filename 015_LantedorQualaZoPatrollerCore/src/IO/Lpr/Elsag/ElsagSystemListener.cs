@@ -223,7 +223,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
         private static PlateReaderServiceRawImage CreateContextImage(Image img)
         {
             // Width is halved and height kept, e.g. 1600x1200 becomes 800x1200.
-            var resizedImage = ElsagDataHelper.ResizeImage(img, new Size(img.Width / 2, img.Height));
+            var resizedImage = ElsagDataHelper.ResizeImage(img, new System.Drawing.Size(img.Width / 2, img.Height));
             return ConvertToPlateReaderServiceRawImage(resizedImage);
         }
 

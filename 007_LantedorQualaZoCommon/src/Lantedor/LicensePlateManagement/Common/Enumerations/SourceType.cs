@@ -14,6 +14,21 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// Sharp.
         /// </summary>
-        Sharp = 1
+        Sharp = 1,
+
+        /// <summary>
+        /// LPR unit.
+        /// </summary>
+        LPR = 2,
+
+        /// <summary>
+        /// Configured.
+        /// </summary>
+        Configured = 3,
+
+        /// <summary>
+        /// Installed.
+        /// </summary>
+        Installed = 4
     }
 }

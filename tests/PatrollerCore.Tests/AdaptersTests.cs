@@ -1,0 +1,259 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Xml.Xsl;
+using Lantedor.Geometry;
+using Lantedor.LicensePlateManagement.Common.Enumerations;
+using Lantedor.QualaZo.Common;
+using Lantedor.QualaZo.Common.Configuration;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Patroller.Core.Addins;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State;
+using Lantedor.QualaZo.Patroller.Core.Configuration;
+using Lantedor.QualaZo.Patroller.Core.Devices;
+using Lantedor.QualaZo.Patroller.Core.Diagnostics;
+using Lantedor.Serialization;
+using QualaZo.Mobile.ServerContext.PlateCopy;
+using Xunit;
+using Zone = Lantedor.QualaZo.Common.Entities.Zone;
+
+namespace PatrollerCore.Tests
+{
+    // The adapters' jobs set static settings (offload, navigation equipment, context file), so they run apart from the other tests.
+    [CollectionDefinition(nameof(AdaptersTests), DisableParallelization = true)]
+    public class AdaptersTestsCollection
+    {
+    }
+
+    // Part 015, adapters: offload writers, zone selection, server contexts, settings and diagnostics zips.
+    [Collection(nameof(AdaptersTests))]
+    public class AdaptersTests
+    {
+        private static string TempFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "Adapters" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        [Fact]
+        public void OffloadIsWrittenAsXmlThatItsStylesheetShows()
+        {
+            var folder = TempFolder();
+            OffloadAdapter.OffloadFolder = folder;
+            try
+            {
+                using (var context = new FileWriterContext(FileWriterType.Xml, new PatrollerInfo { PatrollerName = "Unit 7" }))
+                {
+                    context.Open(OffloadDataType.PatrollerPosition);
+                    context.Append(new PositionData { PositionId = Guid.NewGuid(), TimestampUtc = DateTime.UtcNow, X = -73.5, Y = 45.5 });
+                }
+
+                var offload = Directory.GetFiles(folder, "Offload.xml", SearchOption.AllDirectories).Single();
+                var offloadFolder = Path.GetDirectoryName(offload);
+                Assert.True(File.Exists(Path.Combine(offloadFolder, "style.css")));
+                Assert.True(File.Exists(Path.Combine(offloadFolder, "blank.png")));
+
+                var stylesheet = new XslCompiledTransform();
+                stylesheet.Load(Path.Combine(offloadFolder, "Offload.xslt"));
+                var page = new StringWriter();
+                stylesheet.Transform(offload, null, page);
+                Assert.Contains("Unit 7", page.ToString());
+                Assert.Contains("Positions (1)", page.ToString());
+            }
+            finally
+            {
+                OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void OffloadIsWrittenAsBinaryEncryptedForTheServerKey()
+        {
+            var folder = TempFolder();
+            OffloadAdapter.OffloadFolder = folder;
+            var useEncryption = SettingsManager.SettingOffloadUseEncryption;
+            var publicKey = SettingsManager.SettingOffloadPublicKey;
+            try
+            {
+                using (var serverKey = new RSACryptoServiceProvider(2048))
+                {
+                    var keyFile = Path.Combine(folder, "OffloadPublicKey.xml");
+                    File.WriteAllText(keyFile, serverKey.ToXmlString(false));
+                    SettingsManager.SettingOffloadUseEncryption = true;
+                    SettingsManager.SettingOffloadPublicKey = keyFile;
+
+                    var info = new PatrollerInfo { PatrollerName = "Unit 7" };
+                    var position = new PositionData { PositionId = Guid.NewGuid(), TimestampUtc = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc), X = 12.5, Y = -3.25 };
+                    string path;
+                    using (var context = new FileWriterContext(FileWriterType.Legacy, info))
+                    {
+                        context.Open(OffloadDataType.PatrollerPosition);
+                        context.Append(position);
+                        path = context.FilePath;
+                        context.Close(new OffloadHeader { PatrollerInfo = info, DataType = OffloadDataType.PatrollerPosition, FirstEvent = position.TimestampUtc, LastEvent = position.TimestampUtc, NumberOfEvents = 1 });
+                    }
+
+                    using (var reader = new BinaryReader(File.OpenRead(path)))
+                    {
+                        var header = new OffloadHeader();
+                        header.Deserialize(reader, new Version(reader.DeserializeString()));
+                        Assert.Equal(HeaderInfo.Encrypted, header.Info);
+
+                        using (var cipher = new RijndaelManaged { Key = serverKey.Decrypt(header.EncryptionKey, false), IV = serverKey.Decrypt(header.EncryptionIv, false) })
+                        using (var data = new BinaryReader(new CryptoStream(reader.BaseStream, cipher.CreateDecryptor(), CryptoStreamMode.Read)))
+                        {
+                            var written = new PositionData();
+                            written.Deserialize(data);
+                            Assert.Equal(position.PositionId, written.PositionId);
+                            Assert.Equal(12.5, written.X);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                SettingsManager.SettingOffloadUseEncryption = useEncryption;
+                SettingsManager.SettingOffloadPublicKey = publicKey;
+                OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ZoneIsEnteredWhenTheVehicleDrivesIntoItsPolygon()
+        {
+            var navEquipment = HardwareSettings.SettingNavEquipmentType;
+            HardwareSettings.SettingNavEquipmentType = NavEquipmentType.GpsOnly;
+            try
+            {
+                var zone = new Zone("Downtown") { IsZoneOvertime = true, LongTermOvertimeInDays = 1 };
+                var polygon = new NamedPolygon2D("Block A", new[] { new Point2D(-73.60, 45.50), new Point2D(-73.50, 45.50), new Point2D(-73.50, 45.60), new Point2D(-73.60, 45.60) })
+                {
+                    Zone = zone,
+                    UniqueId = Guid.NewGuid()
+                };
+                var selector = new PolygonsSelector { Polygons = new[] { polygon }, IsAutoselectActive = true };
+                var changes = 0;
+                selector.InPolygonsChanged += sender => changes++;
+
+                selector.EvaluateCurrentPolygon(new Point2D(-73.70, 45.55));
+                Assert.Null(selector.CurrentPolygon);
+
+                selector.EvaluateCurrentPolygon(new Point2D(-73.55, 45.55));
+                Assert.Same(polygon, selector.CurrentPolygon);
+                Assert.Equal(1, changes);
+            }
+            finally
+            {
+                HardwareSettings.SettingNavEquipmentType = navEquipment;
+            }
+        }
+
+        [Fact]
+        public void ClickedReadIsExportedByThePlateCopyContextNamedInTheSetting()
+        {
+            var folder = TempFolder();
+            var contextFileName = SettingsManager.SettingContextFileName;
+            try
+            {
+                var template = Path.Combine(folder, "Template.xml");
+                File.WriteAllText(template, "<Read><Plate>%Plate%</Plate><State>%State%</State></Read>");
+                PlateCopySettings.TemplateFile = template;
+                PlateCopySettings.ExportDirectory = folder;
+                PlateCopySettings.FileName = "Read";
+                PlateCopySettings.UseClipboard = false;
+                PlateCopySettings.OnlyOnHits = false;
+                PlateCopySettings.ClearExportedDataOnStartup = false;
+                SettingsManager.SettingContextFileName = "QualaZo.Mobile.ServerContext.PlateCopy";
+
+                using (var contextManager = new ContextManager(null, null))
+                {
+                    var read = new Vehicle(Guid.NewGuid(), DateTime.Now, new Unit("Unit 1", Guid.NewGuid()), null, ReadSourceType.MobileCamera, "ABC123", null) { State = "QC" };
+                    contextManager.HandleLprImageClicked(new LprImageClickedEventArgs(LprImageClickedSourceForm.LiveRead, read));
+                }
+
+                var exported = File.ReadAllText(Path.Combine(folder, "Read.xml"));
+                Assert.Contains("<Plate>ABC123</Plate><State>QC</State>", exported);
+            }
+            finally
+            {
+                SettingsManager.SettingContextFileName = contextFileName;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void SettingsExportedThenImportedComeBack()
+        {
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+            var configurationFolder = PatrollerKnownFolders.SourceConfigurationFiles;
+            Directory.CreateDirectory(configurationFolder);
+            var settingsFile = Path.Combine(configurationFolder, "AdaptersTest" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(settingsFile, "<Settings Unit=\"7\" />");
+            string exportedZip = null;
+            string backupZip = null;
+            try
+            {
+                var tool = new SettingsImportExportTool();
+                CreationResult exported = CreationResult.Failed;
+                tool.ExportCompleted += (result, path) => { exported = result; exportedZip = path; };
+                tool.ExportSettingsAsync().Wait();
+                Assert.Equal(CreationResult.Succeeded, exported);
+
+                File.Delete(settingsFile);
+                CreationResult imported = CreationResult.Failed;
+                tool.ImportCompleted += (result, path) => { imported = result; backupZip = path; };
+                tool.ImportSettingsAsync(exportedZip).Wait();
+
+                Assert.Equal(CreationResult.Succeeded, imported);
+                Assert.Equal("<Settings Unit=\"7\" />", File.ReadAllText(settingsFile));
+            }
+            finally
+            {
+                foreach (var file in new[] { settingsFile, exportedZip, backupZip }.Where(f => !string.IsNullOrEmpty(f) && File.Exists(f)))
+                    File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void DiagnosticZipHoldsTheAssemblyVersions()
+        {
+            var generator = new DiagnosticZipFileGenerator(false, new PlateReaderInfo[0]);
+            GenerateZipFileEventArgs completed = null;
+            var done = new ManualResetEventSlim();
+            generator.GenerateZipFileCompleted += (sender, e) => { completed = e; done.Set(); };
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+
+            generator.GenerateZipFileAsync();
+            Assert.True(done.Wait(TimeSpan.FromMinutes(1)));
+
+            var zipPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), completed.FileName);
+            try
+            {
+                using (var zip = ZipFile.OpenRead(zipPath))
+                {
+                    var versions = zip.GetEntry("AssembliesVersions.xml");
+                    Assert.NotNull(versions);
+                    using (var text = new StreamReader(versions.Open()))
+                        Assert.Contains("Lantedor.QualaZo.Patroller.Core", text.ReadToEnd());
+                }
+            }
+            finally
+            {
+                File.Delete(zipPath);
+            }
+        }
+    }
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Lantedor.Geolocation;
+using Lantedor.Geometry;
+using Lantedor.QualaZo.Common;
+using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.Sensors;
+using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
+using Lantedor.QualaZo.Patroller.Core.Devices;
+using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
+using Lantedor.QualaZo.Patroller.Core.Devices.Sensors;
+using Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip;
+using Lantedor.QualaZo.Patroller.Core.IO.Lpr;
+using Lantedor.QualaZo.Patroller.Core.Positioning;
+using Lantedor.QualaZo.Patroller.Core.ReadFusing;
+using Lantedor.QualaZo.Patroller.Core.Utilities;
+using Moq;
+using Xunit;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using GpsEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs;
+using Odometry = Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Odometry;
+
+namespace PatrollerCore.Tests
+{
+    // Part 015: devices, plate-reader input, positioning and read fusion.
+    public class DevicesTests
+    {
+        [Fact]
+        public void HardwareModuleFactoryReplaysTheGpsAndNavBoxLogsInSimulation()
+        {
+            // Serial simulation replays Gps.log and NavBox.log from the program's folder.
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Gps.log"),
+                "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47\n" +
+                "$GPRMC,123519,A,4807.038,N,01131.000,W,022.4,084.4,230394,003.1,W*78\n");
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NavBox.log"),
+                "2008-12-22 09:58:10.900\tIN: >R_GET_INERTIAL_POSITION,12.5,-3.25,10,90<\n");
+            HardwareSettings.SettingNavEquipmentType = NavEquipmentType.None;
+
+            Gps location = null;
+            Odometry odometry = null;
+            using (var located = new ManualResetEventSlim())
+            using (var measured = new ManualResetEventSlim())
+            using (var module = new HardwareModuleFactory().Build(HardwareSettings.GetSettings(), new ConnectionSettings[0], true, MessageManager.This))
+            {
+                module.GpsModule.LocationChanged += (s, e) => { location = e.Location; located.Set(); };
+                module.SerialNavBoxModule.OdometryUpdated += (s, e) => { odometry = e.Odometry; measured.Set(); };
+                module.Initialize();
+
+                Assert.True(located.Wait(TimeSpan.FromSeconds(15)));
+                Assert.True(measured.Wait(TimeSpan.FromSeconds(15)));
+            }
+
+            Assert.Equal(48.1173, location.Latitude, 4);
+            Assert.Equal(-11.516667, location.Longitude, 4);
+            Assert.Equal(84.4, location.Heading);
+            Assert.Equal(new[] { 12.5, -3.25, 36, 90 }, new[] { odometry.X, odometry.Y, odometry.Speed, odometry.Heading });
+        }
+
+        [Fact]
+        public void UnitStateEngineFollowsTheGpsFixesAndMeasuresTheDistanceDriven()
+        {
+            QualazoServices.Register(new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock }.Object);
+            var states = new List<UnitState>();
+            using (var changed = new AutoResetEvent(false))
+            using (var engine = new UnitStateEngine(null))
+            {
+                engine.UnitStateChanged += (s, e) => { lock (states) states.Add(e.UnitState); changed.Set(); };
+                var start = new Point2D(-73.5, 45.5);
+                var east = new Point2D(-73.5 + 0.0005, 45.5);
+                engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, start, new Heading(90), 30, 8, 0)));
+                Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
+                engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, east, new Heading(90), 30, 8, 0)));
+                Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
+
+                Assert.Equal(east, engine.UnitState.Position.Location);
+                Assert.True(engine.UnitState.IsMovingForward);
+                Assert.Equal(Conversion.Distance(start, east), engine.UnitState.ArcLengthDistance, 3);
+            }
+            QualazoServices.Clear();
+        }
+
+        [Fact]
+        public void PlateEventAccumulatorRaisesTheBestPlateOfAPlateReader()
+        {
+            // No unit answers on this port: the proxy is still built and its callback relays plates.
+            using (var accumulator = new PlateEventAccumulator())
+            using (var raised = new ManualResetEventSlim())
+            {
+                accumulator.Initialize(ApplicationType.ALPRPlugin);
+                PlateReaderServiceLicensePlate plate = null;
+                accumulator.LicensePlateChanged += (s, e) => { plate = e.BestPlate; raised.Set(); };
+                var proxy = (PlateReaderProxy)accumulator.AddPlateReader("127.0.0.1:9");
+                var callbackField = typeof(PlateReaderProxy).GetField("m_plateReaderCallback", BindingFlags.NonPublic | BindingFlags.Instance);
+                PlateReaderCallback callback = null;
+                SpinWait.SpinUntil(() => (callback = (PlateReaderCallback)callbackField.GetValue(proxy)) != null, TimeSpan.FromSeconds(10));
+
+                var read = new PlateReaderServiceLicensePlate { LprRead = "ABC123" };
+                callback.OnBestPlateChanged(read);
+
+                Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Same(read, plate);
+            }
+        }
+
+        private sealed class CameraRead : IReadForMultiCameraReadFuserAdapter
+        {
+            public CameraRead(string read, float confidenceScore)
+            {
+                Read = read;
+                ConfidenceScore = confidenceScore;
+                TimeStamp = DateTime.Now;
+            }
+
+            public float ConfidenceScore { get; }
+            public string LprImageAsText => string.Empty;
+            public string Read { get; }
+            public string ShortDescriptionForLog => Read;
+            public DateTime TimeStamp { get; }
+        }
+
+        [Fact]
+        public void ReadFuserManagerFusesTheReadsOfOneVehicleFromTwoCamerasOfASide()
+        {
+            var unit = new ConnectionSettings("127.0.0.1")
+            {
+                SettingCamerasOrientation = new[]
+                {
+                    new OrientationPerCameraSettings("Left front", CameraOrientationType.LeftZero),
+                    new OrientationPerCameraSettings("Left rear", CameraOrientationType.LeftOne),
+                }
+            };
+            var output = new List<CameraRead>();
+            using (var fused = new ManualResetEventSlim())
+            using (var manager = new ReadFuserManager<CameraRead>(new[] { unit }, TimeSpan.FromMilliseconds(200),
+                       group => new MultiCameraReadFuserAdapter<CameraRead>(null), MessageManager.This, new SystemStopwatch()))
+            {
+                manager.FusedReadOutput += (s, e) => { lock (output) output.Add(e.Read); fused.Set(); };
+                var front = new CameraRead("ABC123", 0.6f);
+                var rear = new CameraRead("ABC128", 0.9f);
+                manager.AddRead(front, CameraOrientationType.LeftZero);
+                manager.AddRead(rear, CameraOrientationType.LeftOne);
+
+                Assert.True(fused.Wait(TimeSpan.FromSeconds(10)));
+                Thread.Sleep(500);
+                Assert.Equal(new[] { rear }, output);
+            }
+        }
+
+        [Fact]
+        public void IoServicesAndOdometrySettingsFormsOpen()
+        {
+            HardwareSettings.SettingNavEquipmentType = NavEquipmentType.None;
+            using (var module = new HardwareModule(new GpsModule(), new SerialNavBoxModule(), new IPNavBoxModule(), MessageManager.This))
+            using (var ioServices = new IOServicesForm(module, HardwareSettings.GetSettings()))
+            using (var odometrySettings = new OdometrySettingsForm(module.SerialNavBoxModule))
+            {
+                ioServices.Show();
+                odometrySettings.Show();
+                System.Windows.Forms.Application.DoEvents();
+
+                Assert.True(ioServices.Visible);
+                Assert.True(odometrySettings.Visible);
+            }
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Patroller.Core.Devices;
+using Xunit;
+
+namespace PatrollerCore.Tests
+{
+    // Part 015: the patrol engine's shutdown rule (ShutdownController).
+    public class EngineTests
+    {
+        // Stands in for the engine that PrepareExit asks for its camera and database providers:
+        // it has none, as before the adapters are created.
+        private sealed class NoProviders : RealProxy
+        {
+            public NoProviders() : base(typeof(IProviderProvider))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private static ShutdownController NewController()
+        {
+            if (QualazoServices.TryGet<IProviderProvider>() == null)
+            {
+                QualazoServices.Register((IProviderProvider)new NoProviders().GetTransparentProxy());
+            }
+            HardwareSettings.SettingsIcuShutdownDelay = 1;
+            return new ShutdownController();
+        }
+
+        [Fact]
+        public void IgnitionOffWithNoOffloadExitsAndAsksForShutdownAfterTheDelay()
+        {
+            using (var controller = NewController())
+            using (var exited = new ManualResetEventSlim())
+            {
+                ExitEventArgs args = null;
+                controller.ExitReady += (sender, e) => { args = e; exited.Set(); };
+
+                controller.IgnitionChanged(false);
+
+                Assert.True(exited.Wait(TimeSpan.FromSeconds(5)));
+                Assert.True(args.Shutdown);
+            }
+        }
+
+        [Fact]
+        public void NoExitWhileAnOffloadRunsOrOnceTheIgnitionIsBackOn()
+        {
+            using (var offloading = NewController())
+            using (var ignitionBack = NewController())
+            {
+                var exits = 0;
+                offloading.ExitReady += (sender, e) => Interlocked.Increment(ref exits);
+                ignitionBack.ExitReady += (sender, e) => Interlocked.Increment(ref exits);
+
+                offloading.OffloadInProgress = true;
+                offloading.IgnitionChanged(false);
+                ignitionBack.IgnitionChanged(false);
+                ignitionBack.IgnitionChanged(true);
+
+                Thread.Sleep(2500);
+                Assert.Equal(0, exits);
+            }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.ServiceModel;
+using System.Xml.Linq;
+using Lantedor.QualaZo.Common.Communication;
+using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Patroller.Core.Sdk;
+using Xunit;
+
+namespace PatrollerCore.Tests
+{
+    // Part 015: the SDK host that hands the patroller's data to outside programs.
+    public class WorkflowsTests
+    {
+        // Stands in for what only a server gives (the SQL Server database, the hit manager):
+        // answers each call of the interface through the given function.
+        private sealed class Fake<T> : RealProxy where T : class
+        {
+            private readonly Func<string, object[], object> m_answer;
+
+            public Fake(Func<string, object[], object> answer) : base(typeof(T))
+            {
+                m_answer = answer;
+            }
+
+            public T Instance => (T)GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(m_answer(call.MethodName, call.Args), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void SimpleHostAnswersTheLatestHitsOnTheAddressOfItsSetting()
+        {
+            if (QualazoServices.TryGet<IConfigurationService>() == null)
+            {
+                QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
+            }
+            var hitId = Guid.NewGuid();
+            var askedFor = 0;
+            var database = new Fake<IDatabaseInterop>((name, args) =>
+            {
+                if (name != "ReadLastXHitsPlateAndGuid") return null;
+                askedFor = (int)args[0];
+                return new Dictionary<Guid, string> { { hitId, "ABC123" }, { Guid.NewGuid(), "" } };
+            }).Instance;
+            var hitManager = new Fake<IHitManager>((name, args) => null).Instance;
+
+            var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
+            var oldAddress = SettingsManager.SettingSHAddress;
+            SettingsManager.SettingSHAddress = address;
+            var host = new SimpleHostServiceInterop(database, null, hitManager, null, null);
+            SettingsManager.SettingSHAddress = oldAddress;
+            Assert.True(host.StartHosting());
+            try
+            {
+                var factory = new ChannelFactory<ISimpleHostContract>(new BasicHttpBinding(), address);
+                var answer = XDocument.Parse(factory.CreateChannel().GetLatestXGuidAndPlateNumber(5));
+                factory.Close();
+
+                Assert.Equal(5, askedFor);
+                var hit = Assert.Single(answer.Root.Elements("Hit"));
+                Assert.Equal(hitId.ToString().ToUpper(), hit.Element("HitID").Value);
+                Assert.Equal("ABC123", hit.Element("Vehicle").Element("PlateNumber").Value);
+            }
+            finally
+            {
+                Assert.True(host.StopHosting());
+            }
+        }
+    }
+}
