@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace MultiCameraReadFuserViewer
 {
@@ -19,6 +20,15 @@ namespace MultiCameraReadFuserViewer
         {
             m_correctReadTextBox.Focus();
             m_correctReadTextBox.SelectAll();
+        }
+
+        /// <summary>
+        /// The row's buttons act on the list's selected row: a click in a row selects it first.
+        /// </summary>
+        void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (ItemsControl.ContainerFromElement(null, this) is ListBoxItem item)
+                item.IsSelected = true;
         }
     }
 }

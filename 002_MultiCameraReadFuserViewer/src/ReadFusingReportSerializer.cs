@@ -145,7 +145,7 @@ namespace MultiCameraReadFuserViewer
 
                 if (keyword == "AddRead")
                 {
-                    if (!TryParseAddRead(lines[index], out _, out int cameraIndex, out ReadData read))
+                    if (!TryParseAddRead(lines[index], out _, out int cameraIndex, out ReadData read) || cameraIndex < 0 || cameraIndex > 1)
                         continue;
                     if ((minDateTime.HasValue && read.TimeStamp < minDateTime.Value) || (maxDateTime.HasValue && read.TimeStamp > maxDateTime.Value))
                         continue;

@@ -210,9 +210,5 @@ namespace Lantedor.QualaZo.Resource.Images
         /// Images/Large/QualaZoLicensePlateRecognitionMobile.png
         /// </summary>
         QualaZoLicensePlateRecognitionMobile,
-        /// <summary>
-        /// Images/Large/QualaZoCongifTool.png
-        /// </summary>
-        QualaZoCongifTool,
     }
 }

@@ -64,6 +64,5 @@ namespace Lantedor.QualaZo.Resource.Images
         ToolDelete,
         ToolGoTo,
         QualaZoSmallIcon,
-        QualaZoCongifTool,
     }
 }

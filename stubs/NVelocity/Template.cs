@@ -1,26 +1,24 @@
 // Stand-in for NVelocity: a parsed template that merges a context into a writer.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using NVelocity.Context;
-using NVelocity.Runtime.Parser;
+using NVelocity.Runtime;
 
 namespace NVelocity
 {
     public class Template
     {
-        private readonly List<Node> _nodes;
+        private readonly List<Action<IContext, TextWriter>> _steps;
 
-        public string Name { get; }
-
-        internal Template(string name, string text)
+        internal Template(string text)
         {
-            Name = name;
-            _nodes = TemplateParser.Parse(text);
+            _steps = TemplateParser.Parse(text);
         }
 
         public void Merge(IContext context, TextWriter writer)
         {
-            Node.RenderAll(_nodes, context, writer);
+            TemplateParser.Render(_steps, context, writer);
             writer.Flush();
         }
     }

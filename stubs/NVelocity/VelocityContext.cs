@@ -8,20 +8,14 @@ namespace NVelocity
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        /// <summary>
-        /// Returns the value the key held before, or null.
-        /// </summary>
-        public object Put(string key, object value)
+        public void Put(string key, object value)
         {
-            object old = Get(key);
             _values[key] = value;
-            return old;
         }
 
         public object Get(string key)
         {
-            object value;
-            return _values.TryGetValue(key, out value) ? value : null;
+            return _values.TryGetValue(key, out object value) ? value : null;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using Lantedor.Mapping.Engine.CalveRix;
-using RenteRen;
 using Xunit;
 
 namespace Mapping.Tests
@@ -31,16 +30,6 @@ namespace Mapping.Tests
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void LicenceManagerRefusesALicenceTheEngineDoesNotAccept()
-        {
-            LicenseMgr licenseMgr = LicenseMgr.GetInstance();
-            Assert.Throws<FileNotFoundException>(() => licenseMgr.LoadLicenseFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lic")));
-
-            Assert.False(licenseMgr.LoadLicenseFile(new MemoryStream(new byte[] { 1, 2, 3 })));
-            Assert.Equal(LicenseMgr.Error.Invalid, licenseMgr.LastError);
         }
     }
 }

@@ -168,6 +168,14 @@ namespace MultiCameraReadFuserViewer.Tests
             Assert.Empty(report.Data);
         }
 
+        [Fact]
+        public void AReadOfACameraOtherThanAOrBIsLeftOut()
+        {
+            ReadFusingReport report = Open(WriteLog(AddRead("Left", "JKL000", "c1", "LeftTwo", 2, "10:00:05"), Output("Left", "JKL000", "c1", "LeftTwo"), AddRead("Left", "XYZ789", "a3", "LeftZero", 0, "10:00:20")), "Any");
+
+            Assert.Equal(new[] { "XYZ789||" }, report.Data.Select(Describe));
+        }
+
         [Theory]
         [InlineData("ABC123", "ABC123", 0, 0)]
         [InlineData("A8C123", "ABC123", 0, 1)]

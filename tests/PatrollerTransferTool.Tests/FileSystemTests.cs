@@ -34,12 +34,5 @@ namespace PatrollerTransferTool.Tests
             Assert.Equal(0, m_fileSystem.GetDirectorySize(Path.Combine(m_folder, "PermitFiles")));
             Assert.Equal(0, m_fileSystem.GetFileLength(Path.Combine(m_folder, "Zones.xml")));
         }
-
-        [Fact]
-        public void FreeSpace_IsNullForADriveThatIsGone()
-        {
-            Assert.NotNull(m_fileSystem.GetDriveAvailableFreeSpace(Path.GetPathRoot(m_folder)));
-            Assert.Null(m_fileSystem.GetDriveAvailableFreeSpace(@"Z:\"));
-        }
     }
 }

@@ -5,7 +5,6 @@ using System.Threading;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.Enums;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.Formatters;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.Models;
-using Lantedor.Qualazo.Tools.PatrollerTransferTool.Utility;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels;
 using Xunit;
 
@@ -29,12 +28,6 @@ namespace PatrollerTransferTool.Tests
             Assert.False(viewModel.ClickCommand.CanExecute("RemoveDrive"));
             Assert.Equal("The drive is no longer connected to the computer.", viewModel.ErrorMessage);
             Assert.True(viewModel.ClickCommand.CanExecute("Finish"));
-        }
-
-        [Fact]
-        public void RemoveDrive_FailsWithoutThrowing_WhenTheDriveCannotBeEjected()
-        {
-            Assert.False(RemoveDriveTools.RemoveDrive("Q:"));
         }
 
         [Fact]

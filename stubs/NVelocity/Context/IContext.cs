@@ -3,7 +3,7 @@ namespace NVelocity.Context
 {
     public interface IContext
     {
-        object Put(string key, object value);
+        void Put(string key, object value);
 
         object Get(string key);
     }

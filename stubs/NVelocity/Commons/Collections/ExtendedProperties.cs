@@ -1,25 +1,20 @@
 // Stand-in for NVelocity (Commons.Collections): the key/value settings handed to VelocityEngine.Init.
-using System;
 using System.Collections.Generic;
 
 namespace Commons.Collections
 {
     public class ExtendedProperties
     {
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
-        /// <summary>
-        /// A later value for the same key replaces the earlier one.
-        /// </summary>
-        public void AddProperty(string key, object value)
+        public void AddProperty(string key, string value)
         {
             _values[key] = value;
         }
 
-        public string GetString(string key, string defaultValue = null)
+        public string GetString(string key)
         {
-            object value;
-            return _values.TryGetValue(key, out value) && value != null ? Convert.ToString(value) : defaultValue;
+            return _values.TryGetValue(key, out string value) ? value : null;
         }
     }
 }

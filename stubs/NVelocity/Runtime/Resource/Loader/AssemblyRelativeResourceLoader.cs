@@ -6,21 +6,23 @@ using Commons.Collections;
 
 namespace NVelocity.Runtime.Resource.Loader
 {
-    public class AssemblyRelativeResourceLoader : ResourceLoader
+    public class AssemblyRelativeResourceLoader
     {
         private Assembly _assembly;
         private string _prefix;
 
-        public override void Init(ExtendedProperties settings, string loaderName)
+        public void Init(ExtendedProperties settings, string loaderName)
         {
             _assembly = Assembly.Load(settings.GetString(loaderName + ".resource.loader.assembly"));
-            _prefix = settings.GetString(loaderName + ".resource.loader.prefix", "");
+            _prefix = settings.GetString(loaderName + ".resource.loader.prefix");
         }
 
-        public override Stream GetResourceStream(string templateName)
+        /// <summary>
+        /// Null when the assembly does not hold the template.
+        /// </summary>
+        public Stream GetResourceStream(string templateName)
         {
-            string resName = _prefix.Length == 0 ? templateName : _prefix + "." + templateName;
-            return _assembly.GetManifestResourceStream(resName);
+            return _assembly.GetManifestResourceStream(_prefix + "." + templateName);
         }
     }
 }

@@ -1,3 +1,5 @@
+// Stand-in for the plate-recognition engine's QualaZo.LPR.StringsComparator: plate strings compared
+// by edit distance, counting OCR-equivalent substitutions apart.
 using System;
 using System.Collections.Generic;
 
