@@ -122,20 +122,30 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         /// </summary>
         public override void Initialize()
         {
-            var services = new List<IService>
-            {
-                new ConfigurationService(),
-            };
             var supportedFeatures = new UserSettingsOptionsExtension();
 
-            if (supportedFeatures.License.IsCurbSenseMode())
-                services.Add(new CurbSenseService());
-
-            QualazoServices.Initialize(services.ToArray());
+            QualazoServices.Initialize(CreateServices(supportedFeatures.License));
 
             InitializeVirtualKeyboard();
 
             base.Initialize();
+        }
+
+        /// <summary>
+        /// The services of the tool: ConfigurationService always, CurbSenseService only for a
+        /// licence in CurbSense mode.
+        /// </summary>
+        internal static IService[] CreateServices(PatrollerInstallationType license)
+        {
+            var services = new List<IService>
+            {
+                new ConfigurationService(),
+            };
+
+            if (license.IsCurbSenseMode())
+                services.Add(new CurbSenseService());
+
+            return services.ToArray();
         }
 
         /// <summary>

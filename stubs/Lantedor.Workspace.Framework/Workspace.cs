@@ -1,7 +1,8 @@
 // Stand-in for the maker's Lantedor.Workspace workspace class: the object a WPF program (030, 031)
 // derives its workspace from. A host framework: it keeps the services, options, modules and monitors
 // the program registers and runs the initialization steps in order (options, modules, one monitor
-// per screen, then Initialized); it draws nothing itself.
+// per screen, then Initialized); it draws nothing itself. Modules and options extensions come from
+// the modules file beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,7 @@ namespace Lantedor.Workspace
         public Workspace()
         {
             Services = new ServiceCollection();
-            Options = new OptionsCollection(() => GetPersistenceFile());
+            Options = new OptionsCollection();
         }
 
         public event EventHandler<InitializedEventArgs> Initialized;
@@ -84,10 +85,11 @@ namespace Lantedor.Workspace
             OnInitialized(new InitializedEventArgs());
         }
 
-        /// <summary>The module classes the program offers for type T.</summary>
+        /// <summary>The module classes of type T in the assemblies that Patroller.Modules.xml,
+        /// beside the program, names (the modules file of the programs built on this framework).</summary>
         public virtual IList<Type> GetPlugins<T>()
         {
-            return new List<Type>();
+            return new Lantedor.Reflection.PluginsProvider().EnumeratePlugins<T>("Patroller.Modules.xml");
         }
 
         /// <summary>Asks the task buttons to re-evaluate what they show.</summary>
@@ -126,8 +128,11 @@ namespace Lantedor.Workspace
             Initialized?.Invoke(this, e);
         }
 
+        /// <summary>Creates one instance of each options extension the modules offer.</summary>
         protected virtual void InitializeOptions()
         {
+            foreach (var type in GetPlugins<OptionsExtension>())
+                Options.Add((OptionsExtension)Activator.CreateInstance(type));
         }
 
         /// <summary>Creates one instance of each workspace extension the plug-in list names.</summary>
@@ -154,6 +159,8 @@ namespace Lantedor.Workspace
             return null;
         }
 
+        /// <summary>The file of the workspace's own state. The options extensions keep their values
+        /// themselves, so the stand-in writes nothing there.</summary>
         protected virtual string GetPersistenceFile()
         {
             return Path.Combine(LocalApplicationDataFolder, SettingsFileName);
@@ -189,108 +196,99 @@ namespace Lantedor.Workspace.Services
 
 namespace Lantedor.Workspace.Options
 {
-    /// <summary>The options of a workspace: named extensions of key/value pairs, kept in one XML file.</summary>
+    /// <summary>The options of a workspace: the extensions its modules offer, found by name.</summary>
     public class OptionsCollection : IOptionsCollection
     {
-        private readonly Func<string> m_persistenceFile;
-        private readonly Dictionary<string, OptionsExtension> m_extensions = new Dictionary<string, OptionsExtension>();
+        private readonly List<OptionsExtension> m_extensions = new List<OptionsExtension>();
 
-        public OptionsCollection(Func<string> persistenceFile)
-        {
-            m_persistenceFile = persistenceFile;
-        }
-
-        /// <summary>The extension of that name; created empty on first use.</summary>
-        public OptionsExtension this[string name]
-        {
-            get
-            {
-                if (!m_extensions.TryGetValue(name, out var extension))
-                {
-                    extension = new OptionsExtension(name);
-                    m_extensions.Add(name, extension);
-                }
-
-                return extension;
-            }
-        }
+        /// <summary>The extension of that name, or null when no module offers it.</summary>
+        public OptionsExtension this[string name] => m_extensions.FirstOrDefault(extension => extension.Name == name);
 
         IOptionsExtension IOptionsCollection.this[string name] => this[name];
 
-        /// <summary>Reads the options file, when there is one:
-        /// &lt;Options&gt;&lt;Extension Name=".."&gt;&lt;Option Key=".." Value=".."/&gt;&lt;/Extension&gt;&lt;/Options&gt;.</summary>
+        public void Add(OptionsExtension extension)
+        {
+            m_extensions.Add(extension);
+        }
+
+        /// <summary>Each extension reads its options from where it keeps them.</summary>
         public void Load()
         {
-            var file = m_persistenceFile();
-            if (string.IsNullOrEmpty(file) || !File.Exists(file))
-                return;
-
-            var document = System.Xml.Linq.XDocument.Load(file);
-            foreach (var extension in document.Root.Elements("Extension"))
-            {
-                var options = this[(string)extension.Attribute("Name")];
-                foreach (var option in extension.Elements("Option"))
-                    options.SetFromText((string)option.Attribute("Key"), (string)option.Attribute("Value"));
-            }
+            foreach (var extension in m_extensions)
+                extension.Load();
         }
 
-        /// <summary>Writes every option to the options file.</summary>
+        /// <summary>Each extension writes its options where it keeps them.</summary>
         public void Save()
         {
-            var file = m_persistenceFile();
-            var directory = Path.GetDirectoryName(file);
-            if (!string.IsNullOrEmpty(directory))
-                Directory.CreateDirectory(directory);
-
-            var root = new System.Xml.Linq.XElement("Options");
-            foreach (var extension in m_extensions.Values)
-                root.Add(extension.ToXml());
-            new System.Xml.Linq.XDocument(root).Save(file);
+            foreach (var extension in m_extensions)
+                extension.Save();
         }
+
+        public IEnumerator<IOptionsExtension> GetEnumerator() => m_extensions.Cast<IOptionsExtension>().GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>One named group of options.</summary>
-    public class OptionsExtension : IOptionsExtension
+    /// <summary>One named group of options, offered by a module: its keys, their values and the
+    /// callbacks told when a value changes. Where the values are kept is the extension's own matter
+    /// (Load, Save).</summary>
+    public abstract class OptionsExtension : DependencyObject, IOptionsExtension
     {
+        private static readonly Dictionary<string, DependencyProperty> s_properties = new Dictionary<string, DependencyProperty>();
         private readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
+        private readonly Dictionary<string, PropertyChangedCallback> m_callbacks = new Dictionary<string, PropertyChangedCallback>();
 
-        public OptionsExtension(string name)
+        protected OptionsExtension(string name)
         {
             Name = name;
         }
 
         public string Name { get; }
 
-        /// <summary>The value of the option, or null when it is not set.</summary>
+        public abstract IEnumerable<string> Keys { get; }
+
+        /// <summary>The value of the option, or null when it is not set. Setting another value tells
+        /// the callbacks registered for the key.</summary>
         public object this[string key]
         {
             get { return m_values.TryGetValue(key, out var value) ? value : null; }
-            set { m_values[key] = value; }
-        }
-
-        /// <summary>Sets an option read from the file, keeping the type of a value already set (enums too).</summary>
-        internal void SetFromText(string key, string text)
-        {
-            var current = this[key];
-            if (current == null)
-                m_values[key] = text;
-            else if (current is Enum)
-                m_values[key] = Enum.Parse(current.GetType(), text);
-            else
-                m_values[key] = Convert.ChangeType(text, current.GetType(), System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        internal System.Xml.Linq.XElement ToXml()
-        {
-            var element = new System.Xml.Linq.XElement("Extension", new System.Xml.Linq.XAttribute("Name", Name));
-            foreach (var pair in m_values)
+            set
             {
-                element.Add(new System.Xml.Linq.XElement("Option",
-                    new System.Xml.Linq.XAttribute("Key", pair.Key),
-                    new System.Xml.Linq.XAttribute("Value", Convert.ToString(pair.Value, System.Globalization.CultureInfo.InvariantCulture))));
+                var old = this[key];
+                m_values[key] = value;
+                if (!Equals(old, value) && m_callbacks.TryGetValue(key, out var callback))
+                    callback(this, new DependencyPropertyChangedEventArgs(GetProperty(key), old, value));
             }
+        }
 
-            return element;
+        public virtual bool IsReadOnly(string key) => false;
+
+        public abstract void Load();
+
+        public abstract void Save();
+
+        /// <summary>Calls back each time the option's value changes.</summary>
+        public void RegisterPropertyChangedCallback(string key, PropertyChangedCallback callback)
+        {
+            m_callbacks.TryGetValue(key, out var registered);
+            m_callbacks[key] = registered + callback;
+        }
+
+        /// <summary>The property named by the key, which the change arguments carry.</summary>
+        private DependencyProperty GetProperty(string key)
+        {
+            var id = GetType().FullName + "." + key;
+            lock (s_properties)
+            {
+                if (!s_properties.TryGetValue(id, out var property))
+                {
+                    property = DependencyProperty.Register(key, typeof(object), GetType());
+                    s_properties.Add(id, property);
+                }
+
+                return property;
+            }
         }
     }
 }

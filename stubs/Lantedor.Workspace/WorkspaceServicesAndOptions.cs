@@ -1,8 +1,10 @@
 // Stand-in for the maker's Lantedor.Workspace contracts, continued: what the Patroller program and
 // its controls (030) reach through IWorkspace: the workspace's services found by type, its options
-// (named groups of key/value pairs) and its Initialized event. A host framework: contracts only;
-// the workspace class that fills them is in Lantedor.Workspace.Framework.
+// (named groups of key/value pairs, each group kept by an options extension that a module offers)
+// and its Initialized event. A host framework: contracts only; the workspace class that fills them is
+// in Lantedor.Workspace.Framework, the options dialog that lists them in Lantedor.Windows.Controls.
 using System;
+using System.Collections.Generic;
 
 namespace Lantedor.Workspace.Services
 {
@@ -16,17 +18,29 @@ namespace Lantedor.Workspace.Services
 
 namespace Lantedor.Workspace.Options
 {
-    public partial interface IOptionsCollection
+    public partial interface IOptionsCollection : IEnumerable<IOptionsExtension>
     {
-        /// <summary>The options group of that name.</summary>
+        /// <summary>The options group of that name, or null when no module offers it.</summary>
         IOptionsExtension this[string name] { get; }
     }
 
     /// <summary>One named group of options.</summary>
     public partial interface IOptionsExtension
     {
+        /// <summary>The group's name, e.g. PatrollerGeneral.</summary>
+        string Name { get; }
+
+        /// <summary>The keys of the group, in the order its page shows them.</summary>
+        IEnumerable<string> Keys { get; }
+
         /// <summary>The value of an option, or null when it is not set.</summary>
         object this[string key] { get; set; }
+
+        /// <summary>True for an option that is shown but not saved.</summary>
+        bool IsReadOnly(string key);
+
+        /// <summary>Writes the options where they are kept.</summary>
+        void Save();
     }
 }
 
