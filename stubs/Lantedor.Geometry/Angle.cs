@@ -14,6 +14,11 @@ namespace Lantedor.Geometry
             m_degree = degree;
         }
 
+        public Angle(double value, Lantedor.Geolocation.AngleUnit unit)
+        {
+            m_degree = unit == Lantedor.Geolocation.AngleUnit.Radian ? value * 180.0 / Math.PI : value;
+        }
+
         public double Degree
         {
             get { return m_degree; }

@@ -39,7 +39,11 @@ namespace Lantedor.QualaZo.Common.Entities
     /// <summary>
     /// The vehicle has an invalid permit, past the grace period.
     /// </summary>
-    PermitNonGrace
+    PermitNonGrace,
+
+    Plate,
+
+    WantedPlate
 
   }
 }

@@ -40,5 +40,11 @@ namespace Lantedor.QualaZo.Common.Entities
     [EnumMember]
     [Enumeration(ResourceId = "STE_LABEL_HITUSERACTION_ENFORCED")]
     Enforced,
+
+    [EnumMember]
+    Assigned,
+
+    [EnumMember]
+    Confirmed,
   }
 }

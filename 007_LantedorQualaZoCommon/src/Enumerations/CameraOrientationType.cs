@@ -56,6 +56,19 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// &quot;Roof&quot; camera orientation
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        Roof
+        Roof,
+
+        Front,
+
+        Rear,
+
+        RightFront,
+
+        RightRear,
+
+        /// <summary>
+        /// Both sides: no restriction on the camera side.
+        /// </summary>
+        Both
     }
 }

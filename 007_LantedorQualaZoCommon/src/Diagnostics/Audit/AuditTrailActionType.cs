@@ -28,5 +28,6 @@ namespace Lantedor.QualaZo.Common.Diagnostics.Audit
         /// Edit new wanted plate.
         /// </summary>
         EditNewWantedPlate,
+        AdvancedSearch,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Lantedor.QualaZo.Common.Entities;
+using Hit = Lantedor.QualaZo.Common.Facades.Hit;
 using Lantedor.QualaZo.Common.Facades;
 
 namespace Lantedor.QualaZo.Patroller.Controls.CentralPane

@@ -125,7 +125,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
         /// <summary>
         /// Abstract class for lines that end in arrowheads.
         /// </summary>
-        public abstract class ArrowLineBase : Shape
+        public abstract class ArrowLineBase : System.Windows.Shapes.Shape
         {
             /// <summary>
             /// Identifies the <see cref="ArrowAngle"/> dependency property.
@@ -212,7 +212,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             /// <summary>
             /// Returns a Geometry that contains the line capped with arrowhead(s).
             /// </summary>
-            protected override Geometry DefiningGeometry
+            protected override System.Windows.Media.Geometry DefiningGeometry
             {
                 get
                 {
@@ -271,7 +271,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             PathFigure CalculateArrow(PathFigure pathfig, Point pt1, Point pt2)
             {
                 // offset is the displacement in the line in the desired new direction
-                Matrix mat = new Matrix();
+                System.Windows.Media.Matrix mat = new System.Windows.Media.Matrix();
                 // Vector from the tip back along the line, so both head strokes open away from the
                 // tip. When the two points coincide its length is zero and Normalize leaves NaN
                 // components.
@@ -372,7 +372,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             /// <summary>
             /// Returns a Geometry that contains the line capped with arrowhead(s).
             /// </summary>
-            protected override Geometry DefiningGeometry
+            protected override System.Windows.Media.Geometry DefiningGeometry
             {
                 get
                 {
@@ -544,7 +544,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             Children.Add(m_arrow);
 
             FlowDirection = FlowDirection.LeftToRight;
-            VisibilityMode = Mapping.Interface.Layers.LayerVisibilityMode.Visible;
+            VisibilityMode = Lantedor.Mapping.Interface.Layers.LayerVisibilityMode.Visible;
             IsDisplayable = true;
             IsPrintable = false;
             // The layer takes no mouse input until positioning mode turns hit testing on, so it

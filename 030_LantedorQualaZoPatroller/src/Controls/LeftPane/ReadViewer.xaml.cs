@@ -478,7 +478,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
 
          // In hotlist mode the dialog edits the hit, and in other modes it edits the read. Only
          // one of the two is set on the presenter.
-         if (Workspace.Mode == PatrollerMode.Hotlist)
+         if (Workspace.Mode == PatrollerMode.Hits)
          {
             presenter.Hit = Hit;
          }

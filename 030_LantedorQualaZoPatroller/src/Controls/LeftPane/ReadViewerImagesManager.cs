@@ -311,7 +311,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
                 return;
 
             var hitsAndReadsService = m_patrollerWorkspace.Services.Get<IReadsHitsService>();
-            var cachedRead = hitsAndReadsService.GetReadFromCache(displayedRead.Id);
+            var cachedRead = hitsAndReadsService.GetReadFromCache(displayedRead.Id, ImageSizeMode.Normal);
             if (cachedRead == null)
                 return;
 

@@ -27,11 +27,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 
                 // IsPending hides the search button in MobileLpr mode, while in Vehicle mode it is
                 // the search view itself that hides it. Each mode ignores the other flag.
-                if (mode == PatrollerMode.MobileLpr) //current mode is MLPR
+                if (mode == PatrollerMode.Reads) //current mode is MLPR
                 {
                     showSearchVisibility = isPending ? Visibility.Collapsed : Visibility.Visible;
                 }
-                else if (mode == PatrollerMode.Vehicle) //current mode is vehicle patrol
+                else if (mode == PatrollerMode.Hits) //current mode is vehicle patrol
                 {
                     showSearchVisibility = isSearchView ? Visibility.Collapsed : Visibility.Visible;
                 }

@@ -25,7 +25,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
                 var isPending = (bool)values[2];
 
                 // In MobileLpr mode IsPending is ignored and only the search view adds a suffix.
-                if (mode == PatrollerMode.MobileLpr) //current mode is MLPR
+                if (mode == PatrollerMode.Reads) //current mode is MLPR
                 {
                     outputText = Language.STE_LABEL_READS;
                     if (isSearchView)
@@ -33,7 +33,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
                         outputText += " - " + Language.STE_BUTTON_SEARCH;
                     }
                 }
-                else if (mode == PatrollerMode.Vehicle) //current mode is vehicle patrol
+                else if (mode == PatrollerMode.Hits) //current mode is vehicle patrol
                 {
                     outputText = Language.STE_LABEL_HITS;
                     // In Vehicle mode the search view takes precedence over pending. Example:

@@ -5,6 +5,7 @@ using System.Windows.Data;
 using System.Diagnostics.CodeAnalysis;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Entities;
+using Hit = Lantedor.QualaZo.Common.Facades.Hit;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 {

@@ -27,7 +27,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 
         protected override string FooterSuffix
         {
-            get { return Language.STE_LABEL_HITS.ToLower(); }
+            get { return Lantedor.QualaZo.Resource.Strings.Language.STE_LABEL_HITS.ToLower(); }
         }
 
         protected override ListBox InternalListBox

@@ -11,7 +11,6 @@ using Lantedor.QualaZo.Common.Diagnostics.Audit;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Common;
-using Lantedor.QualaZo.Patroller.Common.Data;
 using Lantedor.QualaZo.Patroller.Common.Tasks;
 using Lantedor.QualaZo.Patroller.Monitors;
 using Lantedor.QualaZo.Patroller.Pages;
@@ -576,12 +575,12 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
                 CanShowDue = Workspace.Patroller.IsOvertimeEnabled && Workspace.Patroller.SupportsOvertime;
             }
             // On the UI thread the value is set at once; otherwise it is queued and applied later.
-            if (Application.Current.Dispatcher.CheckAccess() == true)
+            if (System.Windows.Application.Current.Dispatcher.CheckAccess() == true)
             {
                 PFunc();
                 return;
             }
-            Application.Current.Dispatcher.BeginInvoke((Action)PFunc);
+            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)PFunc);
         }
     }
 }
