@@ -38,6 +38,6 @@ namespace NavigationDiagnostics.Infrastructure
         /// <summary>
         /// Diag is usable but degraded, between Good and Warning, indicator is YellowGreen
         /// </summary>
-        Fair,
+        Fair = Error + 1,
     }
 }

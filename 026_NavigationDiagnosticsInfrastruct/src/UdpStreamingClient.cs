@@ -353,8 +353,8 @@ namespace NavigationDiagnostics.Infrastructure
 
         private void OnEntry_CONNECTING()
         {
-            // When CONNECTING is entered from FAILED_TO_CONNECT, the calling control thread is
-            // still registered and keeps running. After CONNECTED is left, the field has been
+            // When CONNECTING is entered from FAILED_TO_CONNECT or CONNECTED, the calling control
+            // thread is still registered and keeps running. After IDLE, the field has been
             // cleared, so a new thread is started.
             if (_controlThread == null)
             {
@@ -733,10 +733,9 @@ namespace NavigationDiagnostics.Infrastructure
 
             // Steal thread
             Thread thread = _udpRxThread;
-            // Clearing _udpRxThread ends the receive loop, and clearing _controlThread ends the
-            // control loop, at their next checks.
+            // Clearing _udpRxThread ends the receive loop at its next check; the control loop goes
+            // on, to send the delete request while DISCONNECTING.
             _udpRxThread = null;
-            _controlThread = null;
 
             // Wait for thread to terminate
             for (int n = 0; n < 30 && !_udpRxTaskDone; n++)

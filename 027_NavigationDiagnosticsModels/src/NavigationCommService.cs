@@ -7,6 +7,8 @@
  * registered fields once per period and publishes them in a NavigationDataUpdatedEvent. The thread
  * publishes what it learns: connection state, time-out state, the number of failed requests, the
  * board type, and service unavailable when the unit answers 503 (firmware update in progress).
+ * Every event is published on the synchronization context of the thread that called Start (the
+ * UI thread), where the subscribers do their UI work.
  */
 using System;
 using System.Collections.Generic;
@@ -41,6 +43,7 @@ namespace NavigationDiagnostics.Models
         private readonly GpsVersionModel m_gpsVersion = new GpsVersionModel();
 
         private volatile Thread m_pollingThread;
+        private volatile SynchronizationContext m_context;
         private volatile bool m_isConnected;
         private bool m_isTimedOut = true;
         private bool m_serviceUnavailablePublished;
@@ -101,7 +104,7 @@ namespace NavigationDiagnostics.Models
             // A caller that missed the connection event gets it again, and the next poll runs now.
             if (connected != m_isConnected && m_isConnected)
             {
-                m_eventAggregator.GetEvent<ConnectionStateChangeEvent>().Publish(true);
+                Publish(m_eventAggregator.GetEvent<ConnectionStateChangeEvent>(), true);
             }
             m_wakeUp.Set();
         }
@@ -128,6 +131,7 @@ namespace NavigationDiagnostics.Models
             Stop();
             m_failedPolls = 0;
             m_serviceUnavailablePublished = false;
+            m_context = SynchronizationContext.Current;
             var thread = new Thread(PollingLoop) { IsBackground = true, Name = "NavigationCommService" };
             m_pollingThread = thread;
             thread.Start();
@@ -194,7 +198,7 @@ namespace NavigationDiagnostics.Models
             }
             m_failedPolls = 0;
             // The telemetry logger records only a concrete List<INavigationField>.
-            m_eventAggregator.GetEvent<NavigationDataUpdatedEvent>().Publish(updated);
+            Publish(m_eventAggregator.GetEvent<NavigationDataUpdatedEvent>(), updated);
         }
 
         /// <summary>
@@ -219,8 +223,8 @@ namespace NavigationDiagnostics.Models
                 return;
             m_isConnected = connected;
             LOGGER.Info("Connected to " + UnitIpAddress + ":" + UnitTcpPort + " = " + connected);
-            m_eventAggregator.GetEvent<ConnectionStateChangeEvent>().Publish(connected);
-            m_eventAggregator.GetEvent<BoardTypeChangedEvent>().Publish(connected
+            Publish(m_eventAggregator.GetEvent<ConnectionStateChangeEvent>(), connected);
+            Publish(m_eventAggregator.GetEvent<BoardTypeChangedEvent>(), connected
                 ? BoardTypeIds.GetId(m_navigationVersion.ModelIsZ3, m_gpsVersion.HwIsRTK)
                 : BoardTypeId.NotDetected);
         }
@@ -230,7 +234,7 @@ namespace NavigationDiagnostics.Models
             if (m_isTimedOut == timedOut)
                 return;
             m_isTimedOut = timedOut;
-            m_eventAggregator.GetEvent<ConnTimeoutStateChangeEvent>().Publish(timedOut);
+            Publish(m_eventAggregator.GetEvent<ConnTimeoutStateChangeEvent>(), timedOut);
         }
 
         /// <summary>
@@ -257,15 +261,24 @@ namespace NavigationDiagnostics.Models
                 if (status == HttpStatusCode.ServiceUnavailable && !m_serviceUnavailablePublished)
                 {
                     m_serviceUnavailablePublished = true;
-                    m_eventAggregator.GetEvent<NavServiceUnavailableEvent>().Publish(true);
+                    Publish(m_eventAggregator.GetEvent<NavServiceUnavailableEvent>(), true);
                 }
-                m_eventAggregator.GetEvent<ConnectionErrorEvent>().Publish(1);
+                Publish(m_eventAggregator.GetEvent<ConnectionErrorEvent>(), 1);
                 return null;
             }
             finally
             {
                 m_httpTransactionLogger.LogTransaction(url, method, status, response);
             }
+        }
+
+        private void Publish<TPayload>(PubSubEvent<TPayload> e, TPayload payload)
+        {
+            SynchronizationContext context = m_context;
+            if (context == null || context == SynchronizationContext.Current)
+                e.Publish(payload);
+            else
+                context.Post(_ => e.Publish(payload), null);
         }
 
         private string Send(string url, string method, string data, out HttpStatusCode? status)

@@ -1,8 +1,8 @@
 /*
  * Logs each published navigation data update to a file that is opened, and overwritten, when the
- * service is built. Start subscribes the handler and Stop unsubscribes it, so updates are logged
- * only between those calls. Each update becomes a timestamp line, one line per field's aggregate
- * data, and a blank line.
+ * service is built. Start subscribes the handler and Stop unsubscribes it and closes the file, so
+ * updates are logged only between those calls. Each update becomes a timestamp line, one line per
+ * field's aggregate data, and a blank line.
  */
 using System;
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace NavigationDiagnostics.TelemetryLogger
             m_eventAggregator
                 .GetEvent<NavigationDataUpdatedEvent>()
                 .Unsubscribe(OnNavigationDataUpdated);
+            m_streamWriter.Close();
         }
 
         public string LogFilePath { get; }

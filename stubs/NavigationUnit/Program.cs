@@ -1,7 +1,9 @@
-// Stand-in for the navigation unit: runs NavigationUnitServer on 127.0.0.1 until Enter is pressed.
+// Stand-in for the navigation unit: runs NavigationUnitServer on 127.0.0.1 until Enter is pressed,
+// or until it is killed when it has no console input (started from a script or in the background).
 // Usage: NavigationUnit [port] [route table]; defaults: 8080 and navigation-unit.txt beside the exe.
 using System;
 using System.IO;
+using System.Threading;
 
 namespace NavigationUnit
 {
@@ -15,7 +17,8 @@ namespace NavigationUnit
             using (new NavigationUnitServer(port, NavigationUnitServer.LoadRoutes(table)))
             {
                 Console.WriteLine("Navigation unit on http://127.0.0.1:" + port + "/ , Enter to stop");
-                Console.ReadLine();
+                if (Console.ReadLine() == null)
+                    Thread.Sleep(Timeout.Infinite);
             }
         }
     }

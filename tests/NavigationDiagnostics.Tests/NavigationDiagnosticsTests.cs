@@ -2,6 +2,7 @@
 // view models, joined in a Unity container as the Bootstrapper joins them, against the
 // navigation-unit replacement (stubs/NavigationUnit) serving the route table made for the run.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -52,27 +53,30 @@ namespace NavigationDiagnostics.Tests
         }
 
         [Fact]
-        public void Connect_command_connects_and_the_state_and_board_type_reach_the_screens()
+        public void Connect_command_connects_and_the_state_and_board_type_reach_the_screens_on_its_thread()
         {
+            SynchronizationContext.SetSynchronizationContext(new UiThreadContext());
             m_service.UnitIpAddress = null;
             var units = m_container.Resolve<DiscoveredUnitsViewModel>();
             var gps = m_container.Resolve<GpsViewModel>();
             var states = new List<bool>();
             var boards = new List<BoardTypeId>();
+            var threads = new HashSet<int>();
             IPAddress connectedTo = null;
             m_events.GetEvent<ConnectEvent>().Subscribe(a => connectedTo = a);
-            m_events.GetEvent<ConnectionStateChangeEvent>().Subscribe(s => { lock (states) states.Add(s); });
-            m_events.GetEvent<BoardTypeChangedEvent>().Subscribe(b => { lock (boards) boards.Add(b); });
+            m_events.GetEvent<ConnectionStateChangeEvent>().Subscribe(s => { states.Add(s); threads.Add(Thread.CurrentThread.ManagedThreadId); });
+            m_events.GetEvent<BoardTypeChangedEvent>().Subscribe(b => { boards.Add(b); threads.Add(Thread.CurrentThread.ManagedThreadId); });
 
             units.ConnectToAddress = "127.0.0.1";
-            // The command's last step closes the connect flyout, which needs WPF: absent under Mono.
-            Assert.IsType<FileNotFoundException>(Record.Exception(() => units.ConnectCommand.Execute(null)));
+            // The command's last step closes the connect flyout of the main window, which needs WPF.
+            Record.Exception(() => units.ConnectCommand.Execute(null));
 
             Assert.Equal(IPAddress.Loopback, connectedTo);
-            Assert.True(WaitFor(() => gps.NavVersion.FirmwareVersion == "3.0.15"));
+            Assert.True(WaitFor(() => gps.NavVersion.FirmwareVersion == "3.0.15" && boards.Count > 0));
             Assert.True(m_service.IsConnected);
             Assert.True(Assert.Single(states));
             Assert.Equal(BoardTypeId.SharpZ3_ADR, Assert.Single(boards));
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, Assert.Single(threads));
             Assert.True(WaitFor(() => gps.GpsVersion.AdrVersion == "ADR 4.31"));
         }
 
@@ -133,6 +137,7 @@ namespace NavigationDiagnostics.Tests
         [Fact]
         public void A_recording_writes_the_http_log_and_the_telemetry_log()
         {
+            SynchronizationContext.SetSynchronizationContext(new UiThreadContext());
             string folder = Path.Combine(Path.GetTempPath(), "navdiag-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var httpLogger = m_container.Resolve<HttpTransactionLogger>();
@@ -154,7 +159,7 @@ namespace NavigationDiagnostics.Tests
             string[] http = File.ReadAllLines(httpLog);
             Assert.Equal("timestamp,method,URL,status_code,response", http[0]);
             Assert.Contains(http, l => l.Contains(",GET,http://127.0.0.1:" + m_unit.Port + "/v1/diagnostic/gps/stats,OK,\"4;13;9;"));
-            string[] telemetryLines = ReadShared(telemetry.LogFilePath);
+            string[] telemetryLines = ReadUnshared(telemetry.LogFilePath);
             Assert.Matches(@"^\d+:$", telemetryLines[0]);
             Assert.Equal(gps.GpsDiagnostics.GetAggregateData(), telemetryLines[1]);
         }
@@ -187,36 +192,105 @@ namespace NavigationDiagnostics.Tests
             int unavailable = 0;
             m_events.GetEvent<NavServiceUnavailableEvent>().Subscribe(b => Interlocked.Increment(ref unavailable));
             m_unit["v1/version"] = "!503";
-            m_unit["v1/diagnostic/ubx-stream"] = "!501";
 
             m_service.Start();
             Assert.True(WaitFor(() => unavailable > 0));
             Thread.Sleep(300);
             Assert.Equal(1, unavailable);
 
-            // UdpStreamingClient tells "not supported" from the WebException's response.
+            // The unit has no UDP stream: UdpStreamingClient tells "not supported" from the 501.
             var e = Assert.Throws<WebException>(() => m_service.ExecuteQuery(
                 "http://127.0.0.1:" + m_unit.Port + "/v1/diagnostic/ubx-stream?dst-port=1", "POST"));
             Assert.Equal(HttpStatusCode.NotImplemented, ((HttpWebResponse)e.Response).StatusCode);
         }
 
-        private static string[] ReadShared(string path)
+        [Fact]
+        public void Disconnect_deletes_the_udp_stream_and_the_client_goes_idle()
         {
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            var unit = new StreamingUnit();
+            var client = new UdpStreamingClient(unit) { Uri = "/v1/diagnostic/ubx-stream", LocalAddress = IPAddress.Loopback };
+            client.Connect();
+            Assert.True(WaitFor(client.IsConnected));
+
+            client.Disconnect();
+
+            Assert.True(WaitFor(() => client.IsUriSupported() == null));
+            Assert.Equal("DELETE http://127.0.0.1:80/v1/diagnostic/ubx-stream?sid=7&token=ab", unit.Requests.Last());
+        }
+
+        [Fact]
+        public void A_fair_jamming_state_and_a_spoofing_warning_are_logged_apart()
+        {
+            var gps = new GpsDiagnosticsModel();
+            gps.Parse("4;13;9;40;60;12;2;2;1;1;0;3;0".Split(';'));
+            Assert.StartsWith("4, 13, 40, 60, 12, Fair, Warning, ", gps.GetAggregateData());
+        }
+
+        private static string[] ReadUnshared(string path)
+        {
+            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
             using (var reader = new StreamReader(stream))
                 return reader.ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
         }
 
         private static bool WaitFor(Func<bool> condition)
         {
+            var ui = SynchronizationContext.Current as UiThreadContext;
             DateTime end = DateTime.UtcNow.AddSeconds(10);
             while (DateTime.UtcNow < end)
             {
                 if (condition())
                     return true;
-                Thread.Sleep(20);
+                if (ui != null)
+                    ui.RunPosted(20);
+                else
+                    Thread.Sleep(20);
             }
             return condition();
+        }
+
+        /// <summary>
+        /// The test thread as the program's UI thread: what is posted to it runs while WaitFor waits.
+        /// </summary>
+        private sealed class UiThreadContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> m_posted = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state) => m_posted.Add(() => d(state));
+
+            public void RunPosted(int timeoutMs)
+            {
+                Action action;
+                if (m_posted.TryTake(out action, timeoutMs))
+                    action();
+            }
+        }
+
+        /// <summary>
+        /// A unit whose UDP stream service grants every request with the same sid and token.
+        /// </summary>
+        private sealed class StreamingUnit : INavigationCommService
+        {
+            public readonly List<string> Requests = new List<string>();
+            public IPAddress LocalAddress { get; set; }
+            public IPAddress UnitIpAddress { get; set; } = IPAddress.Loopback;
+            public int UnitTcpPort { get; set; } = 80;
+            public bool IsConnected => true;
+
+            public string[] ExecuteQuery(string url, string method)
+            {
+                lock (Requests)
+                    Requests.Add(method + " " + url);
+                return new[] { "sid:7", "token:ab" };
+            }
+
+            public void Get(INavigationField navigationField) { }
+            public bool Set(IWritableNavigationField diagnostics) => true;
+            public void Refresh(bool connected) { }
+            public void Register(INavigationField navigationField) { }
+            public void Unregister(INavigationField navigationField) { }
+            public void Start() { }
+            public void Stop() { }
         }
 
         private static int FreePort()
