@@ -19,8 +19,8 @@ namespace PatrollerOptions.Tests
     {
         // The Config Tool finds the module's options extensions through Patroller.Modules.xml, and each
         // option is loaded from the settings file of the setting it stands for. Saving goes through
-        // AssemblySetting.SaveXml, whose body also names WPF's MessageBox, so it cannot run under
-        // Mono; the files it writes are given here by hand.
+        // AssemblySetting.SaveXml, which shows WPF's MessageBox on a scope change; it runs apart for
+        // Mono's missing WPF; the files are given here by hand, and the save is tested below.
         [Fact]
         public void OptionsFoundThroughTheModulesFileAreLoadedFromTheirSettingsFiles()
         {
@@ -57,6 +57,37 @@ namespace PatrollerOptions.Tests
                 UserSettingsOptionsExtension.SettingLocationDisplayType = LocationDisplayType.GeodecodedAddress;
                 File.Delete(ConfigFile(settings));
                 File.Delete(ConfigFile(module));
+            }
+        }
+
+        // A value changed in the options and saved is written to its setting's file: a fresh load of
+        // that file gives it back.
+        [Fact]
+        public void AnOptionSavedIsReadBackByAFreshLoadOfItsSettingsFile()
+        {
+            var settings = typeof(SettingsManager).Assembly;
+            WriteSettings(settings, "Mobile.Patroller.UserInterface.HideReviewOptions", "False");
+            try
+            {
+                SettingsInterop.Clear();
+                SettingsInterop.Init(settings);
+                var options = new OptionsCollection { new UserInterfaceOptionsExtension() };
+                options.Load();
+                options["PatrollerUserInterface"]["IsReviewDisabled"] = true;
+                options.Save();
+
+                SettingsInterop.Clear();
+                SettingsManager.SettingHideReviewOptions = false;
+                SettingsInterop.Init(settings);
+                var reloaded = new OptionsCollection { new UserInterfaceOptionsExtension() };
+                reloaded.Load();
+                Assert.Equal(true, reloaded["PatrollerUserInterface"]["IsReviewDisabled"]);
+            }
+            finally
+            {
+                SettingsInterop.Clear();
+                SettingsManager.SettingHideReviewOptions = false;
+                File.Delete(ConfigFile(settings));
             }
         }
 

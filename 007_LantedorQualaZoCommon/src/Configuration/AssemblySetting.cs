@@ -210,10 +210,17 @@ namespace Lantedor.QualaZo.Common.Configuration
 
             if (pShowMessage)
             {
+                ShowScopeChangedMessage(previousValue);
+            }
+        }
+
+        // Apart from SaveXml, so that a save runs where WPF cannot be loaded (Mono).
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ShowScopeChangedMessage(string previousValue)
+        {
                 System.Windows.MessageBox.Show("The scope has changed from " + (string.IsNullOrEmpty(previousValue)  ? "None" : previousValue) + " to " + (string.IsNullOrEmpty(m_scopeFileExtension) ? "None" : m_scopeFileExtension) +
                   "\r\nAll settings have been reloaded." +
                   "\r\nRe-run the LPR application.");
-            }
         }
 
         /// <summary>
