@@ -18,10 +18,7 @@ namespace Lantedor.QualaZo.Patroller
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Threading;
-    using global::QualaZo.Cloud.Identity.Common;
     using global::QualaZo.Common.Utilities;
-    using global::QualaZo.Common.Utilities.ObjectModel;
-    using global::QualaZo.Common.Utilities.WPF;
     using Lantedor.QualaZo.Common.Diagnostics;
     using Lantedor.QualaZo.Common.Facades;
     using Lantedor.QualaZo.Cloud.Infrastructure;
@@ -40,7 +37,6 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.QualaZo.Patroller.Common.Shortcut;
     using Lantedor.QualaZo.Patroller.Common.Tasks;
     using Lantedor.QualaZo.Patroller.Common.Theme;
-    using Lantedor.QualaZo.Patroller.Common.WindowsEventLog;
     using Lantedor.QualaZo.Patroller.Controls.Taskbar;
     using Lantedor.QualaZo.Patroller.Core;
     using Lantedor.QualaZo.Patroller.Core.Devices;
@@ -54,6 +50,7 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.LicensePlateManagement.Common.Enumerations;
     using Lantedor.Utils.Audio;
     using Lantedor.Windows.Controls;
+    using Lantedor.Mapping.Interface;
     using Lantedor.Windows.Controls.Options;
     using Lantedor.Workspace;
     using Lantedor.Workspace.Commands;
@@ -61,6 +58,9 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.Workspace.Options;
     using Lantedor.Workspace.Tasks;
     using Microsoft.Win32;
+    using IWorkspace = Lantedor.QualaZo.Patroller.Common.Commands.IWorkspace;
+    using ExitEventArgs = Lantedor.QualaZo.Patroller.Core.ExitEventArgs;
+    using Application = System.Windows.Application;
 
     /// <summary>
     /// Represents the Patroller workspace containing the necessary monitors to fullfil the application specification.
@@ -195,7 +195,7 @@ namespace Lantedor.QualaZo.Patroller
         /// <summary>
         /// Gets the Application's type.
         /// </summary>
-        public ApplicationType ApplicationType => ApplicationType.Patroller;
+        public ApplicationType ApplicationType => ApplicationType.LPR;
 
         /// <summary>Gets a value indicating whether embedded mode is enabled.</summary>
         public bool IsEmbedded { get; private set; }
@@ -265,6 +265,11 @@ namespace Lantedor.QualaZo.Patroller
         /// Gets the workspace patroller.
         /// </summary>
         public IPatroller Patroller { get; private set; }
+
+        /// <summary>
+        /// Gets the command manager that the default monitor registers.
+        /// </summary>
+        Common.Commands.ICommandManager IWorkspace.CommandManager => Services.Get<PatrollerCommandManager>();
 
         /// <summary>
         /// Gets a value that indicates if the workspace supports multiple screen.
@@ -484,7 +489,7 @@ namespace Lantedor.QualaZo.Patroller
                 return;
             }
             // Passes Success so that LoginToSTS is gated only by the data-sharing setting.
-            LoginToSTS(PatrollerLoginResult.Success);
+            LoginToSTS(PatrollerLoginResult.Successful);
         }
 
         /// <summary>
@@ -605,7 +610,7 @@ namespace Lantedor.QualaZo.Patroller
                     catch (Exception exc)
                     {
                         // Exceptions are logged, not rethrown, because nothing awaits this task.
-                        MessageManager.PostError("Workspace", "Exception in OnSystemEventsTimeChanged. Exception message: " + exc.Message, exceptions: exc);
+                        MessageManager.PostError("Workspace", "Exception in OnSystemEventsTimeChanged. Exception message: " + exc.Message, pException: exc);
                     }
                     finally
                     {
@@ -937,7 +942,7 @@ namespace Lantedor.QualaZo.Patroller
         {
             // The STS login is moved off the calling thread, following the same pattern as the
             // expiration relogin.
-            Task.Factory.StartNew(() => LoginToSTS(PatrollerLoginResult.Success));
+            Task.Factory.StartNew(() => LoginToSTS(PatrollerLoginResult.Successful));
         }
 
         /// <summary>
@@ -1011,8 +1016,8 @@ namespace Lantedor.QualaZo.Patroller
                             {
                                 // The detail text uses the current and maximum sizes in MB, and
                                 // the title uses the fill percentage.
-                                var detailedMessage = string.Format(Language.STE_ERROR_DATABASE_FULL_INFO, e.CurrentSizeMb, e.MaxSizeMb);
-                                EmoMessageBox.Show(string.Format(Language.STE_ERROR_DATABASE_FULL, e.FullPercentage), detailedMessage, Language.STE_LABEL_OK, EmoMessageBoxImage.Error);
+                                var detailedMessage = string.Format(Language.STE_ERROR_DATABASE_FULL_INFO, e.SizeMb, e.MaxSizeMb);
+                                EmoMessageBox.Show(string.Format(Language.STE_ERROR_DATABASE_FULL, e.ThresholdPercent), detailedMessage, Language.STE_LABEL_OK, EmoMessageBoxImage.Error);
                             };
             Dispatcher.BeginInvoke(action);
         }
@@ -1033,12 +1038,12 @@ namespace Lantedor.QualaZo.Patroller
             // The disk monitor's TotalDataWarning status picks the message: the warning level
             // gives the almost-full message with OK, and any other status gives the too-full
             // message with Close.
-            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.TotalDataWarning) == DiskMonitorStatus.WarningLevel)
+            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk) == DiskMonitorStatus.WarningLowSpace)
             {
                 action = () =>
                          {
                              var result = EmoMessageBox.Show(string.Format(Language.STE_MESSAGE_ERROR_DISK_ALMOST_FULL, e.DriveName),
-                                 string.Format(Language.STE_MESSAGE_ERROR_DATABASE_DISK_ALMOST_FULL_INFO, minDiskSpaceRequiredMb, e.CurrentAvailableSpaceSizeMb),
+                                 string.Format(Language.STE_MESSAGE_ERROR_DATABASE_DISK_ALMOST_FULL_INFO, minDiskSpaceRequiredMb, e.AvailableMb),
                                  Language.STE_LABEL_OK,
                                  EmoMessageBoxImage.Error);
                              // The OK press is logged only when user-action logging is enabled; no
@@ -1052,7 +1057,7 @@ namespace Lantedor.QualaZo.Patroller
                 action = () =>
                          {
                              var result = EmoMessageBox.Show(string.Format(Language.STE_MESSAGE_ERROR_DISK_TOO_FULL, e.DriveName),
-                                 string.Format(Language.STE_MESSAGE_ERROR_DATABASE_DISK_TOO_FULL_INFO, minDiskSpaceRequiredMb, e.CurrentAvailableSpaceSizeMb),
+                                 string.Format(Language.STE_MESSAGE_ERROR_DATABASE_DISK_TOO_FULL_INFO, minDiskSpaceRequiredMb, e.AvailableMb),
                                  Language.STE_LABEL_CLOSE,
                                  EmoMessageBoxImage.Error);
                              // When user-action logging is on and Close is pressed, the press is
@@ -1084,7 +1089,7 @@ namespace Lantedor.QualaZo.Patroller
                 // 1000, as a whole number.
                 long minDiskSpaceRequiredMb = long.Parse((SettingsManager.DiskSpaceForDegradedMode * 1000).ToString(CultureInfo.InvariantCulture));
                 var result = EmoMessageBox.Show(string.Format(Language.STE_MESSAGE_ERROR_DISK_ALMOST_FULL, e.DriveName),
-                                                string.Format(Language.STE_MESSAGE_ERROR_OFFLOAD_DISK_ALMOST_FULL_INFO, minDiskSpaceRequiredMb, e.CurrentAvailableSpaceSizeMb),
+                                                string.Format(Language.STE_MESSAGE_ERROR_OFFLOAD_DISK_ALMOST_FULL_INFO, minDiskSpaceRequiredMb, e.AvailableMb),
                                                 Language.STE_LABEL_OK, EmoMessageBoxImage.Error);
                 if (SettingsManager.SettingsLogUserActions && result.Input == EmoMessageBoxInput.First)
                     MessageManager.PostInfo("User Action", $"Offload disk usage warning 'Ok' button pressed.");
@@ -1109,7 +1114,7 @@ namespace Lantedor.QualaZo.Patroller
                                 var servicenotification = Services.Get<ISlidingNotificationService>();
                                 // The message is formatted with the number of reads that were
                                 // downloaded.
-                                servicenotification?.AddNotification(new NotificationPopup(string.Format(Language.STE_MESSAGE_X_READS_DOWNLOADED, e.ReadsCount), Severity.Info), true);
+                                servicenotification?.AddNotification(new NotificationPopup(string.Format(Language.STE_MESSAGE_X_READS_DOWNLOADED, e.ReadsCount), Severity.Information), true);
                             };
             Dispatcher.BeginInvoke(action);
         }
@@ -1126,7 +1131,7 @@ namespace Lantedor.QualaZo.Patroller
                                 var servicenotification = Services.Get<ISlidingNotificationService>();
                                 // Shown as an informational notification when a download begins;
                                 // it is paired with the completion notification above.
-                                servicenotification?.AddNotification(new NotificationPopup(Language.STE_MESSAGE_DOWNLOADING_READS, Severity.Info));
+                                servicenotification?.AddNotification(new NotificationPopup(Language.STE_MESSAGE_DOWNLOADING_READS, Severity.Information));
                             };
             Dispatcher.BeginInvoke(action);
         }
@@ -1157,15 +1162,15 @@ namespace Lantedor.QualaZo.Patroller
 
                                     switch (prerequisitesException.PrerequisitesError)
                                     {
-                                        case SystemPrerequisitesError.TimeDaclError:
+                                        case SystemPrerequisitesError.CheckTimePrivilegeError:
                                             message = $"{Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_ERROR}\n{Language.STE_CHANGE_TIME_RIGHTS_STEPS}";
                                             break;
 
-                                        case SystemPrerequisitesError.TimeDaclUnknownError:
+                                        case SystemPrerequisitesError.CheckTimeUnknownError:
                                             message = Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_UNKONW_ERROR;
                                             break;
 
-                                        case SystemPrerequisitesError.WindowsDateTimeSettingsAreDirty:
+                                        case SystemPrerequisitesError.CheckConfiguration:
                                             message = Language.STE_PREREQUISITESCHECK_CHECK_SETTINGS_ERROR;
                                             break;
                                     }
@@ -1212,18 +1217,18 @@ namespace Lantedor.QualaZo.Patroller
                                         // no drop-and-exit action is labelled.
                                         if (Patroller.DatabaseException != null)
                                         {
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.PatrollerDatabaseVersionConflict)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.IncompatibleVersion)
                                             {
                                                 messageBody = Language.STE_ERROR_DATABASE_INCOMPATIBLE;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.ServerBusy)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.ServerOffline)
                                             {
                                                 messageBody = Language.STE_ERROR_SERVEROFFLINE;
                                                 quitAction = string.Empty;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.DatabaseInvalidSecurityEncryption)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.PermissionDenied)
                                             {
                                                 messageBody = Language.STE_ERROR_SECURITY;
                                                 quitAction = string.Empty;
@@ -1329,7 +1334,7 @@ namespace Lantedor.QualaZo.Patroller
             var loginType = (LoginType)Options["PatrollerGeneral"]["LoginType"];
             switch (loginType)
             {
-                case LoginType.Blank:
+                case LoginType.NoLogin:
                     {
                         // Blank login signs in as DEFAULT with an empty password, and STS is
                         // attempted only if that result is Success.
@@ -1337,7 +1342,7 @@ namespace Lantedor.QualaZo.Patroller
                         LoginToSTS(loginResult);
                         break;
                     }
-                case LoginType.WindowsAccount:
+                case LoginType.WindowsLogin:
                     {
                         // The Windows-account path needs the login page; with no page service or
                         // page the method throws, since no other login route exists here.
@@ -1360,8 +1365,8 @@ namespace Lantedor.QualaZo.Patroller
 
                         break;
                     }
-                case LoginType.Credentials:
-                case LoginType.Station:
+                case LoginType.SecureLoginNameAndPassword:
+                case LoginType.SecureLoginName:
                     {
                         PatrollerDefaultCommandLineArguments defaultArgs = App.Current.CommandLineArguments;
 
@@ -1422,7 +1427,7 @@ namespace Lantedor.QualaZo.Patroller
         private void LoginToSTS(PatrollerLoginResult result)
         {
             // STS login is attempted only after a successful Patroller login.
-            if (result != PatrollerLoginResult.Success)
+            if (result != PatrollerLoginResult.Successful)
             {
                 return;
             }

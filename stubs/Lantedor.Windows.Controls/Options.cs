@@ -106,14 +106,25 @@ namespace Lantedor.Windows.Controls.Options
     }
 
     /// <summary>The options dialog: the workspace's options pages; Save writes them and hides it.
-    /// Closing only hides it too, since the caller keeps one dialog and shows it again.</summary>
-    public class OptionsDlg : CustomWindow.CustomWindow
+    /// Closing only hides it too, since the caller keeps one dialog and shows it again; Dispose
+    /// closes it.</summary>
+    public class OptionsDlg : CustomWindow.CustomWindow, IDisposable
     {
+        private bool m_disposed;
+
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
+            if (m_disposed)
+                return;
             e.Cancel = true;
             Hide();
+        }
+
+        public void Dispose()
+        {
+            m_disposed = true;
+            Close();
         }
 
         public void Initialize(IWorkspace workspace, string selectedOptionExtensionName)

@@ -48,6 +48,9 @@ namespace Lantedor.Workspace
         /// <summary>True when the program starts without its custom modules.</summary>
         public bool SafeMode { get; protected set; }
 
+        /// <summary>True once the workspace is connected to what it works with.</summary>
+        public bool IsConnected { get; protected set; }
+
         public ServiceCollection Services { get; }
 
         public OptionsCollection Options { get; }

@@ -16,5 +16,10 @@ namespace Lantedor.QualaZo.Common.Facades
         /// Hits mode
         /// </summary>
         Hits = 1,
+
+        /// <summary>
+        /// Fixed mode: the mode the Patroller workspace starts in
+        /// </summary>
+        Fixed = 2,
     }
 }

@@ -1,8 +1,12 @@
 /*
  * One screen of the Patroller workspace: its window and the context the window's controls bind to.
- * Workspace.CreateMonitor builds it and calls Initialize right away.
+ * Workspace.CreateMonitor builds it and calls Initialize right away. The default monitor registers
+ * the workspace services that show on its window: the pages, the notifications and the command
+ * manager that its menu sends commands through.
  */
+using System;
 using System.Windows.Forms;
+using Lantedor.QualaZo.Patroller.Common;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Monitors;
@@ -26,6 +30,13 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             UniqueId = uniqueId;
 
             m_window = new MonitorWindow();
+            if (IsDefault && workspace is Lantedor.Workspace.Workspace framework && framework.Services.Get<IPageService>() == null)
+            {
+                framework.Services.Add(new PageService(framework, m_window));
+                framework.Services.Add(new SlidingNotificationService(TimeSpan.FromSeconds(5)));
+                framework.Services.Add(new PatrollerCommandManager(framework));
+            }
+
             Context = new PatrollerContext(workspace as IPatrollerWorkspace, this, m_window);
             m_window.Initialize(workspace, this, screen, Context);
 

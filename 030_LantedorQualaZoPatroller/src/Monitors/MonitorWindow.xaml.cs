@@ -1,10 +1,17 @@
 /*
- * The window of one Patroller monitor: the task bar and notification tray along the bottom, and
- * the pages above them. Its controls bind to the monitor's PatrollerContext.
+ * The window of one Patroller monitor: the task bar and notification tray along the bottom, the
+ * panes above them, the current page over the panes and the notifications in the top corner. Its
+ * controls bind to the monitor's PatrollerContext. Its menu sends the options and suspend-reads
+ * commands through the workspace's command manager.
  */
 using System;
+using System.Windows;
+using System.Windows.Controls;
+using Lantedor.QualaZo.Patroller.Common;
+using WorkspaceCommands = Lantedor.QualaZo.Patroller.Common.Commands.WorkspaceCommands;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Monitors;
+using Strings = Lantedor.QualaZo.Resource.Strings.Language;
 
 namespace Lantedor.QualaZo.Patroller.Monitors
 {
@@ -24,6 +31,22 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             DataContext = context;
             m_taskbar.Initialize(workspace);
             m_tray.Initialize(workspace);
+
+            m_notifications.ItemsSource = (workspace.Services.Get<ISlidingNotificationService>() as SlidingNotificationService)?.Notifications;
+            var commandManager = workspace.Services.Get<PatrollerCommandManager>();
+            if (commandManager != null)
+            {
+                ContextMenu = CreateCommandsMenu(commandManager);
+            }
+        }
+
+        /// <summary>
+        /// Shows a page over the panes; null shows the panes again.
+        /// </summary>
+        public void ShowPage(UIElement page)
+        {
+            m_pageHost.Content = page;
+            m_pageBorder.Visibility = page == null ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>
@@ -32,6 +55,36 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         public void Dispose()
         {
             m_taskbar.Dispose();
+        }
+
+        private static ContextMenu CreateCommandsMenu(PatrollerCommandManager commandManager)
+        {
+            var menu = new ContextMenu();
+            var commands = new[] { WorkspaceCommands.DisplayOptions, WorkspaceCommands.SuspendReads };
+            var headers = new[] { Strings.STE_LABEL_OPTIONS, Strings.STE_ACTION_SUSPEND_READS };
+            for (var index = 0; index < commands.Length; index++)
+            {
+                var commandId = commands[index];
+                var item = new MenuItem { Header = headers[index] };
+                item.Click += (sender, e) => commandManager.DispatchCommand(commandId, null);
+                menu.Items.Add(item);
+            }
+
+            // Each command is evaluated as the menu opens: whether it may run, and the name it shows.
+            menu.Opened += (sender, e) =>
+            {
+                for (var index = 0; index < commands.Length; index++)
+                {
+                    var evaluation = commandManager.Evaluate(commands[index]);
+                    var item = (MenuItem)menu.Items[index];
+                    item.IsEnabled = evaluation.CanExecute;
+                    if (!string.IsNullOrEmpty(evaluation.OverridenName))
+                    {
+                        item.Header = evaluation.OverridenName;
+                    }
+                }
+            };
+            return menu;
         }
     }
 }

@@ -1,7 +1,8 @@
 /*
  * The user-settings options of the Patroller options module: the map's initial position, whether
- * the map mode is on and the map rotates at start-up, and how locations are shown; each kept in its
- * own setting. It also gives the licence, that is the installation type the settings give, whose
+ * the map mode is on and the map rotates at start-up, how locations are shown, the volume and mute
+ * at start-up and the text size; each kept in its own setting. The auto-selection of the active
+ * permit, overtime and zone are shown as the Patroller keeps them. It also gives the licence, that is the installation type the settings give, whose
  * flags tell which features (CurbSense among them) the installation may use.
  */
 using Lantedor.QualaZo.Common;
@@ -26,6 +27,12 @@ namespace Lantedor.QualaZo.Patroller.Module.Options
         [Settings("Mobile.Patroller.UserSettings.LocationDisplayType", Comment = "The last used location display type.")]
         public static LocationDisplayType SettingLocationDisplayType = LocationDisplayType.GeodecodedAddress;
 
+        [Settings("Mobile.Patroller.UserSettings.VolumeAtStartup", Minimum = 0, Maximum = 100, Comment = "Volume of the Patroller's sounds at start-up, in percent.")]
+        public static int SettingVolumeAtStartup = 100;
+
+        [Settings("Mobile.Patroller.UserSettings.VolumeMuted", Comment = "Indicates whether the Patroller's sounds are muted at start-up.")]
+        public static bool SettingVolumeMuted = false;
+
         public UserSettingsOptionsExtension()
             : base(OptionExtensionNames.UserSettings)
         {
@@ -34,6 +41,12 @@ namespace Lantedor.QualaZo.Patroller.Module.Options
             Add(OptionNames.UserSettings.IsMapMode, "Mobile.Patroller.UserSettings.IsMapMode", () => SettingIsMapMode);
             Add(OptionNames.UserSettings.IsMapRotatingAtStartup, "Mobile.Patroller.UserSettings.IsMapRotatingAtStartup", () => SettingIsMapRotatingAtStartup);
             Add(OptionNames.UserSettings.LocationDisplayType, "Mobile.Patroller.UserSettings.LocationDisplayType", () => SettingLocationDisplayType);
+            Add(OptionNames.UserSettings.Volume, "Mobile.Patroller.UserSettings.VolumeAtStartup", () => SettingVolumeAtStartup);
+            Add(OptionNames.UserSettings.VolumeMuted, "Mobile.Patroller.UserSettings.VolumeMuted", () => SettingVolumeMuted);
+            Add(OptionNames.UserSettings.TextSize, "Mobile.Patroller.Display", () => SettingsManager.SettingFontSizeScaling);
+            Add(OptionNames.UserSettings.AutoselectActivePermit, null, () => SettingsManager.SettingAutoSelectPermit);
+            Add(OptionNames.UserSettings.AutoselectActiveOvertime, null, () => SettingsManager.SettingAutoSelectOvertime);
+            Add(OptionNames.UserSettings.AutoselectActiveZone, null, () => SettingsManager.SettingAutoSelectZone);
         }
 
         /// <summary>
