@@ -59,7 +59,11 @@ namespace Lantedor.QualaZo.Common.Entities
     /// <summary>
     /// More reads of a plate than the time-limited parking allows.
     /// </summary>
-    OverLimitNumberPlate
+    OverLimitNumberPlate,
+
+    Plate,
+
+    WantedPlate
 
   }
 }

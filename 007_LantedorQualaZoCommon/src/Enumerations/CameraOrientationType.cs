@@ -116,6 +116,17 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Rear camera of the left side
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        LeftRear
+        LeftRear,
+
+        /// <summary>
+        /// &quot;Front&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Front,
+
+        /// <summary>
+        /// Both sides: no restriction on the camera side.
+        /// </summary>
+        Both
     }
 }
