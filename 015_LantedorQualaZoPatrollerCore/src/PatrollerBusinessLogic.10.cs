@@ -33,7 +33,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public event EventHandler LoggedOff;
         public event EventHandler LoggedOn;
         public event EventHandler MLPILocationChanged;
-        public event EventHandler<MessageChangedEventArgs> MessageChanged;
+        public event EventHandler<Common.Facades.MessageChangedEventArgs> MessageChanged;
         public event EventHandler<DiskOccupancyEventArgs> OffloadDiskOccupancy;
         public event EventHandler OffloadStatusChanged;
         public event EventHandler PatrollerSettingsChanged;

@@ -39,6 +39,8 @@ using Lantedor.Sharp.Hal.Gpio;
 using Lantedor.QualaZo.Common.Infrastructure.Extensions;
 using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
 using Timer = System.Timers.Timer;
+using Lantedor.Threading;
+using Math = System.Math;
 using Hit = Lantedor.QualaZo.Common.Facades.Hit;
 using Message = Lantedor.QualaZo.Common.Facades.Message;
 using Lantedor.QualaZo.Common.ServiceProvider;
@@ -282,7 +284,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 return false;
             }
 
-            var response = securityCenterClient.ChangePatrollerUserPassword(UserProvider.User.Id, oldPassword, newPassword);
+            var response = securityCenterClient.ChangePatrollerUserPassword(UserProvider.User.UserId, oldPassword, newPassword);
             if (response.IsSuccessful)
             {
                 // The local users table keeps the new password for the next offline logon.
@@ -515,7 +517,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 }
 
                 // We want the Context instance to be of 'idle'.
-                HandleOffloadChanged(null, new OffloadChangedEventArgs(OffloadStatusType.Idle, false, OffloadExitType.None));
+                HandleOffloadChanged(null, new OffloadChangedEventArgs(OffloadStatusType.None, false, OffloadExitType.None));
             };
             ThreadPool.QueueUserWorkItem(waitCallback);
         }
@@ -709,7 +711,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <param name="hit">The hit to process.</param>
         public void EnforceHit(Hit hit)
         {
-            LogHitGeneration(hit, UserActionType.Manual);
+            LogHitGeneration(hit, UserActionType.Enforced);
             // The hit is converted to its internal form before validation, because the manual
             // attributes are checked on the internal entity.
             Lantedor.QualaZo.Common.Entities.Hit internalHit = hit.ToInternal(DatabaseProvider, UnitProvider);
@@ -719,6 +721,11 @@ namespace Lantedor.QualaZo.Patroller.Core
             // to Enforce.
             GetFormManager(internalHit.HitType).Enforce(internalHit, true);
         }
+
+        /// <summary>
+        /// Occurs when <see cref="ExitApplication"/> is called.
+        /// </summary>
+        public event EventHandler ExitingApplication;
 
         /// <summary>
         /// Exits the application.
@@ -901,7 +908,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// </summary>
         public int GetCurrentMlpiZoneReadCount()
         {
-            MlpiLocation loc = CurrentMLPILocation;
+            Common.Facades.MlpiLocation loc = CurrentMLPILocation;
             // Outside an MLPI zone, or when the location has no parent zone, the count is zero
             // instead of a lookup with null ids.
             if (loc?.MlpiParent == null)
@@ -1392,7 +1399,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
                 // The first-seen vehicle is loaded only for hits and only when requested; this
                 // calls HitProvider without a null check.
-                if (vehicle.ReadType.HasFlag(VehicleTypes.Hit) && loadFirstAndLastSeend)
+                if (vehicle.ReadType.HasFlag(ReadType.Hit) && loadFirstAndLastSeend)
                 {
                     vehicle.FirstSeen = HitProvider.GetFirstMatchingVehicle(vehicle);
                 }

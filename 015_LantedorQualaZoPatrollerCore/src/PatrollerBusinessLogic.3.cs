@@ -43,7 +43,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         #region message management
 
-        public void HandleMessageChanged(IMessageProvider source, MessageChangedEventArgs e)
+        public void HandleMessageChanged(IMessageProvider source, Common.Diagnostics.MessageChangedEventArgs e)
         {
             if (e?.Message is null)
             {
@@ -54,7 +54,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // message, error or not, is still forwarded.
             bool messageIsError =
                 e.Message.MessageType == MessageType.Error ||
-                e.Message.MessageType == MessageType.Fatal;
+                e.Message.MessageType == MessageType.FatalError;
             if (messageIsError)
             {
                 QualazoServices.Get<IStatusService>().ErrorMessageDetected = true;
@@ -70,7 +70,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             // After a completed offload the MLPI read counters are rebuilt from the database, so
             // counts reflect what is left after offloading.
-            if (e.OffloadStatus.Equals(OffloadStatusType.Completed))
+            if (e.OffloadStatus.Equals(OffloadStatusType.Succeeded))
             {
                 InitializeMlpiReadCounters(DatabaseInterop);
             }
@@ -157,12 +157,12 @@ namespace Lantedor.QualaZo.Patroller.Core
             // If the password expired and the server is not connected, tell the user that we need to connect to the server to change the password.
             if (result == LoginResult.PasswordExpired && !IsConnectedToServer)
             {
-                result = LoginResult.ServerRequired;
+                result = LoginResult.NeedToBeOnlineToChangePassword;
             }
 
             // PasswordExpired counts as a successful credential check, but logon is only completed
             // after the password has been changed.
-            var isLoginSuccessful = result == LoginResult.Success || result == LoginResult.PasswordExpired;
+            var isLoginSuccessful = result == LoginResult.Successful || result == LoginResult.PasswordExpired;
             if (isLoginSuccessful)
             {
                 if (result == LoginResult.PasswordExpired)
@@ -171,7 +171,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     // logon, so the expired login is reported as a failure.
                     if (m_requestUserChangePassword is null)
                     {
-                        return PatrollerLoginResult.Failure;
+                        return PatrollerLoginResult.Refused;
                     }
 
                     // Runs on the thread pool because the loop blocks on the UI handler until it
@@ -186,16 +186,11 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
             else
             {
-                // A failed login is only acted on for LoginType.Default, where failure is
+                // A failed login is only acted on for LoginType.NoLogin (the default user), where failure is
                 // unexpected and the application is prepared for exit without shutdown.
                 switch (SettingsManager.SettingLogin)
                 {
-                    case LoginType.DefaultNonExpiring:
-                    case LoginType.Custom:
-                    case LoginType.CustomNonExpiring:
-                    case LoginType.None:
-                        break;
-                    case LoginType.Default:
+                    case LoginType.NoLogin:
                         m_messageManager.PostError(LogSource, "Default login should never fail.");
                         PrepareExit(false);
                         break;
@@ -204,9 +199,9 @@ namespace Lantedor.QualaZo.Patroller.Core
                 }
             }
 
-            // LoginResult converts to PatrollerLoginResult here, so ServerRequired and other
-            // failures reach the caller unchanged.
-            return result;
+            // LoginResult converts to PatrollerLoginResult here (same members in the same order), so
+            // NeedToBeOnlineToChangePassword and other failures reach the caller unchanged.
+            return (PatrollerLoginResult)result;
         }
 
         public void Logoff()
@@ -218,7 +213,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public void LprImageClicked(Common.Facades.Read read, Common.Facades.LprImageClickedSource source)
         {
             var vehicle = read.ToExternal(DatabaseProvider, UnitProvider);
-            LprImageClickedSourceForm form = source;
+            LprImageClickedSourceForm form = (LprImageClickedSourceForm)source;
 
             HandleLprImageClicked(new LprImageClickedEventArgs(form, vehicle));
         }
@@ -230,7 +225,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public void NotEnforceHit(Common.Facades.Hit hit)
         {
-            LogHitGeneration(hit, UserActionType.HitNotEnforced);
+            LogHitGeneration(hit, UserActionType.NotEnforced);
 
             var hitInternal = hit.ToInternal(DatabaseProvider, UnitProvider);
             GetFormManager(hitInternal.HitType).Enforce(hitInternal, false);
@@ -240,8 +235,8 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             try
             {
-                // Any exit option other than Exit or Shutdown leaves DoNotExit.
-                OffloadExitType actionAfterOffload = OffloadExitType.DoNotExit;
+                // Any exit option other than Exit or Shutdown leaves None.
+                OffloadExitType actionAfterOffload = OffloadExitType.None;
                 switch (OffloadExitAction)
                 {
                     case Common.Facades.PatrollerOffloadExitType.Exit:
@@ -279,6 +274,22 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             m_curbSense?.Disable();
             ShutdownController.PrepareExit(shutdown);
+        }
+
+        /// <summary>
+        /// The CurbSense uploads run while the CurbSense log-on is connected: they start when it
+        /// connects and stop when it disconnects; other states leave them as they are.
+        /// </summary>
+        private void OnCurbSenseStateChanged(object sender, AuthenticationStateChangedEventArgs e)
+        {
+            if (e.ConnectionState == Cloud.Infrastructure.Enumerations.ConnectionState.Connected)
+            {
+                m_curbSense?.Enable();
+            }
+            else if (e.ConnectionState == Cloud.Infrastructure.Enumerations.ConnectionState.Disconnected)
+            {
+                m_curbSense?.Disable();
+            }
         }
 
         public void PrintHit(Common.Facades.Hit hit, System.Windows.Media.Imaging.BitmapSource mapImage1, System.Windows.Media.Imaging.BitmapSource mapImage2)
@@ -416,7 +427,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 {
                     // The database point stores X as longitude and Y as latitude, so they are
                     // swapped into the Coordinate's latitude-first order.
-                    readLocations.Add(new ReadLocation(vehicleLocation.VehicleId, new Geometry.Coordinate(vehicleLocation.Location.Y, vehicleLocation.Location.X),
+                    readLocations.Add(new ReadLocation(vehicleLocation.ReadId, new Geometry.Coordinate(vehicleLocation.Location.Y, vehicleLocation.Location.X),
                                                        (ReadLocationType)vehicleLocation.ReadType, vehicleLocation.ZoneColorWPF));
                 }
             }
@@ -426,7 +437,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public void RejectHit(Common.Facades.Hit hit)
         {
-            LogHitGeneration(hit, UserActionType.HitRejected);
+            LogHitGeneration(hit, UserActionType.Reject);
             var hitInternal = hit.ToInternal(DatabaseProvider, UnitProvider);
             HitFormManager formManager = GetFormManager(hitInternal.HitType);
             formManager.Reject(hitInternal, null);
@@ -434,7 +445,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public void RejectHit(Common.Facades.Hit hit, string rejectReason)
         {
-            LogHitGeneration(hit, UserActionType.HitRejected);
+            LogHitGeneration(hit, UserActionType.Reject);
             var hitInternal = hit.ToInternal(DatabaseProvider, UnitProvider);
             HitFormManager formManager = GetFormManager(hitInternal.HitType);
             formManager.Reject(hitInternal, rejectReason);
@@ -730,19 +741,19 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             Action action = () =>
             {
-                if (Application.Current.MainWindow is not null)
-                    Application.Current.MainWindow.WindowState = state;
+                if (System.Windows.Application.Current.MainWindow is not null)
+                    System.Windows.Application.Current.MainWindow.WindowState = state;
             };
 
             // Runs at once on the UI thread, otherwise it is queued without waiting, so the state
             // may change after this method returns.
-            if (Application.Current.Dispatcher.CheckAccess())
+            if (System.Windows.Application.Current.Dispatcher.CheckAccess())
             {
                 action();
             }
             else
             {
-                Application.Current.Dispatcher.BeginInvoke(action);
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(action);
             }
         }
 

@@ -39,6 +39,7 @@ using Lantedor.QualaZo.Patroller.Core.UI;
 using Lantedor.LicensePlateManagement.Common.Xml;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
 using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using Math = System.Math;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
@@ -83,11 +84,11 @@ namespace Lantedor.QualaZo.Patroller.Core
                 if (result != 0)
                 {
                     string message = "The Patroller is unable to change Windows time. Code: " + result;
-                    SystemPrerequisitesError error = SystemPrerequisitesError.SetTimeFailed;
+                    SystemPrerequisitesError error = SystemPrerequisitesError.CheckTimeUnknownError;
                     if (result == 1314) // error code 1314 = Not the right privileges
                     {
                         message = "Current user doesn't have the rights to change windows time.";
-                        error = SystemPrerequisitesError.InsufficientPrivileges;
+                        error = SystemPrerequisitesError.CheckTimePrivilegeError;
                     }
 
                     m_messageManager.PostError(LogSource, message);
@@ -191,7 +192,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     plateReader = plateReaderInfo.Name;
                     cameraName = plateReaderInfo.GetLprCameraNameFromOrientation(cameraOrientation);
                     
-                    if(cameraType == PlateReaderCameraType.LpCamera)
+                    if(cameraType == PlateReaderCameraType.Lpr)
                     {
                         return;
                     }
@@ -208,14 +209,14 @@ namespace Lantedor.QualaZo.Patroller.Core
                         if (ImmAdapter.CameraNameInfos.ContainsKey(plateReader) && ImmAdapter.CameraNameInfos[plateReader].ContainsKey(cameraName))
                         {
                             PlateReaderServiceCameraInfo camera = ImmAdapter.CameraNameInfos[plateReader][cameraName];
-                            // Camera types other than CameraContext and Tire fall through to the
+                            // Camera types other than Context and TireOrOverview fall through to the
                             // next plate reader.
                             switch (cameraType)
                             {
-                                case PlateReaderCameraType.CameraContext:
+                                case PlateReaderCameraType.Context:
                                     cameraName = camera.ContextCameraName;
                                     return;
-                                case PlateReaderCameraType.Tire:
+                                case PlateReaderCameraType.TireOrOverview:
                                     cameraName = camera.TireCameraName;
                                     return;
                             }
@@ -585,14 +586,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
 
             // first, let's work for default user
-            if (SettingsManager.SettingLogin == LoginType.Default)
+            if (SettingsManager.SettingLogin == LoginType.NoLogin)
             {
                 // With default login, the stored default user is always switched to Active before
                 // being written back.
                 var defaultUser = DatabaseProvider.UserReader.ReadDefaultUser();
-                if ((defaultUser != null) && defaultUser.UserStatus != UserStatus.Active)
+                if ((defaultUser != null) && defaultUser.UserStatus != UserStatus.Actif)
                 {
-                    defaultUser.UserStatus = UserStatus.Active;
+                    defaultUser.UserStatus = UserStatus.Actif;
                 }
                 DatabaseProvider.UserWriter.UpdateUser(defaultUser);
             }
@@ -639,9 +640,9 @@ namespace Lantedor.QualaZo.Patroller.Core
                                     $"{user.FirstName} {user.LastName}",
                                     user.LoginName,
                                     user.Password,
-                                    AccessLevelType.Administrator,
+                                    AccessLevelType.Admin,
                                     null,
-                                    user.IsActif ? UserStatus.Active : UserStatus.Inactive,
+                                    user.IsActif ? UserStatus.Actif : UserStatus.Inactif,
                                     user.PasswordExpirationDate,
                                     user.NeedChangePassword)).ToList<IUser>();
 
@@ -701,10 +702,28 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
         }
 
+        /// <summary>
+        /// Writes the given users to the local database, adding the new ones and updating the others.
+        /// </summary>
+        private void UpdateUsersInDatabase(IList<IUser> users)
+        {
+            foreach (var user in users)
+            {
+                if (DatabaseInterop.ReadUser(user.UserId) == null)
+                {
+                    DatabaseInterop.WriteUser(user);
+                }
+                else
+                {
+                    DatabaseInterop.UpdateUser(user);
+                }
+            }
+        }
+
         private void ValidateManualAttributes(Lantedor.QualaZo.Common.Entities.Hit hit)
         {
             // Only hotlist hits are validated. Every other hit type passes without checks.
-            if (hit.HitType != HitType.HotList)
+            if (hit.HitType != HitType.Hotlist)
             {
                 return;
             }
@@ -754,7 +773,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // never on a Trunk installation.
             if (!PatrollerInstallationType.HasFlag(PatrollerInstallationType.Trunk)
                 && SettingsManager.SettingEnableTriggerIOonHit
-                && hit.UserAction == HitUserAction.Accept)
+                && hit.UserAction == HitUserAction.Accepted)
             {
                 var url = $"http://{SettingsManager.SettingConnections[0].PlateReaderHost}/portal/outputpin.{SettingsManager.SettingSelectedOutputName}/{SettingsManager.SettingIoTriggerPulseDuration}";
                 m_messageManager.PostDebug("IOTrigger", "POST sent to URI {0} to trigger pin {1} for {2} ms.", url

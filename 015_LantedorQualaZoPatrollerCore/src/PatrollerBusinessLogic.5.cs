@@ -36,11 +36,12 @@ using Lantedor.QualaZo.CurbSense.Interfaces;
 using Lantedor.QualaZo.Patroller.Core.Communication;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
 using Lantedor.QualaZo.SecurityCenterProxy;
+using Lantedor.Communication.Security.Cryptography;
 using Lantedor.LicensePlateManagement.Sharp.ApplicationState;
 using static Lantedor.Sharp.Hal.Gpio.CommandManager;
 using Monitoring.Common;
 using Timer = System.Threading.Timer;
-using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
+using CameraOrientationType = Lantedor.Sharp.Hal.Gpio.CommandManager.CameraOrientationType;
 
 namespace Lantedor.QualaZo.Patroller.Core
 {
@@ -202,7 +203,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
             // All services are handed over in one array, so the list must be complete before this
             // call, including the optional curb-sense entry.
-            ServiceProvider.QualazoServices.Initialize(services.ToArray());
+            Common.ServiceProvider.QualazoServices.Initialize(services.ToArray());
         }
 
         #endregion
@@ -325,9 +326,9 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// </summary>
         public ConnectionState GetDataSharingConnectionState()
         {
-            // Reports NotInitialized when no data-sharing component exists, instead of failing.
+            // Reports Disconnected when no data-sharing component exists, instead of failing.
             return m_dataSharing == null?
-                ConnectionState.NotInitialized:
+                ConnectionState.Disconnected:
                 m_dataSharing.ConnectionState;
         }
 
@@ -652,6 +653,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             Dispose(false);
         }
 
+        /// <summary>
+        /// When the application is minimized from outside, the main window follows.
+        /// </summary>
+        private void OnApplicationMinimized(object sender, EventArgs e)
+        {
+            SetMainWindowState(WindowState.Minimized);
+        }
+
         private void OnCpvOptionsChanged(object sender, CpvOptions e)
         {
             // Only events from this instance's curb-sense service are honoured. Its reads
@@ -667,9 +676,9 @@ namespace Lantedor.QualaZo.Patroller.Core
             // Forward the event to the subscribing maganers if any.
             DataSharingConnectionStateChanged?.RaiseWithExceptionHandling(this, e);
 
-            // An invalid login additionally raises STSLoginExpired, after the general state change
+            // An expired login additionally raises STSLoginExpired, after the general state change
             // has been forwarded.
-            if (e.ConnectionState == ConnectionState.InvalidLogin)
+            if (e.ConnectionState == ConnectionState.Expired)
             {
                 STSLoginExpired?.RaiseWithExceptionHandling(this);
             }
@@ -706,6 +715,14 @@ namespace Lantedor.QualaZo.Patroller.Core
         private void OnExternalExitRequested(object sender, EventArgs e)
         {
             RaiseExternalExitRequested();
+        }
+
+        /// <summary>
+        /// The change of user is logged; the log-on state itself follows Login and Logoff.
+        /// </summary>
+        private void OnUserProviderUserChanged(IUserProvider source, UserChangedEventArgs e)
+        {
+            m_messageManager.PostInfo(LogSource, e?.User == null ? "No user logged on." : $"User '{e.User.LoginName}' logged on.");
         }
 
         private void InitializeCryptoProvider()
@@ -763,13 +780,13 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             // Processed context data goes to the vehicle's context image and processed LPR data to
             // its LPR image. Any other purpose type returns null and modifies nothing.
-            if (imageInfo.PurposeType == (int)DataSharing.Services.Contracts.ImagePurposeType.ProcessedContext)
+            if (imageInfo.PurposeType == (int)ImagePurposeType.Context)
             {
                 vehicle.ContextImage.CompressedData = imageInfo.CompressedData;
                 return vehicle.ContextImage;
             }
             
-            if (imageInfo.PurposeType == (int)DataSharing.Services.Contracts.ImagePurposeType.ProcessedLpr)
+            if (imageInfo.PurposeType == (int)ImagePurposeType.LPR)
             {
                 vehicle.LprImage.CompressedData = imageInfo.CompressedData;
                 return vehicle.LprImage;

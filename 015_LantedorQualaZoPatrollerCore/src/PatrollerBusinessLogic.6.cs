@@ -302,6 +302,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             m_messageManager.PostInfo(InitializationCategory, "Live initialized.");
         }
 
+        /// <summary>
+        /// Lets EventLauncher report through the message manager a subscriber that throws.
+        /// </summary>
+        private void InitializeLauncher()
+        {
+            EventLauncher.MessageManager = m_messageManager;
+        }
+
         private void InitializeMlpiReadCounters(IDatabaseInterop databaseInterop)
         {
             // MLPI is not supported.
@@ -353,7 +361,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 if (!SettingsManager.IsRealTimeReadRetentionEnabled)
                 {
                     // This is started only when real-time read retention is disabled. The
-                    // unconditional call in InitializeCreateProvidersAndAdapters runs after this
+                    // unconditional call in InitializeCreateProvidersAndAdapters runs before this
                     // one.
                     InitializeSimpleHost(DatabaseInterop, newWantedProvider);
                 }
@@ -580,6 +588,20 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         #region "Event hookup"
 
+        /// <summary>
+        /// Timer callback: once every hotlist is loaded, the timer stops and HotlistsParsedFirstTime is raised.
+        /// </summary>
+        private void OnCheckAllHotlistsAreParsedFirstTime(object state)
+        {
+            if (m_hitManager == null || !m_hitManager.ArePlateListsLoaded)
+            {
+                return;
+            }
+
+            m_checkAllHotlistsAreParsedFirstTime.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            TriggerEvent(HotlistsParsedFirstTime);
+        }
+
         private void OnDatabaseDiskOccupancy(object sender, DiskOccupancyEventArgs e)
         {
             EventLauncher.Fire(DatabaseDiskOccupancy, this, e);
@@ -595,6 +617,12 @@ namespace Lantedor.QualaZo.Patroller.Core
             TriggerEvent(DateTimeChanged);
         }
 
+        private void OnExitAfterOffload(object sender, EventArgs e)
+        {
+            // The offload adapter says whether the machine shuts down too.
+            PrepareExit((e as ExitEventArgs)?.Shutdown ?? false);
+        }
+
         private void OnExitReady(object sender, ExitEventArgs e)
         {
             TriggerEvent(ExitReady);
@@ -603,6 +631,11 @@ namespace Lantedor.QualaZo.Patroller.Core
         private void OnGenerateZipFileCompleted(object sender, GenerateZipFileEventArgs e)
         {
             EventLauncher.Fire(GenerateZipFileCompleted, this, e);
+        }
+
+        private void OnGnssTimeDeltaChanged(TimeSpan delta)
+        {
+            m_messageManager.PostDebug(LogSource, "GNSS time delta: {0} ms.", delta.TotalMilliseconds);
         }
 
         private void OnHitSettingsChanged(object sender, EventArgs e)
@@ -646,6 +679,19 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <inheritdoc/>
         public event EventHandler UserSelectedHotlistChanged;
 
+        /// <summary>
+        /// The ignition starts or cancels the automatic shutdown.
+        /// </summary>
+        private void OnIgnitionChanged(bool state)
+        {
+            ShutdownController.IgnitionChanged(state);
+        }
+
+        private void OnLiveConnectedChanged(object sender, IsConnectedChangedEventArgs e)
+        {
+            OnServerConnectivityChanged();
+        }
+
         private void OnLoggedOff()
         {
             TriggerEvent(LoggedOff);
@@ -671,6 +717,15 @@ namespace Lantedor.QualaZo.Patroller.Core
             EventLauncher.Fire(OffloadDiskOccupancy, this, e);
         }
 
+        /// <summary>
+        /// The shutdown controller waits for a running offload before exiting.
+        /// </summary>
+        private void OnOffloadStatusChanged(IOffloadProvider source, OffloadChangedEventArgs e)
+        {
+            ShutdownController.OffloadInProgress = e.OffloadStatus == OffloadStatusType.Started;
+            TriggerEvent(OffloadStatusChanged);
+        }
+
         private void OnParsingFileStarted(object sender, EventArgs e)
         {
             TriggerEvent(FileParsingStarted);
@@ -684,6 +739,33 @@ namespace Lantedor.QualaZo.Patroller.Core
         private void OnPlateListsPropertiesLoaded(object sender, EventArgs e)
         {
             TriggerEvent(PlateListsPropertiesLoaded);
+        }
+
+        /// <summary>
+        /// Once connected to Security Center, the users and the clock are taken from the server.
+        /// </summary>
+        private void OnSecurityCenterClientIsConnectedChanged(object sender, IsConnectedChangedEventArgs e)
+        {
+            if (e.NewValue)
+            {
+                SynchronizeUsers();
+                SynchronizePatrollerClock();
+            }
+        }
+
+        /// <summary>
+        /// Takes the connection state of the live link and hands it to the hit manager.
+        /// </summary>
+        private void OnServerConnectivityChanged()
+        {
+            IsConnectedToServer = LiveAdapter?.SecurityCenterClient?.IsConnected ?? false;
+            NotifyHitManagerOfConnectivityChange(IsConnectedToServer);
+            TriggerEvent(ServerConnectionChanged);
+        }
+
+        private void OnWindowStateChanged(object sender, EventArgs e)
+        {
+            EventLauncher.Fire(WindowStateChanged, this, new WindowStateEventArgs(Common.Windows.ApplicationState.IsMinimized ? System.Windows.WindowState.Minimized : System.Windows.WindowState.Normal));
         }
 
         private void OnPlateListsUpdateCompleted(object sender, Common.Matching.PlatelistsUpdateCompletedEventArgs e)

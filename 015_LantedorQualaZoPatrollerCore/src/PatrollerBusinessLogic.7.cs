@@ -134,7 +134,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             switch (internalHit.HitType)
             {
-                case HitType.VehiclePlateNumber:
+                case HitType.Hotlist:
                 // A description hit falls through to the plate path because an edit can turn it
                 // into a plate hit.
                 case HitType.VehicleDescription: // hit type can be updated from description to plate
@@ -184,7 +184,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     }
                     break;
 
-                case HitType.OvertimePlateNumber:
+                case HitType.Overtime:
                     // Overtime hits compare two reads, so both vehicles must be present. A missing
                     // one throws before anything is changed.
                     MakeSureHitHas2Vehicles(internalHit);
@@ -213,7 +213,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     }
                     break;
 
-                case HitType.PermitPlateNumber:
+                case HitType.Permit:
                     // Permit hits also need both vehicles. Each changed read is updated on its
                     // own.
                     MakeSureHitHas2Vehicles(internalHit);
@@ -403,7 +403,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             //Load image, if needed.
             if (vehicle.LprImage == null)
             {
-                vehicle.LprImage = DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.PlateReaderViewOriginal);
+                vehicle.LprImage = DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.LPR);
             }
             if (vehicle.LprImage != null)
             {
@@ -412,7 +412,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             if (vehicle.ContextImage == null)
             {
-                vehicle.ContextImage = DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.ClientContext);
+                vehicle.ContextImage = DatabaseProvider.ReadVehicleImage(vehicle.VehicleId, ImagePurposeType.Context);
             }
             if (vehicle.ContextImage != null)
             {

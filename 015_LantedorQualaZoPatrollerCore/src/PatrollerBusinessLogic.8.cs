@@ -194,21 +194,21 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             if (IsReady && IsInitialized)
             {
-                if (ZoneMode == ZoneModeType.UsePolygons)
+                if (ZoneProvider.ZoneMode == Common.Communication.ZoneModeType.PolygonMode)
                 {
                     var currentZone = ZoneProvider.ZoneState.CurrentPolygon;
                     // In polygon mode a zone is named only when it is an overtime zone; otherwise
                     // the text is empty.
                     return currentZone == null || !currentZone.Zone.IsZoneOvertime ? String.Empty : currentZone.ToString();
                 }
-                if (ZoneMode == ZoneModeType.UseOvertime || ZoneMode == ZoneModeType.UseUserSelectedPicklist)
+                if (ZoneProvider.ZoneMode == Common.Communication.ZoneModeType.ShortTermMode || ZoneProvider.ZoneMode == Common.Communication.ZoneModeType.OvertimeLpiMode)
                 {
                     var currentZone = ZoneProvider.OvertimeState.CurrentOvertime;
                     return currentZone == null ? String.Empty : currentZone.Name;
                 }
                 // Builds "Parent - Name" when the location has a parent, or just "Name"; with no
                 // selected location the text is empty.
-                if (ZoneMode == ZoneModeType.UseMlpiLocation)
+                if (ZoneProvider.ZoneMode == Common.Communication.ZoneModeType.MLPI)
                 {
                     var text = "";
                     var mlpiLocation = ZoneProvider.SelectedMLPILocation;
@@ -538,6 +538,11 @@ namespace Lantedor.QualaZo.Patroller.Core
         private sealed partial class PatrollerBusinessLogicRead : Read
         {
             /// <summary>
+            /// The analytics fields that the "Analytics.VisibleFields" setting shows.
+            /// </summary>
+            private static readonly List<string> VisibleAnalyticsFields = new List<string>();
+
+            /// <summary>
             /// Runs once per process. The visible analytics fields are read from settings only
             /// here, so a later change to that setting does not reach reads built afterwards.
             /// </summary>
@@ -608,7 +613,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 PermitName = read.PermitName;
                 PolygonFullName = read.PolygonFullName;
                 PolygonGuid = read.PolygonGuid;
-                ReadType = read.ReadType;
+                ReadType = (PatrollerReadType)read.ReadType;
                 UserName = read.User != null ? read.User.LoginName : string.Empty;
                 UserId = read.User != null ? read.User.UserId : Guid.Empty;
                 ZoneColorWPF = read.ZoneColorWPF;

@@ -186,7 +186,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 // Configuration errors are reported as a ServicesInitialization prerequisites
                 // error. Every other exception is forwarded to ErrorOnInitialization unchanged.
                 m_messageManager.PostError(InitializationCategory, "Error during initialization.", ex);
-                var prerequisitesException = new SystemPrerequisitesException("An error occurred while initializing services.", ex, SystemPrerequisitesError.ServicesInitialization);
+                var prerequisitesException = new SystemPrerequisitesException("An error occurred while initializing services.", ex, SystemPrerequisitesError.CheckConfiguration);
                 EventLauncher.Fire(ErrorOnInitialization, this, new PatrollerInitializationErrorEventArgs(prerequisitesException));
             }
             catch (Exception ex)
@@ -430,8 +430,6 @@ namespace Lantedor.QualaZo.Patroller.Core
             // PatrollerSettings. The server-side matching flag must follow the current hotlist
             // settings.
             configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
-
-            InitializeReadsManager();
 
             StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
         }

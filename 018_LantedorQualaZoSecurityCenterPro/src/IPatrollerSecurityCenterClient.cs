@@ -35,6 +35,9 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
 
         List<IUser> GetPatrollerUsers(Guid unitId);
 
+        /// <summary>Changes the password of a patroller user on the server.</summary>
+        ChangePatrollerUserPasswordResponse ChangePatrollerUserPassword(Guid userId, string oldPassword, string newPassword);
+
         DateTime? GetDateTimeUTC();
 
         byte[] GetData(DataType dataType, Guid senderId, bool firstGetSinceLogon = false, bool expeditiveOnly = false);

@@ -36,11 +36,13 @@ namespace Lantedor.Geolocation
         public double Radian
         {
             get { return m_radian; }
+            set { m_radian = Normalize(value); }
         }
 
         public double Degree
         {
             get { return m_radian * 180.0 / Math.PI; }
+            set { m_radian = Normalize(value * Math.PI / 180.0); }
         }
 
         public double MapDegree

@@ -1,18 +1,9 @@
 // Stand-in for the maker's Lantedor.Geometry: whether a location (with a search radius around it)
-// lies in a polygon, and its distance to the polygon; and Point2D.IsEmpty.
+// lies in a polygon, and its distance to the polygon.
 using System;
 
 namespace Lantedor.Geometry
 {
-    public partial struct Point2D
-    {
-        /// <summary>True for <see cref="Empty"/>.</summary>
-        public bool IsEmpty
-        {
-            get { return Equals(Empty); }
-        }
-    }
-
     public partial class Polygon2D
     {
         private const int RadiusSamples = 8;

@@ -74,5 +74,8 @@ namespace Lantedor.Mapping.Interface.Layers
         int MaximumSegmentsCount { get; set; }
 
         void SetCalculationOption(IRouteCalculationOption option);
+
+        /// <summary>The vehicle's newest position, the end of the route driven so far.</summary>
+        void SetCurrentPosition(Lantedor.Geolocation.Position position);
     }
 }

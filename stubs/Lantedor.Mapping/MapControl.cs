@@ -261,23 +261,4 @@ namespace Lantedor.Mapping
             m_layers.Clear();
         }
     }
-
-    /// <summary>A coordinate kept in the options file.</summary>
-    [Serializable]
-    public class XmlSerializableCoordinate
-    {
-        public double Latitude { get; set; }
-
-        public double Longitude { get; set; }
-
-        public bool IsEmpty
-        {
-            get { return ToCoordinate().IsEmpty; }
-        }
-
-        public Coordinate ToCoordinate()
-        {
-            return new Coordinate(Latitude, Longitude);
-        }
-    }
 }

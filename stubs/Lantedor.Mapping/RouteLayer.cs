@@ -1,5 +1,6 @@
 // Stand-in for the maker's Lantedor.Mapping route layer: the layer that draws the route driven so
 // far, and its calculation settings.
+using Lantedor.Geolocation;
 using Lantedor.Mapping.Controls;
 using Lantedor.Mapping.Interface.Layers;
 
@@ -14,6 +15,13 @@ namespace Lantedor.Mapping.Layers
         public void SetCalculationOption(IRouteCalculationOption option)
         {
             CalculationOption = option;
+        }
+
+        public Position CurrentPosition { get; private set; }
+
+        public void SetCurrentPosition(Position position)
+        {
+            CurrentPosition = position;
         }
     }
 

@@ -10,5 +10,10 @@ namespace Lantedor.Windows.Data.Diagnostics
         {
             System.Diagnostics.Trace.TraceWarning("{0}: {1}", message, exception);
         }
+
+        public static void Trace(string message)
+        {
+            System.Diagnostics.Trace.TraceWarning(message);
+        }
     }
 }

@@ -41,6 +41,9 @@ namespace Lantedor.Workspace.Options
 
         /// <summary>Writes the options where they are kept.</summary>
         void Save();
+
+        /// <summary>Calls back each time the option's value changes.</summary>
+        void RegisterPropertyChangedCallback(string key, System.Windows.PropertyChangedCallback callback);
     }
 }
 

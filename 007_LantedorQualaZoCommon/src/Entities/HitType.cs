@@ -63,7 +63,9 @@ namespace Lantedor.QualaZo.Common.Entities
 
     Plate,
 
-    WantedPlate
+    WantedPlate,
+
+    VehicleDescription
 
   }
 }

@@ -46,5 +46,20 @@ namespace Lantedor.QualaZo.Common.Entities
 
     [EnumMember]
     Confirmed,
+
+    [EnumMember]
+    Disabled,
+
+    [EnumMember]
+    Enabled,
+
+    [EnumMember]
+    AutoClear,
+
+    [EnumMember]
+    Silent,
+
+    [EnumMember]
+    RequireFound,
   }
 }

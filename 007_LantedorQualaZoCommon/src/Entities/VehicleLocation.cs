@@ -33,6 +33,14 @@ namespace Lantedor.QualaZo.Common.Entities
 
         public Color ZoneColor { get; private set; }
 
+        /// <summary>
+        /// ZoneColor as a WPF colour.
+        /// </summary>
+        public System.Windows.Media.Color ZoneColorWPF
+        {
+            get { return System.Windows.Media.Color.FromArgb(ZoneColor.A, ZoneColor.R, ZoneColor.G, ZoneColor.B); }
+        }
+
         public Guid UnitStateId { get; private set; }
 
         public bool IsHit { get; private set; }

@@ -40,7 +40,12 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Offload succeeded
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_SUCCEEDED")]
-        Succeeded = 1 << 4
+        Succeeded = 1 << 4,
+
+        /// <summary>
+        /// Stored data is being processed (deleted) outside an offload.
+        /// </summary>
+        DataProcessing = 1 << 5
     }
 
 }

@@ -72,6 +72,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         CurbSense = 1024,
         LPR2Numeric = 2048,
-        MobileGSecGRfidStack = 4096
+        MobileGSecGRfidStack = 4096,
+
+        /// <summary>
+        /// Trunk installation (no output pin is pulsed on accepted hits)
+        /// </summary>
+        Trunk = 8192
     }
 }

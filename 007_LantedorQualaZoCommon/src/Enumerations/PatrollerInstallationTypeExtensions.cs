@@ -31,6 +31,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
             return installationType.HasFlag(PatrollerInstallationType.MobileLicensePlateInventory);
         }
 
+        public static bool SupportsWheelImaging(this PatrollerInstallationType installationType)
+        {
+            return installationType.HasFlag(PatrollerInstallationType.CityParkingEnforcementWithWheelImaging);
+        }
+
         /// <summary>
         /// The unit subtype stored with the unit: each installation flag gives the subtype flag of
         /// the same name (city parking with wheel imaging counts as city parking).

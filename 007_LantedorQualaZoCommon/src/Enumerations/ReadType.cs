@@ -45,6 +45,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Read flagged as a violation
         /// </summary>
-        Violation = 1 << 6
+        Violation = 1 << 6,
+
+        /// <summary>
+        /// Read that raised a hit
+        /// </summary>
+        Hit = 1 << 7
     }
 }

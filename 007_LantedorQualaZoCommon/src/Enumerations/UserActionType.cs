@@ -63,6 +63,15 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Hit raised and not yet handled by the user
         /// </summary>
-        Hit
+        Hit,
+        /// <summary>
+        /// Plate of the hit's read edited by the user
+        /// </summary>
+        PlateEdited,
+        Default,
+        Flag,
+        Ignore,
+        Silent,
+        RequireFound
     }
 }

@@ -25,6 +25,22 @@ namespace Lantedor.QualaZo.Common.Facades
 
         public Permit Permit { get; set; }
 
+        /// <summary>
+        /// The colour the polygon is drawn in: that of its zone, else of its permit.
+        /// </summary>
+        public int ColorArgb
+        {
+            get { return Zone != null ? Zone.ColorArgb : Permit != null ? Permit.ColorArgb : 0; }
+        }
+
+        /// <summary>
+        /// The name of the rule the polygon enforces: its zone's, else its permit's.
+        /// </summary>
+        public string RuleName
+        {
+            get { return Zone != null ? Zone.Name : Permit != null ? Permit.Name : string.Empty; }
+        }
+
         public override string ToString()
         {
             var explanation = Zone != null ? Zone.Name : Permit != null ? Permit.Name : string.Empty;

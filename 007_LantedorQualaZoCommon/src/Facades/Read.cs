@@ -79,11 +79,30 @@ namespace Lantedor.QualaZo.Common.Facades
 
         public int? CurbSenseCityId { get; protected set; }
 
-        public ImageSource PlateImage { get; protected set; }
+        public ImageSource PlateImage { get; set; }
 
-        public ImageSource ContextImage { get; protected set; }
+        public ImageSource ContextImage { get; set; }
 
         public ImageSource OverviewOrTireImage { get; protected set; }
+
+        /// <summary>
+        /// Edges of the plate in the context image, in pixels, when the read gives them.
+        /// </summary>
+        public int PlatePositionInContextImageLeft { get; protected set; }
+
+        public int PlatePositionInContextImageTop { get; protected set; }
+
+        public int PlatePositionInContextImageRight { get; protected set; }
+
+        public int PlatePositionInContextImageBottom { get; protected set; }
+
+        /// <summary>
+        /// True when the read came from another unit through the read sharing ("hide_shared" metadata key).
+        /// </summary>
+        public bool IsSharedRead
+        {
+            get { return Metadata != null && Metadata.ContainsKey("hide_shared"); }
+        }
 
         /// <summary>
         /// The first read of the same plate, when this read is a later sighting.

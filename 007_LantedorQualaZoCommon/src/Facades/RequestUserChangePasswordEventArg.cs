@@ -7,5 +7,13 @@ namespace Lantedor.QualaZo.Common.Facades
     /// </summary>
     public sealed class RequestUserChangePasswordEventArg : EventArgs
     {
+        /// <summary>
+        /// Set by the handler when the user gives up changing the password.
+        /// </summary>
+        public bool Cancel { get; set; }
+
+        public string OldPassword { get; set; }
+
+        public string NewPassword { get; set; }
     }
 }

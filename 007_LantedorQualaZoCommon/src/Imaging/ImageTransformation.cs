@@ -188,7 +188,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         ///   <see cref="BitmapSource"/>, or <see langword="null"/> if <paramref name="source"/> is
         ///   <see langword="null"/>.
         /// </returns>
-        public static Bitmap GetBitmap(BitmapSource source)
+        public static Bitmap GetBitmap(this BitmapSource source)
         {
             if (source == null)
                 return null;

@@ -2,12 +2,14 @@
  * One screen of the Patroller workspace: its window and the context the window's controls bind to.
  * Workspace.CreateMonitor builds it and calls Initialize right away. The default monitor registers
  * the workspace services that show on its window: the pages, the notifications and the command
- * manager that its menu sends commands through.
+ * manager that its menu sends commands through, and the reads/hits and map-object services that the
+ * window's panes look up.
  */
 using System;
 using System.Windows.Forms;
 using Lantedor.QualaZo.Patroller.Common;
 using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Patroller.Services;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Monitors;
 
@@ -35,6 +37,8 @@ namespace Lantedor.QualaZo.Patroller.Monitors
                 framework.Services.Add(new PageService(framework, m_window));
                 framework.Services.Add(new SlidingNotificationService(TimeSpan.FromSeconds(5)));
                 framework.Services.Add(new PatrollerCommandManager(framework));
+                framework.Services.Add(new ReadsHitsService((workspace as IPatrollerWorkspace)?.Patroller));
+                framework.Services.Add(new MapObjectBuilderService());
             }
 
             Context = new PatrollerContext(workspace as IPatrollerWorkspace, this, m_window);

@@ -1,8 +1,9 @@
 /*
  * The window of one Patroller monitor: the task bar and notification tray along the bottom, the
- * panes above them, the current page over the panes and the notifications in the top corner. Its
- * controls bind to the monitor's PatrollerContext. Its menu sends the options and suspend-reads
- * commands through the workspace's command manager.
+ * panes above them (the reads and hits list on top, the read viewer on the left, the map or context
+ * image in the centre once the map view compiles), the current page over the panes and the
+ * notifications in the top corner. Its controls bind to the monitor's PatrollerContext. Its menu
+ * sends the options and suspend-reads commands through the workspace's command manager.
  */
 using System;
 using System.Windows;
@@ -32,6 +33,10 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             m_taskbar.Initialize(workspace);
             m_tray.Initialize(workspace);
 
+            // The panes read the context (their DataContext) as they initialize.
+            m_readHitListOverlay.Initialize(workspace);
+            m_readViewer.Initialize(workspace);
+
             m_notifications.ItemsSource = (workspace.Services.Get<ISlidingNotificationService>() as SlidingNotificationService)?.Notifications;
             var commandManager = workspace.Services.Get<PatrollerCommandManager>();
             if (commandManager != null)
@@ -50,11 +55,13 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         }
 
         /// <summary>
-        /// Releases the task bar; the monitor closes the window itself.
+        /// Releases the task bar and the panes; the monitor closes the window itself.
         /// </summary>
         public void Dispose()
         {
             m_taskbar.Dispose();
+            m_readHitListOverlay.Dispose();
+            m_readViewer.Dispose();
         }
 
         private static ContextMenu CreateCommandsMenu(PatrollerCommandManager commandManager)

@@ -16,7 +16,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
     /// <summary>
     /// This class encapsulates the common OSM, TrueMap and positioning hardware.
     /// </summary>
-    internal class PositioningAdapter : IUnitStateProvider
+    internal class PositioningAdapter : IUnitStateProvider, IDisposable
     {
         #region Fields
 

@@ -531,7 +531,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             Action method = () =>
             {
                 // Handle deleting overtime visuals
-                if (Workspace.Patroller.OffloadState == PatrollerOffloadStatusType.Success)
+                if (Workspace.Patroller.OffloadState == PatrollerOffloadStatusType.Succeeded)
                 {
                     var offloadOptions = Workspace.Options["PatrollerOffload"];
                     if (offloadOptions != null)
@@ -600,7 +600,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         {
             // Empty fixes are ignored so the vehicle marker and route never jump to an empty
             // location.
-            if (e.CurrentPosition.Location.IsEmpty)
+            if (e.Position.Location.IsEmpty)
             {
                 return;
             }
@@ -620,12 +620,12 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 {
                     // Setting CurrentPosition is skipped when the position is unchanged, to avoid
                     // redundant map updates.
-                    if (m_map != null && m_map.CurrentPosition?.Equals(e.CurrentPosition) != true)
+                    if (m_map != null && m_map.CurrentPosition?.Equals(e.Position) != true)
                     {
-                        m_map.CurrentPosition = e.CurrentPosition;
+                        m_map.CurrentPosition = e.Position;
                     }
 
-                    m_routeLayer?.SetCurrentPosition(e.CurrentPosition);
+                    m_routeLayer?.SetCurrentPosition(e.Position);
                 }
                 catch (Exception)
                 {
@@ -926,15 +926,15 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             UsingGeodecoding = SettingsManager.UseMaps;
             if (UsingGeodecoding)
             {
-                LocationDisplayType = LocationDisplayType.Address;
+                LocationDisplayType = LocationDisplayType.GeodecodedAddress;
             }
             else
             {
                 LocationDisplayType = (LocationDisplayType)Workspace.Options["PatrollerUserSettings"]["LocationDisplayType"];
             }
 
-            // This overwrites both branches above, so the type always ends up as Address.
-            LocationDisplayType = LocationDisplayType.Address;
+            // This overwrites both branches above, so the type always ends up as GeodecodedAddress.
+            LocationDisplayType = LocationDisplayType.GeodecodedAddress;
 
             UpdateAddressVisibility();
         }

@@ -344,9 +344,9 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
          if (!(e is OffloadChangedEventArgs offloadChanged))
             return;
 
-         // Only the transition to Idle matters, because that is when the delete permission is
+         // Only the transition to None (idle) matters, because that is when the delete permission is
          // checked again. Other offload states leave the button as it is.
-         if (offloadChanged.OffloadStatus.Equals(OffloadStatusType.Idle))
+         if (offloadChanged.OffloadStatus.Equals(OffloadStatusType.None))
          {
             // The offload event can come from a non-UI thread. Dispatcher.Invoke runs the update
             // synchronously on the UI thread, because the dependency property can only be set

@@ -180,7 +180,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
             // On error both images are cleared, so the read ends with no images rather than
             // partial ones. A purpose absent from the dictionary also yields null.
             displayedRead.ContextImage = !hasErrors && images.ContainsKey(ImagePurposeType.Context) ? images[ImagePurposeType.Context].Image : null;
-            displayedRead.PlateImage = !hasErrors && images.ContainsKey(ImagePurposeType.Lpr) ? images[ImagePurposeType.Lpr].Image : null;
+            displayedRead.PlateImage = !hasErrors && images.ContainsKey(ImagePurposeType.LPR) ? images[ImagePurposeType.LPR].Image : null;
 
             UpdateQueryState(displayedRead, false, hasErrors);
 

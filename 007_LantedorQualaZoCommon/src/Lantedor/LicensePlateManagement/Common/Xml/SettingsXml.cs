@@ -25,6 +25,18 @@ namespace Lantedor.LicensePlateManagement.Common.Xml
         [XmlAttribute]
         public string Name { get; set; }
 
+        /// <summary>
+        /// True when a reason of the group must be chosen before a hit is accepted.
+        /// </summary>
+        [XmlAttribute]
+        public bool IsMandatory { get; set; }
+
+        /// <summary>
+        /// The hit attribute that holds the reason chosen in the group.
+        /// </summary>
+        [XmlAttribute]
+        public string AttributeKey { get; set; }
+
         [XmlArrayItem("AcceptReason")]
         public List<string> AcceptReasons { get; set; } = new List<string>();
 
@@ -103,6 +115,11 @@ namespace Lantedor.LicensePlateManagement.Common.Xml
 
         [XmlAttribute]
         public string Name { get; set; }
+
+        /// <summary>
+        /// When the patroller's name was last changed on the server (UTC).
+        /// </summary>
+        public DateTime LastUpdatedNameUtc { get; set; }
 
         /// <summary>
         /// Number of buffered hits of a listed priority after which further ones are rejected
