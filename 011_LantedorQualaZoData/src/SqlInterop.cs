@@ -516,6 +516,39 @@ namespace Lantedor.QualaZo.Data
         }
 
         /// <summary>
+        /// Reads the patroller configuration, stored as binary XML under the name
+        /// PatrollerConfiguration, through the XML settings stored procedure. No stored value gives
+        /// an empty configuration.
+        /// </summary>
+        public PatrollerConfigurationXml GetConfiguration()
+        {
+            lock (m_syncLock)
+            {
+                using (DbCommand command = QualazoDatabase.GetStoredProcedureCommand(Configuration.DatabaseCommands.GetXmlSetting))
+                {
+                    QualazoDatabase.Database.AddInParameter(command, "Name", DbType.String, "PatrollerConfiguration");
+                    return PatrollerConfigurationXml.Deserialize(QualazoDatabase.Database.ExecuteScalar(command) as byte[]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the Security Center password stored in SystemVariables when the patroller was
+        /// paired; null when there is none.
+        /// </summary>
+        public string GetSecuritycenterPassword()
+        {
+            lock (m_syncLock)
+            {
+                using (DbCommand command = QualazoDatabase.GetSqlCommand("SELECT [VariableValue] FROM [dbo].[SystemVariables] WHERE [VariableName] = @VariableName"))
+                {
+                    QualazoDatabase.Database.AddInParameter(command, "VariableName", DbType.String, "SecurityCenterPassword");
+                    return QualazoDatabase.Database.ExecuteScalar(command) as string;
+                }
+            }
+        }
+
+        /// <summary>
         /// Same effect as WriteUnit. Neither method checks ShouldPreventWrite or uses
         /// ExecuteSafeTransaction; both call the dataset directly under the lock.
         /// </summary>

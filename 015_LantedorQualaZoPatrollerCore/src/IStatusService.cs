@@ -33,6 +33,11 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
 		/// <summary>
+		/// Status of the running patroller, such as the current user session
+		/// </summary>
+		PatrollerStatus Status { get; }
+
+		/// <summary>
 		/// Configuration event handler when certain settings are changed
 		/// </summary>
 		event EventHandler ConfigurationChanged;

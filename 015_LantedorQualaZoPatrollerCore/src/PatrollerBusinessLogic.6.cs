@@ -136,7 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     curbSenseService,
                     Logger.CurbSense,
                     SettingsManager.SettingEnableCurbSenseInfoLogs,
-                    SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                    SettingsManager.SettingUseOvertime == OvertimeType.OvertimeWithTireImages,
                     UnitProvider.Unit.UnitId,
                     SettingsManager.SettingRegionId,
                     curbSenseEntitiesDataProvider,
@@ -173,8 +173,8 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 DatabaseProvider = DatabaseProvider,
                 PatrollerId = UnitProvider.Unit.UnitId,
-                IsSharedPermitEnabled = SettingsManager.ReadType.HasFlag(ReadType.Shared),
-                IsTireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                IsSharedPermitEnabled = SettingsManager.ReadType.HasFlag(ReadType.SharedPermit),
+                IsTireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.OvertimeWithTireImages,
                 HitManager = m_hitManager,
                 ZonesHub = m_zoneEventHub,
                 HitsHub = m_hitEventHub,
@@ -472,10 +472,10 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             switch (SettingsManager.SettingUseSimulatorType)
             {
-                case SimulatorType.Type:
+                case SimulatorType.OdometryOnly:
                     {
                         m_odometrySimulator = new OdometrySimulator();
-                        // In Type mode the simulator emits an event once per second, starting with
+                        // In OdometryOnly mode the simulator emits an event once per second, starting with
                         // zero rotational speed.
                         m_odometrySimulator.EventTimeInterval = new TimeSpan(0, 0, 0, 1);
                         m_odometrySimulator.RotationalSpeed = 0;
@@ -486,7 +486,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     }
                     break;
 
-                case SimulatorType.File:
+                case SimulatorType.GpsAndOdometry:
                     {
                         m_gpsOdometrySimulator = new GpsOdometrySimulator();
 
@@ -528,7 +528,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             var matchingOptions = new MatchingOptions()
             {
                 AllowConsecutiveHotlistHits = SettingsManager.SettingAllowSameHitsInARow,
-                TireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.Drivealert,
+                TireImagingEnabled = SettingsManager.SettingUseOvertime == OvertimeType.OvertimeWithTireImages,
                 PastReadMatchingEnabled = SettingsManager.SettingIsPastReadMatchingEnabled,
                 PastReadMatchingMaxLookBack = TimeSpan.FromHours(SettingsManager.SettingPastReadMatchingMaximumLookBack),
                 UseOvertime = SettingsManager.SettingUseOvertime != OvertimeType.None,
@@ -538,7 +538,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 IsUserSelectableHotlistEnabled = SettingsManager.SettingIsUserSelectableHotlistEnabled,
                 IsTimeLimitPermittedParkingEnabled = SettingsManager.IsTimeLimitPermittedParkingEnabled,
                 OvertimePersistence = TimeSpan.FromHours(SettingsManager.SettingHoursOvertimePersist),
-                UseSharedPermits = SettingsManager.ReadType.HasFlag(ReadType.Shared),
+                UseSharedPermits = SettingsManager.ReadType.HasFlag(ReadType.SharedPermit),
                 MinutesToDueReads = SettingsManager.SettingMinutesToDueVehicles,
                 SamePositionRadius = SettingsManager.SettingSamePositionRadius
             };

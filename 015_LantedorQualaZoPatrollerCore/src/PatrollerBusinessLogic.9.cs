@@ -267,7 +267,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     // Between retries the unit provider holds placeholder units with an empty GUID
                     // and no usage flags. The next pass replaces them with the real settings
                     // units.
-                    UnitProvider = new UnitProvider(new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None), new Unit(Guid.Empty, Unit.UnknownUnit.DisplayName, UsageFlags.None));
+                    UnitProvider = new UnitProvider(new Unit(Guid.Empty, Unit.UnknownUnit.Name, UsageFlags.None), new Unit(Guid.Empty, Unit.UnknownUnit.Name, UsageFlags.None));
                 }
 
                 m_messageManager.PostInfo(InitializationCategory, "Patroller settings created.");
@@ -275,9 +275,9 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             m_messageManager.PostInfo(InitializationCategory, "Creating devices adapter...");
 
-            // Reads from files when the simulator type is Files. Otherwise it uses the configured
-            // hardware and camera connections.
-            DevicesAdapter = new DevicesAdapter(SettingsManager.SettingUseSimulatorType == SimulatorType.Files, HardwareSettings.GetSettings(), SettingsManager.SettingConnections, m_messageManager, m_hardwareModuleFactory);
+            // Replays the navigation log files when the simulator type is NavLog. Otherwise it uses
+            // the configured hardware and camera connections.
+            DevicesAdapter = new DevicesAdapter(SettingsManager.SettingUseSimulatorType == SimulatorType.NavLog, HardwareSettings.GetSettings(), SettingsManager.SettingConnections, m_messageManager, m_hardwareModuleFactory);
             OdometryProvider = DevicesAdapter;
             GpsProvider = DevicesAdapter;
             
@@ -347,7 +347,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     PatrollerId = UnitProvider.Unit.UnitId,
                     PatrollerName = UnitProvider.Unit.Name,
                     LastPatrollerNameUpdated = QualazoServices.Get<IConfigurationService>().ClientSideLastWrite,
-                    PatrollerType = UnitProvider.Unit.PatrollerType,
+                    PatrollerType = (PatrollerSubtype)UnitProvider.Unit.PatrollerType,
                     SoftwareVersion = Product.Version.ToString(),
                     TimeZoneId = TimeZoneInfo.Local.Id,
                     LprUnits = lprInterfaceInfos.ToArray(),
@@ -423,7 +423,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // The simple host may also be started from InitializeMobileServerManager when
             // real-time read retention is off; each call goes through the enable check and
             // builds a new interop.
-            InitializeSimpleHost(DatabaseInterop, configuration.NewWantedEntryProvider);
+            InitializeSimpleHost(DatabaseInterop, this);
             InitializeLauncher();
 
             // This is applied again because the managers started above may have replaced
@@ -432,6 +432,27 @@ namespace Lantedor.QualaZo.Patroller.Core
             configuration.ServerSideSettings.ServerSideMatchingEnabled = PatrollerSettings.HotlistSettings.IsServerSideMatching;
 
             StatusProvider.Status.UserSession = DatabaseProvider?.SessionInfo;
+        }
+
+        /// <summary>
+        /// The status service, which holds the status of the running patroller.
+        /// </summary>
+        private IStatusService StatusProvider => QualazoServices.Get<IStatusService>();
+
+        /// <summary>
+        /// Points the Security Center gateway setting at the server named in the configuration
+        /// stored in the database. Returns false, changing nothing, when it names no server.
+        /// </summary>
+        private bool UpdateSecurityCenterServerName()
+        {
+            string serverName = DatabaseInterop.GetConfiguration().SecurityCenterServerName;
+            if (string.IsNullOrEmpty(serverName))
+            {
+                return false;
+            }
+
+            SecurityCenterProxy.SecurityCenterProxy.SettingIPAddress = serverName;
+            return true;
         }
 #pragma warning restore 612, 1591
         #endregion

@@ -193,14 +193,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             get
             {
                 // The button tag is matched as exact, case-sensitive text; any tag other than
-                // "Left", "Right" or "Both", null included, maps to Single.
+                // "Left", "Right" or "Both", null included, maps to None.
                 var counter = GetFormManager<LiveReadsFormManager>();
                 switch (counter.CameraButtonTag)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
                     case "Right": return PatrollerLeftRightMode.Right;
                     case "Both": return PatrollerLeftRightMode.Both;
-                    default: return PatrollerLeftRightMode.Single;
+                    default: return PatrollerLeftRightMode.None;
                 }
             }
         }
@@ -212,12 +212,12 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             get
             {
-                // When no LPR cameras are counted (argument true), the mode is Single whatever the
+                // When no LPR cameras are counted (argument true), the mode is None whatever the
                 // live reads screen asks for, so Left, Right or Both are reported only when at
                 // least one such camera exists.
                 if (GetLprCamerasCount(true) == 0)
                 {
-                    return PatrollerLeftRightMode.Single;
+                    return PatrollerLeftRightMode.None;
                 }
 
                 var counter = GetFormManager<LiveReadsFormManager>();
@@ -352,7 +352,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 var counter = GetFormManager<LiveReadsFormManager>();
                 // Unlike CurrentLeftRightMode, this does not check the LPR camera count, so it can
-                // report Left, Right or Both even when the current mode is Single.
+                // report Left, Right or Both even when the current mode is None.
                 switch (counter.DesiredLeftRightMode)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
@@ -808,27 +808,27 @@ namespace Lantedor.QualaZo.Patroller.Core
             get
             {
                 PatrollerOffloadExitType offloadExitAction;
-                // Any offload exit setting other than Force or Silent is reported as Ignore.
+                // Any offload exit setting other than Exit or Shutdown is reported as None.
                 switch (SettingsManager.SettingOffloadExit)
                 {
-                    case Common.Enumerations.OffloadExitType.Force:
-                        offloadExitAction = PatrollerOffloadExitType.Force;
+                    case Common.Enumerations.OffloadExitType.Exit:
+                        offloadExitAction = PatrollerOffloadExitType.Exit;
                         break;
 
-                    case Common.Enumerations.OffloadExitType.Silent:
-                        offloadExitAction = PatrollerOffloadExitType.Silent;
+                    case Common.Enumerations.OffloadExitType.Shutdown:
+                        offloadExitAction = PatrollerOffloadExitType.Shutdown;
                         break;
 
                     default:
-                        offloadExitAction = PatrollerOffloadExitType.Ignore;
+                        offloadExitAction = PatrollerOffloadExitType.None;
                         break;
                 }
 
-                // While exiting, the force-offload setting upgrades only Ignore to Force; a
-                // configured Silent action is kept.
-                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.Ignore)
+                // While exiting, the force-offload setting upgrades only None to Exit; a
+                // configured Shutdown action is kept.
+                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.None)
                 {
-                    offloadExitAction = PatrollerOffloadExitType.Force;
+                    offloadExitAction = PatrollerOffloadExitType.Exit;
                 }
                 return offloadExitAction;
             }
@@ -866,7 +866,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public PatrollerOffloadStatusType OffloadState
         {
             // With no offload provider the state is Unknown rather than an error.
-            get { return OffloadProvider == null ? PatrollerOffloadStatusType.Unknown : OffloadProvider.OffloadStatus; }
+            get { return OffloadProvider == null ? PatrollerOffloadStatusType.Unknown : (PatrollerOffloadStatusType)OffloadProvider.OffloadStatus; }
         }
 
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// </summary>
         public bool SupportsOvertimeWithTireImages
         {
-            get { return SettingsManager.SettingUseOvertime == OvertimeType.ControlTirePhotosCapture; }
+            get { return SettingsManager.SettingUseOvertime == OvertimeType.OvertimeWithTireImages; }
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 read.Timestamp,
                 unitProvider.Unit,
                 user,
-                read.IsManualEntry ? ReadSourceType.Manual : ReadSourceType.Lpr,
+                read.IsManualEntry ? ReadSourceType.MobileKeyboard : ReadSourceType.MobileCamera,
                 read.PlateNumber,
                 unitState,
                 read.LifeTimeManager)
@@ -343,11 +343,11 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public static UserActionType ToInternal(this HitUserAction userAction)
         {
-            // The mapping is not one-to-one by name: Accept becomes Enforced, Expired becomes
+            // The mapping is not one-to-one by name: Accepted becomes Enforced, Expired becomes
             // Accepted and Ignored becomes Viewed.
             switch (userAction)
             {
-                case HitUserAction.Accept:
+                case HitUserAction.Accepted:
                     return UserActionType.Enforced;
                 case HitUserAction.Expired:
                     return UserActionType.Accepted;
@@ -355,8 +355,8 @@ namespace Lantedor.QualaZo.Patroller.Core
                     return UserActionType.Viewed;
                 case HitUserAction.None:
                     return UserActionType.None;
-                case HitUserAction.Reject:
-                    return UserActionType.Rejected;
+                case HitUserAction.Rejected:
+                    return UserActionType.Reject;
                 // Any unknown action falls back to None.
                 default:
                     return UserActionType.None;

@@ -26,6 +26,8 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public bool ErrorMessageDetected { get; set; }
 
+        public PatrollerStatus Status { get; } = new PatrollerStatus();
+
         public event EventHandler ConfigurationChanged;
 
         private void OnConfigurationChanged(EventArgs e)

@@ -7,14 +7,11 @@ using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 namespace Lantedor.QualaZo.SecurityCenterProxy
 {
     /// <summary>
-    /// The patroller's live link to the Gateway: connection, live events and downloads.
+    /// The patroller's live link to the Gateway: connection, live events and downloads; it is
+    /// also the provider the plate lists and settings are downloaded from.
     /// </summary>
-    public interface IPatrollerSecurityCenterClient : IDisposable
+    public interface IPatrollerSecurityCenterClient : IPlateListDataProvider, IDisposable
     {
-        bool IsConnected { get; }
-
-        event EventHandler<IsConnectedChangedEventArgs> IsConnectedChanged;
-
         event EventHandler Error;
 
         PrivacyDataSettings SettingPrivacyData { get; set; }
@@ -39,8 +36,6 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
         ChangePatrollerUserPasswordResponse ChangePatrollerUserPassword(Guid userId, string oldPassword, string newPassword);
 
         DateTime? GetDateTimeUTC();
-
-        byte[] GetData(DataType dataType, Guid senderId, bool firstGetSinceLogon = false, bool expeditiveOnly = false);
 
         int GetSleepTime();
 

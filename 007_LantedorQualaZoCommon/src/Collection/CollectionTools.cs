@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 
@@ -35,6 +36,17 @@ namespace Lantedor.QualaZo.Common.Collection
                 result.Add(current.ToString());
             }
             return result;
+        }
+
+        /// <summary>
+        /// Takes the items out of the queue one at a time, as the result is enumerated.
+        /// </summary>
+        public static IEnumerable<T> DequeueAll<T>(this ConcurrentQueue<T> queue)
+        {
+            while (queue.TryDequeue(out T item))
+            {
+                yield return item;
+            }
         }
     }
 }

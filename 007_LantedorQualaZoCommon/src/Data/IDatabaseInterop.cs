@@ -315,6 +315,18 @@ namespace Lantedor.QualaZo.Common.Data
         void ReplaceVehicle(Vehicle pVehicle, Guid oldReadId, TimeSpan duration);
 
         /// <summary>
+        /// Reads the patroller configuration stored in the database; an empty configuration when
+        /// none is stored.
+        /// </summary>
+        PatrollerConfigurationXml GetConfiguration();
+
+        /// <summary>
+        /// The Security Center password stored when the patroller was paired; null when it is not
+        /// paired.
+        /// </summary>
+        string GetSecuritycenterPassword();
+
+        /// <summary>
         /// Returns long identifiers of the cities that have read evidence between the two dates.
         /// </summary>
         List<long> GetAllCitiesForReadEvidences(DateTime from, DateTime to);

@@ -326,5 +326,20 @@ namespace Lantedor.QualaZo.Common.Data
         /// </summary>
         /// <param name="retentionDuration">Duration for which reads will be persisted</param>
         void OverrideReadsRetentionTime(TimeSpan retentionDuration);
+
+        /// <summary>
+        /// What the settings units read from this database are used for.
+        /// </summary>
+        UsageFlags UsageFlags { get; }
+
+        /// <summary>
+        /// The binary XML of the patroller configuration stored in the database.
+        /// </summary>
+        byte[] ConfigurationBinary { get; }
+
+        /// <summary>
+        /// The user login of the current session; null when no user is logged in.
+        /// </summary>
+        UserLogin SessionInfo { get; }
     }
 }

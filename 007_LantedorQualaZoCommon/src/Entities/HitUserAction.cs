@@ -61,5 +61,17 @@ namespace Lantedor.QualaZo.Common.Entities
 
     [EnumMember]
     RequireFound,
+
+    /// <summary>
+    /// The Hit has expired.
+    /// </summary>
+    [EnumMember]
+    Expired,
+
+    /// <summary>
+    /// The Hit has been ignored.
+    /// </summary>
+    [EnumMember]
+    Ignored,
   }
 }

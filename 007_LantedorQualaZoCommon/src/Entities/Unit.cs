@@ -59,6 +59,11 @@ namespace Lantedor.QualaZo.Common.Entities
         public PatrollerSubType PatrollerType { get; set; }
 
         /// <summary>
+        /// Gets what the unit is used for.
+        /// </summary>
+        public UsageFlags UsageFlags { get; private set; }
+
+        /// <summary>
         /// Gets the unit Id.
         /// </summary>
         /// <value>The unit Id.</value>
@@ -93,6 +98,18 @@ namespace Lantedor.QualaZo.Common.Entities
         public Unit(string pName, Guid unitId)
             : this(unitId, pName, GdiColor.Blue, PatrollerSubType.None)
         {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Unit"/> class for a settings unit.
+        /// </summary>
+        /// <param name="unitId">The unit Id.</param>
+        /// <param name="name">The unit name.</param>
+        /// <param name="usageFlags">What the unit is used for.</param>
+        public Unit(Guid unitId, string name, UsageFlags usageFlags)
+            : this(unitId, name, GdiColor.Blue, PatrollerSubType.None)
+        {
+            this.UsageFlags = usageFlags;
         }
 
         /// <summary>

@@ -37,6 +37,76 @@ namespace Lantedor.QualaZo.Common.Enumerations
         }
 
         /// <summary>
+        /// True when the installation matches reads against hotlists: the installations whose reads
+        /// are standard reads (law enforcement, standalone, CurbSense), the only reads the hotlist
+        /// matchers take.
+        /// </summary>
+        public static bool SupportsHotlist(this PatrollerInstallationType installationType)
+        {
+            return installationType.HasAtLeastOneFlag(
+                PatrollerInstallationType.LawEnforcement |
+                PatrollerInstallationType.Standalone |
+                PatrollerInstallationType.CurbSense);
+        }
+
+        /// <summary>
+        /// True when the installation enforces overtime: the parking offers (city, with or without
+        /// wheel imaging, university and parking enforcement essential).
+        /// </summary>
+        public static bool SupportsOvertime(this PatrollerInstallationType installationType)
+        {
+            return installationType.HasAtLeastOneFlag(
+                PatrollerInstallationType.CityParkingEnforcement |
+                PatrollerInstallationType.CityParkingEnforcementWithWheelImaging |
+                PatrollerInstallationType.UniversityParkingEnforcement |
+                PatrollerInstallationType.ParkingEnforcementEssential);
+        }
+
+        /// <summary>
+        /// True when the installation enforces permits: the parking offers, and a standalone
+        /// installation.
+        /// </summary>
+        public static bool SupportsPermit(this PatrollerInstallationType installationType)
+        {
+            return installationType.SupportsOvertime() || installationType.HasFlag(PatrollerInstallationType.Standalone);
+        }
+
+        /// <summary>
+        /// True when the installation can match shared permits; whether they are used is then
+        /// told by the read type setting.
+        /// </summary>
+        public static bool SupportsSharedPermit(this PatrollerInstallationType installationType)
+        {
+            return installationType.SupportsPermit();
+        }
+
+        /// <summary>
+        /// True when the installation raises hits: hotlist, overtime or permit hits.
+        /// </summary>
+        public static bool SupportsHits(this PatrollerInstallationType installationType)
+        {
+            return installationType.SupportsHotlist() || installationType.SupportsOvertime() || installationType.SupportsPermit();
+        }
+
+        /// <summary>
+        /// True when the installation works with zones (overtime zones, parking lots or MLPI
+        /// locations), that is when it has a zone mode.
+        /// </summary>
+        public static bool SupportsZone(this PatrollerInstallationType installationType)
+        {
+            return installationType.ZoneMode() != Facades.ZoneModeType.None;
+        }
+
+        /// <summary>
+        /// The read type the patroller starts with: standard reads where hotlists are matched,
+        /// none otherwise (overtime and permit are added as zones and permits are selected).
+        /// </summary>
+        public static ReadType GetPatrollerReadTypes(this PatrollerInstallationType installationType)
+        {
+            return installationType.SupportsHotlist() ? ReadType.Standard : default(ReadType);
+        }
+
+        /// <summary>
         /// The unit subtype stored with the unit: each installation flag gives the subtype flag of
         /// the same name (city parking with wheel imaging counts as city parking).
         /// </summary>

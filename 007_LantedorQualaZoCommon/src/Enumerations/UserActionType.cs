@@ -72,6 +72,10 @@ namespace Lantedor.QualaZo.Common.Enumerations
         Flag,
         Ignore,
         Silent,
-        RequireFound
+        RequireFound,
+        /// <summary>
+        /// Hit seen by the user and left as it was
+        /// </summary>
+        Viewed
     }
 }

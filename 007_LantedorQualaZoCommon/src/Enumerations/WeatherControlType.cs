@@ -18,6 +18,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Cloudy weather
         /// </summary>
-        Cloudy
+        Cloudy,
+
+        /// <summary>
+        /// Weather control is off
+        /// </summary>
+        WeatherControlOff
     }
 }

@@ -10,6 +10,11 @@ namespace Lantedor.QualaZo.Common.Facades
     public enum PatrollerOffloadStatusType
     {
         /// <summary>
+        /// The offload state is not known (no offload provider).
+        /// </summary>
+        Unknown = 0x00,
+
+        /// <summary>
         /// LPRIdle. No operation is taking place.
         /// </summary>
         None = 0x01,

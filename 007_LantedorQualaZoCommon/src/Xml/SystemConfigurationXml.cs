@@ -34,11 +34,32 @@ namespace Lantedor.QualaZo.Common.Xml
 
         public AcceptReasonsSettingsXml AcceptReasonsSettings { get; set; }
 
+        /// <summary>
+        /// Number of reads the patroller may keep available; copied to the configuration service at
+        /// start-up.
+        /// </summary>
+        public int AvailableReadLimit { get; set; }
+
+        /// <summary>
+        /// Retention of dead entries, as the server gives it.
+        /// </summary>
+        public int DeadEntryRetention { get; set; }
+
+        /// <summary>
+        /// Name of the settings unit these settings come from.
+        /// </summary>
+        public string DisplayName { get; set; }
+
         [XmlArray]
         public List<string> EnforcedHitAttributes { get; set; }
 
         [XmlArray]
         public List<string> FailoverAddresses { get; set; }
+
+        /// <summary>
+        /// Retention of hits, as the server gives it.
+        /// </summary>
+        public int HitRetention { get; set; }
 
         public HotlistSettingsXml HotlistSettings { get; set; }
 
@@ -53,9 +74,30 @@ namespace Lantedor.QualaZo.Common.Xml
 
         public PrivacyDataSettings PrivacyDataSettings { get; set; }
 
+        /// <summary>
+        /// Read count of the stored settings. Start-up waits until it is above zero, which tells
+        /// that the unit's settings have arrived.
+        /// </summary>
+        public int ReadCount { get; set; }
+
+        /// <summary>
+        /// Retention of reads, as the server gives it.
+        /// </summary>
+        public int ReadRetention { get; set; }
+
+        /// <summary>
+        /// Whether reads are kept only in real time (not saved).
+        /// </summary>
+        public bool RealTimeReadRetention { get; set; }
+
         public ReportSettingsXml ReportSettings { get; set; }
 
         public int RetryCountBeforeLockdown { get; set; }
+
+        /// <summary>
+        /// Whether hotlist matching runs on the server; follows HotlistSettings.IsServerSideMatching.
+        /// </summary>
+        public bool ServerSideMatchingEnabled { get; set; }
 
         public SystemConfigurationXml()
         {

@@ -1,13 +1,14 @@
 /*
  * The window of one Patroller monitor: the task bar and notification tray along the bottom, the
  * panes above them (the reads and hits list on top, the read viewer on the left, the map or context
- * image in the centre once the map view compiles), the current page over the panes and the
+ * image in the centre), the current page over the panes and the
  * notifications in the top corner. Its controls bind to the monitor's PatrollerContext. Its menu
  * sends the options and suspend-reads commands through the workspace's command manager.
  */
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Common;
 using WorkspaceCommands = Lantedor.QualaZo.Patroller.Common.Commands.WorkspaceCommands;
 using Lantedor.Workspace;
@@ -36,6 +37,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             // The panes read the context (their DataContext) as they initialize.
             m_readHitListOverlay.Initialize(workspace);
             m_readViewer.Initialize(workspace);
+            m_mapImageViewer.Initialize(workspace as IPatrollerWorkspace);
 
             m_notifications.ItemsSource = (workspace.Services.Get<ISlidingNotificationService>() as SlidingNotificationService)?.Notifications;
             var commandManager = workspace.Services.Get<PatrollerCommandManager>();
@@ -62,6 +64,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             m_taskbar.Dispose();
             m_readHitListOverlay.Dispose();
             m_readViewer.Dispose();
+            m_mapImageViewer.Dispose();
         }
 
         private static ContextMenu CreateCommandsMenu(PatrollerCommandManager commandManager)

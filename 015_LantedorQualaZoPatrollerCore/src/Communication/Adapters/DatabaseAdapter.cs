@@ -616,6 +616,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
       public UserLogin UserLogin { get; private set; }
 
       /// <summary>
+      /// The user login of the current session.
+      /// </summary>
+      public UserLogin SessionInfo => UserLogin;
+
+      /// <summary>
+      /// The binary XML of the patroller configuration stored in the database.
+      /// </summary>
+      public byte[] ConfigurationBinary => m_databaseInterop.GetConfiguration().ConfigurationBinary;
+
+      /// <summary>
+      /// What the settings units of this database are used for. The database stores no usage,
+      /// so the units get none.
+      /// </summary>
+      public UsageFlags UsageFlags => UsageFlags.None;
+
+      /// <summary>
       /// An object to read users from the database.
       /// </summary>
       public IUserReader UserReader

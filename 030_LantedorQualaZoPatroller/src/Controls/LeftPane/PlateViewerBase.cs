@@ -14,7 +14,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
     /// the workspace and its reads/hits service, and the image, print and map handlers that the
     /// viewer's XAML names.
     /// </summary>
-    public abstract class PlateViewerBase : UserControl, IDisposable
+    public class PlateViewerBase : UserControl, IDisposable
     {
         public static readonly DependencyProperty ReadProperty =
             DependencyProperty.Register("Read", typeof(Read), typeof(PlateViewerBase), new PropertyMetadata(null, OnReadPropertyChanged));

@@ -48,5 +48,27 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
             stream.SerializeBoolean(privacyDataSettings.TireImage);
             stream.SerializeBoolean(privacyDataSettings.LicensePlateNumber);
         }
+
+        /// <summary>
+        /// Gives the privacy settings held by a configuration, to be read or copied with Clone.
+        /// </summary>
+        public static PrivacyDataSettings Get(this PrivacyDataSettings privacyDataSettings)
+        {
+            return privacyDataSettings;
+        }
+
+        /// <summary>
+        /// Copies the four privacy flags into a new instance.
+        /// </summary>
+        public static object Clone(this PrivacyDataSettings privacyDataSettings)
+        {
+            return new PrivacyDataSettings
+            {
+                LicensePlateImage = privacyDataSettings.LicensePlateImage,
+                ContextImage = privacyDataSettings.ContextImage,
+                TireImage = privacyDataSettings.TireImage,
+                LicensePlateNumber = privacyDataSettings.LicensePlateNumber
+            };
+        }
     }
 }

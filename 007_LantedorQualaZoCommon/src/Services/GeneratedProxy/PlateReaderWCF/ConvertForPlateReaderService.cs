@@ -1,5 +1,3 @@
-using System;
-
 namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
 {
     /// <summary>
@@ -8,12 +6,11 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF
     public static class ConvertForPlateReaderService
     {
         /// <summary>
-        /// Converts a common camera orientation to the plate reader service's, by its number (as
-        /// ConvertForLpmService.ConvertEnum does for the LPM service).
+        /// Converts a common camera orientation to the plate reader service's (by name, see ConvertMethods).
         /// </summary>
         public static CameraOrientationType ConvertEnum(this Common.Enumerations.CameraOrientationType o)
         {
-            return (CameraOrientationType)Enum.ToObject(typeof(CameraOrientationType), o);
+            return Helpers.ConvertMethods.ConvertEnum(o);
         }
     }
 }
