@@ -68,6 +68,7 @@ namespace PatrollerCore.Tests
         [Fact]
         public void UnitStateEngineFollowsTheGpsFixesAndMeasuresTheDistanceDriven()
         {
+            QualazoServices.Clear();
             QualazoServices.Register(new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock }.Object);
             var states = new List<UnitState>();
             using (var changed = new AutoResetEvent(false))
