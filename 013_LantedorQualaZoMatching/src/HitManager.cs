@@ -31,7 +31,7 @@ namespace Lantedor.QualaZo.Matching
     /// through the matching handlers (hotlist, permit restriction, shared permit, overtime), orders
     /// the hits and hands them to its listeners as legacy hits.
     /// </summary>
-    public sealed class HitManager : IHitManager, ISystemInfoProvider, IDisposable
+    public sealed class HitManager : IHitManager, ISystemInfoProvider, IVehicleListener, IDisposable
     {
         private static readonly TimeSpan PartialTransferPeriod = TimeSpan.FromMinutes(1);
 
@@ -340,6 +340,12 @@ namespace Lantedor.QualaZo.Matching
                     matchingProgress?.Report(new MatchingProgressEventArgs(processed, reads.Count));
                 }
             }, ct);
+        }
+
+        /// <summary>A read from the vehicle hub (the IMM adapter's reads, joined by the patroller) is matched.</summary>
+        public void HandleVehicleChanged(IVehicleProvider source, VehicleChangedEventArgs e)
+        {
+            CheckVehicleForHits(e.Vehicle);
         }
 
         public void RegisterHit(LegacyHit legacyHit)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -7,14 +8,25 @@ using System.Threading;
 using System.Xml.Xsl;
 using Lantedor.Geometry;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
+using Lantedor.Matcher.Strategies.Simple;
 using Lantedor.QualaZo.Common;
+using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Configuration;
+using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Common.Imaging;
+using Lantedor.QualaZo.Common.Interfaces.Identity;
 using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Matching;
+using Lantedor.QualaZo.Matching.Entities;
+using Lantedor.QualaZo.Matching.IO;
+using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Addins;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
@@ -22,9 +34,13 @@ using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State;
 using Lantedor.QualaZo.Patroller.Core.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
+using Lantedor.QualaZo.Patroller.Core.ReadFusing;
 using Lantedor.Serialization;
+using Moq;
+using QualaZo.Common.Objects.PlateReader.Service.Interface;
 using QualaZo.Mobile.ServerContext.PlateCopy;
 using Xunit;
+using Hit = Lantedor.QualaZo.Common.Entities.Hit;
 using Zone = Lantedor.QualaZo.Common.Entities.Zone;
 
 namespace PatrollerCore.Tests
@@ -253,6 +269,67 @@ namespace PatrollerCore.Tests
             finally
             {
                 File.Delete(zipPath);
+            }
+        }
+
+        [Fact]
+        public void PlateReadByACameraBecomesAVehicleThatHitsOnlyTheListedPlate()
+        {
+            // Joined as PatrollerBusinessLogic joins them (AddToEventHubs: its vehicle hub), which does
+            // not load under Mono; the camera units (plate event accumulator) and SQL Server (database
+            // provider) are replaced.
+            var connections = SettingsManager.SettingConnections;
+            var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
+            var plateListFolder = LocalFilePathBuilder.LocalDirectory;
+            SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
+            SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = 0;
+            LocalFilePathBuilder.LocalDirectory = TempFolder();
+            var cameras = new Mock<IPlateEventAccumulator>();
+            var engine = new Mock<IProviderProvider>();
+            engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
+            var database = new Mock<IDatabaseProvider>();
+            var context = new HitManagerContext
+            {
+                MatchingOptions = new MatchingOptions { UseHotlist = true },
+                DatabaseProvider = database.Object,
+                MatcherHandlersBuilder = new MatcherHandlersBuilder(database.Object),
+                UnitId = Guid.NewGuid(),
+                ZoneManager = ZoneManager.This,
+                IsStandalone = true
+            };
+            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), MessageManager.This, null);
+            try
+            {
+                using (var hitManager = new HitManager(context))
+                using (var processed = new CountdownEvent(2))
+                {
+                    var vehicles = new EventHub<IVehicleProvider, IVehicleListener>();
+                    vehicles.Add(imm);
+                    vehicles.Add(hitManager);
+                    imm.Initialize(null);
+                    var hotlistGuid = new[] { new HotlistRecordAttribute("hide_hotlistGuid", Guid.Empty.ToString()) };
+                    hitManager.AddManualHotlistEntry(new ManualHotlistEntry(DateTime.Now, new HotlistRecord("ABC1234", "QC", "Stolen", hotlistGuid), null));
+                    var hits = new List<Hit>();
+                    hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
+                    hitManager.ReadProcessed += (sender, e) => processed.Signal();
+
+                    foreach (var plate in new[] { "ABC1234", "XYZ9876" })
+                        cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = plate, State = "QC", Timestamp = DateTime.Now }));
+
+                    Assert.True(processed.Wait(TimeSpan.FromSeconds(10)));
+                    var hit = Assert.Single(hits);
+                    Assert.Equal("ABC1234", hit.Vehicle.PlateNumber);
+                    Assert.Equal("ABC1234", hit.HitRecord.MatchPlateNumber);
+                }
+            }
+            finally
+            {
+                imm.Dispose();
+                DiagnosticManager.This.Remove(imm);
+                Directory.Delete(LocalFilePathBuilder.LocalDirectory, true);
+                LocalFilePathBuilder.LocalDirectory = plateListFolder;
+                SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = sntpPort;
+                SettingsManager.SettingConnections = connections;
             }
         }
     }

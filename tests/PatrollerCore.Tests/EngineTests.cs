@@ -2,9 +2,16 @@ using System;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
+using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Configuration;
+using Lantedor.QualaZo.Data;
+using Lantedor.QualaZo.Data.DataSet;
 using Lantedor.QualaZo.Patroller.Core;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Devices;
+using Lantedor.QualaZo.Patroller.Core.Net;
 using Xunit;
 
 namespace PatrollerCore.Tests
@@ -70,6 +77,29 @@ namespace PatrollerCore.Tests
 
                 Thread.Sleep(2500);
                 Assert.Equal(0, exits);
+            }
+        }
+
+        [Fact]
+        public void EngineStartStopsAtTheDatabaseWhenNoSqlServerAnswers()
+        {
+            // PatrollerBusinessLogic does not load under Mono (IPatroller.ReadsColor and Print* use
+            // PresentationCore types), so this takes the database step of its start-up
+            // (InitializeCreateProvidersAndAdapters) as the engine builds it; InitializeAsync stops on
+            // the state checked here and raises ErrorOnInitialization.
+            string previous = SettingsManager.SettingConnectionStringFormat;
+            SettingsManager.SettingConnectionStringFormat = "Data Source=127.0.0.1,14339;Initial Catalog={0};Integrated Security=True;Connect Timeout=1";
+            try
+            {
+                var disk = new SqlInterop(MessageManager.This, new SqlDirectOperation(new QualaZoDatabase(), new QualaZoDatabase("master")), SettingsManager.InstallationType.SupportsWheelImaging());
+                var databaseAdapter = new DatabaseAdapter(disk, new ActiveDirectoryAdapter());
+
+                Assert.NotNull(disk.DatabaseException);
+                Assert.False(databaseAdapter.IsDatabaseConnected);
+            }
+            finally
+            {
+                SettingsManager.SettingConnectionStringFormat = previous;
             }
         }
     }
