@@ -29,6 +29,8 @@ using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrienta
 using GpsEventArgs = Lantedor.QualaZo.Patroller.Core.Communication.GpsEventArgs;
 using Odometry = Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Odometry;
 
+using CameraRead = PatrollerCore.Tests.PatrollerCoreTests.CameraRead;
+
 namespace PatrollerCore.Tests
 {
     // Part 015: devices, plate-reader input, positioning and read fusion.
@@ -110,22 +112,6 @@ namespace PatrollerCore.Tests
                 Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
                 Assert.Same(read, plate);
             }
-        }
-
-        private sealed class CameraRead : IReadForMultiCameraReadFuserAdapter
-        {
-            public CameraRead(string read, float confidenceScore)
-            {
-                Read = read;
-                ConfidenceScore = confidenceScore;
-                TimeStamp = DateTime.Now;
-            }
-
-            public float ConfidenceScore { get; }
-            public string LprImageAsText => string.Empty;
-            public string Read { get; }
-            public string ShortDescriptionForLog => Read;
-            public DateTime TimeStamp { get; }
         }
 
         [Fact]

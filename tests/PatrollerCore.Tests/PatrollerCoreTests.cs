@@ -143,7 +143,7 @@ namespace PatrollerCore.Tests
             Assert.Equal(incoming, new SourcesSynchronizer<PositionData>(new PositionData[0], incoming, new PositionDataComparer()));
         }
 
-        private sealed class CameraRead : IReadForMultiCameraReadFuserAdapter
+        internal sealed class CameraRead : IReadForMultiCameraReadFuserAdapter
         {
             public CameraRead(string read, float confidenceScore)
             {
