@@ -58,21 +58,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
             // A null or empty filter starts no query, and the displayed hits are left as they are.
             if (Filter != null && Filter.HasValue())
             {
-                var query = new ReadHitQuery();
-                if (!String.IsNullOrEmpty(Filter.Plate))
-                {
-                    query.Plate = Filter.Plate;
-                }
-                if (!String.IsNullOrEmpty(Filter.State))
-                {
-                    query.State = Filter.State;
-                }
-                // Both means no orientation restriction, so CameraOrientations is left unset.
-                if (Filter.CameraOrientation != CameraOrientationType.Both)
-                {
-                    query.CameraOrientations = new List<CameraOrientationType>();
-                    query.CameraOrientations.Add(Filter.CameraOrientation);
-                }
+                var query = CreateFilterQuery();
 
                 // Get hits from reads query
                 if (SettingsManager.IsRealTimeReadRetentionEnabled)

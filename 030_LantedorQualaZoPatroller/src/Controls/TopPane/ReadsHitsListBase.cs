@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 
 namespace Lantedor.QualaZo.Patroller.Controls.TopPane
@@ -136,6 +138,29 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
 
         protected virtual void OnFilterChanged()
         {
+        }
+
+        /// <summary>
+        /// The read and hit query of the search criteria (Filter, which has a value).
+        /// </summary>
+        private protected ReadHitQuery CreateFilterQuery()
+        {
+            var query = new ReadHitQuery();
+            if (!String.IsNullOrEmpty(Filter.Plate))
+            {
+                query.Plate = Filter.Plate;
+            }
+            if (!String.IsNullOrEmpty(Filter.State))
+            {
+                query.State = Filter.State;
+            }
+            // Both means no orientation restriction, so CameraOrientations is left unset.
+            if (Filter.CameraOrientation != CameraOrientationType.Both)
+            {
+                query.CameraOrientations = new List<CameraOrientationType>();
+                query.CameraOrientations.Add(Filter.CameraOrientation);
+            }
+            return query;
         }
 
         protected virtual void OnWorkspaceInitialized(object sender, Lantedor.Workspace.InitializedEventArgs e)

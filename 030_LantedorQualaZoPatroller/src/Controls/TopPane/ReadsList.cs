@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Resource.Strings;
 
@@ -50,20 +48,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         {
             if (Filter != null && Filter.HasValue())
             {
-                var query = new ReadHitQuery();
-                if (!String.IsNullOrEmpty(Filter.Plate))
-                {
-                    query.Plate = Filter.Plate;
-                }
-                if (!String.IsNullOrEmpty(Filter.State))
-                {
-                    query.State = Filter.State;
-                }
-                if (Filter.CameraOrientation != CameraOrientationType.Both)
-                {
-                    query.CameraOrientations = new List<CameraOrientationType> { Filter.CameraOrientation };
-                }
-                Patroller.BeginReadQuery(query, OnQueryCompleted, null);
+                Patroller.BeginReadQuery(CreateFilterQuery(), OnQueryCompleted, null);
             }
         }
 
