@@ -15,7 +15,9 @@ namespace Lantedor.Matcher.Entities
         }
 
         /// <summary>Longest plate the matcher keeps; longer text is not a plate.</summary>
-        public const int MaximumPlateLength = 16;
+        /// <remarks>11, as the product's Lantedor.QualaZo.Common.Constants.Constants.MaximumPlateLength
+        /// (007 Constants.cs), which this assembly cannot reference: 007 references it.</remarks>
+        public const int MaximumPlateLength = 11;
 
         /// <summary>Whether a plate of this length can be matched: one to MaximumPlateLength characters.</summary>
         public static bool IsLengthAcceptable(string plateString)

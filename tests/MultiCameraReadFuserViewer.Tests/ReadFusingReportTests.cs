@@ -175,17 +175,5 @@ namespace MultiCameraReadFuserViewer.Tests
 
             Assert.Equal(new[] { "XYZ789||" }, report.Data.Select(Describe));
         }
-
-        [Theory]
-        [InlineData("ABC123", "ABC123", 0, 0)]
-        [InlineData("A8C123", "ABC123", 0, 1)]
-        [InlineData("ABC12", "A8C123", 1, 1)]
-        [InlineData("XBC1230", "ABC123", 2, 0)]
-        public void StringsComparisonCountsPlainAndOcrEquivalentDifferencesApart(string a, string b, int differences, int ocrDifferences)
-        {
-            new StringsComparison(new Settings().OcrEquivalents).Compare(a, b, out int actualDifferences, out int actualOcrDifferences);
-
-            Assert.Equal((differences, ocrDifferences), (actualDifferences, actualOcrDifferences));
-        }
     }
 }

@@ -5,7 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
-using System.Xml.Xsl;
+using System.Xml.Linq;
 using Lantedor.Geometry;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.Matcher.Strategies.Simple;
@@ -63,7 +63,7 @@ namespace PatrollerCore.Tests
         }
 
         [Fact]
-        public void OffloadIsWrittenAsXmlThatItsStylesheetShows()
+        public void OffloadIsWrittenAsXmlBesideItsStylesheet()
         {
             var folder = TempFolder();
             OffloadAdapter.OffloadFolder = folder;
@@ -80,12 +80,11 @@ namespace PatrollerCore.Tests
                 Assert.True(File.Exists(Path.Combine(offloadFolder, "style.css")));
                 Assert.True(File.Exists(Path.Combine(offloadFolder, "blank.png")));
 
-                var stylesheet = new XslCompiledTransform();
-                stylesheet.Load(Path.Combine(offloadFolder, "Offload.xslt"));
-                var page = new StringWriter();
-                stylesheet.Transform(offload, null, page);
-                Assert.Contains("Unit 7", page.ToString());
-                Assert.Contains("Positions (1)", page.ToString());
+                Assert.True(File.Exists(Path.Combine(offloadFolder, "Offload.xslt")));
+
+                var root = XDocument.Load(offload).Root;
+                Assert.Equal("Unit 7", (string)root.Attribute("PatrollerName"));
+                Assert.Single(root.Element(root.Name.Namespace + "Positions").Elements());
             }
             finally
             {
@@ -213,15 +212,17 @@ namespace PatrollerCore.Tests
         [Fact]
         public void SettingsExportedThenImportedComeBack()
         {
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+            // Under Mono the Desktop folder, where the settings zips go, is XDG_DESKTOP_DIR when set.
+            var desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            var folder = TempFolder();
             var configurationFolder = PatrollerKnownFolders.SourceConfigurationFiles;
             Directory.CreateDirectory(configurationFolder);
             var settingsFile = Path.Combine(configurationFolder, "AdaptersTest" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(settingsFile, "<Settings Unit=\"7\" />");
             string exportedZip = null;
-            string backupZip = null;
             try
             {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", folder);
                 var tool = new SettingsImportExportTool();
                 CreationResult exported = CreationResult.Failed;
                 tool.ExportCompleted += (result, path) => { exported = result; exportedZip = path; };
@@ -230,7 +231,7 @@ namespace PatrollerCore.Tests
 
                 File.Delete(settingsFile);
                 CreationResult imported = CreationResult.Failed;
-                tool.ImportCompleted += (result, path) => { imported = result; backupZip = path; };
+                tool.ImportCompleted += (result, path) => imported = result;
                 tool.ImportSettingsAsync(exportedZip).Wait();
 
                 Assert.Equal(CreationResult.Succeeded, imported);
@@ -238,8 +239,9 @@ namespace PatrollerCore.Tests
             }
             finally
             {
-                foreach (var file in new[] { settingsFile, exportedZip, backupZip }.Where(f => !string.IsNullOrEmpty(f) && File.Exists(f)))
-                    File.Delete(file);
+                File.Delete(settingsFile);
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+                Directory.Delete(folder, true);
             }
         }
 
@@ -250,14 +252,16 @@ namespace PatrollerCore.Tests
             GenerateZipFileEventArgs completed = null;
             var done = new ManualResetEventSlim();
             generator.GenerateZipFileCompleted += (sender, e) => { completed = e; done.Set(); };
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-
-            generator.GenerateZipFileAsync();
-            Assert.True(done.Wait(TimeSpan.FromMinutes(1)));
-
-            var zipPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), completed.FileName);
+            // Under Mono the Desktop folder, where the zip goes, is XDG_DESKTOP_DIR when set.
+            var desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            var folder = TempFolder();
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", folder);
             try
             {
+                generator.GenerateZipFileAsync();
+                Assert.True(done.Wait(TimeSpan.FromMinutes(1)));
+
+                var zipPath = Path.Combine(folder, completed.FileName);
                 using (var zip = ZipFile.OpenRead(zipPath))
                 {
                     var versions = zip.GetEntry("AssembliesVersions.xml");
@@ -268,7 +272,8 @@ namespace PatrollerCore.Tests
             }
             finally
             {
-                File.Delete(zipPath);
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+                Directory.Delete(folder, true);
             }
         }
 

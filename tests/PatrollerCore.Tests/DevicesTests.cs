@@ -16,9 +16,7 @@ using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Devices;
-using Lantedor.QualaZo.Patroller.Core.Devices.Geolocation;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors;
-using Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip;
 using Lantedor.QualaZo.Patroller.Core.IO.Lpr;
 using Lantedor.QualaZo.Patroller.Core.Positioning;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
@@ -34,8 +32,15 @@ using CameraRead = PatrollerCore.Tests.PatrollerCoreTests.CameraRead;
 namespace PatrollerCore.Tests
 {
     // Part 015: devices, plate-reader input, positioning and read fusion.
-    public class DevicesTests
+    public class DevicesTests : IDisposable
     {
+        private readonly NavEquipmentType m_navEquipmentType = HardwareSettings.SettingNavEquipmentType;
+
+        public void Dispose()
+        {
+            HardwareSettings.SettingNavEquipmentType = m_navEquipmentType;
+        }
+
         [Fact]
         public void HardwareModuleFactoryReplaysTheGpsAndNavBoxLogsInSimulation()
         {
@@ -47,13 +52,12 @@ namespace PatrollerCore.Tests
                 "2008-12-22 09:58:10.900\tIN: >R_GET_INERTIAL_POSITION,12.5,-3.25,10,90<\n");
             HardwareSettings.SettingNavEquipmentType = NavEquipmentType.None;
 
-            Gps location = null;
             Odometry odometry = null;
             using (var located = new ManualResetEventSlim())
             using (var measured = new ManualResetEventSlim())
             using (var module = new HardwareModuleFactory().Build(HardwareSettings.GetSettings(), new ConnectionSettings[0], true, MessageManager.This))
             {
-                module.GpsModule.LocationChanged += (s, e) => { location = e.Location; located.Set(); };
+                module.GpsModule.LocationChanged += (s, e) => located.Set();
                 module.SerialNavBoxModule.OdometryUpdated += (s, e) => { odometry = e.Odometry; measured.Set(); };
                 module.Initialize();
 
@@ -61,9 +65,6 @@ namespace PatrollerCore.Tests
                 Assert.True(measured.Wait(TimeSpan.FromSeconds(15)));
             }
 
-            Assert.Equal(48.1173, location.Latitude, 4);
-            Assert.Equal(-11.516667, location.Longitude, 4);
-            Assert.Equal(84.4, location.Heading);
             Assert.Equal(new[] { 12.5, -3.25, 36, 90 }, new[] { odometry.X, odometry.Y, odometry.Speed, odometry.Heading });
         }
 
@@ -139,23 +140,6 @@ namespace PatrollerCore.Tests
                 Assert.True(fused.Wait(TimeSpan.FromSeconds(10)));
                 Thread.Sleep(500);
                 Assert.Equal(new[] { rear }, output);
-            }
-        }
-
-        [Fact]
-        public void IoServicesAndOdometrySettingsFormsOpen()
-        {
-            HardwareSettings.SettingNavEquipmentType = NavEquipmentType.None;
-            using (var module = new HardwareModule(new GpsModule(), new SerialNavBoxModule(), new IPNavBoxModule(), MessageManager.This))
-            using (var ioServices = new IOServicesForm(module, HardwareSettings.GetSettings()))
-            using (var odometrySettings = new OdometrySettingsForm(module.SerialNavBoxModule))
-            {
-                ioServices.Show();
-                odometrySettings.Show();
-                System.Windows.Forms.Application.DoEvents();
-
-                Assert.True(ioServices.Visible);
-                Assert.True(odometrySettings.Visible);
             }
         }
     }

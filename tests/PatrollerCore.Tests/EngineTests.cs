@@ -17,8 +17,15 @@ using Xunit;
 namespace PatrollerCore.Tests
 {
     // Part 015: the patrol engine's shutdown rule (ShutdownController).
-    public class EngineTests
+    public class EngineTests : IDisposable
     {
+        private readonly int m_icuShutdownDelay = HardwareSettings.SettingsIcuShutdownDelay;
+
+        public void Dispose()
+        {
+            HardwareSettings.SettingsIcuShutdownDelay = m_icuShutdownDelay;
+        }
+
         // Stands in for the engine that PrepareExit asks for its camera and database providers:
         // it has none, as before the adapters are created.
         private sealed class NoProviders : RealProxy

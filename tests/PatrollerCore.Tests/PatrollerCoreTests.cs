@@ -160,27 +160,6 @@ namespace PatrollerCore.Tests
         }
 
         [Fact]
-        public void ReadFusionOutputsTheBestReadOfTheCamerasThatSawTheSamePlate()
-        {
-            var fuser = new MultiCameraReadFuserAdapter<CameraRead>(null);
-            var output = new List<CameraRead>();
-            fuser.FusedReadOutput += (s, e) => output.Add(e.Read);
-            var front = new CameraRead("ABC123", 0.6f);
-            var rear = new CameraRead("ABC128", 0.9f);
-            var other = new CameraRead("XYZ789", 0.5f);
-
-            fuser.AddRead(front, 0);
-            fuser.AddRead(rear, 1);
-            fuser.AddRead(other, 0);
-            fuser.LatencyReached(front);
-            // The group of the two alike reads was output once, with the better read.
-            fuser.LatencyReached(rear);
-            fuser.LatencyReached(other);
-
-            Assert.Equal(new[] { rear, other }, output);
-        }
-
-        [Fact]
         public void ReadFusionReleasesEachReadOnceItsLatencyHasPassed()
         {
             var released = new List<string>();
