@@ -625,7 +625,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         private void OnExitReady(object sender, ExitEventArgs e)
         {
-            TriggerEvent(ExitReady);
+            EventLauncher.Fire(ExitReady, this, e);
         }
 
         private void OnGenerateZipFileCompleted(object sender, GenerateZipFileEventArgs e)

@@ -361,6 +361,8 @@ namespace Lantedor.QualaZo.Patroller
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         public static void Main()
         {
+            // Configure logging (the <log4net> section of the program's .config)
+            log4net.Config.XmlConfigurator.Configure();
             var app = new App();
             app.Run();
         }

@@ -12,6 +12,7 @@
 namespace Lantedor.QualaZo.Patroller
 {
     using System;
+    using System.Collections.Generic;
     using System.Diagnostics;
     using System.Globalization;
     using System.IO;
@@ -51,6 +52,7 @@ namespace Lantedor.QualaZo.Patroller
     using Lantedor.Utils.Audio;
     using Lantedor.Windows.Controls;
     using Lantedor.Mapping.Interface;
+    using Lantedor.Reflection;
     using Lantedor.Windows.Controls.Options;
     using Lantedor.Workspace;
     using Lantedor.Workspace.Commands;
@@ -117,6 +119,7 @@ namespace Lantedor.QualaZo.Patroller
         /// on.
         /// </summary>
         private readonly STSLoginWorkflow m_stsLoginWorkflow = new STSLoginWorkflow();
+        private readonly PluginsProvider m_pluginsProvider = new PluginsProvider();
         /// <summary>
         /// Set only through Attach; null is allowed, and InitializeModules and CleanupModules then
         /// skip custom modules.
@@ -416,6 +419,17 @@ namespace Lantedor.QualaZo.Patroller
                 // load modules
                 m_adapter.LoadCustomModules();
             }
+        }
+
+        /// <summary>
+        /// The module classes of type T in the assemblies that Patroller.Modules.xml, beside the
+        /// program, names.
+        /// </summary>
+        public override IList<Type> GetPlugins<T>()
+        {
+            var plugins = m_pluginsProvider.EnumeratePlugins<T>("Patroller.Modules.xml");
+
+            return plugins;
         }
 
         /// <summary>

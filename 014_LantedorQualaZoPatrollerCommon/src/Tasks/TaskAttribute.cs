@@ -125,6 +125,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Tasks
         {
             m_guidTask = new Guid(taskGuid);
             TitleId = titleId;
+            DescriptionId = titleId;
             Category = new Guid(category);
             Order = order;
         }
