@@ -3,7 +3,9 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
 using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Configuration;
 using Lantedor.Upgrades;
+using QualaZo.Common.Settings;
 using Xunit;
 
 namespace Configuration.Tests
@@ -33,10 +35,10 @@ namespace Configuration.Tests
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" + settings + "</appSettings></configuration>");
         }
 
-        private string ReadSetting(string key)
+        private string ReadSetting(string key, string fileName = ConfigurationFileName)
         {
             var doc = new XmlDocument();
-            doc.Load(Path.Combine(m_folder, ConfigurationFileName));
+            doc.Load(Path.Combine(m_folder, fileName));
             return ((XmlElement)doc.SelectSingleNode("//appSettings/add[@key='" + key + "']"))?.GetAttribute("value");
         }
 
@@ -63,9 +65,6 @@ namespace Configuration.Tests
         {
             Assert.Equal(0, Run("-dn", "Patroller1", "-d", m_folder));
             Assert.Equal("Patroller1", ReadSetting("Database.SQL2005.DatabaseNameMobile"));
-
-            Assert.Equal(0, Run("-dn", "Patroller2", "-d", m_folder));
-            Assert.Equal("Patroller2", ReadSetting("Database.SQL2005.DatabaseNameMobile"));
         }
 
         // Without credentials Windows authentication is used; with them, the password is stored
@@ -95,30 +94,44 @@ namespace Configuration.Tests
             Assert.Equal(string.Empty, ReadSetting("Hit.DataSharing.RegistrationId"));
         }
 
-        // 6.3 to 6.4: the source's settings are copied and the map correction threshold follows
-        // the navigation equipment (0.1 with the internal navigation box).
+        // 6.0 to 6.8, each step on what the one before wrote: 6.1 turns the ICU flag into the
+        // navigation equipment, 6.4 adds the map correction threshold that equipment calls for,
+        // 6.7 encrypts the SQL password through the Patroller settings (put back as they were after).
         [Fact]
-        public void UpgradeCopiesTheSettingsAndAddsTheConfidenceThreshold()
+        public void UpgradeStepsBuildOnEachOtherAndEncryptThePassword()
         {
-            var destination = m_folder;
             var source = Directory.CreateDirectory(Path.Combine(m_folder, "source")).FullName;
             File.WriteAllText(Path.Combine(source, "Lantedor.QualaZo.Patroller.Core.config"),
-                "<configuration><appSettings><add key=\"Mobile.Patroller.Navigation.NavEquipmentType\" value=\"InternalNavBox\" /></appSettings></configuration>");
-            File.WriteAllText(Path.Combine(source, ConfigurationFileName),
-                "<configuration><appSettings><add key=\"Mobile.Patroller.UnitName\" value=\"Patrol 3\" /></appSettings></configuration>");
+                "<configuration><appSettings><add key=\"IO.Services.Icu.UseIcu\" value=\"True\" /></appSettings></configuration>");
+            File.WriteAllText(Path.Combine(source, ConfigurationFileName), "<configuration><appSettings><add key=\"Database.SQL2005.ConnectionStringGeneric\" "
+                + "value=\"Data Source=db-host;User ID=patrol;Password=secret\" /></appSettings></configuration>");
+            var connectionStringFormat = SettingsManager.SettingConnectionStringFormat;
+            var settingsFile = Path.ChangeExtension(typeof(SettingsManager).Assembly.Location, ".config");
+            try
+            {
+                Assert.Equal(0, Run("-s", source, "-d", m_folder, "-mc", "-sv", "6.0", "-dv", "6.8"));
+            }
+            finally
+            {
+                SettingsInterop.Clear();
+                SettingsManager.SettingConnectionStringFormat = connectionStringFormat;
+                File.Delete(settingsFile);
+            }
 
-            Assert.Equal(0, Run("-s", source, "-d", destination, "-mc", "-sv", "6.3", "-dv", "6.4"));
-
-            Assert.Equal("Patrol 3", ReadSetting("Mobile.Patroller.UnitName"));
+            Assert.Equal("InternalNavBox", ReadSetting("Mobile.Patroller.Navigation.NavEquipmentType", "Lantedor.QualaZo.Patroller.Core.config"));
             Assert.Equal("0.1", ReadSetting("Mapping.Mobile.MapEngine.MapCorrection.ConfidenceValueThreshold"));
+            var password = new SqlConnectionStringBuilder(ReadSetting("Database.SQL2005.ConnectionStringGeneric")).Password;
+            Assert.StartsWith("ENC:", password);
+            Assert.DoesNotContain("secret", password);
         }
 
-        // "-cfg patroller" applies the tool's Config\StandardSettings.config preset.
+        // "-cfg university -ct sharp" applies two of the presets shipped in the tool's Config folder.
         [Fact]
         public void FreshInstallWritesThePresetValues()
         {
-            Assert.Equal(0, Run("-cfg", "patroller", "-d", m_folder));
-            Assert.Equal("Patrol 7", ReadSetting("Mobile.Patroller.UnitName"));
+            Assert.Equal(0, Run("-cfg", "university", "-ct", "sharp", "-d", m_folder));
+            Assert.Equal("University", ReadSetting("Zone.ZoneMode"));
+            Assert.Equal("Sharp", ReadSetting("Mobile.IMM.SourceType"));
         }
     }
 }

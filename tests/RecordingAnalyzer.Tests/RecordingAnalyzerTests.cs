@@ -188,6 +188,22 @@ namespace RecordingAnalyzer.Tests
             Assert.Equal("true", Analyzed("nav2").GetProperty("nav_diag_pvt_data_present"));
         }
 
+        // 4 magnets (the default) and 3 periods: no keeper gets two samples, so the record counts
+        // as one with no periods and the run goes on to its summary.
+        [Fact]
+        public void WheelTickRecordTooShortForEveryMagnetIsFlaggedNotConstant()
+        {
+            File.WriteAllLines(Path.Combine(_dir, "wt_http_log.txt"), new[] { "timestamp,method,URL,status_code,response",
+                "2024-05-14 09:30:00.000,GET,http://localhost/v1/wt-periods,OK,\"1b0c1b451b50\"" });
+            string tc = WriteTestCase("wt1", "recording.nav_diag.files=wt_http_log.txt");
+
+            MainApp().DoStuff(new[] { "-o", Out, tc });
+
+            string[] rows = File.ReadAllLines(Path.Combine(Out, "wt1", "nav-diag_wt-periods.tsv"));
+            Assert.Equal(new[] { "3", "0" }, rows[1].Split('\t').Skip(1).Take(2));
+            Assert.True(File.Exists(Path.Combine(Out, "recording_analysis_summary.csv")));
+        }
+
         [Fact]
         public void MissingRecordingFileStopsTheRunNamingIt()
         {

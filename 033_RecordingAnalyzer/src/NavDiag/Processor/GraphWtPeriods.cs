@@ -88,9 +88,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         private void ComputeStats(WtPeriodsData data)
         {
-            // A record with no periods gives flag 0 and leaves the keepers untouched, so they
-            // still hold the previous record's values.
-            if (data.WtPeriodsLength == 0)
+            // A record too short to give every keeper two samples, as one with no periods, gives
+            // flag 0 and leaves the keepers untouched, so they still hold the previous record's values.
+            if (data.WtPeriodsLength < 2 * _nbrMagnets)
             {
                 _isConstantSpeedDetected = 0;
                 return;

@@ -45,6 +45,7 @@ namespace QualaZo.Settings.UpdateTool
         private string m_destinationFolderPath;
         private List<SettingsToUpdate> m_settingsToUpdate;
         private string m_sourceFolderPath;
+        private string m_previousStepFolderPath;
         private List<string> m_modifiedFileNames;
         private static string SettingsUpdateToolConfigPath
         {
@@ -127,7 +128,14 @@ namespace QualaZo.Settings.UpdateTool
 
             LoadUpdateSettingsConfigFile(versionInstalled, versionToInstall);
 
-            CopyConfigFilesFromSourceToDestination();
+            // Each step after the first starts from what the step before it wrote: copied from
+            // the folder it wrote, or, when it wrote this destination, as it stands there.
+            if (m_previousStepFolderPath != m_destinationFolderPath)
+            {
+                m_sourceFolderPath = m_previousStepFolderPath ?? m_sourceFolderPath;
+                CopyConfigFilesFromSourceToDestination();
+            }
+            m_previousStepFolderPath = m_destinationFolderPath;
 
             UpdateSubFolders();
         }
@@ -1358,7 +1366,14 @@ namespace QualaZo.Settings.UpdateTool
                 {
                     try
                     {
+                        // The setting is made known by loading its assembly's settings, as the Patroller
+                        // programs do; it takes the destination's value, and its value after the call
+                        // (the password encrypted) goes back into the destination.
+                        SettingsInterop.Init(typeof(Lantedor.QualaZo.Configuration.SettingsManager).Assembly);
+                        Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat = bufferNode.Attributes["value"].Value;
                         SqlConnectionStringBuilderHelper.ReturnConnectionString(bufferNode.Attributes["value"].Value);
+                        bufferNode.Attributes["value"].Value = Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat;
+                        privateConfigDocument.SaveAtomically(privateConfigurationFilePath, ".new.tmp");
                     }
                     catch (Exception ex)
                     {
