@@ -57,15 +57,20 @@ namespace Lantedor.QualaZo.Resource.Strings
         public static FlowDirection CultureFlowDirection =>
             CurrentCulture.TextInfo.IsRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
 
+        /// <summary>
+        /// The culture given on the command line, which Initialize keeps over the saved one.
+        /// </summary>
+        private static CultureInfo s_overrideCulture;
+
         private static string CultureFilePath =>
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Lantedor", "QualaZo", "Language.txt");
 
         /// <summary>
-        /// Applies the saved culture.
+        /// Applies the saved culture, unless the command line gave one.
         /// </summary>
         public static void Initialize()
         {
-            ApplyCulture(LoadCulture());
+            ApplyCulture(s_overrideCulture ?? LoadCulture());
         }
 
         /// <summary>
@@ -73,6 +78,7 @@ namespace Lantedor.QualaZo.Resource.Strings
         /// </summary>
         public static void OverrideLanguage(CultureInfo culture)
         {
+            s_overrideCulture = culture;
             ApplyCulture(culture);
         }
 

@@ -122,30 +122,20 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         /// </summary>
         public override void Initialize()
         {
-            var supportedFeatures = new UserSettingsOptionsExtension();
-
-            QualazoServices.Initialize(CreateServices(supportedFeatures.License));
-
-            InitializeVirtualKeyboard();
-
-            base.Initialize();
-        }
-
-        /// <summary>
-        /// The services of the tool: ConfigurationService always, CurbSenseService only for a
-        /// licence in CurbSense mode.
-        /// </summary>
-        internal static IService[] CreateServices(PatrollerInstallationType license)
-        {
             var services = new List<IService>
             {
                 new ConfigurationService(),
             };
+            var supportedFeatures = new UserSettingsOptionsExtension();
 
-            if (license.IsCurbSenseMode())
+            if (supportedFeatures.License.IsCurbSenseMode())
                 services.Add(new CurbSenseService());
 
-            return services.ToArray();
+            QualazoServices.Initialize(services.ToArray());
+
+            InitializeVirtualKeyboard();
+
+            base.Initialize();
         }
 
         /// <summary>

@@ -1,8 +1,9 @@
 // Stand-in for the maker's Lantedor.Windows.Controls options UI: the options dialog (030's
 // DisplayOptions command) and the pages it lists, one per options extension of the workspace. A UI
 // library: plain pages with a labelled control per option (a check box for a flag, a list for an
-// enumeration, a text box otherwise; read-only options greyed out) and a Save button that writes
-// every extension. The Config Tool's window (031) shows the same view.
+// enumeration, plain text for a value that text cannot give back, a text box otherwise; read-only
+// options greyed out) and a Save button that writes every extension. The Config Tool's window
+// (031) shows the same view.
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -57,6 +58,8 @@ namespace Lantedor.Windows.Controls.Options
                 editor = new CheckBox { IsChecked = flag };
             else if (value is Enum)
                 editor = new ComboBox { ItemsSource = Enum.GetValues(value.GetType()), SelectedItem = value };
+            else if (value != null && !TypeDescriptor.GetConverter(value.GetType()).CanConvertFrom(typeof(string)))
+                editor = new TextBlock { Text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) };
             else
                 editor = new TextBox { Text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) };
 

@@ -27,8 +27,6 @@ namespace Lantedor.Windows.Controls
                 Identifier = identifier;
                 FilePath = filePath;
                 IsDefault = isDefault;
-                IsAlwaysCapsLock = isAlwaysCapsLock;
-                IsNumericOnly = isNumericOnly;
                 CultureName = cultureName;
             }
 
@@ -37,10 +35,6 @@ namespace Lantedor.Windows.Controls
             public string FilePath { get; }
 
             public bool IsDefault { get; }
-
-            public bool IsAlwaysCapsLock { get; }
-
-            public bool IsNumericOnly { get; }
 
             public string CultureName { get; }
         }

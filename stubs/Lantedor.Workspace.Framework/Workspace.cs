@@ -2,7 +2,7 @@
 // derives its workspace from. A host framework: it keeps the services, options, modules and monitors
 // the program registers and runs the initialization steps in order (options, modules, one monitor
 // per screen, then Initialized); it draws nothing itself. Modules and options extensions come from
-// the modules file beside the program.
+// the module classes the program's GetPlugins names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,9 +28,6 @@ namespace Lantedor.Workspace
         }
 
         public event EventHandler<InitializedEventArgs> Initialized;
-
-        /// <summary>Raised when the task buttons must re-evaluate what they show.</summary>
-        public event EventHandler TaskExtensionsRefreshed;
 
         public virtual string ApplicationName => GetType().Assembly.GetName().Name;
 
@@ -88,17 +85,15 @@ namespace Lantedor.Workspace
             OnInitialized(new InitializedEventArgs());
         }
 
-        /// <summary>The module classes of type T in the assemblies that Patroller.Modules.xml,
-        /// beside the program, names (the modules file of the programs built on this framework).</summary>
+        /// <summary>The module classes of type T; none unless the program names its modules.</summary>
         public virtual IList<Type> GetPlugins<T>()
         {
-            return new Lantedor.Reflection.PluginsProvider().EnumeratePlugins<T>("Patroller.Modules.xml");
+            return Type.EmptyTypes;
         }
 
-        /// <summary>Asks the task buttons to re-evaluate what they show.</summary>
+        /// <summary>Asks the task buttons to re-evaluate what they show; the stand-in draws none.</summary>
         public void RefreshTaskExtensions()
         {
-            TaskExtensionsRefreshed?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual void EvaluateCommand(IWorkspaceCommand command, EvaluateCommandEventArgs args)

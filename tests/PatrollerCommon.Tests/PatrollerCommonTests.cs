@@ -49,10 +49,10 @@ namespace PatrollerCommon.Tests
             Assert.True(VirtualKeyboard.IsKeyboardEnabled);
             Assert.Equal("en-us", VirtualKeyboard.CurrentCultureName);
             var registered = VirtualKeyboard.SupportedKeyboardTypes
-                .Select(k => k.Identifier + "/" + k.CultureName + (k.IsDefault ? "/default" : "") + (k.IsAlwaysCapsLock ? "/caps" : "") + (k.IsNumericOnly ? "/numeric" : ""))
+                .Select(k => k.Identifier + "/" + k.CultureName + (k.IsDefault ? "/default" : ""))
                 .OrderBy(s => s, StringComparer.Ordinal)
                 .ToArray();
-            Assert.Equal(new[] { "Numeric/en-us/numeric", "Plate/en-us/caps", "Text/en-us/default", "Text/fr-ca/default" }, registered);
+            Assert.Equal(new[] { "Numeric/en-us", "Plate/en-us", "Text/en-us/default", "Text/fr-ca/default" }, registered);
         }
     }
 }

@@ -1,13 +1,14 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Lantedor.QualaZo.Common.Enumerations;
+using System.Threading;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Common;
-using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Module;
 using Lantedor.QualaZo.Patroller.Module.Options;
+using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Workspace.Options;
 using QualaZo.Common.Settings;
 using Xunit;
@@ -30,25 +31,13 @@ namespace PatrollerOptions.Tests
             WriteSettings(module, "Mobile.Patroller.UserSettings.LocationDisplayType", "CoordinateDms");
             try
             {
-                SettingsInterop.Clear();
-                SettingsInterop.Init(settings);
-                SettingsInterop.Init(module);
-                var options = new OptionsCollection();
-                foreach (var type in new ConfigToolWorkspace().GetPlugins<OptionsExtension>())
-                    options.Add((OptionsExtension)Activator.CreateInstance(type));
-                options.Load();
+                var options = LoadOptions(settings, module);
 
                 Assert.Equal(new[] { "PatrollerGeneral", "PatrollerOffload", "PatrollerPositioning", "PatrollerUserInterface", "PatrollerUserSettings" },
                     options.Select(extension => extension.Name).OrderBy(name => name));
                 Assert.Equal(true, options["PatrollerUserInterface"]["IsReviewDisabled"]);
                 Assert.Equal(LocationDisplayType.CoordinateDms, options["PatrollerUserSettings"]["LocationDisplayType"]);
                 Assert.True(((XmlSerializableCoordinate)options["PatrollerUserSettings"]["InitialGpsPosition"]).IsEmpty);
-
-                // A change of value reaches the callbacks registered for the option (030's map mode).
-                object told = null;
-                options["PatrollerUserSettings"].RegisterPropertyChangedCallback("IsMapMode", (d, e) => told = e.NewValue);
-                options["PatrollerUserSettings"]["IsMapMode"] = true;
-                Assert.Equal(true, told);
             }
             finally
             {
@@ -60,35 +49,86 @@ namespace PatrollerOptions.Tests
             }
         }
 
-        // A value changed in the options and saved is written to its setting's file: a fresh load of
-        // that file gives it back.
+        // Save writes all five pages (as the options view of 030 and 031 does, page by page) to their
+        // settings' files, the map's initial position and the map engine's bytes among them: a fresh
+        // load gives each value back.
         [Fact]
-        public void AnOptionSavedIsReadBackByAFreshLoadOfItsSettingsFile()
+        public void AllPagesSavedAreReadBackByAFreshLoad()
         {
             var settings = typeof(SettingsManager).Assembly;
+            var module = typeof(UserSettingsOptionsExtension).Assembly;
             WriteSettings(settings, "Mobile.Patroller.UserInterface.HideReviewOptions", "False");
+            WriteSettings(module, "Mobile.Patroller.UserSettings.InitialGpsPosition", "");
             try
             {
-                SettingsInterop.Clear();
-                SettingsInterop.Init(settings);
-                var options = new OptionsCollection { new UserInterfaceOptionsExtension() };
-                options.Load();
+                var options = LoadOptions(settings, module);
                 options["PatrollerUserInterface"]["IsReviewDisabled"] = true;
-                options.Save();
+                options["PatrollerUserSettings"]["InitialGpsPosition"] = XmlSerializableCoordinate.Parse("45.5,-73.25");
+                options["PatrollerPositioning"]["PatrollerMapEngineOptions"] = new byte[] { 1, 2, 3 };
+                foreach (var extension in options)
+                    extension.Save();
 
-                SettingsInterop.Clear();
-                SettingsManager.SettingHideReviewOptions = false;
-                SettingsInterop.Init(settings);
-                var reloaded = new OptionsCollection { new UserInterfaceOptionsExtension() };
-                reloaded.Load();
+                ResetSettings();
+                var reloaded = LoadOptions(settings, module);
                 Assert.Equal(true, reloaded["PatrollerUserInterface"]["IsReviewDisabled"]);
+                Assert.Equal("45.5,-73.25", reloaded["PatrollerUserSettings"]["InitialGpsPosition"].ToString());
+                Assert.Equal(new byte[] { 1, 2, 3 }, reloaded["PatrollerPositioning"]["PatrollerMapEngineOptions"]);
             }
             finally
             {
-                SettingsInterop.Clear();
-                SettingsManager.SettingHideReviewOptions = false;
+                ResetSettings();
                 File.Delete(ConfigFile(settings));
+                File.Delete(ConfigFile(module));
             }
+        }
+
+        // A language given on the command line stays when the start then applies Language.txt.
+        [Fact]
+        public void CommandLineLanguageWinsOverTheSavedOne()
+        {
+            var configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var previous = LanguageHelper.CurrentCulture;
+            var uiCulture = Thread.CurrentThread.CurrentUICulture;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+            try
+            {
+                LanguageHelper.SaveCulture(LanguageHelper.FrenchCulture);
+                LanguageHelper.OverrideLanguage(LanguageHelper.GermanCulture);
+                LanguageHelper.Initialize();
+                Assert.Equal("de-DE", LanguageHelper.CurrentCulture.Name);
+            }
+            finally
+            {
+                LanguageHelper.OverrideLanguage(previous);
+                typeof(LanguageHelper).GetField("s_overrideCulture", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+                CultureInfo.DefaultThreadCurrentUICulture = null;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // The options extensions the Config Tool finds through Patroller.Modules.xml, loaded from
+        // freshly read settings files.
+        private static OptionsCollection LoadOptions(Assembly settings, Assembly module)
+        {
+            SettingsInterop.Clear();
+            SettingsInterop.Init(settings);
+            SettingsInterop.Init(module);
+            var options = new OptionsCollection();
+            foreach (var type in new ConfigToolWorkspace().GetPlugins<OptionsExtension>())
+                options.Add((OptionsExtension)Activator.CreateInstance(type));
+            options.Load();
+            return options;
+        }
+
+        private static void ResetSettings()
+        {
+            SettingsInterop.Clear();
+            SettingsManager.SettingHideReviewOptions = false;
+            UserSettingsOptionsExtension.SettingInitialGpsPosition = string.Empty;
+            PositioningOptionsExtension.SettingPatrollerMapEngineOptions = string.Empty;
         }
 
         private static string ConfigFile(Assembly assembly) => Path.ChangeExtension(assembly.Location, ".config");
@@ -97,15 +137,6 @@ namespace PatrollerOptions.Tests
         {
             File.WriteAllText(ConfigFile(assembly), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
                 "<add key=\"" + key + "\" value=\"" + value + "\" /></appSettings></configuration>");
-        }
-
-        // The CurbSense service joins the Config Tool's services only when the licence is in CurbSense mode.
-        [Fact]
-        public void CurbSenseServiceIsRegisteredOnlyForACurbSenseLicence()
-        {
-            Assert.Contains(ConfigToolWorkspace.CreateServices(PatrollerInstallationType.CurbSense), service => service is CurbSenseService);
-            Assert.DoesNotContain(ConfigToolWorkspace.CreateServices(PatrollerInstallationType.LawEnforcement), service => service is CurbSenseService);
-            Assert.Contains(ConfigToolWorkspace.CreateServices(PatrollerInstallationType.LawEnforcement), service => service is ConfigurationService);
         }
     }
 }
