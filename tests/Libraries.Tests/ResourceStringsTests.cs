@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.QualaZo.Resource.Strings.Configuration;
@@ -32,8 +33,11 @@ namespace Libraries.Tests
         [Fact]
         public void SavedCultureIsLoadedBackAndApplied()
         {
+            // The language file goes to a temporary folder (ApplicationData follows XDG_CONFIG_HOME under Mono).
+            var configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
             var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Lantedor", "QualaZo", "Language.txt");
-            var saved = File.Exists(file) ? File.ReadAllText(file) : null;
             var uiCulture = Thread.CurrentThread.CurrentUICulture;
             try
             {
@@ -46,14 +50,21 @@ namespace Libraries.Tests
                 Assert.Equal("he-IL", Thread.CurrentThread.CurrentUICulture.Name);
                 Assert.Equal("No cameras are configured.", LanguageHelper.GetString("STE_PATROLLER_DIAGNOSTICS_CAMERAS_NOT_CONFIGURED"));
 
+                // The language given on the command line stays over the saved one.
+                LanguageHelper.OverrideLanguage(LanguageHelper.GermanCulture);
+                LanguageHelper.Initialize();
+                Assert.Equal("de-DE", LanguageHelper.CurrentCulture.Name);
+
                 // A saved name that is no culture gives English.
                 File.WriteAllText(file, "not-a-culture");
                 Assert.Equal(LanguageHelper.EnglishCulture, LanguageHelper.LoadCulture());
             }
             finally
             {
-                if (saved == null) File.Delete(file); else File.WriteAllText(file, saved);
                 LanguageHelper.OverrideLanguage(LanguageHelper.EnglishCulture);
+                typeof(LanguageHelper).GetField("s_overrideCulture", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+                Directory.Delete(folder, true);
                 Thread.CurrentThread.CurrentUICulture = uiCulture;
                 CultureInfo.DefaultThreadCurrentUICulture = null;
             }

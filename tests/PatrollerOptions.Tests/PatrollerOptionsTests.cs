@@ -1,14 +1,11 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Common;
 using Lantedor.QualaZo.Patroller.Module;
 using Lantedor.QualaZo.Patroller.Module.Options;
-using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Workspace.Options;
 using QualaZo.Common.Settings;
 using Xunit;
@@ -83,32 +80,6 @@ namespace PatrollerOptions.Tests
         }
 
         // A language given on the command line stays when the start then applies Language.txt.
-        [Fact]
-        public void CommandLineLanguageWinsOverTheSavedOne()
-        {
-            var configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            var previous = LanguageHelper.CurrentCulture;
-            var uiCulture = Thread.CurrentThread.CurrentUICulture;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-            try
-            {
-                LanguageHelper.SaveCulture(LanguageHelper.FrenchCulture);
-                LanguageHelper.OverrideLanguage(LanguageHelper.GermanCulture);
-                LanguageHelper.Initialize();
-                Assert.Equal("de-DE", LanguageHelper.CurrentCulture.Name);
-            }
-            finally
-            {
-                LanguageHelper.OverrideLanguage(previous);
-                typeof(LanguageHelper).GetField("s_overrideCulture", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                Thread.CurrentThread.CurrentUICulture = uiCulture;
-                CultureInfo.DefaultThreadCurrentUICulture = null;
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
-                Directory.Delete(folder, true);
-            }
-        }
-
         // The options extensions the Config Tool finds through Patroller.Modules.xml, loaded from
         // freshly read settings files.
         private static OptionsCollection LoadOptions(Assembly settings, Assembly module)
