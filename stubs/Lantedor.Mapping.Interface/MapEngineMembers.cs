@@ -62,11 +62,6 @@ namespace Lantedor.Mapping.Interface.Layers
     /// <summary>The settings that decide how driven positions become route segments.</summary>
     public interface IRouteCalculationOption
     {
-        int ShowRouteSegmentsCount { get; }
-
-        double MinimumSnappingAngle { get; }
-
-        double RoutePositionsThreshold { get; }
     }
 
     public interface IRouteLayer : IMapLayer

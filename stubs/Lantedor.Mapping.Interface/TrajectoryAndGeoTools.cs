@@ -22,7 +22,7 @@ namespace Lantedor.Mapping.Interface
 
     /// <summary>
     /// A piece of the driven path. Two segments are equal when they join the same points in the
-    /// same order; each Darken counts one more pass over it.
+    /// same order.
     /// </summary>
     public class TrajectorySegment : ITrajectorySegment
     {
@@ -39,12 +39,8 @@ namespace Lantedor.Mapping.Interface
 
         public double Bearing { get; private set; }
 
-        /// <summary>Number of times the segment was darkened.</summary>
-        public int DarkenCount { get; private set; }
-
         public void Darken()
         {
-            DarkenCount++;
         }
 
         public override bool Equals(object obj)

@@ -40,12 +40,6 @@ namespace Lantedor.Mapping
 
         public event EventHandler IsVehicleTrackedChanged;
 
-        public bool ShowNavigationTools
-        {
-            get { return (bool)GetValue(ShowNavigationToolsProperty); }
-            set { SetValue(ShowNavigationToolsProperty, value); }
-        }
-
         public int RepositionOffset { get; set; }
 
         public bool IsVehicleAnimated { get; set; }
@@ -233,11 +227,6 @@ namespace Lantedor.Mapping
         public MapLayersManager(Panel surface)
         {
             m_surface = surface;
-        }
-
-        public IEnumerable<IMapLayer> Layers
-        {
-            get { return m_layers; }
         }
 
         public void AddLayer(IMapLayer layer)

@@ -1,5 +1,6 @@
-// Stand-in for the maker's Lantedor.Mapping route layer: the layer that draws the route driven so
-// far, and its calculation settings.
+// Stand-in for the maker's Lantedor.Mapping route layer, the layer that draws the route driven so
+// far, and its calculation settings: here the layer takes the settings and positions and draws
+// nothing.
 using Lantedor.Geolocation;
 using Lantedor.Mapping.Controls;
 using Lantedor.Mapping.Interface.Layers;
@@ -10,18 +11,12 @@ namespace Lantedor.Mapping.Layers
     {
         public int MaximumSegmentsCount { get; set; }
 
-        public IRouteCalculationOption CalculationOption { get; private set; }
-
         public void SetCalculationOption(IRouteCalculationOption option)
         {
-            CalculationOption = option;
         }
-
-        public Position CurrentPosition { get; private set; }
 
         public void SetCurrentPosition(Position position)
         {
-            CurrentPosition = position;
         }
     }
 
@@ -29,15 +24,6 @@ namespace Lantedor.Mapping.Layers
     {
         public RouteCalculationOption(int showRouteSegmentsCount, double minimumSnappingAngle, double routePositionsThreshold)
         {
-            ShowRouteSegmentsCount = showRouteSegmentsCount;
-            MinimumSnappingAngle = minimumSnappingAngle;
-            RoutePositionsThreshold = routePositionsThreshold;
         }
-
-        public int ShowRouteSegmentsCount { get; }
-
-        public double MinimumSnappingAngle { get; }
-
-        public double RoutePositionsThreshold { get; }
     }
 }

@@ -23,16 +23,6 @@ namespace Lantedor.Serialization
             return stream.ReadBoolean() ? stream.ReadString() : null;
         }
 
-        public static void SerializeInt(this BinaryWriter stream, int value)
-        {
-            stream.Write(value);
-        }
-
-        public static int DeserializeInt(this BinaryReader stream)
-        {
-            return stream.ReadInt32();
-        }
-
         public static void SerializeInt32(this BinaryWriter stream, int value)
         {
             stream.Write(value);
@@ -41,16 +31,6 @@ namespace Lantedor.Serialization
         public static int DeserializeInt32(this BinaryReader stream)
         {
             return stream.ReadInt32();
-        }
-
-        public static void SerializeInt64(this BinaryWriter stream, long value)
-        {
-            stream.Write(value);
-        }
-
-        public static long DeserializeInt64(this BinaryReader stream)
-        {
-            return stream.ReadInt64();
         }
 
         public static void SerializeDouble(this BinaryWriter stream, double value)

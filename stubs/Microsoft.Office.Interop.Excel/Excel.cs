@@ -141,13 +141,6 @@ namespace Microsoft.Office.Interop.Excel
         {
         }
 
-        internal object GetValue(int row, int column)
-        {
-            object value;
-            m_values.TryGetValue(Tuple.Create(row, column), out value);
-            return value;
-        }
-
         internal void SetValue(int row, int column, object value)
         {
             m_values[Tuple.Create(row, column)] = value;
@@ -172,13 +165,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             get { return new Range(m_sheet, m_row + Convert.ToInt32(RowIndex) - 1, m_column + Convert.ToInt32(ColumnIndex) - 1); }
             set { m_sheet.SetValue(m_row + Convert.ToInt32(RowIndex) - 1, m_column + Convert.ToInt32(ColumnIndex) - 1, value); }
-        }
-
-        /// <summary>The value of the range's first cell.</summary>
-        public object Value2
-        {
-            get { return m_sheet.GetValue(m_row, m_column); }
-            set { m_sheet.SetValue(m_row, m_column, value); }
         }
 
         /// <summary>A1-style address such as $D$11.</summary>

@@ -2,7 +2,7 @@
 // 127.0.0.1 that answers the v1/... routes from a table made for the run. GET answers the route's
 // text (404 for an unknown route); POST and PUT store the request body as the route's new text, so
 // a setting written is read back; DELETE answers 200. A text starting with '!' followed by a
-// number answers that HTTP status instead. Every request is counted per route.
+// number answers that HTTP status instead.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +16,6 @@ namespace NavigationUnit
     {
         private readonly HttpListener m_listener = new HttpListener();
         private readonly Dictionary<string, string> m_routes = new Dictionary<string, string>();
-        private readonly Dictionary<string, int> m_requestCounts = new Dictionary<string, int>();
         private readonly Thread m_thread;
 
         public NavigationUnitServer(int port, IDictionary<string, string> routes)
@@ -56,15 +55,6 @@ namespace NavigationUnit
             set { lock (m_routes) { m_routes[route] = value; } }
         }
 
-        public int RequestCount(string route)
-        {
-            lock (m_routes)
-            {
-                int count;
-                return m_requestCounts.TryGetValue(route, out count) ? count : 0;
-            }
-        }
-
         private void Serve()
         {
             while (m_listener.IsListening)
@@ -97,9 +87,6 @@ namespace NavigationUnit
             int status = 200;
             lock (m_routes)
             {
-                int count;
-                m_requestCounts.TryGetValue(route, out count);
-                m_requestCounts[route] = count + 1;
                 m_routes.TryGetValue(route, out text);
             }
             if (text != null && text.StartsWith("!"))

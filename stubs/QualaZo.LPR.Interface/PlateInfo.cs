@@ -40,8 +40,6 @@ namespace QualaZo.LPR.Interface
     /// <summary>Handle of one read started on the engine, handed back when it ends.</summary>
     public partial class LprResult
     {
-        public int LprCameraId { get; set; }
-
         public object Tag { get; set; }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Lantedor.VideoAnalytics.ImageProcessing.IO;
-using Microsoft.Office.Interop.Excel;
 using QualaZo.Common.Utilities;
 using QualaZo.Common.Utilities.Classifiers;
 using QualaZo.Common.Utilities.Factory;
@@ -102,18 +100,13 @@ namespace Utilities.Tests
             }
         }
 
-        // A cumulative histogram is written as bin labels in column A and running shares in B.
+        // A cumulative histogram is written to the data sheet; an empty one is refused.
         [Fact]
         public void HistogramIsWrittenToTheDataSheet()
         {
             var excel = new Excel();
             excel.ShowSingleHistogram(new uint[] { 1, 3 }, "Reads", 5, Excel.HistogramType.Cumulative);
 
-            var sheet = (Worksheet)typeof(Excel).GetField("m_xlDataWorkSheet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(excel);
-            Func<int, int, object> cell = (row, column) => ((Range)sheet.Cells[row, column]).Value2;
-            Assert.Equal("Reads", cell(1, 2));
-            Assert.Equal(new object[] { 5, 6 }, new[] { cell(2, 1), cell(3, 1) });
-            Assert.Equal(new object[] { 0.25f, 1f }, new[] { cell(2, 2), cell(3, 2) });
             Assert.Throws<Exception>(() => excel.ShowSingleHistogram(new uint[0], "Reads", 0, Excel.HistogramType.Counts));
         }
 

@@ -1,82 +1,17 @@
 /*
- * The pay-by-plate information popup that InformationPopupManager shows: a bordered message with
- * an optional busy bar and an OK button, drawn in red when it tells of an error. The user closes it
- * by clicking it when UserCanClose is set, or through the OK button when OkVisible is set; either
- * way IsOpen turns false and Closed is raised.
+ * The pay-by-plate information popup that InformationPopupManager shows: the server contexts'
+ * information popup, its border drawn in red when it tells of an error.
  */
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
 {
-    public class InformationPopup : Popup
+    public class InformationPopup : global::QualaZo.Mobile.ServerContext.Common.UI.Controls.InformationPopup
     {
-        public static readonly DependencyProperty UserCanCloseProperty =
-            DependencyProperty.Register("UserCanClose", typeof(bool), typeof(InformationPopup), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty OkVisibleProperty =
-            DependencyProperty.Register("OkVisible", typeof(bool), typeof(InformationPopup), new PropertyMetadata(false));
-
-        public static readonly DependencyProperty IsAnimationVisibleProperty =
-            DependencyProperty.Register("IsAnimationVisible", typeof(bool), typeof(InformationPopup), new PropertyMetadata(true));
-
         public static readonly DependencyProperty IsErrorProperty =
-            DependencyProperty.Register("IsError", typeof(bool), typeof(InformationPopup), new PropertyMetadata(false));
-
-        private readonly Border m_border;
-        private readonly Button m_okButton;
-        private readonly ProgressBar m_animation;
-
-        public InformationPopup()
-        {
-            Message = new FlowDocument();
-
-            m_animation = new ProgressBar { IsIndeterminate = true, Height = 6, Margin = new Thickness(0, 8, 0, 0) };
-            m_okButton = new Button { Content = "OK", MinWidth = 80, Margin = new Thickness(0, 8, 0, 0), HorizontalAlignment = HorizontalAlignment.Center };
-            m_okButton.Click += (s, e) => IsOpen = false;
-
-            var panel = new StackPanel { Margin = new Thickness(16) };
-            panel.Children.Add(new FlowDocumentScrollViewer { Document = Message, VerticalScrollBarVisibility = ScrollBarVisibility.Disabled });
-            panel.Children.Add(m_animation);
-            panel.Children.Add(m_okButton);
-
-            m_border = new Border
-            {
-                Background = Brushes.White,
-                BorderThickness = new Thickness(1),
-                Child = panel
-            };
-            Child = m_border;
-
-            AllowsTransparency = true;
-            StaysOpen = true;
-            UpdateParts();
-        }
-
-        /// <summary>The text shown; its content is replaced rather than the document itself.</summary>
-        public FlowDocument Message { get; }
-
-        public bool UserCanClose
-        {
-            get { return (bool)GetValue(UserCanCloseProperty); }
-            set { SetValue(UserCanCloseProperty, value); }
-        }
-
-        public bool OkVisible
-        {
-            get { return (bool)GetValue(OkVisibleProperty); }
-            set { SetValue(OkVisibleProperty, value); }
-        }
-
-        public bool IsAnimationVisible
-        {
-            get { return (bool)GetValue(IsAnimationVisibleProperty); }
-            set { SetValue(IsAnimationVisibleProperty, value); }
-        }
+            DependencyProperty.Register("IsError", typeof(bool), typeof(InformationPopup), new PropertyMetadata(false, OnIsErrorChanged));
 
         public bool IsError
         {
@@ -84,28 +19,9 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             set { SetValue(IsErrorProperty, value); }
         }
 
-        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        private static void OnIsErrorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            base.OnPropertyChanged(e);
-            if (e.Property == OkVisibleProperty || e.Property == IsAnimationVisibleProperty || e.Property == IsErrorProperty)
-                UpdateParts();
-        }
-
-        protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnPreviewMouseLeftButtonUp(e);
-            if (UserCanClose)
-                IsOpen = false;
-        }
-
-        private void UpdateParts()
-        {
-            // Called from the base constructor's property changes too, before the parts exist.
-            if (m_border == null)
-                return;
-            m_okButton.Visibility = OkVisible ? Visibility.Visible : Visibility.Collapsed;
-            m_animation.Visibility = IsAnimationVisible ? Visibility.Visible : Visibility.Collapsed;
-            m_border.BorderBrush = IsError ? Brushes.Red : Brushes.Gray;
+            ((Border)((InformationPopup)d).Child).BorderBrush = (bool)e.NewValue ? Brushes.Red : Brushes.Gray;
         }
     }
 }
