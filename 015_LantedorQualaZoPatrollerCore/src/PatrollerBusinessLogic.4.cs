@@ -84,11 +84,11 @@ namespace Lantedor.QualaZo.Patroller.Core
                 if (result != 0)
                 {
                     string message = "The Patroller is unable to change Windows time. Code: " + result;
-                    SystemPrerequisitesError error = SystemPrerequisitesError.CheckTimeUnknownError;
+                    SystemPrerequisitesError error = SystemPrerequisitesError.SetTimeFailed;
                     if (result == 1314) // error code 1314 = Not the right privileges
                     {
                         message = "Current user doesn't have the rights to change windows time.";
-                        error = SystemPrerequisitesError.CheckTimePrivilegeError;
+                        error = SystemPrerequisitesError.InsufficientPrivileges;
                     }
 
                     m_messageManager.PostError(LogSource, message);

@@ -326,9 +326,9 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// </summary>
         public ConnectionState GetDataSharingConnectionState()
         {
-            // Reports Disconnected when no data-sharing component exists, instead of failing.
+            // Reports NotInitialized when no data-sharing component exists, instead of failing.
             return m_dataSharing == null?
-                ConnectionState.Disconnected:
+                ConnectionState.NotInitialized:
                 m_dataSharing.ConnectionState;
         }
 
@@ -676,9 +676,9 @@ namespace Lantedor.QualaZo.Patroller.Core
             // Forward the event to the subscribing maganers if any.
             DataSharingConnectionStateChanged?.RaiseWithExceptionHandling(this, e);
 
-            // An expired login additionally raises STSLoginExpired, after the general state change
+            // An invalid login additionally raises STSLoginExpired, after the general state change
             // has been forwarded.
-            if (e.ConnectionState == ConnectionState.Expired)
+            if (e.ConnectionState == ConnectionState.InvalidLogin)
             {
                 STSLoginExpired?.RaiseWithExceptionHandling(this);
             }

@@ -361,7 +361,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 if (!SettingsManager.IsRealTimeReadRetentionEnabled)
                 {
                     // This is started only when real-time read retention is disabled. The
-                    // unconditional call in InitializeCreateProvidersAndAdapters runs before this
+                    // unconditional call in InitializeCreateProvidersAndAdapters runs after this
                     // one.
                     InitializeSimpleHost(DatabaseInterop, newWantedProvider);
                 }
@@ -472,10 +472,10 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             switch (SettingsManager.SettingUseSimulatorType)
             {
-                case SimulatorType.OdometryOnly:
+                case SimulatorType.Type:
                     {
                         m_odometrySimulator = new OdometrySimulator();
-                        // In OdometryOnly mode the simulator emits an event once per second, starting with
+                        // In Type mode the simulator emits an event once per second, starting with
                         // zero rotational speed.
                         m_odometrySimulator.EventTimeInterval = new TimeSpan(0, 0, 0, 1);
                         m_odometrySimulator.RotationalSpeed = 0;
@@ -486,7 +486,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     }
                     break;
 
-                case SimulatorType.GpsAndOdometry:
+                case SimulatorType.File:
                     {
                         m_gpsOdometrySimulator = new GpsOdometrySimulator();
 

@@ -195,7 +195,7 @@ namespace Lantedor.QualaZo.Patroller
         /// <summary>
         /// Gets the Application's type.
         /// </summary>
-        public ApplicationType ApplicationType => ApplicationType.LPR;
+        public ApplicationType ApplicationType => ApplicationType.Patroller;
 
         /// <summary>Gets a value indicating whether embedded mode is enabled.</summary>
         public bool IsEmbedded { get; private set; }
@@ -1162,15 +1162,15 @@ namespace Lantedor.QualaZo.Patroller
 
                                     switch (prerequisitesException.PrerequisitesError)
                                     {
-                                        case SystemPrerequisitesError.CheckTimePrivilegeError:
+                                        case SystemPrerequisitesError.TimeDaclError:
                                             message = $"{Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_ERROR}\n{Language.STE_CHANGE_TIME_RIGHTS_STEPS}";
                                             break;
 
-                                        case SystemPrerequisitesError.CheckTimeUnknownError:
+                                        case SystemPrerequisitesError.TimeDaclUnknownError:
                                             message = Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_UNKONW_ERROR;
                                             break;
 
-                                        case SystemPrerequisitesError.CheckConfiguration:
+                                        case SystemPrerequisitesError.WindowsDateTimeSettingsAreDirty:
                                             message = Language.STE_PREREQUISITESCHECK_CHECK_SETTINGS_ERROR;
                                             break;
                                     }
@@ -1222,13 +1222,13 @@ namespace Lantedor.QualaZo.Patroller
                                                 messageBody = Language.STE_ERROR_DATABASE_INCOMPATIBLE;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.ServerOffline)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.ServerBusy)
                                             {
                                                 messageBody = Language.STE_ERROR_SERVEROFFLINE;
                                                 quitAction = string.Empty;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.PermissionDenied)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.DatabaseInvalidSecurityEncryption)
                                             {
                                                 messageBody = Language.STE_ERROR_SECURITY;
                                                 quitAction = string.Empty;
@@ -1335,6 +1335,9 @@ namespace Lantedor.QualaZo.Patroller
             switch (loginType)
             {
                 case LoginType.NoLogin:
+                // CurbSense reports CloudLogin: its user has logged on in the CurbSense logon
+                // page, and the database login is the no-login one (the setting stores NoLogin).
+                case LoginType.CloudLogin:
                     {
                         // Blank login signs in as DEFAULT with an empty password, and STS is
                         // attempted only if that result is Success.

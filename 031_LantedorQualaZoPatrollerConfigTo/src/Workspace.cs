@@ -229,7 +229,7 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
         /// <summary>
         /// Does nothing unless the installation is standalone. Each setting is written only when it
         /// differs from the allowed value. Offload is the only case that keeps other values:
-        /// LiveTransfer becomes LocalFile, and any other offload type stays as it is.
+        /// Instantaneous becomes Automatic, and any other offload type stays as it is.
         /// </summary>
         private void OverrideStandaloneSettings()
         {
@@ -248,9 +248,9 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
                 }
 
                 // No Synchronous
-                if (SettingsManager.SettingOffloadType == Common.Enumerations.OffloadType.LiveTransfer)
+                if (SettingsManager.SettingOffloadType == Common.Enumerations.OffloadType.Instantaneous)
                 {
-                    SettingsManager.SettingOffloadType = Common.Enumerations.OffloadType.LocalFile;
+                    SettingsManager.SettingOffloadType = Common.Enumerations.OffloadType.Automatic;
                 }
 
                 // No Overtime

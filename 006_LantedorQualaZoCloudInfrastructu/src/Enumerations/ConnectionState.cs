@@ -12,5 +12,7 @@ namespace Lantedor.QualaZo.Cloud.Infrastructure.Enumerations
         Error,
         Connected,
         Expired,
+        NotInitialized,
+        InvalidLogin,
     }
 }

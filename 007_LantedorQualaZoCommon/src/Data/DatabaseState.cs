@@ -17,5 +17,7 @@ namespace Lantedor.QualaZo.Common.Data
         IncompatibleVersion = 9,
         PermissionDenied = 10,
         ServerOffline = 11,
+        ServerBusy = 12,
+        DatabaseInvalidSecurityEncryption = 13,
     }
 }

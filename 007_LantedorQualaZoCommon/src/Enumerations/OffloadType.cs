@@ -26,6 +26,16 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Live Transfer through WCF Connection
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_OFFLOAD_TYPE_WCF")]
-        LiveTransfer
+        LiveTransfer,
+
+        /// <summary>
+        /// Instantaneous (synchronous) offload
+        /// </summary>
+        Instantaneous,
+
+        /// <summary>
+        /// Automatic offload
+        /// </summary>
+        Automatic
     }
 }

@@ -13,7 +13,7 @@ namespace Lantedor.QualaZo.Common.Enumerations
     /// Adding new values is safe though.
     /// </remarks>
     [System.Flags]
-    public enum PatrollerSubType : byte
+    public enum PatrollerSubType : ushort
     {
         /// <summary>
         /// No Type
@@ -79,6 +79,21 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Simulator
         /// </summary>
-        Simulator = 1 << 7
+        Simulator = 1 << 7,
+
+        /// <summary>
+        /// Overtime enforcement
+        /// </summary>
+        OvertimeEnforcement = 1 << 8,
+
+        /// <summary>
+        /// Restriction enforcement
+        /// </summary>
+        RestrictionEnforcement = 1 << 9,
+
+        /// <summary>
+        /// Parking enforcement
+        /// </summary>
+        ParkingEnforcement = 1 << 10
     }
 }

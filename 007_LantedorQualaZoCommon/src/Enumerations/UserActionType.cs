@@ -76,6 +76,22 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Hit seen by the user and left as it was
         /// </summary>
-        Viewed
+        Viewed,
+        /// <summary>
+        /// Hit flagged automatically, without the user
+        /// </summary>
+        AutomaticFlag,
+        /// <summary>
+        /// Hit flagged by the user
+        /// </summary>
+        UserFlag,
+        /// <summary>
+        /// Hit marked as a violation by the user
+        /// </summary>
+        UserViolation,
+        /// <summary>
+        /// Hit ignored by the user
+        /// </summary>
+        UserIgnore
     }
 }

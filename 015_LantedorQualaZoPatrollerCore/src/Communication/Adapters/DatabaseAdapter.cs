@@ -1414,6 +1414,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          switch (SettingsManager.SettingLogin)
          {
             case LoginType.NoLogin:
+            // CurbSense reports CloudLogin; its user has logged on in the cloud, and the setting
+            // stores NoLogin there.
+            case LoginType.CloudLogin:
                // With no login configured, the default user is logged in without any name or
                // password check.
                return UnsecureLogin();
@@ -2373,7 +2376,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
       private LoginResult UnsecureLogin()
       {
-         // Fails with Refused when there is no default user, so LoginType.NoLogin still needs one
+         // Fails with Unable when there is no default user, so LoginType.None still needs one
          // stored in the database.
          IUser user = DefaultUser;
          if (user == null)

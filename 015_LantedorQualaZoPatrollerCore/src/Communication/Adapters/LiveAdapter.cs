@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 using Lantedor.QualaZo.Common.Communication;
-using Lantedor.Communication.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Infrastructure;
@@ -26,6 +25,7 @@ using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.SecurityCenterProxy;
+using Lantedor.Communication.Diagnostics;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Resource.Strings;
 
@@ -234,8 +234,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // So that a secondary role cannot send to the Gateway hits that were handled by the primary role.
             if (e?.Hit == null ||
-                (SettingsManager.SettingLive & LiveType.Hit) == 0 ||
-                ((e.Hit.UserAction == UserActionType.AutoAccept || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
+                (SettingsManager.SettingLive & (LiveType.EventsHits | LiveType.EventsHitsAlerts | LiveType.EventsHitsViolations)) == 0 ||
+                ((e.Hit.UserAction == UserActionType.AutomaticFlag || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
             {
                 return;
             }
@@ -248,24 +248,24 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 return;
             }
 
-            // Each user action needs its own flag. For example, with only HitNotEnforced set,
+            // Each user action needs its own flag. For example, with only EventsHitsAlerts set,
             // UserFlag hits are sent while violations and ignored hits are dropped.
             switch (e.Hit.UserAction)
             {
-                case UserActionType.NotEnforced:
-                    if ((SettingsManager.SettingLive & LiveType.HitNotEnforced) != 0)
+                case UserActionType.UserFlag:
+                    if ((SettingsManager.SettingLive & LiveType.EventsHitsAlerts) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.Enforced:
-                    if ((SettingsManager.SettingLive & LiveType.HitEnforced) != 0)
+                case UserActionType.UserViolation:
+                    if ((SettingsManager.SettingLive & LiveType.EventsHitsViolations) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.Reject:
-                    if ((SettingsManager.SettingLive & LiveType.HitRejected) != 0)
+                case UserActionType.UserIgnore:
+                    if ((SettingsManager.SettingLive & LiveType.EventsHits) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }

@@ -344,7 +344,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
          if (!(e is OffloadChangedEventArgs offloadChanged))
             return;
 
-         // Only the transition to None (idle) matters, because that is when the delete permission is
+         // Only the transition to Idle matters, because that is when the delete permission is
          // checked again. Other offload states leave the button as it is.
          if (offloadChanged.OffloadStatus.Equals(OffloadStatusType.None))
          {

@@ -55,5 +55,11 @@ namespace QualaZo.Common.Utilities
         /// </summary>
         [EnumMember]
         LPR,
+
+        /// <summary>
+        /// Patroller application
+        /// </summary>
+        [EnumMember]
+        Patroller,
     }
 }

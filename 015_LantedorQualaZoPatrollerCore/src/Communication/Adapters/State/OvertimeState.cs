@@ -129,8 +129,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             m_polygonsSelector.IsAutoselectActiveChanged += OnIsAutoselectActiveChanged;
 
             //Initialize
-            bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.CityParkingEnforcement);
-            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.UniversityParkingEnforcement);
+            bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.OvertimeEnforcement);
+            // HasFlag on a combined mask is true only when both the restriction and the parking
+            // flags are set, not when just one of them is.
+            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement);
 
             InOvertimes = new List<Zone>();
             IsModuleActive = (useOvertimeRules || useParkingRules) && SettingsManager.SettingUseOvertime != OvertimeType.None;

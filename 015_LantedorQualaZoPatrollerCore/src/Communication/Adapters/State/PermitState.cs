@@ -115,8 +115,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             m_polygonsSelector.InPolygonsChanged += OnInPolygonsChanged;
             m_polygonsSelector.IsAutoselectActiveChanged += OnIsAutoselectActiveChanged;
             InPermits = new List<Permit>();
-            bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.CityParkingEnforcement);
-            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.UniversityParkingEnforcement);
+            bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.OvertimeEnforcement);
+            // HasFlag with the combined mask is true only when both flags are set.
+            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement);
 
             // Permits can also be active on a standalone installation, even without any
             // enforcement subtype, but only when the permit setting is on.

@@ -176,7 +176,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
             foreach (var entry in m_cameraOrientationMap)
             {
                 // The name comparison is case-insensitive. An unknown name yields
-                // None rather than an error.
+                // LprOrientationNone rather than an error.
                 if (entry.Key.ToUpper().Equals(clientName.ToUpper()))
                 {
                     return entry.Value;
