@@ -19,6 +19,7 @@ using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
+using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
@@ -173,6 +174,31 @@ namespace PatrollerCore.Tests
             finally
             {
                 HardwareSettings.SettingNavEquipmentType = navEquipment;
+            }
+        }
+
+        // The overtime rules run for a city parking installation with overtime on, not for law enforcement.
+        [Fact]
+        public void OvertimeModuleRunsForACityParkingInstallation()
+        {
+            var useOvertime = SettingsManager.SettingUseOvertime;
+            SettingsManager.SettingUseOvertime = OvertimeType.OvertimeWithoutTireImages;
+            try
+            {
+                var configuration = new Mock<IConfigurationService>();
+                QualazoServices.Clear();
+                QualazoServices.Register(configuration.Object);
+
+                configuration.Setup(c => c.InstallationType).Returns(PatrollerInstallationType.CityParkingEnforcement);
+                Assert.True(new OvertimeState(new Mock<IZoneProvider>().Object).IsModuleActive);
+
+                configuration.Setup(c => c.InstallationType).Returns(PatrollerInstallationType.LawEnforcement);
+                Assert.False(new OvertimeState(new Mock<IZoneProvider>().Object).IsModuleActive);
+            }
+            finally
+            {
+                SettingsManager.SettingUseOvertime = useOvertime;
+                QualazoServices.Clear();
             }
         }
 

@@ -108,7 +108,8 @@ namespace Lantedor.QualaZo.Common.Enumerations
 
         /// <summary>
         /// The unit subtype stored with the unit: each installation flag gives the subtype flag of
-        /// the same name (city parking with wheel imaging counts as city parking).
+        /// the same name (city parking with wheel imaging counts as city parking), and the
+        /// parking flags give the enforcement rules that the overtime and permit states check.
         /// </summary>
         public static PatrollerSubType GetSubType(this PatrollerInstallationType installationType)
         {
@@ -129,6 +130,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
                 subType |= PatrollerSubType.Motoscan;
             if (installationType.HasFlag(PatrollerInstallationType.Simulator))
                 subType |= PatrollerSubType.Simulator;
+            // City parking enforces overtime; university parking enforces restrictions and parking.
+            if (subType.HasFlag(PatrollerSubType.CityParkingEnforcement))
+                subType |= PatrollerSubType.OvertimeEnforcement;
+            if (subType.HasFlag(PatrollerSubType.UniversityParkingEnforcement))
+                subType |= PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement;
             return subType;
         }
 
