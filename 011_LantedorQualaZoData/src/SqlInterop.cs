@@ -1216,7 +1216,7 @@ namespace Lantedor.QualaZo.Data
             {
                 m_isDatabaseDiskTooFull = false;
                 m_isDatabaseDiskAlmostFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.Normal);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.Normal);
                 return;
             }
 
@@ -1227,12 +1227,12 @@ namespace Lantedor.QualaZo.Data
             if (availableBytesMb < m_diskSpaceForDegradedModeMb)
             {
                 m_isDatabaseDiskAlmostFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.DegradedMode);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.DegradedMode);
             }
             else if (availableBytesMb < m_diskSpaceForWarningMb)
             {
                 m_isDatabaseDiskTooFull = false;
-                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseDisk, DiskMonitorStatus.WarningLowSpace);
+                DiskMonitorManager.SetDiskStatus(DiskStatusOption.DatabaseSettings, DiskMonitorStatus.WarningLowSpace);
             }
 
             // Only the first poll in a band posts a message and raises the event. With no
@@ -1250,7 +1250,7 @@ namespace Lantedor.QualaZo.Data
                                                     "Database disk '{0}' only has {1} MB capacity left and disk space stauts: '{2}'. Patroller will not save reads in the database until disk space has been released.",
                                                     databaseDriveInfo.Name,
                                                     availableBytesMb,
-                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk)));
+                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings)));
             }
             else if (availableBytesMb < m_diskSpaceForWarningMb)
             {
@@ -1259,7 +1259,7 @@ namespace Lantedor.QualaZo.Data
                                                     "Database disk '{0}' only has {1} MB capacity left and disk space status: '{2}'.",
                                                     databaseDriveInfo.Name,
                                                     availableBytesMb,
-                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk)));
+                                                    DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings)));
             }
 
             // Raised for both bands. Its arguments carry the drive name and the free MB, not which
@@ -1300,7 +1300,7 @@ namespace Lantedor.QualaZo.Data
                     if (!m_isOffloadDiskFull)
                     {
                         m_isOffloadDiskFull = true;
-                        DiskMonitorManager.SetDiskStatus(DiskStatusOption.OffloadDisk, DiskMonitorStatus.WarningLowSpace);
+                        DiskMonitorManager.SetDiskStatus(DiskStatusOption.Offload, DiskMonitorStatus.WarningLowSpace);
                         m_messageManager.PostWarning("Disk space", string.Format(
                                                             "Offload disk '{0}' only has {1} MB capacity left. Without enough available space on disk, the offload could fail.",
                                                             offloadDriveInfo.Name,
@@ -2930,7 +2930,7 @@ namespace Lantedor.QualaZo.Data
             // allow writing past it, when the database-disk latch is set, or when the disk status
             // is Insufficient. The last test reads DiskMonitorManager directly, so it blocks
             // writes even when no subscriber caused the latch to be set.
-            return m_disposed || (m_databaseHasReachedSizeThreshold && !SettingsManager.SettingContinueWritingBeyondSizeThreshold) || m_isDatabaseDiskTooFull || DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk) == DiskMonitorStatus.DegradedMode;
+            return m_disposed || (m_databaseHasReachedSizeThreshold && !SettingsManager.SettingContinueWritingBeyondSizeThreshold) || m_isDatabaseDiskTooFull || DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings) == DiskMonitorStatus.DegradedMode;
         }
 
         /// <summary>

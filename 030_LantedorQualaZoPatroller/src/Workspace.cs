@@ -1052,7 +1052,7 @@ namespace Lantedor.QualaZo.Patroller
             // The disk monitor's TotalDataWarning status picks the message: the warning level
             // gives the almost-full message with OK, and any other status gives the too-full
             // message with Close.
-            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseDisk) == DiskMonitorStatus.WarningLowSpace)
+            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.TotalDataWarning) == DiskMonitorStatus.WarningLowSpace)
             {
                 action = () =>
                          {

@@ -17,6 +17,18 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Used for the offload disk when it is installed outside the patroller and
         /// database drives.
         /// </summary>
-        OffloadDisk
+        OffloadDisk,
+        /// <summary>
+        /// Used for the database drive taken from the settings folder
+        /// </summary>
+        DatabaseSettings,
+        /// <summary>
+        /// Used for the total data warning
+        /// </summary>
+        TotalDataWarning,
+        /// <summary>
+        /// Used for the offload drive
+        /// </summary>
+        Offload
     }
 }

@@ -82,7 +82,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
 
         public FileWriterContext(FileWriterType fileWriterType, PatrollerInfo patrollerInfo,
                                   IFileWriterFactory fileWriterFactory = null) :
-            this(fileWriterType, patrollerInfo, OffloadType.None, fileWriterFactory)
+            this(fileWriterType, patrollerInfo, OffloadType.OffloadTypeUnknown, fileWriterFactory)
         { }
 
         public static IFileWriterFactory DefaultFileWriterFactory { get; } = new FileWriterFactory();

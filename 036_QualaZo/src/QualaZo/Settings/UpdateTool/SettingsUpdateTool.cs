@@ -954,14 +954,14 @@ namespace QualaZo.Settings.UpdateTool
                     newAddOnConfigDocument.SelectSingleNode(
                         "//add[@key='Offload.OffloadMethod' and @value='WcfTransfer']");
                 // The filter matches only entries whose offload method is WcfTransfer. Those are
-                // switched to the LiveTransfer name, and other methods are left as they are.
+                // switched to the LantedorRpc name, and other methods are left as they are.
                 if (wcfOffloadSetting != null)
                 {
                     string oldValue = wcfOffloadSetting.Attributes["value"].Value;
                     Program.UpdateLogFile.WriteLine("Old Options=" + oldValue);
-                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LiveTransfer.ToString();
+                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LantedorRpc.ToString();
                     newAddOnConfigDocument.SaveAtomically(newAddOnConfigFilePath, ".new.tmp");
-                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LiveTransfer);
+                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LantedorRpc);
                 }
             }
 
