@@ -711,7 +711,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <param name="hit">The hit to process.</param>
         public void EnforceHit(Hit hit)
         {
-            LogHitGeneration(hit, UserActionType.Enforced);
+            LogHitGeneration(hit, UserActionType.Manual);
             // The hit is converted to its internal form before validation, because the manual
             // attributes are checked on the internal entity.
             Lantedor.QualaZo.Common.Entities.Hit internalHit = hit.ToInternal(DatabaseProvider, UnitProvider);

@@ -101,9 +101,9 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
         /// <inheritdoc />
         public override void HandleLprImageClicked(LprImageClickedEventArgs e)
         {
-            // With OnlyOnHits set, clicks from the live or review hit panels are ignored
+            // With OnlyOnHits set, clicks from the hot list list or the rail view are ignored
             // entirely: no clipboard copy, no export and no application switch.
-            if (PlateCopySettings.OnlyOnHits && (e.SourceForm == LprImageClickedSourceForm.LiveHit || e.SourceForm == LprImageClickedSourceForm.ReviewHit))
+            if (PlateCopySettings.OnlyOnHits && (e.SourceForm == LprImageClickedSourceForm.HotListList || e.SourceForm == LprImageClickedSourceForm.RailView))
             {
                 // Ignore the hits in the list and galleries if the config says so.
                 return;

@@ -65,7 +65,17 @@ namespace Lantedor.QualaZo.Common.Entities
 
     WantedPlate,
 
-    VehicleDescription
+    VehicleDescription,
+
+    /// <summary>
+    /// Hit on a licence, linking the read to an earlier read of the vehicle.
+    /// </summary>
+    License,
+
+    /// <summary>
+    /// Hit matched on the vehicle's plate number.
+    /// </summary>
+    VehiclePlateNumber
 
   }
 }

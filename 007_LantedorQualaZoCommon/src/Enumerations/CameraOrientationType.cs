@@ -127,6 +127,30 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Both sides: no restriction on the camera side.
         /// </summary>
-        Both
+        Both,
+
+        /// <summary>
+        /// &quot;Back&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Back,
+
+        /// <summary>
+        /// &quot;Back Left&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        BackLeft,
+
+        /// <summary>
+        /// &quot;Back Right&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        BackRight,
+
+        /// <summary>
+        /// &quot;Top&quot; camera orientation
+        /// </summary>
+        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
+        Top
     }
 }

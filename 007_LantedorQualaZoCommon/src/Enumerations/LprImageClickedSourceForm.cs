@@ -20,7 +20,15 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Review Hits history panel
         /// </summary>
-        ReviewHit
+        ReviewHit,
+        /// <summary>
+        /// Hot list list panel
+        /// </summary>
+        HotListList,
+        /// <summary>
+        /// Rail view panel
+        /// </summary>
+        RailView
     }
 
 }

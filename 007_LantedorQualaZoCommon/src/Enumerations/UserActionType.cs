@@ -92,6 +92,22 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Hit ignored by the user
         /// </summary>
-        UserIgnore
+        UserIgnore,
+        /// <summary>
+        /// Hit answered Ok by the user
+        /// </summary>
+        Ok,
+        /// <summary>
+        /// User action not known
+        /// </summary>
+        Unknown,
+        /// <summary>
+        /// Hit hidden by the user
+        /// </summary>
+        Hide,
+        /// <summary>
+        /// Hit enforced manually by the user
+        /// </summary>
+        Manual
     }
 }

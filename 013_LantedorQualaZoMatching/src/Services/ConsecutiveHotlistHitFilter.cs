@@ -144,7 +144,7 @@ namespace Lantedor.QualaZo.Matching.Services
         public void HandleHitChanged(IHitProvider source, HitChangedEventArgs e)
         {
             // We only want to validate on Legacy Hotlist hits
-            if (e.Hit.HitType != HitType.Hotlist || e.Hit.UserAction != UserActionType.Reject)
+            if (e.Hit.HitType != HitType.Hotlist || e.Hit.UserAction != UserActionType.Hide)
             {
                 // Only hotlist hits that the user hides can reset the filter.
                 return;

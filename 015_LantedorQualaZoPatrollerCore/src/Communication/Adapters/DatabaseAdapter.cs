@@ -1153,7 +1153,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             }
 
             // Update vehicle attribute
-            if(hit.HitType == HitType.Hotlist) // Only update vehicle attributes when they could have changed.
+            if(hit.HitType == HitType.License) // Only update vehicle attributes when they could have changed.
             {
                // Both the read vehicle and the overtime vehicle are updated, because a License hit
                // links two reads.
@@ -1162,7 +1162,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                // Temporary images can be uploaded later.
                // Copy these temporary tire images into persistent image of the vehicle.
-               if (hit.HitType == HitType.Hotlist)
+               if (hit.HitType == HitType.License)
                {
                   if (hit.HitRecord.SelectedTireImage1 != Guid.Empty)
                   {

@@ -86,7 +86,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a Back camera.</returns>
         public bool IsBackCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.RearCenter);
+            return IsCameraOriented(pVehicle, CameraOrientationType.Back);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackLeft camera.</returns>
         public bool IsBackLeftCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.RearLeft);
+            return IsCameraOriented(pVehicle, CameraOrientationType.BackLeft);
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackRight camera.</returns>
         public bool IsBackRightCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.RearRight);
+            return IsCameraOriented(pVehicle, CameraOrientationType.BackRight);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from the Top camera.</returns>
         public bool IsTopCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.Roof);
+            return IsCameraOriented(pVehicle, CameraOrientationType.Top);
         }
 
         /// <summary>
