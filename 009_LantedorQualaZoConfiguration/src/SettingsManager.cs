@@ -81,7 +81,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 1st external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera1Type",
            Comment = "Camera type of the 1st external camera")]
-        public static CameraType SettingCameraAType = CameraType.AxisP3905RMKII;
+        public static CameraType SettingCameraAType = CameraType.Axis;
 
         /// <summary>IP address of the 1st external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera1CamAddress",
@@ -118,7 +118,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 2nd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera2Type",
            Comment = "Camera type of the 2nd external camera")]
-        public static CameraType SettingCameraBType = CameraType.AxisP3905RMKII;
+        public static CameraType SettingCameraBType = CameraType.Axis;
 
         /// <summary>IP address of the 2nd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera2CamAddress",
@@ -155,7 +155,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 3rd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera3Type",
            Comment = "Camera type of the 3rd external camera")]
-        public static CameraType SettingCameraCType = CameraType.AxisP3905RMKII;
+        public static CameraType SettingCameraCType = CameraType.Axis;
 
         /// <summary>IP address of the 3rd external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera3CamAddress",
@@ -192,7 +192,7 @@ namespace Lantedor.QualaZo.Configuration
         /// <summary>Camera type of the 4th external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera4Type",
            Comment = "Camera type of the 4th external camera")]
-        public static CameraType SettingCameraDType = CameraType.AxisP3905RMKII;
+        public static CameraType SettingCameraDType = CameraType.Axis;
 
         /// <summary>IP address of the 4th external camera</summary>
         [Common.Settings("Mobile.Context.AdditionalContextImages.Camera4CamAddress",
@@ -1392,7 +1392,7 @@ namespace Lantedor.QualaZo.Configuration
         private const string defaultUsername = "admin";
         private const string defaultPassword = "1234";
         private const int defaultCameraPort = 554;
-        private const CameraType defaultCameraType = CameraType.AxisP3905RMKII;
+        private const CameraType defaultCameraType = CameraType.Axis;
         private const string defaultInitParams = "resolution=1024x768&rotation=0";
 
         #endregion

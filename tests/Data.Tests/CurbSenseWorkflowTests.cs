@@ -165,7 +165,7 @@ namespace Data.Tests
             var store = new Mock<Lantedor.QualaZo.Common.Data.IDatabaseProvider>();
             store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.LPR)).Returns(lpr);
             store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.Context)).Returns(context);
-            store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.Tire)).Returns(overview);
+            store.Setup(s => s.ReadVehicleImage(readId, ImagePurposeType.Overview)).Returns(overview);
             var stitcher = new Mock<IImageStitcher>();
             stitcher.Setup(s => s.UnStitchImages(overview)).Returns(new List<CameraImage> { tire1, tire2 });
             var provider = new Lantedor.QualaZo.CurbSense.Implementations.Data.CurbSenseEntitiesDataProvider(

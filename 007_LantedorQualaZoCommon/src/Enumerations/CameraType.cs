@@ -18,6 +18,11 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Axis p3905-RMK II
         /// </summary>
-        AxisP3905RMKII
+        AxisP3905RMKII,
+
+        /// <summary>
+        /// Axis camera
+        /// </summary>
+        Axis
     }
 }

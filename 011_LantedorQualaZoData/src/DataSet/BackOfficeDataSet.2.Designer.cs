@@ -229,7 +229,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
                 }
                 if (pVehicle.OverviewOrTireImage != null)
                 {
-                    WriteCameraImage(pVehicle.OverviewOrTireImage, ImagePurposeType.Tire, pVehicle, pDbTransaction);
+                    WriteCameraImage(pVehicle.OverviewOrTireImage, ImagePurposeType.Overview, pVehicle, pDbTransaction);
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Data
                 await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.Context), "Context")), cancellationToken).ConfigureAwait(false);
                 // Images are added in a fixed order: Lpr, then Context, then one entry per piece
                 // split from the overview image, all tagged "Overview".
-                await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Tire), cancellationToken).ConfigureAwait(false);
+                await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Overview), cancellationToken).ConfigureAwait(false);
                 if (overviewImage != null)
                 {
                     // A null overview image skips splitting, but a null Lpr or Context image is

@@ -1172,7 +1172,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                      CameraImage image = m_databaseInterop.ReadTireImage(hit.HitRecord.SelectedTireImage1);
                      if (image != null)
                      {
-                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.Tire, hit.VehicleOvertime);
+                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.TireOt, hit.VehicleOvertime);
                      }
                   }
 
@@ -1181,7 +1181,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                      CameraImage image = m_databaseInterop.ReadTireImage(hit.HitRecord.SelectedTireImage2);
                      if (image != null)
                      {
-                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.Tire, hit.Vehicle);
+                        m_databaseInterop.WriteCameraImage(image, ImagePurposeType.TireOt, hit.Vehicle);
                      }
                   }
                }

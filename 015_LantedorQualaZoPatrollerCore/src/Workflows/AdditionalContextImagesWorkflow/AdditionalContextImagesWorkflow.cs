@@ -307,7 +307,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                             break;
                         }
 
-                    case CameraType.AxisP3905RMKII:
+                    case CameraType.Axis:
                         camera = new AxisExternalCamera(new WebRequestStreamParser("multipart/x-mixed-replace; boundary=myboundary", "--myboundary", MessageManager.This), MessageManager.This)
                         {
                             ServerName = address,
