@@ -96,7 +96,7 @@ namespace Lantedor.QualaZo.DataSharing
             // Only overtime or permit hits are relayed; a hit with both flags passes once.
             if (!e.Hit.HitType.HasFlag(HitType.Overtime) && !e.Hit.HitType.HasFlag(HitType.Permit)) return;
             // Hits the user marked with any action other than Ok or Unknown are not shared.
-            if (e.Hit.UserAction != UserActionType.Ok && e.Hit.UserAction != UserActionType.Unknown) return;
+            if (e.Hit.UserAction != UserActionType.Accepted && e.Hit.UserAction != UserActionType.None) return;
 
             // Both the hit vehicle and its overtime vehicle are raised, without the CanBeShared
             // check that reads go through.

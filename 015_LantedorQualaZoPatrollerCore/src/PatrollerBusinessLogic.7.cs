@@ -134,7 +134,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             switch (internalHit.HitType)
             {
-                case HitType.VehiclePlateNumber:
+                case HitType.Hotlist:
                 // A description hit falls through to the plate path because an edit can turn it
                 // into a plate hit.
                 case HitType.VehicleDescription: // hit type can be updated from description to plate

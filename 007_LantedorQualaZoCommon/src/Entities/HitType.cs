@@ -70,12 +70,7 @@ namespace Lantedor.QualaZo.Common.Entities
     /// <summary>
     /// Hit on a licence, linking the read to an earlier read of the vehicle.
     /// </summary>
-    License,
-
-    /// <summary>
-    /// Hit matched on the vehicle's plate number.
-    /// </summary>
-    VehiclePlateNumber
+    License
 
   }
 }

@@ -94,14 +94,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         UserIgnore,
         /// <summary>
-        /// Hit answered Ok by the user
-        /// </summary>
-        Ok,
-        /// <summary>
-        /// User action not known
-        /// </summary>
-        Unknown,
-        /// <summary>
         /// Hit hidden by the user
         /// </summary>
         Hide,

@@ -27,10 +27,6 @@ namespace Lantedor.QualaZo.Common.Imaging
         Context,
         Tire,
         Overview,
-        /// <summary>Plate image of a read</summary>
-        PlateImage,
-        /// <summary>Vehicle image of a read</summary>
-        VehicleImage,
         /// <summary>Tire image copied onto an overtime read and its hit read</summary>
         TireOt,
     }

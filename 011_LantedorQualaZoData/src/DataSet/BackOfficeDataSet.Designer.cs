@@ -224,8 +224,8 @@ namespace Lantedor.QualaZo.Data.DataSet {
                 global::Lantedor.QualaZo.Common.Enumerations.ReadSourceType readSourceType = global::System.Enum.IsDefined(typeof(global::Lantedor.QualaZo.Common.Enumerations.ReadSourceType), dataReader.GetString(2)) ?
                                                                                             (global::Lantedor.QualaZo.Common.Enumerations.ReadSourceType)global::System.Enum.Parse(typeof(global::Lantedor.QualaZo.Common.Enumerations.ReadSourceType), dataReader.GetString(2)) :
                                                                                             global::Lantedor.QualaZo.Common.Enumerations.ReadSourceType.None;
-                global::Lantedor.QualaZo.Common.Imaging.CameraImage vehicleImage = ReadCameraImage(readID, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.VehicleImage);
-                global::Lantedor.QualaZo.Common.Imaging.CameraImage plateImage = ReadCameraImage(readID, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.PlateImage);
+                global::Lantedor.QualaZo.Common.Imaging.CameraImage vehicleImage = ReadCameraImage(readID, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.LPR);
+                global::Lantedor.QualaZo.Common.Imaging.CameraImage plateImage = ReadCameraImage(readID, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.Context);
 
                 
                 return MobileTranslator.CreateVehicle(
@@ -301,8 +301,8 @@ namespace Lantedor.QualaZo.Data.DataSet {
                     global::Lantedor.QualaZo.Common.Imaging.CameraImage plateImage = null;
                     global::Lantedor.QualaZo.Common.Imaging.CameraImage overviewOrTireImage = null;
                     if (pReadCameraImages) {
-                        vehicleImage = ReadCameraImage(pVehicleId, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.VehicleImage);
-                        plateImage = ReadCameraImage(pVehicleId, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.PlateImage);
+                        vehicleImage = ReadCameraImage(pVehicleId, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.LPR);
+                        plateImage = ReadCameraImage(pVehicleId, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.Context);
                         overviewOrTireImage = ReadCameraImage(pVehicleId, global::Lantedor.QualaZo.Common.Imaging.ImagePurposeType.Overview, imageGuids);
                     }
 
