@@ -808,27 +808,27 @@ namespace Lantedor.QualaZo.Patroller.Core
             get
             {
                 PatrollerOffloadExitType offloadExitAction;
-                // Any offload exit setting other than Exit or Shutdown is reported as None.
+                // Any offload exit setting other than Force or Silent is reported as Ignore.
                 switch (SettingsManager.SettingOffloadExit)
                 {
-                    case Common.Enumerations.OffloadExitType.Exit:
-                        offloadExitAction = PatrollerOffloadExitType.Exit;
+                    case Common.Enumerations.OffloadExitType.Force:
+                        offloadExitAction = PatrollerOffloadExitType.Force;
                         break;
 
-                    case Common.Enumerations.OffloadExitType.Shutdown:
-                        offloadExitAction = PatrollerOffloadExitType.Shutdown;
+                    case Common.Enumerations.OffloadExitType.Silent:
+                        offloadExitAction = PatrollerOffloadExitType.Silent;
                         break;
 
                     default:
-                        offloadExitAction = PatrollerOffloadExitType.None;
+                        offloadExitAction = PatrollerOffloadExitType.Ignore;
                         break;
                 }
 
-                // While exiting, the force-offload setting upgrades only None to Exit; a
-                // configured Shutdown action is kept.
-                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.None)
+                // While exiting, the force-offload setting upgrades only Ignore to Force; a
+                // configured Silent action is kept.
+                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.Ignore)
                 {
-                    offloadExitAction = PatrollerOffloadExitType.Exit;
+                    offloadExitAction = PatrollerOffloadExitType.Force;
                 }
                 return offloadExitAction;
             }

@@ -26,6 +26,16 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Shutdown
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_SHUTDOWN")]
-        Shutdown
+        Shutdown,
+
+        /// <summary>
+        /// Force
+        /// </summary>
+        Force,
+
+        /// <summary>
+        /// Silent
+        /// </summary>
+        Silent
     }
 }

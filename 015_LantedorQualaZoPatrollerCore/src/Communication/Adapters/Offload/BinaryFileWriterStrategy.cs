@@ -57,7 +57,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         public BinaryFileWriterStrategy(OffloadDataType offloadDataType, PatrollerInfo patrollerInfo)
         {
             Guard.EnumValueIsDefined(typeof(OffloadDataType), offloadDataType, "offloadDataType");
-            Guard.IsNot(offloadDataType, OffloadDataType.None, "offloadDataType");
+            Guard.IsNot(offloadDataType, OffloadDataType.OffloadDataTypeUnknown, "offloadDataType");
             Guard.ArgumentNotNull(patrollerInfo, "patrollerInfo");
 
             m_offloadDataType = offloadDataType;
@@ -410,7 +410,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                 // were already produced.
                 var header = new OffloadHeader
                 {
-                    DataType = OffloadDataType.None,
+                    DataType = OffloadDataType.OffloadDataTypeUnknown,
                     EncryptionIv = m_encryptionIv,
                     EncryptionKey = m_encryptionKey,
                     FirstEvent = DateTime.MinValue,

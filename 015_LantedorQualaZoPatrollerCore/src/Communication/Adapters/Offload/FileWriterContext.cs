@@ -247,7 +247,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         public void Open(OffloadDataType offloadDataType)
         {
             Guard.EnumValueIsDefined(typeof(OffloadDataType), offloadDataType, "offloadDataType");
-            Guard.IsNot(offloadDataType, OffloadDataType.None, "offloadDataType");
+            Guard.IsNot(offloadDataType, OffloadDataType.OffloadDataTypeUnknown, "offloadDataType");
             if (m_disposed)
             {
                 throw new ObjectDisposedException(nameof(FileWriterContext));

@@ -28,6 +28,11 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// User has logged in the application
         /// </summary>
-        UserLogin = 4
+        UserLogin = 4,
+
+        /// <summary>
+        /// Unknown data type.
+        /// </summary>
+        OffloadDataTypeUnknown = 5
     }
 }
