@@ -41,6 +41,26 @@ namespace Lantedor.QualaZo.Configuration
         CloudLogin = 4,
         [EnumerationAttribute(Visible = false)]
         UserNameAndInfo = 5,
+        /// <summary>
+        /// Default login.
+        /// </summary>
+        [EnumerationAttribute(Visible = false)]
+        Default = 6,
+        /// <summary>
+        /// Default login, non-expiring.
+        /// </summary>
+        [EnumerationAttribute(Visible = false)]
+        DefaultNonExpiring = 7,
+        /// <summary>
+        /// Custom login.
+        /// </summary>
+        [EnumerationAttribute(Visible = false)]
+        Custom = 8,
+        /// <summary>
+        /// Custom login, non-expiring.
+        /// </summary>
+        [EnumerationAttribute(Visible = false)]
+        CustomNonExpiring = 9,
     }
 
     /// <summary>

@@ -2949,7 +2949,7 @@ namespace Lantedor.QualaZo.Data
             lock (m_syncLock)
             {
                 m_backOfficeDataSet.WriteUser(new Guid("04F46295-A54B-499C-80CD-201DD09A3E60"), "Default user", "Default",
-                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Activated,
+                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Valid,
                                                      DateTime.MaxValue, false);
             }
         }

@@ -186,11 +186,16 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
             else
             {
-                // A failed login is only acted on for LoginType.NoLogin (the default user), where failure is
+                // A failed login is only acted on for LoginType.Default, where failure is
                 // unexpected and the application is prepared for exit without shutdown.
                 switch (SettingsManager.SettingLogin)
                 {
+                    case LoginType.DefaultNonExpiring:
+                    case LoginType.Custom:
+                    case LoginType.CustomNonExpiring:
                     case LoginType.NoLogin:
+                        break;
+                    case LoginType.Default:
                         m_messageManager.PostError(LogSource, "Default login should never fail.");
                         PrepareExit(false);
                         break;
@@ -199,7 +204,8 @@ namespace Lantedor.QualaZo.Patroller.Core
                 }
             }
 
-            // LoginResult converts to PatrollerLoginResult here (same members in the same order), so
+            // LoginResult converts to PatrollerLoginResult here (same members in the same order; Empty,
+            // which PatrollerLoginResult lacks, arrives as its number), so
             // NeedToBeOnlineToChangePassword and other failures reach the caller unchanged.
             return (PatrollerLoginResult)result;
         }

@@ -14,5 +14,9 @@ namespace Lantedor.QualaZo.Cloud.Infrastructure.Enumerations
         Expired,
         NotInitialized,
         InvalidLogin,
+        /// <summary>
+        /// The logon is missing.
+        /// </summary>
+        LogonMissing,
     }
 }

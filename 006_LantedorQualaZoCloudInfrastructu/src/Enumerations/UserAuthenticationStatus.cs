@@ -11,5 +11,9 @@ namespace Lantedor.QualaZo.Cloud.Infrastructure.Enumerations
         Unauthenticated,
         Authenticated,
         Expired,
+        /// <summary>
+        /// The user is authorized.
+        /// </summary>
+        Authorized,
     }
 }

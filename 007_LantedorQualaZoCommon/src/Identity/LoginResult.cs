@@ -13,6 +13,10 @@ namespace Lantedor.QualaZo.Common.Identity
         PasswordExpired,
         NeedToChangePassword,
         NeedToBeOnlineToChangePassword,
-        CannotContactActiveDirectory
+        CannotContactActiveDirectory,
+        /// <summary>
+        /// The password is empty.
+        /// </summary>
+        Empty
     }
 }

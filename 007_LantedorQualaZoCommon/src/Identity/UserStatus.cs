@@ -13,6 +13,14 @@ namespace Lantedor.QualaZo.Common.Identity
         /// </summary>
         Actif=0,
         Inactif=1,
-        Locked=2
+        Locked=2,
+        /// <summary>
+        /// User is connected.
+        /// </summary>
+        Connect=3,
+        /// <summary>
+        /// User is disconnected.
+        /// </summary>
+        Disconnect=4
     }
 }

@@ -37,7 +37,7 @@ namespace Lantedor.QualaZo.Common.Xml
                          select new UserInfo()
                          {
                              // The Name attribute feeds LoginName. IsActif is true only when
-                             // Status names UserStatus.Activated, and the expiration date is parsed
+                             // Status names UserStatus.IsActif, and the expiration date is parsed
                              // with the invariant culture so the result doesn't depend on regional
                              // settings.
                              Id = new Guid(userElement.Attribute(@"Id").Value),
@@ -45,7 +45,7 @@ namespace Lantedor.QualaZo.Common.Xml
                              LastName = userElement.Attribute(@"LastName").Value,
                              LoginName = userElement.Attribute(@"Name").Value,
                              Password = userElement.Attribute(@"Password").Value,
-                             IsActif = UserStatus.Activated == (UserStatus)Enum.Parse(typeof(UserStatus), userElement.Attribute(@"Status").Value),
+                             IsActif = UserStatus.IsActif == (UserStatus)Enum.Parse(typeof(UserStatus), userElement.Attribute(@"Status").Value),
                              PasswordExpirationDate = DateTime.Parse(userElement.Attribute(@"PasswordExpirationDate").Value, CultureInfo.InvariantCulture),
                              NeedChangePassword = bool.Parse(userElement.Attribute(@"NeedChangePassword").Value)
                          };

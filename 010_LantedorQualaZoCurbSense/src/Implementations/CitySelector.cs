@@ -5,7 +5,7 @@
  * list arrives or the token is cancelled. A continuation moves the result onto the dispatcher
  * captured in the constructor, where it refills the observable list, posts a message for the
  * outcome, sets Loaded and picks the only city when there is exactly one. Disconnected cancels the
- * fetch and clears Loaded and the selection, while Expired only cancels.
+ * fetch and clears Loaded and the selection, while LogonMissing only cancels.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -228,7 +228,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations
                     // completes.
                     ClearLoadedState();
                     break;
-                case ConnectionState.Expired:
+                case ConnectionState.LogonMissing:
 
                     // Cancel any pending tasks.
                     m_cancellationTokenSource?.Cancel();

@@ -43,6 +43,11 @@ namespace Lantedor.QualaZo.Common.Security.Permissions
         /// <summary>
         /// Read only: This user may only view data.
         /// </summary>
-        ReadOnly = 0x007
+        ReadOnly = 0x007,
+
+        /// <summary>
+        /// View plate information: This user may view plate information.
+        /// </summary>
+        ViewPlateInformation = 0x008
     }
 }

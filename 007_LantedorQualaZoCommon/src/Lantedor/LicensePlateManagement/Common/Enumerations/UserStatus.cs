@@ -13,6 +13,21 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// User is inactive.
         /// </summary>
-        Deactivated
+        Deactivated,
+
+        /// <summary>
+        /// User is actif.
+        /// </summary>
+        IsActif,
+
+        /// <summary>
+        /// User is on duty.
+        /// </summary>
+        OnDuty,
+
+        /// <summary>
+        /// User is valid.
+        /// </summary>
+        Valid
     }
 }
