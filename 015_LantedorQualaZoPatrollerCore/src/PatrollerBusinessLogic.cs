@@ -808,27 +808,27 @@ namespace Lantedor.QualaZo.Patroller.Core
             get
             {
                 PatrollerOffloadExitType offloadExitAction;
-                // Any offload exit setting other than Force or Silent is reported as Ignore.
+                // Any offload exit setting other than Exit or Shutdown is reported as None.
                 switch (SettingsManager.SettingOffloadExit)
                 {
-                    case Common.Enumerations.OffloadExitType.Force:
-                        offloadExitAction = PatrollerOffloadExitType.Force;
+                    case Common.Enumerations.OffloadExitType.Exit:
+                        offloadExitAction = PatrollerOffloadExitType.Exit;
                         break;
 
-                    case Common.Enumerations.OffloadExitType.Silent:
-                        offloadExitAction = PatrollerOffloadExitType.Silent;
+                    case Common.Enumerations.OffloadExitType.Shutdown:
+                        offloadExitAction = PatrollerOffloadExitType.Shutdown;
                         break;
 
                     default:
-                        offloadExitAction = PatrollerOffloadExitType.Ignore;
+                        offloadExitAction = PatrollerOffloadExitType.None;
                         break;
                 }
 
-                // While exiting, the force-offload setting upgrades only Ignore to Force; a
-                // configured Silent action is kept.
-                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.Ignore)
+                // While exiting, the force-offload setting upgrades only None to Exit; a
+                // configured Shutdown action is kept.
+                if (ForceOffloadBeforeExit && IsExiting && offloadExitAction == PatrollerOffloadExitType.None)
                 {
-                    offloadExitAction = PatrollerOffloadExitType.Force;
+                    offloadExitAction = PatrollerOffloadExitType.Exit;
                 }
                 return offloadExitAction;
             }

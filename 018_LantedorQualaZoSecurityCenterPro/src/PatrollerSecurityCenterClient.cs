@@ -656,7 +656,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
             try
             {
                 var users = m_proxy.GetPatrollerUsers(unitId);
-                return users == null ? null : users.Select(user => new SecurityCenterUser(user.Id, user.FirstName + " " + user.LastName, user.LoginName, user.Password, AccessLevelType.ViewPlateInformation, null, user.IsActif ? UserStatus.Connect : UserStatus.Disconnect, user.PasswordExpirationDate, user.NeedChangePassword)).ToList<IUser>();
+                return users == null ? null : users.Select(user => new SecurityCenterUser(user.Id, user.FirstName + " " + user.LastName, user.LoginName, user.Password, AccessLevelType.ViewPlateInformation, null, user.IsActif ? UserStatus.Actif : UserStatus.Inactif, user.PasswordExpirationDate, user.NeedChangePassword)).ToList<IUser>();
             }
             catch (Exception ex)
             {

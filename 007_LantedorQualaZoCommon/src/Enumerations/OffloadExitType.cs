@@ -26,16 +26,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Shutdown
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_SHUTDOWN")]
-        Shutdown,
-
-        /// <summary>
-        /// Force
-        /// </summary>
-        Force,
-
-        /// <summary>
-        /// Silent
-        /// </summary>
-        Silent
+        Shutdown
     }
 }

@@ -39,11 +39,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         Automatic,
 
         /// <summary>
-        /// Offload method the settings update tool gives to former WcfTransfer entries
-        /// </summary>
-        LantedorRpc,
-
-        /// <summary>
         /// Offload type not known, given to file writer contexts created without one
         /// </summary>
         OffloadTypeUnknown

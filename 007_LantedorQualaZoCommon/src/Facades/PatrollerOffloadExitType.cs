@@ -19,21 +19,6 @@ namespace Lantedor.QualaZo.Common.Facades
         /// <summary>
         /// Force or ask the user to perform an offload before shutting down.
         /// </summary>
-        Shutdown = 2,
-
-        /// <summary>
-        /// The offload is forced.
-        /// </summary>
-        Force = 3,
-
-        /// <summary>
-        /// The offload is silent.
-        /// </summary>
-        Silent = 4,
-
-        /// <summary>
-        /// The offload is ignored.
-        /// </summary>
-        Ignore = 5
+        Shutdown = 2
     }
 }

@@ -13,14 +13,6 @@ namespace Lantedor.QualaZo.Common.Identity
         /// </summary>
         Actif=0,
         Inactif=1,
-        Locked=2,
-        /// <summary>
-        /// User is connected.
-        /// </summary>
-        Connect=3,
-        /// <summary>
-        /// User is disconnected.
-        /// </summary>
-        Disconnect=4
+        Locked=2
     }
 }

@@ -959,9 +959,9 @@ namespace QualaZo.Settings.UpdateTool
                 {
                     string oldValue = wcfOffloadSetting.Attributes["value"].Value;
                     Program.UpdateLogFile.WriteLine("Old Options=" + oldValue);
-                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LantedorRpc.ToString();
+                    wcfOffloadSetting.Attributes["value"].Value = OffloadType.LiveTransfer.ToString();
                     newAddOnConfigDocument.SaveAtomically(newAddOnConfigFilePath, ".new.tmp");
-                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LantedorRpc);
+                    Program.UpdateLogFile.WriteLine("New Options=" + OffloadType.LiveTransfer);
                 }
             }
 
