@@ -80,7 +80,11 @@ namespace Lantedor.QualaZo.Configuration
     {
         None,
         OvertimeWithTireImages,
-        OvertimeWithoutTireImages
+        OvertimeWithoutTireImages,
+        /// <summary>
+        /// Overtime is enabled.
+        /// </summary>
+        Enabled
     }
 
     /// <summary>

@@ -826,7 +826,7 @@ namespace Lantedor.QualaZo.Configuration
         /// If null or empty then the default path will be used when creating the database.</summary>
         [Common.Settings("Database.SQL2005.Folder",
             Comment = "The folder path where the database files will be created and replicated. If left empty, the database files will be created in the server default directory.",
-            RegularExpression = RegexType.FolderPath)]
+            RegularExpression = RegexType.Path)]
         public static string SettingFolder = GetDefaultSettingFolder();
 
         /// <summary>

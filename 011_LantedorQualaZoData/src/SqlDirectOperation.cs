@@ -451,7 +451,7 @@ DEALLOCATE procCursor ";
 
         /// <summary>
         /// Reads sys.databases.state for the configured database through a new connection to
-        /// master. It returns Missing when no row matches. It returns Unknown when the server
+        /// master. It returns NotFound when no row matches. It returns Unknown when the server
         /// can't be reached or the value is not a byte.
         /// </summary>
         static private DatabaseState GetDatabaseState()
@@ -468,7 +468,7 @@ DEALLOCATE procCursor ";
                     object dbState = command.ExecuteScalar();
                     if (dbState == null)
                     {
-                        result = DatabaseState.Missing;
+                        result = DatabaseState.NotFound;
                     }
                     else if (dbState is byte)
                     {
@@ -662,15 +662,15 @@ DEALLOCATE procCursor ";
                             {
                                 var exception = new DatabaseNotAvailableException(sqlException);
                                 // Severity 20 or above is a fatal connection-level error, mapped
-                                // here to PermissionDenied. Severity 14 is mapped to Online. For any
+                                // here to LoginFailed. Severity 14 is mapped to Started. For any
                                 // other severity, the state is read from sys.databases on master.
                                 if (sqlException.Class >= 20)
                                 {
-                                    exception.DatabaseState = DatabaseState.PermissionDenied;
+                                    exception.DatabaseState = DatabaseState.LoginFailed;
                                 }
                                 else if (sqlException.Class == 14)
                                 {
-                                    exception.DatabaseState = DatabaseState.Online;
+                                    exception.DatabaseState = DatabaseState.Started;
                                 }
                                 else
                                 {

@@ -193,14 +193,14 @@ namespace Lantedor.QualaZo.Patroller.Core
             get
             {
                 // The button tag is matched as exact, case-sensitive text; any tag other than
-                // "Left", "Right" or "Both", null included, maps to None.
+                // "Left", "Right" or "Both", null included, maps to Single.
                 var counter = GetFormManager<LiveReadsFormManager>();
                 switch (counter.CameraButtonTag)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
                     case "Right": return PatrollerLeftRightMode.Right;
                     case "Both": return PatrollerLeftRightMode.Both;
-                    default: return PatrollerLeftRightMode.None;
+                    default: return PatrollerLeftRightMode.Single;
                 }
             }
         }
@@ -212,12 +212,12 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             get
             {
-                // When no LPR cameras are counted (argument true), the mode is None whatever the
+                // When no LPR cameras are counted (argument true), the mode is Single whatever the
                 // live reads screen asks for, so Left, Right or Both are reported only when at
                 // least one such camera exists.
                 if (GetLprCamerasCount(true) == 0)
                 {
-                    return PatrollerLeftRightMode.None;
+                    return PatrollerLeftRightMode.Single;
                 }
 
                 var counter = GetFormManager<LiveReadsFormManager>();
@@ -352,7 +352,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 var counter = GetFormManager<LiveReadsFormManager>();
                 // Unlike CurrentLeftRightMode, this does not check the LPR camera count, so it can
-                // report Left, Right or Both even when the current mode is None.
+                // report Left, Right or Both even when the current mode is Single.
                 switch (counter.DesiredLeftRightMode)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;

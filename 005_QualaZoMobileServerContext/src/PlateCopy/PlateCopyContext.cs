@@ -121,9 +121,9 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
             // false.
             bool isPayByPlateSupported = isPayByPlateConnected && m_payByPlateService.IsPayByPlatePermitSelected;
 
-            // Stays NotChecked when the service is missing or the plate number is null or empty;
-            // for example, an empty read exports with status NotChecked.
-            PlateStatus plateStatus = PlateStatus.NotChecked;
+            // Stays None when the service is missing or the plate number is null or empty; for
+            // example, an empty read exports with status None.
+            PlateStatus plateStatus = PlateStatus.None;
             if (isPayByPlateConnected && !string.IsNullOrEmpty(e.Vehicle.PlateNumber))
             {
                 plateStatus = m_payByPlateService.GetPlateStatus(e.Vehicle.PlateNumber);

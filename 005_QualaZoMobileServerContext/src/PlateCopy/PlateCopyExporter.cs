@@ -24,7 +24,7 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
                 var template = File.ReadAllText(PlateCopySettings.TemplateFile);
 
                 // The expiry is known only when pay-by-plate answered for this plate.
-                bool? isPlateExpired = isPayByPlateSupported && plateStatus != PlateStatus.NotChecked ? plateStatus == PlateStatus.Expired : (bool?)null;
+                bool? isPlateExpired = isPayByPlateSupported && plateStatus != PlateStatus.NotChecked && plateStatus != PlateStatus.None ? plateStatus == PlateStatus.Expired : (bool?)null;
 
                 var content = FillHeaderInformation(template, PlateCopySettings.ExportDirectory, isPlateExpired, isPayByPlateSupported, plateStatus);
                 content = FillVehicleInformation(vehicle, string.Empty, content, PlateCopySettings.FileName, PlateCopySettings.ExportDirectory);

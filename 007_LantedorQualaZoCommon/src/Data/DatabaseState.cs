@@ -19,5 +19,21 @@ namespace Lantedor.QualaZo.Common.Data
         ServerOffline = 11,
         ServerBusy = 12,
         DatabaseInvalidSecurityEncryption = 13,
+        /// <summary>
+        /// The database was not found.
+        /// </summary>
+        NotFound = 14,
+        /// <summary>
+        /// The login to the database failed.
+        /// </summary>
+        LoginFailed = 15,
+        /// <summary>
+        /// The database is started.
+        /// </summary>
+        Started = 16,
+        /// <summary>
+        /// The database is not supported.
+        /// </summary>
+        DatabaseNotSupported = 17,
     }
 }

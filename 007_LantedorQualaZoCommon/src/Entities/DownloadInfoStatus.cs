@@ -21,5 +21,25 @@ namespace Lantedor.QualaZo.Common.Entities
         InProgress = 4, //  00000100
         [Enumeration(ResourceId = "STE_LABEL_NOT_STARTED")]
         NotStarted = 8, //  00001000
+        /// <summary>
+        /// The download succeeded.
+        /// </summary>
+        Succeeded = 16, //  00010000
+        /// <summary>
+        /// The plate list is being downloaded.
+        /// </summary>
+        Downloading = 32, //  00100000
+        /// <summary>
+        /// The plate list is being parsed.
+        /// </summary>
+        Parsing = 64, //  01000000
+        /// <summary>
+        /// The download failed.
+        /// </summary>
+        Failed = 128, //  10000000
+        /// <summary>
+        /// The download is being initialized.
+        /// </summary>
+        Initializing = 256,
     }
 }

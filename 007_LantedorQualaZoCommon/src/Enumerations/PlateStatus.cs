@@ -29,5 +29,9 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// The pay-by-plate lookup could not be made or failed.
         /// </summary>
         InternalProviderError,
+        /// <summary>
+        /// No plate status was looked up.
+        /// </summary>
+        None,
     }
 }

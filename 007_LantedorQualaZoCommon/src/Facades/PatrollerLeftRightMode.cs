@@ -24,5 +24,9 @@ namespace Lantedor.QualaZo.Common.Facades
         /// Only the right camera/arm is enable
         /// </summary>
         Right = 0x03,
+        /// <summary>
+        /// A single camera/arm is enabled
+        /// </summary>
+        Single = 0x04,
     }
 }

@@ -17,6 +17,10 @@ namespace Lantedor.QualaZo.Common.Facades
         DoesNotStartWith,
         DoesNotEndWith,
         DoesNotContain,
-        IsNot
+        IsNot,
+        /// <summary>
+        /// The text must match exactly.
+        /// </summary>
+        Exact
     }
 }

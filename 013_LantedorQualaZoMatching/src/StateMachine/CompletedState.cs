@@ -81,7 +81,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 {
                     downloadInfo.LastWriteTime = string.Format(CultureInfo.InvariantCulture, "{0:MMM dd yyyy, HH:mm:ss}", lastWriteTime);
                 }
-                downloadInfo.Status = DownloadInfoStatus.Completed;
+                downloadInfo.Status = DownloadInfoStatus.Succeeded;
                 downloadInfo.PlateListName = updateContext.CurrentPlateList?.Schema?.Name;
                 downloadInfo.FilePath = textFilePath;
                 downloadInfo.Count = updateContext.CurrentPlateList?.Count ?? 0;

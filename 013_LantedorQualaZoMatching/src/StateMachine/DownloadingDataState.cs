@@ -105,7 +105,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             downloadInfo.Count = 0;
             downloadInfo.PlateListName = updateContext.LatestSchema.Name;
             downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert != CovertType.Covert;
-            downloadInfo.Status = DownloadInfoStatus.InProgress;
+            downloadInfo.Status = DownloadInfoStatus.Downloading;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, downloadInfo);
         }
 

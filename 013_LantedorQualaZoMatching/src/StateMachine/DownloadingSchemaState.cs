@@ -108,7 +108,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             downloadInfo.PlateListId = updateContext.CurrentPlateList.Version.Id;
             downloadInfo.Count = 0;
             downloadInfo.PlateListName = updateContext.LatestSchema.Name;
-            downloadInfo.Status = DownloadInfoStatus.InProgress;
+            downloadInfo.Status = DownloadInfoStatus.Downloading;
             // A new download starts without a forced simple matcher; completion recomputes it.
             downloadInfo.IsSimpleMatcherForced = false;
             downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert != CovertType.Covert;

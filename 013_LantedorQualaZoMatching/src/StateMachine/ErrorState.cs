@@ -31,7 +31,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             downloadInfo.LastWriteTime = string.Format(CultureInfo.InvariantCulture, "{0:MMM dd yyyy, HH:mm:ss}", DateTime.Now);
             // Count, name and update type are left as they were, keeping the last known values
             // beside the failure.
-            downloadInfo.Status = DownloadInfoStatus.Error;
+            downloadInfo.Status = DownloadInfoStatus.Failed;
             downloadInfo.FilePath = plateListTextFilePath;
             downloadInfo.SchemaFilePath = LocalFilePathBuilder.BuildPlateListSchemaFilePath(updateContext.LatestVersion);
             downloadInfo.IsSimpleMatcherForced = !HotlistMatcherBuilder.UseSimpleMatcher && updateContext.CurrentPlateList.IsSimpleMatcherUsed;

@@ -138,8 +138,8 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             emptyDownloadInfo.Count = 0;
             emptyDownloadInfo.PlateListName = updateContext.CurrentPlateList.Schema.Name;
             // Any covert type other than NotCovert counts as covert.
-            emptyDownloadInfo.IsCovert = !(updateContext.CurrentPlateList.Schema.IsCovert == Matcher.CovertType.VISIBLE);
-            emptyDownloadInfo.Status = DownloadInfoStatus.InProgress;
+            emptyDownloadInfo.IsCovert = !(updateContext.CurrentPlateList.Schema.IsCovert == Matcher.CovertType.NotCovert);
+            emptyDownloadInfo.Status = DownloadInfoStatus.Parsing;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, emptyDownloadInfo);
         }
 
@@ -247,10 +247,10 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             var inProgressDownloadInfo = (DownloadInfo)updateContext.CurrentPlateList.DownloadInfo.Clone();
             inProgressDownloadInfo.Count = entriesCount;
             inProgressDownloadInfo.PlateListName = updateContext.LatestSchema.Name;
-            inProgressDownloadInfo.IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.VISIBLE);
+            inProgressDownloadInfo.IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.NotCovert);
             inProgressDownloadInfo.FilePath = plateListFilePath;
             inProgressDownloadInfo.SchemaFilePath = LocalFilePathBuilder.BuildPlateListSchemaFilePath(updateContext.CurrentPlateList.Version);
-            inProgressDownloadInfo.Status = DownloadInfoStatus.InProgress;
+            inProgressDownloadInfo.Status = DownloadInfoStatus.Parsing;
             // This flag is set only when the simple matcher is not the global default but this
             // list uses it anyway, for example because of its size.
             inProgressDownloadInfo.IsSimpleMatcherForced = !HotlistMatcherBuilder.UseSimpleMatcher && updateContext.CurrentPlateList.IsSimpleMatcherUsed;

@@ -34,14 +34,14 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             // Create a default download information
             var emptyDownloadInfo = new DownloadInfo
             {
-                Status = DownloadInfoStatus.NotStarted,
+                Status = DownloadInfoStatus.Initializing,
                 PlateListId = updateContext.LatestVersion.Id,
                 Count = 0,
                 HitType = updateContext.LatestVersion.PlateListType == Enumerations.PlateListType.HotList ? HitType.Hotlist : HitType.Permit,
                 PlateListName = updateContext.LatestSchema.Name,
                 LastWriteTime = string.Empty,
                 SourceLastModified = updateContext.LatestVersion.LastModification,
-                IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.VISIBLE)
+                IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.NotCovert)
             };
             // The new info is published straight away, so listeners see the list as initializing
             // with a count of 0 before any download.

@@ -28,13 +28,13 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
             {
                 switch ((Severity)value)
                 {
-                    case Severity.Error:
+                    case Severity.Alert:
                         return ImageProvider.GetImageSource(PatrollerImage.Silhouette_alt);
                     case Severity.Warning:
                         // Warning takes its icon from a different image set than the other two
                         // severities.
                         return ImageProvider.GetImageSource(LargeImage.Error16);
-                    case Severity.Information:
+                    case Severity.Other:
                         return ImageProvider.GetImageSource(PatrollerImage.Silhouette);
                 }
             }

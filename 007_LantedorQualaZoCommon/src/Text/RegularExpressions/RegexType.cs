@@ -23,6 +23,10 @@ namespace Lantedor.QualaZo.Common.Text.RegularExpressions
         Lower,
         LowerCaseAlphaPattern,
         AlphaNumericPattern,
-        AuxInput
+        AuxInput,
+        /// <summary>
+        /// A path.
+        /// </summary>
+        Path
     }
 }

@@ -51,7 +51,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         {
             // State must match exactly, unlike the plate, which only needs to contain the entered
             // text.
-            get { return StringSearchMode.Is; }
+            get { return StringSearchMode.Exact; }
         }
 
         public List<string> Streets { get; set; }

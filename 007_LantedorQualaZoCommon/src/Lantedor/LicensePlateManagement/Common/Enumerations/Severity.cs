@@ -19,6 +19,14 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// Information.
         /// </summary>
-        Information = 2
+        Information = 2,
+        /// <summary>
+        /// Alert.
+        /// </summary>
+        Alert = 3,
+        /// <summary>
+        /// Other.
+        /// </summary>
+        Other = 4
     }
 }
