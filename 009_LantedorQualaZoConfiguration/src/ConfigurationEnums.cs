@@ -100,7 +100,11 @@ namespace Lantedor.QualaZo.Configuration
     {
         None,
         OvertimeWithTireImages,
-        OvertimeWithoutTireImages
+        OvertimeWithoutTireImages,
+        /// <summary>
+        /// Overtime is enabled.
+        /// </summary>
+        Enabled
     }
 
     /// <summary>
