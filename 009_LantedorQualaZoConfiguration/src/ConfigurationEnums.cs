@@ -100,11 +100,7 @@ namespace Lantedor.QualaZo.Configuration
     {
         None,
         OvertimeWithTireImages,
-        OvertimeWithoutTireImages,
-        /// <summary>
-        /// Overtime is enabled.
-        /// </summary>
-        Enabled
+        OvertimeWithoutTireImages
     }
 
     /// <summary>

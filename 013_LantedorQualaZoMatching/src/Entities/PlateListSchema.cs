@@ -61,7 +61,7 @@ namespace Lantedor.QualaZo.Matching.Entities
             Priority = hotlist.HitPriority;
             Color = hotlist.Color;
             Name = hotlist.Name.Trim();
-            IsCovert = hotlist.IsCovert ? CovertType.Covert : CovertType.NotCovert;
+            IsCovert = hotlist.IsCovert ? CovertType.Covert : CovertType.VISIBLE;
             AudioPath = hotlist.SoundFile;
             OverridePrivacy = hotlist.OverridePrivacy;
             HasBeenUpdated = false;
@@ -78,7 +78,7 @@ namespace Lantedor.QualaZo.Matching.Entities
             Priority = uint.MaxValue;
             Color = permitListXml.Color;
             Name = permitListXml.Name.Trim();
-            IsCovert = CovertType.NotCovert;
+            IsCovert = CovertType.VISIBLE;
             AudioPath = string.Empty;
             OverridePrivacy = false;
             HasBeenUpdated = false;

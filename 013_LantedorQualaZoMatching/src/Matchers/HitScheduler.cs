@@ -46,12 +46,12 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             // filter hits
             hitsDictionary.AddRange(FilterMatchedPlatesByState(allHits.Where(h => h is HotlistHit &&
-                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Hide), read));
+                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Covert), read));
 
             // Hide hits come first and Cover hits second; hits of any other covert type or hit
             // kind are dropped from the result.
             hitsDictionary.AddRange(UpdateMultipleHitIndex(allHits.Where(h => h is HotlistHit &&
-                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Cover)));
+                                                                ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.VISIBLE)));
 
             // select valid permits. 
             hitsDictionary.AddRange(allHits.Where(h => h is PermitListHit));

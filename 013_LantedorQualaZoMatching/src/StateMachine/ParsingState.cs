@@ -138,7 +138,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             emptyDownloadInfo.Count = 0;
             emptyDownloadInfo.PlateListName = updateContext.CurrentPlateList.Schema.Name;
             // Any covert type other than NotCovert counts as covert.
-            emptyDownloadInfo.IsCovert = !(updateContext.CurrentPlateList.Schema.IsCovert == Matcher.CovertType.NotCovert);
+            emptyDownloadInfo.IsCovert = !(updateContext.CurrentPlateList.Schema.IsCovert == Matcher.CovertType.VISIBLE);
             emptyDownloadInfo.Status = DownloadInfoStatus.Parsing;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, emptyDownloadInfo);
         }
@@ -247,7 +247,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             var inProgressDownloadInfo = (DownloadInfo)updateContext.CurrentPlateList.DownloadInfo.Clone();
             inProgressDownloadInfo.Count = entriesCount;
             inProgressDownloadInfo.PlateListName = updateContext.LatestSchema.Name;
-            inProgressDownloadInfo.IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.NotCovert);
+            inProgressDownloadInfo.IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.VISIBLE);
             inProgressDownloadInfo.FilePath = plateListFilePath;
             inProgressDownloadInfo.SchemaFilePath = LocalFilePathBuilder.BuildPlateListSchemaFilePath(updateContext.CurrentPlateList.Version);
             inProgressDownloadInfo.Status = DownloadInfoStatus.Parsing;

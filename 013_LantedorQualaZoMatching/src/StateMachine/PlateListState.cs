@@ -41,7 +41,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 PlateListName = updateContext.LatestSchema.Name,
                 LastWriteTime = string.Empty,
                 SourceLastModified = updateContext.LatestVersion.LastModification,
-                IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.NotCovert)
+                IsCovert = !(updateContext.LatestSchema.IsCovert == Matcher.CovertType.VISIBLE)
             };
             // The new info is published straight away, so listeners see the list as initializing
             // with a count of 0 before any download.

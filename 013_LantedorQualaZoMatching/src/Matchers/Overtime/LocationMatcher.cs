@@ -31,7 +31,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
                 // Enforcement types without a case throw, so a new type must be handled here.
                 case EnforcementType.SamePosition: return IsSufficientlyCloseTo(read, otherRead);
                 case EnforcementType.BlockFace: return IsBlockFaced(read, otherRead);
-                case EnforcementType.InParking: return IsInSameParking(read, otherRead);
+                case EnforcementType.District: return IsInSameParking(read, otherRead);
                 default:
                     throw new NotImplementedException("Enforcement Zone Type not recognised");
             }

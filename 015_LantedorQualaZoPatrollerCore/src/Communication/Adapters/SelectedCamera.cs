@@ -64,7 +64,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             var tireCamerasList = new List<Tuple<string, bool>>();
             // When overtime is not enabled the enumeration is empty even if cameras were added.
-            if (SettingsManager.SettingUseOvertime == OvertimeType.Enabled)
+            if (SettingsManager.SettingUseOvertime == OvertimeType.OvertimeWithTireImages)
             {
                 lock (m_tireCamerasByHostsLock)
                 {
@@ -107,7 +107,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // Follows the same overtime rule as enumeration, so the count matches what the list
             // shows.
-            if (SettingsManager.SettingUseOvertime != OvertimeType.Enabled)
+            if (SettingsManager.SettingUseOvertime != OvertimeType.OvertimeWithTireImages)
                 return 0;
 
             lock (m_tireCamerasByHostsLock)

@@ -18,11 +18,6 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// Enforcement valid in a district.
         /// </summary>
-        District = 2,
-
-        /// <summary>
-        /// Enforcement valid in the same parking.
-        /// </summary>
-        InParking = 3
+        District = 2
     }
 }
