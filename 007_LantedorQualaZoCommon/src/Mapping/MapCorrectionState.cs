@@ -41,5 +41,17 @@ namespace Lantedor.QualaZo.Common.Mapping
 		///  All is good and the map is fully corrected
 		/// </summary>
 		FullCorrection,
+		/// <summary>
+		/// The map matching confidence value is inferior to the threshold, the map was not corrected
+		/// </summary>
+		ConfidenceValueInferior,
+		/// <summary>
+		/// The map location is corrected but not its angle
+		/// </summary>
+		NoAngularCorrection,
+		/// <summary>
+		/// The map location and angle are corrected
+		/// </summary>
+		AngleCorrection,
 	}
 }

@@ -965,7 +965,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             if (mapMatchingPt.ConfidenceValue < SettingsManager.SettingMapCorrectionConfidenceValueThreshold)
             {
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.Ambiguous;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.ConfidenceValueInferior;
                 return;
             }
 
@@ -1000,7 +1000,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             if (Math.Abs(pUnitState.RadiusOfCurvature) < SettingMinRadiusOfCurvature)
             {
                 correctedHeading = pUnitState.Position.Heading;
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.Turning;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.NoAngularCorrection;
             }
             else
             {
@@ -1010,7 +1010,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                 correctedHeading = pUnitState.Position.Heading + (angleDifferenceWithMapHeading > maxAngle ? maxAngle :
                                                                  (angleDifferenceWithMapHeading < -maxAngle ? -maxAngle :
                                                                                                                angleDifferenceWithMapHeading));
-                mapDiagnostics.MapCorrectionState = MapCorrectionState.FullCorrection;
+                mapDiagnostics.MapCorrectionState = MapCorrectionState.AngleCorrection;
             }
 
             pUnitState.Position = new Position(correctedPosition, correctedHeading)
