@@ -199,7 +199,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 read.Timestamp,
                 unitProvider.Unit,
                 user,
-                read.IsManualEntry ? ReadSourceType.MobileKeyboard : ReadSourceType.MobileCamera,
+                read.IsManualEntry ? ReadSourceType.Manual : ReadSourceType.LPR,
                 read.PlateNumber,
                 unitState,
                 read.LifeTimeManager)

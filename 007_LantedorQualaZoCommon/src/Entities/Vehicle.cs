@@ -177,7 +177,7 @@ namespace Lantedor.QualaZo.Common.Entities
 
         public bool IsManualEntry
         {
-            get { return ReadSource == ReadSourceType.MobileKeyboard || ReadSource == ReadSourceType.HandheldKeyboard; }
+            get { return ReadSource == ReadSourceType.Manual || ReadSource == ReadSourceType.MobileKeyboard || ReadSource == ReadSourceType.HandheldKeyboard; }
         }
 
         public bool IsProtected { get; set; }

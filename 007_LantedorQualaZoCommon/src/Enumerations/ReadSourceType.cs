@@ -48,6 +48,26 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Reads received from the cloud
         /// </summary>
-        Cloud
+        Cloud,
+
+        /// <summary>
+        /// Read entered by hand
+        /// </summary>
+        Manual,
+
+        /// <summary>
+        /// LPR camera read
+        /// </summary>
+        LPR,
+
+        /// <summary>
+        /// Read entered by the user
+        /// </summary>
+        User,
+
+        /// <summary>
+        /// Read from a camera stream
+        /// </summary>
+        CameraStream
     }
 }

@@ -126,9 +126,9 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
         private static bool IsManualCapture(ReadSourceType readSourceType)
         {
-            // Only keyboard-entered reads, mobile or handheld, are manual captures; they alone get the
+            // Only user-entered and camera-stream reads are manual captures; they alone get the
             // state check in ProcessMatchedPlates.
-            return readSourceType == ReadSourceType.MobileKeyboard || readSourceType == ReadSourceType.HandheldKeyboard;
+            return readSourceType == ReadSourceType.User || readSourceType == ReadSourceType.CameraStream;
         }
         /// <summary>
         /// Handle the changes on the list of hits by applying the filters.

@@ -157,7 +157,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                     }
                 }
 
-                var matchedPlates = plateListMatcher.FindMatchedPlates(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, ReadSourceType.MobileCamera);
+                var matchedPlates = plateListMatcher.FindMatchedPlates(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, ReadSourceType.LPR);
 
                 // A read that matches nothing already collected is new; it is recorded and added
                 // so later near-duplicates match it.

@@ -1240,7 +1240,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				ArcLengthDistance = distanceGivenTime
 			}.ToReadOnly();
 
-			var vehicle = new Vehicle(timestamp, unit, user, ReadSourceType.MobileKeyboard, plateNumber, unitState, GetReadLifeTimeManager(timestamp))
+			var vehicle = new Vehicle(timestamp, unit, user, ReadSourceType.Manual, plateNumber, unitState, GetReadLifeTimeManager(timestamp))
 			{
 				ReadType = ReadType,
 				Location = vehicleLocation,
@@ -1460,7 +1460,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			var updatedVehicle = new Vehicle(vehicle)
 			{
 				IsEdited = true,
-				ReadSource = ReadSourceType.MobileKeyboard,
+				ReadSource = ReadSourceType.Manual,
 				TimeStamp = new SqlDateTime(vehicle.TimeStamp).Value,
 				IsUploadedToCloud = false,
 				OldVehicleId = vehicle.VehicleId
@@ -1611,7 +1611,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			}
 
 			// Manual and cloud reads skip every motion, length, confidence and city check below.
-			if (vehicle.ReadSource == ReadSourceType.MobileKeyboard || vehicle.ReadSource == ReadSourceType.Cloud)
+			if (vehicle.ReadSource == ReadSourceType.Manual || vehicle.ReadSource == ReadSourceType.Cloud)
 			{
 				//Manual read always valid and if from cloud. It was validated by the cloud service.
 				return true;
@@ -1870,7 +1870,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				adjustedReadTime,
 				unit,
 				user,
-				ReadSourceType.MobileCamera,
+				ReadSourceType.LPR,
 				bestPlate.LprRead,
 				unitState,
 				GetReadLifeTimeManager(adjustedReadTime))
