@@ -79,7 +79,6 @@ namespace PatrollerOptions.Tests
             }
         }
 
-        // A language given on the command line stays when the start then applies Language.txt.
         // The options extensions the Config Tool finds through Patroller.Modules.xml, loaded from
         // freshly read settings files.
         private static OptionsCollection LoadOptions(Assembly settings, Assembly module)
