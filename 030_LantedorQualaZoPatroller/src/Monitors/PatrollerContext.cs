@@ -25,10 +25,10 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         #region Dependency Properties
 
         public static readonly DependencyProperty DisplayedHitsProperty =
-            DependencyProperty.Register(nameof(DisplayedHits), typeof(IEnumerable), typeof(PatrollerContext), new PropertyMetadata(null));
+            DependencyProperty.Register(nameof(DisplayedHits), typeof(IEnumerable), typeof(PatrollerContext), new PropertyMetadata(null, OnDisplayedListChanged));
 
         public static readonly DependencyProperty DisplayedReadsProperty =
-            DependencyProperty.Register(nameof(DisplayedReads), typeof(IList<Guid>), typeof(PatrollerContext), new PropertyMetadata(null));
+            DependencyProperty.Register(nameof(DisplayedReads), typeof(IList<Guid>), typeof(PatrollerContext), new PropertyMetadata(null, OnDisplayedListChanged));
 
         public static readonly DependencyProperty DisplayedReadProperty =
             DependencyProperty.Register(nameof(DisplayedRead), typeof(Read), typeof(PatrollerContext), new PropertyMetadata(null));
@@ -40,7 +40,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             DependencyProperty.Register(nameof(SelectedHitId), typeof(Guid), typeof(PatrollerContext), new PropertyMetadata(Guid.Empty, OnSelectedHitIdChanged));
 
         public static readonly DependencyProperty IsLiveProperty =
-            DependencyProperty.Register(nameof(IsLive), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(true));
+            DependencyProperty.Register(nameof(IsLive), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(true, OnIsLiveChanged));
 
         public static readonly DependencyProperty IsFilteredProperty =
             DependencyProperty.Register(nameof(IsFiltered), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false));
@@ -49,6 +49,8 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             DependencyProperty.Register(nameof(ShowDueReads), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false));
 
         #endregion Dependency Properties
+
+        private readonly IReadsHitsService m_readsHitsService;
 
         #region Constructors
 
@@ -63,6 +65,13 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             if (Patroller != null)
             {
                 Patroller.AddressChanged += OnPatrollerAddressChanged;
+            }
+
+            m_readsHitsService = Workspace?.Services.Get<IReadsHitsService>();
+            if (m_readsHitsService != null)
+            {
+                m_readsHitsService.ReadsReceived += OnReadsHitsServiceReadsReceived;
+                ShowLiveReadsHits();
             }
         }
 
@@ -216,6 +225,41 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             var id = (Guid)e.NewValue;
             var hit = id == Guid.Empty ? null : context.Patroller?.GetHit(id);
             context.SelectedHit = hit == null ? null : hit as LightHit ?? new LightHit(hit);
+            context.DisplayedRead = context.SelectedHit == null ? null : context.Patroller?.GetRead(context.SelectedHit.MainReadId, true);
+        }
+
+        private static void OnIsLiveChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((PatrollerContext)d).ShowLiveReadsHits();
+        }
+
+        /// <summary>A list other than the service's live ones is a search result: it ends live.</summary>
+        private static void OnDisplayedListChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var context = (PatrollerContext)d;
+            var service = context.m_readsHitsService;
+            if (service != null && e.NewValue != service.Reads && e.NewValue != service.CachedHitsView)
+            {
+                context.IsLive = false;
+            }
+        }
+
+        /// <summary>While live, the lists show the reads and hits the service gathers as they come in.</summary>
+        private void ShowLiveReadsHits()
+        {
+            if (IsLive && m_readsHitsService != null)
+            {
+                DisplayedReads = m_readsHitsService.Reads;
+                DisplayedHits = m_readsHitsService.CachedHitsView;
+            }
+        }
+
+        private void OnReadsHitsServiceReadsReceived(object sender, ReadsEventArgs e)
+        {
+            if (IsLive)
+            {
+                DisplayedRead = e.Reads.LastOrDefault();
+            }
         }
 
         private void OnPatrollerAddressChanged(object sender, AddressEventargs e)

@@ -13,6 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Threading;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.Workspace.Services;
 
@@ -33,6 +34,7 @@ namespace Lantedor.QualaZo.Patroller.Services
         private readonly ObservableCollection<Guid> m_hits = new ObservableCollection<Guid>();
         private readonly ObservableCollection<Guid> m_reads = new ObservableCollection<Guid>();
         private readonly ObservableCollection<Guid> m_activeHitsIds = new ObservableCollection<Guid>();
+        private readonly Dispatcher m_dispatcher = Dispatcher.CurrentDispatcher;
         private ListCollectionView m_cachedHitsView;
 
         public ReadsHitsService(IPatroller patroller)
@@ -46,10 +48,12 @@ namespace Lantedor.QualaZo.Patroller.Services
 
             if (m_patroller != null)
             {
-                m_patroller.HitMatched += OnPatrollerHitMatched;
-                m_patroller.HitModified += OnPatrollerHitModified;
-                m_patroller.ReadReceived += OnPatrollerReadReceived;
-                m_patroller.ReadDeleted += OnPatrollerReadDeleted;
+                // The engine raises these on its own thread; the collections the screens bind to
+                // change on the UI thread that made the service.
+                m_patroller.HitMatched += (sender, e) => m_dispatcher.BeginInvoke(new Action(() => OnPatrollerHitMatched(sender, e)));
+                m_patroller.HitModified += (sender, e) => m_dispatcher.BeginInvoke(new Action(() => OnPatrollerHitModified(sender, e)));
+                m_patroller.ReadReceived += (sender, e) => m_dispatcher.BeginInvoke(new Action(() => OnPatrollerReadReceived(sender, e)));
+                m_patroller.ReadDeleted += (sender, e) => m_dispatcher.BeginInvoke(new Action(() => OnPatrollerReadDeleted(sender, e)));
             }
         }
 
