@@ -1,5 +1,6 @@
 using System.Windows;
 using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Patroller.Common.Tasks;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Pages;
@@ -9,6 +10,7 @@ namespace Lantedor.QualaZo.Patroller.Pages
     /// <summary>
     /// Asks the user to confirm deleting a read, then deletes it.
     /// </summary>
+    [Task(TaskGuids.Patroller.ConfirmDeleteReadString, "STE_LABEL_DELETE_READ", "{00000000-0000-0000-0000-000000000000}")]
     public sealed class ConfirmDeleteReadPresenter : PageBase
     {
         private readonly IPatrollerWorkspace m_workspace;

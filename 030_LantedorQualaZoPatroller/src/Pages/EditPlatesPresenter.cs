@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Lantedor.QualaZo.Common.Facades;
+using Lantedor.QualaZo.Patroller.Common.Tasks;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Pages;
@@ -12,6 +13,7 @@ namespace Lantedor.QualaZo.Patroller.Pages
     /// <summary>
     /// Lets the user correct the plate number and state of a read, or of the read of a hit.
     /// </summary>
+    [Task(TaskGuids.Patroller.EditPlatesString, "STE_LABEL_PLATE", "{00000000-0000-0000-0000-000000000000}")]
     public sealed class EditPlatesPresenter : PageBase
     {
         private readonly IPatrollerWorkspace m_workspace;

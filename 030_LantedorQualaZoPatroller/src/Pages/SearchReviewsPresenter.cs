@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Controls;
 using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Patroller.Common.Tasks;
 using Lantedor.QualaZo.Resource.Strings;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Pages;
@@ -11,6 +12,7 @@ namespace Lantedor.QualaZo.Patroller.Pages
     /// The search page of the reads and hits lists: the plate, state and camera side the user
     /// searches for (Both: any side).
     /// </summary>
+    [Task(TaskGuids.Patroller.SearchReviewsString, "STE_BUTTON_SEARCH", "{00000000-0000-0000-0000-000000000000}")]
     public sealed class SearchReviewsPresenter : PageBase
     {
         public SearchReviewsPresenter(IWorkspace workspace)

@@ -6,11 +6,13 @@
 using System;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Lantedor.QualaZo.Patroller.Common.Tasks;
 using Lantedor.Workspace;
 using Lantedor.Workspace.Pages;
 
 namespace Lantedor.QualaZo.Patroller.Pages
 {
+    [Task(TaskGuids.Patroller.TireImageEditorString, "STE_LABEL_IMAGE_TYPE_TIRE", "{00000000-0000-0000-0000-000000000000}")]
     public sealed class TireImageEditorPage : PageBase
     {
         public TireImageEditorPage(IWorkspace workspace)
