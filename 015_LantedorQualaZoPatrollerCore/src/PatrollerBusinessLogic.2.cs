@@ -209,7 +209,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
         /// <summary>
-        /// Begins a hit query: the hits of the reads that the query's time range holds.
+        /// Begins a hit query: the hits of the reads that the query's search finds.
         /// </summary>
         public IAsyncResult BeginHitQuery(IPatrollerQuery query)
         {
@@ -222,7 +222,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
         /// <summary>
-        /// Begins a read query: the reads of this patroller in the query's time range.
+        /// Begins a read query: the reads of the session that match the query's plate, state and camera side.
         /// </summary>
         public IAsyncResult BeginReadQuery(IPatrollerQuery query)
         {

@@ -478,11 +478,13 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
         /// <summary>
-        /// The reads of this patroller within the time range of the query.
+        /// The reads of the session (ReadsManager's partial plate search) whose plate and state
+        /// hold the query's and whose camera side is one of the query's (none given: any side).
         /// </summary>
         private List<Guid> SearchReads(IPatrollerQuery query)
         {
-            return DatabaseProvider.SearchVehicles(ApplicationGuid, false, query.TimeRange?.From, query.TimeRange?.To, null, null);
+            var orientations = query.CameraOrientations?.Select(o => Enum.GetName(typeof(CameraOrientationType), o)) ?? new string[] { null };
+            return orientations.SelectMany(o => ReadsManager.MatchVehicleByPartialPlate(query.Plate, query.State, o)).Distinct().ToList();
         }
 
         private void StartTimerCheckAllHotlistsParsedStatus()

@@ -96,7 +96,7 @@ namespace Lantedor.QualaZo.Patroller
             DependencyProperty.Register(nameof(Mode),
                                         typeof(PatrollerMode),
                                         typeof(Workspace),
-                                        new PropertyMetadata(PatrollerMode.Fixed, OnPropertyModeChanged));
+                                        new PropertyMetadata(PatrollerMode.Reads, OnPropertyModeChanged));
 
         /// <summary>
         /// Read-only key for IsReady, so only this class can set it; it stays false until

@@ -18,7 +18,7 @@ namespace Lantedor.QualaZo.Common.Facades
         Hits = 1,
 
         /// <summary>
-        /// Fixed mode: the mode the Patroller workspace starts in
+        /// Fixed mode
         /// </summary>
         Fixed = 2,
     }
