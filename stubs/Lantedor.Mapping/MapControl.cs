@@ -1,7 +1,8 @@
 // Stand-in for the maker's Lantedor.Mapping MapControl: the map view that hosts a map engine (an
 // engine of parts 020/021/034, built by 015's MappingBuilder) and, over it, its layers, the map
 // objects and visuals added to it, the vehicle position and the active visual. A UI library: the
-// engine is shown as the control's content and does the drawing and the coordinate work.
+// engine is shown as the control's content and does the drawing and the coordinate work; the map
+// objects (reads, hits) and the vehicle are drawn as plain markers where the engine places them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +25,9 @@ namespace Lantedor.Mapping
 
         private readonly Grid m_surface = new Grid();
         private readonly MapVisualsLayer m_visualsLayer = new MapVisualsLayer();
-        private readonly List<object> m_mapObjects = new List<object>();
+        private readonly MapVisualsLayer m_mapObjectsLayer = new MapVisualsLayer { IsHitTestVisible = false };
+        private readonly MapVisualsLayer m_vehicleLayer = new MapVisualsLayer { IsHitTestVisible = false };
+        private readonly Marker m_vehicle = new Marker(Guid.NewGuid(), Brushes.RoyalBlue, 9);
         private IMapEngine m_mapEngine;
         private bool m_isVehicleTracked;
         private MapVisualObject m_activeVisual;
@@ -33,6 +36,9 @@ namespace Lantedor.Mapping
         {
             LayersManager = new MapLayersManager(m_surface);
             m_surface.Children.Add(m_visualsLayer);
+            m_surface.Children.Add(m_mapObjectsLayer);
+            m_surface.Children.Add(m_vehicleLayer);
+            m_vehicleLayer.AddVisual(m_vehicle);
             Content = m_surface;
         }
 
@@ -72,6 +78,8 @@ namespace Lantedor.Mapping
             set
             {
                 m_currentPosition = value;
+                m_vehicle.Location = value == null ? Coordinate.Empty : value.Location.ToCoordinate();
+                m_vehicleLayer.Render();
                 if (IsVehicleTracked)
                     CenterOnVehicle();
             }
@@ -107,22 +115,17 @@ namespace Lantedor.Mapping
                 if (value is UIElement view)
                     m_surface.Children.Insert(0, view);
                 m_visualsLayer.Initialize(value);
+                m_mapObjectsLayer.Initialize(value);
+                m_vehicleLayer.Initialize(value);
                 LayersManager.Initialize(value);
             }
         }
 
         public MapLayersManager LayersManager { get; }
 
-        /// <summary>The map objects (hits, read locations) added to the map.</summary>
-        public IEnumerable<object> MapObjects
-        {
-            get { return m_mapObjects; }
-        }
-
+        /// <summary>The map is shown where its host puts it (a presenter may take it), so the container does not take it.</summary>
         public void Initialize(object workspace, Panel container)
         {
-            if (container != null && !container.Children.Contains(this))
-                container.Children.Add(this);
         }
 
         public void SetRouteLayer(IRouteLayer routeLayer)
@@ -141,11 +144,21 @@ namespace Lantedor.Mapping
             SetCenter(coordinate);
         }
 
-        /// <summary>Makes the visual with that id the active one and centres the map on it.</summary>
+        /// <summary>
+        /// Makes the visual with that id the active one, or shows the map object with that id
+        /// selected, and centres the map on it.
+        /// </summary>
         public void SetActiveAndCenter(Guid id)
         {
             var visual = m_visualsLayer.Visuals.FirstOrDefault(v => v.Id == id);
             ActiveVisual = visual;
+            foreach (var marker in m_mapObjectsLayer.Visuals)
+            {
+                marker.IsSelected = marker.Id == id;
+                if (marker.IsSelected && visual == null)
+                    visual = marker;
+            }
+            m_mapObjectsLayer.Render();
             if (visual != null && !visual.Location.IsEmpty)
                 ForceCenter(visual.Location);
         }
@@ -155,9 +168,19 @@ namespace Lantedor.Mapping
             m_visualsLayer.AddVisual(visual);
         }
 
+        /// <summary>Draws the map objects at their latitude and longitude; one added again replaces the one with its id.</summary>
         public void Add(IEnumerable<object> mapObjects)
         {
-            m_mapObjects.AddRange(mapObjects);
+            foreach (var mapObject in mapObjects)
+            {
+                var id = IdOf(mapObject);
+                foreach (var marker in m_mapObjectsLayer.Visuals.Where(v => v.Id == id).ToList())
+                    m_mapObjectsLayer.RemoveVisual(marker);
+                var latitude = ValueOf(mapObject, "Latitude") as double?;
+                var longitude = ValueOf(mapObject, "Longitude") as double?;
+                var location = latitude.HasValue && longitude.HasValue ? new Coordinate(latitude.Value, longitude.Value) : Coordinate.Empty;
+                m_mapObjectsLayer.AddVisual(new Marker(id, Brushes.OrangeRed, 6) { Location = location });
+            }
         }
 
         public void Remove(Guid id)
@@ -175,14 +198,15 @@ namespace Lantedor.Mapping
                     ActiveVisual = null;
                 m_visualsLayer.RemoveVisual(visual);
             }
-            m_mapObjects.RemoveAll(o => set.Contains(IdOf(o)));
+            foreach (var marker in m_mapObjectsLayer.Visuals.Where(v => set.Contains(v.Id)).ToList())
+                m_mapObjectsLayer.RemoveVisual(marker);
         }
 
         public void RemoveAll()
         {
             ActiveVisual = null;
             m_visualsLayer.Clear();
-            m_mapObjects.Clear();
+            m_mapObjectsLayer.Clear();
         }
 
         /// <summary>The map as an image, drawn by the engine; null without an engine.</summary>
@@ -202,6 +226,8 @@ namespace Lantedor.Mapping
             RemoveAll();
             LayersManager.Dispose();
             m_visualsLayer.Dispose();
+            m_mapObjectsLayer.Dispose();
+            m_vehicleLayer.Dispose();
         }
 
         private void CenterOnVehicle()
@@ -212,8 +238,39 @@ namespace Lantedor.Mapping
 
         private static Guid IdOf(object mapObject)
         {
-            var property = mapObject.GetType().GetProperty("Id") ?? mapObject.GetType().GetProperty("Guid");
-            return property?.GetValue(mapObject) is Guid id ? id : Guid.Empty;
+            return (ValueOf(mapObject, "Id") ?? ValueOf(mapObject, "Guid")) is Guid id ? id : Guid.Empty;
+        }
+
+        /// <summary>The value of the map object's property of that name, also where its interface implements it.</summary>
+        private static object ValueOf(object mapObject, string name)
+        {
+            var type = mapObject.GetType();
+            var property = type.GetProperty(name) ?? type.GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null);
+            return property?.GetValue(mapObject);
+        }
+
+        /// <summary>A disc at its location, placed by the engine; ringed while selected.</summary>
+        private sealed class Marker : MapVisualObject
+        {
+            private readonly Brush m_fill;
+            private readonly double m_radius;
+
+            public Marker(Guid id, Brush fill, double radius)
+                : base(id)
+            {
+                m_fill = fill;
+                m_radius = radius;
+            }
+
+            public override void Render(IMapEngine mapEngine)
+            {
+                var pixel = Location.IsEmpty ? null : mapEngine.CoordinateToPixel(Location);
+                using (var dc = RenderOpen())
+                {
+                    if (pixel != null)
+                        dc.DrawEllipse(m_fill, IsSelected ? new Pen(Brushes.White, 3) : new Pen(Brushes.Black, 1), pixel.Value, m_radius, m_radius);
+                }
+            }
         }
     }
 
