@@ -93,6 +93,21 @@ namespace PatrollerCore.Tests
         }
 
         [Fact]
+        public void UnitStateEngineStartsWithAGpsAndReportsItsUnitStateBeforeAnyFix()
+        {
+            QualazoServices.Clear();
+            QualazoServices.Register(new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock }.Object);
+            HardwareSettings.SettingNavEquipmentType = NavEquipmentType.GpsOnly;
+            // Registering with the diagnostic manager reads the diagnostics of the new unit state.
+            using (var engine = new UnitStateEngine(null))
+            {
+                DiagnosticManager.This.Remove(engine);
+                Assert.Contains(engine.Diagnostics, d => d != null && d.Category == Lantedor.QualaZo.Resource.Strings.Language.STE_PATROLLER_DIAGNOSTICS_UNIT_STATE);
+            }
+            QualazoServices.Clear();
+        }
+
+        [Fact]
         public void PlateEventAccumulatorRaisesTheBestPlateOfAPlateReader()
         {
             // No unit answers on this port: the proxy is still built and its callback relays plates.

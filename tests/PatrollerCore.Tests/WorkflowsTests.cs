@@ -8,6 +8,8 @@ using System.ServiceModel;
 using System.Xml.Linq;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core;
@@ -81,6 +83,41 @@ namespace PatrollerCore.Tests
                 var hit = Assert.Single(answer.Root.Elements("Hit"));
                 Assert.Equal(hitId.ToString().ToUpper(), hit.Element("HitID").Value);
                 Assert.Equal("ABC123", hit.Element("Vehicle").Element("PlateNumber").Value);
+            }
+            finally
+            {
+                Assert.True(host.StopHosting());
+            }
+        }
+
+        [Fact]
+        public void SimpleHostAnswersTheDetailsOfAHotlistHit()
+        {
+            if (QualazoServices.TryGet<IConfigurationService>() == null)
+            {
+                QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
+            }
+            // A hotlist hit has one read: no overtime vehicle to measure an elapsed time from.
+            var read = new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, "ABC123", null);
+            var hit = new Hit(DateTime.Now, read, new HitRecord("ABC123", "ABC123", "QC", "Stolen", null, HitType.Hotlist), UserActionType.None);
+            var database = new Fake<IDatabaseInterop>((name, args) => name == "ReadHit" && (Guid)args[0] == hit.HitId ? hit : null).Instance;
+
+            var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
+            var oldAddress = SettingsManager.SettingSHAddress;
+            SettingsManager.SettingSHAddress = address;
+            var host = new SimpleHostServiceInterop(database, null, new Fake<IHitManager>((name, args) => null).Instance, null, null);
+            SettingsManager.SettingSHAddress = oldAddress;
+            Assert.True(host.StartHosting());
+            try
+            {
+                var factory = new ChannelFactory<ISimpleHostContract>(new BasicHttpBinding(), address);
+                var answer = factory.CreateChannel().GetHitData(hit.HitId);
+                factory.Close();
+
+                var element = XDocument.Parse(answer).Root.Element("Hit");
+                Assert.Equal(hit.HitId.ToString().ToUpper(), element.Element("HitID").Value);
+                Assert.Equal("ABC123", element.Element("Vehicle").Element("PlateNumber").Value);
+                Assert.Null(element.Element("ElapsedTime"));
             }
             finally
             {

@@ -61,7 +61,7 @@ namespace Lantedor.QualaZo.Common.Collection
         {
             lock (m_items)
             {
-                return m_items.Dequeue();
+                return m_items.Count == 0 ? default(T) : m_items.Dequeue();
             }
         }
 

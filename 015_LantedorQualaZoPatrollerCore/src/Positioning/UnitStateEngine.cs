@@ -390,7 +390,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             // Starts with a fresh id and the current time but no position. UnitState is therefore
             // never null, and map matching reports PositionUndefined until a position arrives.
-            m_currentUnitState = new UnitState(Guid.NewGuid()) { TimeStamp = DateTime.Now, Unit = Unit, User = User };
+            m_currentUnitState = new UnitState(Guid.NewGuid()) { TimeStamp = DateTime.Now, Unit = Unit, User = User, Address = new Lantedor.QualaZo.Common.Entities.Address() };
             m_mapGeodecoder = mapGeodecoder;
 
             // For this equipment type the matcher is dropped, and the mode is fixed to gps-only or

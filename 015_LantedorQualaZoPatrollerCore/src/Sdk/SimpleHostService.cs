@@ -279,10 +279,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
 
             XmlUtility.CreateElementAndSetValue(xmlDocument, xmlHitElement, "MatchedTime", hit.TimeStamp.ToString());
 
-            // For a HotList hit, VehicleOvertime is dereferenced without a null check. A missing
+            // For an Overtime hit, VehicleOvertime is dereferenced without a null check. A missing
             // second read throws, and GetHitsXml turns that into a null document for the whole
             // batch.
-            if (hit.HitType == HitType.Hotlist)
+            if (hit.HitType == HitType.Overtime)
             {
                 var elapsedTime = hit.VehicleOvertime.TimeStamp.Subtract(hit.Vehicle.TimeStamp);
                 // Validate that the time elapsed format doesn't overflow with Max hours.
@@ -381,7 +381,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                 }
 
                 XmlUtility.CreateElementAndSetValue(xmlDocument, xmlHitElement, "UserAction", pHit.UserAction.ToString());
-                if (pHit.HitType == HitType.Hotlist)
+                if (pHit.HitType == HitType.Overtime)
                 {
                     var elapsedTime = pHit.VehicleOvertime.TimeStamp.Subtract(pHit.Vehicle.TimeStamp);
                     // Validate that the time elapsed format doesn't overflow with Max hours.
