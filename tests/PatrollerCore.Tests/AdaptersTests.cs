@@ -6,6 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Xml.Linq;
+using System.Xml.Xsl;
 using Lantedor.Geometry;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.Matcher.Strategies.Simple;
@@ -35,6 +36,7 @@ using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State;
 using Lantedor.QualaZo.Patroller.Core.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
+using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
 using Lantedor.Serialization;
 using Moq;
@@ -86,6 +88,39 @@ namespace PatrollerCore.Tests
                 var root = XDocument.Load(offload).Root;
                 Assert.Equal("Unit 7", (string)root.Attribute("PatrollerName"));
                 Assert.Single(root.Element(root.Name.Namespace + "Positions").Elements());
+            }
+            finally
+            {
+                OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void OffloadedReadNamesItsImagesForTheStylesheet()
+        {
+            var folder = TempFolder();
+            OffloadAdapter.OffloadFolder = folder;
+            try
+            {
+                var read = new PatrollerReadData { ReadId = Guid.NewGuid(), PlateNumber = "ABC1234", TimestampUtc = DateTime.UtcNow, LprImage = new byte[] { 1, 2, 3 } };
+                using (var context = new FileWriterContext(FileWriterType.Xml, new PatrollerInfo { PatrollerName = "Unit 7" }))
+                {
+                    context.Open(OffloadDataType.Read);
+                    context.Append(read);
+                }
+
+                var offload = Directory.GetFiles(folder, "Offload.xml", SearchOption.AllDirectories).Single();
+                var offloadFolder = Path.GetDirectoryName(offload);
+                var transform = new XslCompiledTransform();
+                transform.Load(Path.Combine(offloadFolder, "Offload.xslt"));
+                var html = new StringWriter();
+                transform.Transform(offload, null, html);
+
+                var image = read.ReadId + "_Lpr.jpg";
+                Assert.True(File.Exists(Path.Combine(offloadFolder, "Images", image)));
+                Assert.Contains("src=\"Images/" + image + "\"", html.ToString());
+                Assert.DoesNotContain("_Context.jpg", html.ToString());
             }
             finally
             {
@@ -300,6 +335,46 @@ namespace PatrollerCore.Tests
             {
                 Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void PlateReadByACameraIsStoredByTheDatabaseAdapterOnTheVehicleHub()
+        {
+            // The engine's vehicle hub joined as AddToEventHubs joins it (PatrollerBusinessLogic does
+            // not load under Mono): the camera adapter provides, the database adapter listens; SQL
+            // Server (IDatabaseInterop) is replaced.
+            var connections = SettingsManager.SettingConnections;
+            var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
+            SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
+            SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = 0;
+            var cameras = new Mock<IPlateEventAccumulator>();
+            var engine = new Mock<IProviderProvider>();
+            engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
+            var stored = new ManualResetEventSlim();
+            var database = new Mock<IDatabaseInterop>();
+            database.Setup(d => d.WriteVehicle(It.Is<Vehicle>(v => v.PlateNumber == "ABC1234"), It.IsAny<TimeSpan>())).Callback(() => stored.Set());
+            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), MessageManager.This, null);
+            try
+            {
+                using (var databaseAdapter = new DatabaseAdapter(database.Object, new ActiveDirectoryAdapter()))
+                {
+                    var vehicles = new EventHub<IVehicleProvider, IVehicleListener>();
+                    vehicles.Add(imm);
+                    vehicles.Add(Assert.IsAssignableFrom<IVehicleListener>(databaseAdapter));
+                    imm.Initialize(null);
+
+                    cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = "ABC1234", State = "QC", Timestamp = DateTime.Now }));
+
+                    Assert.True(stored.Wait(TimeSpan.FromSeconds(10)));
+                }
+            }
+            finally
+            {
+                imm.Dispose();
+                DiagnosticManager.This.Remove(imm);
+                SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = sntpPort;
+                SettingsManager.SettingConnections = connections;
             }
         }
 

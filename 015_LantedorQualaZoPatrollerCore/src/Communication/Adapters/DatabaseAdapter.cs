@@ -53,7 +53,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
    /// <summary>
    /// Class providing all the interactions between the Patroller and its Microsoft SQL database.
    /// </summary>
-   public class DatabaseAdapter : IDatabaseAdapter
+   public class DatabaseAdapter : IDatabaseAdapter, IVehicleListener, IHitListener, IUnitStateListener, IManualHotlistEntryListener
    {
       /// <summary>
       /// Threshold for the failure counter in OnErrorCheckIfMustDisableWrites. Each failed write

@@ -12,7 +12,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
     {
         private const string CameraOrientationAttributeName = "CameraOrientation";
         private const string CivicNumberAttributeName = "CivicNumber";
+        private const string ContextImageElementName = "ContextImage";
         private const string IsManualAttributeName = "IsManual";
+        private const string LprImageElementName = "LprImage";
         private const string PatrollerPositionIdAttributeName = "PatrollerPositionId";
         private const string PlateNumberAttributeName = "PlateNumber";
         private const string PlatePositionIdAttributeName = "PlatePositionId";
@@ -20,6 +22,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         private const string StateAttributeName = "State";
         private const string StreetNameAttributeName = "StreetName";
         private const string TimestampAttributeName = "Timestamp";
+        private const string TireImageElementName = "TireImage";
 
         /// <summary>
         /// xml string containing attributes values
@@ -37,9 +40,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         public string CivicNumber { get; set; }
 
         /// <summary>
+        /// File name of the context image in the Images folder
+        /// </summary>
+        public string ContextImage { get; set; }
+
+        /// <summary>
         /// indicates if it was a manual read
         /// </summary>
         public string IsManual { get; set; }
+
+        /// <summary>
+        /// File name of the lpr image in the Images folder
+        /// </summary>
+        public string LprImage { get; set; }
 
         /// <summary>
         /// Unique identifier of the vehicle position
@@ -70,6 +83,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         /// User defined location
         /// </summary>
         public string StreetName { get; set; }
+
+        /// <summary>
+        /// File name of the tire image in the Images folder
+        /// </summary>
+        public string TireImage { get; set; }
 
         /// <summary>
         /// Format:2014/06/20 20:21:53
@@ -157,6 +175,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
             // Both position ids are always written, with Guid.Empty shown as the all-zero GUID.
             WriteAttributeString(xmlWriter, PatrollerPositionIdAttributeName, PatrollerPositionId.ToString());
             WriteAttributeString(xmlWriter, PlatePositionIdAttributeName, PlatePositionId.ToString());
+            // The image file names are child elements, which the offload stylesheet shows as images.
+            WriteImageElement(xmlWriter, ContextImageElementName, ContextImage);
+            WriteImageElement(xmlWriter, LprImageElementName, LprImage);
+            WriteImageElement(xmlWriter, TireImageElementName, TireImage);
             // A non-empty Attributes value must be well-formed XML, because ImportData parses it
             // and throws otherwise.
             if (!string.IsNullOrEmpty(Attributes))
@@ -164,6 +186,15 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 xmlWriter.ImportData(Attributes, "av1", "http://www.lpr-vendor.example/QualaZo/2014/03");
             }
             xmlWriter.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Writes an image file name as a child element; no name writes nothing.
+        /// </summary>
+        private static void WriteImageElement(XmlWriter xmlWriter, string elementName, string fileName)
+        {
+            if (string.IsNullOrEmpty(fileName)) return;
+            xmlWriter.WriteElementString("av1", elementName, "http://www.lpr-vendor.example/QualaZo/2014/03", fileName);
         }
 
         /// <summary>

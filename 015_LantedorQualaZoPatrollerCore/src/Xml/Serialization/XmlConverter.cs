@@ -62,15 +62,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         /// Converts a read data into a readXml.
         /// </summary>
         /// <param name="patrollerReadData">the read data</param>
-        /// <param name="contextImage">the context image as a base64 string</param>
-        /// <param name="lprImage">the lpr image as a base64 string</param>
-        /// <param name="tireImage">the tire image as a base64 string</param>
+        /// <param name="contextImage">the context image file name in the Images folder</param>
+        /// <param name="lprImage">the lpr image file name in the Images folder</param>
+        /// <param name="tireImage">the tire image file name in the Images folder</param>
         /// <returns>The read xml</returns>
         public static ReadXml Convert(PatrollerReadData patrollerReadData, string contextImage, string lprImage,
             string tireImage)
         {
-            // The image parameters are not used in the result, and PlatePositionId stays
-            // Guid.Empty.
+            // PlatePositionId stays Guid.Empty.
             if (patrollerReadData == null)
             {
                 return null;
@@ -80,12 +79,15 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 Attributes = patrollerReadData.AnalyticsInfos,
                 CameraOrientation = patrollerReadData.CameraOrientation.ToString(),
                 CivicNumber = patrollerReadData.CivicNumber.ToString(CultureInfo.InvariantCulture),
+                ContextImage = contextImage,
                 IsManual = patrollerReadData.IsManualEntry.ToString(CultureInfo.InvariantCulture),
+                LprImage = lprImage,
                 PlateNumber = patrollerReadData.PlateNumber,
                 PatrollerPositionId = patrollerReadData.PositionData == null ? Guid.Empty : patrollerReadData.PositionData.PositionId,
                 ReadId = patrollerReadData.ReadId,
                 State = patrollerReadData.State,
                 StreetName = patrollerReadData.StreetName,
+                TireImage = tireImage,
                 TimestampUtc = patrollerReadData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss")
             };
         }
