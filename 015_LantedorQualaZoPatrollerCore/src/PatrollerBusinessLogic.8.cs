@@ -433,6 +433,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     Reads.Add(normalRead);
                 }
 
+                Location = (normalRead ?? overtimeRead)?.Location;
                 AcceptedHitCanEnforce = hit.AcceptedHitCanEnforce;
                 AcceptedHitCanNotEnforce = hit.AcceptedHitCanNotEnforce;
                 ProcessMessage = hit.ProcessMessage;

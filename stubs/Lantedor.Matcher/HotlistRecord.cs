@@ -33,6 +33,12 @@ namespace Lantedor.Matcher.Strategies.Simple
         {
             return (Key ?? string.Empty).GetHashCode() ^ (Value ?? string.Empty).GetHashCode();
         }
+
+        /// <summary>The attribute as the record texts hold it: key=value.</summary>
+        public override string ToString()
+        {
+            return Key + "=" + Value;
+        }
     }
 
     [Serializable]

@@ -57,6 +57,7 @@ namespace PatrollerCore.Tests
 
                     Assert.Equal(new[] { found }, readsManager.MatchVehicleByPartialPlate("ABC", "QC", Enum.GetName(typeof(CameraOrientationType), CameraOrientationType.Front)).ToArray());
                     Assert.Equal(new[] { rearRead.VehicleId }, readsManager.MatchVehicleByPartialPlate("ABC", "QC", Enum.GetName(typeof(CameraOrientationType), CameraOrientationType.Rear)).ToArray());
+                    Assert.Equal(2, readsManager.MatchVehicleByPartialPlate(null, "QC", Enum.GetName(typeof(CameraOrientationType), CameraOrientationType.Front)).Count);
                 }
             }
             finally

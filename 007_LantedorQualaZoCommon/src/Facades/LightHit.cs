@@ -91,6 +91,7 @@ namespace Lantedor.QualaZo.Common.Facades
             Type = hit.Type;
             UserAction = hit.UserAction;
             Timestamp = hit.Timestamp;
+            Location = hit.Location;
             Metadatas = hit.Metadatas;
             CovertType = hit.CovertType;
             MatchPlate = hit.MatchPlate;

@@ -138,7 +138,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             m_currentPage = page;
             CurrentPageId = pageId;
             AllowClosing = allowClosing;
-            m_window.ShowPage(page as UIElement ?? page?.GetType().GetProperty("View")?.GetValue(page) as UIElement);
+            m_window.ShowPage(page as UIElement ?? (UIElement)(page as Pages.TireImageEditorPage)?.View ?? (page as Pages.TireImageViewerPresenter)?.View);
         }
 
         private void CloseCurrentPage()

@@ -62,9 +62,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         /// Converts a read data into a readXml.
         /// </summary>
         /// <param name="patrollerReadData">the read data</param>
-        /// <param name="contextImage">the context image file name in the Images folder</param>
-        /// <param name="lprImage">the lpr image file name in the Images folder</param>
-        /// <param name="tireImage">the tire image file name in the Images folder</param>
+        /// <param name="contextImage">the context image as a base64 string</param>
+        /// <param name="lprImage">the lpr image as a base64 string</param>
+        /// <param name="tireImage">the tire image as a base64 string</param>
         /// <returns>The read xml</returns>
         public static ReadXml Convert(PatrollerReadData patrollerReadData, string contextImage, string lprImage,
             string tireImage)
