@@ -10,8 +10,9 @@ namespace Lantedor.Matcher.Text.Encoding
 
         /// <summary>
         /// The scripts of the plate's letters. Digits belong to every script, so a plate of digits
-        /// only (or an empty one, as a search by state alone gives) is Latin. With <paramref name="unambiguous"/>, any character outside the known
-        /// scripts (a wildcard, a symbol) makes the plate None; otherwise such characters are ignored.
+        /// only (or an empty one, as a search by state alone gives) is Latin. With
+        /// <paramref name="unambiguous"/>, any character outside the known scripts (a wildcard, a
+        /// symbol) makes the plate None; otherwise such characters are ignored.
         /// </summary>
         public static MatcherCharacterSet GetCharacterSet(string plateNumber, bool unambiguous)
         {

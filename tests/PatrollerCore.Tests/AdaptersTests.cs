@@ -72,10 +72,13 @@ namespace PatrollerCore.Tests
             OffloadAdapter.OffloadFolder = folder;
             try
             {
+                var read = new PatrollerReadData { ReadId = Guid.NewGuid(), PlateNumber = "ABC1234", TimestampUtc = DateTime.UtcNow, LprImage = new byte[] { 1, 2, 3 } };
                 using (var context = new FileWriterContext(FileWriterType.Xml, new PatrollerInfo { PatrollerName = "Unit 7" }))
                 {
                     context.Open(OffloadDataType.PatrollerPosition);
                     context.Append(new PositionData { PositionId = Guid.NewGuid(), TimestampUtc = DateTime.UtcNow, X = -73.5, Y = 45.5 });
+                    context.Open(OffloadDataType.Read);
+                    context.Append(read);
                 }
 
                 var offload = Directory.GetFiles(folder, "Offload.xml", SearchOption.AllDirectories).Single();
@@ -88,35 +91,12 @@ namespace PatrollerCore.Tests
                 var root = XDocument.Load(offload).Root;
                 Assert.Equal("Unit 7", (string)root.Attribute("PatrollerName"));
                 Assert.Single(root.Element(root.Name.Namespace + "Positions").Elements());
-            }
-            finally
-            {
-                OffloadAdapter.OffloadFolder = null;
-                Directory.Delete(folder, true);
-            }
-        }
 
-        [Fact]
-        public void OffloadedReadNamesItsImagesForTheStylesheet()
-        {
-            var folder = TempFolder();
-            OffloadAdapter.OffloadFolder = folder;
-            try
-            {
-                var read = new PatrollerReadData { ReadId = Guid.NewGuid(), PlateNumber = "ABC1234", TimestampUtc = DateTime.UtcNow, LprImage = new byte[] { 1, 2, 3 } };
-                using (var context = new FileWriterContext(FileWriterType.Xml, new PatrollerInfo { PatrollerName = "Unit 7" }))
-                {
-                    context.Open(OffloadDataType.Read);
-                    context.Append(read);
-                }
-
-                var offload = Directory.GetFiles(folder, "Offload.xml", SearchOption.AllDirectories).Single();
-                var offloadFolder = Path.GetDirectoryName(offload);
+                // The stylesheet shows the read's image from the file name the XML gives.
                 var transform = new XslCompiledTransform();
                 transform.Load(Path.Combine(offloadFolder, "Offload.xslt"));
                 var html = new StringWriter();
                 transform.Transform(offload, null, html);
-
                 var image = read.ReadId + "_Lpr.jpg";
                 Assert.True(File.Exists(Path.Combine(offloadFolder, "Images", image)));
                 Assert.Contains("src=\"Images/" + image + "\"", html.ToString());
