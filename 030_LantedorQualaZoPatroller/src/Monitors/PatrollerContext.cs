@@ -7,6 +7,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -48,6 +49,15 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         public static readonly DependencyProperty ShowDueReadsProperty =
             DependencyProperty.Register(nameof(ShowDueReads), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false));
 
+        public static readonly DependencyProperty ShowPendingHitsProperty =
+            DependencyProperty.Register(nameof(ShowPendingHits), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false, OnShowPendingHitsChanged));
+
+        public static readonly DependencyProperty PendingHitsCountProperty =
+            DependencyProperty.Register(nameof(PendingHitsCount), typeof(int), typeof(PatrollerContext), new PropertyMetadata(0));
+
+        public static readonly DependencyProperty SelectedHitProperty =
+            DependencyProperty.Register(nameof(SelectedHit), typeof(LightHit), typeof(PatrollerContext), new PropertyMetadata(null));
+
         #endregion Dependency Properties
 
         private readonly IReadsHitsService m_readsHitsService;
@@ -65,12 +75,16 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             if (Patroller != null)
             {
                 Patroller.AddressChanged += OnPatrollerAddressChanged;
+                Patroller.ShowDueReadsChanged += OnPatrollerShowDueReadsChanged;
             }
 
             m_readsHitsService = Workspace?.Services.Get<IReadsHitsService>();
             if (m_readsHitsService != null)
             {
                 m_readsHitsService.ReadsReceived += OnReadsHitsServiceReadsReceived;
+                m_readsHitsService.DeleteReadCompleted += OnReadsHitsServiceDeleteReadCompleted;
+                ((INotifyCollectionChanged)m_readsHitsService.ActiveHitsIds).CollectionChanged += OnActiveHitsIdsChanged;
+                PendingHitsCount = m_readsHitsService.ActiveHitsIds.Count;
                 ShowLiveReadsHits();
             }
         }
@@ -129,7 +143,11 @@ namespace Lantedor.QualaZo.Patroller.Monitors
 
         public Read SelectedRead { get; private set; }
 
-        public LightHit SelectedHit { get; private set; }
+        public LightHit SelectedHit
+        {
+            get { return (LightHit)GetValue(SelectedHitProperty); }
+            private set { SetValue(SelectedHitProperty, value); }
+        }
 
         public IMonitor Monitor { get; }
 
@@ -149,7 +167,18 @@ namespace Lantedor.QualaZo.Patroller.Monitors
 
         public bool IsSelectingTires { get; set; }
 
-        public bool ShowPendingHits { get; set; }
+        public bool ShowPendingHits
+        {
+            get { return (bool)GetValue(ShowPendingHitsProperty); }
+            set { SetValue(ShowPendingHitsProperty, value); }
+        }
+
+        /// <summary>The hits nobody has acted on yet, as the service counts them: the task bar's Hits button shows it.</summary>
+        public int PendingHitsCount
+        {
+            get { return (int)GetValue(PendingHitsCountProperty); }
+            private set { SetValue(PendingHitsCountProperty, value); }
+        }
 
         /// <summary>Displayed hits that nobody has acted on yet.</summary>
         public int ActiveHitsCount => DisplayedHits?.OfType<Hit>().Count(hit => hit.UserAction == Lantedor.QualaZo.Common.Entities.HitUserAction.None) ?? 0;
@@ -215,6 +244,12 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         {
             var context = (PatrollerContext)d;
             var id = (Guid)e.NewValue;
+            // A read chosen by the user stays shown: the next live read must not replace it.
+            if (id != Guid.Empty)
+            {
+                context.IsLive = false;
+            }
+
             context.SelectedRead = id == Guid.Empty ? null : context.Patroller?.GetRead(id, true);
             context.DisplayedRead = context.SelectedRead;
         }
@@ -223,6 +258,11 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         {
             var context = (PatrollerContext)d;
             var id = (Guid)e.NewValue;
+            if (id != Guid.Empty)
+            {
+                context.IsLive = false;
+            }
+
             var hit = id == Guid.Empty ? null : context.Patroller?.GetHit(id);
             context.SelectedHit = hit == null ? null : hit as LightHit ?? new LightHit(hit);
             context.DisplayedRead = context.SelectedHit == null ? null : context.Patroller?.GetRead(context.SelectedHit.MainReadId, true);
@@ -231,6 +271,16 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         private static void OnIsLiveChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((PatrollerContext)d).ShowLiveReadsHits();
+        }
+
+        /// <summary>The service's hits view keeps only the pending (active) hits while this is set.</summary>
+        private static void OnShowPendingHitsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var service = ((PatrollerContext)d).m_readsHitsService;
+            if (service != null)
+            {
+                service.ShowPendingHits = (bool)e.NewValue;
+            }
         }
 
         /// <summary>A list other than the service's live ones is a search result: it ends live.</summary>
@@ -260,6 +310,37 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             {
                 DisplayedRead = e.Reads.LastOrDefault();
             }
+        }
+
+        /// <summary>
+        /// A deleted read leaves the viewer and the search result; the service's live list drops it itself.
+        /// </summary>
+        private void OnReadsHitsServiceDeleteReadCompleted(object sender, DeleteEventArgs e)
+        {
+            if (DisplayedReads != null && DisplayedReads != m_readsHitsService.Reads && DisplayedReads.Contains(e.Id))
+            {
+                DisplayedReads = DisplayedReads.Where(id => id != e.Id).ToList();
+            }
+
+            if (SelectedReadId == e.Id)
+            {
+                SelectedReadId = Guid.Empty;
+            }
+
+            if (DisplayedRead?.Id == e.Id)
+            {
+                DisplayedRead = null;
+            }
+        }
+
+        private void OnActiveHitsIdsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            PendingHitsCount = m_readsHitsService.ActiveHitsIds.Count;
+        }
+
+        private void OnPatrollerShowDueReadsChanged(object sender, ShowDueReadsEventArgs e)
+        {
+            ShowDueReads = e.Show;
         }
 
         private void OnPatrollerAddressChanged(object sender, AddressEventargs e)

@@ -36,6 +36,7 @@ namespace Lantedor.QualaZo.Patroller.Services
         private readonly ObservableCollection<Guid> m_activeHitsIds = new ObservableCollection<Guid>();
         private readonly Dispatcher m_dispatcher = Dispatcher.CurrentDispatcher;
         private ListCollectionView m_cachedHitsView;
+        private bool m_showPendingHits;
 
         public ReadsHitsService(IPatroller patroller)
         {
@@ -84,7 +85,18 @@ namespace Lantedor.QualaZo.Patroller.Services
 
         public ReadOnlyObservableCollection<Guid> Reads { get; }
 
-        public bool ShowPendingHits { get; set; }
+        /// <summary>
+        /// While set, the cached hits view keeps only the active hits, those nobody has acted on yet.
+        /// </summary>
+        public bool ShowPendingHits
+        {
+            get { return m_showPendingHits; }
+            set
+            {
+                m_showPendingHits = value;
+                CachedHitsView.Filter = value ? (Predicate<object>)(item => ((LightHit)item).IsActive) : null;
+            }
+        }
 
         public ReadOnlyObservableCollection<Guid> ActiveHitsIds { get; }
 

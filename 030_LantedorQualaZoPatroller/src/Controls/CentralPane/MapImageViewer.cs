@@ -746,6 +746,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             {
                 m_map.IsVehicleTracked = true;
             }
+
+            RefreshDisplayedHitsOnMap();
         }
 
         /// <summary>

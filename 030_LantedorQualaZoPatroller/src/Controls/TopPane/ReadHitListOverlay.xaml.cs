@@ -307,6 +307,29 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         }
 
         /// <summary>
+        /// Called when the 'Show due' button is clicked. The Patroller shows or hides the due reads,
+        /// and the context follows its ShowDueReadsChanged event.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void OnButtonShowDueClicked(object sender, RoutedEventArgs e)
+        {
+            if (!(DataContext is IPatrollerContext patrollerContext))
+            {
+                return;
+            }
+            MessageManager.This.PostInfo("User Action", $"{Workspace.Mode} 'Show due' button clicked.");
+            if (patrollerContext.ShowDueReads)
+            {
+                Workspace.Patroller.HideDueReads();
+            }
+            else
+            {
+                Workspace.Patroller.ShowDueReads();
+            }
+        }
+
+        /// <summary>
         /// Called when the filtered state of the context has changed. Clears the filters when data is no longer filtered.
         /// </summary>
         /// <param name="sender"></param>
