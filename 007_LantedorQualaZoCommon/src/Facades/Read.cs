@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Media;
 using Lantedor.Geometry;
@@ -12,10 +13,14 @@ namespace Lantedor.QualaZo.Common.Facades
 {
     /// <summary>
     /// A plate read as shown to the user interface and to add-ins: the plate, when, where and by
-    /// whom it was read, its images, the zone, polygon or permit it falls in, and its hits.
+    /// whom it was read, its images, the zone, polygon or permit it falls in, and its hits. Images
+    /// set after it is shown (a shared read's, downloaded later) are told to whoever binds to it.
     /// </summary>
-    public abstract class Read : ISupportLocation
+    public abstract class Read : ISupportAddress, INotifyPropertyChanged
     {
+        private ImageSource m_plateImage;
+        private ImageSource m_contextImage;
+
         protected Read(LifeTimeManager lifeTimeManager)
         {
             LifeTimeManager = lifeTimeManager ?? new LifeTimeManager();
@@ -79,9 +84,27 @@ namespace Lantedor.QualaZo.Common.Facades
 
         public int? CurbSenseCityId { get; protected set; }
 
-        public ImageSource PlateImage { get; set; }
+        public event PropertyChangedEventHandler PropertyChanged;
 
-        public ImageSource ContextImage { get; set; }
+        public ImageSource PlateImage
+        {
+            get { return m_plateImage; }
+            set
+            {
+                m_plateImage = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(PlateImage)));
+            }
+        }
+
+        public ImageSource ContextImage
+        {
+            get { return m_contextImage; }
+            set
+            {
+                m_contextImage = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ContextImage)));
+            }
+        }
 
         public ImageSource OverviewOrTireImage { get; protected set; }
 

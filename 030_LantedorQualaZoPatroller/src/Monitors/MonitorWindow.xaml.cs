@@ -3,11 +3,14 @@
  * panes above them (the reads and hits list on top, the read viewer on the left, the map or context
  * image in the centre), the current page over the panes and the
  * notifications in the top corner. Its controls bind to the monitor's PatrollerContext. Its menu
- * sends the options and suspend-reads commands through the workspace's command manager.
+ * sends the options and suspend-reads commands through the workspace's command manager. A click on
+ * an image of the read viewer goes to the Patroller with where it was made (live or review, read or
+ * hit).
  */
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Patroller.Common;
 using WorkspaceCommands = Lantedor.QualaZo.Patroller.Common.Commands.WorkspaceCommands;
@@ -37,6 +40,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             // The panes read the context (their DataContext) as they initialize.
             m_readHitListOverlay.Initialize(workspace);
             m_readViewer.Initialize(workspace);
+            m_readViewer.ImageClicked += OnReadViewerImageClicked;
             m_mapImageViewer.Initialize(workspace as IPatrollerWorkspace);
 
             m_notifications.ItemsSource = (workspace.Services.Get<ISlidingNotificationService>() as SlidingNotificationService)?.Notifications;
@@ -48,12 +52,15 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         }
 
         /// <summary>
-        /// Shows a page over the panes; null shows the panes again.
+        /// Shows a page over the panes, with its close button where the page service allows
+        /// closing it; null shows the panes again.
         /// </summary>
         public void ShowPage(UIElement page)
         {
             m_pageHost.Content = page;
             m_pageBorder.Visibility = page == null ? Visibility.Collapsed : Visibility.Visible;
+            var allowClosing = Workspace?.Services.Get<IPageService>()?.AllowClosing == true;
+            m_closePageButton.Visibility = page != null && allowClosing ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -63,8 +70,38 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         {
             m_taskbar.Dispose();
             m_readHitListOverlay.Dispose();
+            m_readViewer.ImageClicked -= OnReadViewerImageClicked;
             m_readViewer.Dispose();
             m_mapImageViewer.Dispose();
+        }
+
+        private void OnClosePageMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var pageService = Workspace?.Services.Get<IPageService>();
+            if (pageService != null && pageService.AllowClosing)
+            {
+                pageService.ClosePage();
+            }
+
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Hands a click on the plate or context image to the Patroller: a hit's image in hits
+        /// mode, else a read's, live or under review as the context is.
+        /// </summary>
+        private void OnReadViewerImageClicked(object sender, RoutedEventArgs e)
+        {
+            var context = DataContext as PatrollerContext;
+            var read = m_readViewer.DisplayedRead;
+            if (context?.Patroller == null || read == null)
+                return;
+
+            var isHit = context.Workspace.Mode == PatrollerMode.Hits;
+            var source = context.IsLive
+                ? (isHit ? LprImageClickedSource.LiveHit : LprImageClickedSource.LiveRead)
+                : (isHit ? LprImageClickedSource.ReviewHit : LprImageClickedSource.ReviewRead);
+            context.Patroller.LprImageClicked(read, source);
         }
 
         private static ContextMenu CreateCommandsMenu(PatrollerCommandManager commandManager)

@@ -2,7 +2,9 @@
  * The pages of the Patroller (log-in, city choice, quit, ...), shown one at a time over the panes of
  * the monitor window. A page is a class marked with a TaskAttribute, found in the program and in the
  * modules that Patroller.Modules.xml names, and created with the workspace. Pages queued with
- * AddNextPage are shown, in order, as the current one closes.
+ * AddNextPage are shown, in order, as the current one closes. A page shown without closing the
+ * active one goes over it, and the one under it shows again as it closes. The window offers to
+ * close the page only where it was displayed with allowClosing; other pages close themselves.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +21,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         private readonly Lantedor.Workspace.Workspace m_workspace;
         private readonly MonitorWindow m_window;
         private readonly Queue<KeyValuePair<Guid, IPage>> m_nextPages = new Queue<KeyValuePair<Guid, IPage>>();
+        private readonly Stack<Tuple<Guid, IPage, bool>> m_pagesUnder = new Stack<Tuple<Guid, IPage, bool>>();
         private List<TaskDescriptorBase> m_descriptors;
         private IPage m_currentPage;
 
@@ -37,7 +40,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             var page = CreatePage(pageId);
             if (m_currentPage == null)
             {
-                DisplayPage(pageId, page, false, true);
+                DisplayPage(pageId, page, false, false);
             }
             else
             {
@@ -50,21 +53,26 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         public void ClosePage()
         {
             CloseCurrentPage();
-            if (m_nextPages.Count > 0)
+            if (m_pagesUnder.Count > 0)
+            {
+                var under = m_pagesUnder.Pop();
+                DisplayPage(under.Item1, under.Item2, false, under.Item3);
+            }
+            else if (m_nextPages.Count > 0)
             {
                 var next = m_nextPages.Dequeue();
-                DisplayPage(next.Key, next.Value, false, true);
+                DisplayPage(next.Key, next.Value, false, false);
             }
         }
 
         public IPage DisplayPage(Guid pageId)
         {
-            return DisplayPage(pageId, true, true);
+            return DisplayPage(pageId, true, false);
         }
 
         public IPage DisplayPage(Guid pageId, bool closeActivePage)
         {
-            return DisplayPage(pageId, closeActivePage, true);
+            return DisplayPage(pageId, closeActivePage, false);
         }
 
         public IPage DisplayPage(Guid pageId, bool closeActivePage, bool allowClosing)
@@ -82,7 +90,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
         public void DisplayPage(IPage page, bool closeActivePage)
         {
             var descriptor = Descriptors.FirstOrDefault(candidate => candidate.Type == page?.GetType());
-            DisplayPage(descriptor?.Identifier ?? Guid.Empty, page, closeActivePage, true);
+            DisplayPage(descriptor?.Identifier ?? Guid.Empty, page, closeActivePage, false);
         }
 
         public ITaskDescriptorBase GetDescriptor(Guid pageId)
@@ -133,6 +141,10 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             if (closeActivePage)
             {
                 CloseCurrentPage();
+            }
+            else if (m_currentPage != null)
+            {
+                m_pagesUnder.Push(Tuple.Create(CurrentPageId, m_currentPage, AllowClosing));
             }
 
             m_currentPage = page;

@@ -559,6 +559,23 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         }
 
         /// <summary>
+        /// Occurs when the vehicle's address is changed: the address text block shows the
+        /// Patroller's address, and reads it again only as its source is set again.
+        /// </summary>
+        /// <param name="sender">Event sender.</param>
+        /// <param name="e">Event arguments</param>
+        private void OnPatrollerAddressChanged(object sender, AddressEventargs e)
+        {
+            Action method = () =>
+            {
+                m_addressTextBlock.AddressSource = null;
+                m_addressTextBlock.AddressSource = Workspace.Patroller as ISupportAddress;
+            };
+
+            Dispatcher.BeginInvoke(method);
+        }
+
+        /// <summary>
         /// Occurs when the <see cref="IPatroller.CurrentOvertime"/> is changed.
         /// </summary>
         /// <param name="sender">Event sender.</param>
@@ -1393,6 +1410,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 Workspace.Patroller.OvertimeZoneChanged += OnPatrollerOvertimeChanged;
                 Workspace.Patroller.OffloadStatusChanged += OnPatrollerOffloadStatusChanged;
                 Workspace.Patroller.PlateListsPropertiesLoaded += OnPlateListsPropertiesLoaded;
+                Workspace.Patroller.AddressChanged += OnPatrollerAddressChanged;
             }
         }
 
@@ -1467,6 +1485,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 Workspace.Patroller.OvertimeZoneChanged -= OnPatrollerOvertimeChanged;
                 Workspace.Patroller.OffloadStatusChanged -= OnPatrollerOffloadStatusChanged;
                 Workspace.Patroller.PlateListsPropertiesLoaded -= OnPlateListsPropertiesLoaded;
+                Workspace.Patroller.AddressChanged -= OnPatrollerAddressChanged;
             }
         }
 

@@ -578,6 +578,12 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         /// </summary>
         private void UpdateTires()
         {
+            // A read-only strip keeps its images and never starts a query.
+            if (IsReadOnly)
+            {
+                return;
+            }
+
             m_imagesCollection.Clear();
 
             if (EnableQuerying && Read != null)

@@ -446,10 +446,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 var pageService = Workspace.Services.Get<IPageService>();
                 if (pageService != null)
                 {
-                    var page = pageService.DisplayPage<TireImageEditorPage>(TaskGuids.Patroller.TireImageEditor);
+                    var page = (TireImageEditorPage)pageService.DisplayPage(TaskGuids.Patroller.TireImageEditor, false);
                     page.TireImage = m_firstReadImage.OriginalImage;
-                    // OnPageClosed removes this handler and uses m_selectedRead at close time to
-                    // pick the target image.
+                    // The editor goes over the page of this selector, which shows again as the
+                    // editor closes. OnPageClosed removes this handler and uses m_selectedRead at
+                    // close time to pick the target image.
                     page.PageClosed += OnPageClosed;
                 }
             }
@@ -465,7 +466,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 var pageService = Workspace.Services.Get<IPageService>();
                 if (pageService != null)
                 {
-                    var page = pageService.DisplayPage<TireImageEditorPage>(TaskGuids.Patroller.TireImageEditor);
+                    var page = (TireImageEditorPage)pageService.DisplayPage(TaskGuids.Patroller.TireImageEditor, false);
                     page.TireImage = m_secondReadImage.OriginalImage;
                     page.PageClosed += OnPageClosed;
                 }

@@ -57,7 +57,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
         public IReadsHitsService ReadsHitsService { get; private set; }
 
         /// <summary>
-        /// Raised when the context image or the plate image is clicked, for the host to enlarge it.
+        /// Raised when the context image or the plate image is clicked, for the host to hand on to
+        /// the Patroller (IPatroller.LprImageClicked).
         /// </summary>
         public event EventHandler<RoutedEventArgs> ImageClicked;
 

@@ -323,13 +323,22 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
             MessageManager.This.PostInfo("User Action", "Clicked on Review Tire Image button");
          }
 
-         // The tire image page only gets the displayed read. It is opened without ShowDialog, so
-         // this handler returns right away.
+         // The tire image page gets the displayed read or, in hotlist mode as for editing, an
+         // overtime hit with its reads as the Patroller gives them (with their tire images). It is
+         // opened without ShowDialog, so this handler returns right away, and the page service
+         // lets the user close it.
          var pageService = Workspace.Services.Get<IPageService>();
          if (pageService != null)
          {
-            var presenter = pageService.DisplayPage<TireImageViewerPresenter>(Common.Tasks.TaskGuids.Patroller.TireImageViewer);
-            presenter.Read = DisplayedRead;
+            var presenter = (TireImageViewerPresenter)pageService.DisplayPage(Common.Tasks.TaskGuids.Patroller.TireImageViewer, true, true);
+            if (Workspace.Mode == PatrollerMode.Hits && Hit?.Type == Lantedor.QualaZo.Common.Entities.HitType.Overtime)
+            {
+               presenter.Hit = Workspace.Patroller.GetHit(Hit.Id) ?? Hit;
+            }
+            else
+            {
+               presenter.Read = DisplayedRead;
+            }
          }
       }
 
@@ -412,6 +421,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
          // manager needs it as the patroller workspace type, so the cast throws for any other
          // IWorkspace.
          m_readExtraViewer.Initialize(workspace);
+         m_location.UsingGeodecoding = SettingsManager.UseMaps;
 
          ReadViewerImagesManager.Initialize((IPatrollerWorkspace)workspace);
       }
