@@ -328,6 +328,7 @@ namespace NavigationDiagnostics.Infrastructure
                 case ClientState.CONNECTED: // NOSONAR: Code has identical blocks of code across if and else branches.
                     break;
                 case ClientState.DISCONNECTING: // NOSONAR: Code has identical blocks of code across if and else branches.
+                    OnEntry_DISCONNECTING();
                     break;
                 case ClientState.FAILED_TO_CONNECT: // NOSONAR: Code has identical blocks of code across if and else branches.
                     break;
@@ -353,8 +354,8 @@ namespace NavigationDiagnostics.Infrastructure
 
         private void OnEntry_CONNECTING()
         {
-            // When CONNECTING is entered from FAILED_TO_CONNECT or CONNECTED, the calling control
-            // thread is still registered and keeps running. After IDLE, the field has been
+            // When CONNECTING is entered from FAILED_TO_CONNECT, the calling control thread is
+            // still registered and keeps running. After CONNECTED is left, the field has been
             // cleared, so a new thread is started.
             if (_controlThread == null)
             {
@@ -364,6 +365,16 @@ namespace NavigationDiagnostics.Infrastructure
             // Opens the socket before the create request is sent; if opening fails, the error is
             // logged and no receive thread runs.
             StartUdpRxThread();
+        }
+
+        private void OnEntry_DISCONNECTING()
+        {
+            // Leaving CONNECTED has cleared the control thread, so, as on entering CONNECTING, a
+            // new one is started: it sends the delete request.
+            if (_controlThread == null)
+            {
+                StartControlThread();
+            }
         }
 
         private void OnExit_CONNECTED()
@@ -733,9 +744,10 @@ namespace NavigationDiagnostics.Infrastructure
 
             // Steal thread
             Thread thread = _udpRxThread;
-            // Clearing _udpRxThread ends the receive loop at its next check; the control loop goes
-            // on, to send the delete request while DISCONNECTING.
+            // Clearing _udpRxThread ends the receive loop, and clearing _controlThread ends the
+            // control loop, at their next checks.
             _udpRxThread = null;
+            _controlThread = null;
 
             // Wait for thread to terminate
             for (int n = 0; n < 30 && !_udpRxTaskDone; n++)

@@ -29,13 +29,5 @@ namespace Lantedor.Communication.Diagnostics
         public static bool EnableLogging { get; set; }
 
         public static event Action<LogMessage> NewLog;
-
-        public static void Log(LogMessage message)
-        {
-            if (EnableLogging)
-            {
-                NewLog?.Invoke(message);
-            }
-        }
     }
 }

@@ -47,7 +47,17 @@ namespace Lantedor.Windows.Controls.Options
                 else if (editor is ComboBox comboBox)
                     Extension[key] = comboBox.SelectedItem;
                 else if (editor is TextBox textBox && Extension[key] != null)
-                    Extension[key] = TypeDescriptor.GetConverter(Extension[key].GetType()).ConvertFromInvariantString(textBox.Text);
+                {
+                    // Text the option's type cannot take keeps the loaded value, and the box shows it again.
+                    try
+                    {
+                        Extension[key] = TypeDescriptor.GetConverter(Extension[key].GetType()).ConvertFromInvariantString(textBox.Text);
+                    }
+                    catch (Exception)
+                    {
+                        textBox.Text = Convert.ToString(Extension[key], System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                }
             }
         }
 

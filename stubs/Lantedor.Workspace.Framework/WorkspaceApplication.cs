@@ -1,10 +1,15 @@
 // Stand-in for the maker's Lantedor.Workspace application class, the base of the WPF programs (030,
 // 031). A host framework: on start-up it builds the command-line arguments, lets the program parse
 // them, runs Initialize, which creates and initializes the workspace and shows the window of each
-// monitor. No splash screen is drawn; the theme is not applied.
+// monitor. No splash screen is drawn; the theme is not applied. A crash is written where the
+// program's crash dumps go.
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows;
+using Lantedor.Configuration;
+using Lantedor.Configuration.Settings.Sections;
 using Lantedor.Themes;
 using Lantedor.Windows.Data.Application;
 using Lantedor.Windows.Data.CommandLine;
@@ -66,8 +71,24 @@ namespace Lantedor.Workspace
             }
         }
 
+        /// <summary>Writes the crashing exception where the program's crash dumps go (its
+        /// ErrorHandlingSection's location): a folder of its own holding a .dmp of the exception's text.</summary>
         protected virtual void OnAppDomainUnhandledException(UnhandledExceptionEventArgs e)
         {
+            try
+            {
+                var location = GlobalConfigurationManager.GetConfigurationSection<ErrorHandlingSection>("GeneralSettings").Location;
+                if (string.IsNullOrEmpty(location))
+                    return;
+
+                var process = Process.GetCurrentProcess();
+                var folder = Directory.CreateDirectory(Path.Combine(location, process.ProcessName + "." + process.Id));
+                File.WriteAllText(Path.Combine(folder.FullName, process.ProcessName + ".dmp"), Convert.ToString(e.ExceptionObject));
+            }
+            catch (Exception)
+            {
+                // The program is ending; nothing more can be done.
+            }
         }
 
         protected override void OnStartup(StartupEventArgs e)

@@ -96,11 +96,14 @@ namespace Configuration.Tests
 
         // 6.0 to 6.8, each step on what the one before wrote: 6.1 turns the ICU flag into the
         // navigation equipment, 6.4 adds the map correction threshold that equipment calls for,
-        // 6.7 encrypts the SQL password through the Patroller settings (put back as they were after).
+        // 6.7 encrypts the SQL password through the Patroller settings (they and their file beside the
+        // tests put back as they were after), and the installation type gets its flag 2 once: 4 is 6.
         [Fact]
         public void UpgradeStepsBuildOnEachOtherAndEncryptThePassword()
         {
             var source = Directory.CreateDirectory(Path.Combine(m_folder, "source")).FullName;
+            File.WriteAllText(Path.Combine(source, "Options.config"),
+                "<configuration><appSettings><add key=\"Options\" value=\"4\" /></appSettings></configuration>");
             File.WriteAllText(Path.Combine(source, "Lantedor.QualaZo.Patroller.Core.config"),
                 "<configuration><appSettings><add key=\"IO.Services.Icu.UseIcu\" value=\"True\" /></appSettings></configuration>");
             File.WriteAllText(Path.Combine(source, ConfigurationFileName), "<configuration><appSettings><add key=\"Database.SQL2005.ConnectionStringGeneric\" "
@@ -109,13 +112,12 @@ namespace Configuration.Tests
             var settingsFile = Path.ChangeExtension(typeof(SettingsManager).Assembly.Location, ".config");
             try
             {
-                Assert.Equal(0, Run("-s", source, "-d", m_folder, "-mc", "-sv", "6.0", "-dv", "6.8"));
+                KeepingFile(settingsFile, () => Assert.Equal(0, Run("-s", source, "-d", m_folder, "-mc", "-sv", "6.0", "-dv", "6.8")));
             }
             finally
             {
                 SettingsInterop.Clear();
                 SettingsManager.SettingConnectionStringFormat = connectionStringFormat;
-                File.Delete(settingsFile);
             }
 
             Assert.Equal("InternalNavBox", ReadSetting("Mobile.Patroller.Navigation.NavEquipmentType", "Lantedor.QualaZo.Patroller.Core.config"));
@@ -123,15 +125,44 @@ namespace Configuration.Tests
             var password = new SqlConnectionStringBuilder(ReadSetting("Database.SQL2005.ConnectionStringGeneric")).Password;
             Assert.StartsWith("ENC:", password);
             Assert.DoesNotContain("secret", password);
+            Assert.Equal(6, Run("-it", m_folder));
         }
 
-        // "-cfg university -ct sharp" applies two of the presets shipped in the tool's Config folder.
+        // "-cfg university -ct sharp" applies two of the presets shipped in the tool's Config folder,
+        // each copied over the tool's own config (put back after); "-cfg maps" and
+        // "-cfg mobilelicenseplateinventory" find theirs there too.
         [Fact]
         public void FreshInstallWritesThePresetValues()
         {
-            Assert.Equal(0, Run("-cfg", "university", "-ct", "sharp", "-d", m_folder));
+            var other = Directory.CreateDirectory(Path.Combine(m_folder, "other")).FullName;
+            KeepingFile(Path.ChangeExtension(typeof(OptionsFilesUpgradeTo60).Assembly.Location, ".config"), () =>
+            {
+                Assert.Equal(0, Run("-cfg", "university", "-ct", "sharp", "-d", m_folder));
+                Assert.Equal(0, Run("-cfg", "maps", "-d", m_folder));
+                Assert.Equal(0, Run("-cfg", "mobilelicenseplateinventory", "-d", other));
+            });
+
             Assert.Equal("University", ReadSetting("Zone.ZoneMode"));
             Assert.Equal("Sharp", ReadSetting("Mobile.IMM.SourceType"));
+            Assert.Equal("True", ReadSetting("Mapping.Maps.UseMaps"));
+            Assert.Equal("MLPI", ReadSetting("Zone.ZoneMode", Path.Combine("other", ConfigurationFileName)));
+        }
+
+        // A file beside the tests that the tool rewrites is put back as it was (or removed) after.
+        private static void KeepingFile(string file, Action run)
+        {
+            var kept = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            try
+            {
+                run();
+            }
+            finally
+            {
+                if (kept != null)
+                    File.WriteAllBytes(file, kept);
+                else
+                    File.Delete(file);
+            }
         }
     }
 }

@@ -48,7 +48,7 @@ namespace PatrollerOptions.Tests
 
         // Save writes all five pages (as the options view of 030 and 031 does, page by page) to their
         // settings' files, the map's initial position and the map engine's bytes among them: a fresh
-        // load gives each value back.
+        // load gives each value back, a whole number above its maximum as that maximum.
         [Fact]
         public void AllPagesSavedAreReadBackByAFreshLoad()
         {
@@ -62,6 +62,7 @@ namespace PatrollerOptions.Tests
                 options["PatrollerUserInterface"]["IsReviewDisabled"] = true;
                 options["PatrollerUserSettings"]["InitialGpsPosition"] = XmlSerializableCoordinate.Parse("45.5,-73.25");
                 options["PatrollerPositioning"]["PatrollerMapEngineOptions"] = new byte[] { 1, 2, 3 };
+                options["PatrollerUserSettings"]["VolumeAtStartup"] = 150;
                 foreach (var extension in options)
                     extension.Save();
 
@@ -70,6 +71,7 @@ namespace PatrollerOptions.Tests
                 Assert.Equal(true, reloaded["PatrollerUserInterface"]["IsReviewDisabled"]);
                 Assert.Equal("45.5,-73.25", reloaded["PatrollerUserSettings"]["InitialGpsPosition"].ToString());
                 Assert.Equal(new byte[] { 1, 2, 3 }, reloaded["PatrollerPositioning"]["PatrollerMapEngineOptions"]);
+                Assert.Equal(100, reloaded["PatrollerUserSettings"]["VolumeAtStartup"]);
             }
             finally
             {
@@ -99,6 +101,7 @@ namespace PatrollerOptions.Tests
             SettingsManager.SettingHideReviewOptions = false;
             UserSettingsOptionsExtension.SettingInitialGpsPosition = string.Empty;
             PositioningOptionsExtension.SettingPatrollerMapEngineOptions = string.Empty;
+            UserSettingsOptionsExtension.SettingVolumeAtStartup = 100;
         }
 
         private static string ConfigFile(Assembly assembly) => Path.ChangeExtension(assembly.Location, ".config");

@@ -988,14 +988,13 @@ namespace Lantedor.QualaZo.Common.Configuration
             if (Maximum != -1 && Compare(Value, Maximum) > 0)
             {
                 MessageManager.This.PostWarning("Settings", "The configuration parameter '{0}' ({1}) exceeds maximum value. Using maximum value ({2}) instead.", Path, Value, Maximum);
-                // Assigns a double. If the member is of another numeric type, the binder may
-                // reject it, and the setter then only logs an error.
-                Value = Maximum;
+                // The limit is a double; it is converted to the member's numeric type first.
+                Value = Convert.ChangeType(Maximum, Type, CultureInfo.InvariantCulture);
             }
             else if (Minimum != -1 && Compare(Value, Minimum) < 0)
             {
                 MessageManager.This.PostWarning("Settings", "The configuration parameter '{0}' ({1}) is below minimum value. Using minimum value ({2}) instead.", Path, Value, Minimum);
-                Value = Minimum;
+                Value = Convert.ChangeType(Minimum, Type, CultureInfo.InvariantCulture);
             }
         }
 

@@ -1448,13 +1448,13 @@ namespace QualaZo.Settings.UpdateTool
                 Program.UpdateLogFile.WriteLine("Old Options=" + oldOptions);
                 int options = Int32.Parse(oldOptions);
 
-                // Values above 3 get 2 added, which turns 4 into 6 as the inline note says. Values
-                // from 0 to 3 are logged and left unchanged. Int32.Parse throws if the stored
-                // value is not an integer.
+                // Values above 3 get the flag 2 set, which turns 4 into 6 as the inline note says, once
+                // however many steps run. Values from 0 to 3 are logged and left unchanged.
+                // Int32.Parse throws if the stored value is not an integer.
                 if (options > 3)
                 {
                     // Update InstallationType to Virtual (which is the same as remove INSTALLSTATE_LOCAL condition) (4+2=6)
-                    options += 2;
+                    options |= 2;
                     lOptions.Attributes["value"].Value = options.ToString();
                     lConfigDoc.SaveAtomically(lOptionFileNamePath, ".new.tmp");
                 }
