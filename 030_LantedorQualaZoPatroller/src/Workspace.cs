@@ -1049,10 +1049,10 @@ namespace Lantedor.QualaZo.Patroller
 
             Action action = null;
 
-            // The disk monitor's TotalDataWarning status picks the message: the warning level
+            // The disk monitor's DatabaseSettings status picks the message: the warning level
             // gives the almost-full message with OK, and any other status gives the too-full
             // message with Close.
-            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.TotalDataWarning) == DiskMonitorStatus.WarningLowSpace)
+            if (DiskMonitorManager.GetDiskStatus(DiskStatusOption.DatabaseSettings) == DiskMonitorStatus.WarningLowSpace)
             {
                 action = () =>
                          {
@@ -1176,15 +1176,15 @@ namespace Lantedor.QualaZo.Patroller
 
                                     switch (prerequisitesException.PrerequisitesError)
                                     {
-                                        case SystemPrerequisitesError.TimeDaclError:
+                                        case SystemPrerequisitesError.InsufficientPrivileges:
                                             message = $"{Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_ERROR}\n{Language.STE_CHANGE_TIME_RIGHTS_STEPS}";
                                             break;
 
-                                        case SystemPrerequisitesError.TimeDaclUnknownError:
+                                        case SystemPrerequisitesError.SetTimeFailed:
                                             message = Language.STE_PREREQUISITESCHECK_TIME_RIGHTS_UNKONW_ERROR;
                                             break;
 
-                                        case SystemPrerequisitesError.WindowsDateTimeSettingsAreDirty:
+                                        case SystemPrerequisitesError.CheckConfiguration:
                                             message = Language.STE_PREREQUISITESCHECK_CHECK_SETTINGS_ERROR;
                                             break;
                                     }
@@ -1226,7 +1226,7 @@ namespace Lantedor.QualaZo.Patroller
                                         var messageBody = Language.STE_ERROR_SERVEROFFLINE_DBCORRUPTED;
                                         var quitAction = Language.STE_ACTION_DROP_DATBASE_EXIT;
                                         // The database states are checked in sequence: a version
-                                        // conflict replaces only the text, while server-busy and
+                                        // conflict replaces only the text, while offline and
                                         // security errors also clear the second button's label so
                                         // no drop-and-exit action is labelled.
                                         if (Patroller.DatabaseException != null)
@@ -1236,13 +1236,13 @@ namespace Lantedor.QualaZo.Patroller
                                                 messageBody = Language.STE_ERROR_DATABASE_INCOMPATIBLE;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.ServerBusy)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.Offline)
                                             {
                                                 messageBody = Language.STE_ERROR_SERVEROFFLINE;
                                                 quitAction = string.Empty;
                                             }
 
-                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.DatabaseInvalidSecurityEncryption)
+                                            if (Patroller.DatabaseException.DatabaseState == QualaZo.Common.Data.DatabaseState.LoginFailed)
                                             {
                                                 messageBody = Language.STE_ERROR_SECURITY;
                                                 quitAction = string.Empty;

@@ -17,8 +17,6 @@ namespace Lantedor.QualaZo.Common.Data
         IncompatibleVersion = 9,
         PermissionDenied = 10,
         ServerOffline = 11,
-        ServerBusy = 12,
-        DatabaseInvalidSecurityEncryption = 13,
         /// <summary>
         /// The database was not found.
         /// </summary>
@@ -31,9 +29,5 @@ namespace Lantedor.QualaZo.Common.Data
         /// The database is started.
         /// </summary>
         Started = 16,
-        /// <summary>
-        /// The database is not supported.
-        /// </summary>
-        DatabaseNotSupported = 17,
     }
 }

@@ -23,10 +23,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         DatabaseSettings,
         /// <summary>
-        /// Used for the total data warning
-        /// </summary>
-        TotalDataWarning,
-        /// <summary>
         /// Used for the offload drive
         /// </summary>
         Offload

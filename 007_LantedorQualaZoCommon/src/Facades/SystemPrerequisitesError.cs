@@ -21,21 +21,6 @@ namespace Lantedor.QualaZo.Common.Facades
         CheckConfiguration = 2,
 
         /// <summary>
-        /// The access rights on the Windows time do not allow changing it
-        /// </summary>
-        TimeDaclError = 3,
-
-        /// <summary>
-        /// An unknown error occured while checking the rights on the Windows time
-        /// </summary>
-        TimeDaclUnknownError = 4,
-
-        /// <summary>
-        /// The Windows date and time settings are dirty
-        /// </summary>
-        WindowsDateTimeSettingsAreDirty = 5,
-
-        /// <summary>
         /// The Windows time could not be set
         /// </summary>
         SetTimeFailed = 6,

@@ -351,7 +351,7 @@ namespace Lantedor.QualaZo.Data.DataSet
                     var error = "The database has not a version guid in table DatabaseInfo. Please drop the database to recreate it at next launch.";
                     // DatabaseState tells callers this database cannot be used as is, which is
                     // different from a connection failure.
-                    throw new DatabaseNotAvailableException(new Exception(error)) { DatabaseState = DatabaseState.DatabaseNotSupported};
+                    throw new DatabaseNotAvailableException(new Exception(error)) { DatabaseState = DatabaseState.IncompatibleVersion};
                 }
                 // Going through ToString and new Guid accepts the column whether it holds a Guid
                 // or its string form. Only the first row is used, so the procedure is expected to
