@@ -2940,7 +2940,7 @@ namespace Lantedor.QualaZo.Data
         {
             // Only the size threshold is checked here, not the disk tests in ShouldPreventWrite.
             // The user gets the fixed id that ReadDefaultUser reads, a fixed password passed
-            // through the preferred handler, Valid status and no expiry (DateTime.MaxValue).
+            // through the preferred handler, Activated status and no expiry (DateTime.MaxValue).
             if (m_databaseHasReachedSizeThreshold && !SettingsManager.SettingContinueWritingBeyondSizeThreshold)
             {
                 return;
@@ -2949,7 +2949,7 @@ namespace Lantedor.QualaZo.Data
             lock (m_syncLock)
             {
                 m_backOfficeDataSet.WriteUser(new Guid("04F46295-A54B-499C-80CD-201DD09A3E60"), "Default user", "Default",
-                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Valid,
+                                                     PasswordHandler.PreferredHandler.Encrypt("default"), false, UserStatus.Activated,
                                                      DateTime.MaxValue, false);
             }
         }

@@ -204,8 +204,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 }
             }
 
-            // LoginResult converts to PatrollerLoginResult here (same members in the same order; Empty,
-            // which PatrollerLoginResult lacks, arrives as its number), so
+            // LoginResult converts to PatrollerLoginResult here (same members in the same order), so
             // NeedToBeOnlineToChangePassword and other failures reach the caller unchanged.
             return (PatrollerLoginResult)result;
         }

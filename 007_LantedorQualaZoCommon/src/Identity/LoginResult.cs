@@ -13,10 +13,6 @@ namespace Lantedor.QualaZo.Common.Identity
         PasswordExpired,
         NeedToChangePassword,
         NeedToBeOnlineToChangePassword,
-        CannotContactActiveDirectory,
-        /// <summary>
-        /// The password is empty.
-        /// </summary>
-        Empty
+        CannotContactActiveDirectory
     }
 }

@@ -78,7 +78,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
             Action updateUser = () =>
             {
                 WriteUser(vehicle.User.UserId, vehicle.User.FullName, vehicle.User.LoginName, string.Empty, false,
-                    UserStatus.OnDuty, SqlDateTime.MinValue.Value, false);
+                    UserStatus.Activated, SqlDateTime.MinValue.Value, false);
             };
 
             try

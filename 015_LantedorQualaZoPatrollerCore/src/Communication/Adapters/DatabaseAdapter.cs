@@ -2246,7 +2246,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             if (string.IsNullOrEmpty(password))
             {
                MessageManager.This.PostWarning(DatabaseSourceName, "Login refused: Null password provided for username.");
-               return LoginResult.Empty;
+               return LoginResult.EnterPassword;
             }
 
             // Validate password.

@@ -18,16 +18,6 @@ namespace Lantedor.LicensePlateManagement.Common.Enumerations
         /// <summary>
         /// User is actif.
         /// </summary>
-        IsActif,
-
-        /// <summary>
-        /// User is on duty.
-        /// </summary>
-        OnDuty,
-
-        /// <summary>
-        /// User is valid.
-        /// </summary>
-        Valid
+        IsActif
     }
 }
