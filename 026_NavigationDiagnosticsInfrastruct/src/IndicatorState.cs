@@ -8,12 +8,12 @@ namespace NavigationDiagnostics.Infrastructure
         /// <summary>
         /// Diag is disabled, indicator is black
         /// </summary>
-        Disabled,
+        Unavailable,
 
         /// <summary>
         /// Diag is okay
         /// </summary>
-        Ok,
+        Good,
 
         /// <summary>
         /// Diag has a warning or is abnormal, indicator is Yellow
@@ -24,16 +24,6 @@ namespace NavigationDiagnostics.Infrastructure
         /// Diag incorrect or Error/Failed, indicator is Red
         /// </summary>
         Error,
-
-        /// <summary>
-        /// No value to judge, indicator is black as for Disabled
-        /// </summary>
-        Unavailable = Disabled,
-
-        /// <summary>
-        /// Diag is good, same as Ok
-        /// </summary>
-        Good = Ok,
 
         /// <summary>
         /// Diag is usable but degraded, between Good and Warning, indicator is YellowGreen

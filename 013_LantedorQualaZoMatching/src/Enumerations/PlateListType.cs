@@ -11,8 +11,6 @@ namespace Lantedor.QualaZo.Matching.Enumerations
         HotList = 0,
         PermitList = 1,
         SearchList = 2,
-        SharedPermitSearchList = 3,
-        Hotlist = HotList,
-        Permit = PermitList
+        SharedPermitSearchList = 3
     }
 }

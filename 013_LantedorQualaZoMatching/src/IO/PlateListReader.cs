@@ -35,7 +35,7 @@ namespace Lantedor.QualaZo.Matching.IO
 
         protected void AppendsHotlistGuidAttribute(HotlistRecord plateListRecord)
         {
-            if (PlateListIdentity.Type != PlateListType.Hotlist)
+            if (PlateListIdentity.Type != PlateListType.HotList)
             {
                 // Only need to stamp guids to Hotlist plates to enable multi categories support.
                 return;

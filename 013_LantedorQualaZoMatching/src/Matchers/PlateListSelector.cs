@@ -42,17 +42,17 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
         public static IEnumerable<PlateList> FindHotlists(PlateListManager plateListManager)
         {
-            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.Hotlist && pl.HasMatcher);
+            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.HotList && pl.HasMatcher);
         }
 
         public static IEnumerable<PlateList> FindActiveHotlists(PlateListManager plateListManager)
         {
-            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.Hotlist && pl.HasMatcher && plateListManager.IsPlateListActive(pl));
+            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.HotList && pl.HasMatcher && plateListManager.IsPlateListActive(pl));
         }
 
         public static IEnumerable<PlateList> FindInactiveHotlists(PlateListManager plateListManager)
         {
-            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.Hotlist && pl.HasMatcher && !plateListManager.IsPlateListActive(pl));
+            return plateListManager.GetPlateLists(pl => pl.Identity.Type == PlateListType.HotList && pl.HasMatcher && !plateListManager.IsPlateListActive(pl));
         }
 
         private static HitMatchingPlateLists FindPermits(PlateListManager plateListManager, Vehicle read)

@@ -164,7 +164,7 @@ namespace Lantedor.QualaZo.Matching.Services
         {
             // Each plate list type keeps its own static slot, so a second call for the same type
             // replaces the earlier settings for every matcher built after it.
-            if (plateListMatcherSettings.PlateListType == PlateListType.Hotlist)
+            if (plateListMatcherSettings.PlateListType == PlateListType.HotList)
             {
                 InitHotlistSettings(plateListMatcherSettings);
             }

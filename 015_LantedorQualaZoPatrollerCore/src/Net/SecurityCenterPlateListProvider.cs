@@ -146,7 +146,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Net
 
             var plateListVersions = new List<PlateListVersion>();
             plateListVersions.AddRange(Convert(PlateListType.HotList, hotlists));
-            plateListVersions.AddRange(Convert(PlateListType.Permit, permits));
+            plateListVersions.AddRange(Convert(PlateListType.PermitList, permits));
             return plateListVersions;
         }
 
