@@ -154,7 +154,7 @@ namespace Lantedor.QualaZo.Configuration
         public CameraOrientationType GetFirstCameraOrientation()
         {
             if(!HasCameras)
-                return CameraOrientationType.Front;
+                return CameraOrientationType.FrontCenter;
 
             // The first entry decides, so with cameras set to Left then Rear this returns Left.
             return SettingCamerasOrientation[0].CameraOrientation;
@@ -220,7 +220,7 @@ namespace Lantedor.QualaZo.Configuration
                 }
             }
             // An unknown name gets Front, the same answer as a camera actually set to Front.
-            return CameraOrientationType.Front;
+            return CameraOrientationType.FrontCenter;
         }
 
         #region Equality

@@ -21,7 +21,7 @@ namespace Lantedor.QualaZo.Configuration
         /// Front is also a real direction.
         /// </summary>
         public static readonly OrientationPerCameraSettings Empty =
-            new OrientationPerCameraSettings(string.Empty, CameraOrientationType.Front);
+            new OrientationPerCameraSettings(string.Empty, CameraOrientationType.FrontCenter);
 
         /// <summary>
         /// Constructor

@@ -23,7 +23,7 @@ namespace Configuration.Tests
             Assert.Equal(CameraOrientationType.Left, settings.GetFirstCameraOrientation());
 
             // Unknown names and missing orientations fall back to the front camera / Empty.
-            Assert.Equal(CameraOrientationType.Front, settings.GetCameraOrientation("cam r"));
+            Assert.Equal(CameraOrientationType.FrontCenter, settings.GetCameraOrientation("cam r"));
             Assert.Equal(string.Empty, settings[CameraOrientationType.RearLeft].LprCameraName);
 
             // A host alone gets the one default camera.

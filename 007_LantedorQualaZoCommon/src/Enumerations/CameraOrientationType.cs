@@ -77,12 +77,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         Unknown,
 
         /// <summary>
-        /// &quot;Rear&quot; camera orientation
-        /// </summary>
-        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        Rear,
-
-        /// <summary>
         /// First camera of the left side (read fusion)
         /// </summary>
         [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
@@ -119,33 +113,9 @@ namespace Lantedor.QualaZo.Common.Enumerations
         LeftRear,
 
         /// <summary>
-        /// &quot;Front&quot; camera orientation
-        /// </summary>
-        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        Front,
-
-        /// <summary>
         /// Both sides: no restriction on the camera side.
         /// </summary>
         Both,
-
-        /// <summary>
-        /// &quot;Back&quot; camera orientation
-        /// </summary>
-        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        Back,
-
-        /// <summary>
-        /// &quot;Back Left&quot; camera orientation
-        /// </summary>
-        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        BackLeft,
-
-        /// <summary>
-        /// &quot;Back Right&quot; camera orientation
-        /// </summary>
-        [EnumerationAttribute(ResourceId = "STE_LABEL_NONE", Visible = false)]
-        BackRight,
 
         /// <summary>
         /// &quot;Top&quot; camera orientation

@@ -209,7 +209,7 @@ namespace Lantedor.QualaZo.Patroller.Core.ReadFusing
             {
                 case CameraOrientationType.Roof:
                 case CameraOrientationType.Unknown:
-                case CameraOrientationType.Rear:
+                case CameraOrientationType.RearCenter:
                     return new GroupAndCameraIndex(FusingGroup.None, 0);
                 case CameraOrientationType.LeftZero:
                     return new GroupAndCameraIndex(FusingGroup.Left, 0);

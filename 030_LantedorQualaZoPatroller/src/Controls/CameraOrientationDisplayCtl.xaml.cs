@@ -85,7 +85,7 @@ namespace Lantedor.QualaZo.Patroller.Controls
             m_imageFrontLeft.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Left
                 ? PatrollerImage.OrientationFrontLeftOn
                 : PatrollerImage.OrientationFrontLeftOff);
-            m_imageFront.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Front
+            m_imageFront.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.FrontCenter
                 ? PatrollerImage.OrientationFrontOn
                 : PatrollerImage.OrientationFrontOff);
             m_imageFrontRight.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Right
@@ -94,7 +94,7 @@ namespace Lantedor.QualaZo.Patroller.Controls
             m_imageRearLeft.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearLeft
                 ? PatrollerImage.OrientationRearLeftOn
                 : PatrollerImage.OrientationRearLeftOff);
-            m_imageRear.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.Rear
+            m_imageRear.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearCenter
                 ? PatrollerImage.OrientationRearOn
                 : PatrollerImage.OrientationRearOff);
             m_imageRearRight.Source = ImageProvider.GetImageSource(CameraOrientation == CameraOrientationType.RearRight

@@ -86,7 +86,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a Back camera.</returns>
         public bool IsBackCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.Back);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearCenter);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackLeft camera.</returns>
         public bool IsBackLeftCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.BackLeft);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearLeft);
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI.Presenters
         /// <returns>Returns true if the pVehicle image come from a BackRight camera.</returns>
         public bool IsBackRightCamera(Vehicle pVehicle)
         {
-            return IsCameraOriented(pVehicle, CameraOrientationType.BackRight);
+            return IsCameraOriented(pVehicle, CameraOrientationType.RearRight);
         }
 
         /// <summary>

@@ -561,11 +561,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             }
 
             //Sort the images by timestamp according to the camera orientation
-            if (Read.CameraOrientation == CameraOrientationType.Front || Read.CameraOrientation == CameraOrientationType.RightFront)
+            if (Read.CameraOrientation == CameraOrientationType.FrontCenter || Read.CameraOrientation == CameraOrientationType.RightFront)
             {
                 images.Sort(ImageTimestampComparer);
             }
-            else if (Read.CameraOrientation == CameraOrientationType.Rear || Read.CameraOrientation == CameraOrientationType.RightRear)
+            else if (Read.CameraOrientation == CameraOrientationType.RearCenter || Read.CameraOrientation == CameraOrientationType.RightRear)
             {
                 images.Sort(ImageReverseTimestampComparer);
             }
