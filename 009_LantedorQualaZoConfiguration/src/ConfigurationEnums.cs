@@ -42,11 +42,6 @@ namespace Lantedor.QualaZo.Configuration
         [EnumerationAttribute(Visible = false)]
         UserNameAndInfo = 5,
         /// <summary>
-        /// Default login.
-        /// </summary>
-        [EnumerationAttribute(Visible = false)]
-        Default = 6,
-        /// <summary>
         /// Default login, non-expiring.
         /// </summary>
         [EnumerationAttribute(Visible = false)]
@@ -86,10 +81,7 @@ namespace Lantedor.QualaZo.Configuration
         GpsAndOdometry,
         NavLog,
         Simulator,
-        Location,
-        Files,
-        Type,
-        File
+        Location
     }
 
     /// <summary>

@@ -300,7 +300,7 @@ namespace Lantedor.QualaZo.CurbSense
                     if (progress.ErrorWorkerCount > 0)
                     {
                         // Display a connectivity error if connected but an error occurred uploading.
-                        if (connectivityState.UserAuthenticationStatus == UserAuthenticationStatus.Authorized &&
+                        if (connectivityState.UserAuthenticationStatus == UserAuthenticationStatus.Authenticated &&
                             connectivityState.ConnectionState == ConnectionState.Connected)
                         {
                             m_curbSenseService.State.SetConnectionState(ConnectionState.Error, Language.STE_MESSAGE_ERROR_CURB_SENSE_UPLOAD);
@@ -309,7 +309,7 @@ namespace Lantedor.QualaZo.CurbSense
                     else
                     {
                         // Reset the connectivity state if it contains an error from a previous upload error set above.
-                        if (connectivityState.UserAuthenticationStatus == UserAuthenticationStatus.Authorized &&
+                        if (connectivityState.UserAuthenticationStatus == UserAuthenticationStatus.Authenticated &&
                             connectivityState.ConnectionState == ConnectionState.Error &&
                             connectivityState.ErrorMessage == Language.STE_MESSAGE_ERROR_CURB_SENSE_UPLOAD)
                         {

@@ -186,16 +186,15 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
             else
             {
-                // A failed login is only acted on for LoginType.Default, where failure is
+                // A failed login is only acted on for LoginType.NoLogin, where failure is
                 // unexpected and the application is prepared for exit without shutdown.
                 switch (SettingsManager.SettingLogin)
                 {
                     case LoginType.DefaultNonExpiring:
                     case LoginType.Custom:
                     case LoginType.CustomNonExpiring:
-                    case LoginType.NoLogin:
                         break;
-                    case LoginType.Default:
+                    case LoginType.NoLogin:
                         m_messageManager.PostError(LogSource, "Default login should never fail.");
                         PrepareExit(false);
                         break;

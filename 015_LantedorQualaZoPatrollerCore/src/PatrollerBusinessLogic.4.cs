@@ -588,7 +588,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             }
 
             // first, let's work for default user
-            if (SettingsManager.SettingLogin == LoginType.Default)
+            if (SettingsManager.SettingLogin == LoginType.NoLogin)
             {
                 // With default login, the stored default user is always switched to Active before
                 // being written back.

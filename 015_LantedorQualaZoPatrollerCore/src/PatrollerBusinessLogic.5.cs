@@ -676,9 +676,9 @@ namespace Lantedor.QualaZo.Patroller.Core
             // Forward the event to the subscribing maganers if any.
             DataSharingConnectionStateChanged?.RaiseWithExceptionHandling(this, e);
 
-            // An invalid login additionally raises STSLoginExpired, after the general state change
+            // An expired login additionally raises STSLoginExpired, after the general state change
             // has been forwarded.
-            if (e.ConnectionState == ConnectionState.InvalidLogin)
+            if (e.ConnectionState == ConnectionState.Expired)
             {
                 STSLoginExpired?.RaiseWithExceptionHandling(this);
             }

@@ -472,11 +472,11 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             switch (SettingsManager.SettingUseSimulatorType)
             {
-                case SimulatorType.Type:
+                case SimulatorType.OdometryOnly:
                     {
                         m_odometrySimulator = new OdometrySimulator();
-                        // In Type mode the simulator emits an event once per second, starting with
-                        // zero rotational speed.
+                        // In OdometryOnly mode the simulator emits an event once per second,
+                        // starting with zero rotational speed.
                         m_odometrySimulator.EventTimeInterval = new TimeSpan(0, 0, 0, 1);
                         m_odometrySimulator.RotationalSpeed = 0;
 
@@ -486,7 +486,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     }
                     break;
 
-                case SimulatorType.File:
+                case SimulatorType.GpsAndOdometry:
                     {
                         m_gpsOdometrySimulator = new GpsOdometrySimulator();
 

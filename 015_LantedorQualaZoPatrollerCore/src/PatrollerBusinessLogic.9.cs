@@ -275,9 +275,9 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             m_messageManager.PostInfo(InitializationCategory, "Creating devices adapter...");
 
-            // Reads from files when the simulator type is Files. Otherwise it uses the configured
+            // Reads from files when the simulator type is NavLog. Otherwise it uses the configured
             // hardware and camera connections.
-            DevicesAdapter = new DevicesAdapter(SettingsManager.SettingUseSimulatorType == SimulatorType.Files, HardwareSettings.GetSettings(), SettingsManager.SettingConnections, m_messageManager, m_hardwareModuleFactory);
+            DevicesAdapter = new DevicesAdapter(SettingsManager.SettingUseSimulatorType == SimulatorType.NavLog, HardwareSettings.GetSettings(), SettingsManager.SettingConnections, m_messageManager, m_hardwareModuleFactory);
             OdometryProvider = DevicesAdapter;
             GpsProvider = DevicesAdapter;
             

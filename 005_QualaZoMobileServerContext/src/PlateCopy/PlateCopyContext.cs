@@ -101,9 +101,10 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
         /// <inheritdoc />
         public override void HandleLprImageClicked(LprImageClickedEventArgs e)
         {
-            // With OnlyOnHits set, clicks from the hot list list or the rail view are ignored
-            // entirely: no clipboard copy, no export and no application switch.
-            if (PlateCopySettings.OnlyOnHits && (e.SourceForm == LprImageClickedSourceForm.HotListList || e.SourceForm == LprImageClickedSourceForm.RailView))
+            // With OnlyOnHits set, clicks from the hot list list (hits under review) or the rail
+            // view (live reads) are ignored entirely: no clipboard copy, no export and no
+            // application switch.
+            if (PlateCopySettings.OnlyOnHits && (e.SourceForm == LprImageClickedSourceForm.ReviewHit || e.SourceForm == LprImageClickedSourceForm.LiveRead))
             {
                 // Ignore the hits in the list and galleries if the config says so.
                 return;

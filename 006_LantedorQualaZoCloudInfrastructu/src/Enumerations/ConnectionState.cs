@@ -13,7 +13,6 @@ namespace Lantedor.QualaZo.Cloud.Infrastructure.Enumerations
         Connected,
         Expired,
         NotInitialized,
-        InvalidLogin,
         /// <summary>
         /// The logon is missing.
         /// </summary>

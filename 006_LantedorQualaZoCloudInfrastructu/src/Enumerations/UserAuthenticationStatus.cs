@@ -11,9 +11,5 @@ namespace Lantedor.QualaZo.Cloud.Infrastructure.Enumerations
         Unauthenticated,
         Authenticated,
         Expired,
-        /// <summary>
-        /// The user is authorized.
-        /// </summary>
-        Authorized,
     }
 }

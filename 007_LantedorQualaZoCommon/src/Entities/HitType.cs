@@ -65,12 +65,7 @@ namespace Lantedor.QualaZo.Common.Entities
 
     WantedPlate,
 
-    VehicleDescription,
-
-    /// <summary>
-    /// Hit on a licence, linking the read to an earlier read of the vehicle.
-    /// </summary>
-    License
+    VehicleDescription
 
   }
 }

@@ -20,15 +20,7 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// Review Hits history panel
         /// </summary>
-        ReviewHit,
-        /// <summary>
-        /// Hot list list panel
-        /// </summary>
-        HotListList,
-        /// <summary>
-        /// Rail view panel
-        /// </summary>
-        RailView
+        ReviewHit
     }
 
 }

@@ -58,16 +58,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// <summary>
         /// LPR camera read
         /// </summary>
-        LPR,
-
-        /// <summary>
-        /// Read entered by the user
-        /// </summary>
-        User,
-
-        /// <summary>
-        /// Read from a camera stream
-        /// </summary>
-        CameraStream
+        LPR
     }
 }

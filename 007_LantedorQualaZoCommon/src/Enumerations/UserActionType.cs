@@ -78,26 +78,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         Viewed,
         /// <summary>
-        /// Hit flagged automatically, without the user
-        /// </summary>
-        AutomaticFlag,
-        /// <summary>
-        /// Hit flagged by the user
-        /// </summary>
-        UserFlag,
-        /// <summary>
-        /// Hit marked as a violation by the user
-        /// </summary>
-        UserViolation,
-        /// <summary>
-        /// Hit ignored by the user
-        /// </summary>
-        UserIgnore,
-        /// <summary>
-        /// Hit hidden by the user
-        /// </summary>
-        Hide,
-        /// <summary>
         /// Hit enforced manually by the user
         /// </summary>
         Manual

@@ -128,7 +128,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             // Only user-entered and camera-stream reads are manual captures; they alone get the
             // state check in ProcessMatchedPlates.
-            return readSourceType == ReadSourceType.User || readSourceType == ReadSourceType.CameraStream;
+            return readSourceType == ReadSourceType.Manual;
         }
         /// <summary>
         /// Handle the changes on the list of hits by applying the filters.

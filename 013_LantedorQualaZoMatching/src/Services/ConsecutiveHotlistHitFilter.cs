@@ -144,9 +144,9 @@ namespace Lantedor.QualaZo.Matching.Services
         public void HandleHitChanged(IHitProvider source, HitChangedEventArgs e)
         {
             // We only want to validate on Legacy Hotlist hits
-            if (e.Hit.HitType != HitType.Hotlist || e.Hit.UserAction != UserActionType.Hide)
+            if (e.Hit.HitType != HitType.Hotlist || e.Hit.UserAction != UserActionType.Reject)
             {
-                // Only hotlist hits that the user hides can reset the filter.
+                // Only hotlist hits that are rejected can reset the filter.
                 return;
             }
 
@@ -155,7 +155,7 @@ namespace Lantedor.QualaZo.Matching.Services
             if (IsIdenticalHit(e.Hit.HitRecord.MatchPlateNumber, e.Hit.HitRecord.PlateState, e.Hit.HitRecord.HotlistName))
             {
                 // Clearing the last hit lets the next identical plate raise an alert again after
-                // the user hides this one.
+                // this one is rejected.
                 m_lastPlateListHit = null;
             }
         }

@@ -1153,16 +1153,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             }
 
             // Update vehicle attribute
-            if(hit.HitType == HitType.License) // Only update vehicle attributes when they could have changed.
+            if(hit.HitType == HitType.Overtime) // Only update vehicle attributes when they could have changed.
             {
-               // Both the read vehicle and the overtime vehicle are updated, because a License hit
+               // Both the read vehicle and the overtime vehicle are updated, because an Overtime hit
                // links two reads.
                m_databaseInterop.UpdateVehicleAttributes(hit.Vehicle);
                m_databaseInterop.UpdateVehicleAttributes(hit.VehicleOvertime);
 
                // Temporary images can be uploaded later.
                // Copy these temporary tire images into persistent image of the vehicle.
-               if (hit.HitType == HitType.License)
+               if (hit.HitType == HitType.Overtime)
                {
                   if (hit.HitRecord.SelectedTireImage1 != Guid.Empty)
                   {

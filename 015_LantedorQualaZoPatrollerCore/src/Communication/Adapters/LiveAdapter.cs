@@ -235,12 +235,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             // So that a secondary role cannot send to the Gateway hits that were handled by the primary role.
             if (e?.Hit == null ||
                 (SettingsManager.SettingLive & (LiveType.EventsHits | LiveType.EventsHitsAlerts | LiveType.EventsHitsViolations)) == 0 ||
-                ((e.Hit.UserAction == UserActionType.AutomaticFlag || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
+                ((e.Hit.UserAction == UserActionType.AutoAccept || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
             {
                 return;
             }
 
-            // The check above still lets through covert hits with AutomaticFlag or None. Such hits
+            // The check above still lets through covert hits with AutoAccept or None. Such hits
             // match no case below, so nothing is sent, but the timer is still reset. Hits on
             // deleted vehicles are never sent.
             if (e.Hit.Vehicle.LifeStatus == LifeStatus.Delete)
@@ -249,22 +249,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             }
 
             // Each user action needs its own flag. For example, with only EventsHitsAlerts set,
-            // UserFlag hits are sent while violations and ignored hits are dropped.
+            // Accepted hits are sent while violations and ignored hits are dropped.
             switch (e.Hit.UserAction)
             {
-                case UserActionType.UserFlag:
+                case UserActionType.Accepted:
                     if ((SettingsManager.SettingLive & LiveType.EventsHitsAlerts) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.UserViolation:
+                case UserActionType.Enforced:
                     if ((SettingsManager.SettingLive & LiveType.EventsHitsViolations) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
-                case UserActionType.UserIgnore:
+                case UserActionType.Reject:
                     if ((SettingsManager.SettingLive & LiveType.EventsHits) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
