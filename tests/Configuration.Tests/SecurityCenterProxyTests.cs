@@ -1,34 +1,77 @@
-using System;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Xunit;
+using Server52 = Lantedor.QualaZo.Common.Services.GeneratedProxy52;
 
 namespace Configuration.Tests
 {
     public class SecurityCenterProxyTests
     {
-        // Each rebuild of the channel after a failure moves to the next server of the list, the
-        // configured Gateway kept first; a dropped channel refuses calls until it is rebuilt.
+        /// <summary>The Gateway's patroller connect, as a 5.2 LPM service answers it.</summary>
+        [ServiceContract(Namespace = "http://lantedor.com/", Name = "ILpmService")]
+        public interface IGateway
+        {
+            [OperationContract(Action = "http://lantedor.com/ILpmService/PatrollerConnect", ReplyAction = "http://lantedor.com/ILpmService/PatrollerConnectResponse")]
+            Server52.PatrollerConnectResponse PatrollerConnect(Server52.PatrollerConnectRequest request);
+        }
+
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+        private sealed class Gateway : IGateway
+        {
+            public string Connected { get; private set; }
+
+            public Server52.PatrollerConnectResponse PatrollerConnect(Server52.PatrollerConnectRequest request)
+            {
+                Connected = request.PatrollerInfo.PatrollerName;
+                return new Server52.PatrollerConnectResponse(new Server52.ConnectionResult { IsSuccessful = true });
+            }
+        }
+
+        // With the configured Gateway down, each failed connect rebuilds the channel to the next
+        // server of the failover list (the Gateway kept first), until a failover server answers.
         [Fact]
         public void RebuiltChannelsGoRoundTheFailoverServers()
         {
-            SecurityCenterProxy.SettingIPAddress = "gateway-a";
-            using (var proxy = new SecurityCenterProxy(false, OffloadType.None))
+            var ipAddress = SecurityCenterProxy.SettingIPAddress;
+            var wcfPort = SecurityCenterProxy.SettingWcfPort;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            SecurityCenterProxy.SettingWcfPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // Nothing listens on 127.0.0.2: the Gateway is down; the failover server is 127.0.0.1.
+            SecurityCenterProxy.SettingIPAddress = "127.0.0.2";
+            var gateway = new Gateway();
+            var host = new ServiceHost(gateway);
+            host.AddServiceEndpoint(typeof(IGateway), new CustomBinding(new BinaryMessageEncodingBindingElement(), new HttpTransportBindingElement { HostNameComparisonMode = HostNameComparisonMode.Exact }),
+                "http://127.0.0.1:" + SecurityCenterProxy.SettingWcfPort + "/LpmService");
+            host.Open();
+            try
             {
-                Assert.Equal("http://gateway-a:" + SecurityCenterProxy.SettingWcfPort + "/LpmService", proxy.EndPointAddress);
-
-                proxy.SetFailoverServers(new[] { "gateway-b", "", "gateway-c" });
-                var servers = new string[4];
-                for (int i = 0; i < servers.Length; i++)
+                using (var client = new PatrollerSecurityCenterClient(null, new PatrollerInfo(), new SecurityCenterProxy(false, OffloadType.None)))
                 {
-                    proxy.InitializeProxy(true);
-                    servers[i] = proxy.IPAddress;
-                }
-                Assert.Equal(new[] { "GATEWAY-A", "GATEWAY-B", "GATEWAY-C", "GATEWAY-A" }, servers);
+                    client.SetFailoverServers(new[] { "", "127.0.0.1" });
+                    var attempts = 0;
+                    while (!client.IsConnected && attempts < 4)
+                    {
+                        client.AsyncProcessCallbackWithoutLoadingPersistence(new PatrollerInfo { PatrollerName = "Unit 7" });
+                        attempts++;
+                    }
 
-                proxy.DropConnection();
-                var error = Assert.Throws<InvalidOperationException>(() => proxy.GetDateTimeUtc());
-                Assert.Equal("GatewayProxy is not initialized.", error.Message);
+                    Assert.True(client.IsConnected);
+                    Assert.Equal("Unit 7", gateway.Connected);
+                    Assert.Equal(3, attempts);
+                }
+            }
+            finally
+            {
+                host.Close();
+                SecurityCenterProxy.SettingIPAddress = ipAddress;
+                SecurityCenterProxy.SettingWcfPort = wcfPort;
             }
         }
     }

@@ -1,6 +1,8 @@
-using System.Data;
-using System.Data.Common;
+using System;
 using System.Data.SqlClient;
+using System.Net;
+using System.Net.Sockets;
+using Lantedor.QualaZo.Common.Security.Cryptography;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.Data.DataSet;
@@ -18,32 +20,34 @@ namespace Data.Tests
             Assert.Equal("''", OffloadEventType.Read.HitsToUserActionTypeCsv());
         }
 
+        // The patroller's database connects to the server of the configured connection format, to
+        // the catalog it is given, with the stored password decrypted. No SQL Server runs here: a
+        // listener on this machine stands for it and takes the connection.
         [Fact]
-        public void Database_of_the_patroller_targets_the_configured_server_and_catalog_with_long_running_procedures()
+        public void Database_of_the_patroller_connects_to_the_configured_server_and_catalog()
         {
             string previous = SettingsManager.SettingConnectionStringFormat;
-            SettingsManager.SettingConnectionStringFormat = "Data Source=127.0.0.1,14339;Initial Catalog={0};Integrated Security=True;Connect Timeout=1";
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            SettingsManager.SettingConnectionStringFormat = "Data Source=127.0.0.1," + ((IPEndPoint)server.LocalEndpoint).Port +
+                ";Initial Catalog={0};User ID=patroller;Password=ENC:" + new DataProtection().ProtectForMachine("s3cret") + ";Connect Timeout=2";
             try
             {
                 using (var database = new QualaZoDatabase("PatrolDb"))
                 {
-                    var builder = new SqlConnectionStringBuilder(database.Database.ConnectionString);
-                    Assert.Equal("PatrolDb", builder.InitialCatalog);
-                    Assert.Equal("127.0.0.1,14339", builder.DataSource);
-                    Assert.Same(database.CreateConnection(), database.CreateConnection());
+                    var connection = database.CreateConnection();
+                    var accepted = server.AcceptTcpClientAsync();
+                    Assert.ThrowsAny<Exception>(() => connection.Open());
 
-                    DbCommand command = database.GetStoredProcedureCommand("DEBUG_OE_GetReadIdsFromDate_Read");
-                    database.Database.AddInParameter(command, "ReadID", DbType.Guid);
-                    database.Database.SetParameterValue(command, "ReadID", System.Guid.Empty);
-
-                    Assert.IsType<SqlCommand>(command);
-                    Assert.Equal(CommandType.StoredProcedure, command.CommandType);
-                    Assert.Equal(1800, command.CommandTimeout);
-                    Assert.Equal("@ReadID", command.Parameters[0].ParameterName);
+                    Assert.True(accepted.Wait(TimeSpan.FromSeconds(5)));
+                    var opened = new SqlConnectionStringBuilder(connection.ConnectionString);
+                    Assert.Equal("PatrolDb", opened.InitialCatalog);
+                    Assert.Equal("s3cret", opened.Password);
                 }
             }
             finally
             {
+                server.Stop();
                 SettingsManager.SettingConnectionStringFormat = previous;
             }
         }

@@ -1,22 +1,68 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Xunit;
+using Server52 = Lantedor.QualaZo.Common.Services.GeneratedProxy52;
 
 namespace Lantedor.QualaZo.Common.Services.Tests
 {
     public class LpmServiceClientTests
     {
+        /// <summary>The one operation of the 5.2 LPM service that the server here answers.</summary>
+        [ServiceContract(Namespace = "http://lantedor.com/", Name = "ILpmService")]
+        public interface ILpmServer52
+        {
+            [OperationContract(Action = "http://lantedor.com/ILpmService/ProcessPatrollerPosition", ReplyAction = "http://lantedor.com/ILpmService/ProcessPatrollerPositionResponse")]
+            Server52.ProcessPatrollerPositionResponse ProcessPatrollerPosition(Server52.ProcessPatrollerPositionRequest request);
+        }
+
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+        private sealed class LpmServer52 : ILpmServer52
+        {
+            public Server52.ProcessPatrollerPositionRequest Received { get; private set; }
+
+            public Server52.ProcessPatrollerPositionResponse ProcessPatrollerPosition(Server52.ProcessPatrollerPositionRequest request)
+            {
+                Received = request;
+                return new Server52.ProcessPatrollerPositionResponse(Server52.FailureReason.DatabaseDown, false);
+            }
+        }
+
         /// <summary>
-        /// No LPM server runs here: the 6.x client turns each call into the 5.2 request and sends
-        /// it on the 5.2 channel, which finds nobody listening on this machine.
+        /// The 6.x client turns the call into the 5.2 request, sends it on the 5.2 channel to a
+        /// 5.2 server on this machine, and gives back the server's answer.
         /// </summary>
         [Fact]
         public void Calls_GoThroughThe52ChannelToTheServer()
         {
-            var client = new LpmServiceClient(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:9/LpmService"));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/LpmService";
+            probe.Stop();
+            var server = new LpmServer52();
+            var host = new ServiceHost(server);
+            host.AddServiceEndpoint(typeof(ILpmServer52), new BasicHttpBinding(), address);
+            host.Open();
+            try
+            {
+                var client = new LpmServiceClient(new BasicHttpBinding(), new EndpointAddress(address));
+                var position = new PositionData { PositionId = Guid.NewGuid(), X = -73.5, Y = 45.5, Speed = 30 };
 
-            Assert.ThrowsAny<CommunicationException>(() => client.GetDateTimeUtc());
-            Assert.ThrowsAny<CommunicationException>(() => client.ProcessPatrollerPosition(new PatrollerInfo(), new PositionData(), out _));
+                var reason = client.ProcessPatrollerPosition(new PatrollerInfo { PatrollerName = "Unit 7" }, position, out bool successful);
+
+                Assert.Equal("Unit 7", server.Received.PatrollerInfo.PatrollerName);
+                Assert.Equal(position.PositionId, server.Received.PositionData.PositionId);
+                Assert.Equal(-73.5, server.Received.PositionData.X);
+                Assert.Equal(45.5, server.Received.PositionData.Y);
+                Assert.Equal(FailureReason.DatabaseDown, reason);
+                Assert.False(successful);
+            }
+            finally
+            {
+                host.Close();
+            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -120,18 +119,6 @@ namespace Lantedor.QualaZo.Infrastructure.Tests
             Assert.Null(((string)null).DotTerminated());
             Assert.Equal("ABC1", "ABC123".TrimToLength(4));
             Assert.Equal(string.Empty, ((string)null).StripNull());
-        }
-
-        [Fact]
-        public void A_string_writer_declares_the_chosen_encoding_in_xml()
-        {
-            var text = new StringBuilder();
-            using (var writer = new StringWriterWithEncoding(text, new UTF8Encoding(false)))
-            {
-                new XDocument(new XElement("root")).Save(writer);
-            }
-
-            Assert.Contains("encoding=\"utf-8\"", text.ToString());
         }
     }
 }

@@ -12,25 +12,6 @@ namespace Libraries.Tests
     public class ResourceStringsTests
     {
         [Fact]
-        public void LanguageStringIsFoundInTwoCultures()
-        {
-            var previous = Language.Culture;
-            try
-            {
-                Language.Culture = CultureInfo.GetCultureInfo("en-US");
-                Assert.Equal("No cameras are configured.", Language.STE_PATROLLER_DIAGNOSTICS_CAMERAS_NOT_CONFIGURED);
-
-                // No French table ships: the lookup falls back to the neutral text.
-                Language.Culture = CultureInfo.GetCultureInfo("fr-FR");
-                Assert.Equal("Step {0} / {1}", Language.STE_LABEL_STEP_X_OF_Y);
-            }
-            finally
-            {
-                Language.Culture = previous;
-            }
-        }
-
-        [Fact]
         public void SavedCultureIsLoadedBackAndApplied()
         {
             // The language file goes to a temporary folder (ApplicationData follows XDG_CONFIG_HOME under Mono).

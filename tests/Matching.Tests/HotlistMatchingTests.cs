@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Moq;
 using System.IO;
-using Lantedor.Matcher.Strategies.Simple;
+using System.Xml.Linq;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Matching;
@@ -72,24 +72,33 @@ namespace Matching.Tests
             }
         }
 
+        // With no settings from Security Center, the hit manager writes the default matcher
+        // settings in the plate-list folder, then takes them from there on the next start: a
+        // hotlist allowing no misread character there no longer hits a read one character off.
         [Fact]
         public void LocalMatcherSettingsDecideHowManyMisreadCharactersAHitAllows()
         {
             using (var fixture = new MatchingFixture())
             {
-                var settings = new MatchersSettings();
-                foreach (var perLength in settings.HotlistMatcher.PerLengthSettings)
-                {
-                    perLength.NumberOfDifferencesAllowed = 0;
-                }
-
-                File.WriteAllText(Path.Combine(fixture.Folder, "MatchersSettings.xml"), settings.Serialize());
                 using (var hitManager = new HitManager(fixture.Context))
                 {
                     hitManager.AddManualHotlistEntry(MatchingFixture.Wanted("ABC1234"));
+                    Assert.Single(Match(hitManager, MatchingFixture.Read("ABC1235")));
+                }
 
+                var file = Path.Combine(fixture.Folder, "MatchersSettings.xml");
+                var settings = XDocument.Load(file);
+                foreach (var perLength in settings.Root.Element("HotlistMatcher").Descendants("PerLength"))
+                {
+                    perLength.SetAttributeValue("NumberOfDifferencesAllowed", 0);
+                }
+                settings.Save(file);
+
+                using (var hitManager = new HitManager(fixture.Context))
+                {
+                    hitManager.AddManualHotlistEntry(MatchingFixture.Wanted("ABC1234"));
                     Assert.Empty(Match(hitManager, MatchingFixture.Read("ABC1235")));
-                    Assert.Single(Match(hitManager, MatchingFixture.Read("A8C1234")));
+                    Assert.Single(Match(hitManager, MatchingFixture.Read("ABC1234")));
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -69,12 +70,44 @@ namespace PatrollerCommon.Tests
             Assert.False(workflow.Identity.IsAuthenticated);
         }
 
+        // The Patroller and its config tool end at start when the installation type that the
+        // settings read from Options.config holds no flag, or a bit no flag defines.
         [Fact]
         public void InstallationTypeIsValidOnlyWithKnownFlags()
         {
-            Assert.True((PatrollerInstallationType.CityParkingEnforcement | PatrollerInstallationType.SupportsMapInfo).IsValid());
-            Assert.False(PatrollerInstallationType.None.IsValid());
-            Assert.False(((PatrollerInstallationType)(1 << 30)).IsValid());
+            Assert.True(StartCheckPasses("CityParkingEnforcement, SupportsMapInfo"));
+            Assert.False(StartCheckPasses("None"));
+            Assert.False(StartCheckPasses((1 << 30).ToString()));
+        }
+
+        /// <summary>
+        /// Runs the programs' start check on the given Options value, in a new application domain:
+        /// the settings read Options.config once per domain.
+        /// </summary>
+        private static bool StartCheckPasses(string options)
+        {
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Options.config");
+            var previous = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            var domain = AppDomain.CreateDomain("Start", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                File.WriteAllText(file, "<configuration><appSettings><add key=\"Options\" value=\"" + options + "\" /></appSettings></configuration>");
+                domain.DoCallBack(RunStartCheck);
+                return (bool)domain.GetData("valid");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                if (previous == null)
+                    File.Delete(file);
+                else
+                    File.WriteAllBytes(file, previous);
+            }
+        }
+
+        private static void RunStartCheck()
+        {
+            AppDomain.CurrentDomain.SetData("valid", SettingsManager.InstallationType.IsValid());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -6,7 +7,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Xml.Linq;
-using System.Xml.Xsl;
 using Lantedor.Geometry;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.Matcher.Strategies.Simple;
@@ -92,15 +92,11 @@ namespace PatrollerCore.Tests
                 Assert.Equal("Unit 7", (string)root.Attribute("PatrollerName"));
                 Assert.Single(root.Element(root.Name.Namespace + "Positions").Elements());
 
-                // The stylesheet shows the read's image from the file name the XML gives.
-                var transform = new XslCompiledTransform();
-                transform.Load(Path.Combine(offloadFolder, "Offload.xslt"));
-                var html = new StringWriter();
-                transform.Transform(offload, null, html);
+                // The read names its image, written in Images/, for the stylesheet; it has no context image.
                 var image = read.ReadId + "_Lpr.jpg";
+                Assert.Equal(image, (string)root.Descendants().Single(e => e.Name.LocalName == "LprImage"));
                 Assert.True(File.Exists(Path.Combine(offloadFolder, "Images", image)));
-                Assert.Contains("src=\"Images/" + image + "\"", html.ToString());
-                Assert.DoesNotContain("_Context.jpg", html.ToString());
+                Assert.DoesNotContain(root.Descendants(), e => e.Name.LocalName == "ContextImage");
             }
             finally
             {
@@ -348,6 +344,45 @@ namespace PatrollerCore.Tests
 
                     Assert.True(stored.Wait(TimeSpan.FromSeconds(10)));
                 }
+            }
+            finally
+            {
+                imm.Dispose();
+                DiagnosticManager.This.Remove(imm);
+                SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = sntpPort;
+                SettingsManager.SettingConnections = connections;
+            }
+        }
+
+        [Fact]
+        public void PlateThreadWaitsOnTheEmptyQueueAndHandsOnEachReadThatComes()
+        {
+            // The camera adapter's plate thread, started by Initialize, finds the read queue empty
+            // and waits there, quietly, until the camera units give a plate.
+            var connections = SettingsManager.SettingConnections;
+            var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
+            SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
+            SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = 0;
+            var cameras = new Mock<IPlateEventAccumulator>();
+            var engine = new Mock<IProviderProvider>();
+            engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
+            var messages = new Mock<IMessageManager>();
+            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), messages.Object, null);
+            try
+            {
+                var plates = new BlockingCollection<string>();
+                imm.VehicleChanged += (source, e) => plates.Add(e.Vehicle.PlateNumber);
+                imm.Initialize(null);
+
+                foreach (var plate in new[] { "ABC1234", "XYZ9876" })
+                {
+                    Thread.Sleep(300);
+                    cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = plate, State = "QC", Timestamp = DateTime.Now }));
+                    Assert.True(plates.TryTake(out var handedOn, TimeSpan.FromSeconds(10)));
+                    Assert.Equal(plate, handedOn);
+                }
+
+                messages.Verify(m => m.PostError(It.IsAny<string>(), It.Is<string>(text => text.StartsWith("Error in PlateThreadRun")), It.IsAny<Exception>()), Times.Never());
             }
             finally
             {

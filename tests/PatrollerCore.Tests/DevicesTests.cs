@@ -73,23 +73,29 @@ namespace PatrollerCore.Tests
         {
             QualazoServices.Clear();
             QualazoServices.Register(new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock }.Object);
-            var states = new List<UnitState>();
-            using (var changed = new AutoResetEvent(false))
-            using (var engine = new UnitStateEngine(null))
+            try
             {
-                engine.UnitStateChanged += (s, e) => { lock (states) states.Add(e.UnitState); changed.Set(); };
-                var start = new Point2D(-73.5, 45.5);
-                var east = new Point2D(-73.5 + 0.0005, 45.5);
-                engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, start, new Heading(90), 30, 8, 0)));
-                Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
-                engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, east, new Heading(90), 30, 8, 0)));
-                Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
+                var states = new List<UnitState>();
+                using (var changed = new AutoResetEvent(false))
+                using (var engine = new UnitStateEngine(null))
+                {
+                    engine.UnitStateChanged += (s, e) => { lock (states) states.Add(e.UnitState); changed.Set(); };
+                    var start = new Point2D(-73.5, 45.5);
+                    var east = new Point2D(-73.5 + 0.0005, 45.5);
+                    engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, start, new Heading(90), 30, 8, 0)));
+                    Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
+                    engine.HandleGpsChanged(null, new GpsEventArgs(new GpsMeasure(DateTime.Now, east, new Heading(90), 30, 8, 0)));
+                    Assert.True(changed.WaitOne(TimeSpan.FromSeconds(10)));
 
-                Assert.Equal(east, engine.UnitState.Position.Location);
-                Assert.True(engine.UnitState.IsMovingForward);
-                Assert.Equal(Conversion.Distance(start, east), engine.UnitState.ArcLengthDistance, 3);
+                    Assert.Equal(east, engine.UnitState.Position.Location);
+                    Assert.True(engine.UnitState.IsMovingForward);
+                    Assert.Equal(Conversion.Distance(start, east), engine.UnitState.ArcLengthDistance, 3);
+                }
             }
-            QualazoServices.Clear();
+            finally
+            {
+                QualazoServices.Clear();
+            }
         }
 
         [Fact]
@@ -98,13 +104,19 @@ namespace PatrollerCore.Tests
             QualazoServices.Clear();
             QualazoServices.Register(new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock }.Object);
             HardwareSettings.SettingNavEquipmentType = NavEquipmentType.GpsOnly;
-            // Registering with the diagnostic manager reads the diagnostics of the new unit state.
-            using (var engine = new UnitStateEngine(null))
+            try
             {
-                DiagnosticManager.This.Remove(engine);
-                Assert.Contains(engine.Diagnostics, d => d != null && d.Category == Lantedor.QualaZo.Resource.Strings.Language.STE_PATROLLER_DIAGNOSTICS_UNIT_STATE);
+                // Registering with the diagnostic manager reads the diagnostics of the new unit state.
+                using (var engine = new UnitStateEngine(null))
+                {
+                    DiagnosticManager.This.Remove(engine);
+                    Assert.Contains(engine.Diagnostics, d => d != null && d.Category == Lantedor.QualaZo.Resource.Strings.Language.STE_PATROLLER_DIAGNOSTICS_UNIT_STATE);
+                }
             }
-            QualazoServices.Clear();
+            finally
+            {
+                QualazoServices.Clear();
+            }
         }
 
         [Fact]

@@ -6,9 +6,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Sensors;
+using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
@@ -44,44 +46,98 @@ namespace PatrollerCore.Tests
             return path;
         }
 
-        [Fact]
-        public void StatusServiceRaisesConfigurationChangedOnlyWhenMarkedDirty()
+        /// <summary>Keeps the given files beside the tests, to put them back with <see cref="RestoreFiles"/>.</summary>
+        private static Dictionary<string, byte[]> SaveFiles(params string[] names)
         {
-            var service = new StatusService();
-            var raised = 0;
-            service.ConfigurationChanged += (s, e) => raised++;
+            return names.Select(name => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name))
+                .ToDictionary(path => path, path => File.Exists(path) ? File.ReadAllBytes(path) : null);
+        }
 
-            service.DirtyConfiguration = true;
-            service.DirtyConfiguration = false;
-            service.DirtyConfiguration = true;
-
-            Assert.Equal(2, raised);
-            Assert.True(service.DirtyConfiguration);
+        private static void RestoreFiles(Dictionary<string, byte[]> saved)
+        {
+            foreach (var file in saved)
+            {
+                if (file.Value == null)
+                    File.Delete(file.Key);
+                else
+                    File.WriteAllBytes(file.Key, file.Value);
+            }
         }
 
         [Fact]
         public void ConfigurationServiceKeepsOnlyThisPatrollersSettingsAndRenamesIt()
         {
-            var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            var unitId = Guid.NewGuid();
-            File.WriteAllText(Path.Combine(baseDirectory, "Options.config"),
-                $"<configuration><appSettings><add key=\"ApplicationGuid\" value=\"{unitId}\" /></appSettings></configuration>");
-            var stored = new SystemConfigurationXml();
-            stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = Guid.NewGuid(), Name = "Other unit" });
-            stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = unitId, Name = "This unit" });
-            var settingsFile = Path.Combine(baseDirectory, "PatrollerSettings.xml");
-            File.WriteAllText(settingsFile, stored.Serialize());
+            var saved = SaveFiles("Options.config", "PatrollerSettings.xml");
+            try
+            {
+                var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                var unitId = Guid.NewGuid();
+                File.WriteAllText(Path.Combine(baseDirectory, "Options.config"),
+                    $"<configuration><appSettings><add key=\"ApplicationGuid\" value=\"{unitId}\" /></appSettings></configuration>");
+                var stored = new SystemConfigurationXml();
+                stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = Guid.NewGuid(), Name = "Other unit" });
+                stored.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = unitId, Name = "This unit" });
+                var settingsFile = Path.Combine(baseDirectory, "PatrollerSettings.xml");
+                File.WriteAllText(settingsFile, stored.Serialize());
 
-            var service = new ConfigurationService();
-            service.Initializing();
+                var service = new ConfigurationService();
+                service.Initializing();
 
-            Assert.Equal(unitId, service.ApplicationGuid);
-            var kept = Assert.Single(service.ServerSideSettings.PatrollerSpecificSettings);
-            Assert.Equal("This unit", kept.Name);
-            Assert.Single(SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings);
+                Assert.Equal(unitId, service.ApplicationGuid);
+                var kept = Assert.Single(service.ServerSideSettings.PatrollerSpecificSettings);
+                Assert.Equal("This unit", kept.Name);
+                Assert.Single(SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings);
 
-            service.UpdatePatrollerName("Unit 7");
-            Assert.Equal("Unit 7", SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings[0].Name);
+                service.UpdatePatrollerName("Unit 7");
+                Assert.Equal("Unit 7", SystemConfigurationXml.Deserialize(File.ReadAllText(settingsFile)).PatrollerSpecificSettings[0].Name);
+            }
+            finally
+            {
+                RestoreFiles(saved);
+            }
+        }
+
+        // Settings pushed by the server that differ from the saved ones are written to the
+        // settings file and raise ConfigurationChanged (the engine then tells the program); the
+        // same settings pushed again do neither.
+        [Fact]
+        public void ServerSettingsThatDifferAreSavedAndRaiseConfigurationChanged()
+        {
+            var saved = SaveFiles("Options.config", "PatrollerSettings.xml");
+            var settingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PatrollerSettings.xml");
+            var status = new StatusService();
+            var raised = 0;
+            status.ConfigurationChanged += (s, e) => raised++;
+            QualazoServices.Clear();
+            QualazoServices.Register(status);
+            try
+            {
+                var unitId = Guid.NewGuid();
+                File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Options.config"),
+                    $"<configuration><appSettings><add key=\"ApplicationGuid\" value=\"{unitId}\" /></appSettings></configuration>");
+                File.Delete(settingsFile);
+                var service = new ConfigurationService();
+                service.Initializing();
+
+                // As the server sends them: XML, read on arrival.
+                var pushed = new SystemConfigurationXml();
+                pushed.PatrollerSpecificSettings.Add(new PatrollerSpecificSettingsXml { Id = unitId, Name = "Unit 9" });
+                var xml = pushed.Serialize();
+                service.OnPatrollerSettingsReceivedFromServer(SystemConfigurationXml.Deserialize(xml));
+                Assert.Equal(1, raised);
+                Assert.True(status.DirtyConfiguration);
+
+                service.OnPatrollerSettingsReceivedFromServer(SystemConfigurationXml.Deserialize(xml));
+                Assert.Equal(1, raised);
+
+                // The file declares the UTF-8 it is written in, so it loads back as XML.
+                Assert.Contains(XDocument.Load(settingsFile).Descendants("PatrollerSpecificSettings"), e => (string)e.Attribute("Name") == "Unit 9");
+            }
+            finally
+            {
+                QualazoServices.Clear();
+                RestoreFiles(saved);
+            }
         }
 
         [Fact]

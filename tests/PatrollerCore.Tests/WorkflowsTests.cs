@@ -53,10 +53,6 @@ namespace PatrollerCore.Tests
         [Fact]
         public void SimpleHostAnswersTheLatestHitsOnTheAddressOfItsSetting()
         {
-            if (QualazoServices.TryGet<IConfigurationService>() == null)
-            {
-                QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
-            }
             var hitId = Guid.NewGuid();
             var askedFor = 0;
             var database = new Fake<IDatabaseInterop>((name, args) =>
@@ -70,8 +66,19 @@ namespace PatrollerCore.Tests
             var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
             var oldAddress = SettingsManager.SettingSHAddress;
             SettingsManager.SettingSHAddress = address;
-            var host = new SimpleHostServiceInterop(database, null, hitManager, null, null);
-            SettingsManager.SettingSHAddress = oldAddress;
+            QualazoServices.Clear();
+            QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
+            SimpleHostServiceInterop host;
+            try
+            {
+                host = new SimpleHostServiceInterop(database, null, hitManager, null, null);
+            }
+            finally
+            {
+                // The host takes its address and the unit's Guid when it is built.
+                SettingsManager.SettingSHAddress = oldAddress;
+                QualazoServices.Clear();
+            }
             Assert.True(host.StartHosting());
             try
             {
@@ -93,10 +100,6 @@ namespace PatrollerCore.Tests
         [Fact]
         public void SimpleHostAnswersTheDetailsOfAHotlistHit()
         {
-            if (QualazoServices.TryGet<IConfigurationService>() == null)
-            {
-                QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
-            }
             // A hotlist hit has one read: no overtime vehicle to measure an elapsed time from.
             var read = new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, "ABC123", null);
             var hit = new Hit(DateTime.Now, read, new HitRecord("ABC123", "ABC123", "QC", "Stolen", null, HitType.Hotlist), UserActionType.None);
@@ -105,8 +108,19 @@ namespace PatrollerCore.Tests
             var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
             var oldAddress = SettingsManager.SettingSHAddress;
             SettingsManager.SettingSHAddress = address;
-            var host = new SimpleHostServiceInterop(database, null, new Fake<IHitManager>((name, args) => null).Instance, null, null);
-            SettingsManager.SettingSHAddress = oldAddress;
+            QualazoServices.Clear();
+            QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
+            SimpleHostServiceInterop host;
+            try
+            {
+                host = new SimpleHostServiceInterop(database, null, new Fake<IHitManager>((name, args) => null).Instance, null, null);
+            }
+            finally
+            {
+                // The host takes its address and the unit's Guid when it is built.
+                SettingsManager.SettingSHAddress = oldAddress;
+                QualazoServices.Clear();
+            }
             Assert.True(host.StartHosting());
             try
             {

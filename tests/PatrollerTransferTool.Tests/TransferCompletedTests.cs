@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.Enums;
-using Lantedor.Qualazo.Tools.PatrollerTransferTool.Formatters;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.Models;
 using Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels;
 using Xunit;
@@ -30,17 +29,20 @@ namespace PatrollerTransferTool.Tests
             Assert.True(viewModel.ClickCommand.CanExecute("Finish"));
         }
 
+        // The export page shows the transfer's size as set on the transfer, in steps of 1024.
         [Fact]
-        public void FormatBytes_StepsUpByThousandTwentyFour()
+        public void TransferSize_IsShownInStepsOfThousandTwentyFour()
         {
             CultureInfo previous = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try
             {
-                Assert.Equal("0 B", ByteFormatter.FormatBytes(0));
-                Assert.Equal("1023 B", ByteFormatter.FormatBytes(1023));
-                Assert.Equal("1.5 KB", ByteFormatter.FormatBytes(1536));
-                Assert.Equal("1.2 GB", ByteFormatter.FormatBytes(1288490189));
+                var transferInfo = new TransferInfo { TransferSize = 1023 };
+                Assert.Equal("1023 B", transferInfo.TransferSizeString);
+                transferInfo.TransferSize = 1536;
+                Assert.Equal("1.5 KB", transferInfo.TransferSizeString);
+                transferInfo.TransferSize = 1288490189;
+                Assert.Equal("1.2 GB", transferInfo.TransferSizeString);
             }
             finally
             {

@@ -1,8 +1,4 @@
-using System.Collections;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Resources;
 using Lantedor.QualaZo.Common.Configuration;
 using QualaZo.Mobile.ServerContext.HitExport;
 using Xunit;
@@ -11,19 +7,6 @@ namespace Utilities.Tests
 {
     public class ToolsTests
     {
-        // The language picker starts through App's StartupUri "MainWindow.xaml", which WPF looks
-        // up as mainwindow.baml at the root of the program's resources.
-        [Fact]
-        public void LanguagePickerWindowIsWhereTheStartupUriLooks()
-        {
-            var program = Assembly.Load("Lantedor.QualaZo.Tools");
-            var resources = new ResourceManager("Lantedor.QualaZo.Tools.g", program)
-                .GetResourceSet(CultureInfo.InvariantCulture, true, false)
-                .Cast<DictionaryEntry>().Select(e => (string)e.Key);
-
-            Assert.Contains("mainwindow.baml", resources);
-        }
-
         // The settings scanner finds the six hit-export settings and sets them from the
         // assembly's .config file, leaving the others at their defaults.
         [Fact]

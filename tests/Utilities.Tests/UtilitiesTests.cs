@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Lantedor.VideoAnalytics.ImageProcessing.IO;
 using QualaZo.Common.Utilities;
 using QualaZo.Common.Utilities.Classifiers;
@@ -61,18 +63,17 @@ namespace Utilities.Tests
             Assert.Equal(1, read.FalsePositiveRate);
         }
 
-        // A plug-in is loaded from beside the library, checked to carry the library's own public
-        // key, and the single class assignable to T is created with the given arguments.
+        // A plug-in named by its file is loaded from beside the library, checked to carry the
+        // library's own public key, and the single class assignable to T is created with the given
+        // arguments.
         [Fact]
         public void ClassFactoryCreatesPluginsSignedLikeItself()
         {
-            // The test runner shadow-copies each assembly alone, so the plug-ins are named by full path.
-            var folder = Path.GetDirectoryName(new Uri(typeof(BgrImage).Assembly.CodeBase).LocalPath);
-            var image = ClassFactory<ISimpleImage>.Create(Path.Combine(folder, "Utilities.Tests.dll"), 2, 3, 6, new byte[18]);
+            var image = ClassFactory<ISimpleImage>.Create("Utilities.Tests.dll", 2, 3, 6, new byte[18]);
             Assert.Equal("bgr", image.Name);
             Assert.Equal(3, image.Height);
 
-            var error = Assert.Throws<Exception>(() => ClassFactory<ISimpleImage>.GetAssembly(Path.Combine(folder, "Newtonsoft.Json.dll")));
+            var error = Assert.Throws<Exception>(() => ClassFactory<ISimpleImage>.GetAssembly("Newtonsoft.Json.dll"));
             Assert.StartsWith("Invalid signature", error.Message);
             Assert.Throws<FileNotFoundException>(() => ClassFactory<ISimpleImage>.GetAssembly("Missing.Plugin.dll"));
         }
@@ -100,12 +101,19 @@ namespace Utilities.Tests
             }
         }
 
-        // A cumulative histogram is written to the data sheet; an empty one is refused.
+        // A cumulative histogram is written to the data sheet: the title over the values, the bins
+        // from the first one down, each value the running share of the total; an empty one is refused.
         [Fact]
         public void HistogramIsWrittenToTheDataSheet()
         {
             var excel = new Excel();
             excel.ShowSingleHistogram(new uint[] { 1, 3 }, "Reads", 5, Excel.HistogramType.Cumulative);
+
+            // The spreadsheet program's data sheet (its stand-in keeps the written cells).
+            var sheet = typeof(Excel).GetField("m_xlDataWorkSheet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(excel);
+            var cells = (Dictionary<Tuple<int, int>, object>)sheet.GetType().GetField("m_values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sheet);
+            Assert.Equal("Reads", cells[Tuple.Create(1, 2)]);
+            Assert.Equal(new object[] { 5, 0.25f, 6, 1f }, new[] { cells[Tuple.Create(2, 1)], cells[Tuple.Create(2, 2)], cells[Tuple.Create(3, 1)], cells[Tuple.Create(3, 2)] });
 
             Assert.Throws<Exception>(() => excel.ShowSingleHistogram(new uint[0], "Reads", 0, Excel.HistogramType.Counts));
         }
