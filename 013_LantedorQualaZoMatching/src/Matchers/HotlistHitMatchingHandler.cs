@@ -126,8 +126,8 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
         private static bool IsManualCapture(ReadSourceType readSourceType)
         {
-            // Only user-entered and camera-stream reads are manual captures; they alone get the
-            // state check in ProcessMatchedPlates.
+            // Only reads entered by hand (manual captures) get the state check in
+            // ProcessMatchedPlates.
             return readSourceType == ReadSourceType.Manual;
         }
         /// <summary>
