@@ -38,12 +38,17 @@ using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
+using Lantedor.QualaZo.Patroller.Core.UI;
+using Lantedor.QualaZo.Patroller.Core.Utilities;
+using Lantedor.QualaZo.SecurityCenterProxy;
 using Lantedor.Serialization;
 using Moq;
 using QualaZo.Common.Objects.PlateReader.Service.Interface;
 using QualaZo.Mobile.ServerContext.PlateCopy;
 using Xunit;
+using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
 using Hit = Lantedor.QualaZo.Common.Entities.Hit;
+using HitType = Lantedor.QualaZo.Common.Entities.HitType;
 using Zone = Lantedor.QualaZo.Common.Entities.Zone;
 
 namespace PatrollerCore.Tests
@@ -54,7 +59,8 @@ namespace PatrollerCore.Tests
     {
     }
 
-    // Part 015, adapters: offload writers, zone selection, server contexts, settings and diagnostics zips.
+    // Part 015, adapters: offload writers, zone selection, server contexts, settings and diagnostics zips,
+    // the vehicle hub's reads stored and matched, the hit hub's answers relayed live and tire images kept.
     [Collection(nameof(AdaptersTests))]
     public class AdaptersTests
     {
@@ -314,12 +320,11 @@ namespace PatrollerCore.Tests
             }
         }
 
-        [Fact]
-        public void PlateReadByACameraIsStoredByTheDatabaseAdapterOnTheVehicleHub()
+        // The engine's vehicle hub joined as PatrollerBusinessLogic.AddToEventHubs joins it (it does
+        // not load under Mono): the camera adapter, built and initialized as the engine does, provides
+        // and the given listener listens; the camera units (plate event accumulator) are replaced.
+        private static void OnTheVehicleHub(IVehicleListener listener, IMessageManager messages, Action<ImmAdapter, Mock<IPlateEventAccumulator>> run)
         {
-            // The engine's vehicle hub joined as AddToEventHubs joins it (PatrollerBusinessLogic does
-            // not load under Mono): the camera adapter provides, the database adapter listens; SQL
-            // Server (IDatabaseInterop) is replaced.
             var connections = SettingsManager.SettingConnections;
             var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
             SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
@@ -327,62 +332,14 @@ namespace PatrollerCore.Tests
             var cameras = new Mock<IPlateEventAccumulator>();
             var engine = new Mock<IProviderProvider>();
             engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
-            var stored = new ManualResetEventSlim();
-            var database = new Mock<IDatabaseInterop>();
-            database.Setup(d => d.WriteVehicle(It.Is<Vehicle>(v => v.PlateNumber == "ABC1234"), It.IsAny<TimeSpan>())).Callback(() => stored.Set());
-            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), MessageManager.This, null);
+            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), messages, null);
             try
             {
-                using (var databaseAdapter = new DatabaseAdapter(database.Object, new ActiveDirectoryAdapter()))
-                {
-                    var vehicles = new EventHub<IVehicleProvider, IVehicleListener>();
-                    vehicles.Add(imm);
-                    vehicles.Add(Assert.IsAssignableFrom<IVehicleListener>(databaseAdapter));
-                    imm.Initialize(null);
-
-                    cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = "ABC1234", State = "QC", Timestamp = DateTime.Now }));
-
-                    Assert.True(stored.Wait(TimeSpan.FromSeconds(10)));
-                }
-            }
-            finally
-            {
-                imm.Dispose();
-                DiagnosticManager.This.Remove(imm);
-                SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = sntpPort;
-                SettingsManager.SettingConnections = connections;
-            }
-        }
-
-        [Fact]
-        public void PlateThreadWaitsOnTheEmptyQueueAndHandsOnEachReadThatComes()
-        {
-            // The camera adapter's plate thread, started by Initialize, finds the read queue empty
-            // and waits there, quietly, until the camera units give a plate.
-            var connections = SettingsManager.SettingConnections;
-            var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
-            SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
-            SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = 0;
-            var cameras = new Mock<IPlateEventAccumulator>();
-            var engine = new Mock<IProviderProvider>();
-            engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
-            var messages = new Mock<IMessageManager>();
-            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), messages.Object, null);
-            try
-            {
-                var plates = new BlockingCollection<string>();
-                imm.VehicleChanged += (source, e) => plates.Add(e.Vehicle.PlateNumber);
+                var vehicles = new EventHub<IVehicleProvider, IVehicleListener>();
+                vehicles.Add(imm);
+                vehicles.Add(listener);
                 imm.Initialize(null);
-
-                foreach (var plate in new[] { "ABC1234", "XYZ9876" })
-                {
-                    Thread.Sleep(300);
-                    cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = plate, State = "QC", Timestamp = DateTime.Now }));
-                    Assert.True(plates.TryTake(out var handedOn, TimeSpan.FromSeconds(10)));
-                    Assert.Equal(plate, handedOn);
-                }
-
-                messages.Verify(m => m.PostError(It.IsAny<string>(), It.Is<string>(text => text.StartsWith("Error in PlateThreadRun")), It.IsAny<Exception>()), Times.Never());
+                run(imm, cameras);
             }
             finally
             {
@@ -393,21 +350,17 @@ namespace PatrollerCore.Tests
             }
         }
 
-        [Fact]
-        public void PlateReadByACameraBecomesAVehicleThatHitsOnlyTheListedPlate()
+        private static void CameraReads(Mock<IPlateEventAccumulator> cameras, string plate)
         {
-            // Joined as PatrollerBusinessLogic joins them (AddToEventHubs: its vehicle hub), which does
-            // not load under Mono; the camera units (plate event accumulator) and SQL Server (database
-            // provider) are replaced.
-            var connections = SettingsManager.SettingConnections;
-            var sntpPort = SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort;
+            cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = plate, State = "QC", Timestamp = DateTime.Now }));
+        }
+
+        // The hits a hit manager (part 013) listening on the vehicle hub raises on the two reads the
+        // run gives, against the one plate listed by hand; SQL Server (database provider) is replaced.
+        private static List<Hit> HitsOnTheListedPlate(string plate, string state, IMessageManager messages, Action<ImmAdapter, Mock<IPlateEventAccumulator>> twoReads)
+        {
             var plateListFolder = LocalFilePathBuilder.LocalDirectory;
-            SettingsManager.SettingConnections = new[] { new ConnectionSettings("127.0.0.1") };
-            SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = 0;
             LocalFilePathBuilder.LocalDirectory = TempFolder();
-            var cameras = new Mock<IPlateEventAccumulator>();
-            var engine = new Mock<IProviderProvider>();
-            engine.Setup(p => p.UserProvider.User).Returns(Mock.Of<IUser>());
             var database = new Mock<IDatabaseProvider>();
             var context = new HitManagerContext
             {
@@ -418,39 +371,170 @@ namespace PatrollerCore.Tests
                 ZoneManager = ZoneManager.This,
                 IsStandalone = true
             };
-            var imm = new ImmAdapter(engine.Object, null, cameras.Object, ReadFuserManagerFactory.Create<VehicleToReadFuserAdapter>(MessageManager.This), MessageManager.This, null);
             try
             {
                 using (var hitManager = new HitManager(context))
                 using (var processed = new CountdownEvent(2))
                 {
-                    var vehicles = new EventHub<IVehicleProvider, IVehicleListener>();
-                    vehicles.Add(imm);
-                    vehicles.Add(hitManager);
-                    imm.Initialize(null);
                     var hotlistGuid = new[] { new HotlistRecordAttribute("hide_hotlistGuid", Guid.Empty.ToString()) };
-                    hitManager.AddManualHotlistEntry(new ManualHotlistEntry(DateTime.Now, new HotlistRecord("ABC1234", "QC", "Stolen", hotlistGuid), null));
+                    hitManager.AddManualHotlistEntry(new ManualHotlistEntry(DateTime.Now, new HotlistRecord(plate, state, "Stolen", hotlistGuid), null));
                     var hits = new List<Hit>();
                     hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
                     hitManager.ReadProcessed += (sender, e) => processed.Signal();
 
-                    foreach (var plate in new[] { "ABC1234", "XYZ9876" })
-                        cameras.Raise(c => c.LicensePlateChanged += null, new LicensePlateReaderServiceChangedEventArgs(new PlateReaderServiceLicensePlate { LprRead = plate, State = "QC", Timestamp = DateTime.Now }));
-
-                    Assert.True(processed.Wait(TimeSpan.FromSeconds(10)));
-                    var hit = Assert.Single(hits);
-                    Assert.Equal("ABC1234", hit.Vehicle.PlateNumber);
-                    Assert.Equal("ABC1234", hit.HitRecord.MatchPlateNumber);
+                    OnTheVehicleHub(hitManager, messages, (imm, cameras) =>
+                    {
+                        twoReads(imm, cameras);
+                        Assert.True(processed.Wait(TimeSpan.FromSeconds(10)));
+                    });
+                    return hits;
                 }
             }
             finally
             {
-                imm.Dispose();
-                DiagnosticManager.This.Remove(imm);
                 Directory.Delete(LocalFilePathBuilder.LocalDirectory, true);
                 LocalFilePathBuilder.LocalDirectory = plateListFolder;
-                SettingsManager.SettingSynchSharpTimeOnPatrollerTimePort = sntpPort;
-                SettingsManager.SettingConnections = connections;
+            }
+        }
+
+        [Fact]
+        public void PlateReadByACameraIsStoredByTheDatabaseAdapterOnTheVehicleHub()
+        {
+            var stored = new ManualResetEventSlim();
+            var database = new Mock<IDatabaseInterop>();
+            database.Setup(d => d.WriteVehicle(It.Is<Vehicle>(v => v.PlateNumber == "ABC1234"), It.IsAny<TimeSpan>())).Callback(() => stored.Set());
+            using (var databaseAdapter = new DatabaseAdapter(database.Object, new ActiveDirectoryAdapter()))
+            {
+                OnTheVehicleHub(Assert.IsAssignableFrom<IVehicleListener>(databaseAdapter), MessageManager.This, (imm, cameras) =>
+                {
+                    CameraReads(cameras, "ABC1234");
+
+                    Assert.True(stored.Wait(TimeSpan.FromSeconds(10)));
+                });
+            }
+        }
+
+        // Each read becomes a vehicle that hits only the listed plate; between reads the camera
+        // adapter's plate thread, started by Initialize, finds the read queue empty and waits
+        // there, quietly, until the camera units give a plate.
+        [Fact]
+        public void PlateReadByACameraBecomesAVehicleThatHitsOnlyTheListedPlate()
+        {
+            var messages = new Mock<IMessageManager>();
+            var hits = HitsOnTheListedPlate("ABC1234", "QC", messages.Object, (imm, cameras) =>
+            {
+                foreach (var plate in new[] { "ABC1234", "XYZ9876" })
+                {
+                    Thread.Sleep(300);
+                    CameraReads(cameras, plate);
+                }
+            });
+
+            var hit = Assert.Single(hits);
+            Assert.Equal("ABC1234", hit.Vehicle.PlateNumber);
+            Assert.Equal("ABC1234", hit.HitRecord.MatchPlateNumber);
+            messages.Verify(m => m.PostError(It.IsAny<string>(), It.Is<string>(text => text.StartsWith("Error in PlateThreadRun")), It.IsAny<Exception>()), Times.Never());
+        }
+
+        // A plate the officer captures by hand only hits a listed plate of its state.
+        [Fact]
+        public void ManualCaptureInAnotherStateThanTheListedPlateRaisesNoHit()
+        {
+            var hits = HitsOnTheListedPlate("QRS5678", "QC", MessageManager.This, (imm, cameras) =>
+            {
+                imm.GetVehicleFromManualCapture("QRS5678", "NY", CameraOrientationType.None);
+                imm.GetVehicleFromManualCapture("QRS5678", "QC", CameraOrientationType.None);
+            });
+
+            Assert.Equal("QC", Assert.Single(hits).Vehicle.State);
+        }
+
+        // The engine (registered for the hit forms to find) joins its hit hub as
+        // PatrollerBusinessLogic.AddToEventHubs does: a hit form provides, an adapter listens.
+        private static Mock<IProviderProvider> EngineWithItsHitHub()
+        {
+            var hub = new EventHub<IHitProvider, IHitListener>();
+            var engine = new Mock<IProviderProvider> { DefaultValue = DefaultValue.Mock };
+            engine.Setup(p => p.AddToEventHubs(It.IsAny<object>())).Callback<object>(o => { hub.Add(o as IHitProvider); hub.Add(o as IHitListener); });
+            QualazoServices.Clear();
+            QualazoServices.Register(engine.Object);
+            return engine;
+        }
+
+        private static Hit HotlistHit(string plate)
+        {
+            var read = new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, plate, null);
+            return new Hit(DateTime.Now, read, new HitRecord(plate, plate, "QC", "Stolen", null, HitType.Hotlist), UserActionType.None);
+        }
+
+        // The officer's answers to hits are relayed live to the server (its client replaced).
+        [Fact]
+        public void HitsAcceptedEnforcedAndRejectedByTheOfficerAreSentLive()
+        {
+            var live = SettingsManager.SettingLive;
+            var engine = EngineWithItsHitHub();
+            var server = new Mock<IPatrollerSecurityCenterClient>();
+            var sent = new CountdownEvent(3);
+            server.Setup(s => s.SendHit(It.IsAny<Hit>())).Callback(() => sent.Signal());
+            QualazoServices.Register(Mock.Of<IConfigurationService>());
+            SettingsManager.SettingLive = LiveType.EventsHits | LiveType.EventsHitsAlerts | LiveType.EventsHitsViolations;
+            try
+            {
+                using (var liveAdapter = new LiveAdapter(engine.Object, server.Object, Mock.Of<IStopwatch>()))
+                using (var form = new HotlistHitFormManager())
+                {
+                    engine.Object.AddToEventHubs(liveAdapter);
+
+                    form.Accept(HotlistHit("ABC123"));
+                    form.Enforce(HotlistHit("DEF456"), true);
+                    form.Reject(HotlistHit("GHI789"));
+
+                    Assert.True(sent.Wait(TimeSpan.FromSeconds(10)));
+                    foreach (var answer in new[] { UserActionType.Accepted, UserActionType.Enforced, UserActionType.Reject })
+                        server.Verify(s => s.SendHit(It.Is<Hit>(h => h.UserAction == answer)), Times.Once);
+                }
+            }
+            finally
+            {
+                SettingsManager.SettingLive = live;
+                QualazoServices.Clear();
+            }
+        }
+
+        // The tire images the officer chose for an overtime hit are kept with its two reads (SQL
+        // Server, IDatabaseInterop, replaced).
+        [Fact]
+        public void TireImagesChosenForAnEnforcedOvertimeHitAreKeptWithBothReads()
+        {
+            var engine = EngineWithItsHitHub();
+            var database = new Mock<IDatabaseInterop>();
+            database.Setup(d => d.ReadExists(It.IsAny<Guid>())).Returns(true);
+            Guid firstTire = Guid.NewGuid(), secondTire = Guid.NewGuid();
+            var firstImage = new CameraImage(DateTime.Now, "Sharp", "Tire", new byte[1], 1);
+            var secondImage = new CameraImage(DateTime.Now, "Sharp", "Tire", new byte[1], 1);
+            database.Setup(d => d.ReadTireImage(firstTire)).Returns(firstImage);
+            database.Setup(d => d.ReadTireImage(secondTire)).Returns(secondImage);
+            try
+            {
+                using (var databaseAdapter = new DatabaseAdapter(database.Object, new ActiveDirectoryAdapter()))
+                using (var form = new OvertimeHitFormManager())
+                {
+                    engine.Object.AddToEventHubs(databaseAdapter);
+                    var earlier = new Vehicle(DateTime.Now.AddHours(-3), null, null, ReadSourceType.MobileCamera, "ABC123", null);
+                    var later = new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, "ABC123", null);
+                    var hit = new Hit(DateTime.Now, later, new HitRecord("ABC123", "ABC123", "QC", "Overtime", null, HitType.Overtime), UserActionType.None, earlier);
+                    hit.HitRecord.SelectedTireImage1 = firstTire;
+                    hit.HitRecord.SelectedTireImage2 = secondTire;
+
+                    form.Enforce(hit, true);
+
+                    database.Verify(d => d.WriteCameraImage(firstImage, ImagePurposeType.TireOt, earlier), Times.Once);
+                    database.Verify(d => d.WriteCameraImage(secondImage, ImagePurposeType.TireOt, later), Times.Once);
+                }
+            }
+            finally
+            {
+                QualazoServices.Clear();
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
+using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.ServiceProvider;
@@ -93,7 +94,9 @@ namespace PatrollerCore.Tests
             // PatrollerBusinessLogic does not load under Mono (IPatroller.ReadsColor and Print* use
             // PresentationCore types), so this takes the database step of its start-up
             // (InitializeCreateProvidersAndAdapters) as the engine builds it; InitializeAsync stops on
-            // the state checked here and raises ErrorOnInitialization.
+            // the adapter's state checked here and raises ErrorOnInitialization, and the workspace
+            // words its message by the database state kept: a server that does not answer is a
+            // fatal connection error, shown as the security error.
             string previous = SettingsManager.SettingConnectionStringFormat;
             SettingsManager.SettingConnectionStringFormat = "Data Source=127.0.0.1,14339;Initial Catalog={0};Integrated Security=True;Connect Timeout=1";
             try
@@ -101,7 +104,7 @@ namespace PatrollerCore.Tests
                 var disk = new SqlInterop(MessageManager.This, new SqlDirectOperation(new QualaZoDatabase(), new QualaZoDatabase("master")), SettingsManager.InstallationType.SupportsWheelImaging());
                 var databaseAdapter = new DatabaseAdapter(disk, new ActiveDirectoryAdapter());
 
-                Assert.NotNull(disk.DatabaseException);
+                Assert.Equal(DatabaseState.LoginFailed, disk.DatabaseException.DatabaseState);
                 Assert.False(databaseAdapter.IsDatabaseConnected);
             }
             finally
