@@ -50,6 +50,25 @@ namespace PatrollerCore.Tests
             return port;
         }
 
+        private static SimpleHostServiceInterop HostOnAFreePort(IDatabaseInterop database, IHitManager hitManager, out string address)
+        {
+            address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
+            var oldAddress = SettingsManager.SettingSHAddress;
+            SettingsManager.SettingSHAddress = address;
+            QualazoServices.Clear();
+            QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
+            try
+            {
+                return new SimpleHostServiceInterop(database, null, hitManager, null, null);
+            }
+            finally
+            {
+                // The host takes its address and the unit's Guid when it is built.
+                SettingsManager.SettingSHAddress = oldAddress;
+                QualazoServices.Clear();
+            }
+        }
+
         [Fact]
         public void SimpleHostAnswersTheLatestHitsOnTheAddressOfItsSetting()
         {
@@ -63,22 +82,7 @@ namespace PatrollerCore.Tests
             }).Instance;
             var hitManager = new Fake<IHitManager>((name, args) => null).Instance;
 
-            var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
-            var oldAddress = SettingsManager.SettingSHAddress;
-            SettingsManager.SettingSHAddress = address;
-            QualazoServices.Clear();
-            QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
-            SimpleHostServiceInterop host;
-            try
-            {
-                host = new SimpleHostServiceInterop(database, null, hitManager, null, null);
-            }
-            finally
-            {
-                // The host takes its address and the unit's Guid when it is built.
-                SettingsManager.SettingSHAddress = oldAddress;
-                QualazoServices.Clear();
-            }
+            var host = HostOnAFreePort(database, hitManager, out var address);
             Assert.True(host.StartHosting());
             try
             {
@@ -105,22 +109,7 @@ namespace PatrollerCore.Tests
             var hit = new Hit(DateTime.Now, read, new HitRecord("ABC123", "ABC123", "QC", "Stolen", null, HitType.Hotlist), UserActionType.None);
             var database = new Fake<IDatabaseInterop>((name, args) => name == "ReadHit" && (Guid)args[0] == hit.HitId ? hit : null).Instance;
 
-            var address = $"http://127.0.0.1:{FreePort()}/SimpleHost";
-            var oldAddress = SettingsManager.SettingSHAddress;
-            SettingsManager.SettingSHAddress = address;
-            QualazoServices.Clear();
-            QualazoServices.Register(new Fake<IConfigurationService>((name, args) => name == "get_ApplicationGuid" ? (object)Guid.NewGuid() : null).Instance);
-            SimpleHostServiceInterop host;
-            try
-            {
-                host = new SimpleHostServiceInterop(database, null, new Fake<IHitManager>((name, args) => null).Instance, null, null);
-            }
-            finally
-            {
-                // The host takes its address and the unit's Guid when it is built.
-                SettingsManager.SettingSHAddress = oldAddress;
-                QualazoServices.Clear();
-            }
+            var host = HostOnAFreePort(database, new Fake<IHitManager>((name, args) => null).Instance, out var address);
             Assert.True(host.StartHosting());
             try
             {
