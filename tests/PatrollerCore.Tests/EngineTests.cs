@@ -101,7 +101,12 @@ namespace PatrollerCore.Tests
             SettingsManager.SettingConnectionStringFormat = "Data Source=127.0.0.1,14339;Initial Catalog={0};Integrated Security=True;Connect Timeout=1";
             try
             {
-                var disk = new SqlInterop(MessageManager.This, new SqlDirectOperation(new QualaZoDatabase(), new QualaZoDatabase("master")), SettingsManager.InstallationType.SupportsWheelImaging());
+                // On a thread of its own: under Mono, a pool thread that dispatched a WCF call of another
+                // test keeps a completed TransactionScope, on which SqlConnection.Open throws.
+                SqlInterop disk = null;
+                var start = new Thread(() => disk = new SqlInterop(MessageManager.This, new SqlDirectOperation(new QualaZoDatabase(), new QualaZoDatabase("master")), SettingsManager.InstallationType.SupportsWheelImaging()));
+                start.Start();
+                start.Join();
                 var databaseAdapter = new DatabaseAdapter(disk, new ActiveDirectoryAdapter());
 
                 Assert.Equal(DatabaseState.LoginFailed, disk.DatabaseException.DatabaseState);
