@@ -44,7 +44,7 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             DependencyProperty.Register(nameof(IsLive), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(true, OnIsLiveChanged));
 
         public static readonly DependencyProperty IsFilteredProperty =
-            DependencyProperty.Register(nameof(IsFiltered), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false));
+            DependencyProperty.Register(nameof(IsFiltered), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false, OnIsFilteredChanged));
 
         public static readonly DependencyProperty ShowDueReadsProperty =
             DependencyProperty.Register(nameof(ShowDueReads), typeof(bool), typeof(PatrollerContext), new PropertyMetadata(false));
@@ -273,6 +273,17 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             ((PatrollerContext)d).ShowLiveReadsHits();
         }
 
+        /// <summary>A cleared search shows the service's lists again, without going live.</summary>
+        private static void OnIsFilteredChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var context = (PatrollerContext)d;
+            if (!context.IsFiltered && context.m_readsHitsService != null)
+            {
+                context.DisplayedReads = context.m_readsHitsService.Reads;
+                context.DisplayedHits = context.m_readsHitsService.CachedHitsView;
+            }
+        }
+
         /// <summary>The service's hits view keeps only the pending (active) hits while this is set.</summary>
         private static void OnShowPendingHitsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -294,11 +305,12 @@ namespace Lantedor.QualaZo.Patroller.Monitors
             }
         }
 
-        /// <summary>While live, the lists show the reads and hits the service gathers as they come in.</summary>
+        /// <summary>While live, the lists show the reads and hits the service gathers as they come in; going live ends a search.</summary>
         private void ShowLiveReadsHits()
         {
             if (IsLive && m_readsHitsService != null)
             {
+                IsFiltered = false;
                 DisplayedReads = m_readsHitsService.Reads;
                 DisplayedHits = m_readsHitsService.CachedHitsView;
             }
