@@ -153,9 +153,6 @@ namespace Lantedor.QualaZo.Configuration
         /// != 0; Equals(Hit) only matches when all three bits are set.
         /// </summary>
         Hit                 = HitEnforced | HitNotEnforced | HitRejected,
-        EventsHits          = 0x20,
-        EventsHitsAlerts    = 0x40,
-        EventsHitsViolations = 0x80,
     }
 
     /// <summary>

@@ -38,12 +38,14 @@ using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Diagnostics;
 using Lantedor.QualaZo.Patroller.Core.Net;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
+using Lantedor.QualaZo.Patroller.Core.Sdk;
 using Lantedor.QualaZo.Patroller.Core.UI;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Lantedor.Serialization;
 using Moq;
 using QualaZo.Common.Objects.PlateReader.Service.Interface;
+using QualaZo.Common.Settings;
 using QualaZo.Mobile.ServerContext.PlateCopy;
 using Xunit;
 using CameraOrientationType = Lantedor.QualaZo.Common.Enumerations.CameraOrientationType;
@@ -60,7 +62,8 @@ namespace PatrollerCore.Tests
     }
 
     // Part 015, adapters: offload writers, zone selection, server contexts, settings and diagnostics zips,
-    // the vehicle hub's reads stored and matched, the hit hub's answers relayed live and tire images kept.
+    // the vehicle hub's reads stored and matched, the hit hub's answers relayed live and tire images kept,
+    // answered hits freed from the overtime batch and the SDK host's pending hits.
     [Collection(nameof(AdaptersTests))]
     public class AdaptersTests
     {
@@ -467,7 +470,8 @@ namespace PatrollerCore.Tests
             return new Hit(DateTime.Now, read, new HitRecord(plate, plate, "QC", "Stolen", null, HitType.Hotlist), UserActionType.None);
         }
 
-        // The officer's answers to hits are relayed live to the server (its client replaced).
+        // The officer's answers to hits are relayed live to the server (its client replaced), with
+        // the live types read from the configuration's settings file as the engine loads it.
         [Fact]
         public void HitsAcceptedEnforcedAndRejectedByTheOfficerAreSentLive()
         {
@@ -477,7 +481,10 @@ namespace PatrollerCore.Tests
             var sent = new CountdownEvent(3);
             server.Setup(s => s.SendHit(It.IsAny<Hit>())).Callback(() => sent.Signal());
             QualazoServices.Register(Mock.Of<IConfigurationService>());
-            SettingsManager.SettingLive = LiveType.EventsHits | LiveType.EventsHitsAlerts | LiveType.EventsHitsViolations;
+            var configFile = Path.ChangeExtension(typeof(SettingsManager).Assembly.Location, ".config");
+            File.WriteAllText(configFile, "<configuration><appSettings><add key=\"Mobile.Live.LiveType\" value=\"Hit\" /></appSettings></configuration>");
+            SettingsInterop.Clear();
+            SettingsInterop.Init(typeof(SettingsManager).Assembly);
             try
             {
                 using (var liveAdapter = new LiveAdapter(engine.Object, server.Object, Mock.Of<IStopwatch>()))
@@ -496,7 +503,71 @@ namespace PatrollerCore.Tests
             }
             finally
             {
+                SettingsInterop.Clear();
+                File.Delete(configFile);
                 SettingsManager.SettingLive = live;
+                QualazoServices.Clear();
+            }
+        }
+
+        // Once the officer has answered an overtime hit, a later overtime hit for the same plates
+        // (each raised to the form as the hit manager does) is not rejected as a duplicate.
+        [Fact]
+        public void OvertimeHitOnPlatesOfAnAnsweredOneIsNotRejected()
+        {
+            // Consecutive hits allowed (matching options), so a rejection is not dropped as a repeat.
+            var engine = EngineWithItsHitHub();
+            engine.Setup(p => p.HitProvider.AllowMultipleHitsInARow).Returns(true);
+            var answers = new Mock<IHitListener>();
+            Hit OvertimeHit() => new Hit(DateTime.Now, new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, "ABC123", null),
+                new HitRecord("ABC123", "ABC123", "QC", "Overtime", null, HitType.Overtime), UserActionType.None,
+                new Vehicle(DateTime.Now.AddHours(-3), null, null, ReadSourceType.MobileCamera, "ABC123", null));
+            try
+            {
+                using (var form = new OvertimeHitFormManager())
+                {
+                    engine.Object.AddToEventHubs(answers.Object);
+                    var answered = OvertimeHit();
+                    form.HandleHitChanged(null, new HitChangedEventArgs(answered));
+                    form.Enforce(answered, true);
+
+                    form.HandleHitChanged(null, new HitChangedEventArgs(OvertimeHit()));
+
+                    answers.Verify(l => l.HandleHitChanged(form, It.Is<HitChangedEventArgs>(e => e.Hit.UserAction == UserActionType.Reject)), Times.Never);
+                }
+            }
+            finally
+            {
+                QualazoServices.Clear();
+            }
+        }
+
+        // The SDK host's pending hits (the hit manager's, for outside programs) lose a hit the
+        // officer has answered.
+        [Fact]
+        public void HitAnsweredByTheOfficerLeavesTheSdkHostsPendingHits()
+        {
+            var engine = EngineWithItsHitHub();
+            QualazoServices.Register(Mock.Of<IConfigurationService>());
+            IHitListener pendingHits = null;
+            var hitManager = new Mock<IHitManager>();
+            hitManager.Setup(m => m.Add(It.IsAny<IHitListener>())).Callback<IHitListener>(l => pendingHits = l);
+            try
+            {
+                using (var form = new HotlistHitFormManager())
+                {
+                    var host = new SimpleHostService(null, null, hitManager.Object, null, form);
+                    var hit = HotlistHit("ABC123");
+                    pendingHits.HandleHitChanged(hitManager.Object, new HitChangedEventArgs(hit));
+                    Assert.Contains("ABC123", host.GetLastPendingHits(Guid.Empty));
+
+                    form.Enforce(hit, true);
+
+                    Assert.DoesNotContain("ABC123", host.GetLastPendingHits(Guid.Empty));
+                }
+            }
+            finally
+            {
                 QualazoServices.Clear();
             }
         }

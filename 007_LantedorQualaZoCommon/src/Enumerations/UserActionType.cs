@@ -53,18 +53,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         AutoAccept,
         /// <summary>
-        /// Hit confirmed by the user
-        /// </summary>
-        Confirmed,
-        /// <summary>
-        /// Hit left without an answer from the user
-        /// </summary>
-        NoResponse,
-        /// <summary>
-        /// Hit raised and not yet handled by the user
-        /// </summary>
-        Hit,
-        /// <summary>
         /// Plate of the hit's read edited by the user
         /// </summary>
         PlateEdited,

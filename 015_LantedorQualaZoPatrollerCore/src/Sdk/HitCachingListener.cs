@@ -59,9 +59,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                 case UserActionType.None:
                     AddPendingHit(hitInfo);
                     break;
-                case UserActionType.Confirmed:
+                case UserActionType.Accepted:
+                case UserActionType.Enforced:
+                case UserActionType.NotEnforced:
                 case UserActionType.Reject:
-                case UserActionType.NoResponse:
                     RemovePendingHit(hitInfo);
                     break;
             }

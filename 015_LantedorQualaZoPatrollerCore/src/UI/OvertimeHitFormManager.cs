@@ -64,13 +64,14 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
 
                 if (foundHit != null)
                 {
-                    // Same hit coming back updated: once it is resolved (confirmed, rejected or no
-                    // response), its entry is freed so later hits for those plates are accepted.
+                    // Same hit coming back updated: once it is resolved (accepted, enforced, not enforced
+                    // or rejected), its entry is freed so later hits for those plates are accepted.
                     if (foundHit.HitGuid == e.Hit.HitId)
                     {
-                        if (e.Hit.UserAction == UserActionType.Confirmed ||
-                            e.Hit.UserAction == UserActionType.Reject ||
-                            e.Hit.UserAction == UserActionType.NoResponse)
+                        if (e.Hit.UserAction == UserActionType.Accepted ||
+                            e.Hit.UserAction == UserActionType.Enforced ||
+                            e.Hit.UserAction == UserActionType.NotEnforced ||
+                            e.Hit.UserAction == UserActionType.Reject)
                         {
                             lock (m_overtimePendingHit)
                             {

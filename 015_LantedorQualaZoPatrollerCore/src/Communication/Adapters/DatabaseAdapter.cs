@@ -1118,14 +1118,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
             Hit hit = e.Hit;
 
-            // A hit with UserAction Hit will be written when the hit is auto enforced
+            // A raised hit (UserAction None) will be written when the hit is auto enforced
             if (SettingsManager.IsAutoEnforcingHit(hit.HitType) &&
-              hit.UserAction == UserActionType.Hit)
+              hit.UserAction == UserActionType.None)
                return;
 
-            // A hit with UserAction Hit will be written when the hit is bypassed
+            // A raised hit (UserAction None) will be written when the hit is bypassed
             if (SettingsManager.IsByPassingEnforcementHit(hit.HitType) &&
-              hit.UserAction == UserActionType.Hit)
+              hit.UserAction == UserActionType.None)
             {
                return;
             }

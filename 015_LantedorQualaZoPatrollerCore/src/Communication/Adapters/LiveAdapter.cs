@@ -234,7 +234,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         {
             // So that a secondary role cannot send to the Gateway hits that were handled by the primary role.
             if (e?.Hit == null ||
-                (SettingsManager.SettingLive & (LiveType.EventsHits | LiveType.EventsHitsAlerts | LiveType.EventsHitsViolations)) == 0 ||
+                (SettingsManager.SettingLive & LiveType.Hit) == 0 ||
                 ((e.Hit.UserAction == UserActionType.AutoAccept || e.Hit.UserAction == UserActionType.None) && e.Hit.HitRecord.CovertType == Matcher.CovertType.VISIBLE))
             {
                 return;
@@ -248,24 +248,24 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 return;
             }
 
-            // Each user action needs its own flag. For example, with only EventsHitsAlerts set,
+            // Each user action needs its own flag. For example, with only HitNotEnforced set,
             // Accepted hits are sent while violations and ignored hits are dropped.
             switch (e.Hit.UserAction)
             {
                 case UserActionType.Accepted:
-                    if ((SettingsManager.SettingLive & LiveType.EventsHitsAlerts) != 0)
+                    if ((SettingsManager.SettingLive & LiveType.HitNotEnforced) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
                 case UserActionType.Enforced:
-                    if ((SettingsManager.SettingLive & LiveType.EventsHitsViolations) != 0)
+                    if ((SettingsManager.SettingLive & LiveType.HitEnforced) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
                     break;
                 case UserActionType.Reject:
-                    if ((SettingsManager.SettingLive & LiveType.EventsHits) != 0)
+                    if ((SettingsManager.SettingLive & LiveType.HitRejected) != 0)
                     {
                         SecurityCenterClient.SendHit(e.Hit);
                     }
