@@ -5,7 +5,6 @@ namespace Lantedor.QualaZo.Common.Communication
   {
     None = 0,
     CalveRix = 1,
-    Google = 2,
     SmartNode = 3
   }
 }

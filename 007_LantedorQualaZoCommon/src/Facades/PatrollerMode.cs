@@ -16,10 +16,5 @@ namespace Lantedor.QualaZo.Common.Facades
         /// Hits mode
         /// </summary>
         Hits = 1,
-
-        /// <summary>
-        /// Fixed mode
-        /// </summary>
-        Fixed = 2,
     }
 }

@@ -76,9 +76,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         {
             switch (mappingMethod)
             {
-                // Google mapping needs no geodecoder, so null here is the expected result, not a
-                // failure.
-                case MappingMethodType.Google:
+                // SmartNode mapping needs no geodecoder, so null here is the expected result, not
+                // a failure.
+                case MappingMethodType.SmartNode:
                     return null;
                 case MappingMethodType.CalveRix:
                     var mapGeodecoders = PluginsProvider.EnumeratePlugins<IMapGeodecoder>();

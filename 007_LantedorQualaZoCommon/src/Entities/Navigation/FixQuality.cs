@@ -61,11 +61,6 @@ namespace Lantedor.QualaZo.Common.Entities.Navigation
     Unknown,
 
     /// <summary>
-    /// No fix reported.
-    /// </summary>
-    None,
-
-    /// <summary>
     /// Position set from an edited reference location.
     /// </summary>
     ReferenceLocationEdit

@@ -926,8 +926,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             {
                 IsOperational = true;
 
-                // Since the operational status of FixQuality.DoNotTrust == FixQuality.None, we must check against both
-                IsGpsOperational = navBoxData.FixQuality != FixQuality.DoNotTrust && navBoxData.FixQuality != FixQuality.None;
+                // Since the operational status of FixQuality.DoNotTrust == FixQuality.Unknown, we must check against both
+                IsGpsOperational = navBoxData.FixQuality != FixQuality.DoNotTrust && navBoxData.FixQuality != FixQuality.Unknown;
 
                 // Odometry counts as operational only when position comes from dead reckoning or
                 // there is no valid GPS fix.
@@ -948,8 +948,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             {
                 IsOperational = true;
 
-                // Since the operational status of FixQuality.DoNotTrust == FixQuality.None, we must check against both
-                IsGpsOperational = navData.FixQuality != FixQuality.DoNotTrust && navData.FixQuality != FixQuality.None;
+                // Since the operational status of FixQuality.DoNotTrust == FixQuality.Unknown, we must check against both
+                IsGpsOperational = navData.FixQuality != FixQuality.DoNotTrust && navData.FixQuality != FixQuality.Unknown;
 
                 IsOdoOperational = navData.FixQuality == FixQuality.DoNotTrust ||
                                    navData.FixQuality == FixQuality.DeadReckoning ||
