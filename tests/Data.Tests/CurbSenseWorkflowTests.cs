@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
@@ -12,6 +13,7 @@ using Lantedor.Geolocation;
 using Lantedor.Geometry;
 using Lantedor.QualaZo.Cloud.Infrastructure.Enumerations;
 using Lantedor.QualaZo.Cloud.Infrastructure.Interfaces.Communication;
+using Lantedor.QualaZo.Cloud.Infrastructure.ValueObjects.Communication;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
@@ -28,6 +30,7 @@ using Lantedor.QualaZo.CurbSense.Workflows;
 using Microsoft.Rest;
 using Moq;
 using Xunit;
+using Language = Lantedor.QualaZo.Resource.Strings.Language;
 
 namespace Data.Tests
 {
@@ -154,6 +157,42 @@ namespace Data.Tests
                     Assert.Equal($"POST /api/v1/tenants/tenant-a/cities/7/units/{UnitId}/reads", post.Item1);
                     Assert.Contains("XYZ789", post.Item3);
                 }
+            }
+        }
+        // While a read fails to upload for an authenticated user, the facade shows the upload
+        // error as the connection state, and clears it once the uploads stop.
+        [Fact]
+        public void Failing_read_upload_of_an_authenticated_user_shows_as_connection_error_until_uploads_stop()
+        {
+            var readId = Guid.NewGuid();
+            var data = new Mock<ICurbSenseEntitiesDataProvider>();
+            data.Setup(d => d.GetReadIdsAsync(ReadFilter.NotUploaded, It.IsAny<CancellationToken>())).ReturnsAsync(new List<Guid> { readId });
+            data.Setup(d => d.GetReadAsync(readId, true, It.IsAny<CancellationToken>()))
+                .ReturnsAsync(new Vehicle(readId, DateTime.UtcNow, new Unit("Unit 1", UnitId), null, ReadSourceType.None, "XYZ789", null) { CurbSenseCityId = 7 });
+            // No gateway listens on port 1: every upload is refused.
+            CurbSenseContext context = Context("http://127.0.0.1:1", data.Object);
+            var info = new AuthenticationInfo(null, ConnectionState.Connected, UserAuthenticationStatus.Authenticated, null);
+            var states = new BlockingCollection<Tuple<ConnectionState, string>>();
+            var state = Mock.Get(context.CurbSenseService.State);
+            state.SetupGet(s => s.State).Returns(() => info);
+            state.Setup(s => s.SetConnectionState(It.IsAny<ConnectionState>(), It.IsAny<string>()))
+                 .Callback((ConnectionState connection, string message) =>
+                 {
+                     info = new AuthenticationInfo(null, connection, UserAuthenticationStatus.Authenticated, message);
+                     states.Add(Tuple.Create(connection, message));
+                 });
+
+            using (var facade = new CurbSenseFacade(context))
+            {
+                Mock.Get(context.CurbSenseService).Raise(s => s.CpvOptionsChanged += null, context.CurbSenseService,
+                    new CpvOptions(null, TimeSpan.FromMinutes(15), TimeSpan.FromHours(3), 75, Lantedor.QualaZo.CurbSense.Enumerations.ImageResolution.Default));
+
+                Assert.True(states.TryTake(out var error, 10000));
+                Assert.Equal(Tuple.Create(ConnectionState.Error, Language.STE_MESSAGE_ERROR_CURB_SENSE_UPLOAD), error);
+
+                facade.Disable();
+                Assert.True(states.TryTake(out var cleared, 10000));
+                Assert.Equal(Tuple.Create(ConnectionState.Connected, string.Empty), cleared);
             }
         }
         [Fact]

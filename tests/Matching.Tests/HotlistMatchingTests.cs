@@ -144,5 +144,25 @@ namespace Matching.Tests
                 }
             }
         }
+
+        // Without consecutive hits allowed, the same wanted plate read again is dropped, unless its
+        // last hit was rejected on arrival (as the hotlist form does past its strike count).
+        [Fact]
+        public void RejectedHotlistHitLetsTheSamePlateHitAgainWhenConsecutiveHitsAreNotAllowed()
+        {
+            var options = new MatchingOptions { UseHotlist = true, AllowConsecutiveHotlistHits = false };
+            using (var fixture = new MatchingFixture(options))
+            using (var hitManager = new HitManager(fixture.Context))
+            {
+                hitManager.AddManualHotlistEntry(MatchingFixture.Wanted("ABC1234"));
+                var reject = true;
+                hitManager.HitChanged += (source, e) => e.Hit.UserAction = reject ? UserActionType.Reject : UserActionType.None;
+
+                Assert.Single(Match(hitManager, MatchingFixture.Read("ABC1234")));
+                reject = false;
+                Assert.Single(Match(hitManager, MatchingFixture.Read("ABC1234")));
+                Assert.Empty(Match(hitManager, MatchingFixture.Read("ABC1234")));
+            }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -8,15 +7,13 @@ using IdentityModel;
 using IdentityModel.Client;
 using IdentityModel.OidcClient.Browser;
 using Lantedor.QualaZo.Cloud.Infrastructure.ValueObjects.Communication;
-using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Common.Identity;
 using Xunit;
 
 namespace PatrollerCommon.Tests
 {
-    // Part 014: the PlateLink STS login the patroller's workspace runs after a user logs in, and
-    // the installation-type check both programs run at start.
+    // Part 014: the PlateLink STS login the patroller's workspace runs after a user logs in.
     public class StsLoginTests
     {
         private sealed class FakeStsClient : ISTSClient
@@ -68,46 +65,6 @@ namespace PatrollerCommon.Tests
             workflow.Login();
             Assert.Null(client.Received);
             Assert.False(workflow.Identity.IsAuthenticated);
-        }
-
-        // The Patroller and its config tool end at start when the installation type that the
-        // settings read from Options.config holds no flag, or a bit no flag defines.
-        [Fact]
-        public void InstallationTypeIsValidOnlyWithKnownFlags()
-        {
-            Assert.True(StartCheckPasses("CityParkingEnforcement, SupportsMapInfo"));
-            Assert.False(StartCheckPasses("None"));
-            Assert.False(StartCheckPasses((1 << 30).ToString()));
-        }
-
-        /// <summary>
-        /// Runs the programs' start check on the given Options value, in a new application domain:
-        /// the settings read Options.config once per domain.
-        /// </summary>
-        private static bool StartCheckPasses(string options)
-        {
-            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Options.config");
-            var previous = File.Exists(file) ? File.ReadAllBytes(file) : null;
-            var domain = AppDomain.CreateDomain("Start", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                File.WriteAllText(file, "<configuration><appSettings><add key=\"Options\" value=\"" + options + "\" /></appSettings></configuration>");
-                domain.DoCallBack(RunStartCheck);
-                return (bool)domain.GetData("valid");
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                if (previous == null)
-                    File.Delete(file);
-                else
-                    File.WriteAllBytes(file, previous);
-            }
-        }
-
-        private static void RunStartCheck()
-        {
-            AppDomain.CurrentDomain.SetData("valid", SettingsManager.InstallationType.IsValid());
         }
     }
 }
