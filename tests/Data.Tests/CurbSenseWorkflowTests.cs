@@ -159,6 +159,7 @@ namespace Data.Tests
                 }
             }
         }
+
         // While a read fails to upload for an authenticated user, the facade shows the upload
         // error as the connection state, and clears it once the uploads stop.
         [Fact]
@@ -195,6 +196,7 @@ namespace Data.Tests
                 Assert.Equal(Tuple.Create(ConnectionState.Connected, string.Empty), cleared);
             }
         }
+
         [Fact]
         public async Task Evidences_of_a_read_are_its_plate_and_context_images_then_the_pieces_of_its_overview()
         {
