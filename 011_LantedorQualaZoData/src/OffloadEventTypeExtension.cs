@@ -18,14 +18,14 @@ namespace Lantedor.QualaZo.Data
         {
             OffloadEventType flag = e;
             var sb = new StringBuilder();
-            // Flags are tested in a fixed order, so HotlistHits | Overpayment gives "'HotlistHit',
-            // 'Overpayment'".
-            if ((flag & OffloadEventType.HotlistHits) == OffloadEventType.HotlistHits)
+            // Flags are tested in a fixed order, so HitEnforced | HitRejected gives "'Enforced',
+            // 'Reject'": the names of the answers the hits are stored under.
+            if ((flag & OffloadEventType.HitEnforced) == OffloadEventType.HitEnforced)
             {
-                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.HotlistHit)}'");
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Enforced)}'");
             }
 
-            if ((flag & OffloadEventType.Overtime) == OffloadEventType.Overtime)
+            if ((flag & OffloadEventType.HitNotEnforced) == OffloadEventType.HitNotEnforced)
             {
                 // A separator goes in only once something has been written, so the list never
                 // starts with a comma.
@@ -33,16 +33,16 @@ namespace Lantedor.QualaZo.Data
                 {
                     sb.Append(", ");
                 }
-                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Overtime)}'");
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.NotEnforced)}'");
             }
 
-            if ((flag & OffloadEventType.Overpayment) == OffloadEventType.Overpayment)
+            if ((flag & OffloadEventType.HitRejected) == OffloadEventType.HitRejected)
             {
                 if (sb.Length > 0)
                 {
                     sb.Append(", ");
                 }
-                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Overpayment)}'");
+                sb.AppendFormat($"'{Enum.GetName(typeof(UserActionType), UserActionType.Reject)}'");
             }
 
             // With no matching flag the result is "''", so the list always holds at least one

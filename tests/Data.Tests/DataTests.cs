@@ -1,23 +1,92 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Security.Cryptography;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.Data.DataSet;
+using Lantedor.QualaZo.Data.Properties;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using Moq;
 using Xunit;
 
 namespace Data.Tests
 {
     public class DataTests
     {
+        // With the default offload setting, the hit query of the offload names the answers the hits
+        // are stored under (their UserActionType names).
         [Fact]
-        public void Offloaded_hits_are_filtered_by_the_user_action_names_of_the_chosen_hit_kinds()
+        public void Default_offload_fetches_the_enforced_not_enforced_and_rejected_hits()
         {
-            Assert.Equal("'HotlistHit', 'Overpayment'", (OffloadEventType.HotlistHits | OffloadEventType.Overpayment | OffloadEventType.Read).HitsToUserActionTypeCsv());
-            Assert.Equal("'Overtime'", OffloadEventType.Overtime.HitsToUserActionTypeCsv());
-            Assert.Equal("''", OffloadEventType.Read.HitsToUserActionTypeCsv());
+            var queries = new List<string>();
+            var interop = new SqlInterop(new Mock<IMessageManager>().Object, CapturingDirectOperation(queries));
+
+            interop.GetAllHits(Guid.NewGuid(), null);
+
+            Assert.Contains("h.userAction IN ('Enforced', 'NotEnforced', 'Reject')", Assert.Single(queries));
+        }
+
+        // Every script and query text of the resources parses as T-SQL as the code sends it (with
+        // the arguments and clauses the code adds), and so does each statement run through EXEC.
+        // SQL Server 2012's grammar: the oldest server the scripts call into
+        // (sp_filestream_force_garbage_collection came with it).
+        [Fact]
+        public void Sql_scripts_and_queries_parse_with_the_statements_they_execute()
+        {
+            var sent = new List<string>();
+            var interop = new SqlInterop(new Mock<IMessageManager>().Object, CapturingDirectOperation(sent));
+            interop.DeleteAllRecords(false, false);
+            interop.DeleteAllRecords(true, true);
+            interop.GetAllHits(Guid.NewGuid(), DateTime.Now);
+            interop.GetReads(Guid.NewGuid(), DateTime.Now, true);
+            interop.GetReads(Guid.NewGuid(), DateTime.Now, true, false);
+            sent.Add(string.Format(Resources.ScriptDBCreate_0, "QualaZo", @"C:\QualaZo\Data"));
+            sent.Add(string.Format(Resources.ScriptDBCreateDefaultDirectory_0, "QualaZo"));
+            sent.AddRange(new[] { Resources.ScriptDBConfigs_1, Resources.ScriptTables_2, Resources.ScriptStoredProcedures_3, Resources.ScriptRelations_5 });
+
+            var executed = new List<string>();
+            sent.ForEach(script => Parse(script).Accept(new ExecutedStrings(executed)));
+            Assert.NotEmpty(executed);
+            executed.ForEach(statement => Parse(statement));
+        }
+
+        private static ISqlDirectOperation CapturingDirectOperation(List<string> sent)
+        {
+            var direct = new Mock<ISqlDirectOperation>();
+            direct.Setup(d => d.ExecuteNonQueryText(It.IsAny<string>(), It.IsAny<bool>())).Callback<string, bool>((text, _) => sent.Add(text));
+            direct.Setup(d => d.ExecuteReaderText(It.IsAny<string>(), It.IsAny<int>())).Callback<string, int>((text, _) => sent.Add(text))
+                  .Returns(new Mock<IDataReader>().Object);
+            return direct.Object;
+        }
+
+        private static TSqlFragment Parse(string script)
+        {
+            var fragment = new TSql110Parser(true).Parse(new StringReader(script), out IList<ParseError> errors);
+            Assert.True(errors.Count == 0, string.Join(Environment.NewLine, errors.Select(e => e.Line + ": " + e.Message)) + Environment.NewLine + script);
+            return fragment;
+        }
+
+        // The text of each EXEC('...') of a script.
+        private class ExecutedStrings : TSqlFragmentVisitor
+        {
+            private readonly List<string> m_executed;
+
+            public ExecutedStrings(List<string> executed)
+            {
+                m_executed = executed;
+            }
+
+            public override void Visit(ExecutableStringList node)
+            {
+                m_executed.Add(string.Concat(node.Strings.Cast<StringLiteral>().Select(s => s.Value)));
+            }
         }
 
         // The patroller's database connects to the server of the configured connection format, to

@@ -37,18 +37,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// </summary>
         Search,
         /// <summary>
-        /// Hit raised by a hotlist match
-        /// </summary>
-        HotlistHit,
-        /// <summary>
-        /// Hit raised by an overtime rule
-        /// </summary>
-        Overtime,
-        /// <summary>
-        /// Hit raised by an overpayment rule
-        /// </summary>
-        Overpayment,
-        /// <summary>
         /// Hit accepted automatically, without the user
         /// </summary>
         AutoAccept,
