@@ -441,19 +441,19 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             private static HitUserAction GetLocalHitUserAction(Common.Enumerations.UserActionType actionType)
             {
-                // Unknown action types fall back to Disabled, the same as Default.
+                // The answers both enums hold map one to one; other action types fall back to Disabled.
                 switch (actionType)
                 {
-                    case Common.Enumerations.UserActionType.Default:
-                        return HitUserAction.Disabled;
-                    case Common.Enumerations.UserActionType.Flag:
-                        return HitUserAction.Enabled;
-                    case Common.Enumerations.UserActionType.Ignore:
-                        return HitUserAction.AutoClear;
-                    case Common.Enumerations.UserActionType.Silent:
-                        return HitUserAction.Silent;
-                    case Common.Enumerations.UserActionType.RequireFound:
-                        return HitUserAction.RequireFound;
+                    case Common.Enumerations.UserActionType.None:
+                        return HitUserAction.None;
+                    case Common.Enumerations.UserActionType.Accepted:
+                        return HitUserAction.Accepted;
+                    case Common.Enumerations.UserActionType.Enforced:
+                        return HitUserAction.Enforced;
+                    case Common.Enumerations.UserActionType.NotEnforced:
+                        return HitUserAction.NotEnforced;
+                    case Common.Enumerations.UserActionType.Reject:
+                        return HitUserAction.Rejected;
                     default:
                         return HitUserAction.Disabled;
                 }

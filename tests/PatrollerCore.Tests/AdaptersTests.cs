@@ -543,7 +543,7 @@ namespace PatrollerCore.Tests
         }
 
         // The SDK host's pending hits (the hit manager's, for outside programs) lose a hit the
-        // officer has answered.
+        // officer has answered (Accept answers on a pool thread; a listener joined after the host says when).
         [Fact]
         public void HitAnsweredByTheOfficerLeavesTheSdkHostsPendingHits()
         {
@@ -557,13 +557,21 @@ namespace PatrollerCore.Tests
                 using (var form = new HotlistHitFormManager())
                 {
                     var host = new SimpleHostService(null, null, hitManager.Object, null, form);
-                    var hit = HotlistHit("ABC123");
+                    var answered = new ManualResetEventSlim();
+                    var answers = new Mock<IHitListener>();
+                    answers.Setup(l => l.HandleHitChanged(form, It.Is<HitChangedEventArgs>(e => e.Hit.UserAction == UserActionType.Accepted))).Callback(() => answered.Set());
+                    form.Add(answers.Object);
+                    Hit hit = HotlistHit("ABC123"), accepted = HotlistHit("DEF456");
                     pendingHits.HandleHitChanged(hitManager.Object, new HitChangedEventArgs(hit));
+                    pendingHits.HandleHitChanged(hitManager.Object, new HitChangedEventArgs(accepted));
                     Assert.Contains("ABC123", host.GetLastPendingHits(Guid.Empty));
 
                     form.Enforce(hit, true);
+                    form.Accept(accepted);
 
+                    Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
                     Assert.DoesNotContain("ABC123", host.GetLastPendingHits(Guid.Empty));
+                    Assert.DoesNotContain("DEF456", host.GetLastPendingHits(Guid.Empty));
                 }
             }
             finally

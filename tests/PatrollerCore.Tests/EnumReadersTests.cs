@@ -1,7 +1,11 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Entities;
+using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors.IP.Client;
@@ -60,6 +64,19 @@ namespace PatrollerCore.Tests
 
             Assert.DoesNotContain(MessageManager.This.GetMessagesFromHistory(new[] { "Map Engine" }),
                 m => m.ShortMessage.Contains("Unknown mapping type"));
+        }
+
+        [Fact]
+        public void EngineHitCarriesItsAnswer()
+        {
+            // HandleHitChanged and the facade hit it raises do not load under Mono (PresentationCore
+            // types), so this calls the engine hit's own mapping of the answer: a raised hit is None
+            // (active, HitMatched), an accepted one Accepted (a covert one HitModified).
+            var map = typeof(PatrollerBusinessLogic).GetNestedType("PatrollerBusinessLogicHit", BindingFlags.NonPublic)
+                .GetMethod("GetLocalHitUserAction", BindingFlags.NonPublic | BindingFlags.Static);
+
+            Assert.Equal(HitUserAction.None, map.Invoke(null, new object[] { UserActionType.None }));
+            Assert.Equal(HitUserAction.Accepted, map.Invoke(null, new object[] { UserActionType.Accepted }));
         }
     }
 }

@@ -50,18 +50,6 @@ namespace Lantedor.QualaZo.Common.Entities
     [EnumMember]
     Disabled,
 
-    [EnumMember]
-    Enabled,
-
-    [EnumMember]
-    AutoClear,
-
-    [EnumMember]
-    Silent,
-
-    [EnumMember]
-    RequireFound,
-
     /// <summary>
     /// The Hit has expired.
     /// </summary>

@@ -56,11 +56,6 @@ namespace Lantedor.QualaZo.Common.Enumerations
         /// Plate of the hit's read edited by the user
         /// </summary>
         PlateEdited,
-        Default,
-        Flag,
-        Ignore,
-        Silent,
-        RequireFound,
         /// <summary>
         /// Hit seen by the user and left as it was
         /// </summary>

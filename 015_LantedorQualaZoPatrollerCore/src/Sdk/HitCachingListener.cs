@@ -78,6 +78,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
             }
 
             m_hitsQueueLock.Wait();
+            // A hit already queued is not queued again (Accept raises it once more unanswered).
+            if (m_hitsQueue.Any(queued => queued.HitId == hit.HitId))
+            {
+                m_hitsQueueLock.Release();
+                return;
+            }
             // The oldest entry is dropped, pending or not, to stay at HitsQueueMax; with a max of
             // 0 or less, Dequeue on an empty queue throws.
             if (m_hitsQueue.Count >= HitsQueueMax)
@@ -149,7 +155,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
         {
             var hitId = hit.HitId;
             m_hitsQueueLock.Wait();
-            // SingleOrDefault throws if the same hit id was queued twice.
             var pendingHit = m_hitsQueue.SingleOrDefault(existingHit => existingHit.HitId == hitId);
             if (pendingHit != null)
             {
