@@ -708,7 +708,7 @@ SELECT SUM(CAST(F.size AS bigint)) * 8 / 1024 AS DbSizeMb
 FROM sys.database_files AS F
 WHERE F.type = 0');
 
--- caller: SqlInterop.cs (InitializeSpaceLeftPeriodicTest, scalar cast to int?): NULL = no limit
+-- caller: SqlInterop.cs (InitializeSpaceLeftPeriodicTest, scalar cast to int?): no row = no limit
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_MaintenanceReadMaxDbSizeMb]
 AS
 SET NOCOUNT ON
@@ -721,7 +721,8 @@ IF NOT EXISTS (SELECT 1 FROM sys.database_files WHERE type = 0 AND max_size = -1
     WHERE type = 0
 IF @FileMaxMb IS NOT NULL AND (@MaxMb IS NULL OR @FileMaxMb < @MaxMb)
     SET @MaxMb = CAST(@FileMaxMb AS int)
-SELECT @MaxMb AS MaxDbSizeMb');
+IF @MaxMb IS NOT NULL
+    SELECT @MaxMb AS MaxDbSizeMb');
 
 -- caller: SqlDirectOperation.cs (ReplicateDatabaseFromLongTermOvertime): restores the OvertimeDB backup, copies what is missing, drops it
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_ReplicateDataFromLongTermOvertime]
