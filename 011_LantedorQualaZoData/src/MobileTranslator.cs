@@ -342,9 +342,9 @@ namespace Lantedor.QualaZo.Data
                         RetryCount = dbReader.GetInt32(6)
                     };
                 case (int)UserType.Cloud:
-                    // For cloud users, column 1 is the identifier, 9 the tenant, 10 the principal
-                    // and 2 the name.
-                    return new CloudUser(dbReader.GetString(1), dbReader.GetString(9), dbReader.GetString(10), dbReader.GetString(2), dbReader.GetGuid(0));
+                    // For cloud users, column 2 is the identifier, 9 the tenant, 10 the principal
+                    // and 1 the name.
+                    return new CloudUser(dbReader.GetString(2), dbReader.GetString(9), dbReader.GetString(10), dbReader.GetString(1), dbReader.GetGuid(0));
                 default:
                     throw new ArgumentException($"Invalid user type: {userTypeIndex}");
             }

@@ -41,6 +41,27 @@ namespace Data.Tests
             }
         }
 
+        // A CurbSense user, stored as every user is (name the full name, identifier the login name,
+        // in the columns of DEBUG_OE_GetUsers_Read), is read back with each name in its place.
+        [Fact]
+        public void A_cloud_user_is_read_back_with_its_login_and_full_name()
+        {
+            var database = new RecordingDatabase();
+            var user = new CloudUser("OFFICER@CITY", "tenant", "principal", "Cloud Officer", Guid.NewGuid());
+            foreach (var type in new[] { typeof(Guid), typeof(string), typeof(string), typeof(string), typeof(int), typeof(DateTime), typeof(int), typeof(bool), typeof(int), typeof(string), typeof(string) })
+            {
+                database.Rows.Columns.Add(null, type);
+            }
+            database.Rows.Rows.Add(user.UserId, user.FullName, user.LoginName, string.Empty, 0, DateTime.MaxValue, 0, false, (int)UserType.Cloud, user.TenantId, user.PrincipalId);
+
+            var dataSet = new BackOfficeDataSet { QualazoDatabase = database.Wrapper };
+            dataSet.InitializeCommands();
+            var stored = dataSet.ReadUser(user.UserId);
+
+            Assert.Equal(user.LoginName, stored.LoginName);
+            Assert.Equal(user.FullName, stored.FullName);
+        }
+
         // A database whose version record has no version guid is refused with the state that the
         // workspace shows as an incompatible database.
         [Fact]
