@@ -1040,20 +1040,20 @@ EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_DeleteReadByGuid]
     @ReadId uniqueidentifier
 AS
 SET NOCOUNT ON
-DECLARE @HitIDs TABLE ([hitID] uniqueidentifier NOT NULL PRIMARY KEY)
+DECLARE @HitId uniqueidentifier
 DECLARE @AttributeIDs TABLE ([attributeID] uniqueidentifier NOT NULL PRIMARY KEY)
-INSERT INTO @HitIDs ([hitID]) SELECT [hitID] FROM [dbo].[Hits] WHERE [readID] = @ReadId
+DECLARE ReadHits CURSOR LOCAL STATIC FOR SELECT [hitID] FROM [dbo].[Hits] WHERE [readID] = @ReadId
+OPEN ReadHits
+FETCH NEXT FROM ReadHits INTO @HitId
+WHILE @@FETCH_STATUS = 0
+BEGIN
+    EXEC [dbo].[DEBUG_OE_DeleteHitByGuid] @HitId
+    FETCH NEXT FROM ReadHits INTO @HitId
+END
+CLOSE ReadHits
+DEALLOCATE ReadHits
 INSERT INTO @AttributeIDs ([attributeID])
-SELECT ha.[attributeID] FROM [dbo].[HitAttributes] ha INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-UNION
 SELECT [attributeID] FROM [dbo].[ReadAttributes] WHERE [readID] = @ReadId
-DELETE ti FROM [dbo].[TireImages] ti
-WHERE EXISTS (SELECT 1 FROM [dbo].[HitAttributes] ha
-              INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-              INNER JOIN [dbo].[Attributes] a ON a.[attributeID] = ha.[attributeID]
-              WHERE a.[attributeName] IN (N''TireImage1'', N''TireImage2'') AND a.[value] = CONVERT(nvarchar(36), ti.[tireImageID]))
-DELETE ha FROM [dbo].[HitAttributes] ha INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-DELETE hi FROM [dbo].[Hits] hi INNER JOIN @HitIDs h ON h.[hitID] = hi.[hitID]
 DELETE FROM [dbo].[ReadAttributes] WHERE [readID] = @ReadId
 DELETE a FROM [dbo].[Attributes] a INNER JOIN @AttributeIDs x ON x.[attributeID] = a.[attributeID]
 WHERE NOT EXISTS (SELECT 1 FROM [dbo].[HitAttributes] ha WHERE ha.[attributeID] = a.[attributeID])
@@ -1063,34 +1063,22 @@ DELETE FROM [dbo].[ReadLinks] WHERE [readID] = @ReadId
 DELETE FROM [dbo].[Reads] WHERE [readID] = @ReadId
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs DeleteUserByGuid (user, its reads with their hits/images/attributes/links, its unit states and logins)
+-- caller: BackOfficeDataSet.2.cs DeleteUserByGuid (user, its reads as DeleteReadByGuid deletes them, its unit states and logins)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_DeleteUserByGuid_Write]
     @UserId uniqueidentifier
 AS
 SET NOCOUNT ON
-DECLARE @ReadIDs TABLE ([readID] uniqueidentifier NOT NULL PRIMARY KEY)
-DECLARE @HitIDs TABLE ([hitID] uniqueidentifier NOT NULL PRIMARY KEY)
-DECLARE @AttributeIDs TABLE ([attributeID] uniqueidentifier NOT NULL PRIMARY KEY)
-INSERT INTO @ReadIDs ([readID]) SELECT [readID] FROM [dbo].[Reads] WHERE [userID] = @UserId
-INSERT INTO @HitIDs ([hitID]) SELECT hi.[hitID] FROM [dbo].[Hits] hi INNER JOIN @ReadIDs r ON r.[readID] = hi.[readID]
-INSERT INTO @AttributeIDs ([attributeID])
-SELECT ha.[attributeID] FROM [dbo].[HitAttributes] ha INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-UNION
-SELECT ra.[attributeID] FROM [dbo].[ReadAttributes] ra INNER JOIN @ReadIDs r ON r.[readID] = ra.[readID]
-DELETE ti FROM [dbo].[TireImages] ti
-WHERE EXISTS (SELECT 1 FROM [dbo].[HitAttributes] ha
-              INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-              INNER JOIN [dbo].[Attributes] a ON a.[attributeID] = ha.[attributeID]
-              WHERE a.[attributeName] IN (N''TireImage1'', N''TireImage2'') AND a.[value] = CONVERT(nvarchar(36), ti.[tireImageID]))
-DELETE ha FROM [dbo].[HitAttributes] ha INNER JOIN @HitIDs h ON h.[hitID] = ha.[hitID]
-DELETE hi FROM [dbo].[Hits] hi INNER JOIN @HitIDs h ON h.[hitID] = hi.[hitID]
-DELETE ra FROM [dbo].[ReadAttributes] ra INNER JOIN @ReadIDs r ON r.[readID] = ra.[readID]
-DELETE a FROM [dbo].[Attributes] a INNER JOIN @AttributeIDs x ON x.[attributeID] = a.[attributeID]
-WHERE NOT EXISTS (SELECT 1 FROM [dbo].[HitAttributes] ha WHERE ha.[attributeID] = a.[attributeID])
-  AND NOT EXISTS (SELECT 1 FROM [dbo].[ReadAttributes] ra WHERE ra.[attributeID] = a.[attributeID])
-DELETE i FROM [dbo].[Images] i INNER JOIN @ReadIDs r ON r.[readID] = i.[readID]
-DELETE rl FROM [dbo].[ReadLinks] rl INNER JOIN @ReadIDs r ON r.[readID] = rl.[readID]
-DELETE rd FROM [dbo].[Reads] rd INNER JOIN @ReadIDs r ON r.[readID] = rd.[readID]
+DECLARE @ReadId uniqueidentifier
+DECLARE UserReads CURSOR LOCAL STATIC FOR SELECT [readID] FROM [dbo].[Reads] WHERE [userID] = @UserId
+OPEN UserReads
+FETCH NEXT FROM UserReads INTO @ReadId
+WHILE @@FETCH_STATUS = 0
+BEGIN
+    EXEC [dbo].[DEBUG_OE_DeleteReadByGuid] @ReadId
+    FETCH NEXT FROM UserReads INTO @ReadId
+END
+CLOSE UserReads
+DEALLOCATE UserReads
 DELETE FROM [dbo].[UnitStates] WHERE [userID] = @UserId
 DELETE FROM [dbo].[UserLogins] WHERE [userID] = @UserId
 DELETE FROM [dbo].[Users] WHERE [userID] = @UserId
