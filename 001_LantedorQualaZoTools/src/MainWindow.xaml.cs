@@ -126,11 +126,12 @@ namespace Lantedor.QualaZo.Tools
                LanguageHelper.SaveCulture(culture);
             }
             // Close sits after the save inside the try, so if SaveCulture throws, the window stays
-            // open and no message is shown.
+            // open and the error is shown.
             Close();
          }
-         catch (Exception)
+         catch (Exception ex)
          {
+            MessageBox.Show(ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
          }
       }
 
