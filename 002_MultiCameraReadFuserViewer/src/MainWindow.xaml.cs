@@ -427,7 +427,7 @@ namespace MultiCameraReadFuserViewer
 			}
 
 			SaveAs(m_readFusingReport.Path);
-			return true;
+			return m_saveSucceeded;
 		}
 
 		private bool SaveAs()
@@ -457,17 +457,19 @@ namespace MultiCameraReadFuserViewer
 
 			path = saveFileDialog.FileName;
 			SaveAs(path);
-			return true;
+			return m_saveSucceeded;
 		}
 
 		private void SaveAs(string path)
 		{
+			m_saveSucceeded = false;
 			ProgressWindow progressWindow = new ProgressWindow(this);
 			progressWindow.Process(delegate (ProgressWindow progress)
 			{
 				try
 				{
 					m_readFusingReport.SaveFusingReport(path, progressWindow);
+					m_saveSucceeded = true;
 				}
 				catch (Exception exception)
 				{
@@ -677,6 +679,7 @@ namespace MultiCameraReadFuserViewer
 		private const string OutputExtension = ".ReadFusionAnnotatedLog";
 		private const string OutputPathFilter = "Annotated for MultiCameraReadFuserViewer (*.ReadFusionAnnotatedLog)|*.ReadFusionAnnotatedLog|All files (*.*)|*.*";
 		private ViewFilter m_viewFilter;
+		private bool m_saveSucceeded;
 
 		#endregion
 
