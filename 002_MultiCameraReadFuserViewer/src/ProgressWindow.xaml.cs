@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.ExceptionServices;
 using System.Windows;
 using System.Windows.Threading;
 namespace MultiCameraReadFuserViewer
@@ -34,11 +35,16 @@ namespace MultiCameraReadFuserViewer
         public void Process(ProgressDelegate workDelegate)
         {
             BackgroundWorker worker = new BackgroundWorker();
+            Exception error = null;
             worker.DoWork += (DoWorkEventHandler)((object _, DoWorkEventArgs __) =>
             {
                 try
                 {
                     workDelegate(this);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
                 }
                 finally
                 {
@@ -47,6 +53,8 @@ namespace MultiCameraReadFuserViewer
             });
             worker.RunWorkerAsync(this);
             ShowDialog();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         /// <summary>
