@@ -439,13 +439,14 @@ namespace QualaZo.Mobile.ServerContext.Common
             // Overwrites any existing file and writes UTF-8 without a byte-order mark.
             using (TextWriter streamWriter = new StreamWriter(destinationXmlFile, false, new UTF8Encoding(false)))
             {
-                // Next, every remaining span that starts and ends with % or #, with no space,
-                // newline or percent sign inside, is removed together with any {format} after it.
+                // Next, every remaining span that starts and ends with the same % or #, with only
+                // letters, digits, underscores or parentheses inside, is removed together with any
+                // {format} after it.
                 // For example, an unfilled %IsPlateExpired% disappears.
                 var data = xmlTemplate;
 
                 //Clean up the tokens that haven't been replaced.
-                data = Regex.Replace(data, @"[%|#][^ %\n]*[%|#]({.*?})?", "");
+                data = Regex.Replace(data, @"(%[\w()]+%|#[\w()]+#)({.*?})?", "");
                                                                                 
                 streamWriter.Write(data);
 
