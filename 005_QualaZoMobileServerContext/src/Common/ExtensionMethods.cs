@@ -5,6 +5,7 @@
  * thread.
  */
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Threading;
 using Lantedor.QualaZo.Common.Entities;
@@ -25,9 +26,12 @@ namespace QualaZo.Mobile.ServerContext.Common
 
             var resetEvent = new ManualResetEventSlim();
             // The finally sets the event even when the action throws, so the caller is never left
-            // waiting. The exception itself stays on the dispatcher thread.
-            dispatcher.BeginInvoke(new Action(() => { try { action.Invoke(); } finally { resetEvent.Set(); } }));
+            // waiting. The exception is rethrown on the calling thread.
+            Exception error = null;
+            dispatcher.BeginInvoke(new Action(() => { try { action.Invoke(); } catch (Exception ex) { error = ex; } finally { resetEvent.Set(); } }));
             resetEvent.Wait();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         public static T BeginInvokeAndWait<T>(this Dispatcher dispatcher, Func<T> func)
@@ -37,9 +41,12 @@ namespace QualaZo.Mobile.ServerContext.Common
 
             var resetEvent = new ManualResetEventSlim();
             T obj = default(T);
-            // If func throws, the caller receives default(T).
-            dispatcher.BeginInvoke(new Action(() => { try { obj = func.Invoke(); } finally { resetEvent.Set(); } }));
+            // If func throws, the exception is rethrown on the calling thread.
+            Exception error = null;
+            dispatcher.BeginInvoke(new Action(() => { try { obj = func.Invoke(); } catch (Exception ex) { error = ex; } finally { resetEvent.Set(); } }));
             resetEvent.Wait();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
             return obj;
         }
 
