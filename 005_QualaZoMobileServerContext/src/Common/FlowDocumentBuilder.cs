@@ -51,6 +51,12 @@ namespace QualaZo.Mobile.ServerContext.Common
 
         public static void ReplaceContent(this FlowDocument source, FlowDocument extra)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvokeAndWait(() => source.ReplaceContent(extra));
+                return;
+            }
+
             source.Blocks.Clear();
             source.AppendContent(extra);
         }
