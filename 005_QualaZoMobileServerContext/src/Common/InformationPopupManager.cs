@@ -68,6 +68,11 @@ namespace QualaZo.Mobile.ServerContext.Common
                 ClosePopup();
                 EndDispatcherThread();
 
+                // The event is released only after the thread has stopped, so no Closed handler
+                // can still use it.
+                if (Thread.CurrentThread != m_dispatcherThread)
+                    m_dispatcherThread.Join();
+
                 if (m_popupClosed != null)
                 {
                     m_popupClosed.Dispose();
