@@ -217,7 +217,7 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
                     // application exits; WPF clipboard calls need an STA thread such as the UI
                     // thread.
                     Clipboard.SetDataObject(text, false);
-                    break;
+                    return;
                 }
                 catch (System.Runtime.InteropServices.ExternalException ex)
                 {
