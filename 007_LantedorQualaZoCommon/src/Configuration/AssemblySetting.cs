@@ -195,17 +195,17 @@ namespace Lantedor.QualaZo.Common.Configuration
 
             // Save
             SaveXml(FileName);
+            var versionAllowed = IsVersionAllowed;
 
             // Reset
-            Variables.DefaultAndClear();
             RemoveVariableFromNameCollection(false);
+            Variables.DefaultAndClear();
             AppSettings.Clear();
 
             // Reload
             Load();
-            // Set after Load so that a scope switch always reports true, whatever the save above
-            // found.
-            IsVersionAllowed = true;
+            // Set after Load so that a scope switch reports what the save above found.
+            IsVersionAllowed = versionAllowed;
             m_scopeFileExtensionChanged?.Invoke(this, EventArgs.Empty);
 
             if (pShowMessage)
