@@ -109,10 +109,10 @@ namespace Lantedor.QualaZo.Common.Configuration
                     var executablePath = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly())?.Location;
                     if (!string.IsNullOrEmpty(executablePath))
                     {
-                        // The Version constructor throws if FileVersion is null or is not in a
-                        // dotted numeric form.
-                        var version = new Version(FileVersionInfo.GetVersionInfo(executablePath).FileVersion);
-                        if (version != null)
+                        // FileVersion may be null or not in a dotted numeric form; the fallback
+                        // version is then returned.
+                        Version version;
+                        if (Version.TryParse(FileVersionInfo.GetVersionInfo(executablePath).FileVersion, out version) && version != null)
                             s_version = version;
                     }
                 }
