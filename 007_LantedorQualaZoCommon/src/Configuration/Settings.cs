@@ -211,7 +211,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             {
                 // A None installation type never hides anything. Otherwise the setting is hidden
                 // when the installation has any of the flags in the attribute's value.
-                return installationType != PatrollerInstallationType.None && installationType.HasFlag(patrollerInstallationType);
+                return installationType != PatrollerInstallationType.None && (installationType & patrollerInstallationType) != 0;
             }
 
             return false;
@@ -521,7 +521,7 @@ namespace Lantedor.QualaZo.Common.Configuration
         #region Constructor
 
         /// <summary>
-        /// Used by Clone. It has no field or property info, so Value, Type and DefaultValue all
+        /// Builds a detached copy. It has no field or property info, so Value, Type and DefaultValue all
         /// come from the arguments, and the attribute is not kept.
         /// </summary>
         public Variable(AssemblySetting assemblySettings, SettingsAttribute settingsAttribute, Type type, object defaultvalue, object value)
@@ -531,6 +531,18 @@ namespace Lantedor.QualaZo.Common.Configuration
             m_classType = type;
             AssemblySetting = assemblySettings;
             // This writes the shared default cache for the path.
+            DefaultValue = defaultvalue;
+        }
+
+        /// <summary>
+        /// Used by Clone; keeps the full path of the variable being copied.
+        /// </summary>
+        private Variable(AssemblySetting assemblySettings, string path, Type type, object defaultvalue, object value)
+        {
+            Path = path;
+            m_value = value;
+            m_classType = type;
+            AssemblySetting = assemblySettings;
             DefaultValue = defaultvalue;
         }
 
@@ -575,7 +587,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             DefaultValue = pParent.DefaultValue == null || pIndex >= ((Array)pParent.DefaultValue).Length ? null : ((Array)pParent.DefaultValue).GetValue(pIndex);
             // The parent's expansion array is read at pIndex + 1, so slot 0 belongs to the parent
             // itself.
-            if (Parent.UserInterfaceExpanded != null && pIndex < ((Array)Parent.UserInterfaceExpanded).Length + 1)
+            if (Parent.UserInterfaceExpanded != null && pIndex + 1 < ((Array)Parent.UserInterfaceExpanded).Length)
             {
                 if (IsArray)
                 {
@@ -686,7 +698,7 @@ namespace Lantedor.QualaZo.Common.Configuration
 
         public Variable Clone()
         {
-            var variable = new Variable(AssemblySetting, m_settingsAttribute, Type, DefaultValue, Value);
+            var variable = new Variable(AssemblySetting, Path, Type, DefaultValue, Value);
             return variable;
         }
 
@@ -1059,9 +1071,9 @@ namespace Lantedor.QualaZo.Common.Configuration
                 Path = $"{Parent.Path}.{m_propertyInfo.Name}";
             }
 
-            // A freshly constructed struct gives the member's default; a null parent value is
-            // treated the same way.
-            var defaultParentValue = Activator.CreateInstance(Parent.Type);
+            // The parent's default gives the member's default; a null parent value is treated as
+            // a freshly constructed struct.
+            var defaultParentValue = Parent.DefaultValue ?? Activator.CreateInstance(Parent.Type);
             var localParentValue = pParentValue ?? Activator.CreateInstance(Parent.Type);
 
             DefaultValue = GetInstanceValue(defaultParentValue);
@@ -1080,7 +1092,7 @@ namespace Lantedor.QualaZo.Common.Configuration
         private object SettingsValue()
         {
             // The struct check comes first, so a struct is never parsed as a single value.
-            if (IsAStruct(Type))
+            if (IsAStruct(Type) && Type != typeof(decimal) && Type != typeof(DateTime))
             {
                 return StructSettingsValue();
             }
