@@ -138,7 +138,10 @@ namespace Lantedor.QualaZo.Common.Diagnostics
             // A null diagnostic still raises StateChanged but leaves the error set unchanged.
             if (e.Data != null)
             {
-                UpdateErroneousDiagnostics(provider, e.Data);
+                lock (m_providersSyncRoot)
+                {
+                    UpdateErroneousDiagnostics(provider, e.Data);
+                }
             }
             RaiseStateChanged();
         }
@@ -285,11 +288,11 @@ namespace Lantedor.QualaZo.Common.Diagnostics
                         ChangeDiagnosticState(Infrastructure.Enumerations.DiagnosticState.Nominal);
                     }
                 }
-                // If the singleton is in error, reset it's state to nominal since this diagnostic was not in error in the first place.
-                else if (DiagnosticActualState != Infrastructure.Enumerations.DiagnosticState.Nominal)
+                // If the singleton is in error but no provider is, reset it's state to nominal since this diagnostic was not in error in the first place.
+                else if (DiagnosticActualState != Infrastructure.Enumerations.DiagnosticState.Nominal && m_diagnosticProvidersInError.Count == 0)
                 {
                     // A non-error diagnostic from a provider not in the set also forces Nominal
-                    // when the manager is not already Nominal.
+                    // when no provider is in error and the manager is not already Nominal.
                     ChangeDiagnosticState(Infrastructure.Enumerations.DiagnosticState.Nominal);
                 }
             }
