@@ -10,7 +10,7 @@ namespace Lantedor.QualaZo.Common.Drawing
     /// <summary>
     /// This class will render a image on a specific image control
     /// </summary>
-    public class ImageRenderer
+    public class ImageRenderer : IDisposable
     {
         /// <summary>
         /// The coordinate conversion mapping between an image and a picture box.
@@ -214,6 +214,14 @@ namespace Lantedor.QualaZo.Common.Drawing
             this.m_bitmapInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(BITMAPINFO)) + Marshal.SizeOf(typeof(RGBQUAD)) * NumOfColors);
         }
 
+        /// <summary>
+        /// Frees the native header memory and palette handle when Dispose was not called.
+        /// </summary>
+        ~ImageRenderer()
+        {
+            this.Dispose();
+        }
+
         #endregion Constructors
 
         #region IDisposable Members
@@ -236,6 +244,7 @@ namespace Lantedor.QualaZo.Common.Drawing
             }
 
             this.m_paletteHdc = IntPtr.Zero;
+            GC.SuppressFinalize(this);
         }
 
         #endregion IDisposable Members
