@@ -524,8 +524,8 @@ namespace Lantedor.QualaZo.Common.Entities
         /// <returns>A hash code for the current <see cref="Hit "/>.</returns>
         public override int GetHashCode()
         {
-            // Throws NullReferenceException when exactly one of HitRecord and the vehicle is null.
-            return (HitRecord == null && m_vehicle == null) ? 0 : (HitRecord.GetHashCode() ^ m_vehicle.GetHashCode());
+            // A missing HitRecord or vehicle contributes zero to the hash code.
+            return (HitRecord == null && m_vehicle == null) ? 0 : ((HitRecord?.GetHashCode() ?? 0) ^ (m_vehicle?.GetHashCode() ?? 0));
         }
 
         /// <summary>
