@@ -43,8 +43,8 @@ namespace Lantedor.QualaZo.Common.Entities
         /// <value><c>true</c> if 24 hrs.; otherwise, <c>false</c>.</value>
         public bool AllDay
         {
-            // Set only by the constructor, and true exactly when both times are zero.
-            get { return m_allDay; }
+            // True exactly when both times are zero, including for a default value.
+            get { return m_start == TimeSpan.Zero && m_stop == TimeSpan.Zero; }
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Lantedor.QualaZo.Common.Entities
             return string.Format(
                 CultureInfo.InvariantCulture, 
                 "{0:00}:{1:00}-{2:00}:{3:00}",
-                Start.Hours, Start.Minutes, Stop.Hours, Stop.Minutes);
+                (int)Start.TotalHours, Start.Minutes, (int)Stop.TotalHours, Stop.Minutes);
         }
     }
 }
