@@ -305,7 +305,11 @@ namespace Lantedor.QualaZo.Common.Entities
                 // LPR image the same way instead of holding a second copy; with storeLprImage
                 // false that shared image is the empty one.
                 if (plate.m_lprImage != plate.m_contextImage)
+                {
+                    if (m_contextImage == m_lprImage)
+                        m_contextImage = new RawImage();
                     m_contextImage.Copy(plate.m_contextImage);
+                }
                 else
                     m_contextImage = m_lprImage;
             }
