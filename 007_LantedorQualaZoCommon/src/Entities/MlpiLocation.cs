@@ -65,9 +65,10 @@ namespace Lantedor.QualaZo.Common.Entities
         /// </summary>
         public object Clone()
         {
-            // Delimiter is not copied, so the clone uses the default "/" whatever the source had.
+            // Delimiter is copied, so the clone splits its name the same way as the source.
             return new MlpiLocation
             {
+                Delimiter = Delimiter,
                 UniqueId = UniqueId,
                 MlpiParent = MlpiParent,
                 Name = Name,
