@@ -40,9 +40,9 @@ namespace Lantedor.QualaZo.Common.Entities
 
         public override string ToString()
         {
-            // Zone takes precedence over Permit; with neither the text becomes "name - " because
-            // the fallback is an empty string, not null.
-            var explanation = m_zone != null ? m_zone.Name : Permit != null ? Permit.Name : string.Empty;
+            // Zone takes precedence over Permit; with neither the text is the name alone because
+            // the fallback is null.
+            var explanation = m_zone != null ? m_zone.Name : Permit != null ? Permit.Name : null;
             return explanation != null ? m_name + " - " + explanation : m_name;
         }
 
