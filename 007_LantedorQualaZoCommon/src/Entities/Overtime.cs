@@ -175,7 +175,7 @@ namespace Lantedor.QualaZo.Common.Entities
         public object Clone()
         {
             // Writes fields directly to skip the setter checks, so a zero TimeLimit from the
-            // parameterless constructor clones without throwing; TimeLimitFormat is not copied.
+            // parameterless constructor clones without throwing.
             return new Overtime
             {
                 m_timeLimit = m_timeLimit,
@@ -183,7 +183,8 @@ namespace Lantedor.QualaZo.Common.Entities
                 m_enforcementZone = m_enforcementZone,
                 CarPosition = m_carPosition,
                 m_hours = m_hours,
-                m_days = m_days
+                m_days = m_days,
+                m_timeLimitFormat = m_timeLimitFormat
             };
         }
 
