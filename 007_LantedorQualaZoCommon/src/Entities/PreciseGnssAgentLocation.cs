@@ -256,7 +256,7 @@ namespace Lantedor.QualaZo.Common.Entities
             // to UTC; a value that is already UTC is unchanged.
             if (customFields.TryGetValue(name, out var customValue) && DateTime.TryParseExact(customValue, TimeStampFormat, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var result))
             {
-                return result.ToUniversalTime();
+                return result.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(result, DateTimeKind.Utc) : result.ToUniversalTime();
             }
 
             return default(DateTime);
