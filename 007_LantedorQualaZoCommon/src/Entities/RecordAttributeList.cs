@@ -144,8 +144,11 @@ namespace Lantedor.QualaZo.Common.Entities
         /// <returns>The list of record attributes.</returns>
         public List<RecordAttribute> GetAttributes()
         {
-            // The copy is made without taking the lock, so it can race with a concurrent Clear.
-            return new List<RecordAttribute>(m_attributes);
+            // The copy is made under the lock so it cannot race with a concurrent Clear.
+            lock (m_attributes)
+            {
+                return new List<RecordAttribute>(m_attributes);
+            }
         }
 
         /// <summary>
