@@ -117,9 +117,8 @@ namespace Lantedor.QualaZo.Common.Facades
             // With no reads, MainReadId stays Guid.Empty and ReadType stays at its default value.
             if (hit.Reads.Count > 0)
             {
-                // The main read ID is taken from the first read, while ReadType comes from the
-                // last read. For a single read these are the same read.
-                MainReadId = hit.Reads[0].Id;
+                // The main read ID and ReadType are both taken from the last read.
+                MainReadId = hit.Reads[hit.Reads.Count - 1].Id;
                 ReadType = hit.Reads[hit.Reads.Count - 1].ReadType;
             }
 
