@@ -126,6 +126,7 @@ namespace Lantedor.QualaZo.Common.Facades
             this.LongMessage = longMessage;
             this.Source = source;
             this.Timestamp = timestamp;
+            this.Id = Guid.NewGuid();
         }
     }
 }
