@@ -105,9 +105,12 @@ namespace Lantedor.QualaZo.Common.Facades
         /// <returns>Hash code of the object.</returns>
         public override int GetHashCode()
         {
-            // The hash is the object's reference hash, not one derived from Value and State. Two
-            // equal plates can therefore land in different buckets of a dictionary or set.
-            return base.GetHashCode();
+            // The hash is derived from Value and State, with a null Value hashed as an empty one,
+            // so equal plates land in the same bucket of a dictionary or set.
+            unchecked
+            {
+                return ((Value ?? string.Empty).GetHashCode() * 397) ^ State.GetHashCode();
+            }
         }
 
         /// <summary>
