@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 // ReSharper disable once CheckNamespace
@@ -16,10 +17,10 @@ namespace Lantedor.QualaZo.Common.Geolocation
         public static Lantedor.Geolocation.Heading Parse(string pXmlString)
         {
             // TryParse leaves the value at 0 when the string is null, empty or not a number, so a
-            // bad input yields a heading of 0 rather than an exception. It parses with the current
-            // culture, so "12,5" and "12.5" read differently depending on the machine's locale.
+            // bad input yields a heading of 0 rather than an exception. It parses with the invariant
+            // culture, so "12.5" reads the same whatever the machine's locale.
             double parsedValue;
-            double.TryParse(pXmlString, out parsedValue);
+            double.TryParse(pXmlString, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedValue);
 
             return new Lantedor.Geolocation.Heading(parsedValue);
         }
