@@ -252,7 +252,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             set
             {
                 m_serializedCompressedData = value;
-                m_serializedData = value;
+                m_serializedData = null;
 
                 HandleOnDeserialized(new StreamingContext());
             }
@@ -605,7 +605,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// </summary>
         public void CompressIfNecessary()
         {
-            if (m_compressedData != null)
+            if (m_compressedData != null && m_compressedData.Length > 0)
             {
                 return;
             }
@@ -830,7 +830,7 @@ namespace Lantedor.QualaZo.Common.Imaging
 
         private void UncompressIfNecessary()
         {
-            if (m_data != null)
+            if (m_data != null && m_data.Length > 0)
             {
                 return;
             }
