@@ -41,9 +41,10 @@ namespace Lantedor.QualaZo.Common.Imaging
             int compressedSize;
             byte[] returnValue;
 
-            using (var memoryStream = new MemoryStream(m_compressedData))
+            using (var memoryStream = new MemoryStream(m_compressedData.Length))
             {
                 compressedSize = CompressImage(memoryStream, pImage, pImageFormat);
+                m_compressedData = memoryStream.GetBuffer();
             }
 
             if (compressedSize == 0)
@@ -155,7 +156,7 @@ namespace Lantedor.QualaZo.Common.Imaging
                 BitmapFrame bitmapFrame = currentDecoder.Frames[0];
 
                 int stride = bitmapFrame.PixelWidth * (bitmapFrame.Format.BitsPerPixel / 8); //bytesPerPixel
-                var frameContainer = new ImageContainer(bitmapFrame.PixelWidth, bitmapFrame.PixelHeight, stride, false);
+                var frameContainer = new ImageContainer(bitmapFrame.PixelWidth, bitmapFrame.PixelHeight, stride, bitmapFrame.Format.BitsPerPixel > 8);
 
                 bitmapFrame.CopyPixels(frameContainer.Data, frameContainer.Stride, 0);
 
