@@ -93,7 +93,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             }
 
             var stitchedImage = Stitch2x2(imagesToStitch);
-            return ConvertRawImageToCameraImage(stitchedImage);
+            return stitchedImage == null ? null : ConvertRawImageToCameraImage(stitchedImage);
         }
 
         /// <summary>
