@@ -39,9 +39,8 @@ namespace Lantedor.QualaZo.Common.Imaging
             var ms = new System.IO.MemoryStream();
             // The input bitmap is disposed here, so the caller must not use it after this call.
             bmp.Save(ms, ImageFormat.Jpeg);
-            // GetBuffer returns the whole internal buffer, which can be longer than the JPEG data
-            // and end in trailing zero bytes.
-            byte[] bmpBytes = ms.GetBuffer();
+            // ToArray returns only the bytes written to the stream, which is the JPEG data.
+            byte[] bmpBytes = ms.ToArray();
             bmp.Dispose();
             ms.Close();
 
@@ -82,8 +81,8 @@ namespace Lantedor.QualaZo.Common.Imaging
                 var encoder = new JpegBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(image));
                 encoder.Save(stream);
-                // This is also the whole buffer, possibly longer than the encoded bytes.
-                return stream.GetBuffer();
+                // ToArray returns only the encoded bytes.
+                return stream.ToArray();
             }
         }
 
@@ -111,9 +110,8 @@ namespace Lantedor.QualaZo.Common.Imaging
             var frame = BitmapFrame.Create(image);
             var encoder = new JpegBitmapEncoder();
             encoder.Frames.Add(frame);
-            // OpenOrCreate does not truncate the file, so an older, longer file at this path keeps
-            // its extra bytes after the new JPEG.
-            using (var fileStream = new FileStream(path, FileMode.OpenOrCreate))
+            // Create truncates an existing file, so no bytes of an older, longer file remain.
+            using (var fileStream = new FileStream(path, FileMode.Create))
                 encoder.Save(fileStream);
 
             return path;
@@ -149,12 +147,16 @@ namespace Lantedor.QualaZo.Common.Imaging
         {
             Image scaledImage;
             scaledImage = ByteArrayToImage(pImageByteArray);
-            // The target width is inches times horizontal DPI, and the height keeps the aspect
-            // ratio. For example 2 inches at 96 DPI on a 640x480 image gives 192 by 144. This
-            // throws if the bytes cannot be decoded, because ByteArrayToImage then returns null.
-            scaledImage = scaledImage.GetThumbnailImage((int)((((pWidthInInches) * scaledImage.HorizontalResolution))),
-                                                          (int)((((((pWidthInInches) * scaledImage.HorizontalResolution)) / scaledImage.Width) * scaledImage.Height)), null, System.IntPtr.Zero);
-            return ImageToByteArray(scaledImage);
+            using (var sourceImage = scaledImage)
+            {
+                // The target width is inches times horizontal DPI, and the height keeps the aspect
+                // ratio. For example 2 inches at 96 DPI on a 640x480 image gives 192 by 144. This
+                // throws if the bytes cannot be decoded, because ByteArrayToImage then returns null.
+                scaledImage = scaledImage.GetThumbnailImage((int)((((pWidthInInches) * scaledImage.HorizontalResolution))),
+                                                              (int)((((((pWidthInInches) * scaledImage.HorizontalResolution)) / scaledImage.Width) * scaledImage.Height)), null, System.IntPtr.Zero);
+            }
+            using (scaledImage)
+                return ImageToByteArray(scaledImage);
         }
 
         public static Image ScaleImageToWidthInInches(Image pImage, double pWidthInInches)
@@ -169,14 +171,24 @@ namespace Lantedor.QualaZo.Common.Imaging
 
             int width = srs.PixelWidth;
             int height = srs.PixelHeight;
+            if (srs.Format != System.Windows.Media.PixelFormats.Bgra32)
+                srs = new FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             // The stride is the row width in whole bytes per pixel, for example 24 bpp at 100
             // pixels wide gives 300.
             int stride = width * ((srs.Format.BitsPerPixel + 7) / 8);
-            // The unmanaged buffer backs the returned Bitmap and is never freed here. The Bitmap
-            // reads it as 1 bit per pixel whatever the source format is.
+            // The pixels are read as 32-bit BGRA from the unmanaged buffer, and the returned Bitmap
+            // is an independent copy, so the buffer is freed here.
             IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(height * stride);
-            srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), intPtr, height * stride, stride);
-            return new System.Drawing.Bitmap(width, height, stride, PixelFormat.Format1bppIndexed, intPtr);
+            try
+            {
+                srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), intPtr, height * stride, stride);
+                using (var wrapped = new System.Drawing.Bitmap(width, height, stride, PixelFormat.Format32bppArgb, intPtr))
+                    return new System.Drawing.Bitmap(wrapped);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+            }
         }
 
         /// <summary>
@@ -194,7 +206,9 @@ namespace Lantedor.QualaZo.Common.Imaging
                 return null;
 
             // Copying the pixels only lines up when the source is 32 bits per pixel premultiplied
-            // BGRA, because the target uses that layout.
+            // BGRA, because the target uses that layout, so other formats are converted first.
+            if (source.Format != System.Windows.Media.PixelFormats.Pbgra32)
+                source = new FormatConvertedBitmap(source, System.Windows.Media.PixelFormats.Pbgra32, null, 0);
             var bmp = new Bitmap(source.PixelWidth, source.PixelHeight, PixelFormat.Format32bppPArgb);
             var data = bmp.LockBits(new Rectangle(System.Drawing.Point.Empty, bmp.Size),
                 ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
