@@ -94,7 +94,7 @@ namespace Lantedor.LicensePlateManagement.Common.Configuration
                     return string.Empty;
                 }
                 // Only the first match is read when the path selects several nodes.
-                return nodes[0].InnerXml;
+                return nodes[0].InnerText;
             }
         }
 
@@ -218,9 +218,8 @@ namespace Lantedor.LicensePlateManagement.Common.Configuration
                 }
                 else
                 {
-                    // Assigning InnerXml parses value as markup, so text with a bare < or & throws
-                    // XmlException, and a value containing tags becomes child elements.
-                    nodes[0].InnerXml = value;
+                    // Assigning InnerText stores value as plain text, escaping < and & as needed.
+                    nodes[0].InnerText = value;
                 }
                 s_doc.SaveAtomically(Filename, ".new.tmp");
             }
