@@ -156,9 +156,17 @@ namespace Lantedor.QualaZo.Common
 
         public override int GetHashCode()
         {
-            // This returns the reference-based hash, so two Locations that are equal under Equals
-            // can still hash differently.
-            return base.GetHashCode();
+            // The hash covers the raw and snapped coordinates and the civic number. The street
+            // name is left out because Equals does not compare it exactly.
+            unchecked
+            {
+                int hash = X.GetHashCode();
+                hash = (hash * 397) ^ Y.GetHashCode();
+                hash = (hash * 397) ^ SnappedX.GetHashCode();
+                hash = (hash * 397) ^ SnappedY.GetHashCode();
+                hash = (hash * 397) ^ CivicNumber;
+                return hash;
+            }
         }
 
         /// <summary>
