@@ -375,7 +375,7 @@ namespace Lantedor.QualaZo.Common.Math
             m_errorAverage = System.Math.Sqrt( System.Math.Abs( averageErrorSq ) / TotalWeight );
             // Spread uses the same denominator as the solve, giving an RMS distance of P from its
             // centroid scaled by the square root of two.
-            m_spreadAverage = System.Math.Sqrt( System.Math.Abs( 2 * m_denominator ) / TotalWeight );
+            m_spreadAverage = System.Math.Sqrt( System.Math.Abs( 2 * m_denominator ) / (TotalWeight * TotalWeight) );
         }
 
         /// <summary>
@@ -386,6 +386,10 @@ namespace Lantedor.QualaZo.Common.Math
             // Each pass refits, then disables the single worst enabled pair. The loop ends when no
             // fit exists, the worst error is below MinRejectDistance, or MaxRejections pairs were
             // dropped in this run.
+            for( var i = 0; i < m_points.Count; ++i )
+            {
+                SetEnabled( i, true );
+            }
             var rejectCount = 0;
             do
             {
