@@ -15,8 +15,8 @@ namespace Lantedor.QualaZo.Common.Media
         #region Attributes
 
         /// <summary>
-        /// Keyed by file name or stream name and shared by all threads. Play reads and writes it
-        /// under Lock, but PreLoadSoundFile and PlayDefaultSound touch it without taking Lock.
+        /// Keyed by file name or stream name and shared by all threads. Play, PreLoadSoundFile and
+        /// PlayDefaultSound read and write it under Lock.
         /// </summary>
         private static readonly Dictionary<string, QualaZoSoundPlayer> LoadedSoundFiles = new Dictionary<string, QualaZoSoundPlayer>();
         private static readonly Object Lock = new Object();
@@ -179,16 +179,18 @@ namespace Lantedor.QualaZo.Common.Media
         /// <param name="soundFile">The sound file to preload.</param>
         public static void PreLoadSoundFile(string soundFile)
         {
-            // Preloading is done outside Lock, so a call running at the same time as Play can race
-            // on the cache.
-            if (LoadedSoundFiles != null && !LoadedSoundFiles.ContainsKey(soundFile))
+            // Preloading is done under Lock, so it does not race with Play on the cache.
+            lock (Lock)
             {
-                QualaZoSoundPlayer soundPlayer = LoadSoundFile(soundFile);
-
-                if (soundPlayer != null)
+                if (LoadedSoundFiles != null && !LoadedSoundFiles.ContainsKey(soundFile))
                 {
-                    MessageManager.This.PostDebugInfo(s_loggerName, string.Format("Caching sound filename '{0}'.", soundFile));
-                    LoadedSoundFiles[soundFile] = soundPlayer;
+                    QualaZoSoundPlayer soundPlayer = LoadSoundFile(soundFile);
+
+                    if (soundPlayer != null)
+                    {
+                        MessageManager.This.PostDebugInfo(s_loggerName, string.Format("Caching sound filename '{0}'.", soundFile));
+                        LoadedSoundFiles[soundFile] = soundPlayer;
+                    }
                 }
             }
         }
@@ -278,7 +280,10 @@ namespace Lantedor.QualaZo.Common.Media
         {
             // Evicts the failing entry so the stream fallback below caches a new player instead of
             // reusing the broken one.
-            LoadedSoundFiles.Remove(qualazoSoundPlayer.SoundLocation);
+            lock (Lock)
+            {
+                LoadedSoundFiles.Remove(qualazoSoundPlayer.SoundLocation);
+            }
 
             var priority = qualazoSoundPlayer.Priority;
 
