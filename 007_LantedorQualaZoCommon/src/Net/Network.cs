@@ -92,14 +92,19 @@ namespace Lantedor.QualaZo.Common.Net
         /// <returns></returns>
         public static string GetMacAddress()
         {
-            // The loop returns on its first pass, so this gives the address of whichever interface
-            // is listed first, loopback included. That one may have no hardware address and yield
-            // an empty string.
+            // Loopback and interfaces without a hardware address are skipped, so this gives the
+            // address of the first other interface listed, or an empty string if there is none.
             NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
 
             foreach (NetworkInterface network in networkInterfaces)
             {
                 byte[] pyhsicalAddres = network.GetPhysicalAddress().GetAddressBytes();
+
+                if (network.NetworkInterfaceType == NetworkInterfaceType.Loopback || pyhsicalAddres.Length == 0)
+                {
+                    continue;
+                }
+
                 String macAddressString = "";
 
                 // Bytes are written as two upper-case hex digits joined by dashes. For bytes 0A 1B
