@@ -53,8 +53,10 @@ namespace QualaZo.Common.Utilities.AuditTrails
 
             if (this.UserName != null)
             {
-                str = str + this.UserName.Replace(',', ' ') + ",";
+                str = str + this.UserName.Replace(',', ' ');
             }
+
+            str = str + ",";
 
             str = str + this.ActionType.ToString() + ",";
 
