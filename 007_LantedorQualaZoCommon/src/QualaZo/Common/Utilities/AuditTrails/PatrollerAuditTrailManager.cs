@@ -12,6 +12,7 @@ namespace QualaZo.Common.Utilities.AuditTrails
     public class PatrollerAuditTrailManager
     {
         private static PatrollerAuditTrailManager s_instance;
+        private static readonly object s_instanceLock = new object();
         private readonly string m_fileName;
         private readonly object m_lock = new object();
 
@@ -22,7 +23,7 @@ namespace QualaZo.Common.Utilities.AuditTrails
         {
             // The instance is created lazily on first access. Later calls reuse the same instance
             // and therefore the same file path.
-            get { return s_instance ?? (s_instance = new PatrollerAuditTrailManager()); }
+            get { lock (s_instanceLock) { return s_instance ?? (s_instance = new PatrollerAuditTrailManager()); } }
         }
 
         private PatrollerAuditTrailManager()
