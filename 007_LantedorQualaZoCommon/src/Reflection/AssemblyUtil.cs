@@ -87,6 +87,10 @@ namespace Lantedor.QualaZo.Common.Reflection
                 {
                     lAssemblyTypes = lAssembly.GetTypes();
                 }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    lAssemblyTypes = ex.Types;
+                }
                 catch (Exception)
                 {
                 }
@@ -96,7 +100,7 @@ namespace Lantedor.QualaZo.Common.Reflection
                 }
                 foreach (Type lAssemblyType in lAssemblyTypes)
                 {
-                    if (notAbstractOnly && lAssemblyType.IsAbstract)
+                    if (lAssemblyType == null || (notAbstractOnly && lAssemblyType.IsAbstract))
                     {
                         continue;
                     }
