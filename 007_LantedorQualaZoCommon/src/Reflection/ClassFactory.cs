@@ -128,10 +128,14 @@ namespace Lantedor.QualaZo.Common.Reflection
             Type lBestType = null;
             foreach (Type lType in lTypes)
             {
+                if (lType.IsAbstract)
+                {
+                    continue;
+                }
                 bool lIsWinner = true;
                 foreach (Type lType2 in lTypes)
                 {
-                    if (lType.FullName == lType2.FullName)
+                    if (lType.FullName == lType2.FullName || lType2.IsAbstract)
                     {
                         continue;
                     }
