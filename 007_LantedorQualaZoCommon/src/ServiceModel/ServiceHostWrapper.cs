@@ -168,8 +168,9 @@ public abstract class ServiceHostWrapper
 
             if (m_host != null)
             {
-                // Handlers are removed from the old host so its later events do not change
-                // HostOpened.
+                // The old host is closed first so its listener is released and HostOpened is
+                // updated, then its handlers are removed.
+                this.CloseHost();
                 this.DisconnectHostHandlers();
             }
 
