@@ -22,7 +22,7 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
                 IsMandatory = attribute.IsMandatory
             };
 
-            foreach (var translation in attribute.Translations)
+            foreach (var translation in attribute.Translations ?? Enumerable.Empty<Translation>())
             {
                 // The array is rebuilt on every pass: the current contents are copied to a list,
                 // one cloned translation is appended, and the list is written back. After n
