@@ -142,9 +142,9 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
             // Do this locally as we only want to modify the Attribute element
             var encodedName = System.Xml.XmlConvert.EncodeName(name) ?? "";
             // Characters that are not legal in XML become "_xHHHH_" using their four-digit hex
-            // code, and then markup characters are escaped. For example, char 0x01 becomes
-            // "_x0001_" and "&" becomes "&amp;". A null value throws here.
-            var escapedSpecialCharactersValue = SecurityElement.Escape(string.Join("", value.Select(c => System.Xml.XmlConvert.IsXmlChar(c) ? c.ToString() : $"_x{(int)c:X4}_"))) ?? "";
+            // code; markup characters are left for the XML writer to escape. For example, char 0x01
+            // becomes "_x0001_". A null value throws here.
+            var escapedSpecialCharactersValue = string.Join("", value.Select(c => System.Xml.XmlConvert.IsXmlChar(c) ? c.ToString() : $"_x{(int)c:X4}_")) ?? "";
             // The change is only logged. The converted name and value are what get stored.
             if (encodedName != name || escapedSpecialCharactersValue != value)
             {
