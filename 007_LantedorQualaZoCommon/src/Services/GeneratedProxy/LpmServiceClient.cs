@@ -19,6 +19,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
         public LpmServiceClient()
         {
             m_client52 = new GeneratedProxy52.LpmServiceClient();
+            CloseClient52WithThis();
         }
 
         /// <summary>
@@ -29,6 +30,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
             base(endpointConfigurationName)
         {
             m_client52 = new GeneratedProxy52.LpmServiceClient(endpointConfigurationName);
+            CloseClient52WithThis();
         }
 
         /// <summary>
@@ -39,6 +41,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
             base(endpointConfigurationName, remoteAddress)
         {
             m_client52 = new GeneratedProxy52.LpmServiceClient(endpointConfigurationName, remoteAddress);
+            CloseClient52WithThis();
         }
 
         /// <summary>
@@ -49,6 +52,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
             base(endpointConfigurationName, remoteAddress)
         {
             m_client52 = new GeneratedProxy52.LpmServiceClient(endpointConfigurationName, remoteAddress);
+            CloseClient52WithThis();
         }
 
         /// <summary>
@@ -59,6 +63,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
             base(binding, remoteAddress)
         {
             m_client52 = new GeneratedProxy52.LpmServiceClient(binding, remoteAddress);
+            CloseClient52WithThis();
         }
 
         /// <summary>
@@ -76,6 +81,17 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
             }
 
             base.Open();
+        }
+
+        /// <summary>
+        /// Closes the 5.2 client, which does all the calls, when this client is closed or aborted.
+        /// </summary>
+        private void CloseClient52WithThis()
+        {
+            InnerChannel.Closed += (sender, args) =>
+            {
+                if (m_client52.State == System.ServiceModel.CommunicationState.Faulted) m_client52.Abort(); else m_client52.Close();
+            };
         }
 
         /// <inheritdoc />
@@ -374,7 +390,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy
                 ConnectionResult = new ConnectionResult()
                 {
                     IsSuccessful = client52Response.IsSuccessful,
-                    Error = new SystemError()
+                    Error = client52Response.Error == null ? null : new SystemError()
                     {
                         ErrorType = (ErrorType)client52Response.Error.ErrorType,
                         Exception = new Exception(client52Response.Error.ExceptionMessage),
