@@ -456,7 +456,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF {
                 PlateReaderServiceRawImage rgbImage = new PlateReaderServiceRawImage();
                 rgbImage.Copy(this);
                 rgbImage.Data = rgbImage.YUVtoRGB();
-                rgbImage.ColourFormat = ColourFormatType.RGB;
+                rgbImage.Initialize(rgbImage.Width, rgbImage.Height, ColourFormatType.RGB, rgbImage.Timestamp);
                 if ((rgbImage.Height == 240 && rgbImage.Width >= 640) || (rgbImage.Height == 288 && rgbImage.Width >= 768)) {
                     rgbImage.DoubleUpLines();
                 }
@@ -607,7 +607,7 @@ namespace Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF {
                     compressor.Save(image, path, System.Drawing.Imaging.ImageFormat.Png);
                     break;
                 case ".PGM":
-                    this.SavePgm(path);
+                    image.SavePgm(path);
                     break;
             }
         }
