@@ -48,8 +48,8 @@ public static class RegexExtension
 	/// <returns>True if the value is a file path.</returns>
 	private static bool IsFilePath(string value)
 	{
-		// The "." before the extension is unescaped and matches any character.
-		var regex = new Regex(@"^[A-Za-z]{1}:(\\{1}[^\\/|:*?<>""]+)+.[a-zA-Z]+$");
+		// The "." before the extension matches only a literal dot.
+		var regex = new Regex(@"^[A-Za-z]{1}:(\\{1}[^\\/|:*?<>""]+)+\.[a-zA-Z]+$");
 		return regex.IsMatch(value);
 	}
 
@@ -137,11 +137,10 @@ public static class RegexExtension
     /// <returns>True if the string values is only lower alpha pattern.</returns>	
     private static bool IsLowerCaseAlphaPattern(string value)
     {
-        // The pattern is unanchored and matches any character outside a to z, so this returns true
-        // when the value holds some other character.
+        // The pattern is anchored and matches only when every character is from a to z.
         if (s_lowerAlphaPattern == null)
         {
-            s_lowerAlphaPattern = new Regex("[^a-z]", RegexOptions.Compiled);
+            s_lowerAlphaPattern = new Regex("^[a-z]+$", RegexOptions.Compiled);
         }
         return s_lowerAlphaPattern.IsMatch(value);
     }
@@ -165,9 +164,8 @@ public static class RegexExtension
     /// <returns>True if the value is a valid time ex. 13:15:25</returns>
     private static bool IsTimeFormat(string value)
     {
-        // Hours 00 to 23 with two-digit minutes and seconds; the "|" inside the class also lets
-        // "|" be the first hour character.
-        var regex = new Regex(@"^([0|1]\d|20|21|22|23):([0-5]\d):([0-5]\d)$");
+        // Hours 00 to 23 with two-digit minutes and seconds.
+        var regex = new Regex(@"^([01]\d|20|21|22|23):([0-5]\d):([0-5]\d)$");
         return regex.IsMatch(value);
     }
 
