@@ -203,7 +203,7 @@ namespace Lantedor.QualaZo.Common.Threading
                 {
                     // Turning keep-alive off disposes the timer; turning it on again builds a new
                     // one with the current period.
-                    m_timerKeepAlive.Dispose();
+                    m_timerKeepAlive?.Dispose();
                     m_timerKeepAlive = null;
                 }
             }
@@ -546,6 +546,7 @@ namespace Lantedor.QualaZo.Common.Threading
                                     // Gives back the permit just taken so the count stays right
                                     // for the drain below.
                                     permitToRun.Release();
+                                    RemoveEventBeingSent(data);
                                     break;
                                 }
                                 RestartKeepAliveTimer();
