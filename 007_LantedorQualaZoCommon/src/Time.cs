@@ -38,15 +38,17 @@ namespace Lantedor.QualaZo.Common
             if (Hms.Length != 2)
                 return null; // invalid
             int[] retval = new int[2];
-            // Convert.ToInt32 throws FormatException for non-numeric text such as "ab:10", so null
-            // comes only from a bad colon count or an out-of-range number; leading zeros are fine,
+            // Non-numeric text such as "ab:10" returns null, as do a bad colon count and an
+            // out-of-range number; leading zeros are fine,
             // and "07" reads as 7.
-            retval[0] = Convert.ToInt32(Hms[0]);
+            if (!int.TryParse(Hms[0], out retval[0]))
+                return null; // invalid
             // Hours must fall in 0–23, so "24:00" and "-1:00" both return null before the minutes
             // are read.
             if (retval[0] < 0 || retval[0] > 23)
                 return null; // invalid
-            retval[1] = Convert.ToInt32(Hms[1]);
+            if (!int.TryParse(Hms[1], out retval[1]))
+                return null; // invalid
             if (retval[1] < 0 || retval[1] > 59)
                 return null;// invalid
             return retval;
@@ -83,7 +85,7 @@ namespace Lantedor.QualaZo.Common
                 if (SetLocalTime(ref st) != 1)
                 {
                     //An error occurred when setting the time.
-                    return (int)GetLastError();
+                    return Marshal.GetLastWin32Error();
                 }
                 else
                 {
@@ -172,7 +174,7 @@ namespace Lantedor.QualaZo.Common
         /// </summary>
         /// <param name="lpSystemTime">pointer to a SYSTEMTIME structure that contains the current local date and time. Use the GetLocalTime() function to obtain the SYSTEMTIME data type.</param>
         /// <returns>Nonzero if successful, or zero otherwise.</returns>
-        [DllImport(@"kernel32.dll")]
+        [DllImport(@"kernel32.dll", SetLastError = true)]
         private static extern uint SetLocalTime(ref SYSTEMTIME lpSystemTime);
 
         /// <summary>
