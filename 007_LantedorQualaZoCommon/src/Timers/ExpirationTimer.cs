@@ -110,7 +110,14 @@ namespace Lantedor.QualaZo.Common.Timers
         {
             if (IsStarted)
             {
-                m_cancellationTokenSource.Cancel();
+                try
+                {
+                    m_cancellationTokenSource.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The worker already finished and released its source; nothing is pending.
+                }
             }
         }
     }
