@@ -146,6 +146,10 @@ namespace Lantedor.QualaZo.Common.Xml
             // run's list.
             s_stringBuilder.Clear();
             var result = SerializationHelper.Deserialize<SystemConfigurationXml>(xml, OnUnknownAttribute, OnUnknownElement, OnUnknownNode);
+            if (s_stringBuilder.Length > 0)
+            {
+                Diagnostics.MessageManager.This.PostWarning("SystemConfigurationXml", s_stringBuilder.ToString());
+            }
 
             return result;
         }
