@@ -304,7 +304,7 @@ namespace Lantedor.QualaZo.Configuration
                 var objCS = (ConnectionSettings)obj;
 
                 if (objCS == default(ConnectionSettings))
-                    return false;
+                    return this == default(ConnectionSettings);
 
                 // Delegates to the == operator, so Equals follows the same host and entry-by-entry
                 // rules.
