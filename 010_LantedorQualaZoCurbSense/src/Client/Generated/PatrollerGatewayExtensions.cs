@@ -148,9 +148,11 @@ namespace Lantedor.QualaZo.CurbSense.Client.Generated
         /// </param>
         public static void CompleteImagesUpload(this IPatrollerGateway operations, string tenantId, long cityId, string unitId, System.Guid readId)
         {
-            // The returned response is discarded and never disposed, so only exceptions tell the
+            // The returned response is disposed unread, so only exceptions tell the
             // caller about failure.
-            operations.CompleteImagesUploadAsync(tenantId, cityId, unitId, readId).GetAwaiter().GetResult();
+            using (operations.CompleteImagesUploadAsync(tenantId, cityId, unitId, readId).GetAwaiter().GetResult())
+            {
+            }
         }
 
         /// <summary>
