@@ -244,11 +244,24 @@ namespace Lantedor.QualaZo.CurbSense.Implementations
 
         private void ClearLoadedState()
         {
-            // Called from the event thread, so the reset is posted at DataBind priority without
-            // blocking the caller.
+            // Called from the event thread, so the loaded flag is cleared at once and the
+            // notifications are posted at DataBind priority without blocking the caller.
             if (!m_dispatcher.CheckAccess())
             {
-                Action action = () => ClearLoadedState();
+                bool wasLoaded;
+                lock (m_lock)
+                {
+                    wasLoaded = m_loaded;
+                    m_loaded = false;
+                }
+                Action action = () =>
+                {
+                    if (wasLoaded)
+                    {
+                        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Loaded)));
+                    }
+                    SelectedCity = null;
+                };
                 m_dispatcher.BeginInvoke(action, DispatcherPriority.DataBind);
                 return;
             }
