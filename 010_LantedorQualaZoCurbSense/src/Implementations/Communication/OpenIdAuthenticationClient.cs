@@ -157,6 +157,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
         /// Revocation endpoint, cached once discovered. Empty means it has not been fetched yet.
         /// </summary>
         private string m_logOffUrl = "";
+        private string m_logOffStsUrl;
 
         ///<inheritdoc/>
         public TraceSource Logger { get; }
@@ -194,7 +195,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
 
         /// <summary>
         /// Cancel-and-wait runs only on the first call. The token source, counter and handler are
-        /// disposed on every call with disposing true.
+        /// disposed on every call with disposing true once no operation is still running.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -206,6 +207,11 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
                     // Must come before the disposals below, because it cancels the token source
                     // and waits on the counter.
                     StopBackgroundProcessing();
+                }
+
+                if (!m_RunningCounter.IsSet)
+                {
+                    return;
                 }
 
                 m_cancellationTokenSource.Dispose();
@@ -484,12 +490,13 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
 
             try
             {
-                // The revocation endpoint is fetched once and cached. A discovery failure throws
+                // The revocation endpoint is fetched once per STS URL and cached. A discovery failure throws
                 // and aborts client creation.
-                if (string.IsNullOrEmpty(m_logOffUrl))
+                if (string.IsNullOrEmpty(m_logOffUrl) || m_logOffStsUrl != stsUrl)
                 {
                     var tmpLogOffUrl = await GetLogOffUrlAsync(stsUrl, cancellationToken).ConfigureAwait(operation == AuthenticationOperation.LogOn);
                     m_logOffUrl = tmpLogOffUrl;
+                    m_logOffStsUrl = stsUrl;
                 }
 
                 var options = new OidcClientOptions
@@ -548,10 +555,11 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
 
         private async Task<string> GetLogOffUrlAsync(CancellationToken cancellationToken)
         {
-            if (string.IsNullOrEmpty(m_logOffUrl))
+            var stsUrl = GetStsUrl(false);
+            if (string.IsNullOrEmpty(m_logOffUrl) || m_logOffStsUrl != stsUrl)
             {
-                var stsUrl = GetStsUrl(false);
                 m_logOffUrl = await GetLogOffUrlAsync(stsUrl, cancellationToken).ConfigureAwait(false);
+                m_logOffStsUrl = stsUrl;
             }
 
             return m_logOffUrl;
