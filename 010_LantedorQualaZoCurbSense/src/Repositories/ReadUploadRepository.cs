@@ -108,7 +108,7 @@ namespace Lantedor.QualaZo.CurbSense.Repositories
 
                 // Erring workers are also processing items, so they are subtracted to give the
                 // healthy processing count.
-                return new UploadProgress(total, processing - erred, waiting, erred);
+                return new UploadProgress(total, Math.Max(0, processing - erred), waiting, erred);
             }
         }
 
