@@ -153,10 +153,11 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                                   readId,
                                   ex.Message,
                                   ex);
+                return;
             }
 
-            // ReadAvailable is raised even when the add above failed, so subscribers may be woken
-            // for a read that is not in the repository.
+            // ReadAvailable is raised only when the add above succeeded, so subscribers are woken
+            // only for a read that is in the repository.
             try
             {
                 // Exceptions thrown by subscribers are swallowed and logged here, keeping one
