@@ -163,6 +163,15 @@ namespace Lantedor.QualaZo.Data.DataSet {
                     QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "ForwardIntersectionStreetName", pVehicle.Address.ForwardIntersectionStreetName);
                     QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "BackwardIntersectionStreetName", pVehicle.Address.BackwardIntersectionStreetName);
                 }
+                else
+                {
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "StreetNumber", null);
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "StreetName", null);
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "City", null);
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "PostalCode", null);
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "ForwardIntersectionStreetName", null);
+                    QualazoDatabase.Database.SetParameterValue(m_commandWriteRead, "BackwardIntersectionStreetName", null);
+                }
 
                 if (pDbTransaction != null)
                 {
