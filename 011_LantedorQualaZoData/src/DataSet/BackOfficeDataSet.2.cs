@@ -558,25 +558,26 @@ namespace Lantedor.QualaZo.Data.DataSet
 
             DbCommand dbCommand = this.QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetReadCountPerZone");
 
-            // This reader is not put in a using block, so it is only closed when it is collected
-            // or its connection is closed.
-            var dataReader = this.QualazoDatabase.Database.ExecuteReader(dbCommand);
-
-            while (dataReader.Read())
+            // This reader is put in a using block, so it is closed when the loop ends or a
+            // parse throws.
+            using (var dataReader = this.QualazoDatabase.Database.ExecuteReader(dbCommand))
             {
-                // Columns 0 and 2 hold the zone and row ids as strings and column 4 holds the
-                // count; columns 1 and 3 are skipped. Guid.Parse throws on a value that is not a
-                // Guid.
-                Guid zone = Guid.Parse(dataReader.GetString(0));
-                Guid row = Guid.Parse(dataReader.GetString(2));
-                KeyValuePair<Guid, Guid> zoneRowPair = new KeyValuePair<Guid, Guid>(zone, row);
-
-                // When the same zone and row pair comes back more than once, only the first row's
-                // count is kept.
-                if (!zoneRowPairs.ContainsKey(zoneRowPair))
+                while (dataReader.Read())
                 {
-                    int readCount = dataReader.GetInt32(4);
-                    zoneRowPairs.Add(zoneRowPair, readCount);
+                    // Columns 0 and 2 hold the zone and row ids as strings and column 4 holds the
+                    // count; columns 1 and 3 are skipped. Guid.Parse throws on a value that is not a
+                    // Guid.
+                    Guid zone = Guid.Parse(dataReader.GetString(0));
+                    Guid row = Guid.Parse(dataReader.GetString(2));
+                    KeyValuePair<Guid, Guid> zoneRowPair = new KeyValuePair<Guid, Guid>(zone, row);
+
+                    // When the same zone and row pair comes back more than once, only the first row's
+                    // count is kept.
+                    if (!zoneRowPairs.ContainsKey(zoneRowPair))
+                    {
+                        int readCount = dataReader.GetInt32(4);
+                        zoneRowPairs.Add(zoneRowPair, readCount);
+                    }
                 }
             }
 
@@ -599,34 +600,35 @@ namespace Lantedor.QualaZo.Data.DataSet
             // The result sets are read in a fixed order: read counts per orientation, then the
             // manual read count, then the hit count. The hit count is only read when the manual
             // count set has a row.
-            IDataReader dataReader = this.QualazoDatabase.Database.ExecuteReader(dbCommand);
-
-            // The out values are set only after ExecuteReader returns, so if it throws the caller
-            // gets no values.
-            oCameraOrientationReadCount = new Dictionary<CameraOrientationType, int>();
-            oManualReadCount = 0;
-            oHitCount = 0;
-
-            while (dataReader.Read())
+            using (IDataReader dataReader = this.QualazoDatabase.Database.ExecuteReader(dbCommand))
             {
-                // The orientation comes back as text and must match a CameraOrientationType name,
-                // or Enum.Parse throws. A repeated orientation keeps its first count.
-                CameraOrientationType plateOrientation = (CameraOrientationType)Enum.Parse(typeof(CameraOrientationType), dataReader.GetString(0));
-                int cameraOrientationReadCount = dataReader.GetInt32(1);
+                // The out values are set only after ExecuteReader returns, so if it throws the caller
+                // gets no values.
+                oCameraOrientationReadCount = new Dictionary<CameraOrientationType, int>();
+                oManualReadCount = 0;
+                oHitCount = 0;
 
-                if (!oCameraOrientationReadCount.ContainsKey(plateOrientation))
+                while (dataReader.Read())
                 {
-                    oCameraOrientationReadCount.Add(plateOrientation, cameraOrientationReadCount);
-                }
-            }
+                    // The orientation comes back as text and must match a CameraOrientationType name,
+                    // or Enum.Parse throws. A repeated orientation keeps its first count.
+                    CameraOrientationType plateOrientation = (CameraOrientationType)Enum.Parse(typeof(CameraOrientationType), dataReader.GetString(0));
+                    int cameraOrientationReadCount = dataReader.GetInt32(1);
 
-            if (dataReader.NextResult() && dataReader.Read())
-            {
-                oManualReadCount = dataReader.GetInt32(0);
+                    if (!oCameraOrientationReadCount.ContainsKey(plateOrientation))
+                    {
+                        oCameraOrientationReadCount.Add(plateOrientation, cameraOrientationReadCount);
+                    }
+                }
 
                 if (dataReader.NextResult() && dataReader.Read())
                 {
-                    oHitCount = dataReader.GetInt32(0);
+                    oManualReadCount = dataReader.GetInt32(0);
+
+                    if (dataReader.NextResult() && dataReader.Read())
+                    {
+                        oHitCount = dataReader.GetInt32(0);
+                    }
                 }
             }
         }
