@@ -265,9 +265,12 @@ namespace Lantedor.QualaZo.Data.DataSet
 
                 cmd.CommandText = formatter.GetFormattedString();
 
-                // The transaction is always passed here, even when it is null, unlike the other
-                // writers, which pick the overload that takes no transaction.
-                QualazoDatabase.Database.ExecuteNonQuery(cmd, pDbTransaction);
+                // Like the other writers, the overload without a transaction is used when none is
+                // given.
+                if (pDbTransaction != null)
+                    QualazoDatabase.Database.ExecuteNonQuery(cmd, pDbTransaction);
+                else
+                    QualazoDatabase.Database.ExecuteNonQuery(cmd);
             }
         }
 
