@@ -357,7 +357,9 @@ namespace Lantedor.QualaZo.Data.DataSet {
                 query.Append(" where (ts BETWEEN @DateTimeStart AND @DateTimeEnd) ");
                 QualazoDatabase.Database.AddInParameter(dbCommand, "DateTimeStart", global::System.Data.DbType.DateTime, pFromDate);
                 QualazoDatabase.Database.AddInParameter(dbCommand, "DateTimeEnd", global::System.Data.DbType.DateTime, pToDate);
-                query.Append(" and " + condition);
+                if (!string.IsNullOrEmpty(condition)) {
+                    query.Append(" and " + condition);
+                }
             } else if (!string.IsNullOrEmpty(condition)) {
                 query.Append(" where " + condition);
             }
