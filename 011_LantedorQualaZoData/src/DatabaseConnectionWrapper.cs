@@ -33,6 +33,10 @@ namespace Lantedor.QualaZo.Data
             set
             {
                 m_connectionString = value;
+                if (m_newConnection != null)
+                {
+                    m_newConnection.ConnectionString = value;
+                }
             }
         }
 
@@ -91,7 +95,7 @@ namespace Lantedor.QualaZo.Data
         public DatabaseConnectionWrapper(DbProviderFactory dbProviderFactory, string connectionString)
         {
             ConnectionString = connectionString;
-            // The inner connection takes the connection string once, here at construction.
+            // The inner connection takes the connection string here, and again whenever it is set.
             m_newConnection = dbProviderFactory.CreateConnection();
             m_newConnection.ConnectionString = connectionString;
         }
