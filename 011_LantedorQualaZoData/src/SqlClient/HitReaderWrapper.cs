@@ -252,13 +252,12 @@ namespace Lantedor.QualaZo.Data.SqlClient
                 getAllHitsQuery, SettingsManager.SettingOffloadQueryTimeout);
 
             //Get all column indexes to speed up process
-            m_columnIndexes = new Dictionary<string, int>();
+            m_columnIndexes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
             // Every lookup runs in one try block in a fixed order. If one throws
-            // ArgumentException, the remaining adds are skipped, so every column after the failing
-            // one also lacks an entry and resolves to -1 in GetColumnIndex. The catch neither logs
-            // nor rethrows, so construction still completes. An entry therefore depends on all
-            // lookups above it succeeding.
+            // ArgumentException, the remaining adds are skipped, and the catch then registers every
+            // column the reader does expose, so only the missing columns resolve to -1 in
+            // GetColumnIndex. The catch neither logs nor rethrows, so construction still completes.
             try
             {
                 // Ordinals are resolved once here, 89 of them, so the per-row code does a
@@ -352,13 +351,21 @@ namespace Lantedor.QualaZo.Data.SqlClient
                 m_columnIndexes.Add(Read2TimestampColumnName, m_dataReader.GetOrdinal(Read2TimestampColumnName));
                 m_columnIndexes.Add(Read2UserIdColumnName, m_dataReader.GetOrdinal(Read2UserIdColumnName));
                 m_columnIndexes.Add(Read2WatermarkColumnName, m_dataReader.GetOrdinal(Read2WatermarkColumnName));
-                // Registered last, so a failed lookup anywhere above also leaves userAction
-                // without an ordinal, even though every hit parses it.
+                // Registered last. If a lookup above fails, the catch below still registers
+                // userAction from the reader's own columns.
                 m_columnIndexes.Add(UserActionColumnName, m_dataReader.GetOrdinal(UserActionColumnName));
             }
             catch (ArgumentException)
             {
                 //Some offsets of non-mandatory data may not be found due to database version mismatch
+                for (var i = 0; i < m_dataReader.FieldCount; i++)
+                {
+                    var name = m_dataReader.GetName(i);
+                    if (!m_columnIndexes.ContainsKey(name))
+                    {
+                        m_columnIndexes.Add(name, i);
+                    }
+                }
             }
             // Assigned after the try block, so the patroller id is kept even when some column
             // lookups were skipped.
