@@ -23,7 +23,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
         #region Members
 
         /// <summary>
-        /// Record most recently yielded by the generic enumerator and exposed through Current; it
+        /// Record most recently built by MoveNext or the generic enumerator and exposed through Current; it
         /// is null until the first row has been built.
         /// </summary>
         private PositionData m_current;
@@ -120,7 +120,21 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// the end of the collection.</returns>
         public bool MoveNext()
         {
-            return m_dataReader.Read();
+            if (!m_dataReader.Read())
+            {
+                return false;
+            }
+
+            m_current = new PositionData
+            {
+                PositionId = m_dataReader.GetGuid(0),
+                TimestampUtc = m_dataReader.GetDateTime(1).ToUniversalTime(),
+                Y = !m_dataReader.IsDBNull(2) ? m_dataReader.GetDouble(2) : 0.0,
+                X = !m_dataReader.IsDBNull(3) ? m_dataReader.GetDouble(3) : 0.0,
+                Heading = !m_dataReader.IsDBNull(4) ? m_dataReader.GetDouble(4) : 0.0,
+                Speed = !m_dataReader.IsDBNull(5) ? m_dataReader.GetDouble(5) : 0.0
+            };
+            return true;
         }
 
         /// <summary>
