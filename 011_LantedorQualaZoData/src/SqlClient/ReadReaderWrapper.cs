@@ -122,6 +122,10 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// enumerator consume rows from it.
         /// </summary>
         private IDataReader m_dataReader;
+        /// <summary>
+        /// Generic enumerator driven by MoveNext so that each row is built into Current.
+        /// </summary>
+        private IEnumerator<PatrollerReadData> m_rowEnumerator;
 
         private bool m_disposed;
         #endregion
@@ -288,9 +292,13 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// the end of the collection.</returns>
         public bool MoveNext()
         {
-            // Advances the same reader the generic enumerator reads from, so both consume one
-            // forward-only stream of rows.
-            return m_dataReader.Read();
+            // Drives the generic enumerator, which reads the next row and builds Current, so both
+            // consume one forward-only stream of rows.
+            if (m_rowEnumerator == null)
+            {
+                m_rowEnumerator = ((IEnumerable<PatrollerReadData>)this).GetEnumerator();
+            }
+            return m_rowEnumerator.MoveNext();
         }
 
         /// <summary>
