@@ -23,7 +23,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
         #region Members
 
         /// <summary>
-        /// Record most recently yielded by the generic enumerator and exposed through Current; it
+        /// Record most recently built from a row and exposed through Current; it
         /// is null until the first row has been built.
         /// </summary>
         private UserLoginData m_current;
@@ -120,7 +120,19 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// the end of the collection.</returns>
         public bool MoveNext()
         {
-            return m_dataReader.Read();
+            if (!m_dataReader.Read())
+            {
+                return false;
+            }
+
+            m_current = new UserLoginData
+            {
+                UserLoginId = m_dataReader.GetGuid(0),
+                UserId = m_dataReader.GetGuid(1),
+                LoginTimestampUtc = m_dataReader.GetDateTime(2).ToUniversalTime(),
+                LogoutTimestampUtc = m_dataReader.IsDBNull(3) ? (DateTime?)null : m_dataReader.GetDateTime(3).ToUniversalTime()
+            };
+            return true;
         }
 
         /// <summary>
