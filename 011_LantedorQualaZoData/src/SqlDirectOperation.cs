@@ -251,7 +251,7 @@ namespace Lantedor.QualaZo.Data
                 string checkExistsDatabaseText = $"SELECT COUNT(*) FROM sys.databases WHERE name = N'{EscapeLiteral(pDatabaseName)}'";
                 DbCommand checkExistsDatabaseCommand = m_masterDatabase.GetSqlCommand(checkExistsDatabaseText);
                 // After a failed drop, the log files are removed only if the database really no
-                // longer exists. The SqlException is not rethrown in either case.
+                // longer exists. The SqlException is rethrown if the database still exists.
                 var retVal = (int)m_masterDatabase.Database.ExecuteScalar(checkExistsDatabaseCommand);
                 if (retVal == 0)
                 {
@@ -268,6 +268,10 @@ namespace Lantedor.QualaZo.Data
                             MessageManager.This.PostWarning("Database", $"Could not delete log file {location}.");
                         }
                     }
+                }
+                else
+                {
+                    throw;
                 }
             }
         }
@@ -568,16 +572,16 @@ DEALLOCATE procCursor ";
 
         /// <summary>
         /// Cancels any filestream garbage collection still running before a new one starts, so each
-        /// instance only ever has one pass running. The SQL command is cancelled first, and only
-        /// then the token. The token alone can't stop an ExecuteNonQuery that is already blocking,
+        /// instance only ever has one pass running. The token is cancelled first, and only
+        /// then the SQL command. The token alone can't stop an ExecuteNonQuery that is already blocking,
         /// so Wait would hang until the server finished.
         /// </summary>
         private void StartGarbageCollection()
         {
             try
             {
-                m_garbageCollectionCommand?.Cancel();
                 m_garbageCollectionCancellationToken?.Cancel();
+                m_garbageCollectionCommand?.Cancel();
                 // Wait throws AggregateException when the earlier task faulted or was cancelled
                 // before it started. That is swallowed because the earlier pass is being thrown
                 // away anyway.
@@ -607,6 +611,7 @@ DEALLOCATE procCursor ";
                 MessageManager.This.PostInfo("SqlInterop", $"Started filestream garbage collection");
                 try 
                 {
+                    garbageCollectionToken.ThrowIfCancellationRequested();
                     m_database.Database.ExecuteNonQuery(m_garbageCollectionCommand);
                 }
                 catch (Exception ex)
