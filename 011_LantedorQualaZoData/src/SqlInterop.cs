@@ -682,7 +682,10 @@ namespace Lantedor.QualaZo.Data
         /// </summary>
         public List<Guid> GetDeletableMlpiReads(Guid zoneId, Guid rowId)
         {
-            return m_backOfficeDataSet.GetDeletableMlpiReads(zoneId, rowId);
+            lock (m_syncLock)
+            {
+                return m_backOfficeDataSet.GetDeletableMlpiReads(zoneId, rowId);
+            }
         }
 
         /// <summary>
@@ -1688,19 +1691,20 @@ namespace Lantedor.QualaZo.Data
                         AND a.attributeName = 'CurbSenseCityId'
                         AND r.timeStamp BETWEEN CONVERT(DATETIME, '{ConvertToSqlDate(from)}', 21) AND CONVERT(DATETIME, '{ConvertToSqlDate(to)}', 21)";
 
-            IDataReader results = m_sqlDirectOperation.ExecuteReaderText(query);
-
-            while (results.Read())
+            using (IDataReader results = m_sqlDirectOperation.ExecuteReaderText(query))
             {
-                // Null values, and values that do not parse as long, are skipped without a
-                // message.
-                if (!results.IsDBNull(0))
+                while (results.Read())
                 {
-                    string result = results.GetString(0);
-                    long cityId;
-                    if (long.TryParse(result, out cityId))
+                    // Null values, and values that do not parse as long, are skipped without a
+                    // message.
+                    if (!results.IsDBNull(0))
                     {
-                        cities.Add(cityId);
+                        string result = results.GetString(0);
+                        long cityId;
+                        if (long.TryParse(result, out cityId))
+                        {
+                            cities.Add(cityId);
+                        }
                     }
                 }
             }
@@ -2359,9 +2363,14 @@ namespace Lantedor.QualaZo.Data
                 // VehicleLocationRowsAdded subscribers receive row events only while a location
                 // query runs. The lock keeps two queries from attaching it at the same time.
                 m_backOfficeDataSet.ReadLocationRowAdded += HandleBackOfficeDataSetReadLocationRowAdded;
-                var vehicleLocations = m_backOfficeDataSet.GetVehicleLocations(fromDate, toDate);
-                m_backOfficeDataSet.ReadLocationRowAdded -= HandleBackOfficeDataSetReadLocationRowAdded;
-                return vehicleLocations;
+                try
+                {
+                    return m_backOfficeDataSet.GetVehicleLocations(fromDate, toDate);
+                }
+                finally
+                {
+                    m_backOfficeDataSet.ReadLocationRowAdded -= HandleBackOfficeDataSetReadLocationRowAdded;
+                }
             }
         }
 
@@ -2376,9 +2385,14 @@ namespace Lantedor.QualaZo.Data
             lock (m_syncLock)
             {
                 m_backOfficeDataSet.ReadLocationRowAdded += HandleBackOfficeDataSetReadLocationRowAdded;
-                var vehicleLocations = m_backOfficeDataSet.ReadVehicleLocationsByZone(fromDate, toDate, zoneName);
-                m_backOfficeDataSet.ReadLocationRowAdded -= HandleBackOfficeDataSetReadLocationRowAdded;
-                return vehicleLocations;
+                try
+                {
+                    return m_backOfficeDataSet.ReadVehicleLocationsByZone(fromDate, toDate, zoneName);
+                }
+                finally
+                {
+                    m_backOfficeDataSet.ReadLocationRowAdded -= HandleBackOfficeDataSetReadLocationRowAdded;
+                }
             }
         }
 
@@ -2590,15 +2604,19 @@ namespace Lantedor.QualaZo.Data
                     
                     // The earliest and latest timestamps in the scratch database show whether any
                     // read was copied into it.
-                    IDataReader results = m_sqlDirectOperation.ExecuteReaderText("SELECT TOP 1 [timestamp] FROM OvertimeDB.[dbo].reads ORDER BY [timeStamp] ASC");
-                    if (results.Read() && !results.IsDBNull(0))
+                    using (IDataReader results = m_sqlDirectOperation.ExecuteReaderText("SELECT TOP 1 [timestamp] FROM OvertimeDB.[dbo].reads ORDER BY [timeStamp] ASC"))
                     {
-                        firstReadDateTime = results.GetDateTime(0);
+                        if (results.Read() && !results.IsDBNull(0))
+                        {
+                            firstReadDateTime = results.GetDateTime(0);
+                        }
                     }
-                    results = m_sqlDirectOperation.ExecuteReaderText("SELECT TOP 1 [timestamp] FROM OvertimeDB.[dbo].reads ORDER BY [timeStamp] DESC");
-                    if (results.Read() && !results.IsDBNull(0))
+                    using (IDataReader results = m_sqlDirectOperation.ExecuteReaderText("SELECT TOP 1 [timestamp] FROM OvertimeDB.[dbo].reads ORDER BY [timeStamp] DESC"))
                     {
-                        lastReadDateTime = results.GetDateTime(0);
+                        if (results.Read() && !results.IsDBNull(0))
+                        {
+                            lastReadDateTime = results.GetDateTime(0);
+                        }
                     }
 
                     // Both timestamps stay at MinValue only when the queries found no read with a
