@@ -37,12 +37,12 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
         {
             if (position == null)
             {
-                // A null position still produces heading 0, location (0, 0) and DateTime.MinValue,
-                // so the required members are always filled.
+                // A null position produces heading 0, no location and DateTime.MinValue;
+                // the missing location maps back to a null position.
                 return new PositionInfo
                 {
                     Heading = HeadingInfo.FromHeading(new Heading(0)),
-                    Location = LocationInfo.BuildFromPoint2D(null),
+                    Location = null,
                     TimestampUtc = DateTime.MinValue
                 };
             }
