@@ -148,7 +148,9 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
                 ContextImage = ContextImage.ToCameraImage(),
                 LprImage = LprImage.ToCameraImage(),
                 Location = Location?.ToPoint2D(),
-                OldVehicleId = OldVehicleId
+                OldVehicleId = OldVehicleId,
+                ReadType = (ReadType)ReadType,
+                Watermark = Watermark
             };
 
             // Attributes are added after construction, so the hidden source-unit entry is carried
