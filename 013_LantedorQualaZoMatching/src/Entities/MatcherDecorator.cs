@@ -260,7 +260,15 @@ namespace Lantedor.QualaZo.Matching.Entities
                 return;
             }
 
-            m_matcher.RemovePlateRecord(matcherRecord);
+            if (WildcardsCount != NoWildcards && plateListRecord.PlateNumber != null)
+            {
+                var plateNumber = plateListRecord.PlateNumber.Replace(WildcardCharacter.ToString(), string.Empty);
+                m_matcher.RemovePlateRecord(new MatcherRecord(plateNumber, matcherRecord.State, matcherRecord.ExtraInformation));
+            }
+            else
+            {
+                m_matcher.RemovePlateRecord(matcherRecord);
+            }
         }
 
         public IEnumerable<HotlistRecord> FindMatchedPlates(string plateNumber, string plateState, ReadSourceType readSourceType)
