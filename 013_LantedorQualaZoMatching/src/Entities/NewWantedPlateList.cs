@@ -88,7 +88,7 @@ namespace Lantedor.QualaZo.Matching.Entities
                         shouldUpdateMatcher = true;
                     }
                     
-                    foreach (HotlistRecordAttribute attribute in record)
+                    foreach (HotlistRecordAttribute attribute in record.Cast<HotlistRecordAttribute>().ToList())
                     {
                         // Comment, hide_hotlistGuid, ExpiryDate and the configured manual-entry
                         // attributes are kept; every other attribute is removed.
