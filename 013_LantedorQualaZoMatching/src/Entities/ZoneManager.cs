@@ -154,9 +154,8 @@ namespace Lantedor.QualaZo.Matching.Entities
         /// <param name="permitName">The permit name.</param>
         public Zone GetPermitRestriction(string permitName)
         {
-            // Overtime zones are skipped. The group lookup ignores the restriction name: once
-            // permitName is a known group, a zone is returned only if that group lists permitName
-            // itself.
+            // Overtime zones are skipped. Once permitName is a known group, a zone is returned
+            // if one of its restriction names is a permit listed in that group.
             foreach (var zone in Zones.Where(zone => zone != null && !zone.IsZoneOvertime))
             {
                 foreach (var perm in zone.PermitRestrictions)
@@ -164,9 +163,8 @@ namespace Lantedor.QualaZo.Matching.Entities
                     foreach (var name in perm.Names)
                     {
                         var group = GroupsOfPermits.TryGet(permitName);
-                        // Without a group of that name, only a direct name match in a restriction
-                        // selects the zone.
-                        if (group == null && name == permitName)
+                        // A direct name match in a restriction selects the zone.
+                        if (name == permitName)
                         {
                             return zone;
                         }
@@ -175,7 +173,7 @@ namespace Lantedor.QualaZo.Matching.Entities
                         {
                             foreach (var permitInsideGroup in group.Permits)
                             {
-                                if (permitInsideGroup == permitName)
+                                if (permitInsideGroup == name)
                                 {
                                     return zone;
                                 }
