@@ -34,6 +34,8 @@ namespace Lantedor.QualaZo.Matching.IO
             // caller owns that file and the target file is left as it is.
             string mergeFilename = Path.GetTempFileName();
 
+            try
+            {
             using (IPlateListReader reader = PlateListReaderFactory.New(identity, schema, targetFileName))
             {
                 using (IPlateListWriter writer = PlateListWriterFactory.New(schema, mergeFilename))
@@ -46,6 +48,12 @@ namespace Lantedor.QualaZo.Matching.IO
                         }
                     }
                 }
+            }
+            }
+            catch
+            {
+                File.Delete(mergeFilename);
+                throw;
             }
             return mergeFilename;
         }
