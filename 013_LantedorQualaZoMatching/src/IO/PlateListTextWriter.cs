@@ -42,8 +42,14 @@ namespace Lantedor.QualaZo.Matching.IO
 
             if (disposing)
             {
-                Writer.Flush();
-                Writer.Close();
+                try
+                {
+                    Writer.Flush();
+                }
+                finally
+                {
+                    Writer.Close();
+                }
             }
         }
 
