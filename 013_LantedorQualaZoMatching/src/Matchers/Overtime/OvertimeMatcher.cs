@@ -130,7 +130,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
             var retentionDateTime = DateTime.Now - m_overtimePersistance;
             // Reads older than the persistence window are dropped unless their zone is long-term
             // overtime, which keeps its reads regardless of age.
-            bool oldRead = (read.TimeStamp < retentionDateTime) && !m_zoneManager.GetZone(read.ZoneGuid).IsLongTermOvertime;
+            bool oldRead = m_overtimePersistance != default(TimeSpan) && (read.TimeStamp < retentionDateTime) && !m_zoneManager.GetZone(read.ZoneGuid).IsLongTermOvertime;
 
             if (oldRead)
             {
@@ -246,7 +246,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
                 {
                     // Whether to group by polygon or by zone is decided from the first read only,
                     // and every read is grouped the same way.
-                    overtimeReadsGroupedByPolygonGuid = m_overtimeReads[0].PolygonGuid != Guid.Empty
+                    overtimeReadsGroupedByPolygonGuid = m_overtimeReads.Count > 0 && m_overtimeReads[0].PolygonGuid != Guid.Empty
                         ? m_overtimeReads.GroupBy(read => read.PolygonGuid).ToList()
                         : m_overtimeReads.GroupBy(read => read.ZoneGuid).ToList();
                 }
@@ -512,7 +512,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
         /// Adds the specified Vehicle to the internal list. Old reads are removed first. The list will be sorted after the operation.
         /// </summary>
         /// <param name="read">The Vehicle to add</param>
-        /// <param name="replaceExisting">if true, a read with the same read id already in the list is kept and the new one is not added</param>
+        /// <param name="replaceExisting">if true, a read with the same read id already in the list is replaced by the new one; otherwise it is kept and the new one is not added</param>
         /// <returns> The added light read.</returns>
         private Vehicle AddRead(Vehicle read, bool replaceExisting)
         {
@@ -541,7 +541,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
                 int existingIndex = GetLightReadIndex(lightRead.VehicleId);
                 if (existingIndex != -1)
                 {
-                    if (removeIfExists)
+                    if (!removeIfExists)
                     {
                         return lightRead;
                     }
