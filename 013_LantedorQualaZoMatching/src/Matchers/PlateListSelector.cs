@@ -152,6 +152,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                         }
                     }
                 }
+                inactivePermitLists?.RemoveAll(activePermitLists.Contains);
             }
         }
 
