@@ -419,6 +419,7 @@ namespace Lantedor.QualaZo.Matching.Net
             LogMatcherSettings(this.MatchersSettings.MLPIMatcher, "Mlpi");
             LogMatcherSettings(this.MatchersSettings.OvertimeMatcher, "Overtime");
             LogMatcherSettings(this.MatchersSettings.PermitMatcher, "Permit");
+            LogMatcherSettings(this.MatchersSettings.VehicleMatcher, "Reads");
             LogMatcherSettings(this.MatchersSettings.SharedPermitMatcher, "SharedPermit");
         }
 
