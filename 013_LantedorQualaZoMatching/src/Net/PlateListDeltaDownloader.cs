@@ -143,9 +143,10 @@ namespace Lantedor.QualaZo.Matching.Net
                 }
 
                 var fileName = LocalFilePathBuilder.BuildDeltaFilePacketInTransferPath(this.LatestVersion, packetId);
-                var fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
-                fileStream.Write(packet, 0, packet.Length);
-                fileStream.Close();
+                using (var fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write))
+                {
+                    fileStream.Write(packet, 0, packet.Length);
+                }
             }
         }
 
@@ -225,7 +226,7 @@ namespace Lantedor.QualaZo.Matching.Net
 
             var filePath = LocalFilePathBuilder.BuildDeltaPlateListFilePath(this.LatestVersion);
 
-            using (var deltaStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
+            using (var deltaStream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
             {
                 // Packets are appended in id order 1..N, so the delta file is the packets' bytes
                 // joined in sequence.
