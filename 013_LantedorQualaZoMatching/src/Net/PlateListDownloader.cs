@@ -228,9 +228,14 @@ namespace Lantedor.QualaZo.Matching.Net
                 }
                 return 1;
             }
-            // Assumes the matching files are packets 1..n with no gap; three files on disk give 4
-            // as the next packet.
-            return existingChunckOfPlateListFile.Count() + 1;
+            // Resumes at the lowest packet missing on disk, so a gap left by a failed merge is
+            // downloaded again.
+            var firstMissingPacket = 1;
+            while (firstMissingPacket <= LatestVersion.FileInfo.TotalNumberOfPacket && File.Exists(LocalFilePathBuilder.BuildTextFileTransferPath(LatestVersion, firstMissingPacket)))
+            {
+                firstMissingPacket++;
+            }
+            return firstMissingPacket;
         }
 
         /// <summary>
