@@ -275,9 +275,8 @@ namespace Lantedor.QualaZo.Matching.Security.Cryptography
                                 // the next header.
                                 while (startOfStream < bytesCached - 2)
                                 {
-                                    // Read as signed Int16, so lengths of 32768 and above come out
-                                    // negative.
-                                    var lineLength = (int)chunckReader.ReadInt16();
+                                    // Read as UInt16, so lengths of 32768 and above stay positive.
+                                    var lineLength = (int)chunckReader.ReadUInt16();
 
                                     // Check if line contains the bytes in the buffer.
                                     if (startOfStream + lineLength + 2 > bytesCached)
@@ -307,6 +306,11 @@ namespace Lantedor.QualaZo.Matching.Security.Cryptography
                         m_sourceStreamReader.BaseStream.Seek(-(bytesCached - startOfStream), SeekOrigin.Current);
                     }
                     while (m_sourceStreamReader.BaseStream.Position < m_sourceStreamReader.BaseStream.Length);
+                }
+                catch
+                {
+                    m_linesCount = -1;
+                    throw;
                 }
                 finally
                 {
@@ -338,7 +342,7 @@ namespace Lantedor.QualaZo.Matching.Security.Cryptography
 
                 // The header is read before CanReadLine checks it, so a row cut off at the chunk
                 // end has its length taken from a header that may be partial.
-                var lineLength = m_cachedChunkStreamReader.ReadInt16();
+                var lineLength = m_cachedChunkStreamReader.ReadUInt16();
 
                 // A row that runs past the loaded bytes is read again from the start of its header
                 // once a new chunk is loaded.
@@ -350,7 +354,7 @@ namespace Lantedor.QualaZo.Matching.Security.Cryptography
 
                     // If the row still does not fit after a reload, it is read anyway with no
                     // second check.
-                    lineLength = m_cachedChunkStreamReader.ReadInt16();                                        
+                    lineLength = m_cachedChunkStreamReader.ReadUInt16();                                        
                 }
 
                 return ReadBytes(lineLength);
