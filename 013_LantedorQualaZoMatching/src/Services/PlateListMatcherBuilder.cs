@@ -376,7 +376,7 @@ namespace Lantedor.QualaZo.Matching.Services
                     break;
 
                 case MatcherCharacterSet.Thai:
-                    charSet = "ままままま";
+                    charSet = "กกกกก"; // Thai characters
                     break;
             }
 
