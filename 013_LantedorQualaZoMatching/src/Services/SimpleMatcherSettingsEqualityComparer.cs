@@ -65,7 +65,7 @@ namespace Lantedor.QualaZo.Matching.Services
                 }
             }
 
-            return result;
+            return result && y.All(item => x.Contains(item, equalityComparer));
         }
 
         /// <summary>
