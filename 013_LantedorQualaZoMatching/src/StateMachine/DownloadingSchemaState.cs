@@ -111,7 +111,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             downloadInfo.Status = DownloadInfoStatus.Downloading;
             // A new download starts without a forced simple matcher; completion recomputes it.
             downloadInfo.IsSimpleMatcherForced = false;
-            downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert != CovertType.Covert;
+            downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert == CovertType.Covert;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, downloadInfo);
         }
 
