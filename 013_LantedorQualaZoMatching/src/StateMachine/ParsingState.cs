@@ -301,7 +301,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                             try
                             {
                                 // The callback is skipped once the timer field is cleared in the
-                                // finally block. A callback already running can still finish after
+                                // finally block. A callback already running is waited for before
                                 // that point.
                                 if (updateTimer != null)
                                 {
@@ -352,8 +352,14 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                         if (!NotifyAllCountUpdates)
                         {
                             updateTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                            using (var timerDisposed = new ManualResetEvent(false))
+                            {
+                                if (updateTimer.Dispose(timerDisposed))
+                                {
+                                    timerDisposed.WaitOne();
+                                }
+                            }
                             UpdateInProgressCount(updateContext, entriesCount);
-                            updateTimer.Dispose();
                             updateTimer = null;
                         }
                     }
