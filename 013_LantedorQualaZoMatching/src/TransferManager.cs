@@ -156,9 +156,11 @@ namespace Lantedor.QualaZo.Matching
                     if (m_disposed == false)
                     {
                         if (aquired)
+                        {
                             m_transferringAccessSyncRoot.Release();
 
-                        Resume();
+                            Resume();
+                        }
                     }
                 }
             }
@@ -327,7 +329,7 @@ namespace Lantedor.QualaZo.Matching
                 }
 
                 // Note that I do not call partialTransferTimer.Reinitiate(); because it makes no sense...
-                m_partialTransferTimer.ForceScheduling(dueTime);
+                m_partialTransferTimer?.ForceScheduling(dueTime);
             }
             finally
             {
