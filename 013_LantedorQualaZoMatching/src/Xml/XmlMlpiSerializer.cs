@@ -40,9 +40,8 @@ namespace Lantedor.QualaZo.Matching.Xml
 			if (mainNode == null)
 				return;
 
-			// "//mlpi" is an absolute path, so it selects every mlpi element in the document, not
-			// only the children of mainNode.
-			XmlNodeList mlpiNodes = mainNode.SelectNodes("//mlpi");
+			// The relative path selects only the mlpi children of mainNode.
+			XmlNodeList mlpiNodes = mainNode.SelectNodes(NodeEntryName);
 			if (mlpiNodes == null)
 				return;
 
