@@ -114,7 +114,7 @@ namespace Lantedor.QualaZo.Matching.Xml
 				{
 					builder.Append(',');
 				}
-				builder.Append(polygon.Name);
+				builder.Append(polygon.UniqueId.ToString());
 			}
 			return builder.ToString();
 		}
