@@ -51,8 +51,8 @@ namespace Lantedor.QualaZo.Matching.Xml
 		private static string Encode(YearValidityRange pRange)
 		{
 			return string.Format(CultureInfo.InvariantCulture, "{0:00}.{1:00}-{2:00}.{3:00}",
-			                     pRange.FirstMonth, pRange.FirstDay,
-			                     pRange.LastMonth, pRange.LastDay);
+			                     pRange.FirstDay, pRange.FirstMonth,
+			                     pRange.LastDay, pRange.LastMonth);
 		}
 	}
 }
