@@ -117,9 +117,9 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                 {
                     //Check for custom stringValue Enumeration 
                     EnumerationAttribute thisAttributes = theEnumValue.GetEnumerationAttribute();
-                    // With ignoreFlags the combined value is shown as one item, using its resource
-                    // text or the framework's own comma-separated name.
-                    stringBuilder.Append(thisAttributes != null ? LanguageHelper.GetString(thisAttributes.ResourceId) : theEnumValue.ToString());
+                    // With ignoreFlags the combined value is shown as one item, using its number,
+                    // its visible resource text or the framework's own comma-separated name.
+                    stringBuilder.Append(isNumeric ? enumValue.ToString() : thisAttributes != null && thisAttributes.Visible ? LanguageHelper.GetString(thisAttributes.ResourceId) : theEnumValue.ToString());
                 }
 
                 return stringBuilder.ToString();
