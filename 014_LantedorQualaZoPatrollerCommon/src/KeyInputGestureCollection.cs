@@ -87,7 +87,8 @@ namespace Lantedor.QualaZo.Patroller.Common
 
             CheckReentrancy();
             int startingIndex = m_inputGestures.Count;
-            foreach (InputGesture inputGesture in inputGestures)
+            var addedGestures = new List<InputGesture>(inputGestures);
+            foreach (InputGesture inputGesture in addedGestures)
             {
                 m_inputGestures.Add(inputGesture);
             }
@@ -95,7 +96,7 @@ namespace Lantedor.QualaZo.Patroller.Common
             OnPropertyChanged("Count");
             OnPropertyChanged("Item[]");
             var arg = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,
-                                                            new List<InputGesture>(inputGestures),
+                                                            addedGestures,
                                                             startingIndex);
             OnCollectionChanged(arg);
         }
