@@ -18,7 +18,7 @@ namespace Lantedor.QualaZo.Patroller.Common
         protected override bool OnCertificateError(IWebBrowser chromiumWebBrowser, IBrowser browser, CefErrorCode errorCode, string requestUrl, ISslInfo sslInfo, IRequestCallback callback)
         {
             var cert = sslInfo.X509Certificate as X509Certificate2;
-            if ((sslInfo.CertStatus & CertStatus.AuthorityInvalid) == CertStatus.AuthorityInvalid && cert.IssuerName.Name != null && cert.IssuerName.Name.Equals(cert.SubjectName.Name))
+            if ((sslInfo.CertStatus & CertStatus.AuthorityInvalid) == CertStatus.AuthorityInvalid && cert.IssuerName.Name != null && cert.IssuerName.Name.Equals(cert.SubjectName.Name) && new Uri(requestUrl).IsLoopback)
             {
                 //we can only ignore errors from a valid certificate for localhost in Patroller Config/Control.
                 callback.Continue(true);
@@ -30,7 +30,7 @@ namespace Lantedor.QualaZo.Patroller.Common
                 var uri = new Uri(requestUrl);
                 if (!string.IsNullOrEmpty(subjectName))
                 {
-                    if (subjectName.Contains("CN=Sharp", StringComparison.OrdinalIgnoreCase) || subjectName.Contains("CN=" + uri.Host, StringComparison.OrdinalIgnoreCase))
+                    if (subjectName.Contains("CN=Sharp", StringComparison.OrdinalIgnoreCase) || string.Equals(cert.GetNameInfo(X509NameType.SimpleName, false), uri.Host, StringComparison.OrdinalIgnoreCase))
                     {
                         callback.Continue(true);
                         return true;
