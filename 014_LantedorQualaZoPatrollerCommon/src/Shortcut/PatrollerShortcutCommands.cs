@@ -81,6 +81,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 					modKeyValue3 = ModifierKeys.Alt;
 					break;
 				case "control":
+				case "ctrl":
 					modKeyValue2 = ModifierKeys.Control;
 					break;
 				}
@@ -124,6 +125,11 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 					// Dropped only when every part is invalid, so "Control+Foo" is kept as Control
 					// alone.
 					if (!(array[0] == string.Empty) && array.All((string t) => !TypeDescriptor.GetConverter(typeof(ModifierKeys)).IsValid(t)))
+					{
+						continue;
+					}
+					// The Windows modifier has no slot, so such an entry cannot be matched and is skipped.
+					if (array.Any((string t) => t.Trim().ToLower() == "windows" || t.Trim().ToLower() == "win"))
 					{
 						continue;
 					}
