@@ -126,7 +126,10 @@ namespace Lantedor.QualaZo.Patroller.Common.Tasks
             m_guidTask = new Guid(taskGuid);
             TitleId = titleId;
             DescriptionId = titleId;
-            Category = new Guid(category);
+            if (!String.IsNullOrEmpty(category))
+            {
+                Category = new Guid(category);
+            }
             Order = order;
         }
 
