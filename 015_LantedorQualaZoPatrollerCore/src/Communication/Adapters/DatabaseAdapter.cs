@@ -856,7 +856,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                // Uses the possibly raised storage-duration setting and counts back from midnight
                // of the current day.
-               deleteLtoBeforeDate = now.Date.AddDays(-SettingsManager.SettingRecordStorageDuration);
+               deleteLtoBeforeDate = now.Date.AddHours(-SettingsManager.SettingRecordStorageDuration);
             }
 
             // Delete tire images from the database
@@ -967,24 +967,33 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
          try
          {
             // Splits the id list into comma-separated strings of at most 8000 characters each.
-            // Only the first string is used below, so only the ids that fit in it are searched.
+            // Each string is searched in turn and the results are combined.
             List<string> vehiclesGuidStrList =
                 CollectionTools.GetListOfCsvStringsFromListOfObjectsWithMaxLengthOfStrings(
                     pVehiclesGuid, 8000);
-            string[] vehiclesGuidArr = new string[0];
-            if (vehiclesGuidStrList.Count >= 1)
+            List<Guid> hitGuids = null;
+            foreach (string vehiclesGuidStr in vehiclesGuidStrList.DefaultIfEmpty(string.Empty))
             {
-               vehiclesGuidArr = vehiclesGuidStrList[0].Split(Convert.ToChar(","));
-            }
+               string[] vehiclesGuidArr = vehiclesGuidStr.Split(Convert.ToChar(","));
 
-            // Re-joining with quote-comma-quote, inside the quotes added on the next line, turns
-            // each id into a separate quoted literal for the IN list. An empty input gives IN
-            // ('').
-            string csvVehicleGuid = string.Join("','", vehiclesGuidArr);
-            String selectString = " covert =" + Enum.Format(typeof(CovertType), CovertType.Covert, "d") + " and vehicleID in ('" + csvVehicleGuid + "') ";
-            // The user check comes after the filter is built. With no user logged in the result is
-            // null rather than an empty list.
-            return User == null ? null : m_databaseInterop.SearchHitsByDateAndCovertType(selectString, null, null);
+               // Re-joining with quote-comma-quote, inside the quotes added on the next line, turns
+               // each id into a separate quoted literal for the IN list. An empty input gives IN
+               // ('').
+               string csvVehicleGuid = string.Join("','", vehiclesGuidArr);
+               String selectString = " covert =" + Enum.Format(typeof(CovertType), CovertType.Covert, "d") + " and vehicleID in ('" + csvVehicleGuid + "') ";
+               // The user check comes after the filter is built. With no user logged in the result is
+               // null rather than an empty list.
+               if (User == null)
+                  return null;
+               List<Guid> chunkHits = m_databaseInterop.SearchHitsByDateAndCovertType(selectString, null, null);
+               if (chunkHits == null)
+                  continue;
+               if (hitGuids == null)
+                  hitGuids = chunkHits;
+               else
+                  hitGuids.AddRange(chunkHits);
+            }
+            return hitGuids;
          }
          catch (Exception exception)
          {
