@@ -248,6 +248,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 {
                     m_messageManager.PostDebugInfo("Mobile", "Disposing DevicesAdapter.");
 
+                    DiagnosticManager.This.Remove(this);
+
                     // Every handler is removed regardless of which settings hooked it; removing a
                     // handler that was never added is a no-op for C# events.
                     if (GpsModule != null)
