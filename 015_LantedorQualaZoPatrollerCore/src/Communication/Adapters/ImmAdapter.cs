@@ -638,6 +638,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 		private UnitState m_currentUnitState;
 		private volatile bool m_disposed;
 		private PlateReaderServiceRawImage m_rawImage = new PlateReaderServiceRawImage();
+		private readonly object m_rawImageLock = new object();
 		private ReadType m_readType = SettingsManager.ReadType;
 		private UnitState m_incrementalUnitState;
 		private UnitState m_previousUnitState;
@@ -1132,9 +1133,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 					m_rawImage = new PlateReaderServiceRawImage();
 				}
 
-				// Calls are serialized on the shared raw image buffer. The reference is replaced
-				// inside the lock, so later callers lock the new object.
-				lock (m_rawImage)
+				// Calls are serialized on a dedicated lock object guarding the shared raw image
+				// buffer, whose reference is replaced inside the lock.
+				lock (m_rawImageLock)
 				{
 					PlateReaderServiceCameraInfo cameraInfo = GetCameraInfo(plateReaderName, cameraName);
 					if (cameraInfo == null)
@@ -2496,10 +2497,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				throw new Exception("read fuser output has invalid data.");
 			}
 
-			// Without additional context images the fused read becomes the current vehicle
-			// directly. Otherwise the workflow publishes it later through
+			// Without an additional context images workflow the fused read becomes the current
+			// vehicle directly. Otherwise the workflow publishes it later through
 			// OnAdditionalContextImagesAdded.
-			if (!SettingsManager.SettingUseAdditionalContextImages)
+			if (!SettingsManager.SettingUseAdditionalContextImages || AdditionalContextImagesWorkflow == null)
 			{
 				this.Vehicle = read.Vehicle;
 				return;
@@ -3136,7 +3137,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			{
 				get
 				{
-					return m_orientationNamesByHosts.Any();
+					return m_orientationNamesByHosts.Any(h => h.Value.Count > 0);
 				}
 			}
 
