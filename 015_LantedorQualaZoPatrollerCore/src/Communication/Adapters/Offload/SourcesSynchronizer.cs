@@ -39,10 +39,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
 
         public IEnumerator<TData> GetEnumerator()
         {
-            // The enumerators are never disposed, so an iterator-based source's finally blocks run
-            // only if it is read to the end.
-            var leftDataListEnumerator = m_leftSource.GetEnumerator();
-            var rightDataListEnumerator = m_rightSource.GetEnumerator();
+            // The enumerators are disposed when the enumeration ends or is abandoned, so an
+            // iterator-based source's finally blocks run either way.
+            using (var leftDataListEnumerator = m_leftSource.GetEnumerator())
+            using (var rightDataListEnumerator = m_rightSource.GetEnumerator())
+            {
 
             TData nextLeftData = null;
             TData nextRightData = null;
@@ -86,6 +87,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
                     nextRightData = null;
                 }
             } while (hasMoreLeftData || hasMoreRightData || nextLeftData != null || nextRightData != null);
+            }
         }
 
         IEnumerator IEnumerable.GetEnumerator()
