@@ -552,7 +552,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
             m_xmlWriter.WriteStartElement("av1", "Offload",
                 "http://www.vendor.example/QualaZo/2014/03");
             // The timestamp is UTC, and the local time zone name is written alongside it.
-            m_xmlWriter.WriteAttributeString("Timestamp", DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss"));
+            m_xmlWriter.WriteAttributeString("Timestamp", DateTime.UtcNow.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             m_xmlWriter.WriteAttributeString("Timezone", System.TimeZoneInfo.Local.DisplayName);
             m_xmlWriter.WriteAttributeString("PatrollerName", patrollerInfo.PatrollerName);
         }
