@@ -97,11 +97,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             }
             var now = System.Environment.TickCount;
 
-            // TickCount wraps to negative after about 24.9 days of uptime; resetting to 0 keeps
-            // the elapsed time from going hugely negative and blocking sends.
+            // TickCount wraps to negative after about 24.9 days of uptime; shifting the last moment
+            // back by one full wrap keeps the elapsed time from going hugely negative and blocking sends.
             if (m_lastMomentTransmitted > now)
             {
-                m_lastMomentTransmitted = 0;
+                m_lastMomentTransmitted -= 1L << 32;
             }
 
             // With both rules disabled every candidate goes straight to the resend delay check.
