@@ -164,10 +164,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
         /// <param name="pEventArgs">The p event args.</param>
         private void HandleUnitStateChanged(object sender, UnitStateChangedEventArgs pEventArgs)
         {
-            // Reading the event once per check; a listener removed between the check and the call
-            // can race with this.
-            if (UnitStateChanged != null)
-                UnitStateChanged(this, pEventArgs);
+            // The event is read once, so a listener removed concurrently cannot null it before the call.
+            UnitStateChanged?.Invoke(this, pEventArgs);
         }
 
         /// <summary>
