@@ -130,9 +130,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
 
             //Initialize
             bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.OvertimeEnforcement);
-            // HasFlag on a combined mask is true only when both the restriction and the parking
-            // flags are set, not when just one of them is.
-            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement);
+            // True when either the restriction or the parking flag is set, or both.
+            bool useParkingRules = (QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType() & (PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement)) != 0;
 
             InOvertimes = new List<Zone>();
             IsModuleActive = (useOvertimeRules || useParkingRules) && SettingsManager.SettingUseOvertime != OvertimeType.None;
