@@ -116,8 +116,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             m_polygonsSelector.IsAutoselectActiveChanged += OnIsAutoselectActiveChanged;
             InPermits = new List<Permit>();
             bool useOvertimeRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.OvertimeEnforcement);
-            // HasFlag with the combined mask is true only when both flags are set.
-            bool useParkingRules = QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType().HasFlag(PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement);
+            // Either the restriction or the parking subtype alone enables the parking rules.
+            bool useParkingRules = (QualazoServices.Get<IConfigurationService>().InstallationType.GetSubType() & (PatrollerSubType.RestrictionEnforcement | PatrollerSubType.ParkingEnforcement)) != 0;
 
             // Permits can also be active on a standalone installation, even without any
             // enforcement subtype, but only when the permit setting is on.
