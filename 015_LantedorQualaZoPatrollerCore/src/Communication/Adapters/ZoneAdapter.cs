@@ -186,6 +186,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 m_permitState.PermitChanged -= HandlePermitChanged;
                 m_overtimeState.OvertimeChanged -= HandleOvertimeChanged;
             }
+
+            if (Provider.LiveAdapter?.SecurityCenterClient != null)
+                Provider.LiveAdapter.SecurityCenterClient.IsConnectedChanged -= LiveClientIsConnectedChanged;
+
+            if (Provider.HitProvider != null)
+                Provider.HitProvider.PermitFileParsed -= HandlePermitFileParsed;
         }
 
         #endregion
@@ -372,9 +378,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             {
                 var ow = Path.GetDirectoryName(Product.Location) + "\\" + DefaultZoneFilename;
 
-                var lOw = new FileStream(ow, FileMode.Create);
-                lOw.Write(b, 0, b.Length);
-                lOw.Close();
+                using (var lOw = new FileStream(ow, FileMode.Create))
+                {
+                    lOw.Write(b, 0, b.Length);
+                    lOw.Close();
+                }
                 m_gotZoneFromExternalSystem = true;
 
                 MessageManager.This.PostInfo("Zones Settings", "Successfully downloaded zones.xml file from SecurityCenter.");
