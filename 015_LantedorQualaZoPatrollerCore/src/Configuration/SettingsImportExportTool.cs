@@ -100,7 +100,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                 {
                     // Validity is only a file name prefix test; the archive contents are not
                     // opened or checked here.
-                    isValid = fileName.StartsWith(ZipFileName);
+                    isValid = fileName.StartsWith(ZipFileName + " ");
                 }
             }
 
