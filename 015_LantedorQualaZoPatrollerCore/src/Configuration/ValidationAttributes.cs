@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
@@ -26,12 +27,24 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
         /// <param name="o">Object to check. Can be null.</param>
         public static void ValidateObject(object o)
         {
+            ValidateObject(o, new List<object>());
+        }
+
+        private static void ValidateObject(object o, List<object> visited)
+        {
             if (o == null)
             {
                 return;
             }
 
             var type = o.GetType();
+
+            if (visited.Exists(v => ReferenceEquals(v, o) || (type.IsValueType && o.Equals(v))))
+            {
+                return;
+            }
+
+            visited.Add(o);
 
             var fields = type.GetFields();
             foreach (var field in fields)
@@ -45,9 +58,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                         attribute.Validate(field.GetValue(o), field.Name);
                     }
                 }
-                else if (!type.IsPrimitive && !type.IsArray && !type.IsEnum && !(o is string))
+                else if (!field.IsStatic && !field.FieldType.IsPrimitive && !field.FieldType.IsArray && !field.FieldType.IsEnum && field.FieldType != typeof(string))
                 {
-                    ValidateObject(field.GetValue(o));
+                    ValidateObject(field.GetValue(o), visited);
                 }
             }
 
@@ -62,9 +75,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                         attribute.Validate(property.GetValue(o, null), property.Name);
                     }
                 }
-                else if (!type.IsPrimitive && !type.IsArray && !type.IsEnum && !(o is string))
+                else if (property.GetIndexParameters().Length == 0 && property.GetGetMethod()?.IsStatic != true && !type.IsPrimitive && !type.IsArray && !type.IsEnum && !(o is string))
                 {
-                    ValidateObject(property.GetValue(o, null));
+                    ValidateObject(property.GetValue(o, null), visited);
                 }
             }
         }
@@ -216,8 +229,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                 else
                 {
                     // Zero passes; null converts to 0 and also passes. Non-convertible values
-                    // throw InvalidCastException, which is rewrapped below, while an unparsable
-                    // string throws FormatException and is not caught here.
+                    // throw InvalidCastException and an unparsable string throws FormatException;
+                    // both are rewrapped below.
                     var numericValue = Convert.ToDouble(value);
                     if (numericValue < 0)
                     {
@@ -226,6 +239,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Configuration
                 }
             }
             catch (InvalidCastException ex)
+            {
+                throw new ConfigurationException($"Value {fieldName} does not represent a numeric value.", ex);
+            }
+            catch (FormatException ex)
             {
                 throw new ConfigurationException($"Value {fieldName} does not represent a numeric value.", ex);
             }
