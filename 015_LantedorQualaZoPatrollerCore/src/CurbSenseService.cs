@@ -250,7 +250,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     {
                         // Exceptions are only logged; CpvOptions keeps its previous value and no
                         // event is raised.
-                        Logger.CurbSense.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, $"Error getting or applying city configuration for '{citySelector.SelectedCity.Name}' in tenant '{AuthenticationService.State.TenantId}':{Environment.NewLine}{ex}");
+                        Logger.CurbSense.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, $"Error getting or applying city configuration for '{citySelector.SelectedCity?.Name}' in tenant '{AuthenticationService.State.TenantId}':{Environment.NewLine}{ex}");
                     }
                 });
             }
