@@ -24,11 +24,10 @@ namespace Lantedor.QualaZo.Patroller.Core
             bool anySpecifierInFormattedPattern = false;
             foreach (var specifier in specifiers)
             {
-                // Only the first occurrence is checked; if that one is escaped, a later unescaped
-                // occurrence of the same specifier is not found and the next specifier is tried
-                // instead.
+                // Every occurrence is checked; if one is escaped, the next occurrence of the same
+                // specifier is tried before moving on to the next specifier.
                 var specifierIndex = dateTimeFormat.IndexOf(specifier, System.StringComparison.CurrentCulture);
-                if (specifierIndex != -1)
+                while (specifierIndex != -1)
                 {
                     // A specifier at index 0 has no preceding character, so it cannot be escaped;
                     // this also keeps the lookback below in range.
@@ -45,7 +44,10 @@ namespace Lantedor.QualaZo.Patroller.Core
                         anySpecifierInFormattedPattern = true;
                         break;
                     }
+                    specifierIndex = dateTimeFormat.IndexOf(specifier, specifierIndex + 1, System.StringComparison.CurrentCulture);
                 }
+                if (anySpecifierInFormattedPattern)
+                    break;
             }
             return anySpecifierInFormattedPattern;
         }
