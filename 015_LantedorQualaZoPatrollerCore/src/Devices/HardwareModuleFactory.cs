@@ -74,11 +74,15 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             }
             catch (Exception ex)
             {
-                // Only argument and missing-file errors are reported to the user. Any other
-                // exception is swallowed without a message, and the defaults are still returned.
+                // Argument and missing-file errors are reported with a settings hint. Any other
+                // exception is reported as a device failure, and the defaults are still returned.
                 if (ex is ArgumentException || ex is FileNotFoundException)
                 {
                     messageManager.PostError("HardwareModule", "Could not initialize the navigation module. Check your settings (GPS/NavBox) and that devices are properly connected.", ex);
+                }
+                else
+                {
+                    messageManager.PostError("HardwareModule", "Could not initialize the navigation module. The navigation devices could not be opened.", ex);
                 }
             }
 
