@@ -63,11 +63,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
 
         /// <summary>
         /// Subscribes only once a window handle exists, because the handlers rely on InvokeRequired
-        /// and Invoke, which need the handle to marshal to the UI thread. The base method is not
-        /// called.
+        /// and Invoke, which need the handle to marshal to the UI thread. The base method is
+        /// called first, and handlers are detached before attaching so a recreated handle does not
+        /// subscribe them twice.
         /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
+            base.OnHandleCreated(e);
+            m_hardwareModule.GpsModule.LocationChanged -= OnLocationChanged;
+            m_hardwareModule.SerialNavBoxModule.OdometryUpdated -= OnOdometryUpdated;
+            m_hardwareModule.GpsModule.RawDataReceived -= OnGpsRawDataReceived;
+            m_hardwareModule.SerialNavBoxModule.RawDataReceived -= OnOdometryRawDataReceived;
+            m_hardwareModule.IpNavBoxModule.NavigationDataUpdated -= OnNavigationDataUpdated;
+            m_hardwareModule.IpNavBoxModule.RawDataReceived -= OnNavigationRawDataReceived;
             m_hardwareModule.GpsModule.LocationChanged += OnLocationChanged;
             m_hardwareModule.SerialNavBoxModule.OdometryUpdated += OnOdometryUpdated;
             m_hardwareModule.GpsModule.RawDataReceived += OnGpsRawDataReceived;
