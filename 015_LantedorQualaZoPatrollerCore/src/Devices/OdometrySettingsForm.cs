@@ -64,14 +64,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             m_timerInitialization.Interval = 60000;
             m_timerInitialization.Start();
 
-            //Request and wait for navbox to update parameters.
-            m_navBoxModule.RequestOdomoterScale();
-            m_navBoxModule.RequestOdomoterSensitivity();
-            m_navBoxModule.RequestStopTime();
-
-            //After the settings update, the stop condition will be changed.
-            m_navBoxModule.CalibrationMode = true;
-
             // Controls must exist before UpdateUI and the disable step below touch them.
             InitializeComponent();
             UpdateUI();
@@ -79,6 +71,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             //Only enable calibration controls when all the parameters are up to date.
             Cursor = Cursors.WaitCursor;
             m_gbStep3.Enabled = m_buttonOk.Enabled = m_gbStep2.Enabled = m_gbStep1.Enabled = false;
+
+            // The window handle must exist before the refresh handler invokes onto it.
+            CreateHandle();
+
+            //Request and wait for navbox to update parameters.
+            m_navBoxModule.RequestOdomoterScale();
+            m_navBoxModule.RequestOdomoterSensitivity();
+            m_navBoxModule.RequestStopTime();
+
+            //After the settings update, the stop condition will be changed.
+            m_navBoxModule.CalibrationMode = true;
         }
 
         /// <summary>
