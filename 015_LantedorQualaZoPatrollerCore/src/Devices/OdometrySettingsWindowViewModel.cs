@@ -241,6 +241,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             }
             // Steps and Close are enabled only once all three parameters have been received.
             IsStep1Enabled = IsStep2Enabled = IsStep3Enabled = IsCloseEnable = true;
+            OnPropertyChanged(nameof(Sensitivity));
+            OnPropertyChanged(nameof(StopTime));
+            OnPropertyChanged(nameof(IsStep1Enabled));
+            OnPropertyChanged(nameof(IsStep2Enabled));
+            OnPropertyChanged(nameof(IsStep3Enabled));
+            OnPropertyChanged(nameof(IsCloseEnable));
         }
 
         /// <summary>
@@ -256,6 +262,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             {
                 CalibrateInfo = "Start calibration";
             }
+            OnPropertyChanged(nameof(CalibrateInfo));
         }
 
         private void OnScaleValueChanged()
@@ -270,6 +277,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             }
 
             StopTime = newStopTime;
+            OnPropertyChanged(nameof(StopTime));
         }
 
         /// <summary>
@@ -285,6 +293,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             // Stopped first so the modal message box is not shown again on later ticks.
             m_timerInitialization.Stop();
             MessageBox.Show("There was a problem communicating with the Navbox, it's not responding.");
+            IsCloseEnable = true;
+            OnPropertyChanged(nameof(IsCloseEnable));
             CloseCommand.Execute(this, null);
         }
 
