@@ -213,9 +213,24 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                 // This cannot happen multiple times because HEAD does not update this frequently
                 Task.Delay(delayUntilTwoMinutesAfterMidnight)
                     .ContinueWith(t => {
-                        // The delayed start does not check m_disposed, so it can begin receiving
+                        // The delayed start checks m_disposed, so it does not begin receiving
                         // after Dispose.
-                        m_udpClientListener?.BeginReceive();
+                        if (m_disposed)
+                        {
+                            return;
+                        }
+
+                        try
+                        {
+                            m_udpClientListener?.BeginReceive();
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                        }
+                        catch (Exception exce)
+                        {
+                            Logger.PostError(ModuleName, "Could not start listening for GNSS positions because of exception: ", exce);
+                        }
                     });
 
                 return;
