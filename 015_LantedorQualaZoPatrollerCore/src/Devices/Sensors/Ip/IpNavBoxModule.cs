@@ -315,7 +315,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                 // LongRunning asks for a dedicated thread, because discovery loops for the
                 // module's whole lifetime.
                 m_backgroundTask = Task.Factory.StartNew(() => DiscoverNavBoxAsync(m_cts.Token), m_cts.Token,
-                    TaskCreationOptions.LongRunning, TaskScheduler.Default);
+                    TaskCreationOptions.LongRunning, TaskScheduler.Default).Unwrap();
 
                 Logger.PostDebug(ModuleName, "Module initialized.");
             }
