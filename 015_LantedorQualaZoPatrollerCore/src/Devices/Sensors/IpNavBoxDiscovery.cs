@@ -83,13 +83,21 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                     using (var callback = new PlateReaderCallback(false))
                     {
                         var channel = new DuplexChannelFactory<PlateReaderService>(new InstanceContext(callback), "PlateReaderService", endpointAddress);
-                        var proxyObject = channel.CreateChannel();
-                        if (proxyObject != null)
+                        try
                         {
-                            componentVersions = proxyObject.GetComponentFirmwareVersions();
-                        }
+                            var proxyObject = channel.CreateChannel();
+                            if (proxyObject != null)
+                            {
+                                componentVersions = proxyObject.GetComponentFirmwareVersions();
+                            }
 
-                        channel.Close();
+                            channel.Close();
+                        }
+                        catch
+                        {
+                            channel.Abort();
+                            throw;
+                        }
                     }
                 }
             }
