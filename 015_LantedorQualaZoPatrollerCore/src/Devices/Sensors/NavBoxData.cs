@@ -12,7 +12,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
     {
         private static readonly NavBoxData Default = new NavBoxData();
 
-        public bool IsDefault { get { return Equals(Default); } }
+        private bool isDefault;
+
+        public bool IsDefault { get { return isDefault || Equals(Default); } }
         public double Altitude { get; set; }
         public string DiagnosticBlob { get; set; }
         public Direction Direction { get; set; }
@@ -37,10 +39,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 navBoxData = ParseV1(data);
             }
 
-            // A failed or unknown-version parse returns the one shared Default instance, so
-            // RawData is overwritten on it by every such call and IsDefault holds only for that
-            // instance.
-            navBoxData = navBoxData ?? Default;
+            // A failed or unknown-version parse returns a new instance marked as default, so
+            // each call keeps its own RawData and IsDefault holds for it.
+            navBoxData = navBoxData ?? new NavBoxData { isDefault = true };
             navBoxData.RawData = data;
             return navBoxData;
         }
