@@ -95,7 +95,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
             // An inertial predecessor returns here without giving its ArcLength, so that value is
             // not carried forward through it.
-            if (previousOdometry.DataType == OdometryDataType.InertialPosition)
+            if (previousOdometry.DataType == OdometryDataType.InertialPosition && DataType != OdometryDataType.InertialPosition)
             {
                 // Persist previously computed parameters.
                 X = previousOdometry.X;
@@ -105,7 +105,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return;
             }
 
-            if (previousOdometry.DataType == OdometryDataType.ArcLength)
+            if (previousOdometry.DataType == OdometryDataType.ArcLength && DataType != OdometryDataType.ArcLength)
             {
                 // Persist absolute odometry arclength value.
                 ArcLength = previousOdometry.ArcLength;
