@@ -40,6 +40,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
         private bool? m_polarity;
         private Timer m_pollingTimer;
         private decimal m_stopTime;
+        private DateTime m_lastIgnitionRequestUtc = DateTime.MinValue;
 
         /// <summary>
         /// True if the submodule is in calibration mode, false otherwise.
@@ -252,8 +253,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 if (SerialPort.IsOpen)
                 {
                     // Refresh ignition state.
-                    if ((int) DateTime.Now.TimeOfDay.TotalSeconds%IgnitionPollingPeriod == 0)
+                    var nowUtc = DateTime.UtcNow;
+                    if (nowUtc - m_lastIgnitionRequestUtc >= TimeSpan.FromSeconds(IgnitionPollingPeriod) ||
+                        nowUtc < m_lastIgnitionRequestUtc)
                     {
+                        m_lastIgnitionRequestUtc = nowUtc;
                         RequestIgnitionStatus();
                     }
 
@@ -274,9 +278,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
             }
             finally
             {
-                if (m_pollingTimer != null)
+                var timer = m_pollingTimer;
+                if (timer != null)
                 {
-                    m_pollingTimer.Change((long) NavBoxTimerPeriod.TotalMilliseconds, Timeout.Infinite);
+                    try
+                    {
+                        timer.Change((long) NavBoxTimerPeriod.TotalMilliseconds, Timeout.Infinite);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // The module was disposed while this tick was running; polling ends here.
+                    }
                 }
             }
         }
