@@ -16,8 +16,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         /// <value>The serial port.</value>
         protected ISerialPort SerialPort { get; private set; }
         /// <summary>
-        /// Counts serial errors since the port was last started; StartDevice is the only place that
-        /// resets it.
+        /// Counts consecutive serial errors; StartDevice and each successful read reset it.
         /// </summary>
         private int m_errorCount;
         private readonly string m_initalizationString;
@@ -63,6 +62,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                     // and the data is dropped.
                     SerialPort.ReadTimeout = 1000;
                     var str = SerialPort.ReadExisting();
+                    m_errorCount = 0;
                     RaiseRawDataReceived(str);
                 }
             }
