@@ -38,6 +38,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
 
         private DateTime m_lastDataReceived = DateTime.MinValue;
         private bool m_disposed;
+        private readonly object m_stateLock = new object();
 
         /// <summary>
         /// Gets or sets the expected data reception period.
@@ -196,7 +197,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             {
                 foreach (var module in SerialModules)
                 {
-                    module.RefreshOperationalState();
+                    lock (module.m_stateLock)
+                    {
+                        module.RefreshOperationalState();
+                    }
                 }
             }
         }
@@ -232,8 +236,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
             var str = line.Replace("\r", string.Empty).Replace("\n", string.Empty);
             Tracer.TraceEvent(TraceEventType.Verbose, (int)m_submoduleType, "IN: " + str);
 
-            m_lastDataReceived = DateTime.Now;
-            RefreshOperationalState();
+            lock (m_stateLock)
+            {
+                m_lastDataReceived = DateTime.Now;
+                RefreshOperationalState();
+            }
 
             // Input made only of line breaks still marks data as received but adds nothing to the
             // buffer.
@@ -309,8 +316,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                     }
                     foreach (var item in queuedMessages)
                     {
-                        item.Key.ProcessParsedMessage(item.Value);
-                        item.Key.Tracer.TraceEvent(TraceEventType.Information, (int)item.Key.m_submoduleType, "Processed: " + item.Value);
+                        try
+                        {
+                            item.Key.ProcessParsedMessage(item.Value);
+                            item.Key.Tracer.TraceEvent(TraceEventType.Information, (int)item.Key.m_submoduleType, "Processed: " + item.Value);
+                        }
+                        catch (ThreadAbortException)
+                        {
+                            throw;
+                        }
+                        catch (Exception itemEx)
+                        {
+                            item.Key.Tracer.TraceEvent(TraceEventType.Error, (int)item.Key.m_submoduleType, itemEx.Message);
+                        }
                     }
                 }
                 catch (ThreadAbortException)
@@ -319,8 +337,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 }
                 catch (Exception ex)
                 {
-                    // An error in one message is logged and the loop keeps running; the other
-                    // messages in that batch are lost.
+                    // An error is logged and the loop keeps running; an error in one message does
+                    // not stop the other messages in that batch.
                     module.Tracer.TraceEvent(TraceEventType.Error, (int)module.m_submoduleType, ex.Message);
                 }
             }
