@@ -101,7 +101,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Diagnostics
             {
                 try
                 {
-                    var processCpu = new PerformanceCounter("Process", "% Processor Time", process.ProcessName);
+                    var processCpu = new PerformanceCounter("Process", "% Processor Time", GetProcessInstanceName(process));
                     processCpu.NextValue();
                     processes.Add(process, processCpu);
                 }
@@ -173,23 +173,54 @@ namespace Lantedor.QualaZo.Patroller.Core.Diagnostics
                 catch (Exception e)
                 {
                     errorLogger.WriteLine(e);
+                    streamWriter.WriteLine(@"</Process>");
                 }
             }
             streamWriter.WriteLine(@"</Processes>");
 
             streamWriter.WriteLine(@"</SystemInfos>");
+
+            availableRam.Dispose();
+            totalProcessorTime.Dispose();
+            foreach (var counter in processorPerformanceCounters)
+            {
+                counter.Dispose();
+            }
+            foreach (var counter in processes.Values.Where(counter => counter != null))
+            {
+                counter.Dispose();
+            }
+        }
+
+        private static string GetProcessInstanceName(Process process)
+        {
+            var category = new PerformanceCounterCategory("Process");
+            foreach (var instance in category.GetInstanceNames().Where(n => n == process.ProcessName || n.StartsWith(process.ProcessName + "#", StringComparison.Ordinal)))
+            {
+                using (var idCounter = new PerformanceCounter("Process", "ID Process", instance, true))
+                {
+                    if (idCounter.RawValue == process.Id)
+                    {
+                        return instance;
+                    }
+                }
+            }
+            return process.ProcessName;
         }
 
         private static
             string GetOsFriendlyName()
         {
             string result = string.Empty;
-            var searcher = new System.Management.ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-            // Only the first result is used; the string stays empty if there is none.
-            foreach (System.Management.ManagementObject os in searcher.Get())
+            using (var searcher = new System.Management.ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+            using (var results = searcher.Get())
             {
-                result = os["Caption"].ToString();
-                break;
+                // Only the first result is used; the string stays empty if there is none.
+                foreach (System.Management.ManagementObject os in results)
+                {
+                    result = os["Caption"].ToString();
+                    break;
+                }
             }
             return result;
         }
