@@ -28,10 +28,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Extension
         /// </summary>
         public static DateTime GetStartOfWeekUtc(this DateTime datetime)
         {
-            // The day of week is taken from the unconverted date, so near midnight a local time
-            // can land on a different weekday than its UTC date.
+            // The day of week is taken from the converted UTC date, so a local time near midnight
+            // uses the weekday of its UTC date.
             var utc = datetime.ToUtcIfLocal().Date;
-            return utc.AddDays(-(int)datetime.Date.DayOfWeek);
+            return utc.AddDays(-(int)utc.DayOfWeek);
         }
 
         /// <summary>
