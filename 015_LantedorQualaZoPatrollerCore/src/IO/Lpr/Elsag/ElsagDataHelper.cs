@@ -43,10 +43,10 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
             float nPercentW = ((float)size.Width / sourceWidth);
             float nPercentH = ((float)size.Height / sourceHeight);
 
-            // Float rounding can make the result one pixel short, for example a scale of 1/3 times
-            // 3 truncating to 0 instead of 1.
-            int destWidth = (int)(sourceWidth * nPercentW);
-            int destHeight = (int)(sourceHeight * nPercentH);
+            // Float rounding can leave the product just short of a whole number, for example a scale
+            // of 1/3 times 3, so it is rounded to the nearest pixel rather than truncated.
+            int destWidth = (int)System.Math.Round(sourceWidth * nPercentW);
+            int destHeight = (int)System.Math.Round(sourceHeight * nPercentH);
 
             var b = new Bitmap(destWidth, destHeight);
             var g = Graphics.FromImage(b);
