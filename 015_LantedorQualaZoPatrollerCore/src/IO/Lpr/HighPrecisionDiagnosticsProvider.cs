@@ -34,9 +34,12 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
             {
                 // The instance is created on first access, and its constructor adds it to the
                 // diagnostic manager, so reading Instance is what registers the provider.
-                if (s_instance == null)
+                lock (s_instanceLock)
                 {
-                    s_instance = new HighPrecisionDiagnosticsProvider();
+                    if (s_instance == null)
+                    {
+                        s_instance = new HighPrecisionDiagnosticsProvider();
+                    }
                 }
 
                 return s_instance;
@@ -178,6 +181,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
         private readonly Diagnostic m_precisePlateLocationUnknown = new Diagnostic(Category, DiagnosticState.Unknown, Language.STE_PATROLLER_DIAGNOSTICS_NOINFO);
 
         private static HighPrecisionDiagnosticsProvider s_instance = null;
+        private static readonly object s_instanceLock = new object();
         #endregion
     }
 }
