@@ -221,7 +221,14 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                     if (count > 0)
                     {
                         // The synchronous notification may hold on this lock quite a while which is ok because we did that outside our lock.
-                        ItemReceived?.Invoke(item);
+                        try
+                        {
+                            ItemReceived?.Invoke(item);
+                        }
+                        catch (Exception ex) when (!(ex is ThreadAbortException))
+                        {
+                            m_messageManager.PostError(LogSourceName, "Unexpected error SafeThreadedBuffer.QueueExaminerRun", ex);
+                        }
 
                         UnitTestsExaminerThreadSemaphore.TryRelease();
                     }
