@@ -31,6 +31,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
         private readonly string m_fileName;
         private readonly string m_portName;
         private readonly Timer m_timer;
+        private readonly object m_sync = new object();
         /// <summary>
         /// Each pending-request flag is set by Write and cleared by ReadExisting after it returns
         /// one fixed reply.
@@ -154,14 +155,15 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
                 m_reader.Dispose();
                 m_reader = null;
             }
+
+            m_timer.Dispose();
         }
 
         #endregion
 
         /// <summary>
         /// The timer is one-shot, so the finally block re-arms it after every tick, even when a
-        /// handler throws. A Close that runs during a tick can be undone by this re-arm, and the
-        /// tick after it then raises DataReceived on a closed port.
+        /// handler throws. The re-arm is skipped once the port has been closed.
         /// </summary>
         private void OnTimerTick(object state)
         {
@@ -173,7 +175,13 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
             finally
             {
                 // Restart timer
-                m_timer.Change(TimeSpan.FromSeconds(1), TimeSpan.FromMilliseconds(-1));
+                lock (m_sync)
+                {
+                    if (m_reader != null)
+                    {
+                        m_timer.Change(TimeSpan.FromSeconds(1), TimeSpan.FromMilliseconds(-1));
+                    }
+                }
             }
         }
 
@@ -182,6 +190,8 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
         /// </summary>
         public void Close()
         {
+            lock (m_sync)
+            {
             // Stop timer
             m_timer.Change(Timeout.Infinite, Timeout.Infinite);
 
@@ -189,6 +199,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
             {
                 m_reader.Close();
                 m_reader = null;
+            }
             }
         }
 
@@ -258,6 +269,8 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
                 return ">R_GET_STOP_TIME,0.1<";
             }
 
+            lock (m_sync)
+            {
             if (m_reader != null)
             {
                 // Infinite loop
@@ -269,6 +282,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
                 // This can return an empty string when no later line in a timestamped file has the
                 // marker.
                 return ReadNextLine();
+            }
             }
             return null;
         }
@@ -334,10 +348,14 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
 
         private string ReadNextLine()
         {
-            // This lock covers only ReadNextLine; the end-of-file check and rewind in ReadExisting
-            // run outside it.
-            lock (m_reader)
+            // ReadExisting already holds this lock around the end-of-file check and rewind.
+            lock (m_sync)
             {
+                if (m_reader == null)
+                {
+                    return string.Empty;
+                }
+
                 string line;
                 // Lines without the marker are skipped until a match or end of file.
                 while ((line = m_reader.ReadLine()) != null)
