@@ -72,12 +72,14 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Usb
             // failed or disabled devices are skipped.
             var query = @"SELECT * FROM Win32_PnPEntity WHERE ConfigManagerErrorCode = 0";
 
-            var searcher = new ManagementObjectSearcher(
-                    query);
-
-            // Filters in three stages: USB devices only, then wrapped as UsbDevice, then only
-            // those that report a COM port number.
-            return searcher.Get().Cast<ManagementBaseObject>().Where(o => UsbDevice.IsUsbDevice(o)).Select(o => new UsbDevice(o)).Where(d => d.HasComPortNumber).ToList();
+            using (var searcher = new ManagementObjectSearcher(
+                    query))
+            using (var results = searcher.Get())
+            {
+                // Filters in three stages: USB devices only, then wrapped as UsbDevice, then only
+                // those that report a COM port number.
+                return results.Cast<ManagementBaseObject>().Where(o => UsbDevice.IsUsbDevice(o)).Select(o => new UsbDevice(o)).Where(d => d.HasComPortNumber).ToList();
+            }
         }
 
         #region IDispose Methods
