@@ -126,7 +126,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 var foundDevices = usbDevices.Where(d => (settings.DeviceName.Equals("u-blox 6 GPS Receiver") || settings.DeviceName.Equals("QualaZo Navigator - GPS")) ? 
                                                                 d.FriendlyName.Equals(settings.DeviceName) :   // name is sufficiently unique for builtin devices
                                                                (d.FriendlyName.Equals(settings.DeviceName) &&   //  Narrow search using vendor id, product id and auto-detected description
-                                                                d.ProductId.Equals(settings.ProductId) && d.VendorId.Equals(settings.VendorId)));
+                                                                string.Equals(d.ProductId, settings.ProductId) && string.Equals(d.VendorId, settings.VendorId)));
 
                 //  Should always look-up the port first, in case a device was disabled, and user is expected to switch port on some USB dongles.
                 var selectedDevice = foundDevices.Where(d => d.ComPortNumber == settings.PortNumber).FirstOrDefault(); 

@@ -225,10 +225,16 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Usb
             }
             string ids = idParts[1];
 
-            // Each id is the four characters after its marker. Substring throws if fewer than four
-            // remain.
-            m_vendorId = ids.Substring(ids.LastIndexOf("VID_", StringComparison.InvariantCulture) + 4, 4);
-            m_productId = ids.Substring(ids.LastIndexOf("PID_", StringComparison.InvariantCulture) + 4, 4);
+            // Each id is the four characters after its marker. If a marker is missing or fewer than
+            // four characters follow it, both ids stay null.
+            int vidIndex = ids.LastIndexOf("VID_", StringComparison.InvariantCulture);
+            int pidIndex = ids.LastIndexOf("PID_", StringComparison.InvariantCulture);
+            if (vidIndex < 0 || pidIndex < 0 || vidIndex + 8 > ids.Length || pidIndex + 8 > ids.Length)
+            {
+                return;
+            }
+            m_vendorId = ids.Substring(vidIndex + 4, 4);
+            m_productId = ids.Substring(pidIndex + 4, 4);
         }
 
         /// <summary>
