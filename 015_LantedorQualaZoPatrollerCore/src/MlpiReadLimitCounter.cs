@@ -108,14 +108,16 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <returns>Read count.</returns>
         public int GetCount(KeyValuePair<Guid, Guid> zoneRowId)
         {
-            // Reads without m_countLock, so a concurrent update may be seen slightly late; an
-            // unknown pair counts as 0.
-            if (!m_readCounts.ContainsKey(zoneRowId))
+            // Reads under m_countLock; an unknown pair counts as 0.
+            lock (m_countLock)
             {
-                return 0;
-            }
+                if (!m_readCounts.ContainsKey(zoneRowId))
+                {
+                    return 0;
+                }
 
-            return m_readCounts[zoneRowId];
+                return m_readCounts[zoneRowId];
+            }
         }
 
         /// <summary>
@@ -160,10 +162,13 @@ namespace Lantedor.QualaZo.Patroller.Core
             KeyValuePair<Guid, Guid> zoneRowId = new KeyValuePair<Guid, Guid>(zone.UniqueId, row.UniqueId);
 
             // If dictionary doesn't have the entry, add it.
-            if (!m_readCounts.ContainsKey(zoneRowId))
+            lock (m_countLock)
             {
-                // Not under m_countLock, unlike the other writers of the dictionary.
-                m_readCounts.Add(zoneRowId, 0);
+                if (!m_readCounts.ContainsKey(zoneRowId))
+                {
+                    // Under m_countLock, like the other writers of the dictionary.
+                    m_readCounts.Add(zoneRowId, 0);
+                }
             }
 
             // Update members.
