@@ -597,7 +597,10 @@ namespace Lantedor.QualaZo.Patroller.Core
                 {
                     defaultUser.UserStatus = UserStatus.Actif;
                 }
-                DatabaseProvider.UserWriter.UpdateUser(defaultUser);
+                if (defaultUser != null)
+                {
+                    DatabaseProvider.UserWriter.UpdateUser(defaultUser);
+                }
             }
             // it's better to have a real authentication
             else
