@@ -244,8 +244,12 @@ namespace Lantedor.QualaZo.Patroller.Core
                                      : "False",
                                  false);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                m_messageManager?.PostWarning(LogSource,
+                                              @"Failed to advise application readiness: " +
+                                              exception.Message.DotTerminated(),
+                                              exception);
             }
         }
 
@@ -571,6 +575,8 @@ namespace Lantedor.QualaZo.Patroller.Core
                 DisposeSafely(ShutdownController, "ShutdownController");
 
                 DisposeSafely(m_memory, "SharedMemory");
+
+                DisposeSafely(m_client, "HTTP client");
 
                 // The reconnection event is disposed last, after it was set earlier in this
                 // method, so the Set call never targets a released handle.
