@@ -51,21 +51,27 @@ namespace Lantedor.QualaZo.Patroller.Core
             // The rematch tracks its progress through the ack buffer, so the reject count is
             // zeroed for the run and the previous value is kept here to be put back at the end.
             var lastAckBufferRejectCount = patrollerSettings.AckBufferRejectCount;
-            // If the rematch throws or is cancelled, the lines below never run, so the reject
-            // count stays at zero and the patroller stays suspended.
+            // If the rematch throws or is cancelled, the finally block below still puts the
+            // reject count back and resumes the patroller.
             patrollerSettings.AckBufferRejectCount = 0;
             // The suspended state is captured first so that a patroller the caller had already
             // suspended is left suspended when the rematch ends.
             var wasSuspended = IsSuspended;
-            if (!wasSuspended)
-                await SetIsSuspendedAsync(true);
-            // Existing hotlist hits go to the hit manager along with the lists, so the rematch
-            // runs against the hits already raised.
-            var currentHits = GetFormManager<HotlistHitFormManager>().GetHotlistHits();
-            await m_hitManager.RematchAsync(hotlists, currentHits, matchingProgress, ct).ConfigureAwait(false);
-            if (!wasSuspended)
-                await SetIsSuspendedAsync(false);
-            patrollerSettings.AckBufferRejectCount = lastAckBufferRejectCount;
+            try
+            {
+                if (!wasSuspended)
+                    await SetIsSuspendedAsync(true);
+                // Existing hotlist hits go to the hit manager along with the lists, so the rematch
+                // runs against the hits already raised.
+                var currentHits = GetFormManager<HotlistHitFormManager>().GetHotlistHits();
+                await m_hitManager.RematchAsync(hotlists, currentHits, matchingProgress, ct).ConfigureAwait(false);
+            }
+            finally
+            {
+                if (!wasSuspended)
+                    await SetIsSuspendedAsync(false);
+                patrollerSettings.AckBufferRejectCount = lastAckBufferRejectCount;
+            }
         }
 
         /// <summary>
