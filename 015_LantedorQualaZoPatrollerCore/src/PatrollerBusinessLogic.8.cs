@@ -305,8 +305,8 @@ namespace Lantedor.QualaZo.Patroller.Core
         }
 
         /// <summary>
-        /// The AutoSelectChanged handlers are not removed here, so every call to SetupStatesEvents
-        /// adds another subscription to them.
+        /// The AutoSelectChanged handlers are removed here too, so calling SetupStatesEvents again
+        /// does not add another subscription to them.
         /// </summary>
         private void UnboundStatesEvents()
         {
@@ -314,10 +314,13 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 ZoneProvider.PermitState.PermitChanged -= OnPermitChanged;
                 ZoneProvider.PermitState.InPermitsChanged -= OnInPermitsChanged;
+                ZoneProvider.PermitState.AutoSelectChanged -= OnPermitsAutoSelectChanged;
                 ZoneProvider.OvertimeState.OvertimeChanged -= OnOvertimeZoneChanged;
                 ZoneProvider.OvertimeState.InOvertimesChanged -= OnInOvertimesChanged;
+                ZoneProvider.OvertimeState.AutoSelectChanged -= OnOvertimesAutoSelectChanged;
                 ZoneProvider.ZoneState.PolygonChanged -= OnPolygonChanged;
                 ZoneProvider.ZoneState.InPolygonsChanged -= OnInPolygonsChangedZone;
+                ZoneProvider.ZoneState.AutoSelectChanged -= OnZonesAutoSelectChanged;
             }
         }
 
