@@ -509,7 +509,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // Parsing uses the attribute's own ValueFormat with the invariant culture, so the
             // stored text must match that pattern exactly. If parsing fails, the raw stored value
             // is returned unchanged rather than throwing.
-            if (DateTime.TryParseExact(recordAttribute.Value, recordAttribute.ValueFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var readTime))
+            if (DateTime.TryParseExact(recordAttribute.Value, recordAttribute.ValueFormat, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var readTime))
             {
                 // Only values parsed with Kind Utc are shifted into the given zone. Values of any
                 // other kind are shown as parsed, with no conversion.
