@@ -733,7 +733,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 List<Mlpi> mlpis = new List<Mlpi>();
 
                 // Do not provide this property when the instance is not initialized.
-                if (IsInitialized)
+                if (IsInitialized && ZoneProvider != null)
                 {
                     foreach (Lantedor.QualaZo.Common.Entities.Mlpi businessLogicMlpi in ZoneProvider.MLPIs)
                     {
