@@ -280,9 +280,8 @@ namespace Lantedor.QualaZo.Patroller.Core
                 var orderedReads = hit.Reads.Where(read => read != null)
                     .OrderBy(read => read.Timestamp);
                 var firstSeenRead = orderedReads.FirstOrDefault();
-                // The last read is taken in list order, not by timestamp, and may be null even
-                // when other reads are not.
-                var lastRead = hit.Reads.LastOrDefault();
+                // The latest non-null read by timestamp becomes the vehicle.
+                var lastRead = orderedReads.LastOrDefault();
                 if (lastRead != null)
                 {
                     vehicle = lastRead.ToExternal(database, unitProvider);
