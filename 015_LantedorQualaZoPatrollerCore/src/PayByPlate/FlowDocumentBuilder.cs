@@ -97,10 +97,15 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
         /// </summary>
         public static void ReplaceContent(this FlowDocument source, FlowDocument extra)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvokeAndWait(() => ReplaceContent(source, extra));
+                return;
+            }
+
             // Clear the content and append the new one.
             source.Blocks.Clear();
-            // Clearing runs on the calling thread; only the append step is marshalled to the
-            // dispatcher.
+            // Clearing and appending both run on the dispatcher thread.
             source.AppendContent(extra);
         }
 
