@@ -65,8 +65,8 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
 
         private void UpdateStatus(Guid hitId, bool isValid)
         {
-            // If the cache is full, remove the oldest plate.
-            if (m_statuses.Count >= MaxHits)
+            // If the cache is full and the hit is new, remove the oldest plate.
+            if (m_statuses.Count >= MaxHits && !m_statuses.ContainsKey(hitId))
                 RemoveOldestPlate();
 
             if (m_statuses.ContainsKey(hitId))
