@@ -105,6 +105,10 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                 // close just posted by ClosePopup(), so the popup is closed before the dispatcher
                 // stops.
                 EndDispatcherThread();
+                // Waits for the queued close and the shutdown to run before the fields they use
+                // are released.
+                if (!m_dispatcher.CheckAccess())
+                    m_dispatcherThread.Join();
 
                 if (m_popupClosed != null)
                 {
