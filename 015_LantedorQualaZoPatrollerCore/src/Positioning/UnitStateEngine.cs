@@ -131,6 +131,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         /// </summary>
         private readonly object m_lock = new object();
         /// <summary>
+        /// Held for a whole engine pass and by SetPosition, so neither publishes a state derived
+        /// from one that the other has already replaced.
+        /// </summary>
+        private readonly object m_stateUpdateLock = new object();
+        /// <summary>
         /// Rebuilt at the start of every engine pass from the position held at that moment. It is
         /// null when there is no position yet, and that null stops both dead reckoning and map
         /// matching.
@@ -289,22 +294,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                     string position;
                     // A state without a position is written to the log as "(0, 0)" so that every
                     // line keeps the same shape.
-                    if (m_currentUnitState.Position == null)
+                    if (value.Position == null)
                     {
                         position = "(0, 0)";
                     }
                     else
                     {
                         position = string.Format("({0}, {1})",
-                            m_currentUnitState.Position.Location.X.ToString(CultureInfo.InvariantCulture),
-                            m_currentUnitState.Position.Location.Y.ToString(CultureInfo.InvariantCulture));
+                            value.Position.Location.X.ToString(CultureInfo.InvariantCulture),
+                            value.Position.Location.Y.ToString(CultureInfo.InvariantCulture));
                     }
                     m_lprLog.WriteLine(string.Format("UnitState updated: Time: {0}, Position: {1}, Speed: {2}, ArcLengthDistance: {3}, Mode: {4}",
-                        m_currentUnitState.TimeStamp, position, m_currentUnitState.Speed,
-                        m_currentUnitState.ArcLengthDistance.ToString(CultureInfo.InvariantCulture),
+                        value.TimeStamp, position, value.Speed,
+                        value.ArcLengthDistance.ToString(CultureInfo.InvariantCulture),
                         m_positioningMode), 0);
                 }
-                OnUnitStateChanged(new UnitStateChangedEventArgs(m_currentUnitState));
+                OnUnitStateChanged(new UnitStateChangedEventArgs(value));
             }
         }
 
@@ -616,18 +621,21 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         /// </summary>
         public void SetPosition(Position pPosition)
         {
-            if (UnitState != null && UnitState.Position != null && UnitState.Position.Equals(pPosition))
+            lock (m_stateUpdateLock)
             {
-                return;
+                if (UnitState != null && UnitState.Position != null && UnitState.Position.Equals(pPosition))
+                {
+                    return;
+                }
+
+                var unitState = new MutableUnitState(UnitState)
+                {
+                    Position = pPosition,
+                };
+
+                UnitState = unitState.ToReadOnly();
+                m_positioningMode = PositioningMode.Odometry; // Disable gps corrections.
             }
-
-            var unitState = new MutableUnitState(UnitState)
-            {
-                Position = pPosition,
-            };
-
-            UnitState = unitState.ToReadOnly();
-            m_positioningMode = PositioningMode.Odometry; // Disable gps corrections.
         }
 
         /// <summary>
@@ -910,7 +918,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
 
             MapMatchingPoint pt = m_mapGeodecoder.ComputeMapMatching(
                                 pUnitState.Position.Location,
-                                (ushort)pUnitState.Speed,
+                                (ushort)Math.Abs(pUnitState.Speed),
                                 pUnitState.Position.Heading,
                                 true
                                 );
@@ -1192,7 +1200,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         /// <summary>
         /// Each line read from the socket is parsed into a state, stamped with the unit and the
         /// current time, and published through the setter, so equal states are dropped. The loop
-        /// pauses about 30 ms between lines. Any exception ends listening and posts a fatal error.
+        /// pauses about 30 ms between lines. A thread abort ends listening quietly; any other
+        /// exception ends listening and posts a fatal error.
         /// </summary>
         private void ListenForSimulatedUnitStates()
         {
@@ -1218,6 +1227,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                         }
                     }
                 }
+            }
+            catch (ThreadAbortException)
+            {
             }
             catch (Exception e)
             {
@@ -1262,31 +1274,33 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                     // threads cannot change the samples in the middle of a pass.
                     m_currentOdometry = m_latestOdometry;
                     m_currentGps = m_latestGps;
-                    // The DoP is copied onto the current state before it is cloned, so the new
-                    // state carries it. It is null when no gps sample exists.
-                    UnitState.DoP = m_currentGps?.DoP;
-
-                    var unitState = new MutableUnitState(UnitState)
+                    lock (m_stateUpdateLock)
                     {
-                        Unit = Unit,
-                        User = User
-                    };
+                        // The DoP is set on the new state only, so the published state is left
+                        // untouched. It is null when no gps sample exists.
+                        var unitState = new MutableUnitState(UnitState)
+                        {
+                            Unit = Unit,
+                            User = User,
+                            DoP = m_currentGps?.DoP
+                        };
 
-                    m_currentConversion = (unitState.Position == null) ? null : new Conversion(unitState.Position.Location);
+                        m_currentConversion = (unitState.Position == null) ? null : new Conversion(unitState.Position.Location);
 
-                    m_currentMapDiagnostics = new MapDiagnostics(m_currentMapDiagnostics);
-                    if (m_positioningMode != PositioningMode.CombinedGpsAndOdometry)
-                    {
-                        ComputeOdometryCorrection(unitState);
-                        ComputeGpsCorrection(unitState);
+                        m_currentMapDiagnostics = new MapDiagnostics(m_currentMapDiagnostics);
+                        if (m_positioningMode != PositioningMode.CombinedGpsAndOdometry)
+                        {
+                            ComputeOdometryCorrection(unitState);
+                            ComputeGpsCorrection(unitState);
+                        }
+                        else
+                        {
+                            ComputeCombinedCorrection(unitState);
+                        }
+                        ComputeMapMatching(unitState, m_currentMapDiagnostics, m_currentConversion);
+
+                        UnitState = unitState.ToReadOnly();
                     }
-                    else
-                    {
-                        ComputeCombinedCorrection(unitState);
-                    }
-                    ComputeMapMatching(unitState, m_currentMapDiagnostics, m_currentConversion);
-
-                    UnitState = unitState.ToReadOnly();
 
                     m_oldOdometry = m_currentOdometry;
                     m_oldGps = m_currentGps;
