@@ -198,9 +198,10 @@ namespace Lantedor.QualaZo.Patroller.Core.ReadFusing
                 }
                 catch (Exception e)
                 {
-                    // A throwing handler is logged and loses the rest of that drain. Items left in
-                    // the queue wait for the next Add to wake the thread.
+                    // A throwing handler is logged and ends that drain. Items left in the queue are
+                    // picked up by a fresh drain, woken here.
                     m_messageManager.PostError(nameof(ReadFusing), $"Error when processing output in {nameof(MaxLatencyManager<T>)}.", e);
+                    m_newObjectEvent.Set();
                 }
             }
 
