@@ -84,12 +84,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                     // The host is built with exactly one base address, so index 0 is the address
                     // that was refused.
                     sbMessage.AppendLine(m_host.BaseAddresses[0].ToString());
+                    Uri refusedAddress = m_host.BaseAddresses[0];
+                    string reservationUrl = $"{refusedAddress.Scheme}://+:{refusedAddress.Port}{refusedAddress.AbsolutePath}";
                     sbMessage.AppendLine("");
                     sbMessage.AppendLine("Please contact your administrator to perform the following operation:");
                     sbMessage.AppendLine("");
-                    // The reservation command always names port 8001 and path SimpleHost, even
-                    // when the configured base address uses a different port or path.
-                    sbMessage.AppendFormat("  netsh http add urlacl url=http://+:8001/SimpleHost user={0}\\{1}{2}", Environment.UserDomainName, Environment.UserName, Environment.NewLine);
+                    // The reservation command names the scheme, port and path of the configured
+                    // base address.
+                    sbMessage.AppendFormat("  netsh http add urlacl url={0} user={1}\\{2}{3}", reservationUrl, Environment.UserDomainName, Environment.UserName, Environment.NewLine);
                     sbMessage.AppendLine("");
                     sbMessage.AppendLine("The above instructions work for Windows 7 and Windows 8. See http://msdn.microsoft.com/en-us/library/bb552361.aspx and http://technet.microsoft.com/en-us/library/cc725882(v=WS.10).aspx for more information.");
                     sbMessage.AppendLine("");
@@ -97,7 +99,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
                     sbMessage.AppendLine("");
                     sbMessage.AppendLine("Download the Support Tools at http://www.microsoft.com/en-us/download/details.aspx?id=18546 and then run");
                     sbMessage.AppendLine("");
-                    sbMessage.AppendFormat("   httpcfg.exe set urlacl /u http://+:8001/SimpleHost /a O:WDG:WDD:(A;;RPWPCCDCLCSWRCWDWOGA;;;S-1-1-0){0}", Environment.NewLine);
+                    sbMessage.AppendFormat("   httpcfg.exe set urlacl /u {0} /a O:WDG:WDD:(A;;RPWPCCDCLCSWRCWDWOGA;;;S-1-1-0){1}", reservationUrl, Environment.NewLine);
                     sbMessage.AppendFormat("Note: The value S-1-1-0 (Everyone) can be replaced by a specific account SID (e.g. user {0}/{1}){2}as returned by the command \"wmic useraccount get name,sid\"{2}.", Environment.UserDomainName, Environment.UserName, Environment.NewLine);
                     sbMessage.AppendLine("");
                 }
