@@ -58,6 +58,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Timers
 			var now = m_dateTimeProvider.GetUtcNowDateTime();
 			if (m_nextAvailableRateChange > now)
 			{
+				if (delay >= m_delayToIncrease)
+				{
+					m_lastDelayOver = now;
+				}
 				return;
 			}
 
