@@ -111,7 +111,7 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                     // The condition doesn't seem obvious. There is a subtlety here : Hit == HitRecord. If hotlist name is null, both are equal (No hit). If hotlist not null, then both not equal, also no-hit.
                     bool null_equals_null = value.HitRecord == null && m_resolvedHit.HitRecord == null;
                     bool null_different_than_not_null = value.HitRecord != null && m_resolvedHit.HitRecord != null;
-                    bool stringsAreEqual = null_different_than_not_null && value.HitRecord.HotlistName.Equals(m_resolvedHit.HitRecord.HotlistName);
+                    bool stringsAreEqual = null_different_than_not_null && string.Equals(value.HitRecord.HotlistName, m_resolvedHit.HitRecord.HotlistName);
                     bool sameHotlistName = null_equals_null || stringsAreEqual;
 
                     // Each flag from here builds on the previous one, so sameHitType is true only
