@@ -55,9 +55,16 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                         // Only the first patroller-specific settings entry is consulted.
                         PatrollerSpecificSettingsXml patrollerSettings = QualazoServices.Get<IConfigurationService>().ServerSideSettings.PatrollerSpecificSettings[0];
                         // Patroller has reached a strike count for this priority, auto-reject everything else until the queue is empty
-                        if (patrollerSettings.AckBufferRejectCount > 0
-                            && patrollerSettings.AckBufferRejectPriority.Contains(pHit.HitRecord.HitPriority)
-                            && patrollerSettings.AckBufferRejectCount <= m_hotlistHits.Count(bufferedHit => bufferedHit.HitRecord.HitPriority == pHit.HitRecord.HitPriority))
+                        bool rejectHit;
+                        lock (m_hotlistHits)
+                        {
+                            rejectHit = patrollerSettings.AckBufferRejectCount > 0
+                                && patrollerSettings.AckBufferRejectPriority.Contains(pHit.HitRecord.HitPriority)
+                                && patrollerSettings.AckBufferRejectCount <= m_hotlistHits.Count(bufferedHit => bufferedHit.HitRecord.HitPriority == pHit.HitRecord.HitPriority);
+                            if (!rejectHit)
+                                m_hotlistHits.Add(pHit);
+                        }
+                        if (rejectHit)
                         {
                             // Example: the count is 3, this priority is listed, and three hits of
                             // the same priority are already buffered. A fourth is marked Reject
@@ -68,8 +75,6 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                             return false;
                         }
 
-                        lock (m_hotlistHits)
-                            m_hotlistHits.Add(pHit);
                         return true;
                     }
 
