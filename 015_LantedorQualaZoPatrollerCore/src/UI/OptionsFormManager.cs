@@ -124,6 +124,8 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
             }
 
             m_connectionEvent?.Close();
+
+            IsDisposed = true;
         }
 
         #endregion
@@ -164,9 +166,9 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                 {
                     //Reset orientation for each login because cameras could have been turned off otherwise.
                     selectCameraPresenter.ResetCameraOrientations();
-                    // First throws when no installed reader has an orientation, so the null
-                    // fallback in the next line is never reached in that case.
-                    var firstInstalledPlateReaderInfo = Provider.CameraImageProvider.PlateReaderInfos.First(pri =>
+                    // FirstOrDefault yields null when no installed reader has an orientation, so
+                    // the null fallback in the next line applies in that case.
+                    var firstInstalledPlateReaderInfo = Provider.CameraImageProvider.PlateReaderInfos.FirstOrDefault(pri =>
                             pri.Source == LicensePlateManagement.Common.Enumerations.SourceType.Installed &&
                             pri.CameraOrientations.Any());
 
