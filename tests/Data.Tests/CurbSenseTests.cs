@@ -145,7 +145,7 @@ namespace Data.Tests
 
                 ReadUploadItem failing = await repository.Take(CancellationToken.None);
                 repository.RequeueItem(failing);
-                Assert.Equal(new UploadProgress(2, -1, 0, 1), repository.Progress);
+                Assert.Equal(new UploadProgress(2, 0, 0, 1), repository.Progress);
 
                 ReadUploadItem next = await repository.Take(CancellationToken.None);
                 Assert.Equal(second, next.ReadId);
