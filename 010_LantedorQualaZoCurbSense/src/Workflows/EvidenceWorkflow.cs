@@ -536,9 +536,11 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                     m_unitId.ToString(),
                     readId,
                     cancellationToken);
+                var statusCode = serverResponse.Response.StatusCode;
+                serverResponse.Dispose();
 
                 // A 409 Conflict waits 60 seconds and reports failure so the caller tries again.
-                if (serverResponse.Response.StatusCode == HttpStatusCode.Conflict) {
+                if (statusCode == HttpStatusCode.Conflict) {
                     var retryAfter = TimeSpan.FromSeconds(60);
                     m_logger.TraceEvent(
                         TraceEventType.Error,
@@ -700,12 +702,12 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                 if (images.Count == 0)
                 {
                     m_logger.TraceEvent(TraceEventType.Warning, 0, $"Could not find any evidences for read '{read.PlateNumber}' ({readId}) in database and therefore could not send evidences to Curb Sense.");
-                    await m_curbSenseService.PatrollerGateway.CompleteImagesUploadAsync(
+                    (await m_curbSenseService.PatrollerGateway.CompleteImagesUploadAsync(
                         m_curbSenseService.AuthenticationService.State.TenantId,
                         read.CurbSenseCityId.Value,
                         m_unitId.ToString(),
                         readId,
-                        cancellationToken).ConfigureAwait(false);
+                        cancellationToken).ConfigureAwait(false)).Dispose();
 
                     // The finally clause below will cleanup the state of this upload..
                     return;
