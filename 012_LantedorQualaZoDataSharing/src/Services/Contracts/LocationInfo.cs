@@ -29,15 +29,11 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
         /// <returns></returns>
         public static LocationInfo BuildFromPoint2D(Point2D? location)
         {
-            // No location is sent as (0, 0), which cannot be told apart from a real point at the
+            // No location is sent as no location, so it is not taken for a real point at the
             // origin once received.
             if (!location.HasValue)
             {
-                return new LocationInfo
-                {
-                    X = 0,
-                    Y = 0,
-                };
+                return null;
             }
 
             return new LocationInfo
@@ -52,8 +48,7 @@ namespace Lantedor.QualaZo.DataSharing.Services.Contracts
         /// <returns></returns>
         public Point2D ToPoint2D()
         {
-            // Always returns a point; a location sent as (0, 0) for a missing value comes back as
-            // a real point at the origin.
+            // Always returns a point; a missing location is sent as no LocationInfo at all.
             return new Point2D(X, Y);
         }
 
