@@ -50,6 +50,34 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void Shared_read_comes_back_with_its_read_type_and_watermark()
+        {
+            var read = new Vehicle(Guid.NewGuid(), DateTime.UtcNow, new Unit("Unit 1", Guid.NewGuid()), null, ReadSourceType.None, "ABC123", null)
+            {
+                ReadType = ReadType.Overtime,
+                Watermark = new byte[] { 1, 2, 3 }
+            };
+
+            var received = VehicleConverter.ToVehicle(VehicleConverter.ToReadEvent(read));
+
+            Assert.Equal(ReadType.Overtime, received.ReadType);
+            Assert.Equal(new byte[] { 1, 2, 3 }, received.Watermark);
+        }
+
+        [Fact]
+        public void Shared_read_without_a_position_comes_back_without_one()
+        {
+            var unit = new Unit("Unit 1", Guid.NewGuid());
+            var read = new Vehicle(Guid.NewGuid(), DateTime.UtcNow, unit, null, ReadSourceType.None, "ABC123",
+                                   new UnitState(DateTime.UtcNow, unit, null, null, 0, null, 0, 0, null));
+
+            var received = VehicleConverter.ToVehicle(VehicleConverter.ToReadEvent(read));
+
+            Assert.Null(received.UnitState.Position);
+            Assert.Null(received.Location);
+        }
+
+        [Fact]
         public void Selected_overtime_and_permit_rules_are_downloaded_together_until_one_is_unselected()
         {
             Guid zone = Guid.NewGuid(), permit = Guid.NewGuid();
