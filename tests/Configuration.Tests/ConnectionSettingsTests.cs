@@ -29,5 +29,14 @@ namespace Configuration.Tests
             // A host alone gets the one default camera.
             Assert.Equal(ConnectionSettings.DefaultCameraOrientation, new ConnectionSettings("lpr-host").GetCameraOrientation(ConnectionSettings.DefaultCameraName));
         }
+
+        [Fact]
+        public void DefaultSettingsEqualThemselves()
+        {
+            var settings = default(ConnectionSettings);
+
+            Assert.True(settings.Equals(settings));
+            Assert.Contains(settings, new HashSet<ConnectionSettings> { settings });
+        }
     }
 }
