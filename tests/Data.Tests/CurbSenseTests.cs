@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Lantedor.QualaZo.Cloud.Infrastructure.Enumerations;
+using Lantedor.QualaZo.Cloud.Infrastructure.Events;
 using Lantedor.QualaZo.Cloud.Infrastructure.ValueObjects.Communication;
 using Lantedor.QualaZo.CurbSense.Client.Generated;
 using Lantedor.QualaZo.CurbSense.Client.Generated.Models;
@@ -131,6 +133,33 @@ namespace Data.Tests
                 Assert.Contains("grant_type=refresh_token", tokenRequest);
                 Assert.Contains("refresh_token=refresh-1", tokenRequest);
                 Assert.Contains("client_id=pct", tokenRequest);
+            }
+        }
+
+        [Fact]
+        public void City_list_is_fetched_again_when_connected_right_after_a_disconnection()
+        {
+            var fetched = new TaskCompletionSource<bool>();
+            using (var server = new LocalServer((request, body) => { fetched.TrySetResult(true); return Answer(200, "[{\"id\":7,\"name\":\"Springfield\"}]"); }))
+            using (var gateway = new PatrollerGateway(new Uri(server.Url), new TokenCredentials("token-1"), new HttpClientHandler()))
+            {
+                // Built on this thread, whose dispatcher runs nothing posted to it.
+                var selector = new CitySelector(gateway, new TraceSource("test")) { Loaded = true };
+                var identity = new IdentityInfo("access-1", DateTime.UtcNow.AddHours(1), tenantId: "tenant-a");
+                Action<ConnectionState> raise = state =>
+                {
+                    // Raised from another thread, as the authentication state raises it.
+                    var thread = new Thread(() => selector.OnServiceStateChanged(this, new AuthenticationStateChangedEventArgs(
+                        new AuthenticationInfo(identity, state, UserAuthenticationStatus.Authenticated, null))));
+                    thread.Start();
+                    thread.Join();
+                };
+
+                raise(ConnectionState.Disconnected);
+                raise(ConnectionState.Connected);
+
+                Assert.True(fetched.Task.Wait(10000));
+                raise(ConnectionState.Disconnected);
             }
         }
 
