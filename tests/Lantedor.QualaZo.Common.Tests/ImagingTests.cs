@@ -38,5 +38,38 @@ namespace Lantedor.QualaZo.Common.Tests
             Assert.Equal(t.AddSeconds(3), stitched.TimeStamp);
             Assert.Null(new ImageStitcher(MessageManager.This).StitchRawImages(new List<Lantedor.QualaZo.Common.Entities.RawImage>()));
         }
+
+        [Fact]
+        public void ImageLargerOnceCompressedIsStillCompressed()
+        {
+            // Random grey pixels do not shrink: with its palette the PNG is larger than the pixels.
+            var data = new byte[32 * 32];
+            new Random(7).NextBytes(data);
+            var raw = new CameraImage(DateTime.Now, "source", "camera", ImagePixelFormatType.GrayScale8bpp, 32, 32, 32, data, ImageFileFormatType.Png);
+
+            var png = new ImageCompressor().Compress(raw, ImageFormat.Png);
+
+            Assert.NotNull(png);
+            Assert.True(png.Length > data.Length);
+            Assert.Equal(data, new ImageCompressor().Uncompress(png, out _).Data);
+        }
+
+        [Fact]
+        public void CompressedBytesSetAsSerializedDataAreDecodedIntoPixels()
+        {
+            var jpeg = MakeImage(200, 10, 6, DateTime.Now).CompressedData;
+
+            var image = new CameraImage { SerializedData = jpeg };
+
+            Assert.Equal(jpeg, image.CompressedData);
+            Assert.Equal(10, image.Width);
+            Assert.Equal(32 * 6, image.Data.Length);
+        }
+
+        [Fact]
+        public void StitchingNoCameraImageGivesNull()
+        {
+            Assert.Null(new ImageStitcher(MessageManager.This).StitchCameraImages(new List<CameraImage>()));
+        }
     }
 }
