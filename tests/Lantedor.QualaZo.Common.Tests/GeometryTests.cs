@@ -35,5 +35,20 @@ namespace Lantedor.QualaZo.Common.Tests
             Assert.Equal(15, middle.Speed);
             Assert.Equal(120, middle.ArcLengthDistance);
         }
+
+        [Fact]
+        public void XmlHeadingIsReadTheSameWhateverTheLocale()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+                Assert.Equal(12.5, Lantedor.QualaZo.Common.Geolocation.HeadingExtension.Parse("12.5").Degree, 6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
