@@ -64,5 +64,19 @@ namespace Lantedor.QualaZo.Common.Services.Tests
                 host.Close();
             }
         }
+
+        /// <summary>
+        /// Closing the 6.x client closes the 5.2 client that does its calls, so a call after
+        /// Close is refused rather than sent.
+        /// </summary>
+        [Fact]
+        public void Close_AlsoClosesThe52Client()
+        {
+            var client = new LpmServiceClient(new BasicHttpBinding(), new EndpointAddress("http://127.0.0.1:1/LpmService"));
+
+            client.Close();
+
+            Assert.ThrowsAny<ObjectDisposedException>(() => client.KeepAlivePatroller(Guid.NewGuid(), out bool _));
+        }
     }
 }
