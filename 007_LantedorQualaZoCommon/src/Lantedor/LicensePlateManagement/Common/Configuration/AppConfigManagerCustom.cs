@@ -67,9 +67,7 @@ namespace Lantedor.LicensePlateManagement.Common.Configuration
                 int i = 0;
                 foreach (XmlNode node in nodes)
                 {
-                    // InnerXml returns markup, not plain text: a value with child elements or
-                    // escaped characters comes back as stored, for example a &amp; b.
-                    results[i] = node.InnerXml;
+                    results[i] = node.InnerText;
                     i++;
                 }
                 return results;
