@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using Lantedor.LicensePlateManagement.Common.Configuration;
 using Lantedor.QualaZo.Common.Configuration;
 using QualaZo.Common.Settings;
 using Xunit;
@@ -39,6 +40,28 @@ namespace Lantedor.QualaZo.Common.Tests
                 SettingsInterop.Clear();
                 File.Delete(configFile);
                 TestSettings.Scale = 10;
+            }
+        }
+
+        // A custom setting is plain text: "&" and "<" are stored and read back as they were given.
+        [Fact]
+        public void CustomSettingKeepsTextWithMarkupCharacters()
+        {
+            var file = Path.GetTempFileName();
+            File.Delete(file);
+            AppConfigManagerCustom.Filename = file;
+            try
+            {
+                AppConfigManagerCustom.SetSectionValue("Owner", "first");
+                AppConfigManagerCustom.SetSectionValue("Owner", "Smith & Sons <QC>");
+                AppConfigManagerCustom.SetSectionArrayValues("Unit", new[] { "A & B" });
+
+                Assert.Equal("Smith & Sons <QC>", AppConfigManagerCustom.GetSectionValue("Owner"));
+                Assert.Equal(new[] { "A & B" }, AppConfigManagerCustom.GetSectionArrayValues("Unit"));
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
     }
