@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Lantedor.QualaZo.Common.Net;
 using Lantedor.QualaZo.Common.Text;
+using Lantedor.QualaZo.Common.Text.RegularExpressions;
 using Xunit;
 
 namespace Lantedor.QualaZo.Common.Tests
@@ -36,6 +37,22 @@ namespace Lantedor.QualaZo.Common.Tests
             Assert.Equal("***-*** **", Text.Obfuscation.ObfuscateAlphanumericCharacters("ABC-123 QC"));
             Assert.Equal("***", Text.Obfuscation.ObfuscateString("A 1"));
             Assert.Null(Text.Obfuscation.ObfuscateAlphanumericCharacters(null));
+        }
+
+        [Fact]
+        public void TextChecksAcceptValidValuesAndRefuseOthers()
+        {
+            Assert.True(RegexExtension.IsValidExpression(RegexType.LowerCaseAlphaPattern, "abc"));
+            Assert.False(RegexExtension.IsValidExpression(RegexType.LowerCaseAlphaPattern, "aBc"));
+            Assert.True(RegexExtension.IsValidExpression(RegexType.FilePath, @"C:\Data\hotlist.csv"));
+            Assert.False(RegexExtension.IsValidExpression(RegexType.FilePath, @"C:\Data\hotlist"));
+            Assert.True(RegexExtension.IsValidExpression(RegexType.TimeFormat, "13:15:25"));
+            Assert.False(RegexExtension.IsValidExpression(RegexType.TimeFormat, "|3:15:25"));
+
+            // An hour or minute that is not a number is no time: null, as a bad colon count gives.
+            Assert.Equal(new[] { 7, 5 }, Time.GetHourMinute("07:05"));
+            Assert.Null(Time.GetHourMinute("ab:10"));
+            Assert.Null(Time.GetHourMinute("10:"));
         }
     }
 }
