@@ -180,5 +180,40 @@ namespace Lantedor.QualaZo.Common.Services.Tests
             Assert.Null(DataMapper.ConvertPlateReaderServiceRawImageToRawImage(null));
             Assert.Equal(RateType.Frame, DataMapper.ConvertPlateReaderServiceRateToRate(DataMapper.ConvertRateToPlateReaderServiceRate(RateType.Frame)));
         }
+
+        // A colour camera image (YUYV) is saved as RGB lines: a white line over a black one stays so.
+        [Fact]
+        public void YuyvImageIsSavedWithItsLines()
+        {
+            var image = new PlateReaderServiceRawImage();
+            image.UpdateAndAllocateIfNecessary(4, 2, PlateReaderServiceRawImage.ColourFormatType.YUYV, DateTime.UtcNow);
+            image.Data = new byte[] { 128, 235, 128, 235, 128, 235, 128, 235, 128, 16, 128, 16, 128, 16, 128, 16 };
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            try
+            {
+                image.SaveImage(path);
+
+                using (var saved = new System.Drawing.Bitmap(path))
+                {
+                    Assert.Equal(255, saved.GetPixel(0, 0).G);
+                    Assert.Equal(0, saved.GetPixel(0, 1).G);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        // A hit attribute is stored as text, so "&" and "<" read back as they were set.
+        [Fact]
+        public void HitAttributeKeepsMarkupCharacters()
+        {
+            var hitData = new HitData();
+
+            hitData.SetAttribute("Owner", "Smith & Sons <QC>");
+
+            Assert.Equal("Smith & Sons <QC>", hitData.AttributesXml.GetAttributeValueByName("Owner"));
+        }
     }
 }
