@@ -175,6 +175,10 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// </summary>
         private IDataReader m_dataReader;
         /// <summary>
+        /// Generic enumerator driven by MoveNext so that each row is built into Current.
+        /// </summary>
+        private IEnumerator<HitData> m_rowEnumerator;
+        /// <summary>
         /// Guards Dispose(bool) so the reader is released at most once.
         /// </summary>
         private bool m_disposed;
@@ -184,8 +188,8 @@ namespace Lantedor.QualaZo.Data.SqlClient
         #region Properties
 
         /// <summary>
-        /// Returns m_current as object. MoveNext below does not assign it, so only the generic
-        /// enumerator refreshes this value.
+        /// Returns m_current as object, which the generic enumerator refreshes, also when MoveNext
+        /// below drives it.
         /// </summary>
         public object Current
         {
@@ -428,14 +432,16 @@ namespace Lantedor.QualaZo.Data.SqlClient
         }
 
         /// <summary>
-        /// Non-generic step: it advances the shared reader one row and reports whether a row was
-        /// there. It builds no hit, so Current keeps the value from the last generic iteration, or
-        /// null if there was none. A row skipped here is also lost to the generic enumerator, since
-        /// both read from the same reader.
+        /// Non-generic step: it drives the generic enumerator, which reads the next row and builds
+        /// Current, and reports whether a row was there. Both read from the same reader.
         /// </summary>
         public bool MoveNext()
         {
-            return m_dataReader.Read();
+            if (m_rowEnumerator == null)
+            {
+                m_rowEnumerator = ((IEnumerable<HitData>)this).GetEnumerator();
+            }
+            return m_rowEnumerator.MoveNext();
         }
 
         public void Reset()
@@ -535,7 +541,7 @@ namespace Lantedor.QualaZo.Data.SqlClient
 
         /// <summary>
         /// Returns the instance itself. A foreach over the non-generic IEnumerable therefore runs
-        /// MoveNext and Current above and never reaches the row-mapping code.
+        /// MoveNext and Current above, which drive the row-mapping code.
         /// </summary>
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
