@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using Lantedor.QualaZo.Common.Data;
 using Lantedor.QualaZo.Common.Entities;
@@ -9,6 +12,7 @@ using Lantedor.QualaZo.Common.Identity;
 using Lantedor.QualaZo.Common.Security.Permissions;
 using Lantedor.QualaZo.Data;
 using Lantedor.QualaZo.Data.DataSet;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
 using Xunit;
 
 namespace Data.Tests
@@ -77,6 +81,43 @@ namespace Data.Tests
             Assert.Equal(DatabaseState.IncompatibleVersion, refused.DatabaseState);
         }
 
+        // A read without an address written after one with an address is stored without the
+        // first read's street, city and postal code.
+        [Fact]
+        public void A_read_without_an_address_does_not_take_the_previous_reads_address()
+        {
+            var database = new RecordingDatabase();
+            var dataSet = new BackOfficeDataSet { QualazoDatabase = database.Wrapper };
+            dataSet.InitializeCommands();
+            var user = new SecurityCenterUser(Guid.NewGuid(), "Officer", "officer", string.Empty, AccessLevelType.None, null);
+            var first = new Vehicle(DateTime.UtcNow, null, user, ReadSourceType.MobileCamera, "ABC123", null) { Address = new Address(12, "Main Street", "Springfield", "H0H 0H0", "First Avenue", "Second Avenue") };
+            var second = new Vehicle(DateTime.UtcNow, null, user, ReadSourceType.MobileCamera, "XYZ789", null);
+
+            dataSet.WriteVehicle(first, TimeSpan.FromHours(1), null);
+            dataSet.WriteVehicle(second, TimeSpan.FromHours(1), null);
+
+            var written = database.Written[database.Written.Count - 1];
+            Assert.Equal("XYZ789", written["PlateOrPrimaryIdentifier"]);
+            foreach (var name in new[] { "StreetNumber", "StreetName", "City", "PostalCode", "ForwardIntersectionStreetName", "BackwardIntersectionStreetName" })
+            {
+                Assert.Equal(DBNull.Value, written[name]);
+            }
+        }
+
+        // A hit search over a date range with no further condition sends SQL that parses.
+        [Fact]
+        public void A_hit_search_by_dates_without_a_condition_sends_valid_sql()
+        {
+            var database = new RecordingDatabase();
+            database.Rows.Columns.Add("GUID", typeof(Guid));
+            var dataSet = new BackOfficeDataSet { QualazoDatabase = database.Wrapper };
+
+            Assert.Empty(dataSet.SearchHitsByDateAndCovertType(string.Empty, DateTime.Today, DateTime.Now));
+
+            new TSql110Parser(true).Parse(new StringReader(Assert.Single(database.Queries)), out IList<ParseError> errors);
+            Assert.Empty(errors);
+        }
+
         // Stands in for the SQL Server behind QualaZoDatabase: readers come from Rows, and each
         // stored-procedure write keeps its UserStatus and returns 0.
         private sealed class RecordingDatabase : QualaZoSqlDatabase
@@ -93,11 +134,24 @@ namespace Data.Tests
 
             public object UserStatus { get; private set; }
 
-            public override IDataReader ExecuteReader(DbCommand command) => Rows.CreateDataReader();
+            // The text of each query read, and the parameter values of each write.
+            public List<string> Queries { get; } = new List<string>();
+
+            public List<Dictionary<string, object>> Written { get; } = new List<Dictionary<string, object>>();
+
+            public override IDataReader ExecuteReader(DbCommand command)
+            {
+                Queries.Add(command.CommandText);
+                return Rows.CreateDataReader();
+            }
 
             public override int ExecuteNonQuery(DbCommand command)
             {
-                UserStatus = command.Parameters[BuildParameterName("UserStatus")].Value;
+                Written.Add(command.Parameters.Cast<DbParameter>().ToDictionary(p => p.ParameterName.TrimStart('@'), p => p.Value));
+                if (command.Parameters.Contains(BuildParameterName("UserStatus")))
+                {
+                    UserStatus = command.Parameters[BuildParameterName("UserStatus")].Value;
+                }
                 return 0;
             }
 
