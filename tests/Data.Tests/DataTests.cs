@@ -57,6 +57,58 @@ namespace Data.Tests
             executed.ForEach(statement => Parse(statement));
         }
 
+        // Enumerated through the non-generic interface, as data binding does, the position and
+        // user-login readers give each row's record, not null.
+        [Fact]
+        public void Position_and_login_readers_give_each_row_through_the_non_generic_enumerator()
+        {
+            var positionId = Guid.NewGuid();
+            var positions = new DataTable();
+            foreach (var type in new[] { typeof(Guid), typeof(DateTime), typeof(double), typeof(double), typeof(double), typeof(double) })
+            {
+                positions.Columns.Add(null, type);
+            }
+            positions.Rows.Add(positionId, DateTime.UtcNow, 45.5, -73.6, 90.0, 30.0);
+            var loginId = Guid.NewGuid();
+            var logins = new DataTable();
+            foreach (var type in new[] { typeof(Guid), typeof(Guid), typeof(DateTime), typeof(DateTime) })
+            {
+                logins.Columns.Add(null, type);
+            }
+            logins.Rows.Add(loginId, Guid.NewGuid(), DateTime.UtcNow, DBNull.Value);
+
+            var position = Assert.Single(NonGenericItems(new Lantedor.QualaZo.Data.SqlClient.PatrollerPositionReaderWrapper(positions.CreateDataReader())));
+            var login = Assert.Single(NonGenericItems(new Lantedor.QualaZo.Data.SqlClient.UserLoginReaderWrapper(logins.CreateDataReader())));
+
+            Assert.Equal(positionId, Assert.IsType<Lantedor.QualaZo.Common.Services.GeneratedProxy.PositionData>(position).PositionId);
+            Assert.Equal(loginId, Assert.IsType<Lantedor.LicensePlateManagement.Common.Entities.UserLoginData>(login).UserLoginId);
+        }
+
+        // The cities of the read evidences are read through a reader that is closed afterwards,
+        // which gives its connection back.
+        [Fact]
+        public void Cities_of_read_evidences_close_their_reader()
+        {
+            var reader = new Mock<IDataReader>();
+            var direct = new Mock<ISqlDirectOperation>();
+            direct.Setup(d => d.ExecuteReaderText(It.IsAny<string>())).Returns(reader.Object);
+            var interop = new SqlInterop(new Mock<IMessageManager>().Object, direct.Object);
+
+            interop.GetAllCitiesForReadEvidences(DateTime.Today, DateTime.Now);
+
+            reader.Verify(r => r.Dispose());
+        }
+
+        private static List<object> NonGenericItems(System.Collections.IEnumerable items)
+        {
+            var list = new List<object>();
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+            return list;
+        }
+
         private static ISqlDirectOperation CapturingDirectOperation(List<string> sent)
         {
             var direct = new Mock<ISqlDirectOperation>();
