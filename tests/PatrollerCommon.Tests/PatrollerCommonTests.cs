@@ -29,6 +29,26 @@ namespace PatrollerCommon.Tests
                 PatrollerShortcutCommands.GetModifierKeys(string.Empty.Split('+')));
         }
 
+        // "Ctrl", the short name the shortcut file's converter check accepts, files the shortcut
+        // under Control rather than leaving it without a modifier.
+        [Fact]
+        public void ShortcutCtrlModifierIsFiledAsControl()
+        {
+            Assert.Equal((ModifierKeys.Shift, ModifierKeys.Control, ModifierKeys.None),
+                PatrollerShortcutCommands.GetModifierKeys("Ctrl+Shift".Split('+')));
+        }
+
+        // A task declared without a category (it stays off the home page) reads as one with an
+        // empty category.
+        [Fact]
+        public void TaskWithoutCategoryHasAnEmptyCategory()
+        {
+            var task = new Lantedor.QualaZo.Patroller.Common.Tasks.TaskAttribute("7d1f3c2a-5b7e-4c1d-9a8e-2f4b6c8d0e1f", "STR_TITLE", null);
+
+            Assert.Equal(Guid.Empty, task.Category);
+            Assert.Equal(new Guid("7d1f3c2a-5b7e-4c1d-9a8e-2f4b6c8d0e1f"), task.Guid);
+        }
+
         [Fact]
         public void VirtualKeyboardRegistersTheLayoutsOfTheConfiguredCultures()
         {
