@@ -180,9 +180,14 @@ namespace Lantedor.QualaZo.Matching.Net
             }
             else
             {
-                // Resuming assumes the matching files are packets 1..n with no gap. With 3
-                // matching files, the download starts at packet 4.
-                return validPackets.Count() + 1;
+                // Resumes at the lowest packet missing on disk, so a gap left by a failed merge is
+                // downloaded again.
+                var firstMissingPacket = 1;
+                while (firstMissingPacket <= fileInfo.TotalNumberOfPacket && File.Exists(LocalFilePathBuilder.BuildDeltaFilePacketInTransferPath(this.LatestVersion, firstMissingPacket)))
+                {
+                    firstMissingPacket++;
+                }
+                return firstMissingPacket;
             }
         }
 
