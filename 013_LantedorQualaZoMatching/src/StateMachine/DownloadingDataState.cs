@@ -104,7 +104,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             // real count.
             downloadInfo.Count = 0;
             downloadInfo.PlateListName = updateContext.LatestSchema.Name;
-            downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert != CovertType.Covert;
+            downloadInfo.IsCovert = updateContext.LatestSchema.IsCovert == CovertType.Covert;
             downloadInfo.Status = DownloadInfoStatus.Downloading;
             updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, downloadInfo);
         }
