@@ -87,9 +87,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 downloadInfo.Count = updateContext.CurrentPlateList?.Count ?? 0;
                 downloadInfo.SchemaFilePath = LocalFilePathBuilder.BuildPlateListSchemaFilePath(updateContext.LatestVersion);
                 downloadInfo.IsSimpleMatcherForced = !HotlistMatcherBuilder.UseSimpleMatcher && (updateContext.CurrentPlateList?.IsSimpleMatcherUsed ?? false);
-                // IsCovert is true when the schema is not marked Covert, the opposite of its name;
-                // consumers rely on this meaning.
-                downloadInfo.IsCovert = updateContext.CurrentPlateList?.Schema?.IsCovert != CovertType.Covert;
+                downloadInfo.IsCovert = updateContext.CurrentPlateList?.Schema?.IsCovert == CovertType.Covert;
                 // Any exception above, including a null clone, only logs a warning and leaves the
                 // previous download info.
                 updateContext.CurrentPlateList.UpdateDownloadInfo(updateContext, downloadInfo);
