@@ -40,8 +40,8 @@ namespace Lantedor.QualaZo.Matching.Xml
 				return;
 			}
 			var zones = new List<Zone>();
-			// "//zone" selects every zone element in the document, not only the children of zones.
-			XmlNodeList nodeZoneList = mainNode.SelectNodes("//zone");
+			// The relative path selects only the zone children of mainNode.
+			XmlNodeList nodeZoneList = mainNode.SelectNodes(NodeEntryName);
 			foreach (XmlNode zoneXnode in nodeZoneList)
 			{
 				var zone = new Zone(zoneXnode.Attributes[AttributeName].Value);
