@@ -54,5 +54,57 @@ namespace Matching.Tests
                 Assert.Equal(later.VehicleId, hit.VehicleOvertime.VehicleId);
             }
         }
+
+        [Fact]
+        public void AnEditedReadReplacesItsCopyInTheOvertimeList()
+        {
+            var zone = new Zone("Main street") { UniqueId = Guid.NewGuid(), IsZoneOvertime = true };
+            zone.OrderedOvertimes.Add(new Overtime(TimeSpan.FromHours(1), TimeSpan.Zero));
+            ZoneManager.This.ClearAll();
+            ZoneManager.This.Zones.Add(zone);
+
+            var options = new MatchingOptions { UseOvertime = true, SamePositionRadius = 10, OvertimePersistence = TimeSpan.FromDays(1) };
+            using (var fixture = new MatchingFixture(options))
+            using (var hitManager = new HitManager(fixture.Context))
+            {
+                var start = DateTime.Now.AddHours(-3);
+                var chalk = ChalkedRead(zone, "XYZ9876", start, 0);
+                hitManager.CheckVehicleForHits(chalk);
+                var edited = new Vehicle(chalk) { VehicleId = chalk.VehicleId, PlateNumber = "ABC1234" };
+                fixture.Database.Setup(d => d.ReadVehicle(chalk.VehicleId, It.IsAny<bool>())).Returns(edited);
+                hitManager.CheckVehicleForHits(edited);
+                var hits = new List<LegacyHit>();
+                hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
+
+                hitManager.CheckVehicleForHits(ChalkedRead(zone, "ABC1234", start.AddHours(2), 3));
+
+                Assert.Equal(chalk.VehicleId, Assert.Single(hits).Vehicle.VehicleId);
+            }
+        }
+
+        [Fact]
+        public void WithAZeroPersistenceAnOldSharedReadIsKeptForMatching()
+        {
+            var zone = new Zone("Main street") { UniqueId = Guid.NewGuid(), IsZoneOvertime = true };
+            zone.OrderedOvertimes.Add(new Overtime(TimeSpan.FromHours(1), TimeSpan.Zero));
+            ZoneManager.This.ClearAll();
+            ZoneManager.This.Zones.Add(zone);
+
+            var options = new MatchingOptions { UseOvertime = true, SamePositionRadius = 10, OvertimePersistence = TimeSpan.Zero };
+            using (var fixture = new MatchingFixture(options))
+            using (var hitManager = new HitManager(fixture.Context))
+            {
+                var start = DateTime.Now.AddHours(-3);
+                var chalk = ChalkedRead(zone, "ABC1234", start, 0);
+                fixture.Database.Setup(d => d.ReadVehicle(chalk.VehicleId, It.IsAny<bool>())).Returns(chalk);
+                var hits = new List<LegacyHit>();
+                hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
+
+                hitManager.HandleVehicleFromDataSharing(chalk);
+                hitManager.CheckVehicleForHits(ChalkedRead(zone, "ABC1234", start.AddHours(2), 3));
+
+                Assert.Equal(chalk.VehicleId, Assert.Single(hits).Vehicle.VehicleId);
+            }
+        }
     }
 }
