@@ -30,5 +30,20 @@ namespace Matching.Tests
             Assert.Equal(EncryptionType.Xor, Detect(obfuscated.ToArray()));
             Assert.Equal(EncryptionType.None, Detect(Encoding.UTF8.GetBytes("ABC1234,QC,Stolen\r\nDEF5678,QC,Stolen\r\n")));
         }
+
+        [Fact]
+        public void RecordsOf32768BytesOrMoreAreStillXor()
+        {
+            var record = Encoding.UTF8.GetBytes(new string('A', 40000));
+            var obfuscated = new MemoryStream();
+            foreach (var unused in new[] { 1, 2 })
+            {
+                obfuscated.WriteByte((byte)record.Length);
+                obfuscated.WriteByte((byte)(record.Length >> 8));
+                obfuscated.Write(record, 0, record.Length);
+            }
+
+            Assert.Equal(EncryptionType.Xor, Detect(obfuscated.ToArray()));
+        }
     }
 }
