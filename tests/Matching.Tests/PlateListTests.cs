@@ -220,5 +220,84 @@ namespace Matching.Tests
                 }
             }
         }
+
+        [Fact]
+        public void TheRestrictedZoneOfAGroupOfPermitsIsTheZoneRestrictingOneOfItsPermits()
+        {
+            ZoneManager.This.ClearAll();
+            ZoneManager.This.GroupsOfPermits.Add(new GroupOfPermits("Residents", new[] { "North", "South" }));
+            var visitors = new Zone("Visitors") { UniqueId = Guid.NewGuid() };
+            visitors.PermitRestrictions.Add(new PermitRestriction(new[] { "Visitor" }));
+            var lotB = new Zone("Lot B") { UniqueId = Guid.NewGuid() };
+            lotB.PermitRestrictions.Add(new PermitRestriction(new[] { "South" }));
+            ZoneManager.This.Zones.Add(visitors);
+            ZoneManager.This.Zones.Add(lotB);
+
+            Assert.Same(lotB, ZoneManager.This.GetPermitRestriction("Residents"));
+        }
+
+        [Fact]
+        public void OnlyTheMlpisOfTheMlpisSectionAreLoaded()
+        {
+            var mlpi = "<mlpi name=\"{0}\" guid=\"" + "{1}" + "\" />";
+            ZoneManager.This.LoadXml("<zonesConfiguration><mlpis>" + string.Format(mlpi, "Gate", Guid.NewGuid())
+                + "</mlpis><other>" + string.Format(mlpi, "Stray", Guid.NewGuid()) + "</other></zonesConfiguration>");
+
+            Assert.Equal("Gate", Assert.Single(ZoneManager.This.Mlpis).Name);
+        }
+
+        [Fact]
+        public void ACovertHotlistIsReportedCovertWhileAndAfterItDownloads()
+        {
+            using (var fixture = new MatchingFixture())
+            {
+                var id = Guid.NewGuid();
+                var parser = new TextParser();
+                parser.CreateDefaultHotlistAttributes();
+                var schema = new HotlistXml { Name = "Covert list", EntityGuid = id, TextParser = parser, IsCovert = true }.Serialize();
+                var version = new PlateListVersion(PlateListType.HotList, id)
+                {
+                    FileInfo = new LprFileInfoXml { Hash = "h2", TotalNumberOfPacket = 1, SourceLastModified = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RuleGuid = id }
+                };
+                var gateway = new Mock<IPlateListDataProvider>();
+                gateway.Setup(g => g.IsConnected).Returns(true);
+                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, true)).Returns(Encoding.UTF8.GetBytes(schema));
+                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, false)).Returns(Records("ABC1234,QC,Stolen"));
+                var provider = new Mock<IPlateListProvider>();
+                provider.Setup(p => p.GetLatestPlateListVersions(It.IsAny<bool>(), It.IsAny<MatchingOptions>())).Returns(new List<PlateListVersion> { version });
+                fixture.Context.IsStandalone = false;
+                fixture.Context.PlateListDataProvider = gateway.Object;
+                fixture.Context.PlateListProvider = provider.Object;
+
+                using (var hitManager = new HitManager(fixture.Context))
+                using (var updated = new ManualResetEventSlim())
+                {
+                    var reported = new List<bool>();
+                    hitManager.DownloadInfoChanged += (sender, e) =>
+                    {
+                        lock (reported)
+                        {
+                            if (e.DownloadInfo.PlateListId == id)
+                            {
+                                reported.Add(e.DownloadInfo.IsCovert);
+                            }
+                        }
+                    };
+                    hitManager.PlateListsUpdateCompleted += (sender, e) => updated.Set();
+                    hitManager.Initialize(true, null, null);
+                    Assert.True(updated.Wait(TimeSpan.FromSeconds(20)));
+                    updated.Reset();
+                    Assert.True(updated.Wait(TimeSpan.FromSeconds(20)));
+
+                    lock (reported)
+                    {
+                        Assert.NotEmpty(reported);
+                        Assert.DoesNotContain(false, reported);
+                    }
+                    Assert.DoesNotContain(hitManager.DownloadInfo(false), info => info.PlateListId == id);
+                    Assert.Contains(hitManager.DownloadInfo(true), info => info.PlateListId == id);
+                }
+            }
+        }
     }
 }
