@@ -9,6 +9,8 @@ using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Entities;
 using Lantedor.QualaZo.Common.Enumerations;
+using Lantedor.QualaZo.Common.Infrastructure.Interfaces;
+using Lantedor.QualaZo.Common.Networking;
 using Lantedor.QualaZo.Common.Sensors;
 using Lantedor.QualaZo.Common.ServiceProvider;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
@@ -17,7 +19,9 @@ using Lantedor.QualaZo.Patroller.Core;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Devices;
 using Lantedor.QualaZo.Patroller.Core.Devices.Sensors;
+using Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip;
 using Lantedor.QualaZo.Patroller.Core.IO.Lpr;
+using Lantedor.QualaZo.Patroller.Core.IO.Ports;
 using Lantedor.QualaZo.Patroller.Core.Positioning;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
@@ -168,6 +172,30 @@ namespace PatrollerCore.Tests
                 Thread.Sleep(500);
                 Assert.Equal(new[] { rear }, output);
             }
+        }
+
+        [Fact]
+        public void SerialNavBoxModuleKeepsTheDistanceAndPositionOfEachReply()
+        {
+            // A lost reply leaves two distance replies, or two inertial replies, in a row.
+            var odometries = new List<Odometry>();
+            using (var updated = new CountdownEvent(2))
+            {
+                var port = new Mock<ISerialPort>();
+                port.Setup(p => p.IsOpen).Returns(true);
+                port.Setup(p => p.ReadExisting()).Returns(
+                    ">R_GET_DISTANCE,100<>R_GET_DISTANCE,150<>R_GET_INERTIAL_POSITION,1,2,0,0<>R_GET_INERTIAL_POSITION,5,6,0,0<");
+                using (var module = new SerialNavBoxModule(port.Object, new SerialNavBoxSettings()))
+                {
+                    module.OdometryUpdated += (s, e) => { lock (odometries) odometries.Add(e.Odometry); updated.Signal(); };
+                    port.Raise(p => p.DataReceived += null, EventArgs.Empty);
+
+                    Assert.True(updated.Wait(TimeSpan.FromSeconds(10)));
+                }
+            }
+
+            Assert.Equal(150, odometries[0].ArcLength);
+            Assert.Equal(new[] { 5.0, 6.0 }, new[] { odometries[1].X, odometries[1].Y });
         }
     }
 }
