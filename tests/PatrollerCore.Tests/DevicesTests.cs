@@ -197,5 +197,25 @@ namespace PatrollerCore.Tests
             Assert.Equal(150, odometries[0].ArcLength);
             Assert.Equal(new[] { 5.0, 6.0 }, new[] { odometries[1].X, odometries[1].Y });
         }
+
+        [Fact]
+        public void SerialNavBoxModuleHandlesTheRepliesThatFollowAGarbledOne()
+        {
+            // The first reply's distance can't be read; the stop time after it still is.
+            using (var stopTime = new ManualResetEventSlim())
+            {
+                var port = new Mock<ISerialPort>();
+                port.Setup(p => p.IsOpen).Returns(true);
+                port.Setup(p => p.ReadExisting()).Returns(">R_GET_DISTANCE,1O0<>R_GET_STOP_TIME,3<");
+                using (var module = new SerialNavBoxModule(port.Object, new SerialNavBoxSettings()))
+                {
+                    module.ParameterRefreshed += (types, changed) => stopTime.Set();
+                    port.Raise(p => p.DataReceived += null, EventArgs.Empty);
+
+                    Assert.True(stopTime.Wait(TimeSpan.FromSeconds(10)));
+                    Assert.Equal(3m, module.StopTime);
+                }
+            }
+        }
     }
 }
