@@ -217,5 +217,16 @@ namespace PatrollerCore.Tests
                 }
             }
         }
+
+        [Fact]
+        public void NavBoxDataOfUnreadableRepliesKeepsEachItsOwnRawData()
+        {
+            var first = NavBoxData.Parse("12:00:00.00;-73.6", "v1");
+            var second = NavBoxData.Parse("12:00:01.00;-73.7", "v1");
+
+            Assert.True(first.IsDefault);
+            Assert.Equal("12:00:00.00;-73.6", first.RawData);
+            Assert.Equal("12:00:01.00;-73.7", second.RawData);
+        }
     }
 }
