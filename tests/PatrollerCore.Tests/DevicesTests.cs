@@ -228,5 +228,46 @@ namespace PatrollerCore.Tests
             Assert.Equal("12:00:00.00;-73.6", first.RawData);
             Assert.Equal("12:00:01.00;-73.7", second.RawData);
         }
+
+        private sealed class PollingNavBoxModule : IPNavBoxModule
+        {
+            public PollingNavBoxModule(INavBoxClient client)
+                : base(new IPNavBoxSettings(), new ConnectionSettings[0], MessageManager.This)
+            {
+                NavClient = client;
+            }
+        }
+
+        [Fact]
+        public void IpNavBoxModuleDisposesItsClientOnlyAfterThePollInProgress()
+        {
+            var calls = 0;
+            var polls = 0;
+            bool? disposedDuringPoll = null;
+            using (var polling = new ManualResetEventSlim())
+            {
+                var client = new Mock<INavBoxClient>();
+                client.Setup(c => c.Dispose()).Callback(() => disposedDuringPoll = Volatile.Read(ref polls) != 0);
+                client.Setup(c => c.GetNavBoxData(It.IsAny<int>())).Returns(() =>
+                {
+                    // The first three calls test the communication; the next ones are the polls.
+                    if (Interlocked.Increment(ref calls) > 3)
+                    {
+                        Interlocked.Increment(ref polls);
+                        polling.Set();
+                        Thread.Sleep(500);
+                        Interlocked.Decrement(ref polls);
+                    }
+                    return new NavBoxData();
+                });
+
+                var module = new PollingNavBoxModule(client.Object);
+                module.Initialize();
+                Assert.True(polling.Wait(TimeSpan.FromSeconds(10)));
+                module.Dispose();
+
+                Assert.False(disposedDuringPoll);
+            }
+        }
     }
 }
