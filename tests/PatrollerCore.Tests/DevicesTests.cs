@@ -269,5 +269,21 @@ namespace PatrollerCore.Tests
                 Assert.False(disposedDuringPoll);
             }
         }
+
+        [Fact]
+        public void GnssNavigationProviderDisposedNearMidnightDoesNotStartReceiving()
+        {
+            // Started 0.2 s before the reception held back around midnight UTC may start.
+            var clock = new Mock<IDateTimeProvider>();
+            clock.Setup(c => c.GetUtcNowDateTime()).Returns(new DateTime(2024, 3, 5, 0, 1, 59, 800, DateTimeKind.Utc));
+            var listener = new Mock<IUdpClientListener>();
+
+            var provider = new GnssNavigationProvider(listener.Object, MessageManager.This, clock.Object, null);
+            provider.Initialize();
+            provider.Dispose();
+            Thread.Sleep(1000);
+
+            listener.Verify(l => l.BeginReceive(), Times.Never);
+        }
     }
 }
