@@ -402,5 +402,27 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(new[] { 1, 2, 3 }, received);
         }
+
+        [Fact]
+        public void SafeThreadedBufferKeepsDeliveringAfterASubscriberThrowsOnce()
+        {
+            var received = new List<int>();
+            using (var done = new CountdownEvent(2))
+            using (var buffer = new Lantedor.QualaZo.Patroller.Core.IO.Lpr.SafeThreadedBuffer<int>(10, false, new Moq.Mock<IMessageManager>().Object))
+            {
+                buffer.ItemReceived += item =>
+                {
+                    received.Add(item);
+                    done.Signal();
+                    if (item == 1)
+                        throw new InvalidOperationException("subscriber fails once");
+                };
+                buffer.Enqueue(new[] { 1 });
+                buffer.Enqueue(new[] { 2 });
+                Assert.True(done.Wait(TimeSpan.FromSeconds(5)));
+            }
+
+            Assert.Equal(new[] { 1, 2 }, received);
+        }
     }
 }
