@@ -424,5 +424,37 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(new[] { 1, 2 }, received);
         }
+
+        [Fact]
+        public void ReadFusionReleasesTheQueuedReadsAfterAHandlerThrows()
+        {
+            var released = new List<string>();
+            using (var handling = new ManualResetEventSlim())
+            using (var gate = new ManualResetEventSlim())
+            using (var done = new CountdownEvent(3))
+            using (var manager = new MaxLatencyManager<string>(TimeSpan.Zero, new Moq.Mock<IMessageManager>().Object, new SystemStopwatch(), new AutoResetEvent(false)))
+            {
+                manager.LatencyReached += (s, e) =>
+                {
+                    lock (released) released.Add(e.Object);
+                    done.Signal();
+                    handling.Set();
+                    gate.Wait(TimeSpan.FromSeconds(5));
+                    if (e.Object != "XYZ789")
+                        throw new InvalidOperationException("handler fails");
+                };
+                // Two reads come while the handler of the first one runs; then each of the first
+                // two handlers throws, and no further Add wakes the output thread.
+                manager.Add("GATE");
+                Assert.True(handling.Wait(TimeSpan.FromSeconds(5)));
+                manager.Add("ABC123");
+                manager.Add("XYZ789");
+                gate.Set();
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(5)));
+            }
+
+            Assert.Equal(new[] { "GATE", "ABC123", "XYZ789" }, released);
+        }
     }
 }
