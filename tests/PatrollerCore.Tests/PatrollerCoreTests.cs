@@ -456,5 +456,18 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(new[] { "GATE", "ABC123", "XYZ789" }, released);
         }
+
+        [Fact]
+        public void FullHitValidationCacheKeepsItsOldestHitWhenACachedHitIsUpdated()
+        {
+            var cache = new Lantedor.QualaZo.Patroller.Core.PayByPlate.HitValidationCache();
+            var hits = Enumerable.Range(0, 1000).Select(i => Guid.NewGuid()).ToList();
+            hits.ForEach(hit => cache[hit] = false);
+
+            cache[hits[500]] = true;
+
+            Assert.True(cache.ContainsHit(hits[0]));
+            Assert.False(cache[hits[0]]);
+        }
     }
 }
