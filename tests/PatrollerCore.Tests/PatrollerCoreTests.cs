@@ -469,5 +469,28 @@ namespace PatrollerCore.Tests
             Assert.True(cache.ContainsHit(hits[0]));
             Assert.False(cache[hits[0]]);
         }
+
+        private sealed class SetClock : Lantedor.QualaZo.Common.Infrastructure.Interfaces.IDateTimeProvider
+        {
+            public DateTime Now = new DateTime(2026, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+            public DateTime GetUtcNowDateTime() => Now;
+        }
+
+        [Fact]
+        public void VariableRateDoesNotRiseRightAfterHighDelaysSeenDuringItsGracePeriod()
+        {
+            var clock = new SetClock();
+            var start = clock.Now;
+            // Grace 10 s; up after 2 s without a delay of 1 s or more; down over 5 s.
+            var rate = new Lantedor.QualaZo.Patroller.Core.Timers.VariableRate(5, 1, 10, 1, TimeSpan.FromSeconds(10),
+                TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2), clock);
+
+            clock.Now = start.AddSeconds(9);
+            rate.Verify(TimeSpan.FromSeconds(2));
+            clock.Now = start.AddSeconds(10.5);
+            rate.Verify(TimeSpan.Zero);
+
+            Assert.Equal(5, rate.CurrentRate);
+        }
     }
 }
