@@ -921,6 +921,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				// resources are disposed.
 				m_disposed = true;
 
+				DiagnosticManager.This.Remove(this);
+
 				if (m_monitorOnlineCameraTimer != null)
 				{
 					m_monitorOnlineCameraTimer.Change(Timeout.Infinite, Timeout.Infinite);
