@@ -54,7 +54,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 ReadId2 = hitData.Read2 == null ? Guid.Empty : hitData.Read2.ReadId,
                 RejectReason = hitData.RejectReason == null ? string.Empty : hitData.RejectReason.ToString(CultureInfo.InvariantCulture),
                 MatchedPlate = FindMatchedPlate(hitData),
-                TimestampUtc = hitData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss")
+                TimestampUtc = hitData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture)
             };
         }
 
@@ -88,7 +88,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 State = patrollerReadData.State,
                 StreetName = patrollerReadData.StreetName,
                 TireImage = tireImage,
-                TimestampUtc = patrollerReadData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss")
+                TimestampUtc = patrollerReadData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture)
             };
         }
 
@@ -108,7 +108,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 Id = positionData.PositionId,
                 Longitude = positionData.X.ToString(CultureInfo.InvariantCulture),
                 Latitude = positionData.Y.ToString(CultureInfo.InvariantCulture),
-                TimestampUtc = positionData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss"),
+                TimestampUtc = positionData.TimestampUtc.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture),
                 Speed = positionData.Speed.ToString(CultureInfo.InvariantCulture),
                 Heading = positionData.Heading.ToString(CultureInfo.InvariantCulture)
             };
@@ -132,7 +132,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
             activities.Add(new ActivityXml
             {
                 Type = "Login",
-                Timestamp = userLoginData.LoginTimestampUtc.ToString("yyyy/MM/dd HH:mm:ss")
+                Timestamp = userLoginData.LoginTimestampUtc.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture)
             });
 
             if (userLoginData.LogoutTimestampUtc.HasValue)
@@ -140,7 +140,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                 activities.Add(new ActivityXml
                 {
                     Type = "Logout",
-                    Timestamp = userLoginData.LogoutTimestampUtc.Value.ToString("yyyy/MM/dd HH:mm:ss")
+                    Timestamp = userLoginData.LogoutTimestampUtc.Value.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture)
                 });
             }
 
