@@ -1,0 +1,51 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Xml.Linq;
+using Lantedor.LicensePlateManagement.Common.Enumerations;
+using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
+using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
+using Xunit;
+
+namespace PatrollerCore.Tests
+{
+    // Part 015, the XML offload: its timestamps keep their fixed form whatever the culture.
+    public class OffloadXmlTests
+    {
+        [Fact]
+        public void OffloadTimestampsKeepTheirSlashesAndColonsInACultureWithDots()
+        {
+            var dots = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            dots.DateTimeFormat.DateSeparator = ".";
+            dots.DateTimeFormat.TimeSeparator = ".";
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var folder = Path.Combine(Path.GetTempPath(), "Offload" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            OffloadAdapter.OffloadFolder = folder;
+            Thread.CurrentThread.CurrentCulture = dots;
+            try
+            {
+                using (var context = new FileWriterContext(FileWriterType.Xml, new PatrollerInfo { PatrollerName = "Unit 7" }))
+                {
+                    context.Open(OffloadDataType.PatrollerPosition);
+                    context.Append(new PositionData { PositionId = Guid.NewGuid(), TimestampUtc = new DateTime(2026, 3, 4, 5, 6, 7), X = -73.5, Y = 45.5 });
+                }
+
+                var root = XDocument.Load(Directory.GetFiles(folder, "Offload.xml", SearchOption.AllDirectories).Single()).Root;
+                Assert.Matches(new Regex(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d$"), (string)root.Attribute("Timestamp"));
+                var position = root.Element(root.Name.Namespace + "Positions").Elements().Single();
+                Assert.Equal("2026/03/04 05:06:07", (string)position.Attribute("Timestamp"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
