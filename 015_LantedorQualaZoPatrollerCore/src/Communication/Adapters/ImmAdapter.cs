@@ -2766,7 +2766,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			IMapGeodecoder geoCoder = m_providerProvider.MapGeodecoder;
 			if (geoCoder != null)
 			{
-				MapMatchingPoint mapMatchingPoint = geoCoder.ComputeMapMatching(newVehicleLocation.Value, (ushort)unitState.Speed, unitState.Position.Heading, true);
+				MapMatchingPoint mapMatchingPoint = geoCoder.ComputeMapMatching(newVehicleLocation.Value, (ushort)Math.Abs(unitState.Speed), unitState.Position.Heading, true);
 				if (mapMatchingPoint != null)
 				{
 					vehicle.Address = new Address((int)mapMatchingPoint.CivicNumber,
