@@ -452,6 +452,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                 if (disposing)
                 {
                     m_disposed = true;
+                    DiagnosticManager.This.Remove(this);
                     if (m_listener != null)
                     {
                         m_listener.Abort();
