@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Threading;
 using Lantedor.QualaZo.Common.Entities;
@@ -29,17 +30,21 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                 throw new InvalidOperationException("Cannot do this while on the dispatcher thread.");
 
             var resetEvent = new ManualResetEventSlim();
+            Exception error = null;
             // The work is queued rather than run inline, so it runs at normal priority in the
             // dispatcher's order; the caller is blocked until it finishes.
             dispatcher.BeginInvoke((Action)(
                 () =>
                 {
                     // The event is set in a finally block so the waiting thread is released even
-                    // if the action throws; the exception stays on the dispatcher thread and is
-                    // not passed back to the caller.
+                    // if the action throws; the exception is rethrown on the calling thread.
                     try
                     {
                         action();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
                     }
                     finally
                     {
@@ -49,6 +54,8 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             // This wait has no timeout; if the dispatcher is shut down or never processes the
             // queue, the calling thread blocks forever.
             resetEvent.Wait();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         /// <summary>
@@ -75,9 +82,9 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                 throw new InvalidOperationException("Cannot do this while on the dispatcher thread.");
 
             var resetEvent = new ManualResetEventSlim();
-            // The result stays default(T) if the function throws, so the caller gets the default
-            // value instead of an exception.
+            // If the function throws, the exception is rethrown on the calling thread.
             var result = default(T);
+            Exception error = null;
             dispatcher.BeginInvoke((Action)(
                 () =>
                 {
@@ -85,12 +92,18 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                     {
                         result = func();
                     }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
                     finally
                     {
                         resetEvent.Set();
                     }
                 }));
             resetEvent.Wait();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
 
             return result;
         }
