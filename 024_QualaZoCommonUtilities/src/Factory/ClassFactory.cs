@@ -171,12 +171,14 @@ namespace QualaZo.Common.Utilities.Factory
             // cannot hold a Base.
             foreach (Type consideredType in types)
             {
+                if (consideredType.IsAbstract)
+                    continue;
                 bool isMostDerived = true;
                 foreach (Type otherType in types)
                 {
-                    // equal implies isAssignableFrom returns true,
-                    // no need to further check if that's the case
-                    if (consideredType.FullName == otherType.FullName)
+                    // equal implies isAssignableFrom returns true, and an abstract type is
+                    // never created, so neither needs further checks
+                    if (consideredType.FullName == otherType.FullName || otherType.IsAbstract)
                         continue;
                     // One failed comparison is enough to disqualify the candidate; the inner loop
                     // keeps running but never sets the flag back to true.
