@@ -388,6 +388,9 @@ namespace QualaZo.Common.Utilities.Geometry
         /// </summary>
     	private void ComputeIterativeTransform()
 		{
+			// Each refit starts from every point, so the rejections of an earlier fit don't add up.
+			for (int i = 0; i < _points.Count; i++)
+				SetEnabled(i, true);
 			int count = 0;
 			while (true)
 			{
@@ -497,7 +500,7 @@ namespace QualaZo.Common.Utilities.Geometry
 			// estimate of the spread (x-y) in the point sets
 			// This may be thought of as the average distance from one point to another in
 			// the original data set.
-			_spreadAverage =  Math.Sqrt(Math.Abs(2 * _denominator) / _totalWeight);
+			_spreadAverage =  Math.Sqrt(Math.Abs(2 * _denominator) / (_totalWeight * _totalWeight));
 		}
 
         /// <summary>
