@@ -34,6 +34,11 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// </summary>
         private IDataReader m_dataReader;
 
+        /// <summary>
+        /// Generic enumerator driven by MoveNext so that each row is built into Current.
+        /// </summary>
+        private IEnumerator<PositionData> m_rowEnumerator;
+
         private bool m_disposed;
 
         #endregion
@@ -120,21 +125,13 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// the end of the collection.</returns>
         public bool MoveNext()
         {
-            if (!m_dataReader.Read())
+            // Drives the generic enumerator, which reads the next row and builds Current, so both
+            // consume one forward-only stream of rows.
+            if (m_rowEnumerator == null)
             {
-                return false;
+                m_rowEnumerator = ((IEnumerable<PositionData>)this).GetEnumerator();
             }
-
-            m_current = new PositionData
-            {
-                PositionId = m_dataReader.GetGuid(0),
-                TimestampUtc = m_dataReader.GetDateTime(1).ToUniversalTime(),
-                Y = !m_dataReader.IsDBNull(2) ? m_dataReader.GetDouble(2) : 0.0,
-                X = !m_dataReader.IsDBNull(3) ? m_dataReader.GetDouble(3) : 0.0,
-                Heading = !m_dataReader.IsDBNull(4) ? m_dataReader.GetDouble(4) : 0.0,
-                Speed = !m_dataReader.IsDBNull(5) ? m_dataReader.GetDouble(5) : 0.0
-            };
-            return true;
+            return m_rowEnumerator.MoveNext();
         }
 
         /// <summary>

@@ -34,6 +34,11 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// </summary>
         private IDataReader m_dataReader;
 
+        /// <summary>
+        /// Generic enumerator driven by MoveNext so that each row is built into Current.
+        /// </summary>
+        private IEnumerator<UserLoginData> m_rowEnumerator;
+
         private bool m_disposed;
 
         #endregion
@@ -120,19 +125,13 @@ namespace Lantedor.QualaZo.Data.SqlClient
         /// the end of the collection.</returns>
         public bool MoveNext()
         {
-            if (!m_dataReader.Read())
+            // Drives the generic enumerator, which reads the next row and builds Current, so both
+            // consume one forward-only stream of rows.
+            if (m_rowEnumerator == null)
             {
-                return false;
+                m_rowEnumerator = ((IEnumerable<UserLoginData>)this).GetEnumerator();
             }
-
-            m_current = new UserLoginData
-            {
-                UserLoginId = m_dataReader.GetGuid(0),
-                UserId = m_dataReader.GetGuid(1),
-                LoginTimestampUtc = m_dataReader.GetDateTime(2).ToUniversalTime(),
-                LogoutTimestampUtc = m_dataReader.IsDBNull(3) ? (DateTime?)null : m_dataReader.GetDateTime(3).ToUniversalTime()
-            };
-            return true;
+            return m_rowEnumerator.MoveNext();
         }
 
         /// <summary>

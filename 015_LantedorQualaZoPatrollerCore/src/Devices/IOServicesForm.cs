@@ -43,12 +43,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                 {
                     // Detaches every handler added in OnHandleCreated; otherwise the hardware
                     // modules keep this form alive and keep calling into a disposed control.
-                    m_hardwareModule.GpsModule.LocationChanged -= OnLocationChanged;
-                    m_hardwareModule.SerialNavBoxModule.OdometryUpdated -= OnOdometryUpdated;
-                    m_hardwareModule.GpsModule.RawDataReceived -= OnGpsRawDataReceived;
-                    m_hardwareModule.SerialNavBoxModule.RawDataReceived -= OnOdometryRawDataReceived;
-                    m_hardwareModule.IpNavBoxModule.NavigationDataUpdated -= OnNavigationDataUpdated;
-                    m_hardwareModule.IpNavBoxModule.RawDataReceived -= OnNavigationRawDataReceived;
+                    DetachHardwareHandlers();
                     if (components != null)
                     {
                         components.Dispose();
@@ -62,6 +57,20 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         }
 
         /// <summary>
+        /// Detaches every handler added in OnHandleCreated; detaching one that is not attached
+        /// does nothing.
+        /// </summary>
+        private void DetachHardwareHandlers()
+        {
+            m_hardwareModule.GpsModule.LocationChanged -= OnLocationChanged;
+            m_hardwareModule.SerialNavBoxModule.OdometryUpdated -= OnOdometryUpdated;
+            m_hardwareModule.GpsModule.RawDataReceived -= OnGpsRawDataReceived;
+            m_hardwareModule.SerialNavBoxModule.RawDataReceived -= OnOdometryRawDataReceived;
+            m_hardwareModule.IpNavBoxModule.NavigationDataUpdated -= OnNavigationDataUpdated;
+            m_hardwareModule.IpNavBoxModule.RawDataReceived -= OnNavigationRawDataReceived;
+        }
+
+        /// <summary>
         /// Subscribes only once a window handle exists, because the handlers rely on InvokeRequired
         /// and Invoke, which need the handle to marshal to the UI thread. The base method is
         /// called first, and handlers are detached before attaching so a recreated handle does not
@@ -70,12 +79,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            m_hardwareModule.GpsModule.LocationChanged -= OnLocationChanged;
-            m_hardwareModule.SerialNavBoxModule.OdometryUpdated -= OnOdometryUpdated;
-            m_hardwareModule.GpsModule.RawDataReceived -= OnGpsRawDataReceived;
-            m_hardwareModule.SerialNavBoxModule.RawDataReceived -= OnOdometryRawDataReceived;
-            m_hardwareModule.IpNavBoxModule.NavigationDataUpdated -= OnNavigationDataUpdated;
-            m_hardwareModule.IpNavBoxModule.RawDataReceived -= OnNavigationRawDataReceived;
+            DetachHardwareHandlers();
             m_hardwareModule.GpsModule.LocationChanged += OnLocationChanged;
             m_hardwareModule.SerialNavBoxModule.OdometryUpdated += OnOdometryUpdated;
             m_hardwareModule.GpsModule.RawDataReceived += OnGpsRawDataReceived;
