@@ -11,6 +11,9 @@ namespace Lantedor.QualaZo.Common.Tests
     {
         [Settings("UnitTests.Odometry.Scale")]
         public static int Scale = 10;
+
+        [Settings("UnitTests.Fines.Amount")]
+        public static decimal Amount = 1.5m;
     }
 
     public class SettingsTests
@@ -24,12 +27,13 @@ namespace Lantedor.QualaZo.Common.Tests
             var configFile = assembly.Location.Substring(0, assembly.Location.LastIndexOf('.') + 1) + "config";
             File.WriteAllText(configFile,
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
-                "<add key=\"UnitTests.Odometry.Scale\" value=\"42\" /></appSettings></configuration>");
+                "<add key=\"UnitTests.Odometry.Scale\" value=\"42\" /><add key=\"UnitTests.Fines.Amount\" value=\"12.25\" /></appSettings></configuration>");
             SettingsInterop.Clear();
             try
             {
                 SettingsInterop.Init(assembly);
                 Assert.Equal(42, TestSettings.Scale);
+                Assert.Equal(12.25m, TestSettings.Amount);
 
                 SettingsInterop.SetSettingValue("UnitTests.Odometry.Scale", "7", false);
                 Assert.Equal(7, TestSettings.Scale);
@@ -40,6 +44,7 @@ namespace Lantedor.QualaZo.Common.Tests
                 SettingsInterop.Clear();
                 File.Delete(configFile);
                 TestSettings.Scale = 10;
+                TestSettings.Amount = 1.5m;
             }
         }
 

@@ -23,13 +23,20 @@ namespace Matching.Tests
             return read;
         }
 
-        [Fact]
-        public void VehicleStillParkedAfterTheTimeLimitIsAnOvertimeHit()
+        /// <summary>The only zone: overtime after one hour.</summary>
+        private static Zone OneHourOvertimeZone()
         {
             var zone = new Zone("Main street") { UniqueId = Guid.NewGuid(), IsZoneOvertime = true };
             zone.OrderedOvertimes.Add(new Overtime(TimeSpan.FromHours(1), TimeSpan.Zero));
             ZoneManager.This.ClearAll();
             ZoneManager.This.Zones.Add(zone);
+            return zone;
+        }
+
+        [Fact]
+        public void VehicleStillParkedAfterTheTimeLimitIsAnOvertimeHit()
+        {
+            var zone = OneHourOvertimeZone();
 
             var options = new MatchingOptions { UseOvertime = true, SamePositionRadius = 10, OvertimePersistence = TimeSpan.FromDays(1) };
             using (var fixture = new MatchingFixture(options))
@@ -58,10 +65,7 @@ namespace Matching.Tests
         [Fact]
         public void AnEditedReadReplacesItsCopyInTheOvertimeList()
         {
-            var zone = new Zone("Main street") { UniqueId = Guid.NewGuid(), IsZoneOvertime = true };
-            zone.OrderedOvertimes.Add(new Overtime(TimeSpan.FromHours(1), TimeSpan.Zero));
-            ZoneManager.This.ClearAll();
-            ZoneManager.This.Zones.Add(zone);
+            var zone = OneHourOvertimeZone();
 
             var options = new MatchingOptions { UseOvertime = true, SamePositionRadius = 10, OvertimePersistence = TimeSpan.FromDays(1) };
             using (var fixture = new MatchingFixture(options))
@@ -85,10 +89,7 @@ namespace Matching.Tests
         [Fact]
         public void WithAZeroPersistenceAnOldSharedReadIsKeptForMatching()
         {
-            var zone = new Zone("Main street") { UniqueId = Guid.NewGuid(), IsZoneOvertime = true };
-            zone.OrderedOvertimes.Add(new Overtime(TimeSpan.FromHours(1), TimeSpan.Zero));
-            ZoneManager.This.ClearAll();
-            ZoneManager.This.Zones.Add(zone);
+            var zone = OneHourOvertimeZone();
 
             var options = new MatchingOptions { UseOvertime = true, SamePositionRadius = 10, OvertimePersistence = TimeSpan.Zero };
             using (var fixture = new MatchingFixture(options))

@@ -149,28 +149,37 @@ namespace Matching.Tests
             return data.ToArray();
         }
 
+        // The gateway serves the hotlist (schema and records in one packet each) as its latest version.
+        private static Guid ServeHotlist(MatchingFixture fixture, HotlistXml hotlist, params string[] records)
+        {
+            var id = Guid.NewGuid();
+            var parser = new TextParser();
+            parser.CreateDefaultHotlistAttributes();
+            hotlist.EntityGuid = id;
+            hotlist.TextParser = parser;
+            var schema = hotlist.Serialize();
+            var version = new PlateListVersion(PlateListType.HotList, id)
+            {
+                FileInfo = new LprFileInfoXml { Hash = "h2", TotalNumberOfPacket = 1, SourceLastModified = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RuleGuid = id }
+            };
+            var gateway = new Mock<IPlateListDataProvider>();
+            gateway.Setup(g => g.IsConnected).Returns(true);
+            gateway.Setup(g => g.GetSpecificPacket(true, id, 1, true)).Returns(Encoding.UTF8.GetBytes(schema));
+            gateway.Setup(g => g.GetSpecificPacket(true, id, 1, false)).Returns(Records(records));
+            var provider = new Mock<IPlateListProvider>();
+            provider.Setup(p => p.GetLatestPlateListVersions(It.IsAny<bool>(), It.IsAny<MatchingOptions>())).Returns(new List<PlateListVersion> { version });
+            fixture.Context.IsStandalone = false;
+            fixture.Context.PlateListDataProvider = gateway.Object;
+            fixture.Context.PlateListProvider = provider.Object;
+            return id;
+        }
+
         [Fact]
         public void HotlistDownloadedFromTheGatewayIsParsedAndHits()
         {
             using (var fixture = new MatchingFixture())
             {
-                var id = Guid.NewGuid();
-                var parser = new TextParser();
-                parser.CreateDefaultHotlistAttributes();
-                var schema = new HotlistXml { Name = "Stolen cars", EntityGuid = id, TextParser = parser }.Serialize();
-                var version = new PlateListVersion(PlateListType.HotList, id)
-                {
-                    FileInfo = new LprFileInfoXml { Hash = "h2", TotalNumberOfPacket = 1, SourceLastModified = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RuleGuid = id }
-                };
-                var gateway = new Mock<IPlateListDataProvider>();
-                gateway.Setup(g => g.IsConnected).Returns(true);
-                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, true)).Returns(Encoding.UTF8.GetBytes(schema));
-                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, false)).Returns(Records("ABC1234,QC,Stolen", "XYZ9876,ON,Stolen"));
-                var provider = new Mock<IPlateListProvider>();
-                provider.Setup(p => p.GetLatestPlateListVersions(It.IsAny<bool>(), It.IsAny<MatchingOptions>())).Returns(new List<PlateListVersion> { version });
-                fixture.Context.IsStandalone = false;
-                fixture.Context.PlateListDataProvider = gateway.Object;
-                fixture.Context.PlateListProvider = provider.Object;
+                var id = ServeHotlist(fixture, new HotlistXml { Name = "Stolen cars" }, "ABC1234,QC,Stolen", "XYZ9876,ON,Stolen");
 
                 using (var hitManager = new HitManager(fixture.Context))
                 using (var updated = new ManualResetEventSlim())
@@ -251,23 +260,7 @@ namespace Matching.Tests
         {
             using (var fixture = new MatchingFixture())
             {
-                var id = Guid.NewGuid();
-                var parser = new TextParser();
-                parser.CreateDefaultHotlistAttributes();
-                var schema = new HotlistXml { Name = "Covert list", EntityGuid = id, TextParser = parser, IsCovert = true }.Serialize();
-                var version = new PlateListVersion(PlateListType.HotList, id)
-                {
-                    FileInfo = new LprFileInfoXml { Hash = "h2", TotalNumberOfPacket = 1, SourceLastModified = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RuleGuid = id }
-                };
-                var gateway = new Mock<IPlateListDataProvider>();
-                gateway.Setup(g => g.IsConnected).Returns(true);
-                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, true)).Returns(Encoding.UTF8.GetBytes(schema));
-                gateway.Setup(g => g.GetSpecificPacket(true, id, 1, false)).Returns(Records("ABC1234,QC,Stolen"));
-                var provider = new Mock<IPlateListProvider>();
-                provider.Setup(p => p.GetLatestPlateListVersions(It.IsAny<bool>(), It.IsAny<MatchingOptions>())).Returns(new List<PlateListVersion> { version });
-                fixture.Context.IsStandalone = false;
-                fixture.Context.PlateListDataProvider = gateway.Object;
-                fixture.Context.PlateListProvider = provider.Object;
+                var id = ServeHotlist(fixture, new HotlistXml { Name = "Covert list", IsCovert = true }, "ABC1234,QC,Stolen");
 
                 using (var hitManager = new HitManager(fixture.Context))
                 using (var updated = new ManualResetEventSlim())

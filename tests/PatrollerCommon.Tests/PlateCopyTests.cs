@@ -76,6 +76,22 @@ namespace PatrollerCommon.Tests
             }
         }
 
+        // The exporter's clean-up of unfilled tokens leaves filled values with % and # whole.
+        [Fact]
+        public void Filled_values_with_percent_and_hash_signs_are_written_whole()
+        {
+            File.WriteAllText(m_template, "<Read><Zone>%ZoneName%</Zone><Unit>%UNIT_NAME%</Unit><Other>%NoSuchToken%</Other></Read>");
+            PlateCopySettings.FileName = "PlateCopy";
+            var vehicle = new Vehicle(DateTime.Now, new Unit("#7", Guid.NewGuid()), null, ReadSourceType.None, "ABC123", null) { ZoneFullName = "50%" };
+
+            using (var exporter = new PlateCopyExporter())
+            {
+                Assert.True(exporter.ExportData(vehicle, false, PlateStatus.NotChecked));
+            }
+
+            Assert.Equal("<Read><Zone>50%</Zone><Unit>#7</Unit><Other></Other></Read>", File.ReadAllText(Path.Combine(m_folder, "PlateCopy.xml")));
+        }
+
         // With "ignore clicks in the hit list and rail view" set, only those clicks export nothing.
         [Fact]
         public void WithOnlyOnHitsAClickInTheHitListIsIgnoredAndOneOnTheLiveHitIsExported()
