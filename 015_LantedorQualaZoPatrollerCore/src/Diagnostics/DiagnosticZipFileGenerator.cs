@@ -97,11 +97,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Diagnostics
             }
             
             var processes = new Dictionary<Process, PerformanceCounter>();
+            var instanceNames = new PerformanceCounterCategory("Process").GetInstanceNames();
             foreach (var process in Process.GetProcesses())
             {
                 try
                 {
-                    var processCpu = new PerformanceCounter("Process", "% Processor Time", GetProcessInstanceName(process));
+                    var processCpu = new PerformanceCounter("Process", "% Processor Time", GetProcessInstanceName(process, instanceNames));
                     processCpu.NextValue();
                     processes.Add(process, processCpu);
                 }
@@ -192,10 +193,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Diagnostics
             }
         }
 
-        private static string GetProcessInstanceName(Process process)
+        private static string GetProcessInstanceName(Process process, string[] instanceNames)
         {
-            var category = new PerformanceCounterCategory("Process");
-            foreach (var instance in category.GetInstanceNames().Where(n => n == process.ProcessName || n.StartsWith(process.ProcessName + "#", StringComparison.Ordinal)))
+            foreach (var instance in instanceNames.Where(n => n == process.ProcessName || n.StartsWith(process.ProcessName + "#", StringComparison.Ordinal)))
             {
                 using (var idCounter = new PerformanceCounter("Process", "ID Process", instance, true))
                 {
