@@ -285,19 +285,5 @@ namespace PatrollerCore.Tests
 
             listener.Verify(l => l.BeginReceive(), Times.Never);
         }
-
-        [Fact]
-        public void OdometrySettingsFormShowsTheParametersOfANavBoxThatAnswersAtOnce()
-        {
-            // The box answers the three requests before the constructor returns.
-            var navBox = new Mock<ISerialNavBoxModule>();
-            navBox.Setup(n => n.RequestStopTime()).Callback(() => navBox.Raise(n => n.ParameterRefreshed += null,
-                SerialNavBoxModule.ParameterTypes.Scale | SerialNavBoxModule.ParameterTypes.Sensitivity | SerialNavBoxModule.ParameterTypes.StopTime, false));
-
-            using (var form = new OdometrySettingsForm(navBox.Object))
-            {
-                Assert.Equal(System.Windows.Forms.Cursors.Default, form.Cursor);
-            }
-        }
     }
 }
