@@ -60,6 +60,11 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                     // Matches by plate rather than hit id: any plate of the new hit equal to any
                     // stored plate counts as the same record.
                     foundHit = m_overtimePendingHit.FirstOrDefault(t => t.Equals(e.Hit));
+                    if (foundHit == null && e.Hit.UserAction == UserActionType.None)
+                    {
+                        //Add hit so the 'batch' does not become open for eternity.
+                        m_overtimePendingHit.Add(new OvertimeHitPlate(e.Hit));
+                    }
                 }
 
                 if (foundHit != null)
@@ -88,14 +93,6 @@ namespace Lantedor.QualaZo.Patroller.Core.UI
                         MessageManager.This.PostInfo("OvertimeHitFormManager", $"Hit rejected because unresolved hits collection already contains hit with same overtime record. MatchPlate={e.Hit.HitRecord?.MatchPlateNumber ?? string.Empty}");
                         ResolveHit(e.Hit, UserActionType.Reject);
                         return;
-                    }
-                }
-                else if (e.Hit.UserAction == UserActionType.None)
-                {
-                    lock (m_overtimePendingHit)
-                    {
-                        //Add hit so the 'batch' does not become open for eternity.
-                        m_overtimePendingHit.Add(new OvertimeHitPlate(e.Hit));
                     }
                 }
             }
