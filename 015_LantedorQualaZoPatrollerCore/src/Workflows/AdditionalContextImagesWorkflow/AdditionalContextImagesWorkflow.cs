@@ -113,6 +113,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         {
             // This handler runs for every read; exceptions are caught so a failing camera never
             // stops later reads.
+            var readForwarded = false;
             try
             {
                 var rawImages = ExternalCameraManager.GetReadImages(read.CaptureParameters);
@@ -138,11 +139,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
                 // The event is raised even when no image was added, so listeners always get every
                 // read once.
+                readForwarded = true;
                 AdditionalContextImagesAdded?.Invoke(this, new VehicleChangedEventArgs(read.Read));
             }
             catch (Exception e)
             {
                 MessageManager.This.PostError(LogSourceName, $"Error during {nameof(OnReadReady)}: {e}");
+                if (!readForwarded)
+                {
+                    AdditionalContextImagesAdded?.Invoke(this, new VehicleChangedEventArgs(read.Read));
+                }
             }
         }
 
