@@ -61,9 +61,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             m_camera.ImageReceived -= StreamImageReceived;
             m_camera.SettingsChanged -= HandleCameraSettingsChanged;
 
-            while (m_imageBuffer.Any())
+            lock (m_imageBuffer)
             {
-                m_imageBuffer.Dequeue().Dispose();
+                while (m_imageBuffer.Any())
+                {
+                    m_imageBuffer.Dequeue().Dispose();
+                }
             }
         }
 
