@@ -88,7 +88,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         {
             // Only a start after End (which sets -1) is accepted; a second Start before End is
             // ignored so it cannot shorten the measured duration.
-            if (m_startMs > 0)
+            if (m_startMs >= 0)
             {
                 return;
             }
@@ -112,7 +112,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             }
 
             // The first start has no previous start, so no period or drift can be computed yet.
-            if (m_previousStartMs > 0)
+            if (m_previousStartMs >= 0)
             {
                 // Compares this offset with the one from the previous start; a change of more than
                 // 3 ms between two starts counts as drift.
