@@ -88,13 +88,15 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                 // missed.
                 camera.Connected.Changed += OnCameraConnected;
                 camera.Initialize();
+                OnCameraConnected(camera.Connected.Value);
             }
             catch
             {
-                // On failure the camera is removed and unsubscribed but not disposed; the
+                // On failure the camera is removed, unsubscribed and disposed; the
                 // exception is then rethrown to the caller.
                 m_cameras.Remove(cameraName);
                 camera.Connected.Changed -= OnCameraConnected;
+                camera.Dispose();
                 throw;
             }
         }
