@@ -101,11 +101,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                     // Gives the camera time to apply the settings before it is used; cancellation
                     // throws here.
                     await Task.Delay(2000, token);
+                    return true;
                 }
             }
 
-            // Returns true even when the request did not succeed; only the success log differs.
-            return true;
+            // Returns false when the request did not succeed.
+            return false;
         }
 
         public string ResolutionConverter(ImageResolution imageResolution)
