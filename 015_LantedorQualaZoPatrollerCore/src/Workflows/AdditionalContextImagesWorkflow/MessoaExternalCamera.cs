@@ -170,10 +170,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             if (frame is RawJpegFrame jpegFrame)
             {
                 m_timingLogger.Start();
-                // The backing array of the frame segment is copied into a new byte array (null
-                // when there is no array) and stamped with the UTC time of receipt. The timing
+                // The bytes of the frame segment are copied into a new byte array (null when
+                // there is no array) and stamped with the UTC time of receipt. The timing
                 // logger brackets the subscribers so their time is measured.
-                ImageReceived?.Invoke(this, new ImageReceivedEventArgs(jpegFrame.FrameSegment.Array?.ToArray(), DateTime.UtcNow));
+                ImageReceived?.Invoke(this, new ImageReceivedEventArgs(jpegFrame.FrameSegment.Array?.Skip(jpegFrame.FrameSegment.Offset).Take(jpegFrame.FrameSegment.Count).ToArray(), DateTime.UtcNow));
                 m_timingLogger.End();
             }
             else
