@@ -18,6 +18,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
         private readonly Dictionary<CameraOrientationType, string> m_configurations = new Dictionary<CameraOrientationType, string>();
         private readonly string m_sourceName = "AdditionalContextImages";
+        private readonly HashSet<ReadImageCollector> m_pendingCollectors = new HashSet<ReadImageCollector>();
 
 
         public ReadImageManager(ITimerFactory timerFactory)
@@ -86,17 +87,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
         private void InvokeReadReady(ReadImageCollector collector)
         {
-            // Parameters may already be ready on construction; then ReadReady fires at once,
-            // because a Ready event raised earlier would never reach this handler.
+            // The handler is subscribed before the IsReady check so a Ready event raised in between
+            // still reaches it; parameters already ready on construction make ReadReady fire at once.
+            lock (m_pendingCollectors)
+                m_pendingCollectors.Add(collector);
+            // Otherwise ReadReady fires later from the parameters' Ready event, possibly on
+            // another thread.
+            collector.Ready += Collector_Ready;
             if (collector.IsReady)
             {
-                ReadReady?.Invoke(this, collector);
-            }
-            else
-            {
-                // Otherwise ReadReady fires later from the parameters' Ready event, possibly on
-                // another thread.
-                collector.Ready += Collector_Ready;
+                Collector_Ready(collector, EventArgs.Empty);
             }
         }
 
@@ -104,10 +104,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         {
             if (sender is ReadImageCollector collector)
             {
-                // Unsubscribing first makes each collector report at most once and lets the
-                // manager drop its reference to it.
+                // Removing it from the pending set makes each collector report at most once, and
+                // unsubscribing lets the manager drop its reference to it.
                 collector.Ready -= Collector_Ready;
-                ReadReady?.Invoke(this, collector);
+                bool first;
+                lock (m_pendingCollectors)
+                    first = m_pendingCollectors.Remove(collector);
+                if (first)
+                    ReadReady?.Invoke(this, collector);
             }
         }
     }
