@@ -156,7 +156,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                 units = match.Groups[3].Success ? ParseCaptureUnits(match.Groups[3].Value) : CaptureUnits.Distance;
                 // The returned value comes from this invariant-culture parse, whose failure leaves
                 // 0; validity is decided by the second parse below.
-                double.TryParse(match.Groups[2].Value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out value);
+                double.TryParse(match.Groups[2].Value.Replace(',', '.'), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out value);
 
                 // Skips the one-letter camera name and the colon, for example "B:-2.5s" gives
                 // "-2.5s".
