@@ -157,9 +157,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.PlateListImport
                 // Rewinds the locked stream, whose position is not known here, so the copy starts
                 // from the first byte.
                 lockedFile.Seek(0, SeekOrigin.Begin);
-                // File.OpenWrite does not truncate an existing file; a longer leftover raw file
-                // would keep trailing bytes past the new data.
-                using (Stream destinationFile = File.OpenWrite(outputRawFilePath))
+                // File.Create truncates an existing file, so a longer leftover raw file keeps no
+                // trailing bytes past the new data.
+                using (Stream destinationFile = File.Create(outputRawFilePath))
                 {
                     lockedFile.CopyTo(destinationFile);
                     destinationFile.Flush();
