@@ -59,10 +59,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             }
 
             var deltaTime = m_currentOdometry.TimeStamp.Subtract(m_previousOdometry.TimeStamp).TotalSeconds;
-            // Identical timestamps would divide by zero, so 0 is returned instead.
+            // Identical timestamps would divide by zero, so the previous arc length is returned instead.
             if (deltaTime == 0)
             {
-                return 0;
+                return m_previousOdometry.ArcLengthDistance;
             }
             var deltaDistance = m_currentOdometry.ArcLengthDistance - m_previousOdometry.ArcLengthDistance;
             var deltaTic = timestamp.Subtract(m_previousOdometry.TimeStamp).TotalSeconds;
