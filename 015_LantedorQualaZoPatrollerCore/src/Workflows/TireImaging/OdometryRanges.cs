@@ -93,12 +93,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
         /// </summary>
         public void UpdateRangeStart(double odometry)
         {
-            // The search and the replacement take the lock separately, so the range can change
+            // The search and the replacement run under one lock, so the range cannot change
             // between them.
-            var rangeToUpdate = FindIntersectingRange(odometry);
-            if (rangeToUpdate != null)
+            lock (m_syncRoot)
             {
-                lock (m_syncRoot)
+                var rangeToUpdate = FindIntersectingRange(odometry);
+                if (rangeToUpdate != null && odometry < rangeToUpdate.Stop)
                 {
                     // Update range start
                     m_logger.Log($"UPDATED '{rangeToUpdate.SourceUrl}' range start from: {rangeToUpdate.Start:0.000} to: {odometry:0.000}");
