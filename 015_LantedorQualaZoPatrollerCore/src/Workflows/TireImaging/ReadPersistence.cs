@@ -105,6 +105,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             if (disposing)
             {
                 StopUpdatingThread();
+                m_newPendingReadEvent.Dispose();
             }
         }
 
@@ -146,17 +147,18 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             if (m_updateOdometryThread == null)
                 return;
 
-            // Clearing the flag alone does not wake a worker blocked in WaitOne, because this
-            // event is never set here; the abort below is what ends it in that case.
+            // Clearing the flag alone does not wake a worker blocked in WaitOne, so the event is
+            // set as well to let it leave its loop.
             m_updateVehicleOdometryRunning = false;
-            Thread.Sleep(1000);
+            m_newPendingReadEvent.Set();
+            m_updateOdometryThread.Join(1000);
 
             try
             {
                 if (m_updateOdometryThread.IsAlive)
                 {
                     // Abort is used when the worker has not left its loop within the grace period,
-                    // for example while still retrying a read or blocked on the event.
+                    // for example while still retrying a read.
                     m_updateOdometryThread.Abort();
                     m_updateOdometryThread.Join(500);
                 }
@@ -220,7 +222,18 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                 // half a second.
                 Thread.Sleep(SleepTime);
 
-                if (UpdateReadOdometry(read) == false)
+                bool updated;
+                try
+                {
+                    updated = UpdateReadOdometry(read);
+                }
+                catch (Exception exception)
+                {
+                    m_logger.Log("Exception occurred while updating read odometry: " + exception);
+                    updated = false;
+                }
+
+                if (updated == false)
                 {
                     // Don't try to update the odometry forever.
                     const int MaxRetries = 10;
