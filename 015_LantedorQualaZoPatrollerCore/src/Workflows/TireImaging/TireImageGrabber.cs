@@ -112,6 +112,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             {
                 StopGrabbingThread();
                 m_grabbingStoppedEvent.Dispose();
+                m_processStartGrabImagesEvent.Dispose();
             }
         }
 
@@ -220,15 +221,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                     var currentCamera = m_cameraSelector.TireCameraName;
                     try
                     {
-                        // This converts images per second into milliseconds per image; for
-                        // example, a rate of 30 gives 33 ms and a rate of 5 gives 200 ms.
-                        var millisecondsPerImage = (int)(1000.0 / m_currentRate.CurrentRate);
-                        m_logger.Log($"Contacting PlateReader to START grabbing tire images from '{currentPlateReader.GetMachineName()}- {currentCamera}' at {millisecondsPerImage}ms");
                         // The event is reset before starting, so a stop signal left over from an
                         // earlier session does not end this one at once. A stop that arrives
                         // between the reset and the wait is still kept, because the event stays
                         // set until it is waited on.
                         m_grabbingStoppedEvent.Reset();
+                        // A stop or rate change signalled just before the reset is seen here:
+                        // IsGrabbing is re-checked and the rate is read after the reset.
+                        if (!IsGrabbing)
+                            break;
+                        // This converts images per second into milliseconds per image; for
+                        // example, a rate of 30 gives 33 ms and a rate of 5 gives 200 ms.
+                        var millisecondsPerImage = (int)(1000.0 / m_currentRate.CurrentRate);
+                        m_logger.Log($"Contacting PlateReader to START grabbing tire images from '{currentPlateReader.GetMachineName()}- {currentCamera}' at {millisecondsPerImage}ms");
                        
                         currentPlateReader.StartGrabbingTireImages(currentCamera, m_lastGrabTime, millisecondsPerImage);
                         grabbing = true;
