@@ -145,6 +145,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             if (disposing)
             {
                 StopSavingThread();
+                m_savingTireImagesQueue.Dispose();
             }
         }
 
@@ -170,7 +171,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
         {
             // This only waits until the queue is empty; images already taken off the queue but
             // still held in the thread's buffer may not be inserted yet when it returns.
-            while (m_cameraImagesToSaveQueue.Count != 0)
+            var savingThread = m_savingTireImagesThread;
+            while (m_cameraImagesToSaveQueue.Count != 0 && savingThread != null && savingThread.IsAlive)
             {
                 m_savingTireImagesQueue.Set();
                 Thread.Sleep(5);
@@ -228,8 +230,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
         /// </summary>
         private void SavingTireImages()
         {
-            m_savingTireImagesRunning = true;
-
             CameraImage pendingCameraImage = null;
             var lastArcLengthDistance = 0.0;
 
@@ -352,6 +352,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                 IsBackground = true
             };
             m_logger.Log("STARTING Tire images saving thread...");
+            m_savingTireImagesRunning = true;
             m_savingTireImagesThread.Start();
         }
 
