@@ -107,6 +107,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             catch (ObjectDisposedException)
             {
             }
+            catch (Exception ex)
+            {
+                m_context.Logger.Log($"ProcessReadsAndTireImages failed: {ex}");
+            }
         }
 
         public void HandleUnitStateChange(Common.Sensors.Odometry odometry)
