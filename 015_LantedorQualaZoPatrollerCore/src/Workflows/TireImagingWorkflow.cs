@@ -473,6 +473,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 
 		private void OnBufferedReadsEmpty(object sender, EventArgs e)
 		{
+			if (CanStartGrabbing() == true)
+			{
+				m_tireImageValidator.BufferedReadsEmpty -= OnBufferedReadsEmpty;
+				return;
+			}
 			if (m_context.CameraSelector.PlateReader != null)
 			{
 				m_context.Logger.Log($"\t-- EvaluateGrabbing: Buffered read are now empty. Requesting to stop grabbing with camera '{m_context.CameraSelector.PlateReader?.GetMachineName()} - {m_context.CameraSelector.TireCameraName}'.");
