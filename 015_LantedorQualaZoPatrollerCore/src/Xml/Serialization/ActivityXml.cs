@@ -32,8 +32,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
             if (!IsActivityElement(xmlReader)) return;
             bool endOfProcessing = false;
             // Reads forward to the matching end tag, which leaves the reader just past it. An
-            // empty Activity element produces no EndElement, so the loop runs on to the parent's
-            // end or to EOF.
+            // empty Activity element produces no EndElement, so the loop stops after reading its
+            // attributes.
             while (!xmlReader.EOF && !endOfProcessing)
             {
                 switch (xmlReader.NodeType)
@@ -43,6 +43,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                         // ignored.
                         if (IsActivityElement(xmlReader))
                         {
+                            endOfProcessing = xmlReader.IsEmptyElement;
                             Timestamp = GetStringAttribute(xmlReader, TimestampAttributeName);
                             Type = GetStringAttribute(xmlReader, TypeAttributeName);
                         }
