@@ -88,6 +88,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                     case XmlNodeType.Element:
                         if (IsHitElement(xmlReader))
                         {
+                            endOfProcessing = xmlReader.IsEmptyElement;
                             // A missing or malformed Id becomes Guid.Empty rather than an error.
                             HitId = GetGuidAttribute(xmlReader, IdAttributeName);
                             DisplayPlateNumber = GetStringAttribute(xmlReader, PlateNumberAttributeName);
@@ -102,9 +103,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                         else if (IsAttributesElement(xmlReader))
                         {
                             var xmlDocument = new XmlDocument();
-                            // ReadOuterXml already moves the reader past Attributes, and the Read
-                            // at the bottom of the loop then skips one more node. So a Hit end tag
-                            // that comes right after Attributes can be missed.
+                            // ReadOuterXml already moves the reader past Attributes, so the Read
+                            // at the bottom of the loop is skipped for this node and the node
+                            // that follows Attributes is examined next.
                             var outerXml = xmlReader.ReadOuterXml();
                             xmlDocument.LoadXml(outerXml);
                             var settings = new XmlWriterSettings
@@ -122,6 +123,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                             xmlWriter.Flush();
                             xmlWriter.Close();
                             Attributes = sb.ToString();
+                            continue;
                         }
                         break;
                     case XmlNodeType.EndElement:
