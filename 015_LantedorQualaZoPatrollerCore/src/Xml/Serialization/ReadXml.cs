@@ -128,8 +128,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                         else if (IsAttributesElement(xmlReader))
                         {
                             var xmlDocument = new XmlDocument();
-                            // ReadOuterXml moves past the Attributes subtree, and the loop's Read
-                            // then advances once more, so the next sibling node is skipped.
+                            // ReadOuterXml moves past the Attributes subtree onto the next node,
+                            // so the loop's Read is not applied after it.
                             var outerXml = xmlReader.ReadOuterXml();
                             xmlDocument.LoadXml(outerXml);
                             var settings = new XmlWriterSettings
@@ -147,6 +147,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                             xmlWriter.Flush();
                             xmlWriter.Close();
                             Attributes = sb.ToString();
+                            continue;
                         }
                         break;
                     case XmlNodeType.EndElement:
