@@ -63,7 +63,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml
                                 // Namespace declarations are skipped so the copy carries no source
                                 // namespaces. Other prefixed attributes keep only their local
                                 // name.
-                                if (!string.Equals(xmlAttribute.Prefix, "xmlns", StringComparison.InvariantCultureIgnoreCase))
+                                if (!string.Equals(xmlAttribute.Prefix, "xmlns", StringComparison.InvariantCultureIgnoreCase)
+                                    && !string.Equals(xmlAttribute.Name, "xmlns", StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     xmlWriter.WriteAttributeString(xmlAttribute.LocalName, xmlAttribute.Value);
                                 }
@@ -110,8 +111,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml
                         foreach (XmlAttribute xmlAttribute in xmlNode.Attributes)
                         {
                             // Attributes are written unqualified, and xmlns declarations are
-                            // copied by local name too.
-                            xmlWriter.WriteAttributeString(xmlAttribute.LocalName, xmlAttribute.Value);
+                            // skipped.
+                            if (!string.Equals(xmlAttribute.Prefix, "xmlns", StringComparison.InvariantCultureIgnoreCase)
+                                && !string.Equals(xmlAttribute.Name, "xmlns", StringComparison.InvariantCultureIgnoreCase))
+                            {
+                                xmlWriter.WriteAttributeString(xmlAttribute.LocalName, xmlAttribute.Value);
+                            }
                         }
                     }
                     foreach (XmlNode childNode in xmlNode.ChildNodes)
