@@ -1392,7 +1392,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
             var files = Directory.GetFiles(folderPath, string.Format("*{0}*", guid));
             foreach (var file in files)
             {
-                --s_unsentReadsAndHitsCount;
+                Interlocked.Decrement(ref s_unsentReadsAndHitsCount);
                 FileManager.Delete(file);
             }
         }
@@ -1478,11 +1478,11 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                     }
                     catch (FormatException e)
                     {
-                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient hit", "Format exception when loading persisted hit when creating guid from string \"" + splits[1] + "\". Ignored.", e);
+                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient hit", "Format exception when loading persisted hit when creating guid from string \"" + splits[splits.Length - 1] + "\". Ignored.", e);
                     }
                     catch (Exception e)
                     {
-                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient hit", "Problem loading persisted hit from file: \"" + splits[1] + "\". Ignored.", e);
+                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient hit", "Problem loading persisted hit from file: \"" + splits[splits.Length - 1] + "\". Ignored.", e);
                     }
                 }
 
@@ -1563,11 +1563,11 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                     }
                     catch (FormatException e)
                     {
-                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient vehicle", "Format exception when loading persisted plate read when creating guid from string \"" + splits[1] + "\". Ignored.", e);
+                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient vehicle", "Format exception when loading persisted plate read when creating guid from string \"" + splits[splits.Length - 1] + "\". Ignored.", e);
                     }
                     catch (Exception e)
                     {
-                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient vehicle", "Problem loading persisted plate read from file: \"" + splits[1] + "\". Ignored.", e);
+                        MessageManager.This.PostWarning("PatrollerSecurityCenterClient vehicle", "Problem loading persisted plate read from file: \"" + splits[splits.Length - 1] + "\". Ignored.", e);
                     }
                 }
 
@@ -1623,7 +1623,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                 return;
             }
 
-            ++s_unsentReadsAndHitsCount;
+            Interlocked.Increment(ref s_unsentReadsAndHitsCount);
             if (FileManager.CreateFolder(SettingHitPathFolder))
             {
                 FileManager.Create(string.Format("{0}\\{1}${2}", SettingHitPathFolder, hit.TimeStamp.Ticks, hit.HitId)).Close();
@@ -1641,7 +1641,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                 return;
             }
 
-            ++s_unsentReadsAndHitsCount;
+            Interlocked.Increment(ref s_unsentReadsAndHitsCount);
             if (FileManager.CreateFolder(SettingVehicleFolderPath))
             {
                 FileManager.Create(string.Format("{0}\\{1}${2}", SettingVehicleFolderPath, vehicle.TimeStamp.Ticks, vehicle.VehicleId)).Close();
