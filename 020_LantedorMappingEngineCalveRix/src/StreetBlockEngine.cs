@@ -67,10 +67,11 @@ namespace Lantedor.Mapping.Engine.CalveRix
 
           m_lastRoadSegment = roadSegments[0];
           m_lastHeading = vehicleHeading;
+          m_lastStreetBlock = streetBlock;
 
           var coordIter = new CoordIterator(roadSegments[0]);
           // With fewer than two coordinates there are no end points, so both intersections stay
-          // unset, yet the block is still cached below.
+          // unset, yet the block is still cached above.
           if (coordIter.RemainingPoints >= 2)
           {
             GeoPoint forwardPoint;
@@ -86,9 +87,6 @@ namespace Lantedor.Mapping.Engine.CalveRix
         }
       }
       
-      // Also cached when matchPt is null or has no segment, which leaves an empty block.
-      m_lastStreetBlock = streetBlock;
-
       return streetBlock;
     }
 
@@ -128,7 +126,10 @@ namespace Lantedor.Mapping.Engine.CalveRix
 
       // A difference within 90 degrees means the point lies ahead, e.g. a vehicle heading of 10
       // and a point heading of 60 differ by 50.
-      if (Math.Abs((vehicleHeading.Degree) - v.Heading.Degree) <= 90)
+      var diff = Math.Abs((vehicleHeading.Degree) - v.Heading.Degree) % 360;
+      if (diff > 180)
+        diff = 360 - diff;
+      if (diff <= 90)
         return true;
       else
         return false;
