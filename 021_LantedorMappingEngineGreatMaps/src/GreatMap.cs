@@ -1584,7 +1584,12 @@ namespace Lantedor.Mapping.Engine.GreatMaps
         public void ZoomOnCoordinate(Coordinate coordinate)
         {
             //return if coordinates are not valid
-            var zoomValue = coordinate.IsEmpty ? 0 : 12;
+            if (coordinate.IsEmpty)
+            {
+                return;
+            }
+            var zoomValue = 12;
+            SetCenter(coordinate);
             //control maximum zoom level
             SetZoomLevel(zoomValue);
         }
