@@ -51,8 +51,8 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 
 			if (ChildrenLayers != null && ChildrenLayers.Any())
 			{
-				// A child with a null SpatialReferences list would throw here.
-				return ChildrenLayers.Select(i => i.SpatialReferences).SelectMany(i => i).Distinct().ToList();
+				// Children with a null SpatialReferences list are skipped.
+				return ChildrenLayers.Select(i => i.SpatialReferences).Where(i => i != null).SelectMany(i => i).Distinct().ToList();
 			}
 
 			return new List<string>();
