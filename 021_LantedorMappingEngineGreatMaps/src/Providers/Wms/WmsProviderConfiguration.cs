@@ -117,8 +117,11 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 				}
 
 				var serverString = m_url + param + "REQUEST=GetCapabilities&SERVICE=WMS&VERSION=1.1.0";
-				var client = new WebClient();
-				var responseStr = client.DownloadString(serverString);
+				string responseStr;
+				using (var client = new WebClient())
+				{
+					responseStr = client.DownloadString(serverString);
+				}
 				var xmlNodes = XDocument.Parse(responseStr);
 
 				Version = xmlNodes.Root?.Attribute("version")?.Value;
@@ -183,8 +186,11 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 				}
 
 				var serverString = m_url + param + "REQUEST=GetCapabilities&SERVICE=WMS";
-				var client = new WebClient();
-				var responseStr = await client.DownloadStringTaskAsync(serverString);
+				string responseStr;
+				using (var client = new WebClient())
+				{
+					responseStr = await client.DownloadStringTaskAsync(serverString);
+				}
 				var xmlNodes = XDocument.Parse(responseStr);
 
 				Version = xmlNodes.Root?.Attribute("version")?.Value;
@@ -405,8 +411,8 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 			{
 				foreach (var layerXml in layersXml)
 				{
-					var crsNodes = GetElements(layerXml, "CRS");
-					var crs = crsNodes.Select(i => i.Value).ToList();
+					var crsNodes = GetElements(layerXml, "CRS").Concat(GetElements(layerXml, "SRS"));
+					var crs = crsNodes.SelectMany(i => i.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToList();
 
 					var childrenLayersXml = GetElements(layerXml, "Layer");
 					// Every layer starts visible, so before ShowLayers all layers are requested.
