@@ -10,6 +10,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.IO.Pipes;
 using System.Net;
@@ -754,6 +755,11 @@ namespace Lantedor.Sharp.Hal
             }
             catch (Exception)
             {
+                // A failure during the retry itself goes to the caller instead of retrying again.
+                if (m_reconnecting)
+                {
+                    throw;
+                }
                 //restart the pipe connection and retry the command
                 if (m_disposed == false)
                 {
@@ -1059,9 +1065,9 @@ namespace Lantedor.Sharp.Hal
 
         public void SetThresholdVoltage(double voltage)
         {
-            // The double is formatted by the writer's default culture, so its decimal separator
-            // follows the current culture.
-            SafeWriteToPipe("SetThresholdVoltage({0})", voltage);
+            // The double is formatted with the invariant culture, so its decimal separator is
+            // always a dot.
+            SafeWriteToPipe("SetThresholdVoltage({0})", voltage.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool IsMotoScanModeOn()
