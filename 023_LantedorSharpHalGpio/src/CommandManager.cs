@@ -121,7 +121,7 @@ namespace Lantedor.Sharp.Hal.Gpio
 
                         // Arrays longer than 50 bytes are converted to an empty string, not
                         // truncated.
-                        if (calData.Data.Length <= 50)
+                        if (calData.Data != null && calData.Data.Length <= 50)
                         {
                             foreach (byte b in calData.Data)
                             {
@@ -669,7 +669,7 @@ namespace Lantedor.Sharp.Hal.Gpio
             {
                 try
                 {
-                    obj = Convert.ToDouble(Data);
+                    obj = Convert.ToDouble(Data, CultureInfo.InvariantCulture);
                     return true;
                 }
                 catch
