@@ -26,7 +26,7 @@ namespace Lantedor.Sharp.Hal.Gpio
         private object logLock = new object();
         private string logFile = "e:\\Logs\\Modem.log";
         private string logBakFile = "e:\\Logs\\Modem.log.bak";
-        private static string s_lastMessage = "";
+        private string _LastMessage = "";
         private volatile bool _ResetRxBuffer; 
         #endregion
 
@@ -97,7 +97,7 @@ namespace Lantedor.Sharp.Hal.Gpio
 
         public string GetLastRxMessage()
         {
-            return s_lastMessage;
+            return _LastMessage;
         }
 
         private void StartThread()
@@ -105,7 +105,7 @@ namespace Lantedor.Sharp.Hal.Gpio
             // Clears a reset request left from before, so the first reads after a restart are
             // kept.
             _ResetRxBuffer =false;
-            if (_ReceiveBytes == null)
+            if (_ReceiveBytes == null || !_ReceiveBytes.IsAlive)
             {
                 _ReceiveBytes = new Thread(_ReceiveBytesProcess);
                 _ReceiveBytes.IsBackground = true;
@@ -178,8 +178,8 @@ namespace Lantedor.Sharp.Hal.Gpio
         private void OnMessageReady(string message)
         {
             if (MessageReady != null)MessageReady(this, message);
-            // Stored in a static field, so every instance shares the same last message.
-            s_lastMessage = message;
+            // Stored per instance, so each manager keeps its own last message.
+            _LastMessage = message;
         }
 
         private void CloseSerialPort()
@@ -223,8 +223,7 @@ namespace Lantedor.Sharp.Hal.Gpio
                 }
                 catch (Exception)
                 {
-                    // Any read failure ends this thread for good; it runs again only after Stop
-                    // and Start.
+                    // Any read failure ends this thread; the next Start runs a new one.
                     break;
                 }
             }
