@@ -204,7 +204,7 @@ namespace Microsoft.Office.Interop.Excel
         {
         }
 
-        public object BarGroups(object Index)
+        public object ChartGroups(object Index)
         {
             return new ChartGroup();
         }

@@ -133,9 +133,8 @@ namespace QualaZo.Common.Utilities.ExcelInterface
             {
                 for (int i = 0, length = histograms[j].Length; i < length; i++)
                 {
-                    // Summed as float, so large totals do not wrap the way the uint running sum
-                    // can. An all-zero histogram gives 0/0, which is NaN, in the Relative and
-                    // Cumulative modes.
+                    // Summed as float, so large totals do not wrap. An all-zero histogram gives
+                    // 0/0, which is NaN, in the Relative and Cumulative modes.
                     total[j] += histograms[j][i];
                 }
             }
@@ -155,7 +154,7 @@ namespace QualaZo.Common.Utilities.ExcelInterface
                 }
 
                 // Reset for each histogram, so every column has its own cumulative curve.
-                uint running = 0;
+                ulong running = 0;
 
                 for (int i = 0, length = histograms[j].Length; i < length; i++)
                 {
@@ -174,6 +173,11 @@ namespace QualaZo.Common.Utilities.ExcelInterface
                     {
                         m_xlDataWorkSheet.Cells[i + 2, j + 2] = (float)running / total[j];
                     }
+                }
+
+                for (int i = histograms[j].Length; i < maxBins; i++)
+                {
+                    m_xlDataWorkSheet.Cells[i + 2, j + 2] = "";
                 }
             }
 
@@ -205,7 +209,7 @@ namespace QualaZo.Common.Utilities.ExcelInterface
             var chartRange = m_xlDataWorkSheet.get_Range("$A$1", rangeAddress);
             chartPage.SetSourceData(chartRange, m_misValue);
 
-            var chartGroup = (ChartGroup)chartPage.BarGroups(0);
+            var chartGroup = (ChartGroup)chartPage.ChartGroups(1);
             // A gap width of 0 makes the columns touch, as in a histogram.
             chartGroup.GapWidth = 0;
 
@@ -292,7 +296,7 @@ namespace QualaZo.Common.Utilities.ExcelInterface
             // Has no legend, since there is only one series, and no caption parameter.
             chartPage.HasLegend = false;
 
-            var chartGroup = (ChartGroup)chartPage.BarGroups(0);
+            var chartGroup = (ChartGroup)chartPage.ChartGroups(1);
             chartGroup.GapWidth = 0;
 
             m_xlChartWorkSheet.Activate();
@@ -418,10 +422,11 @@ namespace QualaZo.Common.Utilities.ExcelInterface
         {
             // Matched by FullName, because closing any other workbook open in the same application
             // must not reset this one.
-            if (workbook.FullName == m_xlWorkBook.FullName)
+            if (m_xlWorkBook != null && workbook.FullName == m_xlWorkBook.FullName)
             {
                 if (!m_closing)
                 {
+                    ReleaseObject(m_xlWorkBook);
                     m_xlWorkBook = null; //User has closed excel: Create a new one in next call.
                 }
             }
@@ -436,12 +441,24 @@ namespace QualaZo.Common.Utilities.ExcelInterface
             if (m_xlWorkBook != null)
             {
                 // Closes the workbook without saving its changes.
-                m_xlWorkBook.Close(false, m_misValue, m_misValue);
+                try
+                {
+                    m_xlWorkBook.Close(false, m_misValue, m_misValue);
+                }
+                catch (System.Runtime.InteropServices.COMException)
+                {
+                }
             }
 
             if (m_xlApp != null)
             {
-                m_xlApp.Quit();
+                try
+                {
+                    m_xlApp.Quit();
+                }
+                catch (System.Runtime.InteropServices.COMException)
+                {
+                }
             }
 
             // Released child first, then parent: sheets, workbook, application. Each field is
