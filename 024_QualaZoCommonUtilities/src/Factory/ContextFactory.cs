@@ -84,8 +84,8 @@ namespace QualaZo.Common.Utilities.Factory
                         throw new Exception(String.Format("Invalid signature of context assembly: {0}", contextAssembly));
             }
 
-            // FindPurposeContext throws when the purpose matches no constant or more than one, or
-            // when the matching class does not have T as an ancestor.
+            // FindPurposeContext returns null when the purpose matches no constant, and throws when
+            // it matches more than one or when the matching class does not have T as an ancestor.
             Type contextType = FindPurposeContext(contextAssembly, pPurpose);
             if (contextType == null)
             {
@@ -155,7 +155,7 @@ namespace QualaZo.Common.Utilities.Factory
             if (nFoundContexts > 1)
                 throw new Exception(String.Format("Purpose: {0} is used more than once in assembly {1}", pPurpose, pAssembly));
             if (nFoundContexts == 0)
-                throw new Exception("given context purpose in config file is not find in any derived class in this assembly");
+                return null;
 
             if (false == InheritFromBaseContext(concreteContextType))
                 throw new Exception(String.Format("Purpose: {0} is used in the class {1} that does not inherit form BaseContext", pPurpose, concreteContextType));
