@@ -6,6 +6,7 @@
  * GetFrameRate is the one reader here; it pulls a frame rate back out of a summary log.
  */
 using System;
+using System.Globalization;
 using System.IO;
 
 using Lantedor.QualaZo.Common.Reflection;
@@ -69,10 +70,10 @@ namespace QualaZo.Common.Utilities.Files
                         // an empty first token, which fails to parse.
                         string[] tokens = subString.Split(new char[] { ' ' });
                         Single output;
-                        // Single.TryParse uses the current culture's number format. A line whose
+                        // Single.TryParse uses the invariant culture's number format. A line whose
                         // value fails to parse is passed over, and scanning continues with the
                         // next line.
-                        if (tokens.Length > 0 && Single.TryParse(tokens[0], out output))
+                        if (tokens.Length > 0 && Single.TryParse(tokens[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out output))
                         {
                             return output;
                         }
