@@ -7,6 +7,7 @@
  * GetNormalized helpers hold the range rules.
  */
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 
 namespace QualaZo.Common.Utilities.Geometry
@@ -366,13 +367,14 @@ namespace QualaZo.Common.Utilities.Geometry
         }
 
         /// <summary>
-        /// The text is read as degrees using the current culture. The result of Double.TryParse is
-        /// ignored, so text that fails to parse leaves 0 and yields a heading of 0 degrees.
+        /// The text is read as degrees using the invariant culture, so "12.5" reads the same
+        /// whatever the machine's locale. Text that fails to parse leaves 0 and yields a heading
+        /// of 0 degrees, as 007's HeadingExtension.Parse does.
         /// </summary>
         public static Heading Parse(string pXmlString)
         {
             double pHeading;
-            Double.TryParse(pXmlString, out pHeading);
+            Double.TryParse(pXmlString, NumberStyles.Float, CultureInfo.InvariantCulture, out pHeading);
 
             return new Heading(pHeading);
         }
