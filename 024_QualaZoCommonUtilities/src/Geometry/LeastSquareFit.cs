@@ -511,7 +511,7 @@ namespace QualaZo.Common.Utilities.Geometry
         {
             // Relies on TestPoint values from the last ComputeError, so it must only be called
             // after a fit.
-            if (_numEnabledPoints <= 0 || _totalWeight <= 0)	// no enough enabled  points
+            if (_transform == null || _numEnabledPoints <= 0 || _totalWeight <= 0)	// no fit or no enough enabled  points
                 return 0;										// cannot determine
 
             Vector2d testPointSum = new Vector2d(0, 0);
