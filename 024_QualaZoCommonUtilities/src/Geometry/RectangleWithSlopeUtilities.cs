@@ -13,12 +13,12 @@ namespace QualaZo.Common.Utilities.Geometry
         /// <returns>The subsampled rectangle with slope.</returns>
         public static RectangleWithSlope SubsampledRectangle(RectangleWithSlope rectangleWithSlope, int subsamplingFactor)
         {
-            // Each of Left, TopLeftY, Width and Height is halved with integer division, which
-            // truncates toward zero: Left 7 gives 3, and -3 gives -1.
-            return new RectangleWithSlope(rectangleWithSlope.Left / 2,
-                                          rectangleWithSlope.TopLeftY / 2,
-                                          rectangleWithSlope.Width / 2,
-                                          rectangleWithSlope.Height / 2,
+            // Each of Left, TopLeftY, Width and Height is divided by subsamplingFactor with integer
+            // division, which truncates toward zero: with factor 2, Left 7 gives 3, and -3 gives -1.
+            return new RectangleWithSlope(rectangleWithSlope.Left / subsamplingFactor,
+                                          rectangleWithSlope.TopLeftY / subsamplingFactor,
+                                          rectangleWithSlope.Width / subsamplingFactor,
+                                          rectangleWithSlope.Height / subsamplingFactor,
                                           rectangleWithSlope.Slope);
         }
 
