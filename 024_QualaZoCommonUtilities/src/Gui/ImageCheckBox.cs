@@ -533,6 +533,7 @@ namespace QualaZo.Common.Utilities.Gui
 		#region methods used to define the click region for the control
 		private void CreateClickRegion()
 		{
+			DestroyClickRegion();
 			_pathData = new GraphicsPath();
 			// With winding fill mode, overlapping or self-crossing parts of a polygon still count
 			// as inside for the hit test.
