@@ -261,12 +261,14 @@ namespace QualaZo.Common.Utilities.Time
         }
 
         /// <summary>
-        /// Clears the total and count only; the minimum and maximum keep their values.
+        /// Clears the total, count, minimum and maximum.
         /// </summary>
         public void Reset()
         {
             _totalTicks = 0;
             _numPeriods = 0;
+            _minTicks = long.MaxValue;
+            _maxTicks = long.MinValue;
             Start();
         }
 
