@@ -51,9 +51,9 @@ namespace NavigationDiagnostics.Infrastructure
         public void Reset()
         {
             _count = 0;
-            // Min starts at 4294967295 and Max at 0, the values Update compares against.
-            _min = uint.MaxValue;
-            _max = 0;
+            // Min starts at positive infinity and Max at negative infinity, the values Update compares against.
+            _min = double.PositiveInfinity;
+            _max = double.NegativeInfinity;
             _mean = 0;
             _m2 = 0;
         }
