@@ -354,8 +354,8 @@ namespace NavigationDiagnostics.Infrastructure
 
         private void OnEntry_CONNECTING()
         {
-            // When CONNECTING is entered from FAILED_TO_CONNECT, the calling control thread is
-            // still registered and keeps running. After CONNECTED is left, the field has been
+            // When CONNECTING is entered from FAILED_TO_CONNECT or CONNECTED, the calling control
+            // thread is still registered and keeps running. After IDLE, the field has been
             // cleared, so a new thread is started.
             if (_controlThread == null)
             {
@@ -369,8 +369,8 @@ namespace NavigationDiagnostics.Infrastructure
 
         private void OnEntry_DISCONNECTING()
         {
-            // Leaving CONNECTED has cleared the control thread, so, as on entering CONNECTING, a
-            // new one is started: it sends the delete request.
+            // Leaving CONNECTED keeps the control thread, which sends the delete request; as on
+            // entering CONNECTING, a new one is started only when none is registered.
             if (_controlThread == null)
             {
                 StartControlThread();
@@ -721,6 +721,7 @@ namespace NavigationDiagnostics.Infrastructure
                 catch (Exception e)
                 {
                     LOGGER.Error("Failed to open UDP port", e);
+                    _udpSocket?.Close();
                     return;
                 }
 
@@ -744,10 +745,8 @@ namespace NavigationDiagnostics.Infrastructure
 
             // Steal thread
             Thread thread = _udpRxThread;
-            // Clearing _udpRxThread ends the receive loop, and clearing _controlThread ends the
-            // control loop, at their next checks.
+            // Clearing _udpRxThread ends the receive loop at its next check.
             _udpRxThread = null;
-            _controlThread = null;
 
             // Wait for thread to terminate
             for (int n = 0; n < 30 && !_udpRxTaskDone; n++)
@@ -771,6 +770,8 @@ namespace NavigationDiagnostics.Infrastructure
             catch (Exception e)
             {
                 LOGGER.Error("Unhandled exception", e);
+                _udpSocket.Close();
+                _udpRxTaskDone = true;
             }
             finally
             {
