@@ -840,10 +840,10 @@ namespace NavigationDiagnostics.Models
 
             if (data.Length >= 15)
             {
-                // The uptime is compared as text with the previous report's value, and a smaller
-                // value counts as a reset. On the first report m_uptimeCounter is null, and any
-                // string compares greater than null, so nothing is counted.
-                if (data[14].CompareTo(m_uptimeCounter) < 0)
+                // The uptime is compared with the previous report's value, a shorter text ranking
+                // lower, and a smaller value counts as a reset. On the first report m_uptimeCounter
+                // is null, so nothing is counted.
+                if (m_uptimeCounter != null && (data[14].Length < m_uptimeCounter.Length || (data[14].Length == m_uptimeCounter.Length && data[14].CompareTo(m_uptimeCounter) < 0)))
                 {
                     lock (this)
                     {
