@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using NavigationDiagnostics.Infrastructure;
 
 namespace NavigationDiagnostics.Models
@@ -229,7 +230,7 @@ namespace NavigationDiagnostics.Models
                 if (data.Length > keyVal.Key)
                 {
                     Double doubleResult;
-                    if (Double.TryParse(data[keyVal.Key], out doubleResult))
+                    if (Double.TryParse(data[keyVal.Key], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleResult))
                     {
                         // Unlike the DOP figures, values are stored as sent with no scaling; text
                         // that Double.TryParse rejects becomes NaN.
