@@ -2,8 +2,8 @@
  * Writes each HTTP exchange as one comma-separated line to a text file named from the UTC time at
  * which the file was opened. Turning LoggingEnabled on creates the file and its header row,
  * turning it off flushes and closes it, and an ApplicationClosingEvent subscription turns it off
- * at shutdown. LogTransaction writes only while the flag is set, serialises writes with _locker,
- * and reopens the file if it was closed in between.
+ * at shutdown. LogTransaction writes only while the flag is set, and serialises writes and the
+ * opening and closing of the file with _locker.
  */
 using log4net;
 using NavigationDiagnostics.Infrastructure;
@@ -51,15 +51,18 @@ namespace NavigationDiagnostics.Models
                 // The file is opened or closed before the flag changes, so an exception from
                 // opening leaves the flag as it was. Enabling while a file is already open keeps
                 // that file, because OpenLogFile acts only when no stream exists.
-                if (value)
+                lock (_locker)
                 {
-                    OpenLogFile();
+                    if (value)
+                    {
+                        OpenLogFile();
+                    }
+                    else
+                    {
+                        CloseLogFile();
+                    }
+                    _loggingEnabled = value;
                 }
-                else
-                {
-                    CloseLogFile();
-                }
-                _loggingEnabled = value;
             }
         }
 
@@ -74,7 +77,10 @@ namespace NavigationDiagnostics.Models
                 {
                     lock (_locker)
                     {
-                        DoLogTransaction(uri, method, statusCode, response);
+                        if (_loggingEnabled)
+                        {
+                            DoLogTransaction(uri, method, statusCode, response);
+                        }
                     }
                 }
                 catch(Exception)
@@ -101,7 +107,7 @@ namespace NavigationDiagnostics.Models
             _outputStream.Write(statusCode);
             _outputStream.Write(",");
             _outputStream.Write("\"");
-            _outputStream.Write(response);
+            _outputStream.Write(response?.Replace("\"", "\"\""));
             _outputStream.Write("\"");
             _outputStream.WriteLine();
         }
