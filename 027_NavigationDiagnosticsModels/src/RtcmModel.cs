@@ -60,19 +60,20 @@ namespace NavigationDiagnostics.Models
             // data[0] is read without a length check, so the array must be non-empty; a
             // non-numeric count becomes -1.
             RtcmData.NbItems = Int32.TryParse(data[0], out _text) ? _text : -1;
+            RtcmData.rtcmItems.Clear();
 
             // A zero, negative or unparsable count, or too few fields (two items need 2 * 4 + 1 =
-            // 9 entries), returns before Clear, so rtcmItems keeps the previous response's items.
+            // 9 entries), returns with rtcmItems left empty; too few fields count as unparsable, so
+            // NbItems never exceeds the items held.
             if (RtcmData.NbItems <= 0)
             {
                 return;
             }
             else if (data.Length < RtcmData.NbItems * 4 + 1)
             {
+                RtcmData.NbItems = -1;
                 return;
             }
-
-            RtcmData.rtcmItems.Clear();
 
             int index = 1;
 
