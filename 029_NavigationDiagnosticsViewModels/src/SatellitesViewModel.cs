@@ -322,6 +322,8 @@ namespace NavigationDiagnostics.ViewModels
                 if(EnableSatMessage.CurrentValue > 0)
                 {
                     SatellitesPlot.Background = OxyColors.White;
+                    m_navigationCommService.Unregister(SatellitesMonitor);
+                    m_eventAggregator.GetEvent<NavigationDataUpdatedEvent>().Unsubscribe(OnNavigationDataUpdated);
                     m_navigationCommService.Register(SatellitesMonitor);
                     m_eventAggregator.GetEvent<NavigationDataUpdatedEvent>().Subscribe(OnNavigationDataUpdated, ThreadOption.UIThread);
                 }
