@@ -1070,6 +1070,7 @@ namespace NavigationDiagnostics.ViewModels
 
             if (IsRecordingHttp == true)
             {
+                m_RecordHttpfileName = m_httpTransactionLogger.LogFileName;
                 m_recordHttpTimer.Start();
             }
             else
@@ -1568,6 +1569,10 @@ namespace NavigationDiagnostics.ViewModels
             // Short form of the scenario folder for the batch commands; short 8.3 names normally
             // contain no spaces.
             string ubxFolderShortPath = GetShortPath(m_ScenarioPath);
+            if (String.IsNullOrEmpty(ubxFolderShortPath))
+            {
+                return;
+            }
 
             // The _remote folder is used only when the selected case's useRemote value is exactly
             // true and matches its saved value, which a black brush signals. An unsaved change to
@@ -1621,6 +1626,7 @@ namespace NavigationDiagnostics.ViewModels
                     break;
                 }
             } while (i-- > 0);
+            proc.Dispose();
         }
 
         /// <summary>
@@ -1808,7 +1814,7 @@ namespace NavigationDiagnostics.ViewModels
 
                     // Saving covers every case, so unsaved edits in cases other than the selected
                     // one are written too.
-                    if (ScenarioFolderPath != null)
+                    if (!String.IsNullOrEmpty(ScenarioFolderPath))
                     {
                         OnSaveTestCases();
                     }
@@ -1855,15 +1861,16 @@ namespace NavigationDiagnostics.ViewModels
                 }
                 else
                 {
+                    bool wasStreaming = m_udpStreamingClient != null;
                     m_recordUdpTimer.Stop();
                     _udpFileRecorder.Stop();
-                    m_udpStreamingClient.Disconnect();
+                    m_udpStreamingClient?.Disconnect();
                     // Clearing the client lets the next start build a new one and makes the
                     // displayed rate read 0.
                     m_udpStreamingClient = null;
                     RaisePropertyChanged(nameof(UdpStreamingAverageMsgPerSec));
 
-                    if (SelectedTestCase != null)
+                    if (SelectedTestCase != null && wasStreaming)
                     {
                         string logDir = Path.GetDirectoryName(SelectedTestCase.FilePath);
                         string destFile = Path.Combine(logDir, _udpFileRecorder.RecordingFileName);
@@ -1874,7 +1881,7 @@ namespace NavigationDiagnostics.ViewModels
                         RaisePropertyChanged(nameof(SelPropUbxFile));
                     }
 
-                    if (ScenarioFolderPath != null)
+                    if (!String.IsNullOrEmpty(ScenarioFolderPath))
                     {
                         // Stopping UDP recording saves every test case, the same as stopping HTTP
                         // recording.
