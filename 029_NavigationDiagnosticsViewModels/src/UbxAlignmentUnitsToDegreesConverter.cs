@@ -28,7 +28,7 @@ namespace NavigationDiagnostics.ViewModels
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             double x;
-            if (double.TryParse(value.ToString(), out x))
+            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out x))
             {
                 // Example: "-1.5" gives -150; Convert.ToInt32 rounds the product to the nearest
                 // integer.
