@@ -415,6 +415,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 // changed only through the dispatcher.
                 Action action = () =>
                 {
+                    if (ar != m_currentQuery)
+                    {
+                        return;
+                    }
+
                     //Get tire images from cache
                     var images = GetImagesForQuery(ar);
                     // Clear then add one by one, so the bound ListBox sees every change.
@@ -528,9 +533,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 return 1;
             }
 
-            // The difference in milliseconds is cast to int; equal timestamps give 0, and 2.5 ms
-            // gives 2.
-            return (int)x.Timestamp.Subtract(y.Timestamp).TotalMilliseconds;
+            // Earlier timestamps sort first; equal timestamps give 0.
+            return x.Timestamp.CompareTo(y.Timestamp);
         }
 
         /// <summary>
@@ -585,6 +589,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             }
 
             m_imagesCollection.Clear();
+            m_currentQuery = null;
+            IsQuerying = false;
 
             if (EnableQuerying && Read != null)
             {
