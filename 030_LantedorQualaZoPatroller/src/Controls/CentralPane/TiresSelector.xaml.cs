@@ -304,11 +304,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         private void OnFirstImageSelectionChanged(object sender, TireImageSelectionEventArgs e)
         {
             // Only an active hit records the selection; an inactive hit keeps its saved images.
-            if (Hit.IsActive)
+            if (Hit != null && Hit.IsActive && e.Image != null)
             {
 
-                // Clearing a strip's selection raises this event with a null image, so e.Image can
-                // be null here.
+                // Clearing a strip's selection raises this event with a null image, which the check
+                // above skips.
                 Hit.TireImage1 = e.Image.Id;
                 UpdateHasValidTireImages();
 
@@ -325,7 +325,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         /// <param name="e">the event arguments.</param>
         private void OnSecondImageSelectionChanged(object sender, TireImageSelectionEventArgs e)
         {
-            if (Hit.IsActive)
+            if (Hit != null && Hit.IsActive && e.Image != null)
             {
                 Hit.TireImage2 = e.Image.Id;
                 UpdateHasValidTireImages();
@@ -384,14 +384,14 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         /// </summary>
         public void Reset()
         {
-            // UpdateHasValidTireImages runs before the strips are cleared, so the flag can stay
-            // true until the next update.
+            // UpdateHasValidTireImages runs after the strips are cleared, so the flag matches the
+            // cleared selection.
             m_firstReadImage.Reset();
             m_secondReadImage.Reset();
-            UpdateHasValidTireImages();
 
             m_firstImageStrip.CurrentImage = null;
             m_secondImageStrip.CurrentImage = null;
+            UpdateHasValidTireImages();
 
             // Focus read 1
             FirstReadGotFocus();
