@@ -163,7 +163,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             {
                 // Zero or negative means no limit. Lowering the limit drops the oldest segments;
                 // e.g. 12 segments with a new limit of 10 removes the first 2. SegmentsCount is
-                // not refreshed here.
+                // refreshed to match.
                 m_maximumSegmentsCount = value < 1 ? 0 : value;
                 if (m_maximumSegmentsCount > 0)
                 {
@@ -171,6 +171,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
                     if (removeRange > 0)
                     {
                         m_segments.RemoveRange(0, removeRange);
+                        SegmentsCount = m_segments.Count;
                     }
                 }
             }
@@ -255,14 +256,16 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
         /// </summary>
         public void Clear()
         {
-            // The accumulated distance is not reset here, so it carries over to the first
-            // positions after clearing. SegmentsCount is also left unchanged.
+            // The accumulated distance is reset here, so it does not carry over to the first
+            // positions after clearing. SegmentsCount is also reset.
+            m_accumulatedDistance = 0.0;
             m_previousBearing = 0.0;
             m_positionUpdatesCount = 0;
             m_previousPoint = Point2D.Empty;
             m_previousWaypoint = Point2D.Empty;
             m_previousPositionTime = DateTime.MinValue;
             m_segments.Clear();
+            SegmentsCount = 0;
         }
         #endregion
         #region Private Methods
