@@ -660,11 +660,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             Visibility = Visibility.Visible;
 
             Point? newPosition = MapEngine.CoordinateToPixel(Position);
-            // When the previous position is empty its pixel value can be null, in which case the
-            // method stops here even though Position is set.
+            // When the previous position is empty its pixel value can be null, which is allowed
+            // so that the first position is still placed.
             Point? oldPosition = MapEngine.CoordinateToPixel(m_previousPosition);
 
-            if (!newPosition.HasValue || !oldPosition.HasValue)
+            if (!newPosition.HasValue || (!oldPosition.HasValue && !m_previousPosition.IsEmpty))
             {
                 return;
             }
