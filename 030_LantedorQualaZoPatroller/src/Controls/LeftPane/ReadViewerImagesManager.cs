@@ -161,8 +161,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
 
             m_patrollerWorkspace = patrollerWorkspace;
 
-            // Starts from the all-false state with no read shown.
-            SetImagesVisibility(null);
+            // Starts from the read currently shown, if any.
+            QueryImages();
         }
         #endregion
 
@@ -182,7 +182,10 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
             displayedRead.ContextImage = !hasErrors && images.ContainsKey(ImagePurposeType.Context) ? images[ImagePurposeType.Context].Image : null;
             displayedRead.PlateImage = !hasErrors && images.ContainsKey(ImagePurposeType.LPR) ? images[ImagePurposeType.LPR].Image : null;
 
-            UpdateQueryState(displayedRead, false, hasErrors);
+            if (ReferenceEquals(displayedRead, DisplayedRead))
+            {
+                UpdateQueryState(displayedRead, false, hasErrors);
+            }
 
             // A failed download is not written to the cache, so a later display of the same read
             // can query again.
@@ -218,7 +221,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
             // images it already has.
             if (!MustQueryImages(displayedRead) || m_patrollerWorkspace == null)
             {
-                SetImagesVisibility(displayedRead);
+                // Ends the state of an earlier read's download, whose completion no longer does.
+                UpdateQueryState(displayedRead, false, false);
                 UpdateCachedReadImages(displayedRead);
 
                 return;
@@ -272,7 +276,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
             // The context image area is hidden while querying and whenever the map is shown and
             // available, since the map takes its place.
             var isContextOrMapVisible = !IsQuerying &&
-                                        (!DisplayMap || !m_patrollerWorkspace.IsMapAvailable);
+                                        (!DisplayMap || m_patrollerWorkspace == null || !m_patrollerWorkspace.IsMapAvailable);
 
             // Missing and available are mutually exclusive, and both are false during a download
             // error so the error indicator shows alone.
@@ -307,7 +311,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.LeftPane
         /// </summary>
         private void UpdateCachedReadImages(Read displayedRead)
         {
-            if (displayedRead == null || !displayedRead.IsSharedRead)
+            if (displayedRead == null || !displayedRead.IsSharedRead || m_patrollerWorkspace == null)
                 return;
 
             var hitsAndReadsService = m_patrollerWorkspace.Services.Get<IReadsHitsService>();
