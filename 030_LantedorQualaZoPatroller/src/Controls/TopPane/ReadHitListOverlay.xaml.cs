@@ -384,9 +384,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         private void OnScrollIncrementTimerTick(object sender, EventArgs e)
         {
             // The step grows tenfold per tick while a button stays pressed: 1, 10, 100, 1000 after
-            // 2.5, 5 and 7.5 s. It keeps multiplying with no cap, so a very long press overflows
-            // int.
-            m_scrollIncrement = m_buttonPrevious.IsPressed || m_buttonNext.IsPressed ? m_scrollIncrement * 10 : 1;
+            // 2.5, 5 and 7.5 s. It stops growing once another tenfold step would overflow int.
+            m_scrollIncrement = m_buttonPrevious.IsPressed || m_buttonNext.IsPressed ? (m_scrollIncrement <= int.MaxValue / 10 ? m_scrollIncrement * 10 : m_scrollIncrement) : 1;
         }
 
         /// <summary>
