@@ -75,7 +75,10 @@ namespace Lantedor.QualaZo.Patroller.Mapping
 
                 // The figure is closed, so the last vertex joins back to the first without
                 // repeating it.
-                ctx.PolyLineTo(points, isStroked: true, isSmoothJoin: true);
+                if (firstPoint != null)
+                {
+                    ctx.PolyLineTo(points, isStroked: true, isSmoothJoin: true);
+                }
             }
 
             // RenderOpen replaces the visual's previous drawing, so each call redraws the outline
