@@ -587,7 +587,7 @@ namespace Lantedor.QualaZo.Patroller
                             // Returning here leaves the baseline unchanged, so later small changes
                             // keep adding up against the same reference until one crosses the
                             // threshold.
-                            MessageManager.PostInfo("Workspace", $"OnSystemEventsTimeChanged triggered, but the clock offset ({offset.Milliseconds}ms) is below the MinimumTimeChange required ({MinimumTimeChange}ms). Sharp clock not synchronised.");
+                            MessageManager.PostInfo("Workspace", $"OnSystemEventsTimeChanged triggered, but the clock offset ({offset.TotalMilliseconds}ms) is below the MinimumTimeChange required ({MinimumTimeChange}ms). Sharp clock not synchronised.");
                             return;
                         }
 
@@ -1074,12 +1074,13 @@ namespace Lantedor.QualaZo.Patroller
                                  string.Format(Language.STE_MESSAGE_ERROR_DATABASE_DISK_TOO_FULL_INFO, minDiskSpaceRequiredMb, e.AvailableMb),
                                  Language.STE_LABEL_CLOSE,
                                  EmoMessageBoxImage.Error);
-                             // When user-action logging is on and Close is pressed, the press is
-                             // logged and the application exits through the non-shutdown path of
+                             // When Close is pressed, the press is logged if user-action logging
+                             // is on, and the application exits through the non-shutdown path of
                              // OnPatrollerReadyToExit.
-                             if (SettingsManager.SettingsLogUserActions && result.Input == EmoMessageBoxInput.First)
+                             if (result.Input == EmoMessageBoxInput.First)
                              {
-                                 MessageManager.PostInfo("User Action", $"Database disk too full warning 'Close' button pressed.");
+                                 if (SettingsManager.SettingsLogUserActions)
+                                     MessageManager.PostInfo("User Action", $"Database disk too full warning 'Close' button pressed.");
                                  OnPatrollerReadyToExit(this, new ExitEventArgs(false));
                              }
                          };
