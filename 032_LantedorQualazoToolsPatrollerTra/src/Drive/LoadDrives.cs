@@ -27,7 +27,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Drive
 
             var driveList = DriveInfo.GetDrives();
 
-            var removableDrivesList = driveList.Where(drive => drive.DriveType == DriveType.Removable);
+            var removableDrivesList = driveList.Where(drive => drive.DriveType == DriveType.Removable && drive.IsReady);
 
             foreach (var removableDrive in removableDrivesList)
             {
