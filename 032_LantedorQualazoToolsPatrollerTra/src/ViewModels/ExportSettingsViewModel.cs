@@ -254,7 +254,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
         public void NextClicked()
         {
             StopUsbWatcher();
-            TransferInfo.TransferSize = m_fileSystem.GetDirectorySize(LprmRootFolder);
+            TransferInfo.TransferSize = GetSettingsFilesSize(Path.Combine(LprmRootFolder, GlobalConstants.ManualTransferFolderName, GlobalConstants.GeneralFolderName));
             // SourcePath is the same settings subfolder that SettingsTransferSize validates.
             TransferInfo.SourcePath = Path.Combine(LprmRootFolder, GlobalConstants.ManualTransferFolderName, GlobalConstants.GeneralFolderName);
             // The destination is the stick's UsbRootFolderName then ConfigurationFilesFolderName
