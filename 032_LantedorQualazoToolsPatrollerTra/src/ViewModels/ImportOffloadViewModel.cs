@@ -317,14 +317,15 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
         // Событие о новом устройстве в списке доступных дисков
         private void NewUsbInserted(UsbDeviceWatcher usbDeviceWatcher, UsbDevice usbDevice)
         {
-            // Reloads every 10 ms and exits only when the list holds exactly one more drive than
-            // when the event arrived.
+            // Reloads every 10 ms until the drive count differs from when the event arrived, and
+            // stops after a bounded number of attempts when the device adds no drive.
             int currentDrivesCount = RemovableDrives.Count;
+            int attempts = 0;
             do
             {
                 LoadRemovableDrives();
                 Thread.Sleep(10);
-            } while (RemovableDrives.Count != currentDrivesCount + 1);
+            } while (RemovableDrives.Count == currentDrivesCount && ++attempts < 500);
         }
 
         // Повідомлення про зміни
