@@ -256,19 +256,22 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
         }
 
         /// <summary>
-        /// Reloads the drive list every 10 ms until it holds exactly one more drive than before the
-        /// event. This gives the new drive time to show up in the enumeration. For example, with
-        /// two drives listed, it keeps polling until the list holds three.
+        /// Reloads the drive list every 10 ms until it holds more drives than before the event, or
+        /// until a fixed number of attempts has passed. This gives the new drive time to show up in
+        /// the enumeration. For example, with two drives listed, it keeps polling until the list
+        /// holds three or more.
         /// </summary>
         private void NewUsbInserted(UsbDeviceWatcher usbDeviceWatcher, UsbDevice usbDevice)
         {
+            const int maxAttempts = 200;
             var count = RemovableDrives.Count;
+            var attempts = 0;
 
             do
             {
                 LoadRemovableDrives();
                 Thread.Sleep(10);
-            } while (RemovableDrives.Count != (count + 1));
+            } while (RemovableDrives.Count <= count && ++attempts < maxAttempts);
         }
 
         private void RaisePropertyChanged(string propertyName)
