@@ -404,11 +404,14 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
         }
 
         /// <summary>
-        /// The handler takes plain EventArgs and so does not look at Cancelled or Error: every
-        /// ending marks the transfer completed.
+        /// The handler takes plain EventArgs and logs any Error from the worker; every ending
+        /// marks the transfer completed.
         /// </summary>
         private void TransferFileCompleted(object sender, EventArgs e)
         {
+            var completedArgs = e as RunWorkerCompletedEventArgs;
+            if (completedArgs?.Error != null)
+                FilesTransferred += "Error with transfer : " + completedArgs.Error.Message + Environment.NewLine;
             TransferCompleted = true;
             // Setting TransferCompleted alone does not re-run CanExecute checks; this asks WPF to
             // re-query commands so that Next and Cancel reflect the new state.
@@ -423,13 +426,17 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
             // give a maximum of 40, and NumberOfFilesTransferred rises by one for each successful
             // copy.
             ProgressBarMaximum = directory.GetFiles().Length;
+            var filesToCopyCount = directory.GetFiles().Count(ExcludeUnwantedFiles());
 
             DirectoryCopy(this.TransferInfo.SourcePath, this.TransferInfo.DestinationPath);
             // Keep the source files when the copy was cancelled
             if (WorkerTransferFiles.CancellationPending)
                 return;
-            // Reached only when DirectoryCopy returned without a pending cancel; it clears the
-            // source's top-level files.
+            // Keep the source files when any copy failed
+            if (NumberOfFilesTransferred < filesToCopyCount)
+                return;
+            // Reached only when DirectoryCopy copied every file without a pending cancel; it
+            // clears the source's top-level files.
             DeleteDirectoryFiles(this.TransferInfo.SourcePath);
         }
 
