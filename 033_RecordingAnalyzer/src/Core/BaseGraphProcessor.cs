@@ -167,6 +167,7 @@ namespace RecordingAnalyzer.Core
 			gnuProcess.StartInfo.WorkingDirectory = this._procCtxt.OutputDirectory;
 
 			gnuProcess.Start();
+			var outputTask = gnuProcess.StandardOutput.ReadToEndAsync();
 
 			bool isExited = false;
 			uint remainingTime = this.GnuplotMaxWaitTimeSec;
@@ -185,13 +186,23 @@ namespace RecordingAnalyzer.Core
 			if (!isExited)
 			{
 				LOGGER.Warn("GNUPLOT failed to exit (" + pathGnuplotScript + ") after " + this.GnuplotMaxWaitTimeSec + " seconds");
+				try
+				{
+					gnuProcess.Kill();
+				}
+				catch (Exception ex)
+				{
+					LOGGER.Warn("Failed to kill GNUPLOT process (" + pathGnuplotScript + ")", ex);
+				}
+				gnuProcess.Close();
 				return -1;
 			}
 
 			String output;
-			// Output is read only after exit; the script reports each image by printing
+			// Output is drained while gnuplot runs and parsed after exit; the script reports each image by printing
 			// image_output=<name>, and the trimmed text after the first = is collected.
-			while ((output = gnuProcess.StandardOutput.ReadLine()) != null)
+			StringReader outputReader = new StringReader(outputTask.Result);
+			while ((output = outputReader.ReadLine()) != null)
 			{
 				if (output.StartsWith("image_output="))
 				{
