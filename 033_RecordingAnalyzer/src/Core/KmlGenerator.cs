@@ -7,6 +7,7 @@
 using log4net;
 using System.Reflection;
 using System.IO;
+using System.Globalization;
 
 namespace RecordingAnalyzer.Core
 {
@@ -65,11 +66,11 @@ namespace RecordingAnalyzer.Core
 			_outStream.WriteLine("\t<styleUrl>#point_style1</styleUrl>");
 			_outStream.WriteLine("\t<Point>");
 			_outStream.Write("\t\t<coordinates>");
-			_outStream.Write(lon);
+			_outStream.Write(lon.ToString(CultureInfo.InvariantCulture));
 			_outStream.Write(",");
-			_outStream.Write(lat);
+			_outStream.Write(lat.ToString(CultureInfo.InvariantCulture));
 			_outStream.Write(",");
-			_outStream.Write(alt);
+			_outStream.Write(alt.ToString(CultureInfo.InvariantCulture));
 			_outStream.WriteLine("</coordinates>");
 			_outStream.WriteLine("\t</Point>");
 			_outStream.WriteLine("</Placemark>");
