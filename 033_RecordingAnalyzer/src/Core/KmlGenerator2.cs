@@ -12,6 +12,7 @@ using System.Text;
 using log4net;
 using System.Reflection;
 using System.IO;
+using System.Globalization;
 
 namespace RecordingAnalyzer.Core
 {
@@ -208,11 +209,11 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("  <visibility>0</visibility>");
             _outStream.WriteLine("  <Point>");
             _outStream.Write("    <coordinates>");
-            _outStream.Write(lla.Longitude);
+            _outStream.Write(lla.Longitude.ToString(CultureInfo.InvariantCulture));
             _outStream.Write(",");
-            _outStream.Write(lla.Latitude);
+            _outStream.Write(lla.Latitude.ToString(CultureInfo.InvariantCulture));
             _outStream.Write(",");
-            _outStream.Write(lla.Altitude);
+            _outStream.Write(lla.Altitude.ToString(CultureInfo.InvariantCulture));
             _outStream.WriteLine("</coordinates>");
             _outStream.WriteLine("  </Point>");
             _outStream.WriteLine("  <TimeStamp>");
@@ -250,11 +251,11 @@ namespace RecordingAnalyzer.Core
                     restart = true;
                 }
 
-                sbLL.Append(lla.Longitude);
+                sbLL.Append(lla.Longitude.ToString(CultureInfo.InvariantCulture));
                 sbLL.Append(',');
-                sbLL.Append(lla.Latitude);
+                sbLL.Append(lla.Latitude.ToString(CultureInfo.InvariantCulture));
                 sbLL.Append(',');
-                sbLL.Append(lla.Altitude);
+                sbLL.Append(lla.Altitude.ToString(CultureInfo.InvariantCulture));
                 sbLL.Append(' ');
 
                 if (curFixType != lla.FixType)
@@ -262,11 +263,11 @@ namespace RecordingAnalyzer.Core
                     WriteEndTrack(sbLL);
                     WriteBeginTrack(curFixType = lla.FixType);
                     sbLL.Clear();
-                    sbLL.Append(lla.Longitude);
+                    sbLL.Append(lla.Longitude.ToString(CultureInfo.InvariantCulture));
                     sbLL.Append(',');
-                    sbLL.Append(lla.Latitude);
+                    sbLL.Append(lla.Latitude.ToString(CultureInfo.InvariantCulture));
                     sbLL.Append(',');
-                    sbLL.Append(lla.Altitude);
+                    sbLL.Append(lla.Altitude.ToString(CultureInfo.InvariantCulture));
                     sbLL.Append(' ');
                 }
             }
