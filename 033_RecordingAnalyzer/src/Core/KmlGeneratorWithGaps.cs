@@ -14,6 +14,7 @@ using System.Linq;
 using System.Reflection;
 using log4net;
 using System.Text;
+using System.Globalization;
 using System.Runtime.InteropServices; // for color conversion
 
 namespace RecordingAnalyzer.Core
@@ -224,7 +225,7 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("  <styleUrl>#point_style1</styleUrl>");
             _outStream.WriteLine("  <visibility>0</visibility>");
             _outStream.WriteLine("  <Point>");
-            _outStream.WriteLine("    <coordinates>" + lla.Longitude + "," + lla.Latitude + "," + lla.Altitude + "</coordinates>");
+            _outStream.WriteLine("    <coordinates>" + lla.Longitude.ToString(CultureInfo.InvariantCulture) + "," + lla.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lla.Altitude.ToString(CultureInfo.InvariantCulture) + "</coordinates>");
             _outStream.WriteLine("  </Point>");
             _outStream.WriteLine("  <TimeStamp>");
             _outStream.WriteLine("    <when>" + lla.Timestamp.ToString(_dateNameFormat) + "</when>");
@@ -232,10 +233,10 @@ namespace RecordingAnalyzer.Core
             // The camera looks at the fix from LookAtRangeMeters away, turned to the motion
             // heading so it faces the direction of travel.
             _outStream.WriteLine("  <LookAt>");
-            _outStream.WriteLine("    <longitude>" + lla.Longitude + "</longitude>");
-            _outStream.WriteLine("    <latitude>" + lla.Latitude + "</latitude>");
-            _outStream.WriteLine("    <heading>" + lla.MotionHeading + "</heading>");
-            _outStream.WriteLine("    <altitude>" + lla.Altitude + "</altitude>");
+            _outStream.WriteLine("    <longitude>" + lla.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>");
+            _outStream.WriteLine("    <latitude>" + lla.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>");
+            _outStream.WriteLine("    <heading>" + lla.MotionHeading.ToString(CultureInfo.InvariantCulture) + "</heading>");
+            _outStream.WriteLine("    <altitude>" + lla.Altitude.ToString(CultureInfo.InvariantCulture) + "</altitude>");
             _outStream.WriteLine("    <range>" + LookAtRangeMeters + "</range>"); // camera position distance from target
             _outStream.WriteLine("  </LookAt>");
             _outStream.WriteLine("  <Snippet></Snippet>");
@@ -358,10 +359,10 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("    </BalloonStyle>");
             _outStream.WriteLine("  </Style>");
             _outStream.WriteLine("  <LookAt>");
-            _outStream.WriteLine("    <longitude>" + fromLLA.Longitude + "</longitude>");
-            _outStream.WriteLine("    <latitude>" + fromLLA.Latitude + "</latitude>");
-            _outStream.WriteLine("    <heading>" + fromLLA.MotionHeading + "</heading>");
-            _outStream.WriteLine("    <altitude>" + fromLLA.Altitude + "</altitude>");
+            _outStream.WriteLine("    <longitude>" + fromLLA.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>");
+            _outStream.WriteLine("    <latitude>" + fromLLA.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>");
+            _outStream.WriteLine("    <heading>" + fromLLA.MotionHeading.ToString(CultureInfo.InvariantCulture) + "</heading>");
+            _outStream.WriteLine("    <altitude>" + fromLLA.Altitude.ToString(CultureInfo.InvariantCulture) + "</altitude>");
             _outStream.WriteLine("    <range>" + LookAtRangeMeters + "</range>"); // camera position distance from target
             _outStream.WriteLine("  </LookAt>");
             _outStream.WriteLine("  <TimeStamp>");
@@ -382,8 +383,8 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("  </description>");
             _outStream.WriteLine("  <LineString>");
             _outStream.WriteLine("     <tessellate>1</tessellate>");
-            _outStream.Write("     <coordinates>" + fromLLA.Longitude + "," + fromLLA.Latitude + "," + fromLLA.Altitude);
-            _outStream.WriteLine(" " + toLLA.Longitude + "," + toLLA.Latitude + "," + toLLA.Altitude + "</coordinates>");
+            _outStream.Write("     <coordinates>" + fromLLA.Longitude.ToString(CultureInfo.InvariantCulture) + "," + fromLLA.Latitude.ToString(CultureInfo.InvariantCulture) + "," + fromLLA.Altitude.ToString(CultureInfo.InvariantCulture));
+            _outStream.WriteLine(" " + toLLA.Longitude.ToString(CultureInfo.InvariantCulture) + "," + toLLA.Latitude.ToString(CultureInfo.InvariantCulture) + "," + toLLA.Altitude.ToString(CultureInfo.InvariantCulture) + "</coordinates>");
             _outStream.WriteLine("  </LineString>");
             _outStream.WriteLine("</Placemark>");
         }
@@ -424,11 +425,11 @@ namespace RecordingAnalyzer.Core
 
                 // Coordinates are written as space-separated longitude,latitude,altitude triples,
                 // the order KML expects.
-                sb.Append(lla.Longitude);
+                sb.Append(lla.Longitude.ToString(CultureInfo.InvariantCulture));
                 sb.Append(',');
-                sb.Append(lla.Latitude);
+                sb.Append(lla.Latitude.ToString(CultureInfo.InvariantCulture));
                 sb.Append(',');
-                sb.Append(lla.Altitude);
+                sb.Append(lla.Altitude.ToString(CultureInfo.InvariantCulture));
                 sb.Append(' ');
                 if (firstLLA.GnssFixType != lla.GnssFixType)
                 {
@@ -436,11 +437,11 @@ namespace RecordingAnalyzer.Core
                     firstLLA = lla;
                     lastLLA = lla;
                     sb.Clear();
-                    sb.Append(lla.Longitude);
+                    sb.Append(lla.Longitude.ToString(CultureInfo.InvariantCulture));
                     sb.Append(',');
-                    sb.Append(lla.Latitude);
+                    sb.Append(lla.Latitude.ToString(CultureInfo.InvariantCulture));
                     sb.Append(',');
-                    sb.Append(lla.Altitude);
+                    sb.Append(lla.Altitude.ToString(CultureInfo.InvariantCulture));
                     sb.Append(' ');
                 }
                 lastLLA = lla;
@@ -473,10 +474,10 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("        </Style>");
             _outStream.WriteLine("  <Snippet></Snippet>");
             _outStream.WriteLine("  <LookAt>");
-            _outStream.WriteLine("    <longitude>" + fromLLA.Longitude + "</longitude>");
-            _outStream.WriteLine("    <latitude>" + fromLLA.Latitude + "</latitude>");
-            _outStream.WriteLine("    <heading>" + fromLLA.MotionHeading + "</heading>");
-            _outStream.WriteLine("    <altitude>" + fromLLA.Altitude + "</altitude>");
+            _outStream.WriteLine("    <longitude>" + fromLLA.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>");
+            _outStream.WriteLine("    <latitude>" + fromLLA.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>");
+            _outStream.WriteLine("    <heading>" + fromLLA.MotionHeading.ToString(CultureInfo.InvariantCulture) + "</heading>");
+            _outStream.WriteLine("    <altitude>" + fromLLA.Altitude.ToString(CultureInfo.InvariantCulture) + "</altitude>");
             _outStream.WriteLine("    <range>" + LookAtRangeMeters + "</range>"); // camera position distance from target
             _outStream.WriteLine("  </LookAt>");
             _outStream.WriteLine("      <MultiGeometry>");
@@ -593,10 +594,10 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("        </Style>");
             _outStream.WriteLine("  <Snippet></Snippet>");
             _outStream.WriteLine("  <LookAt>");
-            _outStream.WriteLine("    <longitude>" + lla1.Longitude + "</longitude>");
-            _outStream.WriteLine("    <latitude>" + lla1.Latitude + "</latitude>");
-            _outStream.WriteLine("    <heading>" + lla1.MotionHeading + "</heading>");
-            _outStream.WriteLine("    <altitude>" + lla1.Altitude + "</altitude>");
+            _outStream.WriteLine("    <longitude>" + lla1.Longitude.ToString(CultureInfo.InvariantCulture) + "</longitude>");
+            _outStream.WriteLine("    <latitude>" + lla1.Latitude.ToString(CultureInfo.InvariantCulture) + "</latitude>");
+            _outStream.WriteLine("    <heading>" + lla1.MotionHeading.ToString(CultureInfo.InvariantCulture) + "</heading>");
+            _outStream.WriteLine("    <altitude>" + lla1.Altitude.ToString(CultureInfo.InvariantCulture) + "</altitude>");
             _outStream.WriteLine("    <range>" + LookAtRangeMeters + "</range>"); // camera position distance from target
             _outStream.WriteLine("  </LookAt>");
             _outStream.WriteLine("  <MultiGeometry>");
@@ -613,7 +614,7 @@ namespace RecordingAnalyzer.Core
 
                 _outStream.WriteLine("    <LineString>");
                 _outStream.Write("      <coordinates>");
-                _outStream.Write(lla.Longitude + "," + lla.Latitude + "," + lla.Altitude + " " + plon + "," + slat + "," + lla.Altitude);
+                _outStream.Write(lla.Longitude.ToString(CultureInfo.InvariantCulture) + "," + lla.Latitude.ToString(CultureInfo.InvariantCulture) + "," + lla.Altitude.ToString(CultureInfo.InvariantCulture) + " " + plon.ToString(CultureInfo.InvariantCulture) + "," + slat.ToString(CultureInfo.InvariantCulture) + "," + lla.Altitude.ToString(CultureInfo.InvariantCulture));
                 _outStream.WriteLine("</coordinates>");
                 _outStream.WriteLine("    </LineString>");
             }
