@@ -134,10 +134,10 @@ namespace RecordingAnalyzer.Core
 					continue;
 				}
 
-				// Finds the first = not preceded by a lone backslash. Example: a\=b=c splits at
+				// Finds the first = outside a backslash escape pair. Example: a\=b=c splits at
 				// the second =, giving key a=b and value c, while a\\=b splits at the first =,
 				// giving key a\ and value b.
-				Match match = Regex.Match(line, @"(?<![^\\]\\)=");
+				Match match = Regex.Match(line, @"(?<=^(?:[^\\]|\\.)*)=");
 				if (match.Success)
 				{
 					int index = match.Index;
