@@ -130,8 +130,8 @@ namespace RecordingAnalyzer.NavDiag
 
                     ++_procCtxt.RecordNumber;
 
-                    // A URL without "://" makes GetProtocol throw. Nothing here catches it, so the
-                    // whole recording ends.
+                    // A URL without "://" gives a null protocol, so no parser matches and the
+                    // record is null.
                     string prot = GetProtocol(_procCtxt.RawUrl);
                     string uri = GetURI(_procCtxt.RawUrl);
                     IResponseParser respParser = GetResponseParser(prot, uri);
@@ -172,7 +172,7 @@ namespace RecordingAnalyzer.NavDiag
         {
             int posProt = url.IndexOf("://");
             if (posProt < 0)
-                throw new Exception("Unable to identify protocol in URL: " + url);
+                return null;
             return url.Substring(0, posProt);
         }
 
