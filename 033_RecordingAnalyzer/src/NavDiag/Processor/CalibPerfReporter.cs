@@ -103,8 +103,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         /// <summary>
         /// Clears the state and the first-calibration results. The distance total is reset only
-        /// here, while stationary time and the fix-time fields are reset by each baseline odometer
-        /// record.
+        /// here, while stationary time and the fix-time fields are reset by the first calibration's
+        /// baseline odometer record.
         /// </summary>
         public override void Initialize(Properties metadata, BaseProcessContext procCtxt)
         {
@@ -276,14 +276,20 @@ namespace RecordingAnalyzer.NavDiag.Processor
             _initElapsedTime = _lastElapsedTime = elapsedTimeInSec;
             _lastGpsDistanceM = data.gps_distance_m ?? 0;
 
-            _sumStationaryTimeSec = 0;
+            if (_nbrCalibs == 0)
+            {
+                _sumStationaryTimeSec = 0;
+            }
             _wasStationary = false;
             if (data.speed_mm_sec_gps != null)
             {
                 _wasStationary = data.speed_mm_sec_gps > 0;
             }
 
-            _firstCalibFixType3dPlusDrTimeSec = null;
+            if (_nbrCalibs == 0)
+            {
+                _firstCalibFixType3dPlusDrTimeSec = null;
+            }
             _targetFixTypeStablizedTime = elapsedTimeInSec + GpsFixTypeStablizationTimeSec;
             _ignoreFixType = false;
 
@@ -318,9 +324,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
             {
                 _statsGpsSpeedMMPS.Update((uint)data.speed_mm_sec_gps);
 
-                // Whenever the current speed is 0, stationary time adds the gap since the previous
-                // odometer record; e.g. previous 10 s and now 12 s at 0 mm/s adds 2 s.
-                if (data.speed_mm_sec_gps == 0)
+                // During the first calibration, whenever the current speed is 0, stationary time adds
+                // the gap since the previous odometer record; e.g. previous 10 s and now 12 s at 0 mm/s adds 2 s.
+                if (data.speed_mm_sec_gps == 0 && _nbrCalibs == 0)
                 {
                     _sumStationaryTimeSec += elapsedTimeInSec - _lastElapsedTime;
                 }
@@ -340,7 +346,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 if (gpsDistance > _lastGpsDistanceM)
                 {
                     uint deltaGpsDistanceM = gpsDistance - _lastGpsDistanceM;
-                    if (deltaGpsDistanceM < DeltaDistanceThresholdM)
+                    if (deltaGpsDistanceM < DeltaDistanceThresholdM && _nbrCalibs == 0)
                     {
                         _firstCalibDistanceM += deltaGpsDistanceM;
                     }
@@ -350,8 +356,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
         }
 
         /// <summary>
-        /// Records the elapsed time to a stable 3D+DR fix at most once per baseline, measured from
-        /// the baseline odometer record.
+        /// Records the elapsed time to a stable 3D+DR fix at most once, in the first calibration,
+        /// measured from its baseline odometer record.
         /// </summary>
         private void Process_WHILE_WAITING_FOR_END_OF_CALIB(double elapsedTimeInSec, GpsStats data)
         {
@@ -367,7 +373,10 @@ namespace RecordingAnalyzer.NavDiag.Processor
                         if (elapsedTimeInSec >= _targetFixTypeStablizedTime)
                         {
                             _ignoreFixType = true;
-                            _firstCalibFixType3dPlusDrTimeSec = elapsedTimeInSec - _initElapsedTime;
+                            if (_nbrCalibs == 0)
+                            {
+                                _firstCalibFixType3dPlusDrTimeSec = elapsedTimeInSec - _initElapsedTime;
+                            }
                         }
                     }
                     else
