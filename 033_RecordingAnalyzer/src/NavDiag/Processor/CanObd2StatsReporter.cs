@@ -107,14 +107,17 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // In that case, we can't properly set the initial counters
             if (canTotalTxCount != null && canTotalRxCount != null && canDiscardedRxCount != null)
             {
-                // The first complete counter set becomes the baseline, and the method returns so
-                // that record is not also stored as the ending set.
+                // The first complete counter set becomes the baseline and also the ending set until
+                // a later record arrives, and then the method returns.
                 if (_waitingForInitTxRxCounts)
                 {
                     _waitingForInitTxRxCounts = false;
                     _initTxCount = canTotalTxCount.Value;
                     _initRxCount = canTotalRxCount.Value;
                     _initDiscardedRxCount = canDiscardedRxCount.Value;
+                    _finalTxCount = _initTxCount;
+                    _finalRxCount = _initRxCount;
+                    _finalDiscardedRxCount = _initDiscardedRxCount;
                     return;
                 }
                 // Every later complete set overwrites the ending counts, so after the last record
@@ -165,7 +168,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 // X_SEEN 980 and X_QRY 500.
                 long X_QRY = _finalTxCount - _initTxCount;
                 // Rounds the responses per query, so 980 / 500 = 1.96 becomes 2.
-                uint X_RES = (uint)Math.Round(((long)X_SEEN) / (double)(X_QRY));
+                uint X_RES = X_QRY == 0 ? 0u : (uint)Math.Round(((long)X_SEEN) / (double)(X_QRY));
                 _metadata.PutProperty(PROP_KEY_NBR_RESP_PER_QUERY, X_RES.ToString());
                 // Delta between Expected Responses per Query, versus Actual
                 long X_DELTA = ((long)X_SEEN) - (X_RES * X_QRY);
