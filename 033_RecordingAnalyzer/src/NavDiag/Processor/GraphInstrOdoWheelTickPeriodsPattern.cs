@@ -127,11 +127,11 @@ namespace RecordingAnalyzer.NavDiag.Processor
             {
                 for (var i = 0; i < _wtPeriods.Length; ++i)
                 {
-                    // Slots are written in storage order, each labelled (i + _nextIndex) % magnet
-                    // count. For example, with _nextIndex 3 and 4 magnets, slot 0 is labelled 3
-                    // and slot 1 is labelled 0.
+                    // Slots are written oldest first, starting at _nextIndex, each labelled
+                    // (i + _nextIndex) % magnet count. For example, with _nextIndex 3 and 4
+                    // magnets, slot 3 is written first and labelled 3.
                     WriteField((i + _nextIndex) % _magnetCount);
-                    WriteField(_wtPeriods[i]);
+                    WriteField(_wtPeriods[(i + _nextIndex) % _wtPeriods.Length]);
                     WriteLine();
                 }
 
