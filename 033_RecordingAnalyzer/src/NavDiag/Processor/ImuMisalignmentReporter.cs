@@ -54,9 +54,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // entry.
             if (msgList.Count > 0)
             {
-                string value = "X:" + (msgList[msgList.Count - 1].X.Value / 1000.0).ToString();
-                value += ",Y:" + (msgList[msgList.Count - 1].Y.Value / 1000.0).ToString();
-                value += ",Z:" + (msgList[msgList.Count - 1].Z.Value / 1000.0).ToString();
+                string value = "X:" + (msgList[msgList.Count - 1].X.Value / 100.0).ToString();
+                value += ",Y:" + (msgList[msgList.Count - 1].Y.Value / 100.0).ToString();
+                value += ",Z:" + (msgList[msgList.Count - 1].Z.Value / 100.0).ToString();
                 _metadata.PutProperty(PROP_KEY_IMUMISALIGNMENT_END, value);
             }
             else
