@@ -625,8 +625,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
             List<BlobItem> blobList = rec.BlobList;
             if (blobList.Count == 0) return;
 
-            // Writes one seven-column header line for each item in the current record, and each
-            // line matches the seven fields Process writes per item.
+            // Writes a single seven-column header line, which matches the seven fields Process
+            // writes per item.
             foreach (var blob in blobList)
             {
                 WriteField("ElapsedTimeInSec");
@@ -637,6 +637,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 WriteField("Event message");
                 WriteField("Event context");
                 WriteLine();
+                break;
             }
         }
     }
