@@ -22,6 +22,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         private DateTimeOffset _startNavTime;
         private DateTime _prevNavTime;
+        private TimeSpan _dayOffset;
         /// <summary>
         /// Set in Initialize so that the next usable record opens a fresh KML output.
         /// </summary>
@@ -32,6 +33,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
         {
             base.Initialize(metadata, procCtxt);
             _firstTime = true;
+            _dayOffset = TimeSpan.Zero;
         }
 
         public override void Process()
@@ -43,8 +45,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
             }
 
             // ParseExact with only a time-of-day format gives every value the same date, so the
-            // ordering and elapsed-time arithmetic below compares times of day only.
-            DateTime navTime = DateTime.ParseExact(data.NavTime, "HH:mm:ss.ff", System.Globalization.CultureInfo.InvariantCulture);
+            // ordering and elapsed-time arithmetic below adds a day each time the time of day wraps past midnight.
+            DateTime navTime = DateTime.ParseExact(data.NavTime, "HH:mm:ss.ff", System.Globalization.CultureInfo.InvariantCulture) + _dayOffset;
 
             if (_firstTime)
             {
@@ -64,6 +66,12 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _kmlGenerator.CreateKmlOutput(outputKmlFile, detailName);
 
                 _procCtxt.OutputImageFiles.Add(DEFAULT_DATA_FILE_SUFFIX);
+            }
+
+            if ((navTime - _prevNavTime).TotalMilliseconds < -TimeSpan.FromDays(1).TotalMilliseconds / 2)
+            {
+                _dayOffset += TimeSpan.FromDays(1);
+                navTime = navTime.AddDays(1);
             }
 
             // A record whose time goes backwards is dropped without moving _prevNavTime, so later
