@@ -16,7 +16,7 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
     {
         private const string PROP_KEY_SRC_LINE = "InstrDataParserPulseOutUpdate.source_line";
         private const int DEFAULT_INSTR_DATA_SRC_LINE = 528;
-        private const int PAYLOAD_LENGTH = 78;
+        private const int PAYLOAD_LENGTH = 65;
         private static readonly ILog LOGGER = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         public int SourceLine { get; set; } = DEFAULT_INSTR_DATA_SRC_LINE;
