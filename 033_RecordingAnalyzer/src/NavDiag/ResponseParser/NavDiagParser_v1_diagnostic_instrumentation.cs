@@ -428,7 +428,16 @@ e=53455678236393524...
                     else
                     {
                         _msgBuffer[_currMsgBufferIndex++] = data; // Store byte to offset 3
-                        _parserState = EnumParserState.DATA;
+                        if (_currMsgBufferIndex == _currMsgLength)
+                        {
+                            // Declared length of zero: the message is already complete
+                            DispatchMsgParser(_currCategory, _currRecordType, _msgBuffer, _currMsgLength);
+                            _parserState = EnumParserState.WAIT_SYNC1;
+                        }
+                        else
+                        {
+                            _parserState = EnumParserState.DATA;
+                        }
                     }
                     break;
 
