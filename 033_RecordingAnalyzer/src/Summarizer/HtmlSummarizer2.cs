@@ -88,12 +88,18 @@ namespace RecordingAnalyzer.Summarizer
             // After this switch, the relative OutHtmlFile written below lands at outFile. Relative
             // names passed to MergeTemplate during the merge also land in outDir.
             Directory.SetCurrentDirectory(outDir);
-            using (StreamWriter sw = new StreamWriter(OutHtmlFile))
+            try
             {
-                template.Merge(_velocityContext, sw);
+                using (StreamWriter sw = new StreamWriter(OutHtmlFile))
+                {
+                    template.Merge(_velocityContext, sw);
+                }
             }
-            // restore current directory
-            Directory.SetCurrentDirectory(curDir);
+            finally
+            {
+                // restore current directory
+                Directory.SetCurrentDirectory(curDir);
+            }
         }
 
         /// <summary>
@@ -210,11 +216,20 @@ namespace RecordingAnalyzer.Summarizer
             {
                 LOGGER.Warn("GNUPLOT failed to exit");
                 retVal += "unknown";
+                try
+                {
+                    p.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // process has already exited
+                }
             }
             else
             {
                 retVal += p.StandardOutput.ReadLine();
             }
+            p.Dispose();
             return retVal;
         }
     }
