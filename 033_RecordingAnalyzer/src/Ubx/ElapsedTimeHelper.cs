@@ -118,8 +118,8 @@ namespace RecordingAnalyzer.Ubx
         /// <param name="timestamp"></param>
         public double GetElapsedTimeSec(uint timestamp)
         {
-            // The comparison uses the offset-inclusive value, but the returned difference uses
-            // _lastElapsedTimeSec, which excludes the offset. With offset 0 and start 5, an
+            // The comparison and the returned difference both use the offset-inclusive value.
+            // With offset 0 and start 5, an
             // elapsed time of 3 s returns 0 and one of 7 s returns 2.
             double elapsedTimeSinceFirst = GetTestElapsedTimeSec(timestamp);
             // Get time since _startTimeSec
@@ -129,7 +129,7 @@ namespace RecordingAnalyzer.Ubx
             }
             else
             {
-                return _lastElapsedTimeSec - _startTimeSec;
+                return elapsedTimeSinceFirst - _startTimeSec;
             }
         }
 
