@@ -73,15 +73,15 @@ namespace RecordingAnalyzer.Ubx.Processor
 
             if (_lastData != null)
             {
-                // Scaled by 1e-3 and written with three decimals, so 12345 becomes "12.345".
-                _metadata.PutProperty(PROP_KEY_FLAG_TIMESTAMP, (_timestamp * 1e-3).ToString("0.000"));
+                // Already in seconds, written with three decimals, so 12.345 becomes "12.345".
+                _metadata.PutProperty(PROP_KEY_FLAG_TIMESTAMP, _timestamp.ToString("0.000"));
 
                 // Save flags of the last message
                 _metadata.PutProperty(PROP_KEY_FLAG_USEWTPIN, ((_lastData.Flags & CfgEsfgawtData.Flags1Type.UseWtPin) != 0).ToString());
                 _metadata.PutProperty(PROP_KEY_FLAG_USEWTSPEED, ((_lastData.Flags & CfgEsfgawtData.Flags1Type.UseWtSpeed) != 0).ToString());
                 _metadata.PutProperty(PROP_KEY_FLAG_DIRPINPOL, ((_lastData.Flags & CfgEsfgawtData.Flags1Type.DirPinPol) != 0).ToString());
                 _metadata.PutProperty(PROP_KEY_FLAG_SPEEDDEADBAND_KPH, (_lastData.SpeedDeadBand * CMPS_TO_KPH).ToString("0.0"));
-                // Also scaled by 1e-3 with three decimals; the last two values are written as
+                // Scaled by 1e-3 with three decimals; the last two values are written as
                 // stored.
                 _metadata.PutProperty(PROP_KEY_FLAG_WTQUANTERROR_MM, (_lastData.WtQuantError * 1e-3).ToString("0.000"));
                 _metadata.PutProperty(PROP_KEY_FLAG_WTFREQUENCY, _lastData.WtFrequency.ToString());
