@@ -63,7 +63,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             }
 
             // Apply stop time filtering
-            if (_stopTime != 0 && _procCtxt.TestElapsedTimeInSec > _stopTime)
+            if (_duration != 0 && _procCtxt.TestElapsedTimeInSec > _stopTime)
             {
                 _procCtxt.IsRecordDiscarded = true;
                 return;
