@@ -4,8 +4,8 @@
  * tag, and reference speeds keyed by iTOW. Close converts the time tags to iTOW with the context
  * offset, then sweeps candidate delays. For each delay it compares every sensor speed with the
  * reference speed interpolated at the shifted time and sums the squared differences. The delay
- * with the smallest sum is stored with its error statistics, and every candidate is written to a
- * tab-separated file.
+ * with the smallest mean of them is stored with its error statistics, and every candidate is
+ * written to a tab-separated file.
  */
 using System;
 using System.Collections.Generic;
@@ -175,21 +175,23 @@ namespace RecordingAnalyzer.Ubx.Processor
 
         private DeltaSpeedStats FindSpeedDelay()
         {
-            // Starting at the largest double makes the first finite sum the best so far.
+            // The first candidate is the best so far, even one with no points to compare.
             double minSum = double.MaxValue;
             DeltaSpeedStats bestStats = null;
 
-            // With the defaults, delays 0 through 1500 are each scored; the strict "<" keeps the
-            // smallest delay when two sums tie.
+            // With the defaults, delays 0 through 1500 are each scored by the mean squared
+            // difference over the points used; the strict "<" keeps the smallest delay when two
+            // means tie.
             for (int delayMs = MinSpeedDelayMillis; delayMs <= MaxSpeedDelayMillis;
                 delayMs += SpeedDelayStepSizeMillis)
             {
                 // Each call walks every sensor point and runs one bisection per point, so the cost
                 // grows with candidates times points.
                 DeltaSpeedStats stats = _esfMeasSpeedSet.ComputeSumDeltaSpeedSquares(delayMs, _speedRef);
-                if (stats.SumDeltaSpeedSqaures < minSum)
+                double meanSquare = stats.PointCount > 0 ? stats.SumDeltaSpeedSqaures / stats.PointCount : double.MaxValue;
+                if (bestStats == null || meanSquare < minSum)
                 {
-                    minSum = stats.SumDeltaSpeedSqaures;
+                    minSum = meanSquare;
                     bestStats = stats;
                 }
                 _lstDeltaSpeedStats.Add(stats);
@@ -223,6 +225,7 @@ namespace RecordingAnalyzer.Ubx.Processor
         {
             public int SpeedDelay;
             public double SumDeltaSpeedSqaures;
+            public int PointCount;
             public double AvgDeltaSpeed;
             public double MinDeltaSpeed;
             public double MaxDeltaSpeed;
@@ -357,6 +360,7 @@ namespace RecordingAnalyzer.Ubx.Processor
                         uint measITOW = (uint)(entry.ITOW - speedDelay);
                         double deltaSpeedSqaure = Math.Pow(speedRef.GetRefSpeed(measITOW) - entry.Speed, 2);
                         stats.SumDeltaSpeedSqaures += deltaSpeedSqaure;
+                        stats.PointCount++;
                         minSquare = Math.Min(deltaSpeedSqaure, minSquare);
                         maxSquare = Math.Max(deltaSpeedSqaure, maxSquare);
                     }
