@@ -61,6 +61,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             _deadBand = UInt32.MaxValue;
             _quantization = UInt32.MaxValue;
             _minRefreshPeriod = UInt32.MaxValue;
+            _maxRefreshRate = 0;
             _firstSpeedChange = true;
             _statsEstRespTime.Reset();
         }
