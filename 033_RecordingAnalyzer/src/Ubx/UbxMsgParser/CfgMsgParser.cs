@@ -1,6 +1,6 @@
 /*
  * Parses a configuration message of 2 to 8 bytes into a CfgMsg. The first two bytes give a message
- * class and ID, and a longer message is read on as a six-byte config array whose length goes into
+ * class and ID, and a longer message reads its remaining bytes as a config array whose length goes into
  * msgIdCfgSz. A size outside that range is logged and gives null.
  */
 using RecordingAnalyzer.Ubx.Data;
@@ -47,8 +47,8 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 // six more bytes, giving msgIdCfgSz 6.
                 if (length > 0x02)
                 {
-                    msg.config = new byte[0x06];
-                    for (int i = 0x00; i < 0x06; i++)
+                    msg.config = new byte[length - 0x02];
+                    for (int i = 0x00; i < msg.config.Length; i++)
                     {
                         msg.config[i] = reader.ReadByte();
                     }
