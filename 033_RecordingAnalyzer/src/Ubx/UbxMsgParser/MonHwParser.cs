@@ -72,8 +72,8 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 // JammingState is bits 2 and 3 of the byte at offset 22; e.g. 0x0C gives (0x0C >>
                 // 2) & 3 = 3 and 0x04 gives 1.
                 resp.JammingState = (byte)((resp.Flags >> 2) & 3);
-                // Flags ends up holding the byte at offset 23.
-                resp.Flags = reader.ReadByte();
+                // Flags keeps the byte at offset 22; the byte at offset 23 is skipped.
+                reader.ReadByte();
                 reader.ReadUInt32();
                 reader.ReadBytes(17);
                 resp.JamInd = reader.ReadByte();
@@ -103,7 +103,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 resp.AntPower = reader.ReadByte();
                 resp.Flags = reader.ReadByte();
                 resp.JammingState = (byte)((resp.Flags >> 2) & 3);
-                resp.Flags = reader.ReadByte();
+                reader.ReadByte();
                 reader.ReadUInt32();
                 reader.ReadBytes(25);
                 resp.JamInd = reader.ReadByte();
