@@ -33,7 +33,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 LOGGER.Warn("Bad message size: length=" + length);
                 return null;
             }
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
@@ -41,10 +41,10 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
 
             MonVerData resp = new MonVerData();
 
-            // Strings are read from index 0 of buffer, which is where the handler always places
+            // Strings are read relative to offset, which is where the handler places
             // the payload; trailing NUL characters are trimmed.
-            resp.SwVersion = Encoding.ASCII.GetString(buffer, 0, BLOCK_SIZE_EXT).TrimEnd('\x0');
-            resp.HwVersion = Encoding.ASCII.GetString(buffer, BLOCK_SIZE_EXT, 10).TrimEnd('\x0');
+            resp.SwVersion = Encoding.ASCII.GetString(buffer, offset, BLOCK_SIZE_EXT).TrimEnd('\x0');
+            resp.HwVersion = Encoding.ASCII.GetString(buffer, offset + BLOCK_SIZE_EXT, 10).TrimEnd('\x0');
 
             // Bytes beyond the fixed 40-byte block; when the length is exactly 40 nothing follows
             // and Extensions stays unset.
@@ -63,7 +63,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 resp.Extensions = new string[numExtBlocks];
                 for (int i = 0; i < numExtBlocks; i++)
                 {
-                    resp.Extensions[i] = Encoding.ASCII.GetString(buffer, BLOCK_SIZE_FIXED + BLOCK_SIZE_EXT * i, BLOCK_SIZE_EXT).TrimEnd('\x0');
+                    resp.Extensions[i] = Encoding.ASCII.GetString(buffer, offset + BLOCK_SIZE_FIXED + BLOCK_SIZE_EXT * i, BLOCK_SIZE_EXT).TrimEnd('\x0');
                 }
             }
 
