@@ -38,7 +38,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 return null;
             }
 
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
@@ -58,6 +58,12 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 // The two reserved bytes are kept, widened into a uint.
                 data.Reserved1 = reader.ReadUInt16();
                 
+                if (length < MinMessageSize + data.NumCh * 12)
+                {
+                    LOGGER.Warn("Bad data size: numCh=" + data.NumCh + " length=" + length);
+                    return null;
+                }
+
                 data.RepeatedBlocks = new NavSvinfoData.RepeatedBlock[data.NumCh];
 
                 for (int i = 0; i < data.NumCh; i++)
