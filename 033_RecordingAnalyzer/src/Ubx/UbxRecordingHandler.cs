@@ -138,14 +138,19 @@ namespace RecordingAnalyzer.Ubx
                 proc.Initialize(metadata, _procCtxt);
             }
 
-            foreach (String recordingFile in recordingFiles)
+            try
             {
-                ProcessInputFiles(path + @"\" + recordingFile);
+                foreach (String recordingFile in recordingFiles)
+                {
+                    ProcessInputFiles(path + @"\" + recordingFile);
+                }
             }
-
-            foreach (IRecordProcessor proc in RecordProcessors)
+            finally
             {
-                proc.Close();
+                foreach (IRecordProcessor proc in RecordProcessors)
+                {
+                    proc.Close();
+                }
             }
 
             imageFiles.AddRange(_procCtxt.OutputImageFiles);
@@ -160,7 +165,7 @@ namespace RecordingAnalyzer.Ubx
         private void ProcessInputFiles(string inputfile)
         {
             LOGGER.Debug("inputfile=" + inputfile);
-            using (FileStream file = new FileStream(inputfile, FileMode.Open))
+            using (FileStream file = new FileStream(inputfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 byte[] buffer = new byte[10 * 1024];
                 int length;
@@ -388,7 +393,7 @@ namespace RecordingAnalyzer.Ubx
                                     processor.Process();
                                 }
                                 // Normal processing of all other processors
-                                if (!_procCtxt.IsRecordDiscarded)
+                                else if (!_procCtxt.IsRecordDiscarded)
                                 {
                                     processor.Process();
                                 }
@@ -429,6 +434,8 @@ namespace RecordingAnalyzer.Ubx
             SyncErrorCount = 0;
             SizeErrorCount = 0;
             MessageStats.Clear();
+            m_parserState = ParserState.Reset;
+            m_outOfSyncCount = 0;
         }
 
         /// <summary>
