@@ -495,6 +495,8 @@ namespace RenteRen.Geocoding
 		[return: MarshalAsAttribute(UnmanagedType.U1)]
 		public static bool operator ==(GeoAdminArea a1, GeoAdminArea a2) 
 		{
+			if (((object)a1 == null) || ((object)a2 == null))
+				return ((object)a1 == (object)a2);
 			// Compares the same fields as Equals, but reads them straight from both operands.
 			return ((a1.mClassID == a2.mClassID) && (a1.mKey == a2.mKey))?true:false;
 		}
