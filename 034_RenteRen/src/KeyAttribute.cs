@@ -45,15 +45,18 @@ public sealed class KeyAttribute : Attribute
 	/// <summary>Operator</summary>
 	public static bool operator ==(KeyAttribute att1, KeyAttribute att2)
 	{
-		// Calls Equals on the left operand, so the left side must not be null. A null right side
+		// Two null operands are equal; otherwise calls Equals on the left operand. A null right side
 		// gives false.
+		if ((object)att1 == null) {
+			return (object)att2 == null;
+		}
 		return att1.Equals(att2);
 	}
 
 	/// <summary>Operator</summary>
 	public static bool operator !=(KeyAttribute att1, KeyAttribute att2)
 	{
-		return !att1.Equals(att2);
+		return !(att1 == att2);
 	}
 
 	/// <summary> Render a hash code: Attribute.GetHashCode()</summary>
