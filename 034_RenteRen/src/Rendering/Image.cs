@@ -52,6 +52,7 @@ namespace RenteRen.Rendering
                     if (mImg != null)
                     {
                         RenteRen.Utils.WPF.Utils.ReleaseMemory(mImg, 9, null);
+                        mImg = null;
                     }
                 }
             }
