@@ -334,6 +334,7 @@ bool redraw)
             // The bitmap is 16-bit RGB555, so the saved image keeps only 5 bits per colour channel
             // whatever the screen depth; its size is the control size, including any border.
             img = new Bitmap(size.Width, size.Height, PixelFormat.Format16bppRgb555);
+            try {
 
             g = Graphics.FromImage(img);
             IntPtr hdc = g.GetHdc();
@@ -350,7 +351,12 @@ bool redraw)
             // Saving happens after the Graphics is released, so the copied pixels are written out;
             // the stream is left open for the caller.
             img.Save(stream, format);
-            img.Dispose();
+            } finally {
+                if (g != null) {
+                    g.Dispose();
+                }
+                img.Dispose();
+            }
         }
 
         /// <summary>
