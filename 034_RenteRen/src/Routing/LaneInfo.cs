@@ -600,7 +600,7 @@ namespace RenteRen.Routing
 			mFromAngle = 0;
 			mFromName = String.Empty; 
 			this.mToName = String.Empty; 
-			// mFromPhon is not set here, so it stays null rather than empty.
+			this.mFromPhon = String.Empty;
 			this.mToPhon = String.Empty;
 			this.mToRN = String.Empty;  
 			this.mToON = String.Empty;  
