@@ -59,6 +59,7 @@ namespace RenteRen.Routing
                     if (mRoadNetwork != null)
                     {
                         RenteRen.Utils.WPF.Utils.ReleaseMemory(mRoadNetwork, 66, null);
+                        mRoadNetwork = null;
                     }
                 }
             }
