@@ -125,6 +125,8 @@ namespace RenteRen.Routing
                             RenteRen.Utils.WPF.Utils.ReleaseMemory(mNatPointLocs, (sizeof(void*)) * (mTripOptimizer->getNbInputLocations()), null);
                         }
                     }
+                    mNatPointLocs = null;
+                    mTripOptimizer = null;
                 }
             }
         }
