@@ -38,6 +38,7 @@ namespace RenteRen.Routing
                     if (mVProf != null)
                     {
                         RenteRen.Utils.WPF.Utils.ReleaseMemory(mVProf, 13, null);
+                        mVProf = null;
                     }
                 }
             }
