@@ -61,6 +61,7 @@ namespace RenteRen
                     if (mBuilder != null)
                     {
                         RenteRen.Utils.WPF.Utils.ReleaseMemory(mBuilder, 26, null);
+                        mBuilder = null;
                     }
                 }
             }
