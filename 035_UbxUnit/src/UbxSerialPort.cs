@@ -49,24 +49,27 @@ namespace UbxUnit
                 if (registryKey == null) return false;
             }
 
-            var registryVal = registryKey.GetValue("Count");
-            if (registryVal == null) return false;
-
-            // Count is read as a DWORD, and the numbered values 0 to Count-1 each hold one device
-            // instance path; missing numbers are skipped.
-            var count = (int) registryVal;
-
-            for (var i = 0; i < count; i++)
+            using (registryKey)
             {
-                var value = registryKey.GetValue(i.ToString());
-                if (value != null)
-                {
-                    var usbCom = (string) value;
-                    if (usbCom.Contains(UbloxVidPidPattern1) || usbCom.Contains(UbloxVidPidPattern2)) return true;
-                }
-            }
+                var registryVal = registryKey.GetValue("Count");
+                if (registryVal == null) return false;
 
-            return false;
+                // Count is read as a DWORD, and the numbered values 0 to Count-1 each hold one device
+                // instance path; missing numbers are skipped.
+                var count = (int) registryVal;
+
+                for (var i = 0; i < count; i++)
+                {
+                    var value = registryKey.GetValue(i.ToString());
+                    if (value != null)
+                    {
+                        var usbCom = (string) value;
+                        if (usbCom.Contains(UbloxVidPidPattern1) || usbCom.Contains(UbloxVidPidPattern2)) return true;
+                    }
+                }
+
+                return false;
+            }
         }
 
         /// <summary>
@@ -80,30 +83,36 @@ namespace UbxUnit
             // The connection check is repeated here so that this method does not depend on its
             // caller having run it.
             if (!IsUbloxComPortConnected()) return list;
-            var registryKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB");
-            if (registryKey == null) return list; //If Usb Enum key not present.
-
-            var usbSubKeyName = registryKey.GetSubKeyNames()
-                .Count(x => x.Contains(UbloxVidPidPattern1) || x.Contains(UbloxVidPidPattern2));
-            if (usbSubKeyName < 1) return list; //If there is no connected Ublox device.
-
-            // Only the first matching USB key is searched, so the ports of a second device under
-            // the other id pair are not listed.
-            var usbConWithVidPid = registryKey.GetSubKeyNames()
-                .First(x => x.Contains(UbloxVidPidPattern1) || x.Contains(UbloxVidPidPattern2));
-            var usbConWithVidPidKey = registryKey.OpenSubKey(usbConWithVidPid);
-
-            if (usbConWithVidPidKey == null) return list;
-            foreach (var perPort in usbConWithVidPidKey.GetSubKeyNames())
+            using (var registryKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB"))
             {
-                var deviceParameterKey = usbConWithVidPidKey.OpenSubKey(perPort)?.OpenSubKey("Device Parameters");
-                var portName = (string) deviceParameterKey?.GetValue("PortName");
-                var retryCount = deviceParameterKey?.GetValue("EnumerationRetryCount");
-                // An instance is listed when EnumerationRetryCount is absent or non-zero, and
-                // skipped when it is 0.
-                if (retryCount == null || (int) retryCount != 0)
+                if (registryKey == null) return list; //If Usb Enum key not present.
+
+                var usbSubKeyName = registryKey.GetSubKeyNames()
+                    .Count(x => x.Contains(UbloxVidPidPattern1) || x.Contains(UbloxVidPidPattern2));
+                if (usbSubKeyName < 1) return list; //If there is no connected Ublox device.
+
+                // Only the first matching USB key is searched, so the ports of a second device under
+                // the other id pair are not listed.
+                var usbConWithVidPid = registryKey.GetSubKeyNames()
+                    .First(x => x.Contains(UbloxVidPidPattern1) || x.Contains(UbloxVidPidPattern2));
+                using (var usbConWithVidPidKey = registryKey.OpenSubKey(usbConWithVidPid))
                 {
-                    list.Add(portName);
+                    if (usbConWithVidPidKey == null) return list;
+                    foreach (var perPort in usbConWithVidPidKey.GetSubKeyNames())
+                    {
+                        using (var perPortKey = usbConWithVidPidKey.OpenSubKey(perPort))
+                        using (var deviceParameterKey = perPortKey?.OpenSubKey("Device Parameters"))
+                        {
+                            var portName = (string) deviceParameterKey?.GetValue("PortName");
+                            var retryCount = deviceParameterKey?.GetValue("EnumerationRetryCount");
+                            // An instance with a port name is listed when EnumerationRetryCount is
+                            // absent or non-zero, and skipped when it is 0.
+                            if (portName != null && (retryCount == null || (int) retryCount != 0))
+                            {
+                                list.Add(portName);
+                            }
+                        }
+                    }
                 }
             }
 
