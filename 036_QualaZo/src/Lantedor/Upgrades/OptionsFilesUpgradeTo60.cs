@@ -213,7 +213,7 @@ namespace Lantedor.Upgrades
             public FileItem(string filePath)
             {
                 FilePath = filePath;
-                Time = File.GetCreationTime(filePath);
+                Time = File.GetLastWriteTime(filePath);
             }
 
             public string FilePath { get; private set; }
