@@ -2,9 +2,10 @@
  * Holds one upgrade instruction as public string fields plus an application type, each tagged with
  * a Settings attribute that names the key it is stored under. Value equality runs through a single
  * chain: Equals(object) checks the type and unboxes, the typed Equals calls ==, and == compares
- * the nine string fields one by one, with != as its negation. GetHashCode combines six of those
- * strings, so instances that == treats as equal always hash alike. The only shared state is the
- * static Empty, which is never assigned and so is the default value with every string null.
+ * the application type and the nine string fields one by one, with != as its negation.
+ * GetHashCode combines six of those strings, so instances that == treats as equal always hash
+ * alike. The only shared state is the static Empty, which is never assigned and so is the default
+ * value with every string null.
  */
 using Lantedor.QualaZo.Common;
 
@@ -134,8 +135,12 @@ namespace QualaZo.Settings.UpdateTool
         {
             // Each string is compared with the string != operator, which checks ordinal value
             // equality, and null and empty count as different. An instance with SettingOldPath
-            // null therefore differs from one where it is "". SettingApplication is not compared,
-            // so two instances for different application types with identical strings are equal.
+            // null therefore differs from one where it is "". SettingApplication is compared too,
+            // so two instances for different application types are never equal.
+            if (pSettingsToUpdate1.SettingApplication != pSettingsToUpdate2.SettingApplication)
+            {
+                return false;
+            }
             if (pSettingsToUpdate1.SettingOldConfigFileName != pSettingsToUpdate2.SettingOldConfigFileName)
             {
                 // The first mismatch returns at once, so the order of the checks changes only how
@@ -177,8 +182,8 @@ namespace QualaZo.Settings.UpdateTool
             {
                 return false;
             }
-            // This line is reached only when all nine strings match exactly, including null
-            // against null.
+            // This line is reached only when the application types and all nine strings match
+            // exactly, including null against null.
             return true;
         }
 
