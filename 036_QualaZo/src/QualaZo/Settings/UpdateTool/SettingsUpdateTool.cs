@@ -104,8 +104,8 @@ namespace QualaZo.Settings.UpdateTool
                 { "6.3", UpdateFrom63To64 },
                 { "6.4", UpdateFrom64To65 },
                 { "6.5", DefaultMinorUpdate },
-                { "6.6", DefaultMinorUpdate },
-                { "6.7+", UpdateFrom66To67 }
+                { "6.6", UpdateFrom66To67 },
+                { "6.7+", DefaultMinorUpdate }
             };
         }
 
@@ -230,6 +230,7 @@ namespace QualaZo.Settings.UpdateTool
                 if (!IsTargetVersionReached(currentVersion, destinationVersion) && currentVersion == "5.1")
                 {
                     var tempFolder52 = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "TempQualaZoUpgradeTool52"));
+                    tempUpgradeFolders.Add(tempFolder52);
                     UpdateFrom51To52(sourceFolderPath, destinationFolderPath);
                     currentVersion = "5.2";
                 }
@@ -237,6 +238,7 @@ namespace QualaZo.Settings.UpdateTool
                 if (!IsTargetVersionReached(currentVersion, destinationVersion) && currentVersion == "5.2")
                 {
                     var tempFolder60 = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "TempQualaZoUpgradeTool60"));
+                    tempUpgradeFolders.Add(tempFolder60);
                     UpdateFrom52To60(sourceFolderPath, destinationFolderPath);
                     currentVersion = "6.0";
                 }
@@ -321,7 +323,7 @@ namespace QualaZo.Settings.UpdateTool
 
                     // A fresh lock file is created next to PlateLink.bin, but only when the binary
                     // exists. Any earlier lock file is deleted first.
-                    File.Create(serverAdminLckFilePath);
+                    File.Create(serverAdminLckFilePath).Dispose();
                 }
                 
                 // The updater service's Backup and Transcripts folders under the destination are
@@ -1032,9 +1034,12 @@ namespace QualaZo.Settings.UpdateTool
                     // patroller core config. No duplicate check is made.
                     foreach (XmlNode xmlNode in settingNodes)
                     {
-                        XmlNode importedNode = newPbpConfigDocument.ImportNode(xmlNode, true);
+                        foreach (XmlNode childNode in xmlNode.ChildNodes)
+                        {
+                            XmlNode importedNode = newPbpConfigDocument.ImportNode(childNode, true);
 
-                        newConfigSectionNode.AppendChild(importedNode);
+                            newConfigSectionNode.AppendChild(importedNode);
+                        }
                     }
 
                     newPbpConfigDocument.SaveAtomically(newIoFilePath, ".new.tmp");
@@ -1059,9 +1064,12 @@ namespace QualaZo.Settings.UpdateTool
             }
             // XML files are copied from the top level of that folder only, overwriting files of
             // the same name.
-            foreach (var file in Directory.GetFiles(clientHook52FolderPath, XmlFilesExtension, SearchOption.TopDirectoryOnly))
+            if (Directory.Exists(clientHook52FolderPath))
             {
-                File.Copy(file, Path.Combine(Product.MachineApplicationData, Path.GetFileName(file)), true);
+                foreach (var file in Directory.GetFiles(clientHook52FolderPath, XmlFilesExtension, SearchOption.TopDirectoryOnly))
+                {
+                    File.Copy(file, Path.Combine(Product.MachineApplicationData, Path.GetFileName(file)), true);
+                }
             }
 
             var optionsFilesUpgradeTo60 = new OptionsFilesUpgradeTo60();
@@ -1094,6 +1102,8 @@ namespace QualaZo.Settings.UpdateTool
                 foreach (XmlNode node in configSection.ChildNodes)
                 {
                     var attributes = node.Attributes;
+                    if (attributes == null)
+                        continue;
                     var paramKey = attributes["key"];
                     var paramValue = attributes["value"];
 
