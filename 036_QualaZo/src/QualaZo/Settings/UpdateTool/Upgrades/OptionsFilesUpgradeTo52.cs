@@ -197,8 +197,9 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                             var newPath = Path.Combine(rootFolderLocalStorage, ProductNameWithStreamingVersion);
                             CopyFiles(files, newPath);
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            Log($"Exception while upgrading options for {Item}: {ex.Message}");
                         }
                     }
                 }
