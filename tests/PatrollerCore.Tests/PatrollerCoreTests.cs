@@ -492,5 +492,54 @@ namespace PatrollerCore.Tests
 
             Assert.Equal(5, rate.CurrentRate);
         }
+
+        [Fact]
+        public void ReadIsForwardedWhenItsContextImagesCannotBeCaptured()
+        {
+            var cameras = new Moq.Mock<IExternalCameraManager>();
+            cameras.Setup(c => c.GetReadImages(Moq.It.IsAny<ReadImageParameters>())).Throws(new IOException("camera fails"));
+            var readImages = new ReadImageManager(new Lantedor.QualaZo.Common.Timers.StandardTimerFactory());
+            var forwarded = new List<string>();
+            using (var workflow = new AdditionalContextImagesWorkflow(cameras.Object, readImages, new Moq.Mock<Lantedor.QualaZo.Common.Imaging.IImageStitcher>().Object))
+            {
+                workflow.AdditionalContextImagesAdded += (s, e) => forwarded.Add(e.Vehicle.PlateNumber);
+                readImages.AddRead(new Vehicle(DateTime.Now, null, null, Lantedor.QualaZo.Common.Enumerations.ReadSourceType.MobileCamera, "ABC123", null), 30);
+            }
+
+            Assert.Equal(new[] { "ABC123" }, forwarded);
+        }
+
+        [Fact]
+        public void MessoaCameraPassesOnOnlyTheBytesOfEachJpegFrame()
+        {
+            var rtsp = new Moq.Mock<RtspClientSharp.IRtspClient>();
+            byte[] image = null;
+            using (var camera = new MessoaExternalCamera("A", new Moq.Mock<IMessoaC251A>().Object, "", MessageManager.This, rtsp.Object))
+            {
+                camera.ImageReceived += (s, e) => image = e.ImageData;
+                var buffer = new byte[] { 7, 7, 0xFF, 0xD8, 0xFF, 0xD9, 7 };
+                rtsp.Raise(r => r.FrameReceived += null, rtsp.Object, new RtspClientSharp.RawFrames.Video.RawJpegFrame(DateTime.UtcNow, new ArraySegment<byte>(buffer, 2, 4)));
+            }
+
+            Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, image);
+        }
+
+        [Fact]
+        public void CaptureDelayWrittenWithADecimalCommaIsKeptWhereTheCultureUsesOne()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var baseline = new DateTime(2020, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var parameters = new ReadImageParameters("A:1,5s", 30, baseline, new Lantedor.QualaZo.Common.Timers.StandardTimerFactory());
+
+                Assert.Equal(baseline.AddSeconds(1.5), parameters.Times.Single().When);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
