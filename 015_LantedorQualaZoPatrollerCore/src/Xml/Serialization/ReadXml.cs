@@ -100,8 +100,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         /// <param name="xmlReader">XmlReader object</param>
         public void Deserialize(XmlReader xmlReader)
         {
-            // The reader must start on a Read element. The loop stops after the matching end tag
-            // or at EOF.
+            // The reader must start on a Read element. The loop stops after the matching end tag,
+            // after the element itself when it is empty, or at EOF.
             if (!IsReadElement(xmlReader)) return;
             bool endOfProcessing = false;
             while (!xmlReader.EOF && !endOfProcessing)
@@ -111,6 +111,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                     case XmlNodeType.Element:
                         if (IsReadElement(xmlReader))
                         {
+                            endOfProcessing = xmlReader.IsEmptyElement;
                             ReadId = GetGuidAttribute(xmlReader, ReadIdAttributeName);
                             PlateNumber = GetStringAttribute(xmlReader, PlateNumberAttributeName);
                             State = GetStringAttribute(xmlReader, StateAttributeName);
