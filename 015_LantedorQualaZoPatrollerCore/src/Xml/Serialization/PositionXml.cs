@@ -52,7 +52,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
         public void Deserialize(XmlReader xmlReader)
         {
             // Same reading pattern as the other entities: the reader must start on Position and
-            // ends just past its end tag.
+            // ends just past its end tag, or past the element itself when it is empty.
             if (!IsPositionElement(xmlReader)) return;
             bool endOfProcessing = false;
             while (!xmlReader.EOF && !endOfProcessing)
@@ -62,6 +62,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml.Serialization
                     case XmlNodeType.Element:
                         if (IsPositionElement(xmlReader))
                         {
+                            endOfProcessing = xmlReader.IsEmptyElement;
                             // Missing attributes become null or Guid.Empty, and Serialize then
                             // leaves out the null ones.
                             Id = GetGuidAttribute(xmlReader, IdAttributeName);
