@@ -136,6 +136,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                 Name = "UpdateReadOdometry",
                 IsBackground = true
             };
+            m_updateVehicleOdometryRunning = true;
             m_updateOdometryThread.Start();
         }
 
@@ -272,7 +273,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             {
                 m_logger.Log("START Read odometry update thread.");
 
-                m_updateVehicleOdometryRunning = true;
                 while (m_updateVehicleOdometryRunning)
                 {
                     // The event is auto-reset. Several Enqueue calls before the worker wakes
