@@ -356,17 +356,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                 
                 m_logger.Log("STOPPING Grabbing Thread");
 
-                // Clearing both flags and setting the stop event lets a worker inside
-                // GetTireImages leave on its own. A worker blocked on
-                // m_processStartGrabImagesEvent is only ended by the abort below.
+                // Clearing both flags and setting both events lets a worker inside
+                // GetTireImages or blocked on m_processStartGrabImagesEvent leave on its own.
                 IsGrabbing = false;
                 m_grabbingTireImagesRunning = false;
                 m_grabbingStoppedEvent.Set();
+                m_processStartGrabImagesEvent.Set();
 
                 try
                 {
                     const int WaitTimeInMilliSeconds = 1000;
-                    Thread.Sleep(WaitTimeInMilliSeconds);
+                    m_grabbingThread.Join(WaitTimeInMilliSeconds);
 
                     if (m_grabbingThread.IsAlive)
                     {
