@@ -293,7 +293,6 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             {
                 MessageManager.This.PostDebugInfo("GrabbingWorkItem", "GrabbingTireImages()", "Start Grabbing");
 
-                m_grabbingTireImagesRunning = true;
                 while (m_grabbingTireImagesRunning)
                 {
                     m_processStartGrabImagesEvent.WaitOne();
@@ -340,6 +339,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
                     IsBackground = true
                 };
                 m_logger.Log("STARTING Grabbing Thread...");
+                m_grabbingTireImagesRunning = true;
                 m_grabbingThread.Start();
             }
         }
