@@ -2,18 +2,22 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml;
 using System.Xml.Linq;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
+using Lantedor.QualaZo.Patroller.Core.Xml.Serialization;
 using Xunit;
 
 namespace PatrollerCore.Tests
 {
-    // Part 015, the XML offload: its timestamps keep their fixed form whatever the culture.
+    // Part 015, the XML offload: its timestamps keep their fixed form whatever the culture, and a
+    // hit's attributes are copied without their namespace declarations.
     public class OffloadXmlTests
     {
         [Fact]
@@ -46,6 +50,20 @@ namespace PatrollerCore.Tests
                 OffloadAdapter.OffloadFolder = null;
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void OffloadedHitAttributesGetNoAttributeFromANamespaceDeclaration()
+        {
+            var text = new StringBuilder();
+            using (var writer = XmlWriter.Create(text))
+            {
+                new HitXml { Attributes = "<Attributes xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Attribute name=\"MatchPlate\">ABC123</Attribute></Attributes>" }.Serialize(writer);
+            }
+
+            var attributes = XElement.Parse(text.ToString()).Elements().Single();
+            Assert.DoesNotContain(attributes.Attributes(), a => !a.IsNamespaceDeclaration);
+            Assert.Equal("ABC123", (string)attributes.Elements().Single());
         }
     }
 }
