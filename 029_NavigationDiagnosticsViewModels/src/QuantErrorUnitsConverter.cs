@@ -33,7 +33,7 @@ namespace NavigationDiagnostics.ViewModels
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             double x;
-            if (double.TryParse(value.ToString(), out x))
+            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out x))
             {
                 // Example: "1.5" gives 1500; Convert.ToUInt32 rounds and throws for negative
                 // results.
