@@ -325,14 +325,16 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
         // Событие о новом устройстве в списке доступных дисков
         private void NewUsbInserted(UsbDeviceWatcher usbDeviceWatcher, UsbDevice usbDevice)
         {
-            // Reloads every 10 ms and exits only when the list holds exactly one more drive than
-            // when the event arrived. For example, 1 drive before means it waits for 2.
+            // Reloads every 10 ms and stops once the number of listed drives differs from when
+            // the event arrived, or after a bounded number of reloads if it never changes.
             int currentDrivesCount = RemovableDrives.Count;
+            int reloadAttempts = 0;
             do
             {
                 LoadRemovableDrives();
                 Thread.Sleep(10);
-            } while (RemovableDrives.Count != currentDrivesCount + 1);
+                reloadAttempts++;
+            } while (RemovableDrives.Count == currentDrivesCount && reloadAttempts < 100);
         }
 
         // Повідомлення про зміни
