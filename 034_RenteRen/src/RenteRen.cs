@@ -58,17 +58,21 @@ namespace RenteRen
 		}
 
 		/// <summary>
-		/// Calls Equals on the left operand, so a null on the left throws instead of comparing; a
-		/// null on the right gives false.
+		/// Two null operands are equal; otherwise calls Equals on the left operand, so a null on the
+		/// right gives false.
 		/// </summary>
 		public static bool operator ==(LabelAttribute att1, LabelAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(LabelAttribute att1, LabelAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -154,12 +158,16 @@ namespace RenteRen
 
 		public static bool operator ==(SignedAttribute att1, SignedAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(SignedAttribute att1, SignedAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -244,12 +252,16 @@ namespace RenteRen
 
 		public static bool operator ==(UnsignedAttribute att1, UnsignedAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(UnsignedAttribute att1, UnsignedAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -336,12 +348,16 @@ namespace RenteRen
 
 		public static bool operator ==(FloatAttribute att1, FloatAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(FloatAttribute att1, FloatAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -429,12 +445,16 @@ namespace RenteRen
 
 		public static bool operator ==(StringAttribute att1, StringAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(StringAttribute att1, StringAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -519,12 +539,16 @@ namespace RenteRen
 
 		public static bool operator ==(AnyAttribute att1, AnyAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(AnyAttribute att1, AnyAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
@@ -615,12 +639,16 @@ namespace RenteRen
 
 		public static bool operator ==(MetaAttribute att1, MetaAttribute att2)
 		{
+			if ((object)att1 == null)
+			{
+				return (object)att2 == null;
+			}
 			return att1.Equals(att2);
 		}
 
 		public static bool operator !=(MetaAttribute att1, MetaAttribute att2)
 		{
-			return !att1.Equals(att2);
+			return !(att1 == att2);
 		}
 
 		public sealed override int GetHashCode()
