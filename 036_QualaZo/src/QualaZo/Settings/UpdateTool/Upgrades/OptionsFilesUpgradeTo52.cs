@@ -105,7 +105,7 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
         }
 
         /// <summary>
-        /// Keeps one path per file name, choosing the newest creation time. When two times are
+        /// Keeps one path per file name, choosing the newest last write time. When two times are
         /// equal, the path seen later wins because of the &gt;= comparison.
         /// </summary>
         private IEnumerable<string> GetLatestConfigFiles(IEnumerable<string> files)
@@ -246,7 +246,7 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
         }
 
         /// <summary>
-        /// File item class, helpful to keep meta data (created time)
+        /// File item class, helpful to keep meta data (last write time)
         /// </summary>
         private sealed class FileItem
         {
@@ -256,8 +256,8 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
             public FileItem(string filePath)
             {
                 FilePath = filePath;
-                // Uses creation time, not last write time, to decide which copy is newest.
-                Time = File.GetCreationTime(filePath);
+                // Uses last write time, not creation time, to decide which copy is newest.
+                Time = File.GetLastWriteTime(filePath);
             }
 
             public override string ToString()
