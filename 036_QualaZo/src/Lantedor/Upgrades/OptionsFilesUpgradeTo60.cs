@@ -148,8 +148,9 @@ namespace Lantedor.Upgrades
                         var lantedor = Path.Combine(companyPath, LantedorQualaZoPatrollerOptionsFolder);
                         CopyFiles(latest, lantedor);
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        Log(string.Format("Exception while upgrading options for {0}: {1}", directory, e.Message));
                     }
                 }
             }
