@@ -128,6 +128,41 @@ namespace Configuration.Tests
             Assert.Equal(6, Run("-it", m_folder));
         }
 
+        // The 6.6 step is the one that encrypts the SQL password, so an upgrade to 6.7 already
+        // stores it encrypted.
+        [Fact]
+        public void UpgradeFrom66To67EncryptsThePassword()
+        {
+            var source = Directory.CreateDirectory(Path.Combine(m_folder, "source")).FullName;
+            File.WriteAllText(Path.Combine(source, ConfigurationFileName), "<configuration><appSettings><add key=\"Database.SQL2005.ConnectionStringGeneric\" "
+                + "value=\"Data Source=db-host;User ID=patrol;Password=secret\" /></appSettings></configuration>");
+            var connectionStringFormat = SettingsManager.SettingConnectionStringFormat;
+            try
+            {
+                KeepingFile(Path.ChangeExtension(typeof(SettingsManager).Assembly.Location, ".config"),
+                    () => Assert.Equal(0, Run("-s", source, "-d", m_folder, "-mc", "-sv", "6.6", "-dv", "6.7")));
+            }
+            finally
+            {
+                SettingsInterop.Clear();
+                SettingsManager.SettingConnectionStringFormat = connectionStringFormat;
+            }
+
+            Assert.StartsWith("ENC:", new SqlConnectionStringBuilder(ReadSetting("Database.SQL2005.ConnectionStringGeneric")).Password);
+        }
+
+        // A comment among the Patroller core settings is passed over by the 6.1 step.
+        [Fact]
+        public void UpgradeTo61ReadsTheCoreSettingsAroundAComment()
+        {
+            var source = Directory.CreateDirectory(Path.Combine(m_folder, "source")).FullName;
+            File.WriteAllText(Path.Combine(source, "Lantedor.QualaZo.Patroller.Core.config"),
+                "<configuration><appSettings><!-- navigation --><add key=\"IO.Services.Icu.UseIcu\" value=\"True\" /></appSettings></configuration>");
+
+            Assert.Equal(0, Run("-s", source, "-d", m_folder, "-mc", "-sv", "6.0", "-dv", "6.1"));
+            Assert.Equal("InternalNavBox", ReadSetting("Mobile.Patroller.Navigation.NavEquipmentType", "Lantedor.QualaZo.Patroller.Core.config"));
+        }
+
         // "-cfg university -ct sharp" applies two of the presets shipped in the tool's Config folder,
         // each copied over the tool's own config (put back after); "-cfg maps" and
         // "-cfg mobilelicenseplateinventory" find theirs there too.
