@@ -1,3 +1,4 @@
+using RenteRen;
 using RenteRen.Carto;
 using RenteRen.Geocoding;
 using Xunit;
@@ -24,6 +25,20 @@ namespace Mapping.Tests
             Assert.False(Constants.ClassID.IsRoadNetwork(Constants.ClassID.RoadElementMin - 1));
             // The low byte of the offset from the first road class: 0x20 is a slip road.
             Assert.Equal(0x20, Constants.ClassID.GetRoadType(Constants.ClassID.RoadElementMin + 0x120));
+        }
+
+        // A road's attributes are searched for its name as the map engine does: a key attribute
+        // is no string attribute, and the null it casts to is tested with the operators.
+        [Fact]
+        public void AttributesCompareWithNull()
+        {
+            RenteRen.Attribute attribute = new KeyAttribute(1, 7);
+            StringAttribute name = attribute as StringAttribute;
+            KeyAttribute key = null;
+
+            Assert.False(name != null);
+            Assert.True(key == null);
+            Assert.False(attribute as KeyAttribute == null);
         }
     }
 }
