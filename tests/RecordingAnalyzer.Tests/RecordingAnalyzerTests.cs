@@ -216,6 +216,86 @@ namespace RecordingAnalyzer.Tests
         }
 
         [Fact]
+        public void RowWhoseUrlHasNoSchemeIsSkipped()
+        {
+            WriteNavDiagLog("nav_http_log.txt");
+            File.AppendAllLines(Path.Combine(_dir, "nav_http_log.txt"), new[] { "2024-05-14 09:30:09.500,GET,localhost/v1/navigation,OK,\"\"" });
+            string tc = WriteTestCase("nav3", "recording.nav_diag.files=nav_http_log.txt");
+
+            MainApp().DoStuff(new[] { "-o", Out, tc });
+
+            Assert.Equal("true", Analyzed("nav3").GetProperty("nav_diag_pvt_data_present"));
+        }
+
+        [Fact]
+        public void LoneSettingAndCounterRecordsReportTheirOwnValues()
+        {
+            File.WriteAllLines(Path.Combine(_dir, "one_http_log.txt"), new[] { "timestamp,method,URL,status_code,response",
+                "2024-05-14 09:30:00.000,GET,http://localhost/v1/setup/gps/imu-mount-misalignment,OK,\"150;-250;300\"",
+                "2024-05-14 09:30:00.000,GET,http://localhost/v1/diagnostic/can-obd2/stats,OK,\"a:500;b:1000;c:10;d:12;e:50;f:50;g:0;h:0;i:5;j:20\"" });
+            string tc = WriteTestCase("one", "recording.nav_diag.files=one_http_log.txt");
+
+            MainApp().DoStuff(new[] { "-o", Out, tc });
+
+            Properties meta = Analyzed("one");
+            Assert.Equal("X:1.5,Y:-2.5,Z:3", meta.GetProperty("settings.imuMisalignment.end"));
+            Assert.Equal("False", meta.GetProperty("can_obd2_stats.tx_rx_count_overflow"));
+            Assert.Equal("0", meta.GetProperty("can_obd2_stats.nbr_responses_per_query"));
+        }
+
+        [Fact]
+        public void NavigationTrackGoesOnPastMidnight()
+        {
+            var rows = new List<string> { "timestamp,method,URL,status_code,response" };
+            foreach (string t in new[] { "2024-05-14 23:59:58", "2024-05-14 23:59:59", "2024-05-15 00:00:00", "2024-05-15 00:00:01" })
+            {
+                rows.Add(t + ".000,GET,http://localhost/v1/navigation,OK,\"" + t.Substring(11) + ".00;-73.4500000;45.5000000;95.0;36.0;90.0;0;0;2;2;3;9;6\"");
+            }
+            File.WriteAllLines(Path.Combine(_dir, "mid_http_log.txt"), rows);
+            string tc = WriteTestCase("mid", "recording.nav_diag.files=mid_http_log.txt");
+
+            MainApp().DoStuff(new[] { "-o", Out, tc });
+
+            string kml = File.ReadAllText(Path.Combine(Out, "mid", "nav_pvt_v2.kml"));
+            Assert.Equal(4, kml.Split(new[] { "<Point>" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public void KmlCoordinatesKeepDecimalPointsInACommaCulture()
+        {
+            WriteUbx("rec_ubx-streaming.ubx");
+            string tc = WriteTestCase("ubx2", "recording.ubx.files=rec_ubx-streaming.ubx");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try
+            {
+                MainApp().DoStuff(new[] { "-o", Out, tc });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            string kml = File.ReadAllText(Path.Combine(Out, "ubx2", "ubx_nav_pvt.kml"));
+            Assert.Contains("<coordinates>-73.45,45.5,0</coordinates>", kml);
+            Assert.Contains("-73.4499,45.5,0 ", kml);
+            Assert.Contains("<longitude>-73.45</longitude>", kml);
+        }
+
+        [Fact]
+        public void PulseOutUpdateRecordOfNineteenFieldsIsRead()
+        {
+            var record = new byte[6 + 63];
+            record[3] = 65;                                  // payload: 63 field bytes and the source line
+            record[4] = 0x02; record[5] = 0x10;              // source line 528
+            BitConverter.GetBytes(777u).CopyTo(record, 65);  // control_us, the last field
+
+            var data = (RecordingAnalyzer.NavDiag.Data.InstrDataPulseOutUpdate)new RecordingAnalyzer.NavDiag.ResponseParser.InstrDataParserPulseOutUpdate().ParseInstrData(record, 0, record.Length);
+
+            Assert.Equal(777u, data.control_us);
+        }
+
+        [Fact]
         public void MonTxbufPendingComesFromItsOwnBytes()
         {
             var payload = new byte[28];
