@@ -28,7 +28,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
         public object ParseMessage(byte[] buffer, int offset, int length)
         {
             // This check comes first, before the length decides which layout to use.
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
