@@ -37,7 +37,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 return null;
             }
 
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
