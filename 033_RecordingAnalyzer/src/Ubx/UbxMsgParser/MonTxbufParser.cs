@@ -28,7 +28,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 LOGGER.Warn("Bad message size: length=" + length);
                 return null;
             }
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
