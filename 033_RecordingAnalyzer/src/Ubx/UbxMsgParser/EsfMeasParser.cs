@@ -39,7 +39,7 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 return null;
             }
 
-            if (buffer.Length < length)
+            if (buffer.Length - offset < length)
             {
                 LOGGER.Warn("Bad data size");
                 return null;
