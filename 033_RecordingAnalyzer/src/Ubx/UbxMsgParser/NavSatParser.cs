@@ -58,6 +58,12 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 data.NumSvs = reader.ReadByte();
                 data.Reserved1 = reader.ReadUInt16();
                 
+                if (length < MinMessageSize + data.NumSvs * 12)
+                {
+                    LOGGER.Warn("Bad data size: numSvs=" + data.NumSvs + " length=" + length);
+                    return null;
+                }
+
                 // The array is sized from the count just read. A count of zero leaves an empty
                 // array and skips the loop.
                 data.RepeatedBlocks = new NavSatData.RepeatedBlock[data.NumSvs];
