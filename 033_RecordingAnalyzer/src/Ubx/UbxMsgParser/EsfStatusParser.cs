@@ -55,6 +55,12 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 reader.ReadInt16();
                 resp.NumSens = reader.ReadByte();
 
+                if (length < MinMessageSize + resp.NumSens * 4)
+                {
+                    LOGGER.Warn("Bad data size: numSens=" + resp.NumSens + " length=" + length);
+                    return null;
+                }
+
                 // NumSens sets how many blocks follow; e.g. NumSens 3 means 16 + 3*4 = 28 bytes
                 // are read in all.
                 resp.RepeatedBlocks = new EsfStatusData.RepeatedBlock[resp.NumSens];
