@@ -252,7 +252,7 @@ namespace QualaZo.Common.Utilities.ExcelInterface
                 total += histogram[i];
             }
 
-            uint running = 0;
+            ulong running = 0;
 
             for (int i = 0; i < histogramLength; i++)
             {
