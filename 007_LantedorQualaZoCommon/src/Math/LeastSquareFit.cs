@@ -481,7 +481,7 @@ namespace Lantedor.QualaZo.Common.Math
             var sum1_2 = new Vector2D( 0, 0 );
             var sum2_2 = new Vector2D( 0, 0 );
             var sum1_2_sum2 = new Vector2D( 0, 0 );
-            if( m_numEnabledPoints <= 0 || TotalWeight <= 0 )
+            if( m_transform == null || m_numEnabledPoints <= 0 || TotalWeight <= 0 )
             {
                 return 0;
             }
