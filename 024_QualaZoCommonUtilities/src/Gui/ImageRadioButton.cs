@@ -750,6 +750,7 @@ namespace QualaZo.Common.Utilities.Gui
 
         private void CreateClickRegion()
 		{
+			DestroyClickRegion();
 			_pathData = new System.Drawing.Drawing2D.GraphicsPath();
 			// Winding fill treats every area enclosed by a self-crossing polygon as inside. With
 			// alternate fill, some overlapped areas would count as outside.
