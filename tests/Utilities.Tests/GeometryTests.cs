@@ -49,5 +49,16 @@ namespace Utilities.Tests
             Assert.Equal(3, fit.GetPointError(4), 6);
             Assert.Equal(0, fit.MaxError, 6);
         }
+
+        // With a single pair no transform can be formed, so the correlation cannot be determined.
+        [Fact]
+        public void LeastSquareFitOfOnePairHasNoCorrelation()
+        {
+            var fit = new LeastSquareFit();
+            fit.Add(new Point2d(1, 2), new Point2d(3, 4));
+
+            Assert.Null(fit.Transform);
+            Assert.Equal(0, fit.Correlation);
+        }
     }
 }
