@@ -226,6 +226,35 @@ namespace NavigationDiagnostics.Tests
             Assert.StartsWith("4, 13, 40, 60, 12, Fair, Warning, ", gps.GetAggregateData());
         }
 
+        [Fact]
+        public void An_uptime_gaining_a_digit_is_no_reset()
+        {
+            var gps = new GpsDiagnosticsModel();
+            gps.Parse("4;13;9;40;60;12;2;2;1;1;0;3;0;0;FFFFF".Split(';'));
+            gps.Parse("4;13;9;40;60;12;2;2;1;1;0;3;0;0;100000".Split(';'));
+            Assert.Equal(0, gps.UptimeCounterResetCount);
+
+            gps.Parse("4;13;9;40;60;12;2;2;1;1;0;3;0;0;F4240".Split(';'));
+            Assert.Equal(1, gps.UptimeCounterResetCount);
+        }
+
+        [Fact]
+        public void A_throwing_packet_handler_frees_the_udp_port()
+        {
+            int port = FreeUdpPort();
+            var client = new UdpStreamingClient(new StreamingUnit()) { Uri = "/v1/diagnostic/ubx-stream", LocalAddress = IPAddress.Loopback, LocalUdpPort = port };
+            client.UdpPacketReceived += (s, p) => { throw new InvalidOperationException(); };
+            client.Connect();
+            Assert.True(WaitFor(client.IsConnected));
+
+            using (var sender = new UdpClient())
+                sender.Send(new byte[1], 1, new IPEndPoint(IPAddress.Loopback, port));
+
+            // The port is free again, so a later session can bind it.
+            Assert.True(WaitFor(() => FreeUdpPort(port) == port));
+            client.Disconnect();
+        }
+
         private static string[] ReadUnshared(string path)
         {
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
@@ -291,6 +320,19 @@ namespace NavigationDiagnostics.Tests
             public void Unregister(INavigationField navigationField) { }
             public void Start() { }
             public void Stop() { }
+        }
+
+        private static int FreeUdpPort(int port = 0)
+        {
+            try
+            {
+                using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)))
+                    return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
+            }
+            catch (SocketException)
+            {
+                return -1;
+            }
         }
 
         private static int FreePort()
