@@ -947,7 +947,7 @@ namespace Lantedor.Sharp.Hal.Gpio
             TypeConverter converter = TypeDescriptor.GetConverter(typeof(T));
             try
             {
-                return (T)converter.ConvertFromString(input);
+                return (T)converter.ConvertFromString(null, CultureInfo.InvariantCulture, input);
             }
             catch (Exception)
             {
