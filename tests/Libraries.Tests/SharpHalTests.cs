@@ -1,8 +1,10 @@
 #pragma warning disable xUnit1031 // the fake pipe server is awaited with a timeout
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Pipes;
+using System.Threading;
 using System.Threading.Tasks;
 using Lantedor.Sharp.Hal;
 using Lantedor.Sharp.Hal.Factory;
@@ -51,6 +53,36 @@ namespace Libraries.Tests
             }
             server.Wait(5000);
             Assert.Equal(new[] { "IsMotoScanModeOn()", "PlateRead(FrontCenter)", "GetVoltage(_3_3V)" }, received);
+        }
+
+        // The protocol writes numbers with a dot, whatever the host's culture.
+        [Fact]
+        public void NumbersKeepTheirDotUnderACommaCulture()
+        {
+            var received = new List<string>();
+            var server = Serve(line => line.StartsWith("GetVoltage") ? "3.25" : "OK", received);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var client = new Client())
+                {
+                    client.Connect(2000);
+                    client.SetThresholdVoltage(1.5);
+                    Assert.Equal(3.25, client.GetVoltage(CommandManager.VoltagePoint._3_3V));
+                }
+                using (var board = new CommandManager("COM1", 9600))
+                {
+                    Assert.True(board.ValidateAndConvertReply("3.25", typeof(double), out var reading));
+                    Assert.Equal(3.25, reading);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            server.Wait(5000);
+            Assert.Equal("SetThresholdVoltage(1.5)", received[0]);
         }
 
         [Fact]
