@@ -81,6 +81,19 @@ namespace GreatMaps.Tests
         }
 
         [Fact]
+        public void Load_111_TakesTheCrsFromTheSrsElements()
+        {
+            using (var server = new CapabilitiesServer(Capabilities111))
+            {
+                var config = new WmsProviderConfiguration(server.Url);
+
+                Assert.True(config.Load());
+                Assert.Equal("EPSG:4326", config.Crs);
+                Assert.Contains("&SRS=EPSG:4326&", TileUrl(config));
+            }
+        }
+
+        [Fact]
         public void ShowLayers_BeforeLoad_IsAppliedOnLoad_AndVisibilityRulesShapeLayersValue()
         {
             using (var server = new CapabilitiesServer(Capabilities130))
