@@ -1,9 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading;
 using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
+using Lantedor.QualaZo.Common.Threading;
 using Lantedor.QualaZo.SecurityCenterProxy;
 using Xunit;
 using Server52 = Lantedor.QualaZo.Common.Services.GeneratedProxy52;
@@ -30,6 +35,40 @@ namespace Configuration.Tests
                 Connected = request.PatrollerInfo.PatrollerName;
                 return new Server52.PatrollerConnectResponse(new Server52.ConnectionResult { IsSuccessful = true });
             }
+        }
+
+        private sealed class Reloader : PatrollerSecurityCenterClient
+        {
+            public Reloader() : base(null, new PatrollerInfo(), new SecurityCenterProxy(false, OffloadType.None)) { }
+
+            public void Reload() { LoadPersisted(); }
+        }
+
+        // A file without the '$' separator in the live folder is skipped; the hit beside it is
+        // still queued for sending.
+        [Fact]
+        public void PersistedHitsReloadPastAStrayFile()
+        {
+            var folder = PatrollerSecurityCenterClient.SettingHitPathFolder;
+            var hitId = Guid.NewGuid();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "desktop.ini"), "");
+            File.WriteAllText(Path.Combine(folder, DateTime.UtcNow.Ticks + "$" + hitId), "");
+            var queued = new List<Guid>();
+            try
+            {
+                using (var client = new Reloader())
+                {
+                    client.Initialize(new AsyncProcess(10, o => { lock (queued) queued.Add(((HitEvent)o).HitId); }), null);
+                    client.Reload();
+                    SpinWait.SpinUntil(() => { lock (queued) return queued.Count > 0; }, 5000);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+            Assert.Equal(new[] { hitId }, queued);
         }
 
         // With the configured Gateway down, each failed connect rebuilds the channel to the next
