@@ -87,19 +87,24 @@ namespace RecordingAnalyzer.NavDiag
 
             // Each file name is joined to the recording path with a backslash. Files are processed
             // in listed order and share one context, so RecordNumber keeps counting across files.
-            foreach (string inputFile in inputFiles)
+            try
             {
-                ProcessInputFiles(path + "\\" + inputFile );
+                foreach (string inputFile in inputFiles)
+                {
+                    ProcessInputFiles(path + "\\" + inputFile );
+                }
             }
-
-            foreach (IRecordProcessor proc in RecordProcessors)
+            finally
             {
-                proc.Close();
-            }
+                foreach (IRecordProcessor proc in RecordProcessors)
+                {
+                    proc.Close();
+                }
 
-            foreach (IResponseParser parser in ResponseParsers)
-            {
-                parser.Close();
+                foreach (IResponseParser parser in ResponseParsers)
+                {
+                    parser.Close();
+                }
             }
 
             imageFiles.AddRange(_procCtxt.OutputImageFiles);
@@ -107,7 +112,7 @@ namespace RecordingAnalyzer.NavDiag
 
         private void ProcessInputFiles(string inputfile)
         {
-            using (StreamReader sr = new StreamReader(inputfile))
+            using (StreamReader sr = new StreamReader(new FileStream(inputfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 CsvParser parser = new CsvParser(sr);
                 // The first row is read and discarded as a header.
