@@ -353,9 +353,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
         public void Reset()
         {
             _count = 0;
-            // effectively at +infinity
-            _min = uint.MaxValue;
-            _max = 0;
+            // Min starts at positive infinity and Max at negative infinity, the values Update compares against.
+            _min = double.PositiveInfinity;
+            _max = double.NegativeInfinity;
             _mean = 0;
             // Zeroing the mean and _m2 restarts Welford's recurrence; leaving either set would
             // carry the previous run into the next mean or variance.
