@@ -8,6 +8,7 @@ using log4net;
 using RecordingAnalyzer.Core;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace RecordingAnalyzer.NavDiag.ResponseParser
@@ -71,9 +72,9 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
                 return null;
             try
             {
-                // The current culture applies, so the accepted decimal separator depends on the
+                // The invariant culture applies, so the decimal separator is a dot whatever the
                 // machine's settings.
-                return double.Parse(str);
+                return double.Parse(str, CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {
