@@ -51,6 +51,8 @@ namespace UbxUnit.Messages
 
             FusionMode = data[12] & 0xFF;  
             NumSensors = data[15] & 0xFF;
+            if (length < MinMessageSize + (4 * NumSensors))
+                throw new Exception("ESF-STSTUS: bad message size");
 
             ListSensorStatus.Clear();
             // Sensor n occupies bytes 16+4n to 19+4n, so with 2 sensors they are 16 to 19 and 20
