@@ -525,13 +525,8 @@ namespace Lantedor.QualaZo.Common.Configuration
         /// come from the arguments, and the attribute is not kept.
         /// </summary>
         public Variable(AssemblySetting assemblySettings, SettingsAttribute settingsAttribute, Type type, object defaultvalue, object value)
+            : this(assemblySettings, settingsAttribute.Path, type, defaultvalue, value)
         {
-            Path = settingsAttribute.Path;
-            m_value = value;
-            m_classType = type;
-            AssemblySetting = assemblySettings;
-            // This writes the shared default cache for the path.
-            DefaultValue = defaultvalue;
         }
 
         /// <summary>
@@ -543,6 +538,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             m_value = value;
             m_classType = type;
             AssemblySetting = assemblySettings;
+            // This writes the shared default cache for the path.
             DefaultValue = defaultvalue;
         }
 

@@ -627,18 +627,14 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
             // Writes a single seven-column header line, which matches the seven fields Process
             // writes per item.
-            foreach (var blob in blobList)
-            {
-                WriteField("ElapsedTimeInSec");
-                WriteField("BLOB date");
-                WriteField("BLOB time");
-                WriteField("Event level");
-                WriteField("Event source");
-                WriteField("Event message");
-                WriteField("Event context");
-                WriteLine();
-                break;
-            }
+            WriteField("ElapsedTimeInSec");
+            WriteField("BLOB date");
+            WriteField("BLOB time");
+            WriteField("Event level");
+            WriteField("Event source");
+            WriteField("Event message");
+            WriteField("Event context");
+            WriteLine();
         }
     }
 }
