@@ -400,27 +400,27 @@ namespace Lantedor.QualaZo.Common.Drawing
             var pinnedPointer = GCHandle.Alloc(pData, GCHandleType.Pinned);
             // The array is pinned so the garbage collector cannot move it while native code reads
             // the address.
-            var pData2 = (IntPtr)pinnedPointer.AddrOfPinnedObject();
+            var pData2 = pinnedPointer.AddrOfPinnedObject();
 
-            double imageRatio = (double)imageWidth / (double)imageHeight;
+            double imageRatio = (double)imageWidth / imageHeight;
             var goodSize = clientSize;
 
             // Fit the width first; if the resulting height fits, there are bands above and below.
             // Example: in an 800x600 box a 640x240 image gives 800x300 with ratio 1.25 and origin
             // (0, 150).
-            if ((int)((double)goodSize.Width / imageRatio) <= clientSize.Height)
+            if ((int)(goodSize.Width / imageRatio) <= clientSize.Height)
             {
-                goodSize.Height = (int)((double)goodSize.Width / imageRatio);
+                goodSize.Height = (int)(goodSize.Width / imageRatio);
 
-                mapping.ImageToPictureBoxRatio = (double)goodSize.Width / (double)imageWidth;
+                mapping.ImageToPictureBoxRatio = (double)goodSize.Width / imageWidth;
             }
             else
             {
                 // Otherwise fit the height and centre horizontally, leaving bands at the left and
                 // right.
-                goodSize.Width = (int)((double)goodSize.Height * imageRatio);
+                goodSize.Width = (int)(goodSize.Height * imageRatio);
 
-                mapping.ImageToPictureBoxRatio = (double)goodSize.Height / (double)imageHeight;
+                mapping.ImageToPictureBoxRatio = (double)goodSize.Height / imageHeight;
             }
 
             // Integer division centres the image; an odd margin puts the extra pixel on the right
@@ -510,7 +510,7 @@ namespace Lantedor.QualaZo.Common.Drawing
                 rgbquadt[count].rgbRed = (byte)count;
                 rgbquadt[count].rgbGreen = (byte)count;
                 rgbquadt[count].rgbBlue = (byte)count;
-                rgbquadt[count].rgbReserved = (byte)0;
+                rgbquadt[count].rgbReserved = 0;
             }
 
             // Copy Palette to IntPtr
