@@ -17,7 +17,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             Image returnImage;
             try
             {
-                returnImage = (System.Drawing.Image)System.Drawing.Image.FromStream(ms);
+                returnImage = System.Drawing.Image.FromStream(ms);
             }
             catch (Exception ex)
             {
