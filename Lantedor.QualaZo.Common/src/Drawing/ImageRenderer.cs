@@ -400,7 +400,7 @@ namespace Lantedor.QualaZo.Common.Drawing
             var pinnedPointer = GCHandle.Alloc(pData, GCHandleType.Pinned);
             // The array is pinned so the garbage collector cannot move it while native code reads
             // the address.
-            var pData2 = pinnedPointer.AddrOfPinnedObject();
+            var pinnedDataAddress = pinnedPointer.AddrOfPinnedObject();
 
             double imageRatio = (double)imageWidth / imageHeight;
             var goodSize = clientSize;
@@ -432,7 +432,7 @@ namespace Lantedor.QualaZo.Common.Drawing
             // Source rectangle is the whole image; destination is the letterboxed area.
             StretchDIBits(hdc, imageTopLeft.X, imageTopLeft.Y, goodSize.Width, goodSize.Height,
                          0, 0, imageWidth, imageHeight,
-                          pData2,
+                          pinnedDataAddress,
                          m_bitmapInfoPtr,
                          DibPalColors,  // Based off of GetDIBits in the .NET Framework 
                          SrcCopy); // Based off of RasterOperations in the .NET Framework 
