@@ -492,8 +492,8 @@ namespace Lantedor.QualaZo.Common.Drawing
             // the 16-bit spacing used by the palette-colour mode.
             for (int count = 0; count < NumOfColors; ++count)
             {
-                var array = new IntPtr(this.m_bitmapInfoPtr.ToInt64() + Marshal.SizeOf(typeof(BITMAPINFO)) + count * Marshal.SizeOf(typeof(short)));
-                Marshal.StructureToPtr(count, array, false);
+                var entryPtr = new IntPtr(this.m_bitmapInfoPtr.ToInt64() + Marshal.SizeOf(typeof(BITMAPINFO)) + count * Marshal.SizeOf(typeof(short)));
+                Marshal.StructureToPtr(count, entryPtr, false);
             }
         }
 
@@ -520,8 +520,8 @@ namespace Lantedor.QualaZo.Common.Drawing
 
             for (int count = 0; count < NumOfColors; ++count)
             {
-                var array = new IntPtr(gamePalPtr.ToInt64() + Marshal.SizeOf(palette) + count * Marshal.SizeOf(typeof(RGBQUAD)));
-                Marshal.StructureToPtr(rgbquadt[count], array, false);
+                var entryPtr = new IntPtr(gamePalPtr.ToInt64() + Marshal.SizeOf(palette) + count * Marshal.SizeOf(typeof(RGBQUAD)));
+                Marshal.StructureToPtr(rgbquadt[count], entryPtr, false);
             }
 
             // CreatePalette copies the entries, so the temporary buffer can be freed straight
