@@ -514,20 +514,20 @@ namespace Lantedor.QualaZo.Common.Drawing
             }
 
             // Copy Palette to IntPtr
-            IntPtr gamePalPtr = Marshal.AllocHGlobal(Marshal.SizeOf(palette) + Marshal.SizeOf(typeof(RGBQUAD)) * NumOfColors);
-            Marshal.StructureToPtr(palette, gamePalPtr, false);
+            IntPtr palettePtr = Marshal.AllocHGlobal(Marshal.SizeOf(palette) + Marshal.SizeOf(typeof(RGBQUAD)) * NumOfColors);
+            Marshal.StructureToPtr(palette, palettePtr, false);
 
 
             for (int count = 0; count < NumOfColors; ++count)
             {
-                var entryPtr = new IntPtr(gamePalPtr.ToInt64() + Marshal.SizeOf(palette) + count * Marshal.SizeOf(typeof(RGBQUAD)));
+                var entryPtr = new IntPtr(palettePtr.ToInt64() + Marshal.SizeOf(palette) + count * Marshal.SizeOf(typeof(RGBQUAD)));
                 Marshal.StructureToPtr(rgbquadt[count], entryPtr, false);
             }
 
             // CreatePalette copies the entries, so the temporary buffer can be freed straight
             // after the call.
-            this.m_paletteHdc = new IntPtr(CreatePalette(gamePalPtr));
-            Marshal.FreeHGlobal(gamePalPtr);
+            this.m_paletteHdc = new IntPtr(CreatePalette(palettePtr));
+            Marshal.FreeHGlobal(palettePtr);
         }
 
         #region Structs
