@@ -188,7 +188,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             // CompressedData is used only when asked for and present; otherwise the uncompressed
             // Data is decoded.
             var imageData = useCompressedImage && image.CompressedData != null ? image.CompressedData : image.Data;
-            bool imageContainsColor = false;
+            bool foundNonBlackPixel = false;
             try
             {
                 using (var ms = new MemoryStream(imageData))
@@ -228,14 +228,14 @@ namespace Lantedor.QualaZo.Common.Imaging
                                         {
                                             if (System.Math.Abs(Marshal.ReadByte(ptrLine, j + l) - Marshal.ReadByte(ptrLine, j + l + 1)) > 5)
                                             {
-                                                imageContainsColor = true;
+                                                foundNonBlackPixel = true;
                                             }
                                         }
                                     }
                                     // stop when colour or black
-                                    if (imageContainsColor || Marshal.ReadByte(ptrLine, j) != 0)
+                                    if (foundNonBlackPixel || Marshal.ReadByte(ptrLine, j) != 0)
                                     {
-                                        imageContainsColor = true;
+                                        foundNonBlackPixel = true;
                                         // Break stops new rows from starting, but rows already
                                         // running still finish; they all write the same shared
                                         // flag, and only ever set it to true.
@@ -256,7 +256,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             {
                 m_messageManager.PostWarning(LogSourceName, "Unable to validate if image is black. Message: '" + ex.Message + "'.", ex);
             }
-            return !imageContainsColor;
+            return !foundNonBlackPixel;
         }
 
         #endregion
