@@ -112,8 +112,8 @@ namespace Lantedor.QualaZo.Common.Sensors
         /// <returns>Distance in meters</returns>
         public static double DistanceInMeters(Point2D p1, Point2D p2)
         {
-            var d = p1.X - p2.X;
-            var dist = System.Math.Sin(Deg2rad(p1.Y)) * System.Math.Sin(Deg2rad(p2.Y)) + System.Math.Cos(Deg2rad(p1.Y)) * System.Math.Cos(Deg2rad(p2.Y)) * System.Math.Cos(Deg2rad(d));
+            var longitudeDifference = p1.X - p2.X;
+            var dist = System.Math.Sin(Deg2rad(p1.Y)) * System.Math.Sin(Deg2rad(p2.Y)) + System.Math.Cos(Deg2rad(p1.Y)) * System.Math.Cos(Deg2rad(p2.Y)) * System.Math.Cos(Deg2rad(longitudeDifference));
             dist = System.Math.Acos(dist);
             dist = dist / System.Math.PI * 180;
             dist = dist * 60 * 1.1515 * 1.609344 * 1000;
