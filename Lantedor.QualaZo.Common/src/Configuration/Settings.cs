@@ -694,8 +694,7 @@ namespace Lantedor.QualaZo.Common.Configuration
 
         public Variable Clone()
         {
-            var variable = new Variable(AssemblySetting, Path, Type, DefaultValue, Value);
-            return variable;
+            return new Variable(AssemblySetting, Path, Type, DefaultValue, Value);
         }
 
         public Array CloneDefaultArray(int pSize)
