@@ -113,25 +113,21 @@ namespace Lantedor.QualaZo.Common.Net
                     {
                         // The prefix is at index 0 here, so this takes everything after it. For
                         // "FW:1.2" the value is "1.2".
-                        String getFW = line.Substring(line.IndexOf("FW:", StringComparison.Ordinal) + "FW:".Length);
-                        response.FirmwareVersion = getFW;
+                        response.FirmwareVersion = line.Substring(line.IndexOf("FW:", StringComparison.Ordinal) + "FW:".Length);
                     }
                     else if (line.StartsWith("SW:", StringComparison.Ordinal))
                     {
-                        String getSW = line.Substring(line.IndexOf("SW:", StringComparison.Ordinal) + "SW:".Length);
-                        response.SoftwareVersion = getSW;
+                        response.SoftwareVersion = line.Substring(line.IndexOf("SW:", StringComparison.Ordinal) + "SW:".Length);
                     }
                     else if (line.StartsWith("NVIP:", StringComparison.Ordinal))
                     {
                         // NVIP must be tested before N, because a line starting with "NVIP:" would
                         // also be read by the "N:" branch if the order were swapped.
-                        String getNVIP = line.Substring(line.IndexOf("NVIP:", StringComparison.Ordinal) + "NVIP:".Length);
-                        response.NavBoxIpAddress = getNVIP;
+                        response.NavBoxIpAddress = line.Substring(line.IndexOf("NVIP:", StringComparison.Ordinal) + "NVIP:".Length);
                     }
                     else if (line.StartsWith("N:", StringComparison.Ordinal))
                     {
-                        String getN = line.Substring(line.IndexOf("N:", StringComparison.Ordinal) + "N:".Length);
-                        response.MachineName = getN;
+                        response.MachineName = line.Substring(line.IndexOf("N:", StringComparison.Ordinal) + "N:".Length);
                     }
                     else if (line.StartsWith("P:", StringComparison.Ordinal))
                     {
@@ -149,13 +145,11 @@ namespace Lantedor.QualaZo.Common.Net
                     }
                     else if (line.StartsWith("X:", StringComparison.Ordinal))
                     {
-                        String getExtension = line.Substring(line.IndexOf("X:", StringComparison.Ordinal) + "X:".Length);
-                        response.ActiveExtension = getExtension;
+                        response.ActiveExtension = line.Substring(line.IndexOf("X:", StringComparison.Ordinal) + "X:".Length);
                     }
                     else if (line.StartsWith("S:", StringComparison.Ordinal))
                     {
-                        String getSerialNumber = line.Substring(line.IndexOf("S:", StringComparison.Ordinal) + "S:".Length);
-                        response.SerialNumber = getSerialNumber;
+                        response.SerialNumber = line.Substring(line.IndexOf("S:", StringComparison.Ordinal) + "S:".Length);
                     }
                     else if (line.StartsWith("LPR:", StringComparison.Ordinal))
                     {
