@@ -131,17 +131,17 @@ namespace Lantedor.QualaZo.Common.Net
                     }
                     else if (line.StartsWith("P:", StringComparison.Ordinal))
                     {
-                        String getP = line.Substring(line.IndexOf("P:", StringComparison.Ordinal) + "P:".Length);
+                        String portText = line.Substring(line.IndexOf("P:", StringComparison.Ordinal) + "P:".Length);
                         // A port line that is not a plain integer throws and makes the whole Parse
                         // return null, not just skip the field.
-                        response.ControlPort = Convert.ToInt32(getP, CultureInfo.InvariantCulture);
+                        response.ControlPort = Convert.ToInt32(portText, CultureInfo.InvariantCulture);
                     }
                     else if (line.StartsWith("ID:", StringComparison.Ordinal))
                     {
-                        String getID = line.Substring(line.IndexOf("ID:", StringComparison.Ordinal) + "ID:".Length);
+                        String instanceIdText = line.Substring(line.IndexOf("ID:", StringComparison.Ordinal) + "ID:".Length);
                         // An ID that is not a valid Guid string also throws here, discarding every
                         // field already read.
-                        response.InstanceId = new Guid(getID);
+                        response.InstanceId = new Guid(instanceIdText);
                     }
                     else if (line.StartsWith("X:", StringComparison.Ordinal))
                     {
@@ -153,25 +153,25 @@ namespace Lantedor.QualaZo.Common.Net
                     }
                     else if (line.StartsWith("LPR:", StringComparison.Ordinal))
                     {
-                        String getLpr = line.Substring(line.IndexOf("LPR:", StringComparison.Ordinal) + "LPR:".Length);
+                        String lprCameraList = line.Substring(line.IndexOf("LPR:", StringComparison.Ordinal) + "LPR:".Length);
                         // An empty list after "LPR:" still adds one empty name, and "a||b" adds an
                         // empty name in the middle.
-                        var lprCameraNames = getLpr.Split("|".ToCharArray());
+                        var lprCameraNames = lprCameraList.Split("|".ToCharArray());
                         response.m_lprCameraNames.AddRange(lprCameraNames);
                     }
                     else if (line.StartsWith("CON:", StringComparison.Ordinal))
                     {
-                        String getCon = line.Substring(line.IndexOf("CON:", StringComparison.Ordinal) + "CON:".Length);
-                        var contextCameraNames = getCon.Split("|".ToCharArray());
+                        String contextCameraList = line.Substring(line.IndexOf("CON:", StringComparison.Ordinal) + "CON:".Length);
+                        var contextCameraNames = contextCameraList.Split("|".ToCharArray());
                         response.m_contextCameraNames.AddRange(contextCameraNames);
                     }
                     else if (line.StartsWith("TIR:", StringComparison.Ordinal))
                     {
                         // Offsetting by the length of "CON:" works only because it has the same
                         // four characters as "TIR:".
-                        String getTir = line.Substring(line.IndexOf("TIR:", StringComparison.Ordinal) + "CON:".Length);
-                        var tireContextCameraNames = getTir.Split("|".ToCharArray());
-                        response.m_tireCameraNames.AddRange(tireContextCameraNames);
+                        String tireCameraList = line.Substring(line.IndexOf("TIR:", StringComparison.Ordinal) + "CON:".Length);
+                        var tireCameraNames = tireCameraList.Split("|".ToCharArray());
+                        response.m_tireCameraNames.AddRange(tireCameraNames);
                     }
                 }
 
