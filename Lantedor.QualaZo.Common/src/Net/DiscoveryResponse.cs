@@ -57,8 +57,8 @@ namespace Lantedor.QualaZo.Common.Net
         {
             get
             {
-                foreach (var contextCameraName in m_tireCameraNames)
-                    yield return contextCameraName;
+                foreach (var tireCameraName in m_tireCameraNames)
+                    yield return tireCameraName;
             }
         }
 
