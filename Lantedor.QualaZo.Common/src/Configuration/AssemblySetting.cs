@@ -452,8 +452,8 @@ namespace Lantedor.QualaZo.Common.Configuration
         {
             // Struct members inherit the parent's previous path, so nested keys keep the caller's
             // prefix.
-            VariableList<Variable>  var = pVariable.StructVariables(pVariable.Value);
-            foreach (Variable currVariable in var)
+            VariableList<Variable>  structVariables = pVariable.StructVariables(pVariable.Value);
+            foreach (Variable currVariable in structVariables)
             {
                 AppendElement(pPreviousPath, currVariable, pXmlDocument, pXmlElement);
             }
@@ -761,8 +761,8 @@ namespace Lantedor.QualaZo.Common.Configuration
 
         private void OutputStructElement(Variable variable, StringBuilder sb)
         {
-            VariableList<Variable> var = variable.StructVariables(variable.Value);
-            foreach (Variable currVariable in var)
+            VariableList<Variable> structVariables = variable.StructVariables(variable.Value);
+            foreach (Variable currVariable in structVariables)
             {
                 OutputVariable(currVariable, sb);
             }
