@@ -570,10 +570,10 @@ namespace Lantedor.QualaZo.Common.Imaging
             {
                 Random rand = new Random();
                 // The index is cast to byte, so only the first 256 positions can ever be picked.
-                byte randomValueInArray = (byte)rand.Next(0, rgbValues.Length); // This might pick 20 different times the same element in the array.
+                byte randomIndex = (byte)rand.Next(0, rgbValues.Length); // This might pick 20 different times the same element in the array.
 
                 // For Black and White images, Blue, Green, and Red are all equal so we could count them and see if they are equal for all 20 random selections.
-                if (rgbValues[randomValueInArray] != 0)
+                if (rgbValues[randomIndex] != 0)
                 {
                     containsColors = true;
                     state.Break();
