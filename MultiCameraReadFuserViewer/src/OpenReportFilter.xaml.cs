@@ -14,8 +14,8 @@ namespace MultiCameraReadFuserViewer
 		{
 			InitializeComponent();
 			// Defaults to the last seven days.
-			m_minimumDateTimePicker.SelectedDate = (DateTime?)(DateTime.Now - TimeSpan.FromDays(7.0));
-			m_maximumDateTimePicker.SelectedDate = (DateTime?)DateTime.Now;
+			m_minimumDateTimePicker.SelectedDate = DateTime.Now - TimeSpan.FromDays(7.0);
+			m_maximumDateTimePicker.SelectedDate = DateTime.Now;
 			Update();
 		}
 
@@ -59,7 +59,7 @@ namespace MultiCameraReadFuserViewer
 			if (isValid)
 				control.ClearValue(Control.BackgroundProperty);
 			else
-				control.Background = (System.Windows.Media.Brush)Brushes.Red;
+				control.Background = Brushes.Red;
 		}
 
 		private void Update()

@@ -8,7 +8,7 @@ namespace MultiCameraReadFuserViewer
 		/// The fusion panel starts hidden to match the false default, and the callback keeps its
 		/// visibility in step with the property.
 		/// </summary>
-		public static readonly DependencyProperty ShowReadFusionResultsProperty = DependencyProperty.Register(nameof(ShowReadFusionResults), typeof(bool), typeof(PerformanceView), (PropertyMetadata)new FrameworkPropertyMetadata((object)false, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(OnShowReadFusionResultsChanged)));
+		public static readonly DependencyProperty ShowReadFusionResultsProperty = DependencyProperty.Register(nameof(ShowReadFusionResults), typeof(bool), typeof(PerformanceView), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(OnShowReadFusionResultsChanged)));
 
 		public PerformanceView()
 		{
@@ -19,7 +19,7 @@ namespace MultiCameraReadFuserViewer
 		public bool ShowReadFusionResults
 		{
 			get => (bool)GetValue(ShowReadFusionResultsProperty);
-			set => SetValue(ShowReadFusionResultsProperty, (object)value);
+			set => SetValue(ShowReadFusionResultsProperty, value);
 		}
 
 		/// <summary>

@@ -75,11 +75,11 @@ namespace MultiCameraReadFuserViewer
 		/// A zero or negative denominator returns -1, which ReportLine treats as "no rate" and
 		/// leaves blank.
 		/// </summary>
-		protected static float Rate(int numerator, int denominator) => denominator <= 0 ? -1f : 100f * ((float)numerator / (float)denominator);
+		protected static float Rate(int numerator, int denominator) => denominator <= 0 ? -1f : 100f * ((float)numerator / denominator);
 
 		/// <summary>
 		/// The rate column is omitted whenever the rate is negative.
 		/// </summary>
-		protected static string ReportLine(string title, int count, float rate) => string.Format("{0,-50}\t{1,8}\t", (object)title, (object)count) + (rate >= 0f ? string.Format("{0,6:F1} %", (object)rate) : "");
+		protected static string ReportLine(string title, int count, float rate) => string.Format("{0,-50}\t{1,8}\t", title, count) + (rate >= 0f ? string.Format("{0,6:F1} %", rate) : "");
 	}
 }

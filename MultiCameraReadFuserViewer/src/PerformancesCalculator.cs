@@ -40,7 +40,7 @@ namespace MultiCameraReadFuserViewer
             if (licensePlates == null || settings == null)
                 return;
             StringsComparison stringsComparator = new StringsComparison(settings.OcrEquivalents);
-            CalculatePerformances(licensePlates, (Func<LicensePlateData, ReadData>)(lp => PerformancesCalculator.SelectBestFusedRead(stringsComparison, lp)), settings, stringsComparison,(Performances) p);
+            CalculatePerformances(licensePlates, lp => PerformancesCalculator.SelectBestFusedRead(stringsComparison, lp), settings, stringsComparison, p);
             foreach (LicensePlateData licensePlate in licensePlates)
             {
                 if (licensePlate.IsLegitimate)

@@ -36,7 +36,7 @@ namespace MultiCameraReadFuserViewer
         {
             BackgroundWorker worker = new BackgroundWorker();
             Exception error = null;
-            worker.DoWork += (DoWorkEventHandler)((object _, DoWorkEventArgs __) =>
+            worker.DoWork += (object _, DoWorkEventArgs __) =>
             {
                 try
                 {
@@ -50,7 +50,7 @@ namespace MultiCameraReadFuserViewer
                 {
                     Finished();
                 }
-            });
+            };
             worker.RunWorkerAsync(this);
             ShowDialog();
             if (error != null)
@@ -95,12 +95,12 @@ namespace MultiCameraReadFuserViewer
                 if (total == 0)
                 {
                     m_progressBar.Value = 0.0;
-                    m_label.Content = (object)"-";
+                    m_label.Content = "-";
                 }
                 else
                 {
                     m_progressBar.Value = m_currentRangeMin + current / (double)total * (m_currentRangeMax - m_currentRangeMin);
-                    m_label.Content = (object)(current.ToString() + " of " + total.ToString());
+                    m_label.Content = current.ToString() + " of " + total.ToString();
                 }
             }
             else
