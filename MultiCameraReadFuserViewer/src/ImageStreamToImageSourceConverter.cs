@@ -21,11 +21,10 @@ namespace MultiCameraReadFuserViewer
             // disposed as soon as this block ends.
             using (MemoryStream memoryStream = new MemoryStream(buffer))
             {
-                MemoryStream streamSource = memoryStream;
                 BitmapImage bitmapImage = new BitmapImage();
                 bitmapImage.BeginInit();
                 bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
-                bitmapImage.StreamSource = (Stream)streamSource;
+                bitmapImage.StreamSource = memoryStream;
                 bitmapImage.EndInit();
                 return bitmapImage;
             }

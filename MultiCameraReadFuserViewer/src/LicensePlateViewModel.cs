@@ -292,15 +292,12 @@ namespace MultiCameraReadFuserViewer
                 return null;
 
             // create a dictionary that will be used to bind the details to a read's tooltip in the table interface.
-            var details = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 { nameof(readData.TimeStamp), readData.TimeStamp },
                 { nameof(readData.ConfidenceScore), readData.ConfidenceScore },
                 { nameof(readData.Guid), readData.Guid },
             };
-
-            // return the dictionary
-            return details;
         }
 
         void UpdateFusedReadsViewModel()

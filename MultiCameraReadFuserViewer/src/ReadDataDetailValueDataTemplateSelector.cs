@@ -21,8 +21,7 @@ namespace MultiCameraReadFuserViewer
             if (!(item is KeyValuePair<string, object>))
                 return StringDataTemplate;
             KeyValuePair<string, object> keyValuePair = (KeyValuePair<string, object>)item;
-            object obj = keyValuePair.Value;
-            switch (obj)
+            switch (keyValuePair.Value)
             {
                 case DateTime _:
                     return DateTimeDataTemplate;
