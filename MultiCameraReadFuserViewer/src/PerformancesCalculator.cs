@@ -65,13 +65,11 @@ namespace MultiCameraReadFuserViewer
                             // A camera read something but fusion kept nothing.
                             if (fusedReads1.Count == 0)
                                 ++p.NumberOfWrongEliminations;
-                            string plateRead3 = licensePlate.ReadA?.PlateRead;
-                            if (!string.IsNullOrEmpty(plateRead3))
+                            if (!string.IsNullOrEmpty(plateRead1))
                             {
-                                string plateRead4 = licensePlate.ReadB?.PlateRead;
                                 // A choice only counts as non-obvious when both cameras read and
                                 // disagree.
-                                if (!string.IsNullOrEmpty(plateRead4) && plateRead3 != plateRead4)
+                                if (!string.IsNullOrEmpty(plateRead2) && plateRead1 != plateRead2)
                                 {
                                     ++p.NumberOfNonObviousChoices;
                                     if (IsWrongChoice(licensePlate, stringsComparator))
