@@ -69,49 +69,49 @@ namespace MultiCameraReadFuserViewer
 			if (m_minimumTimeStampCheckBox == null || m_maximumTimeStampCheckBox == null || m_minimumDateTimePicker == null || m_maximumDateTimePicker == null || m_pathTextBox == null || m_sideComboBox == null)
 				return;
 			bool? isChecked = m_minimumTimeStampCheckBox.IsChecked;
-			bool valueOrDefault1 = isChecked.GetValueOrDefault();
+			bool isMinimumEnabled = isChecked.GetValueOrDefault();
 			isChecked = m_maximumTimeStampCheckBox.IsChecked;
-			bool valueOrDefault2 = isChecked.GetValueOrDefault();
-			m_minimumDateTimePicker.Visibility = valueOrDefault1 ? Visibility.Visible : Visibility.Hidden;
-			m_maximumDateTimePicker.Visibility = valueOrDefault2 ? Visibility.Visible : Visibility.Hidden;
+			bool isMaximumEnabled = isChecked.GetValueOrDefault();
+			m_minimumDateTimePicker.Visibility = isMinimumEnabled ? Visibility.Visible : Visibility.Hidden;
+			m_maximumDateTimePicker.Visibility = isMaximumEnabled ? Visibility.Visible : Visibility.Hidden;
 			// The path must point to an existing file, and a side must be chosen.
-			bool flag1 = System.IO.File.Exists(Path);
-			bool flag2 = m_sideComboBox.SelectedItem != null;
+			bool isPathValid = System.IO.File.Exists(Path);
+			bool isSideValid = m_sideComboBox.SelectedItem != null;
 			DateTime? maxDateTime = MaxDateTime;
 			DateTime? minDateTime = MinDateTime;
 			// Both bounds must be set and the maximum strictly later than the minimum. Equal dates
 			// are invalid.
-			bool flag3 = maxDateTime.HasValue & minDateTime.HasValue && maxDateTime.GetValueOrDefault() > minDateTime.GetValueOrDefault();
+			bool isRangeOrdered = maxDateTime.HasValue & minDateTime.HasValue && maxDateTime.GetValueOrDefault() > minDateTime.GetValueOrDefault();
 			int num1;
-			if (valueOrDefault1)
+			if (isMinimumEnabled)
 			{
 				
 				minDateTime = MinDateTime;
 				// An enabled minimum is valid if it has a date and either the maximum is off or
 				// the range is ordered.
-				num1 = minDateTime.HasValue && !valueOrDefault2 | flag3 ? 1 : 0;
+				num1 = minDateTime.HasValue && !isMaximumEnabled | isRangeOrdered ? 1 : 0;
 			}
 			else
 				num1 = 1;
 			bool isMinDateTimeValid = num1 != 0;
 			int num2;
-			if (valueOrDefault2)
+			if (isMaximumEnabled)
 			{
 				// Same rule for the maximum. The minDateTime variable is reused here to hold the
 				// maximum.
 				minDateTime = MaxDateTime;
-				num2 = minDateTime.HasValue && !valueOrDefault1 | flag3 ? 1 : 0;
+				num2 = minDateTime.HasValue && !isMinimumEnabled | isRangeOrdered ? 1 : 0;
 			}
 			else
 				num2 = 1;
 			bool isMaxDateTimeValid = num2 != 0;
-			SetColorAccordingToValidity(m_pathTextBox, flag1);
-			SetColorAccordingToValidity(m_sideComboBox, flag2);
+			SetColorAccordingToValidity(m_pathTextBox, isPathValid);
+			SetColorAccordingToValidity(m_sideComboBox, isSideValid);
 			SetColorAccordingToValidity(m_minimumDateTimePicker, isMinDateTimeValid);
 			SetColorAccordingToValidity(m_maximumDateTimePicker, isMaxDateTimeValid);
 			// OK is enabled only when every field is valid. Invalid fields are painted red.
-			bool flag4 = flag1 & flag2 & isMinDateTimeValid & isMaxDateTimeValid;
-			m_okButton.IsEnabled = flag4;
+			bool areAllValid = isPathValid & isSideValid & isMinDateTimeValid & isMaxDateTimeValid;
+			m_okButton.IsEnabled = areAllValid;
 		}
 	}
 }
