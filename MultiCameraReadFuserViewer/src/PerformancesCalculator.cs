@@ -45,31 +45,31 @@ namespace MultiCameraReadFuserViewer
             {
                 if (licensePlate.IsLegitimate)
                 {
-                    IList<ReadData> fusedReads1 = licensePlate.FusedReads;
+                    IList<ReadData> fusedReads = licensePlate.FusedReads;
                     if (string.IsNullOrEmpty(licensePlate.GroundTruth))
                     {
-                        if (fusedReads1.Count > 1)
-                            p.NumberOfFalsePositive += fusedReads1.Count - 1;
+                        if (fusedReads.Count > 1)
+                            p.NumberOfFalsePositive += fusedReads.Count - 1;
                     }
                     else if (licensePlate.GroundTruth == "!")
                     {
-                        if (fusedReads1.Count > 1)
-                            p.NumberOfDuplicates += fusedReads1.Count - 1;
+                        if (fusedReads.Count > 1)
+                            p.NumberOfDuplicates += fusedReads.Count - 1;
                     }
                     else
                     {
-                        string plateRead1 = licensePlate.ReadA?.PlateRead;
-                        string plateRead2 = licensePlate.ReadB?.PlateRead;
-                        if (!string.IsNullOrEmpty(plateRead1) || !string.IsNullOrEmpty(plateRead2))
+                        string plateReadA = licensePlate.ReadA?.PlateRead;
+                        string plateReadB = licensePlate.ReadB?.PlateRead;
+                        if (!string.IsNullOrEmpty(plateReadA) || !string.IsNullOrEmpty(plateReadB))
                         {
                             // A camera read something but fusion kept nothing.
-                            if (fusedReads1.Count == 0)
+                            if (fusedReads.Count == 0)
                                 ++p.NumberOfWrongEliminations;
-                            if (!string.IsNullOrEmpty(plateRead1))
+                            if (!string.IsNullOrEmpty(plateReadA))
                             {
                                 // A choice only counts as non-obvious when both cameras read and
                                 // disagree.
-                                if (!string.IsNullOrEmpty(plateRead2) && plateRead1 != plateRead2)
+                                if (!string.IsNullOrEmpty(plateReadB) && plateReadA != plateReadB)
                                 {
                                     ++p.NumberOfNonObviousChoices;
                                     if (IsWrongChoice(licensePlate, stringsComparator))
@@ -78,10 +78,10 @@ namespace MultiCameraReadFuserViewer
                             }
                             // Extra fused reads for one real vehicle mean fusion failed to merge
                             // reads.
-                            if (fusedReads1.Count > 1)
-                                p.NumberOfDuplicatesBecauseOfMissedFusing += fusedReads1.Count - 1;
+                            if (fusedReads.Count > 1)
+                                p.NumberOfDuplicatesBecauseOfMissedFusing += fusedReads.Count - 1;
                         }
-                        else if (fusedReads1.Count > 0)
+                        else if (fusedReads.Count > 0)
                             throw new Exception("Unexpected: how can we have a fused read if no read.");
                     }
                 }
