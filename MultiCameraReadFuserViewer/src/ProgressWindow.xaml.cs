@@ -67,9 +67,9 @@ namespace MultiCameraReadFuserViewer
             {
                 m_currentRangeMin = currentRangeMin;
                 m_currentRangeMax = currentRangeMax;
-                m_label2.Content = rangeName;
+                m_stageLabel.Content = rangeName;
                 m_progressBar.Value = m_currentRangeMin;
-                m_label.Content = "";
+                m_countLabel.Content = "";
             }
             else
                 Dispatcher.BeginInvoke(new Action(() => SetCurrentRange(rangeName, currentRangeMin, currentRangeMax)));
@@ -95,12 +95,12 @@ namespace MultiCameraReadFuserViewer
                 if (total == 0)
                 {
                     m_progressBar.Value = 0.0;
-                    m_label.Content = "-";
+                    m_countLabel.Content = "-";
                 }
                 else
                 {
                     m_progressBar.Value = m_currentRangeMin + current / (double)total * (m_currentRangeMax - m_currentRangeMin);
-                    m_label.Content = current.ToString() + " of " + total.ToString();
+                    m_countLabel.Content = current.ToString() + " of " + total.ToString();
                 }
             }
             else
