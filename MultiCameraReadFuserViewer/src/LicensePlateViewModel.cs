@@ -335,6 +335,6 @@ namespace MultiCameraReadFuserViewer
         /// <summary>
         /// Commands the window to save the report under a new name.
         /// </summary>
-        public static readonly RoutedUICommand SaveAAs = new RoutedUICommand("SaveAs", "SaveAs", typeof(CustomCommands));
+        public static readonly RoutedUICommand SaveAs = new RoutedUICommand("SaveAs", "SaveAs", typeof(CustomCommands));
     }
 }
