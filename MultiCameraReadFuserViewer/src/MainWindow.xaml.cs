@@ -594,9 +594,9 @@ namespace MultiCameraReadFuserViewer
 						bool noCorrectRead = string.IsNullOrEmpty(correctRead);
 						// The comparison is an exact string match against every fused read. A
 						// plate with no fused reads at all is also listed.
-						bool hasFusedRead = licensePlate.FusedReads.Any(fusedRead => fusedRead.PlateRead == correctRead);
+						bool hasCorrectFusedRead = licensePlate.FusedReads.Any(fusedRead => fusedRead.PlateRead == correctRead);
 
-						return !noCorrectRead && !hasFusedRead;
+						return !noCorrectRead && !hasCorrectFusedRead;
 					});
 					break;
 				case ViewFilter.WrongElimination:
