@@ -17,8 +17,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Drive
 
             // Name is the root path, such as C:\, so callers get paths they can combine with
             // folder names.
-            var localDrivesList = driveList.Where(drive => drive.DriveType == DriveType.Fixed).Select(drive => drive.Name).ToList();
-            return localDrivesList;
+            return driveList.Where(drive => drive.DriveType == DriveType.Fixed).Select(drive => drive.Name).ToList();
         }
 
         public static List<UsbDriveInfo> LoadRemovableDrives()
