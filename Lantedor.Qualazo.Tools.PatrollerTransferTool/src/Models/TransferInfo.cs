@@ -123,7 +123,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Models
         /// ExternalDevice.png for both imports and ServiceLprManager.png for settings export. A
         /// null argument or a task outside these cases returns string.Empty.
         /// </summary>
-        public static string GetImage1(TransferInfo transferInfo)
+        public static string GetSourceImage(TransferInfo transferInfo)
         {
             if (transferInfo != null)
             switch (transferInfo.TransferTask)
@@ -144,9 +144,9 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.Models
 
         /// <summary>
         /// Image for the side the data goes to; for example, ImportOffload pairs ExternalDevice.png
-        /// from GetImage1 with ServiceLprManager.png here.
+        /// from GetSourceImage with ServiceLprManager.png here.
         /// </summary>
-        public static string GetImage2(TransferInfo transferInfo)
+        public static string GetDestinationImage(TransferInfo transferInfo)
         {
             if (transferInfo != null)
             switch (transferInfo.TransferTask)
