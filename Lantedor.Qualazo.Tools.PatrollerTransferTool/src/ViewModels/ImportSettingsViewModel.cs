@@ -154,8 +154,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
                 return 0;
             }
 
-            // offloadFolder holds the path of the hotlist files folder, not an offload folder.
-            var offloadFolder = Path.Combine(directory, GlobalConstants.HotlistFilesFolderName);
+            var hotlistFolder = Path.Combine(directory, GlobalConstants.HotlistFilesFolderName);
             var permitFolder = Path.Combine(directory, GlobalConstants.PermitFilesFolderName);
             var patrollerSettingsFile = Path.Combine(directory, GlobalConstants.PatrollerSettingsFileName);
             var zonesFile = Path.Combine(directory, GlobalConstants.ZonesFileName);
@@ -169,7 +168,7 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
             settingsFilesSize += m_fileSystem.GetFileLength(patrollerUsersFile);
             settingsFilesSize += m_fileSystem.GetFileLength(matcherSettingsFile);
 
-            settingsFilesSize += m_fileSystem.GetDirectorySize(offloadFolder);
+            settingsFilesSize += m_fileSystem.GetDirectorySize(hotlistFolder);
             settingsFilesSize += m_fileSystem.GetDirectorySize(permitFolder);
 
             return settingsFilesSize;
