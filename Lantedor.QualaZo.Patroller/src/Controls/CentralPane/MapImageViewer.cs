@@ -222,16 +222,16 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             var isMapFullscreenDesc = DependencyPropertyDescriptor.FromName("IsMapFullscreen", typeof(Workspace), GetType());
             isMapFullscreenDesc?.RemoveValueChanged(Workspace, OnIsMapFullscreenChanged);
 
-            var desc2 = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedReadIdProperty, typeof(PatrollerContext));
-            if (desc2 != null)
+            var selectedReadIdDesc = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedReadIdProperty, typeof(PatrollerContext));
+            if (selectedReadIdDesc != null)
             {
-                desc2.RemoveValueChanged(DataContext, OnSelectedReadIdChanged);
+                selectedReadIdDesc.RemoveValueChanged(DataContext, OnSelectedReadIdChanged);
             }
 
-            var desc3 = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedHitIdProperty, typeof(PatrollerContext));
-            if (desc3 != null)
+            var selectedHitIdDesc = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedHitIdProperty, typeof(PatrollerContext));
+            if (selectedHitIdDesc != null)
             {
-                desc3.RemoveValueChanged(DataContext, OnSelectedHitIdChanged);
+                selectedHitIdDesc.RemoveValueChanged(DataContext, OnSelectedHitIdChanged);
             }
 
             // Handlers are detached before the objects are disposed, so no callback runs against a
@@ -587,12 +587,12 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 if (m_map.CurrentPosition != null && Workspace.Patroller.CurrentOvertime != null)
                 {
                     // Remove seconds from string since it could change frequently
-                    var timeString = Thread.CurrentThread.CurrentCulture.DateTimeFormat.LongTimePattern;
-                    timeString = timeString.Replace(":ss", "");
-                    string dt = DateTime.Now.ToString(timeString);
+                    var timePattern = Thread.CurrentThread.CurrentCulture.DateTimeFormat.LongTimePattern;
+                    timePattern = timePattern.Replace(":ss", "");
+                    string timeText = DateTime.Now.ToString(timePattern);
                     // Each stamp gets a fresh id and is recorded so it can be removed after a
                     // successful offload.
-                    var visual = new TextVisual(dt, m_map.CurrentPosition.Location.ToCoordinate(), Guid.NewGuid()) { DisplayPriority = 10 };
+                    var visual = new TextVisual(timeText, m_map.CurrentPosition.Location.ToCoordinate(), Guid.NewGuid()) { DisplayPriority = 10 };
                     m_map.Add(visual);
                     m_overtimeTimestampMapVisuals.Add(visual.Id);
                 }
@@ -831,16 +831,16 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             var isMapFullscreenDesc = DependencyPropertyDescriptor.FromName("IsMapFullscreen", typeof(Workspace), GetType());
             isMapFullscreenDesc?.AddValueChanged(Workspace, OnIsMapFullscreenChanged);
 
-            var desc2 = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedReadIdProperty, typeof(PatrollerContext));
-            if (desc2 != null)
+            var selectedReadIdDesc = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedReadIdProperty, typeof(PatrollerContext));
+            if (selectedReadIdDesc != null)
             {
-                desc2.AddValueChanged(DataContext, OnSelectedReadIdChanged);
+                selectedReadIdDesc.AddValueChanged(DataContext, OnSelectedReadIdChanged);
             }
 
-            var desc3 = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedHitIdProperty, typeof(PatrollerContext));
-            if (desc3 != null)
+            var selectedHitIdDesc = DependencyPropertyDescriptor.FromProperty(PatrollerContext.SelectedHitIdProperty, typeof(PatrollerContext));
+            if (selectedHitIdDesc != null)
             {
-                desc3.AddValueChanged(DataContext, OnSelectedHitIdChanged);
+                selectedHitIdDesc.AddValueChanged(DataContext, OnSelectedHitIdChanged);
             }
 
             // The bindings are made last, because the DisplayedReads and DisplayedHits callbacks
@@ -874,10 +874,10 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             }
             else
             {
-                var hit2 = hitObject as LightHit;
-                if (hit2 != null)
+                var lightHit = hitObject as LightHit;
+                if (lightHit != null)
                 {
-                    hit = hit2;
+                    hit = lightHit;
                 }
             }
 
