@@ -283,12 +283,11 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
         {
             base.OnKeyDown(e);
 
-            // Despite its name, this is true only when Shift and Control are both held and no
-            // other modifier is.
-            bool shiftKeyPressed = e.KeyboardDevice.Modifiers == (ModifierKeys.Shift | ModifierKeys.Control);
+            // True only when Shift and Control are both held and no other modifier is.
+            bool shiftAndControlPressed = e.KeyboardDevice.Modifiers == (ModifierKeys.Shift | ModifierKeys.Control);
 
             //Extra debug info.
-            DisplayDebugData = shiftKeyPressed && e.Key == Key.G;
+            DisplayDebugData = shiftAndControlPressed && e.Key == Key.G;
         }
 
         /// <summary>
