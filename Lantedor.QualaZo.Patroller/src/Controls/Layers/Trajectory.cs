@@ -345,7 +345,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
             // A segment equal to an existing one means the route is being driven again; the old
             // one is darkened before the new one is added. Darkening only happens when someone
             // listens to SegmentModified.
-            ITrajectorySegment modified = GetOverlapingSegment(segment);
+            ITrajectorySegment modified = GetOverlappingSegment(segment);
             if (modified != null && SegmentModified != null)
             {
                 modified.Darken();
@@ -375,7 +375,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
         /// </summary>
         /// <param name="segment">The segment.</param>
         /// <returns>Returns overlapping segment or null if there isn't any.</returns>
-        private ITrajectorySegment GetOverlapingSegment(ITrajectorySegment segment)
+        private ITrajectorySegment GetOverlappingSegment(ITrajectorySegment segment)
         {
             return m_segments.FirstOrDefault(seg => seg.Equals(segment));
         }
