@@ -167,15 +167,15 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
             var dimmedColor = PatrollerContext.GetHitColorImp(Hit);
             // Alpha is forced to 255, so the background is always fully opaque whatever the alpha
             // of the hit colour.
-            var temp = Color.FromArgb(255, dimmedColor.Color.R, dimmedColor.Color.G, dimmedColor.Color.B);
-            Brush gBackground = new SolidColorBrush(temp);
+            var opaqueColor = Color.FromArgb(255, dimmedColor.Color.R, dimmedColor.Color.G, dimmedColor.Color.B);
+            Brush backgroundBrush = new SolidColorBrush(opaqueColor);
             // Frozen brushes are immutable and can be shared across threads.
-            gBackground.Freeze();
-            Background = gBackground;
+            backgroundBrush.Freeze();
+            Background = backgroundBrush;
 
             // The text brush is derived from the background colour so that the plate stays
             // readable against it.
-            m_itemColor = new SolidColorBrush(temp.ToGrayscaleInverse());
+            m_itemColor = new SolidColorBrush(opaqueColor.ToGrayscaleInverse());
             m_itemColor.Freeze();
 
             if (hit.ReadIds.Count > 0)
