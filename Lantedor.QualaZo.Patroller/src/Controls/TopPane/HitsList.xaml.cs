@@ -161,13 +161,13 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
         private void BindToDisplayedHits()
         {
             //Bind to DisplayedHits.
-            var myBinding = new Binding();
-            myBinding.Mode = BindingMode.OneWay;
+            var itemsCountBinding = new Binding();
+            itemsCountBinding.Mode = BindingMode.OneWay;
             // ItemsCount tracks the number of displayed hits, not the number of items in the
             // ListBox.
-            myBinding.Path = new PropertyPath("DisplayedHits.Count");
+            itemsCountBinding.Path = new PropertyPath("DisplayedHits.Count");
 
-            SetBinding(ItemsCountProperty, myBinding);
+            SetBinding(ItemsCountProperty, itemsCountBinding);
         }
 
         /// <summary>
