@@ -166,8 +166,8 @@ namespace Lantedor.QualaZo.Patroller.Mapping
 
         private void InitBrushes(int colorArgb)
         {
-            var sketColor = System.Drawing.Color.FromArgb(colorArgb);
-            m_strokeBrush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(sketColor.A, sketColor.R, sketColor.G, sketColor.B));
+            var zoneColor = System.Drawing.Color.FromArgb(colorArgb);
+            m_strokeBrush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(zoneColor.A, zoneColor.R, zoneColor.G, zoneColor.B));
 
             // The fill uses the zone colour at 10% opacity, so the map stays visible under the
             // zone.
@@ -189,11 +189,11 @@ namespace Lantedor.QualaZo.Patroller.Mapping
         private void RenderName(DrawingContext dc)
         {
             // The label shows the zone name, with the rule name in brackets on the next line.
-            var car = m_polygon.Name + Environment.NewLine + "[" + m_polygon.RuleName + "]";
+            var labelText = m_polygon.Name + Environment.NewLine + "[" + m_polygon.RuleName + "]";
             var pixelsPerDip = VisualTreeHelper.GetDpi(this).PixelsPerDip;
 
             var formattedText = new FormattedText(
-                   car,
+                   labelText,
                    CultureInfo.CurrentUICulture,
                    FlowDirection.LeftToRight,
                    new Typeface("Verdana"),
