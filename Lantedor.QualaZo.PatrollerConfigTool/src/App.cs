@@ -151,9 +151,9 @@ namespace Lantedor.QualaZo.PatrollerConfigTool
             m_loadingStatusText = Language.STE_LABEL_LOADING_ELLIPSIS;
             base.Initialize();
 
-            var findResource = ConfigurationBase.GetCurrentConfiguration() as UiConfigurationBase;
+            var uiConfiguration = ConfigurationBase.GetCurrentConfiguration() as UiConfigurationBase;
 
-            if (findResource != null && findResource.Presentation.DisableHardwareAcceleration)
+            if (uiConfiguration != null && uiConfiguration.Presentation.DisableHardwareAcceleration)
             {
                 System.Windows.Media.RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
             }
