@@ -53,12 +53,12 @@ namespace NavigationDiagnostics.Infrastructure
             // str must split into at least three parts, or data[2] throws. Unparsable parts become
             // 0 and parts past the third are ignored, so '4;x;5;9' gives 4, 0, 5.
             string[] data = str.Split(';');
-            int temp = 0;
+            int parsed = 0;
             // Each assignment goes through its setter, so one Update raises three PropertyChanged
             // notifications.
-            XValue = int.TryParse(data[0], out temp) ? temp : 0;
-            YValue = int.TryParse(data[1], out temp) ? temp : 0;
-            ZValue = int.TryParse(data[2], out temp) ? temp : 0;
+            XValue = int.TryParse(data[0], out parsed) ? parsed : 0;
+            YValue = int.TryParse(data[1], out parsed) ? parsed : 0;
+            ZValue = int.TryParse(data[2], out parsed) ? parsed : 0;
         }
 
         /// <summary>

@@ -56,10 +56,10 @@ namespace NavigationDiagnostics.Models
 
         public void Parse(string[] data)
         {
-            int _text;
+            int parsed;
             // data[0] is read without a length check, so the array must be non-empty; a
             // non-numeric count becomes -1.
-            RtcmData.NbItems = Int32.TryParse(data[0], out _text) ? _text : -1;
+            RtcmData.NbItems = Int32.TryParse(data[0], out parsed) ? parsed : -1;
             RtcmData.rtcmItems.Clear();
 
             // A zero, negative or unparsable count, or too few fields (two items need 2 * 4 + 1 =
@@ -81,10 +81,10 @@ namespace NavigationDiagnostics.Models
             {
                 // index walks the array from 1 in steps of four per item, and any field that fails
                 // to parse is stored as -1.
-                int messageType = Int32.TryParse(data[index++], out _text) ? _text : -1;
-                int messageCount = Int32.TryParse(data[index++], out _text) ? _text : -1;
-                int crcFailed = Int32.TryParse(data[index++], out _text) ? _text : -1;
-                int referenceStation = Int32.TryParse(data[index++], out _text) ? _text : -1;
+                int messageType = Int32.TryParse(data[index++], out parsed) ? parsed : -1;
+                int messageCount = Int32.TryParse(data[index++], out parsed) ? parsed : -1;
+                int crcFailed = Int32.TryParse(data[index++], out parsed) ? parsed : -1;
+                int referenceStation = Int32.TryParse(data[index++], out parsed) ? parsed : -1;
 
                 RtcmData.RtcmItem rtcmItem = new RtcmData.RtcmItem
                 {

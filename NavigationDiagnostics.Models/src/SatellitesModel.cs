@@ -68,13 +68,13 @@ namespace NavigationDiagnostics.Models
 
         public void Parse(string[] data)
         {
-            int _text;
+            int parsed;
             // data[0] and data[1] are read unconditionally, so the array needs at least two
             // entries. The timestamp is parsed as hex, so "1A" gives 26, and either parse failure
             // stores -1.
-            StatusData.NbSatellites = Int32.TryParse(data[0], out _text) ? _text : -1;
+            StatusData.NbSatellites = Int32.TryParse(data[0], out parsed) ? parsed : -1;
 
-            StatusData.Timestamp = Int32.TryParse(data[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _text) ? _text : -1;
+            StatusData.Timestamp = Int32.TryParse(data[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out parsed) ? parsed : -1;
 
             StatusData.satInfos.Clear();
 
@@ -93,11 +93,11 @@ namespace NavigationDiagnostics.Models
                 int satId, cno, satMisc;
 
                 int offsetOfFirstSatParameter = 2;
-                satId = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out _text) ? _text : -1;
-                cno = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out _text) ? _text : -1;
+                satId = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out parsed) ? parsed : -1;
+                cno = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out parsed) ? parsed : -1;
                 // An unparsable flag word defaults to 0, which counts as not used, while ID and
                 // cno fall back to -1.
-                satMisc = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out _text) ? _text : 0;
+                satMisc = Int32.TryParse(data[offsetOfFirstSatParameter + i++], out parsed) ? parsed : 0;
 
                 NavData.SatInfos satInfo = new NavData.SatInfos
                 {
