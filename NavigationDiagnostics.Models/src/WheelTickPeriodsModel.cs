@@ -93,14 +93,14 @@ namespace NavigationDiagnostics.Models
             {
                 // Digits are big-endian within a group: "1A2F" gives ((1*16+10)*16+2)*16+15 =
                 // 6703; four digits top out at 65535, so the cast keeps the value whole.
-                int temp = HexCharToInt(hexString[i*4]);
-                temp = (temp << 4) | HexCharToInt(hexString[i*4+1]);
-                temp = (temp << 4) | HexCharToInt(hexString[i*4+2]);
-                temp = (temp << 4) | HexCharToInt(hexString[i*4+3]);
-                outBuffer[i] = (ushort) temp;
-                if (temp > maxValue)
+                int period = HexCharToInt(hexString[i*4]);
+                period = (period << 4) | HexCharToInt(hexString[i*4+1]);
+                period = (period << 4) | HexCharToInt(hexString[i*4+2]);
+                period = (period << 4) | HexCharToInt(hexString[i*4+3]);
+                outBuffer[i] = (ushort) period;
+                if (period > maxValue)
                 {
-                    maxValue = temp;
+                    maxValue = period;
                     indexMaxValue = i;
                 }
             }
