@@ -468,7 +468,7 @@ namespace NavigationDiagnostics.Models
                 {
                     // The raw value is divided by 100, so 9000 becomes "90"; ToString uses the
                     // current culture's decimal separator.
-                    double yaw = ((double)m_imuAutoAlignYaw / 100.0);
+                    double yaw = (m_imuAutoAlignYaw / 100.0);
                     return yaw.ToString();
                 }
             }
@@ -482,7 +482,7 @@ namespace NavigationDiagnostics.Models
                 {
                     // Pitch and roll are signed 16-bit values, so hex "FF9C" from Parse is -100
                     // and prints "-1".
-                    double pitch = ((double)m_imuAutoAlignPitch / 100.0);
+                    double pitch = (m_imuAutoAlignPitch / 100.0);
                     return pitch.ToString();
                 }
             }
@@ -494,7 +494,7 @@ namespace NavigationDiagnostics.Models
             {
                 lock (this)
                 {
-                    double roll = ((double)m_imuAutoAlignRoll / 100.0);
+                    double roll = (m_imuAutoAlignRoll / 100.0);
                     return roll.ToString();
                 }
             }

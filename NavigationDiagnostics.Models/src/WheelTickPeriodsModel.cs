@@ -77,7 +77,7 @@ namespace NavigationDiagnostics.Models
 
             // Integer division drops a partial group: a 10-digit string yields 2 values and
             // ignores its last 2 digits.
-            int numUshortToConvert = (int) (len/4);
+            int numUshortToConvert = len/4;
 
             if (numUshortToConvert > outBuffer.Length)
             {

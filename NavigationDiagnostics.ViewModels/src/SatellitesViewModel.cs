@@ -231,7 +231,7 @@ namespace NavigationDiagnostics.ViewModels
         /// </summary>
         private void UpdateCounters()
         {
-            currentNbSat = (int)SatellitesMonitor.StatusData.NbSatellites;
+            currentNbSat = SatellitesMonitor.StatusData.NbSatellites;
             currentNbSatUsed = 0;
             currentCnoMean = 0;
             var totalCno = 0;
