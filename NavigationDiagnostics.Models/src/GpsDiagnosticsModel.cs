@@ -55,7 +55,7 @@ namespace NavigationDiagnostics.Models
         private int m_fusionState = int.MaxValue;
         private int m_imuAutoAlignState = int.MaxValue;
         private int m_lastVehicleSpeed = 0;
-        private readonly IMUSensorStatusType[] m_imuSensorStatus = new IMUSensorStatusType[4];
+        private readonly IMUSensorStatusType[] m_imuSensorStatus = new IMUSensorStatusType[maxIMUSensors];
         /// <summary>
         /// The last uptime text seen. BeforeParse does not clear it, so Parse can compare each new
         /// uptime with the previous report's value to count resets.
