@@ -248,9 +248,9 @@ namespace NavigationDiagnostics.Models
             return GetFromDictionnary(gnssFix, m_gnssFixTextDictionary);
         }
 
-        public static string GetTextCarrierSolution(int gnssFix)
+        public static string GetTextCarrierSolution(int carrierSolution)
         {
-            return GetFromDictionnary(gnssFix, m_gnssCarrierSolutionDictionary);
+            return GetFromDictionnary(carrierSolution, m_gnssCarrierSolutionDictionary);
         }
 
         public IndicatorState IMUSensorsState
