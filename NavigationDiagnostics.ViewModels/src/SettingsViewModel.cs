@@ -633,20 +633,20 @@ namespace NavigationDiagnostics.ViewModels
             // ReadFile can parse into empty data.
             if (!File.Exists("LeverArm.ini"))
                 File.Create("LeverArm.ini").Close();
-            var parser2 = new FileIniDataParser
+            var parser = new FileIniDataParser
             {
             };
-            var data2 = parser2.ReadFile("LeverArm.ini");
+            var data = parser.ReadFile("LeverArm.ini");
             // Each section is named after its model property and holds one CurrentXyz key with the
             // vector's ToString form. Restore reads the same section and key names, so renaming
             // one side breaks the round trip. The value saved is CurrentXyz, the one last read
             // from the receiver, not the staged XyzToSet.
-            data2["LeverArmsAntennaModel"]["CurrentXyz"] = LeverArmsAntennaModel.CurrentXyz.ToString();
-            data2["LeverArmsImuToAntennaModel"]["CurrentXyz"] = LeverArmsImuToAntennaModel.CurrentXyz.ToString();
-            data2["LeverArmsAccelModel"]["CurrentXyz"] = LeverArmsAccelModel.CurrentXyz.ToString();
-            data2["LeverArmsImuToVrpModel"]["CurrentXyz"] = LeverArmsImuToVrpModel.CurrentXyz.ToString();
-            data2["LeverArmsImuToCrpModel"]["CurrentXyz"] = LeverArmsImuToCrpModel.CurrentXyz.ToString();
-            parser2.WriteFile("LeverArm.ini", data2);
+            data["LeverArmsAntennaModel"]["CurrentXyz"] = LeverArmsAntennaModel.CurrentXyz.ToString();
+            data["LeverArmsImuToAntennaModel"]["CurrentXyz"] = LeverArmsImuToAntennaModel.CurrentXyz.ToString();
+            data["LeverArmsAccelModel"]["CurrentXyz"] = LeverArmsAccelModel.CurrentXyz.ToString();
+            data["LeverArmsImuToVrpModel"]["CurrentXyz"] = LeverArmsImuToVrpModel.CurrentXyz.ToString();
+            data["LeverArmsImuToCrpModel"]["CurrentXyz"] = LeverArmsImuToCrpModel.CurrentXyz.ToString();
+            parser.WriteFile("LeverArm.ini", data);
         }
 
         /// <summary>
@@ -658,10 +658,10 @@ namespace NavigationDiagnostics.ViewModels
         {
             if (!File.Exists("LeverArm.ini"))
                 return;
-            var parser2 = new FileIniDataParser
+            var parser = new FileIniDataParser
             {
             };
-            IniData data = parser2.ReadFile("LeverArm.ini");
+            IniData data = parser.ReadFile("LeverArm.ini");
             LeverArmsAntennaModel.XyzToSet.Update(data["LeverArmsAntennaModel"]["CurrentXyz"]);
             LeverArmsImuToAntennaModel.XyzToSet.Update(data["LeverArmsImuToAntennaModel"]["CurrentXyz"]);
             LeverArmsAccelModel.XyzToSet.Update(data["LeverArmsAccelModel"]["CurrentXyz"]);
@@ -921,12 +921,12 @@ namespace NavigationDiagnostics.ViewModels
         {
             if (!File.Exists("ImuMountMisalignemntModel.ini"))
                 File.Create("ImuMountMisalignemntModel.ini").Close();
-            var parser2 = new FileIniDataParser
+            var parser = new FileIniDataParser
             {
             };
-            var data2 = parser2.ReadFile("ImuMountMisalignemntModel.ini");
-            data2["ImuMountMisalignemntModel"]["CurrentXyz"] = ImuMountMisalignemntModel.CurrentXyz.ToString();
-            parser2.WriteFile("ImuMountMisalignemntModel.ini", data2);
+            var data = parser.ReadFile("ImuMountMisalignemntModel.ini");
+            data["ImuMountMisalignemntModel"]["CurrentXyz"] = ImuMountMisalignemntModel.CurrentXyz.ToString();
+            parser.WriteFile("ImuMountMisalignemntModel.ini", data);
         }
 
         /// <summary>
@@ -937,10 +937,10 @@ namespace NavigationDiagnostics.ViewModels
         {
             if (!File.Exists("ImuMountMisalignemntModel.ini"))
                 return;
-            var parser2 = new FileIniDataParser
+            var parser = new FileIniDataParser
             {
             };
-            IniData data = parser2.ReadFile("ImuMountMisalignemntModel.ini");
+            IniData data = parser.ReadFile("ImuMountMisalignemntModel.ini");
             ImuMountMisalignemntModel.XyzToSet.Update(data["ImuMountMisalignemntModel"]["CurrentXyz"]);
         }
 
