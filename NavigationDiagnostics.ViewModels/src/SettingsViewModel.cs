@@ -1098,8 +1098,8 @@ namespace NavigationDiagnostics.ViewModels
                 var uri = GetUriForUdpHnrStream(pkt.RemoteEndPoint);
                 var method = UDP_RX_METHOD;
                 var statusCode = HttpStatusCode.OK;
-                var json = GetHex(pkt.Buffer, pkt.Length);
-                m_httpTranxLogger.LogTransaction(uri, method, statusCode, json);
+                var hex = GetHex(pkt.Buffer, pkt.Length);
+                m_httpTranxLogger.LogTransaction(uri, method, statusCode, hex);
             }
         }
 
