@@ -1568,8 +1568,8 @@ namespace NavigationDiagnostics.ViewModels
         {
             // Short form of the scenario folder for the batch commands; short 8.3 names normally
             // contain no spaces.
-            string ubxFolderShortPath = GetShortPath(m_ScenarioPath);
-            if (String.IsNullOrEmpty(ubxFolderShortPath))
+            string scenarioFolderShortPath = GetShortPath(m_ScenarioPath);
+            if (String.IsNullOrEmpty(scenarioFolderShortPath))
             {
                 return;
             }
@@ -1582,16 +1582,16 @@ namespace NavigationDiagnostics.ViewModels
                                     ANALYZE_RES_FOLDER_NAME + "_remote" : 
                                     ANALYZE_RES_FOLDER_NAME;
 
-            string runsFile = Path.Combine(ubxFolderShortPath, ALL_RUNS_FILENAME);
+            string runsFile = Path.Combine(scenarioFolderShortPath, ALL_RUNS_FILENAME);
 
-            string analyzerFile = Path.Combine(ubxFolderShortPath, ANALYZER_BATCH_FILE);
+            string analyzerFile = Path.Combine(scenarioFolderShortPath, ANALYZER_BATCH_FILE);
 
             // rmdir /S /Q deletes earlier results without prompting, and the next line recreates
             // the empty folder.
-            string analyzerContent = "rmdir /S /Q \"" + ubxFolderShortPath + "\\" + analyzeResFolder + "\"" + Environment.NewLine;
-            analyzerContent = analyzerContent + "mkdir \"" + ubxFolderShortPath + "\\" + analyzeResFolder + "\"" + Environment.NewLine;
+            string analyzerContent = "rmdir /S /Q \"" + scenarioFolderShortPath + "\\" + analyzeResFolder + "\"" + Environment.NewLine;
+            analyzerContent = analyzerContent + "mkdir \"" + scenarioFolderShortPath + "\\" + analyzeResFolder + "\"" + Environment.NewLine;
             analyzerContent = analyzerContent + "\"" + AppDomain.CurrentDomain.BaseDirectory + RECORDING_ANALYZER_APP_NAME + "\"";
-            analyzerContent = analyzerContent + " -o \"" + ubxFolderShortPath + "\\" + analyzeResFolder + "\"";
+            analyzerContent = analyzerContent + " -o \"" + scenarioFolderShortPath + "\\" + analyzeResFolder + "\"";
             analyzerContent = analyzerContent + " -i \"" + runsFile + "\"";
             analyzerContent += Environment.NewLine;
 
@@ -1602,7 +1602,7 @@ namespace NavigationDiagnostics.ViewModels
 
             Process proc = new Process();
             proc.StartInfo.FileName = "cmd";
-            proc.StartInfo.WorkingDirectory = ubxFolderShortPath;
+            proc.StartInfo.WorkingDirectory = scenarioFolderShortPath;
             // /c makes cmd exit when the batch ends, which is what the wait loop below detects.
             proc.StartInfo.Arguments = "/c \"" + analyzerFile + "\"";
 
