@@ -172,7 +172,7 @@ namespace NavigationDiagnostics.ViewModels
         private readonly CanInhibitRxFilteringModel m_canInhibitRxFilter;
 
         private readonly WheelTickScaleFactorModel m_wheelTickScaleFactor;
-        private readonly QuantErrorModel m_quantizationErrorl;
+        private readonly QuantErrorModel m_quantizationError;
 
         private readonly LeverArmAntennaModel m_leverArmAntenna;
         private readonly LeverArmImuToAntennaModel m_leverArmImuToAntenna;
@@ -1045,7 +1045,7 @@ namespace NavigationDiagnostics.ViewModels
             m_canProviderId = new CanObd2VehSpeedProviderIdModel();
             m_canInhibitRxFilter = new CanInhibitRxFilteringModel();
             m_wheelTickScaleFactor = new WheelTickScaleFactorModel();
-            m_quantizationErrorl = new QuantErrorModel();
+            m_quantizationError = new QuantErrorModel();
             m_leverArmAntenna = new LeverArmAntennaModel();
             m_leverArmImuToAntenna = new LeverArmImuToAntennaModel();
             m_leverArmImuToVrp = new LeverArmImuToVrpModel();
@@ -1700,7 +1700,7 @@ namespace NavigationDiagnostics.ViewModels
                         m_navigationCommService.Get(m_canProviderId);
                         m_navigationCommService.Get(m_canInhibitRxFilter);
                         m_navigationCommService.Get(m_wheelTickScaleFactor);
-                        m_navigationCommService.Get(m_quantizationErrorl);
+                        m_navigationCommService.Get(m_quantizationError);
                         m_navigationCommService.Get(m_leverArmAntenna);
                         m_navigationCommService.Get(m_leverArmImuToAntenna);
                         m_navigationCommService.Get(m_leverArmImuToVrp);
@@ -1726,7 +1726,7 @@ namespace NavigationDiagnostics.ViewModels
                     m_navigationCommService.Get(m_canProviderId);
                     m_navigationCommService.Get(m_canInhibitRxFilter);
                     m_navigationCommService.Get(m_wheelTickScaleFactor);
-                    m_navigationCommService.Get(m_quantizationErrorl);
+                    m_navigationCommService.Get(m_quantizationError);
                     m_navigationCommService.Get(m_leverArmAntenna);
                     m_navigationCommService.Get(m_leverArmImuToAntenna);
                     m_navigationCommService.Get(m_leverArmImuToVrp);
