@@ -1615,13 +1615,13 @@ namespace NavigationDiagnostics.ViewModels
             proc.Start();
 
             // wait for exit for 30 sec or ctrl-C
-            bool ret;
+            bool exited;
             // Starting at 30 with a post-decrement test gives 31 waits of up to one second each.
             uint i = 30;
             do
             {
-                ret = proc.WaitForExit(1000);
-                if (ret)
+                exited = proc.WaitForExit(1000);
+                if (exited)
                 {
                     break;
                 }
