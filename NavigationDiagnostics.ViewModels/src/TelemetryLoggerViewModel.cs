@@ -1926,11 +1926,11 @@ namespace NavigationDiagnostics.ViewModels
         {
             if (SelectedTestCase != null)
             {
-                string logDir = Path.Combine(Directory.GetParent(Directory.GetParent(SelectedTestCaseFilePath).FullName).FullName, "Dumps\\Sat");
+                string dumpDir = Path.Combine(Directory.GetParent(Directory.GetParent(SelectedTestCaseFilePath).FullName).FullName, "Dumps\\Sat");
                 // CreateDirectory does nothing when the folder already exists, so repeated dumps
                 // share one folder.
-                Directory.CreateDirectory(logDir);
-                string destFile = Path.Combine(logDir, e.FileName);
+                Directory.CreateDirectory(dumpDir);
+                string destFile = Path.Combine(dumpDir, e.FileName);
                 File.Move(e.FileName, destFile);
             }
         }
@@ -1942,9 +1942,9 @@ namespace NavigationDiagnostics.ViewModels
         {
             if (SelectedTestCase != null)
             {
-                string logDir = Path.Combine(Directory.GetParent(Directory.GetParent(SelectedTestCaseFilePath).FullName).FullName, "Dumps\\WT");
-                Directory.CreateDirectory(logDir);
-                string destFile = Path.Combine(logDir, e.FileName);
+                string dumpDir = Path.Combine(Directory.GetParent(Directory.GetParent(SelectedTestCaseFilePath).FullName).FullName, "Dumps\\WT");
+                Directory.CreateDirectory(dumpDir);
+                string destFile = Path.Combine(dumpDir, e.FileName);
                 File.Move(e.FileName, destFile);
             }
         }
