@@ -159,15 +159,15 @@ namespace NavigationDiagnostics.ViewModels
             {
                 foreach (KeyValuePair<string, string> kp in tagDataDic)
                 {
-                    string s = kp.Key; // Start with TAG text and add value below
+                    string line = kp.Key; // Start with TAG text and add value below
                     // An empty value gets no prefix, so an unset remote file is written as the
                     // bare tag.
-                    s += (kp.Key == TAG_REMOTE_UBX_FILE && kp.Value != string.Empty) ? @"..\\..\\UBX\\" : ""; // This is REQUIRED - don't change
-                    s += kp.Value;
-                    s += Environment.NewLine;
+                    line += (kp.Key == TAG_REMOTE_UBX_FILE && kp.Value != string.Empty) ? @"..\\..\\UBX\\" : ""; // This is REQUIRED - don't change
+                    line += kp.Value;
+                    line += Environment.NewLine;
                     // GetBytes does not emit the byte-order mark despite the true flag, so each
                     // line is plain UTF-8 text.
-                    Byte[] info = new UTF8Encoding(true).GetBytes(s);
+                    Byte[] info = new UTF8Encoding(true).GetBytes(line);
                     fs.Write(info, 0, info.Length);
                 }
             }
