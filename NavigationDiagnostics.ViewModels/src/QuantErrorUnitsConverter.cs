@@ -15,16 +15,16 @@ namespace NavigationDiagnostics.ViewModels
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            uint x;
+            uint rawUnits;
             // Formats the value as eight hex digits and parses them back, which reads its 32-bit
             // pattern as unsigned: 1500 stays 1500, while an int -1000 becomes 4294966296 and
             // shows as 4294966.296.
-            uint.TryParse(String.Format("{0:x8}", value), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out x);
-            double y;
+            uint.TryParse(String.Format("{0:x8}", value), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rawUnits);
+            double units;
 
-            if (double.TryParse(x.ToString(), out y))
+            if (double.TryParse(rawUnits.ToString(), out units))
             {
-                return (y / unitsPerLsb).ToString("F3", culture);
+                return (units / unitsPerLsb).ToString("F3", culture);
             }
 
             return DependencyProperty.UnsetValue;
@@ -32,12 +32,12 @@ namespace NavigationDiagnostics.ViewModels
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double x;
-            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out x))
+            double quantError;
+            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out quantError))
             {
                 // Example: "1.5" gives 1500; Convert.ToUInt32 rounds and throws for negative
                 // results.
-                return System.Convert.ToUInt32(x * unitsPerLsb);
+                return System.Convert.ToUInt32(quantError * unitsPerLsb);
             }
 
             return DependencyProperty.UnsetValue;

@@ -14,12 +14,12 @@ namespace NavigationDiagnostics.ViewModels
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double x;
+            double units;
 
-            if (double.TryParse(value.ToString(), out x))
+            if (double.TryParse(value.ToString(), out units))
             {
                 // Example: 12345 shows as 123.45.
-                return (x / unitsPerDegree).ToString("F2", culture);
+                return (units / unitsPerDegree).ToString("F2", culture);
             }
 
             return DependencyProperty.UnsetValue;
@@ -27,12 +27,12 @@ namespace NavigationDiagnostics.ViewModels
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double x;
-            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out x))
+            double degrees;
+            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out degrees))
             {
                 // Example: "-1.5" gives -150; Convert.ToInt32 rounds the product to the nearest
                 // integer.
-                return System.Convert.ToInt32(x * unitsPerDegree);
+                return System.Convert.ToInt32(degrees * unitsPerDegree);
             }
 
             return DependencyProperty.UnsetValue;

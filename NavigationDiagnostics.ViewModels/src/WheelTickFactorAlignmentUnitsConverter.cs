@@ -15,12 +15,12 @@ namespace NavigationDiagnostics.ViewModels
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double x;
+            double units;
 
-            if (double.TryParse(value.ToString(), out x))
+            if (double.TryParse(value.ToString(), out units))
             {
                 // Example: 1234567 shows as 1.234567.
-                return (x / unitsPerLsb).ToString("F6", culture);
+                return (units / unitsPerLsb).ToString("F6", culture);
             }
 
             return DependencyProperty.UnsetValue;
@@ -28,12 +28,12 @@ namespace NavigationDiagnostics.ViewModels
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double x;
-            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out x))
+            double factor;
+            if (double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out factor))
             {
                 // Example: "1.5" gives 1500000; results outside the Int32 range make
                 // Convert.ToInt32 throw.
-                return System.Convert.ToInt32(x * unitsPerLsb);
+                return System.Convert.ToInt32(factor * unitsPerLsb);
             }
 
             return DependencyProperty.UnsetValue;
