@@ -24,8 +24,7 @@ namespace NavigationDiagnostics.Views
         {
             // The shell is resolved through the container, so its constructor receives the
             // container it uses for its own view model and the event aggregator.
-            DependencyObject appShell = this.Container.Resolve<NavigationDiagnosticsAppShell>("NavigationDiagnosticsAppShell");
-            return appShell;
+            return this.Container.Resolve<NavigationDiagnosticsAppShell>("NavigationDiagnosticsAppShell");
         }
 
         protected override void InitializeShell()
