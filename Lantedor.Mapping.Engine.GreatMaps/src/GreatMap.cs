@@ -656,10 +656,10 @@ namespace Lantedor.Mapping.Engine.GreatMaps
         /// <returns>True if the segment is visible false otherwise</returns>
         public bool IsSegmentVisible(ITrajectorySegment segment)
         {
-            double fLat = 0;
-            double tLat = 0;
-            double fLon = 0;
-            double tLon = 0;
+            double fromX = 0;
+            double toX = 0;
+            double fromY = 0;
+            double toY = 0;
             Coordinate to = segment.End.ToCoordinate();
             Coordinate from = segment.Start.ToCoordinate();
             // A null result, meaning no map, leaves the point at (0, 0), which is inside the
@@ -668,19 +668,17 @@ namespace Lantedor.Mapping.Engine.GreatMaps
 
             if (screenPositionFrom.HasValue)
             {
-                // Despite the variable names, these hold pixel X and Y, not latitude and
-                // longitude.
-                fLat = screenPositionFrom.Value.X;
-                fLon = screenPositionFrom.Value.Y;
+                fromX = screenPositionFrom.Value.X;
+                fromY = screenPositionFrom.Value.Y;
             }
             Point? screenPositionTo = CoordinateToPixel(to);
             if (screenPositionTo.HasValue)
             {
-                tLat = screenPositionTo.Value.X;
-                tLon = screenPositionTo.Value.Y;
+                toX = screenPositionTo.Value.X;
+                toY = screenPositionTo.Value.Y;
             }
-            var p1 = new Point(fLat, fLon);
-            var p2 = new Point(tLat, tLon);
+            var p1 = new Point(fromX, fromY);
+            var p2 = new Point(toX, toY);
             return Utilities.SegmentIntersectRectangle(GetBounds(), p1, p2);
         }
 
