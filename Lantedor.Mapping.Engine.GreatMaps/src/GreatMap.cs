@@ -1286,17 +1286,17 @@ namespace Lantedor.Mapping.Engine.GreatMaps
         {
             if (m_map != null)
             {
-                Coordinate coordinateTemp = coordinate;
+                Coordinate center = coordinate;
 
                 if (IsGeoReference())
                 {
                     Coordinate worldCoordinate = FromProjectedToWorld(coordinate);
                     // SetCenter converts projected to world to geographic, which is the inverse of
                     // the path in PixelToCoordinate.
-                    coordinateTemp = GeoTools.LogicalToGeographic(new Point(worldCoordinate.Longitude, worldCoordinate.Latitude));
+                    center = GeoTools.LogicalToGeographic(new Point(worldCoordinate.Longitude, worldCoordinate.Latitude));
                 }
 
-                m_map.Position = new PointLatLng(coordinateTemp.Latitude, coordinateTemp.Longitude);
+                m_map.Position = new PointLatLng(center.Latitude, center.Longitude);
             }
         }
 
