@@ -58,7 +58,7 @@ namespace Lantedor.Mapping.Engine.CalveRix
       foreach (GeoAdminArea admin in cityAdminPath)
       {
         //RenteRen.Carto.Constants.ClassID class id for city's name containing "1119"
-        if (admin.ClassID == 1119)
+        if (admin.ClassID == RenteRen.Carto.Constants.ClassID.AreaOrder8)
         {
           return admin.Name;
         }
