@@ -41,10 +41,10 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			LabelAttribute temp = null;
+			LabelAttribute other = null;
 			bool result;
-			temp = obj as LabelAttribute;
-			if ((object)temp == null)
+			other = obj as LabelAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
@@ -52,7 +52,7 @@ namespace RenteRen
 			{
 				// Two labels with the same value but different codes are unequal, while their hash
 				// codes match because only the value is hashed.
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}
@@ -142,16 +142,16 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			SignedAttribute temp = null;
+			SignedAttribute other = null;
 			bool result;
-			temp = obj as SignedAttribute;
-			if ((object)temp == null)
+			other = obj as SignedAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
 			else
 			{
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}
@@ -236,16 +236,16 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			UnsignedAttribute temp = null;
+			UnsignedAttribute other = null;
 			bool result;
-			temp = obj as UnsignedAttribute;
-			if ((object)temp == null)
+			other = obj as UnsignedAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
 			else
 			{
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}
@@ -329,10 +329,10 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			FloatAttribute temp = null;
+			FloatAttribute other = null;
 			bool result;
-			temp = obj as FloatAttribute;
-			if ((object)temp == null)
+			other = obj as FloatAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
@@ -341,7 +341,7 @@ namespace RenteRen
 				// The gap is worked in double and compared against 2^-23, about 1.19e-7; 1.0f and
 				// 1.0000001f count as equal, while larger values, whose neighbours lie further
 				// apart, need bit-identical floats. A NaN never equals anything, itself included.
-				result = ((this.mCode == temp.mCode && (double)Math.Abs((float)((double)this.mValue - (double)temp.mValue)) < 1.1920928955078125E-07) ? true : false);
+				result = ((this.mCode == other.mCode && (double)Math.Abs((float)((double)this.mValue - (double)other.mValue)) < 1.1920928955078125E-07) ? true : false);
 			}
 			return result;
 		}
@@ -427,10 +427,10 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			StringAttribute temp = null;
+			StringAttribute other = null;
 			bool result;
-			temp = obj as StringAttribute;
-			if ((object)temp == null)
+			other = obj as StringAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
@@ -438,7 +438,7 @@ namespace RenteRen
 			{
 				// String == compares contents, so distinct string instances with the same text are
 				// equal.
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}
@@ -522,17 +522,17 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			AnyAttribute temp = null;
+			AnyAttribute other = null;
 			bool result;
-			temp = obj as AnyAttribute;
-			if ((object)temp == null)
+			other = obj as AnyAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
 			else
 			{
 				// With object operands == compares references, so two boxed 5s are unequal.
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}
@@ -621,10 +621,10 @@ namespace RenteRen
 
 		public sealed override bool Equals(object obj)
 		{
-			MetaAttribute temp = null;
+			MetaAttribute other = null;
 			bool result;
-			temp = obj as MetaAttribute;
-			if ((object)temp == null)
+			other = obj as MetaAttribute;
+			if ((object)other == null)
 			{
 				result = false;
 			}
@@ -632,7 +632,7 @@ namespace RenteRen
 			{
 				// Array == compares references: two arrays with equal bytes but different
 				// instances are unequal.
-				result = ((this.mCode == temp.mCode && this.mValue == temp.mValue) ? true : false);
+				result = ((this.mCode == other.mCode && this.mValue == other.mValue) ? true : false);
 			}
 			return result;
 		}

@@ -44,13 +44,13 @@ using System.Runtime.CompilerServices;
     public override unsafe bool Equals( object obj )
     //--------------------------------------------------------------------
     {
-      SVS tmp = null;
-      tmp = obj as SVS;
+      SVS other = null;
+      other = obj as SVS;
       // A null argument or an object that is not an SVS gives false. Otherwise the result is
       // pointer identity: two wrappers with the same FileName over different native maps are not
       // equal.
-      return (tmp == null) ? false :
-             ((this.mSVS == tmp.mSVS) ? true : false);
+      return (other == null) ? false :
+             ((this.mSVS == other.mSVS) ? true : false);
     }
 
     //------------------------------------------------------------
