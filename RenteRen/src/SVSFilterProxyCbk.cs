@@ -114,10 +114,10 @@ using System.Runtime.InteropServices;
       ClassIDFilter classIDFilter = null;
       // inUserData must be a handle that is still allocated, normally from GetSafeHandle.
       // IntPtr.Zero makes this cast throw.
-      GCHandle tmp = (GCHandle)inUserData;
+      GCHandle handle = (GCHandle)inUserData;
       // If the target is not a ClassIDFilter, the as-cast leaves the local null and the Accept
       // call below throws NullReferenceException.
-      classIDFilter = tmp.Target as ClassIDFilter;
+      classIDFilter = handle.Target as ClassIDFilter;
       // The filter's bool goes back to native code unchanged.
       return classIDFilter.Accept(inClassID);
     }
@@ -179,8 +179,8 @@ using System.Runtime.InteropServices;
       ClassIDAndFormFilter classIDAndFormFilter = null;
       // The pointer must be a handle that is still allocated and whose target is a
       // ClassIDAndFormFilter. Otherwise the cast throws, or the local is null and Accept throws.
-      GCHandle tmp = (GCHandle)inUserData;
-      classIDAndFormFilter = tmp.Target as ClassIDAndFormFilter;
+      GCHandle handle = (GCHandle)inUserData;
+      classIDAndFormFilter = handle.Target as ClassIDAndFormFilter;
       // The byte is cast directly to SVSForm.Type. A value that matches no member reaches Accept
       // as an unnamed enum value.
       return classIDAndFormFilter.Accept(inClassID, (RenteRen.SVSForm.Type) geoType);
@@ -243,8 +243,8 @@ using System.Runtime.InteropServices;
       AttributeFilter attributeFilter = null;
       // inUserData must be a handle that is still allocated and whose target is an
       // AttributeFilter. A wrong target leaves the local null, and Accept then throws.
-      GCHandle tmp = (GCHandle)inUserData;
-      attributeFilter = tmp.Target as AttributeFilter;
+      GCHandle handle = (GCHandle)inUserData;
+      attributeFilter = handle.Target as AttributeFilter;
       return attributeFilter.Accept(inAttCode);
     }
     //----------------------------------------------
@@ -302,8 +302,8 @@ using System.Runtime.InteropServices;
     {
       // The user data comes last, after the two class IDs being compared.
       ClassIDComparer comparer = null;
-      GCHandle tmp = (GCHandle)inUserData;
-      comparer = tmp.Target as ClassIDComparer;
+      GCHandle handle = (GCHandle)inUserData;
+      comparer = handle.Target as ClassIDComparer;
       // The comparer's int goes back to native code unchanged, so its sign carries the order of
       // classID1 and classID2.
       return comparer.Compare(classID1, classID2);
@@ -443,13 +443,13 @@ using System.Runtime.InteropServices;
 
       // The first lookup turns inUserData into the FindAttributeProxyData. A target of another
       // type leaves the local null, and the next line then throws.
-      GCHandle tmp = (GCHandle)inUserData;
-      findAttProxyData = tmp.Target as FindAttributeProxyData;
+      GCHandle handle = (GCHandle)inUserData;
+      findAttProxyData = handle.Target as FindAttributeProxyData;
 
       // The second lookup uses the data object's class handle. If that data object was disposed
       // first, this handle is IntPtr.Zero and the cast throws.
-      tmp = (GCHandle)findAttProxyData.GetSafeClassHandle();
-      classIDFilter = tmp.Target as ClassIDFilter;
+      handle = (GCHandle)findAttProxyData.GetSafeClassHandle();
+      classIDFilter = handle.Target as ClassIDFilter;
       // The ClassIDFilter's bool goes back to native code unchanged.
       return classIDFilter.Accept(inClassID);
     }

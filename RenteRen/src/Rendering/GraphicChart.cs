@@ -85,8 +85,8 @@ namespace RenteRen.Rendering
 				if ( value == null )  throw new ArgumentNullException();
 				if ( value.Type == ResourceType.SolidBrush || value.Type == ResourceType.PatternBrush )
 				{
-					IntPtr temp = value.Handle;
-					CBGraphicChartSetBkgndBrush(mChart, (void*)temp);
+					IntPtr handle = value.Handle;
+					CBGraphicChartSetBkgndBrush(mChart, (void*)handle);
 				}
 				else
 				{
@@ -107,8 +107,8 @@ namespace RenteRen.Rendering
 				// GraphicRes object.
 				if (value.Type == ResourceType.Font)
 				{
-					IntPtr temp = value.Handle;
-					CBGraphicChartSetDefaultFont(mChart, (void*)temp);
+					IntPtr handle = value.Handle;
+					CBGraphicChartSetDefaultFont(mChart, (void*)handle);
 				}
 				else
 				{
