@@ -230,7 +230,7 @@ using System.Runtime.CompilerServices;
       }//remove
     }
 
-    protected void raise_Changed(SVSMgr value0, SVSNotificationEventArgs value1)
+    protected void raise_Changed(SVSMgr sender, SVSNotificationEventArgs e)
     {
       // Reading the field once into a local means a remove that runs between the null check and
       // the call cannot make the call fail. Handlers run in subscription order on the thread that
@@ -240,7 +240,7 @@ using System.Runtime.CompilerServices;
       {
         // The sender and arguments go to the handlers exactly as raise_Changed received them, so
         // callers choose which manager is reported.
-        del(value0, value1);
+        del(sender, e);
       }
     }//raise_Changed
 

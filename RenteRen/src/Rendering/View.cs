@@ -307,16 +307,16 @@ bool redraw)
         /// <summary>
         /// Raises the ViewChanged event.
         /// </summary>
-        /// <param name="value0">sender</param>
-        /// <param name="value1"><see cref="ViewEventArgs"/> to pass to the handler</param>
-        protected void raise_ViewChanged(object value0, ViewEventArgs value1)
+        /// <param name="sender">sender</param>
+        /// <param name="e"><see cref="ViewEventArgs"/> to pass to the handler</param>
+        protected void raise_ViewChanged(object sender, ViewEventArgs e)
         {
             ViewChangedHandler eh = null;
             // The delegate is copied to a local first, so an unsubscribe on another thread between
             // the null check and the call cannot cause a null call.
             eh = this.mViewChanged;
             if (eh != null) {
-                eh(value0, value1);
+                eh(sender, e);
             }
         }
 

@@ -133,7 +133,7 @@ namespace RenteRen.Rendering.WPF
 			}
 		}
 
-		protected void raise_ViewChanged(object value0, ViewEventArgs value1)
+		protected void raise_ViewChanged(object sender, ViewEventArgs e)
 		{
 			// The delegate is copied to a local first, so a handler removed on another thread
 			// between the null check and the call cannot leave a null to invoke.
@@ -141,7 +141,7 @@ namespace RenteRen.Rendering.WPF
 			handler = mViewChanged;
 			if (handler != null)
 			{
-				handler(value0, value1);
+				handler(sender, e);
 			}
 		}
 
