@@ -48,7 +48,7 @@ namespace RenteRen
 		{
 			// The given pointer is stored as it is, so this object and the caller refer to the
 			// same native memory.
-			mFormParams = (TB_FORM_PARAMETERS*)formParams;
+			mFormParams = formParams;
 			mNbFormParams = nbFormParams;
 		}
 

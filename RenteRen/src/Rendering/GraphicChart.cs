@@ -126,7 +126,7 @@ namespace RenteRen.Rendering
 		internal unsafe void setNativeObject(CBGraphicChart* chart)
 		{
 			// Replaces the stored pointer without deleting any native chart held before.
-			mChart = (CBGraphicChart*)chart;	
+			mChart = chart;	
 		}
 
 		// Disposable stuff
