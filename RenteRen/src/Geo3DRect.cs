@@ -35,8 +35,7 @@ public struct Geo3DRect
 	{
 		// Boxes touching on a face, edge or corner count as intersecting. Both boxes are assumed
 		// to have min ≤ max on every axis.
-		bool result = !(rect.mMax.x < mMin.x || rect.mMax.y < mMin.y || rect.mMax.z < mMin.z || rect.mMin.x > mMax.x || rect.mMin.y > mMax.y || rect.mMin.z > mMax.z);
-		return result;
+		return !(rect.mMax.x < mMin.x || rect.mMax.y < mMin.y || rect.mMax.z < mMin.z || rect.mMin.x > mMax.x || rect.mMin.y > mMax.y || rect.mMin.z > mMax.z);
 	}
 
 	public Geo3DRect Intersects(Geo3DRect rect)

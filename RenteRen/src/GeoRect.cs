@@ -16,8 +16,7 @@ public struct GeoRect
 	{
 		get
 		{
-			GeoPoint result = mMin;
-			return result;
+			return mMin;
 		}
 		set
 		{
@@ -29,8 +28,7 @@ public struct GeoRect
 	{
 		get
 		{
-			GeoPoint result = mMax;
-			return result;
+			return mMax;
 		}
 		set
 		{
@@ -63,8 +61,7 @@ public struct GeoRect
 	{
 		// Rectangles that only touch at an edge or corner count as intersecting. Both inputs are
 		// assumed to have min ≤ max.
-		bool result = !(rect.mMax.x < mMin.x || rect.mMax.y < mMin.y || rect.mMin.x > mMax.x || rect.mMin.y > mMax.y);
-		return result;
+		return !(rect.mMax.x < mMin.x || rect.mMax.y < mMin.y || rect.mMin.x > mMax.x || rect.mMin.y > mMax.y);
 	}
 
 	public GeoRect Intersects(GeoRect rect)

@@ -41,8 +41,7 @@ namespace RenteRen
 		#region Creator
 		public static SVSForm[] Create(ObjectID objID)
 		{
-			SVSForm[] pSVSForms = Create(objID, true);
-			return pSVSForms;
+			return Create(objID, true);
 		}
 		#endregion
 
@@ -52,8 +51,7 @@ namespace RenteRen
 		#region Attribute
 		public Attribute[] GetAttributes()
 		{
-			Attribute[] attributes = GetAttributes(false);
-			return attributes;
+			return GetAttributes(false);
 		}
 		#endregion
 

@@ -50,8 +50,7 @@ namespace RenteRen.Carto
 		{
 			get
 			{
-				ushort result = this.mLength;
-				return result;
+				return this.mLength;
 			}
 		}
 
@@ -59,16 +58,14 @@ namespace RenteRen.Carto
 		{
 			get
 			{
-				short result = this.mAltitude;
-				return result;
+				return this.mAltitude;
 			}
 		}
 
 		public override string ToString()
 		{
 			// Length prints with a percent sign, e.g. length 40 and altitude -12 give "(40%,-12)".
-			string result = string.Format("({0}%,{1})", this.mLength, this.mAltitude);
-			return result;
+			return string.Format("({0}%,{1})", this.mLength, this.mAltitude);
 		}
 	}
 }

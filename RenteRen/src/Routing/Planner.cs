@@ -246,8 +246,7 @@ namespace RenteRen.Routing
             // The two trailing false arguments give the defaults stated in the summary, no use of
             // the start angle and U-turns allowed. The boolean from the fuller overload is
             // returned unchanged, and the route itself is read afterwards through GetRoute.
-            bool result = PlanRoute(start, stop, transMode, criteria, false, false);
-            return result;
+            return PlanRoute(start, stop, transMode, criteria, false, false);
         }
 
         /// <summary>
@@ -262,8 +261,7 @@ namespace RenteRen.Routing
         {
             // Same defaults as the single-stop case, two false flags for start angle and U-turn
             // avoidance. This overload produces one route per entry in stops.
-            bool result = PlanRoutes(start, stops, transMode, criteria, false, false);
-            return result;
+            return PlanRoutes(start, stops, transMode, criteria, false, false);
         }
 
         /// <summary>
@@ -278,8 +276,7 @@ namespace RenteRen.Routing
         {
             // Unlike the many-stops overload, only one trailing false is passed, because the
             // fuller overload for several starts and one stop takes one flag fewer.
-            bool result = PlanRoutes(starts, stop, transMode, criteria, false);
-            return result;
+            return PlanRoutes(starts, stop, transMode, criteria, false);
         }
 
 
@@ -287,8 +284,7 @@ namespace RenteRen.Routing
         {
             // Forwards every caller-supplied flag unchanged and adds one more trailing false, so
             // this overload never sets that last option.
-            bool result = PlanRoutes(via, transMode, criteria, useStartAngle, avoidUTurns, mergeRoutes, false);
-            return result;
+            return PlanRoutes(via, transMode, criteria, useStartAngle, avoidUTurns, mergeRoutes, false);
         }
 
         /// <summary>
@@ -302,8 +298,7 @@ namespace RenteRen.Routing
         {
             // All three flags are false: no start angle, U-turns allowed and mergeRoutes off. The
             // via points are therefore not requested as a single merged route.
-            bool result = PlanRoutes(via, transMode, criteria, false, false, false);
-            return result;
+            return PlanRoutes(via, transMode, criteria, false, false, false);
         }
 
         /// <summary>

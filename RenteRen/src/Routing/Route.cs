@@ -18,8 +18,7 @@ namespace RenteRen.Routing
         {
             // The two overloads funnel into the two-argument form, so verbosity handling and
             // language lookup live in one place.
-            RouteSheet routeSheet = BuildRouteSheet(codeLang, RouteSheet.Verbosity.Low);
-            return routeSheet;
+            return BuildRouteSheet(codeLang, RouteSheet.Verbosity.Low);
         }
 
         /// <summary>
@@ -30,8 +29,7 @@ namespace RenteRen.Routing
         {
             // A null language code is passed through unchanged; how it is resolved is left to the
             // two-argument overload.
-            RouteSheet routeSheet = BuildRouteSheet(null, RouteSheet.Verbosity.Low);
-            return routeSheet;
+            return BuildRouteSheet(null, RouteSheet.Verbosity.Low);
         }
 
 
