@@ -95,7 +95,7 @@ namespace NavigationDiagnostics.ViewModels
             RaisePropertyChanged("NumberOfConnectionErrors");
         }
 
-        private void OnNavigationDataUpdated(IEnumerable<INavigationField> obj)
+        private void OnNavigationDataUpdated(IEnumerable<INavigationField> diagnosticsList)
         {
             LastHeard = DateTime.Now.ToString(_timestampFormat);
         }
