@@ -6,6 +6,6 @@ namespace NavigationDiagnostics.ViewModels
     public class OdoDiagImageDumpEventArgs : System.EventArgs
     {
         public string FileName { get; set; }
-        public OdoDiagImageDumpEventArgs(string fn) { this.FileName = fn; }
+        public OdoDiagImageDumpEventArgs(string fileName) { this.FileName = fileName; }
     }
 }

@@ -6,6 +6,6 @@ namespace NavigationDiagnostics.ViewModels
     public class SatelliteImageDumpEventArgs : System.EventArgs
     {
         public string FileName { get; set; }
-        public SatelliteImageDumpEventArgs(string fn) { this.FileName = fn; }
+        public SatelliteImageDumpEventArgs(string fileName) { this.FileName = fileName; }
     }
 }
