@@ -110,13 +110,13 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 
 			try
 			{
-				var param = "?";
+				var paramSeparator = "?";
 				if (m_url.Contains("?"))
 				{
-					param = "&";
+					paramSeparator = "&";
 				}
 
-				var serverString = m_url + param + "REQUEST=GetCapabilities&SERVICE=WMS&VERSION=1.1.0";
+				var serverString = m_url + paramSeparator + "REQUEST=GetCapabilities&SERVICE=WMS&VERSION=1.1.0";
 				string responseStr;
 				using (var client = new WebClient())
 				{
@@ -179,13 +179,13 @@ namespace Lantedor.Mapping.Engine.GreatMaps.Providers.Wms
 
 			try
 			{
-				var param = "?";
+				var paramSeparator = "?";
 				if (m_url.Contains("?"))
 				{
-					param = "&";
+					paramSeparator = "&";
 				}
 
-				var serverString = m_url + param + "REQUEST=GetCapabilities&SERVICE=WMS";
+				var serverString = m_url + paramSeparator + "REQUEST=GetCapabilities&SERVICE=WMS";
 				string responseStr;
 				using (var client = new WebClient())
 				{
