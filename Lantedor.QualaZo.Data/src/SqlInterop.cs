@@ -672,8 +672,7 @@ namespace Lantedor.QualaZo.Data
                 {
                     m_backOfficeDataSet = new BackOfficeDataSet {QualazoDatabase = (QualaZoDatabase) QualazoDatabase};
                 }
-                var databaseVersion = m_backOfficeDataSet.ReadDatabaseInfo();
-                return databaseVersion;
+                return m_backOfficeDataSet.ReadDatabaseInfo();
             }                        
         }
 
@@ -2309,8 +2308,7 @@ namespace Lantedor.QualaZo.Data
         {
             lock (m_syncLock)
             {
-                Vehicle vehicle = m_backOfficeDataSet.ReadVehicle(pVehicleId, pGetImages);
-                return vehicle;
+                return m_backOfficeDataSet.ReadVehicle(pVehicleId, pGetImages);
             }
         }
 
@@ -2323,8 +2321,7 @@ namespace Lantedor.QualaZo.Data
         {
             lock (m_syncLock)
             {
-                Vehicle vehicle = m_backOfficeDataSet.ReadVehicle(pVehicleId);
-                return vehicle;
+                return m_backOfficeDataSet.ReadVehicle(pVehicleId);
             }
         }
 

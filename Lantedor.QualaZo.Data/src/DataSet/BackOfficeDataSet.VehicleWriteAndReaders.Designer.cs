@@ -412,9 +412,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
             DbCommand commandRead = QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetCameras_Read");
             QualazoDatabase.Database.AddInParameter(commandRead, "CameraID", DbType.Guid, pCameraId);
 
-            var reader = QualazoDatabase.Database.ExecuteReader(commandRead);
-
-            return reader;
+            return QualazoDatabase.Database.ExecuteReader(commandRead);
         }
 
         [NotNull]

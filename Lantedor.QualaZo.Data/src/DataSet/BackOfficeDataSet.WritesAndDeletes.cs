@@ -544,9 +544,7 @@ namespace Lantedor.QualaZo.Data.DataSet
             DbCommand dbCommand = this.QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetHits_Read");
             this.QualazoDatabase.Database.AddInParameter(dbCommand, "ReadID", DbType.Guid, vehicle.VehicleId);
 
-            var hits = ReadHit(dbCommand, vehicle, getImages);
-
-            return hits;
+            return ReadHit(dbCommand, vehicle, getImages);
         }
 
         /// <summary>

@@ -126,8 +126,7 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Data
                 Store.SearchVehicles(PatrollerId, true, filter.MinimumDateTime, filter.MaximumDateTime, filter.Uploaded, filter.EvidencesUploaded), cancellationToken).ConfigureAwait(false);
 
             // A null result from the store becomes an empty list, so callers never receive null.
-            List<Guid> result = ids ?? new List<Guid>();
-            return result;
+            return ids ?? new List<Guid>();
         }
 
         /// <inheritdoc />
