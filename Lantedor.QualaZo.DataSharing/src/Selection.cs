@@ -160,7 +160,7 @@ namespace Lantedor.QualaZo.DataSharing
             // There is no null guard here; a null OriginalZone combined with a null NewZone would
             // throw, and HandleZoneChanged filters that case out beforehand.
             return overtimeChanged.NewZone == null
-                ? (Selection)OvertimeRuleSelection.BuildUnselectedRule(overtimeChanged.OriginalZone.UniqueId)
+                ? OvertimeRuleSelection.BuildUnselectedRule(overtimeChanged.OriginalZone.UniqueId)
                 : OvertimeRuleSelection.BuildSelectedRule(overtimeChanged.NewZone.UniqueId);
         }
     }
