@@ -257,21 +257,21 @@ namespace Lantedor.QualaZo.Data.DataSet {
             whereClause += newCondition;
         }
 
-        private static string Dump(System.Data.Common.DbCommand m_commandWriteRead)
+        private static string Dump(System.Data.Common.DbCommand command)
         {
             try
             {
                 var builder = new StringBuilder();
-                var parameters = m_commandWriteRead.Parameters?.Count ?? 0;
-                builder.Append($"{m_commandWriteRead.CommandText} - {parameters} parameters");
-                if (parameters > 0)
+                var parameterCount = command.Parameters?.Count ?? 0;
+                builder.Append($"{command.CommandText} - {parameterCount} parameters");
+                if (parameterCount > 0)
                 {
                     builder.AppendLine(":");
-                    foreach (DbParameter parameters1 in m_commandWriteRead.Parameters)
+                    foreach (DbParameter parameter in command.Parameters)
                     {
-                        builder.Append(parameters1.ParameterName);
+                        builder.Append(parameter.ParameterName);
                         builder.Append("=");
-                        builder.Append(parameters1.Value?.ToString());
+                        builder.Append(parameter.Value?.ToString());
                         builder.AppendLine();
                     }
                 }
