@@ -288,7 +288,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
         }
 
         [NotNull]
-        private DataTable ExecuteReportQuery(System.Data.Common.DbCommand command, bool replateNullsWithZeroes)
+        private DataTable ExecuteReportQuery(System.Data.Common.DbCommand command, bool replaceNullsWithZeroes)
         {
             var table = new DataTable();
             using (var reader = QualazoDatabase.Database.ExecuteReader(command))
@@ -297,7 +297,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
                 table.RowChanged += ReportsHandleRowChanged;
                 table.Load(reader);
                 table.RowChanged -= ReportsHandleRowChanged;
-                if (replateNullsWithZeroes)
+                if (replaceNullsWithZeroes)
                 {
                     RemoveNullOccurencesForReports(table);
                 }
