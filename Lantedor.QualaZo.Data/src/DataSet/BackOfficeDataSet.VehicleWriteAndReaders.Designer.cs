@@ -580,8 +580,8 @@ namespace Lantedor.QualaZo.Data.DataSet {
                             {
                                 if (!manualHotlistEntry.HotlistRecord.HasAttribute(att.Key))
                                 {
-                                    var att2 = new Lantedor.Matcher.Strategies.Simple.HotlistRecordAttribute(att.Key, att.Value);
-                                    manualHotlistEntry.HotlistRecord.AddOrReplaceAttribute(att2);
+                                    var hotlistAttribute = new Lantedor.Matcher.Strategies.Simple.HotlistRecordAttribute(att.Key, att.Value);
+                                    manualHotlistEntry.HotlistRecord.AddOrReplaceAttribute(hotlistAttribute);
                                 }
                             }
                         }
