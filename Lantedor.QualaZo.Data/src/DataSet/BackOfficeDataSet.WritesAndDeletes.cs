@@ -461,7 +461,7 @@ namespace Lantedor.QualaZo.Data.DataSet
         internal List<Guid> GetDeletableMlpiReads(Guid zoneId, Guid rowId)
         {
             var dbCommand = this.QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetDeleteableMlpiReads");
-            List<Guid> read = new List<Guid>();
+            List<Guid> readIds = new List<Guid>();
             // Guid.Empty means "no filter": the parameter is left off and the stored procedure
             // uses its default. Ids are sent as strings, not as DbType.Guid.
             if (!Guid.Empty.Equals(zoneId))
@@ -480,10 +480,10 @@ namespace Lantedor.QualaZo.Data.DataSet
                 {
                     // readID is read through its string form; a NULL value would make new Guid
                     // throw.
-                    read.Add(new Guid(dataReader["readID"].ToString()));
+                    readIds.Add(new Guid(dataReader["readID"].ToString()));
                 }
             }
-            return read;
+            return readIds;
         }
 
         /// <summary>
