@@ -216,13 +216,13 @@ namespace Lantedor.QualaZo.Data.DataSet
             else
                 QualazoDatabase.Database.ExecuteNonQuery(cmd);
 
-            var parameter = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
+            var returnValue = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
 
             // A non-zero return from the procedure is raised as an exception. The inner exception
             // carries the number so the cause can be traced.
-            if (parameter != 0)
+            if (returnValue != 0)
             {
-                Exception exception = new Exception(String.Format("Error number: {0}", parameter));
+                Exception exception = new Exception(String.Format("Error number: {0}", returnValue));
                 throw new Exception(String.Format(InsertRecordErrorMessage, "DEBUG_OE_UpdateUser_Write"), exception);
             }
         }
@@ -280,10 +280,9 @@ namespace Lantedor.QualaZo.Data.DataSet
             QualazoDatabase.Database.AddInParameter(cmd, "versionGuid", DbType.Guid, versionGuid);
             QualazoDatabase.Database.AddParameter(cmd, "RETURN_VALUE", DbType.Int32, ParameterDirection.ReturnValue, string.Empty, DataRowVersion.Default, null);
             QualazoDatabase.Database.ExecuteNonQuery(cmd);
-            int rowsAffectedByInsert = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
+            int returnValue = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
             // The procedure's return value is treated as a status, so true means it returned 0.
-            // Despite the variable name, true does not mean that no rows were inserted.
-            return (rowsAffectedByInsert == 0);
+            return (returnValue == 0);
         }
         internal void WriteHit(Hit pHit, DbTransaction pDbTransaction)
         {
@@ -314,11 +313,11 @@ namespace Lantedor.QualaZo.Data.DataSet
                 QualazoDatabase.Database.ExecuteNonQuery(cmd, pDbTransaction);
             else
                 QualazoDatabase.Database.ExecuteNonQuery(cmd);
-            var parameter = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
+            var returnValue = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
 
-            if (parameter != 0)
+            if (returnValue != 0)
             {
-                Exception exception = new Exception(String.Format("Error number: {0}", parameter));
+                Exception exception = new Exception(String.Format("Error number: {0}", returnValue));
                 throw new Exception(String.Format(InsertRecordErrorMessage, "DEBUG_OE_CreateOrUpdateHit_Write"), exception);
             }
 
@@ -409,11 +408,11 @@ namespace Lantedor.QualaZo.Data.DataSet
             else
                 QualazoDatabase.Database.ExecuteNonQuery(cmd);
 
-            var parameter = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
+            var returnValue = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
 
-            if (parameter != 0)
+            if (returnValue != 0)
             {
-                Exception exception = new Exception(String.Format("Error number: {0}", parameter));
+                Exception exception = new Exception(String.Format("Error number: {0}", returnValue));
                 throw new Exception(String.Format(InsertRecordErrorMessage, "DEBUG_OE_CreateManualHotlistEntry_Write"), exception);
             }
         }
@@ -451,10 +450,10 @@ namespace Lantedor.QualaZo.Data.DataSet
             // accepted.
             QualazoDatabase.Database.ExecuteNonQuery(cmd);
 
-            var parameter = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
-            if (parameter != 0)
+            var returnValue = (int)QualazoDatabase.Database.GetParameterValue(cmd, "RETURN_VALUE");
+            if (returnValue != 0)
             {
-                Exception exception = new Exception(String.Format("Error number: {0}", parameter));
+                Exception exception = new Exception(String.Format("Error number: {0}", returnValue));
                 throw new Exception(String.Format(InsertRecordErrorMessage, "DEBUG_OE_CreateUser_Write"), exception);
             }
         }
