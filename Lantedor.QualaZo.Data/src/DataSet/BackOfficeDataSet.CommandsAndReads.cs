@@ -368,11 +368,11 @@ namespace Lantedor.QualaZo.Data.DataSet
             // row.
             if (pIsUsingInterfaceMethod)
             {
-                var readAllHitsList = SearchAllHits();
+                var hitIds = SearchAllHits();
                 var readAllHits = new List<Hit>();
-                foreach (var hit in readAllHitsList)
+                foreach (var hitId in hitIds)
                 {
-                    readAllHits.Add(ReadHit(hit, true));
+                    readAllHits.Add(ReadHit(hitId, true));
                 }
 
                 return readAllHits;
