@@ -378,13 +378,13 @@ namespace Lantedor.QualaZo.Data.DataSet
                 return readAllHits;
             }
 
-            var readAllHitsStored = QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetHits_Read");
+            var readAllHitsCommand = QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_GetHits_Read");
 
             lock (Hits)
             {
                 // Clearing under the lock keeps rows from an earlier call out of this result.
                 Hits.Clear();
-                using (var dataReader = QualazoDatabase.Database.ExecuteReader(readAllHitsStored))
+                using (var dataReader = QualazoDatabase.Database.ExecuteReader(readAllHitsCommand))
                 {
                     Hits.Load(dataReader);
                 }
