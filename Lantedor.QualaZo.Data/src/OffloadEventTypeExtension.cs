@@ -14,9 +14,8 @@ namespace Lantedor.QualaZo.Data
         /// <summary>
         /// Gets the hit types to offload as a CSV string.
         /// </summary>
-        public static string HitsToUserActionTypeCsv(this OffloadEventType e)
+        public static string HitsToUserActionTypeCsv(this OffloadEventType flag)
         {
-            OffloadEventType flag = e;
             var sb = new StringBuilder();
             // Flags are tested in a fixed order, so HitEnforced | HitRejected gives "'Enforced',
             // 'Reject'": the names of the answers the hits are stored under.
