@@ -496,15 +496,15 @@ namespace Lantedor.QualaZo.Data.SqlClient
                 // after the bad one.
                 foreach (var recordAttribute in attributesArray)
                 {
-                    var tmp = recordAttribute.Split(new[] { "|º|" }, StringSplitOptions.None);
+                    var nameAndValue = recordAttribute.Split(new[] { "|º|" }, StringSplitOptions.None);
 
                     // Only the first two parts are used. An entry a|º|b|º|c becomes name a with
                     // value b, and the trailing part is dropped without a warning.
-                    if (tmp.Length >= 2)
+                    if (nameAndValue.Length >= 2)
                     {
                         // Name and value are passed exactly as split, with no trimming, so spaces
                         // around the token stay part of the name or the value.
-                        recordAttributes.Add(new Common.Entities.RecordAttribute(tmp[0], tmp[1]));
+                        recordAttributes.Add(new Common.Entities.RecordAttribute(nameAndValue[0], nameAndValue[1]));
                     }
                     else
                     {
