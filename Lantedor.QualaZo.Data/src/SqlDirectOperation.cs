@@ -283,8 +283,8 @@ namespace Lantedor.QualaZo.Data
         /// <param name="useMaster">True to use the master database, otherwise use the opened database.</param>
         public void ExecuteNonQueryText(string query, bool useMaster = false)
         {
-            var dbef = useMaster ? m_masterDatabase : m_database;
-            dbef.Database.ExecuteNonQuery(CommandType.Text, query);
+            var database = useMaster ? m_masterDatabase : m_database;
+            database.Database.ExecuteNonQuery(CommandType.Text, query);
         }
 
         /// <summary>
