@@ -150,8 +150,8 @@ namespace Lantedor.QualaZo.DataSharing
             var isUsingPlateLinkForPermits = m_isSharedPermitEnabled && read.ReadType.HasFlag(ReadType.Permit) &&
                                                   SettingsManager.SettingUsePlateLinkForSharedReads;
 
-            var isAllowedToShread = isUsingPlateLinkForOvertime || isUsingPlateLinkForPermits;
-            if (!isAllowedToShread) return false;
+            var isAllowedToShare = isUsingPlateLinkForOvertime || isUsingPlateLinkForPermits;
+            if (!isAllowedToShare) return false;
 
             var readEvent = VehicleConverter.ToReadEvent(read);
             // A read with no rule id is logged with its full JSON and rejected, even when the
