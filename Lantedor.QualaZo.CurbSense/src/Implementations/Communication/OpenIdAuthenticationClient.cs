@@ -275,15 +275,15 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
 
                             await Task.WhenAll(accessTokenTask, refreshTokenTask).ConfigureAwait(false);
 
-                            var atResult = accessTokenTask.Result;
-                            var rtResult = refreshTokenTask.Result;
+                            var accessTokenResponse = accessTokenTask.Result;
+                            var refreshTokenResponse = refreshTokenTask.Result;
 
-                            var atResult2 = AnalyzeResponse(atResult, "AccessToken");
-                            var rtResult2 = AnalyzeResponse(rtResult, "RefreshToken");
+                            var accessTokenDone = AnalyzeResponse(accessTokenResponse, "AccessToken");
+                            var refreshTokenDone = AnalyzeResponse(refreshTokenResponse, "RefreshToken");
 
                             // True only if each token was revoked or failed in a way
                             // AnalyzeResponse treats as final.
-                            return atResult2 && rtResult2;
+                            return accessTokenDone && refreshTokenDone;
                         }
                     }
                     catch (OperationCanceledException)
