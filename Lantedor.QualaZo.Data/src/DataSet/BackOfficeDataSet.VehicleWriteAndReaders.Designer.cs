@@ -566,7 +566,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
                         user = ReadUser(row.userID);
                     }
 
-                    var manualHotlistEntry = MobileTranslator.CreateManualHostlistEntry(row, hotlistCategory, user, LowerAlphaPattern, AlphaNumericPattern);
+                    var manualHotlistEntry = MobileTranslator.CreateManualHotlistEntry(row, hotlistCategory, user, LowerAlphaPattern, AlphaNumericPattern);
 
                     var serializer = new XmlSerializer(typeof(List<RecordAttribute>));
                     using (var reader1 = new StringReader(row.attributes))
