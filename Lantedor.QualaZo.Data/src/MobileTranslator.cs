@@ -136,7 +136,7 @@ namespace Lantedor.QualaZo.Data
         /// Creates a ManualHotlistEntry from a BackOfficeDataSet.ManualHotlistEntriesRow
         /// </summary>
         /// <param name="pManualHotlistEntryRow">A ManualHotlistEntriesRow to be translated.</param>
-        public static ManualHotlistEntry CreateManualHotlistEntry(DataSet.BackOfficeDataSet.ManualHotlistEntriesRow pManualHotlistEntryRow, string pCategoryName, IUser pUser, Regex lowerAlphaPatter, Regex alphaNumericPattern)
+        public static ManualHotlistEntry CreateManualHotlistEntry(DataSet.BackOfficeDataSet.ManualHotlistEntriesRow pManualHotlistEntryRow, string pCategoryName, IUser pUser, Regex lowerAlphaPattern, Regex alphaNumericPattern)
         {
             HotlistRecord hotlistRecord = new HotlistRecord(pManualHotlistEntryRow.plate, pManualHotlistEntryRow.state, pCategoryName);
 
