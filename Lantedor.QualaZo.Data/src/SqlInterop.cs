@@ -2062,7 +2062,7 @@ namespace Lantedor.QualaZo.Data
         {
             lock (m_syncLock)
             {
-                return m_backOfficeDataSet.IsReadHit(pVehicleGuid);
+                return m_backOfficeDataSet.GetHitIdOfRead(pVehicleGuid);
             }
         }
 

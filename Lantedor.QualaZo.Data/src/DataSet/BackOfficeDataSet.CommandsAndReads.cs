@@ -202,7 +202,7 @@ namespace Lantedor.QualaZo.Data.DataSet
         private const string ReadGetMetadataSP = "DEBUG_OE_GetMetadata";
 
         /// <inheritdoc />
-        internal Guid IsReadHit(Guid pReadGuid)
+        internal Guid GetHitIdOfRead(Guid pReadGuid)
         {
             // This runs a full hit lookup, images included by default, only to get the id back.
             var currHit = ReadHitFromReadID(pReadGuid);
