@@ -140,20 +140,20 @@ namespace Lantedor.QualaZo.DataSharing.Collection
             if (matchingRuleSelectionPosition == NotFound)
             {
                 // Didn't find a matching request, try to find the selection inside an OvertimeAndPermitRuleSelection.
-                var matchingAsqlAndPermitRuleSelection = m_ruleSelections.FindIndex(rs => rs is OvertimeAndPermitRuleSelection && ((OvertimeAndPermitRuleSelection)rs).Contains(currentRuleSelection));
-                if (matchingAsqlAndPermitRuleSelection == NotFound)
+                var matchingAsqlAndPermitRuleSelectionPosition = m_ruleSelections.FindIndex(rs => rs is OvertimeAndPermitRuleSelection && ((OvertimeAndPermitRuleSelection)rs).Contains(currentRuleSelection));
+                if (matchingAsqlAndPermitRuleSelectionPosition == NotFound)
                 {
                     return;
                 }
 
-                var asqlAndPermitRuleSelectionRequest = (OvertimeAndPermitRuleSelection)m_ruleSelections[matchingAsqlAndPermitRuleSelection];
+                var asqlAndPermitRuleSelectionRequest = (OvertimeAndPermitRuleSelection)m_ruleSelections[matchingAsqlAndPermitRuleSelectionPosition];
                 if (ruleSelection.IsSelected)
                 {
                     ruleSelection = asqlAndPermitRuleSelectionRequest;
                 }
                 else
                 {
-                    RemoveExistingRuleSelection((uint)matchingAsqlAndPermitRuleSelection);
+                    RemoveExistingRuleSelection((uint)matchingAsqlAndPermitRuleSelectionPosition);
                     ruleSelection = asqlAndPermitRuleSelectionRequest.SelectRemainingSelectedRule(ruleSelection);
                 }
                 return;
