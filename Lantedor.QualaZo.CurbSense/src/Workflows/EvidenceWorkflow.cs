@@ -396,9 +396,9 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                     m_logger.TraceEvent(TraceEventType.Verbose, 0, "There is no new evidence request to process.");
                 }
 
-                foreach (var e in evidenceRequestList)
+                foreach (var evidenceRequest in evidenceRequestList)
                 {
-                    if (!e.ReadId.HasValue)
+                    if (!evidenceRequest.ReadId.HasValue)
                     {
                         m_logger.TraceEvent(TraceEventType.Warning, 0, "Curb Sense request for evidence have no ReadId specified. Request rejected.");
                     }
@@ -410,14 +410,14 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                             // worker, including the null placeholder entry. Without this, the
                             // server repeating a request on every poll would upload the same
                             // evidence twice.
-                            if (m_evidenceRequestsQueue.Contains(e.ReadId.Value) ||
-                                m_uploadEvidencesWorkerTasks.ContainsKey(e.ReadId.Value))
+                            if (m_evidenceRequestsQueue.Contains(evidenceRequest.ReadId.Value) ||
+                                m_uploadEvidencesWorkerTasks.ContainsKey(evidenceRequest.ReadId.Value))
                             {
-                                m_logger.TraceEvent(TraceEventType.Information, 0, $"Read '{e.ReadId.Value}' already queued for evidences, not added again.");
+                                m_logger.TraceEvent(TraceEventType.Information, 0, $"Read '{evidenceRequest.ReadId.Value}' already queued for evidences, not added again.");
                             }
                             else
                             {
-                                m_evidenceRequestsQueue.Enqueue(e.ReadId.Value);
+                                m_evidenceRequestsQueue.Enqueue(evidenceRequest.ReadId.Value);
                             }
                         }
                     }
