@@ -561,12 +561,12 @@ namespace Lantedor.QualaZo.Data.DataSet
         {
             // The configured format goes through the helper first, and its output is then used as
             // a composite format string.
-            string result = SqlConnectionStringBuilderHelper.ReturnConnectionString(SettingsManager.SettingConnectionStringFormat);
+            string connectionStringFormat = SqlConnectionStringBuilderHelper.ReturnConnectionString(SettingsManager.SettingConnectionStringFormat);
 
             // The name fills the {0} placeholder, so if the format holds "Initial Catalog={0}" and
             // dbName is "master", the result holds "Initial Catalog=master"; any other unescaped
             // brace in it makes string.Format throw FormatException.
-            return string.Format(result, dbName);
+            return string.Format(connectionStringFormat, dbName);
         }
         #endregion
 
