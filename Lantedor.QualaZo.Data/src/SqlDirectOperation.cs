@@ -252,8 +252,8 @@ namespace Lantedor.QualaZo.Data
                 DbCommand checkExistsDatabaseCommand = m_masterDatabase.GetSqlCommand(checkExistsDatabaseText);
                 // After a failed drop, the log files are removed only if the database really no
                 // longer exists. The SqlException is rethrown if the database still exists.
-                var retVal = (int)m_masterDatabase.Database.ExecuteScalar(checkExistsDatabaseCommand);
-                if (retVal == 0)
+                var databaseCount = (int)m_masterDatabase.Database.ExecuteScalar(checkExistsDatabaseCommand);
+                if (databaseCount == 0)
                 {
                     // Try to remove remaining log files
                     foreach (string location in locations)
