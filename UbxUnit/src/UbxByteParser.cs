@@ -293,8 +293,8 @@ namespace UbxUnit
 
             // The checksum is computed while its own two slots are still zero, and
             // CalculateChecksum excludes them anyway.
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, length + 6);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, length + 6);
 
             return bytesData;
         }
@@ -315,8 +315,8 @@ namespace UbxUnit
 
             bytesData.Add((ushort)0, 4);
 
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, 6);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, 6);
 
             return bytesData;
         }
@@ -343,8 +343,8 @@ namespace UbxUnit
             bytesData.Add((byte)((classIdToRequest & 0xFF00) >> 8), 6);
             bytesData.Add((byte)((classIdToRequest & 0x00FF) >> 0), 7);
 
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, 8);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, 8);
 
             return bytesData;
         }
@@ -380,8 +380,8 @@ namespace UbxUnit
             bytesData.Add(keyId, 10); 
 
 
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, 8+ nbrBytesKeyId+2);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, 8+ nbrBytesKeyId+2);
 
             return bytesData;
         }
@@ -463,8 +463,8 @@ namespace UbxUnit
                     break;
             }
 
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, 14 + nbrBytesValue);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, 14 + nbrBytesValue);
 
             return bytesData;
         }
@@ -505,8 +505,8 @@ namespace UbxUnit
                 startIndex = startIndex + 4;
             }
 
-            var checksumA = CalculateChecksum(bytesData);
-            bytesData.Add(checksumA, startIndex);
+            var checksum = CalculateChecksum(bytesData);
+            bytesData.Add(checksum, startIndex);
 
             return bytesData;
         }
