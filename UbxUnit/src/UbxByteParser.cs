@@ -402,8 +402,8 @@ namespace UbxUnit
             int nbrBytesValue = 0;
             // Masking with 0b0111 drops bit 31 and leaves only the 3-bit size code from bits 28 to
             // 30.
-            byte precenceBckPlRxP = (byte)((param >> 28) & 0b0111);
-            switch (precenceBckPlRxP)
+            byte sizeCode = (byte)((param >> 28) & 0b0111);
+            switch (sizeCode)
             {
                 case 0b0001:
                     nbrBytesValue = 1;  // 1 bit
@@ -443,7 +443,7 @@ namespace UbxUnit
             // The value is narrowed to the chosen width, so higher bits are lost: 300 written as a
             // 1-byte value becomes 44. The 8-byte case uses BitConverter, which follows the
             // machine's byte order.
-            switch (precenceBckPlRxP)
+            switch (sizeCode)
             {
                 case 0b0001:
                 case 0b0010:
