@@ -329,7 +329,7 @@ namespace UbxUnit
         {
             var bytesData = new byte[10];
 
-            const uint classIdCfgMsg = 0x06_01;
+            const uint classIdCfgMsg = (uint)ClassIds.CfgMsg;
 
             bytesData.Add(SyncByte1, 0);
             bytesData.Add(SyncByte2, 1);
