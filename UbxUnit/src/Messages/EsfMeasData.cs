@@ -57,9 +57,9 @@ namespace UbxUnit.Messages
             // measurements at offsets 8 and 12; any leftover bytes short of 4 are dropped by the
             // integer division.
             var messageCount = (length - MinMessageSize) / 4;
-            for (var o = 0; o < messageCount; ++o)
+            for (var measurementIndex = 0; measurementIndex < messageCount; ++measurementIndex)
             {
-                uint dataField = BitConverter.ToUInt32(data, (o*4) + MinMessageSize);
+                uint dataField = BitConverter.ToUInt32(data, (measurementIndex*4) + MinMessageSize);
                 MeasData.Add(new MeasData(dataField));
             }
 
