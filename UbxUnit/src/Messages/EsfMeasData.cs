@@ -78,7 +78,7 @@ namespace UbxUnit.Messages
             bytesData.Add((ushort)Flags, 4);
             bytesData.Add(Id, 6);
 
-            var measDataIndex = 8;
+            var measDataIndex = MinMessageSize;
             foreach (var measData in MeasData)
             {
                 bytesData.Add(measData.GetDataField(), measDataIndex);
