@@ -64,8 +64,8 @@ namespace UbxUnit.Messages
                 // In the first byte, bit 7 means ready, bit 6 means used and bits 5 to 0 give the
                 // type, so 0xC5 means ready, used and type 5.
                 byte sensorStatus1 = data[MinMessageSize + (4 * sensorIndex)];
-                sensorStatusData.IsReady = (sensorStatus1 & (byte)0x80) != 0;
-                sensorStatusData.IsUsed = (sensorStatus1 & (byte)0x40) != 0;
+                sensorStatusData.IsReady = (sensorStatus1 & 0x80) != 0;
+                sensorStatusData.IsUsed = (sensorStatus1 & 0x40) != 0;
                 sensorStatusData.Type = (MeasDataType)((byte)(sensorStatus1 & 0x3F));
 
                 // The second byte holds the time status in bits 3 and 2 and the calibration status
