@@ -87,9 +87,9 @@ namespace UbxUnit
             {
                 if (registryKey == null) return list; //If Usb Enum key not present.
 
-                var usbSubKeyName = registryKey.GetSubKeyNames()
+                var matchingSubKeyCount = registryKey.GetSubKeyNames()
                     .Count(x => x.Contains(UbloxVidPidPattern1) || x.Contains(UbloxVidPidPattern2));
-                if (usbSubKeyName < 1) return list; //If there is no connected Ublox device.
+                if (matchingSubKeyCount < 1) return list; //If there is no connected Ublox device.
 
                 // Only the first matching USB key is searched, so the ports of a second device under
                 // the other id pair are not listed.
