@@ -592,9 +592,9 @@ namespace QualaZo.Settings.UpdateTool
                             if (++i >= args.Count)
                                 continue;
 
-                            var tync = args[i];
+                            var installationTypeName = args[i];
 
-                            if (tync.ToLower() == "sharp")
+                            if (installationTypeName.ToLower() == "sharp")
                             {
                                 installation = InstallationType.Sharp;
                                 break;
