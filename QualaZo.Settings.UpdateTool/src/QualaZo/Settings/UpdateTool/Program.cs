@@ -264,10 +264,10 @@ namespace QualaZo.Settings.UpdateTool
 
         static XmlElement CreateDatabaseNameElement(XmlDocument document)
         {
-            var databaseConnectionStringElement = document.CreateElement("add");
-            databaseConnectionStringElement.SetAttribute("key", "Database.SQL2005.DatabaseNameMobile");
-            databaseConnectionStringElement.SetAttribute("value", string.Empty);
-            return databaseConnectionStringElement;
+            var databaseNameElement = document.CreateElement("add");
+            databaseNameElement.SetAttribute("key", "Database.SQL2005.DatabaseNameMobile");
+            databaseNameElement.SetAttribute("value", string.Empty);
+            return databaseNameElement;
         }
 
         #endregion
