@@ -445,17 +445,17 @@ namespace QualaZo.Settings.UpdateTool
                 XmlElement root = doc.DocumentElement;
                 XmlNode appSettings = root.SelectSingleNode("//add[@key='Zone.ZoneMode']");
 
-                var unversity = true;
+                var notUniversity = true;
                 if (appSettings != null)
                 {
                     if (appSettings.Attributes["value"].Value == "University")
                     {
                         UpdateLogFile.WriteLine("Patroller Installation Type is mode University");
                         patrollerInstallationType = PatrollerInstallationType.UniversityParkingEnforcement;
-                        unversity = false;
+                        notUniversity = false;
                     }
                 }
-                if (unversity)
+                if (notUniversity)
                 {
                     appSettings = root.SelectSingleNode("//add[@key='Hit.Overtime.UseOvertime']");
                     if (appSettings == null)
