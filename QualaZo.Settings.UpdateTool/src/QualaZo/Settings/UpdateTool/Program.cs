@@ -655,7 +655,7 @@ namespace QualaZo.Settings.UpdateTool
 
             if ((application != 0 && args.Count >= 5) || update != UpdateType.None)
             {
-                if (update == 0 || destinationFolderPath != null)
+                if (update == UpdateType.None || destinationFolderPath != null)
                 {
                     return true;
                 }
