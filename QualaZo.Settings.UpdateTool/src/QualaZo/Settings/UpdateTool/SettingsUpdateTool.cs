@@ -281,16 +281,16 @@ namespace QualaZo.Settings.UpdateTool
                     // With no exact key, this finds the highest key in the same major version that
                     // is not above the current version. For example, current "6.9" has no key of
                     // its own, and the search gives "6.7+".
-                    string lowestPotentialKey = orderedUpgradeKeys.Where(key =>
+                    string nearestKeyAtOrBelow = orderedUpgradeKeys.Where(key =>
                         Version.Parse(currentVersion).Major == Version.Parse(key.Replace("+", "")).Major && 
                         Version.Parse(currentVersion) >= Version.Parse(key.Replace("+", ""))).FirstOrDefault();
 
                     // Only a key ending in "+" stands for an open range of later minors. If the
                     // nearest key lacks "+", or nothing matches at all (for example a different
                     // major), the loop stops and the check below reports the version.
-                    if (lowestPotentialKey != null && lowestPotentialKey.Contains("+"))
+                    if (nearestKeyAtOrBelow != null && nearestKeyAtOrBelow.Contains("+"))
                     {
-                        m_upgradeDictionary[lowestPotentialKey](sourceFolderPath, destinationFolderPath,
+                        m_upgradeDictionary[nearestKeyAtOrBelow](sourceFolderPath, destinationFolderPath,
                             ref currentVersion);
                         continue;
                     }
