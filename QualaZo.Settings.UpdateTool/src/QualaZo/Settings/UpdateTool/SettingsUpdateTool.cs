@@ -1308,32 +1308,32 @@ namespace QualaZo.Settings.UpdateTool
                 Program.UpdateLogFile.WriteLineFormat("UpdateFrom64To65: Environment variable {0} is set to {1}", environmenVariableName, environmentVariableValue);
 
                 // Add the new setting in the app settings configuration...
-                var companyAndProductNameConfigSection = privateConfigDocument.CreateElement("add");
-                var companyAndProdcutNameAttributeKey = privateConfigDocument.CreateAttribute("key");
-                companyAndProdcutNameAttributeKey.Value = "Gateway.UseFifo";
+                var useFifoSetting = privateConfigDocument.CreateElement("add");
+                var useFifoKeyAttribute = privateConfigDocument.CreateAttribute("key");
+                useFifoKeyAttribute.Value = "Gateway.UseFifo";
 
-                var companyAndProdcutNameAttributeValue = privateConfigDocument.CreateAttribute("value");
+                var useFifoValueAttribute = privateConfigDocument.CreateAttribute("value");
 
                 // Only "true" or "false" in any letter case is accepted. Any other value is
                 // logged, and the key is still added with an empty value attribute.
                 if (String.Compare(environmentVariableValue, "true", StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
-                    companyAndProdcutNameAttributeValue.Value = true.ToString();
+                    useFifoValueAttribute.Value = true.ToString();
                 }
                 else if (String.Compare(environmentVariableValue, "false", StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
-                    companyAndProdcutNameAttributeValue.Value = false.ToString();
+                    useFifoValueAttribute.Value = false.ToString();
                 }
                 else
                 {
                     Program.UpdateLogFile.WriteLine("UpdateFrom64To65: Could not parse environment variable " + environmenVariableName);
                 }
 
-                companyAndProductNameConfigSection.Attributes.Append(companyAndProdcutNameAttributeKey);
-                companyAndProductNameConfigSection.Attributes.Append(companyAndProdcutNameAttributeValue);
+                useFifoSetting.Attributes.Append(useFifoKeyAttribute);
+                useFifoSetting.Attributes.Append(useFifoValueAttribute);
 
                 XmlNode appSettings = privateConfigDocument.SelectSingleNode("//appSettings");
-                appSettings.AppendChild(companyAndProductNameConfigSection);
+                appSettings.AppendChild(useFifoSetting);
 
                 privateConfigDocument.SaveAtomically(configPath, ".new.tmp");
 
