@@ -1370,9 +1370,9 @@ namespace QualaZo.Settings.UpdateTool
                 privateConfigDocument.Load(privateConfigurationFilePath);
 
                 // Encrypt the password
-                var bufferNode = privateConfigDocument.SelectSingleNode("//add[@key='Database.SQL2005.ConnectionStringGeneric']");
+                var connectionStringNode = privateConfigDocument.SelectSingleNode("//add[@key='Database.SQL2005.ConnectionStringGeneric']");
 
-                if (bufferNode?.Attributes != null)
+                if (connectionStringNode?.Attributes != null)
                 {
                     try
                     {
@@ -1380,9 +1380,9 @@ namespace QualaZo.Settings.UpdateTool
                         // programs do; it takes the destination's value, and its value after the call
                         // (the password encrypted) goes back into the destination.
                         SettingsInterop.Init(typeof(Lantedor.QualaZo.Configuration.SettingsManager).Assembly);
-                        Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat = bufferNode.Attributes["value"].Value;
-                        SqlConnectionStringBuilderHelper.ReturnConnectionString(bufferNode.Attributes["value"].Value);
-                        bufferNode.Attributes["value"].Value = Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat;
+                        Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat = connectionStringNode.Attributes["value"].Value;
+                        SqlConnectionStringBuilderHelper.ReturnConnectionString(connectionStringNode.Attributes["value"].Value);
+                        connectionStringNode.Attributes["value"].Value = Lantedor.QualaZo.Configuration.SettingsManager.SettingConnectionStringFormat;
                         privateConfigDocument.SaveAtomically(privateConfigurationFilePath, ".new.tmp");
                     }
                     catch (Exception ex)
