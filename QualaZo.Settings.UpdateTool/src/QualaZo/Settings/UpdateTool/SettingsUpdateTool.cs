@@ -35,7 +35,7 @@ namespace QualaZo.Settings.UpdateTool
         private const string ImmConfigPattern = "QualaZo.IMM ";
         private const string KeyExtension = "*.key";
         private const string LprConfigPattern = "QualaZo.LPR ";
-        private const int m_maxSupportedMajorVersion = 6;
+        private const int MinTableDrivenMajorVersion = 6;
         private const string NullVersion = "0.0";
         private const string SettingsViewerExeName = "QualaZo.SettingsViewer.exe";
         private const string TxtFilesExtension = "*.txt";
@@ -265,7 +265,7 @@ namespace QualaZo.Settings.UpdateTool
                 // For older targets, the fixed 4.x and 5.x steps above must have reached the
                 // destination already, or the check after the loop throws.
                 while (!IsTargetVersionReached(currentVersion, destinationVersion) &&
-                       m_maxSupportedMajorVersion <= Version.Parse(destinationVersion).Major)
+                       MinTableDrivenMajorVersion <= Version.Parse(destinationVersion).Major)
                 {
                     // On an exact key match the step is called directly. Every registered step
                     // advances currentVersion through its ref parameter, so the loop always makes
