@@ -110,7 +110,7 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
         /// </summary>
         private IEnumerable<string> GetLatestConfigFiles(IEnumerable<string> files)
         {
-            Dictionary<string, FileItem> files2 = new Dictionary<string, FileItem>();
+            Dictionary<string, FileItem> latestByName = new Dictionary<string, FileItem>();
             foreach (string path in files)
             {
                 string name = Path.GetFileName(path);
@@ -118,21 +118,21 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                 {
                     FileItem existingFile;
                     FileItem currentFile = new FileItem(path);
-                    if (files2.TryGetValue(name, out existingFile))
+                    if (latestByName.TryGetValue(name, out existingFile))
                     {
                         if (currentFile.Time >= existingFile.Time)
                         {
-                            files2[name] = currentFile;
+                            latestByName[name] = currentFile;
                         }
                     }
                     else
                     {
-                        files2.Add(name, currentFile);
+                        latestByName.Add(name, currentFile);
                     }
                 }
             }
-            List<string> items = new List<string>(files2.Count);
-            foreach (var kvp in files2)
+            List<string> items = new List<string>(latestByName.Count);
+            foreach (var kvp in latestByName)
             {
                 items.Add(kvp.Value.FilePath);
             }
@@ -157,20 +157,20 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                 SHGetFolderPath(IntPtr.Zero, 40, IntPtr.Zero, 0, sb);
                 // The return code of SHGetFolderPath is not checked; if the call fails, this
                 // string can be empty.
-                string tholdAppData = sb.ToString();
+                string profileFolder = sb.ToString();
 
                 // for every account folder beside the current profile
-                string localAppData = Path.GetDirectoryName(tholdAppData);
-                if (localAppData != null)
+                string profilesRoot = Path.GetDirectoryName(profileFolder);
+                if (profilesRoot != null)
                 {
-                    string[] accounts = Directory.GetDirectories(localAppData);
-                    foreach (var Item in accounts)
+                    string[] accounts = Directory.GetDirectories(profilesRoot);
+                    foreach (var accountFolder in accounts)
                     {
                         // Turns the local app data path into a path relative to the profile. For
                         // example, C:\Users\bob\AppData\Local becomes AppData\Local, which is then
                         // joined onto each account folder.
-                        string rootFolder = appData.Replace(tholdAppData + @"\", "");
-                        string rootFolderLocalStorage = Path.Combine(Item, rootFolder);
+                        string rootFolder = appData.Replace(profileFolder + @"\", "");
+                        string rootFolderLocalStorage = Path.Combine(accountFolder, rootFolder);
                         string isolatedStorageLocal = Path.Combine(rootFolderLocalStorage, IsolatedStorage);
 
                         var answer = new List<string>();
@@ -180,10 +180,10 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                             // that account's search is skipped quietly.
                             try
                             {
-                                var x = GetFiles(isolatedStorageLocal, filename);
-                                if (x != null)
+                                var foundFiles = GetFiles(isolatedStorageLocal, filename);
+                                if (foundFiles != null)
                                 {
-                                    answer.AddRange(x);
+                                    answer.AddRange(foundFiles);
                                 }
                             }
                             catch
@@ -199,7 +199,7 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                         }
                         catch (Exception ex)
                         {
-                            Log($"Exception while upgrading options for {Item}: {ex.Message}");
+                            Log($"Exception while upgrading options for {accountFolder}: {ex.Message}");
                         }
                     }
                 }
@@ -228,10 +228,10 @@ namespace QualaZo.Settings.UpdateTool.Upgrades
                         // Each subfolder is searched with AllDirectories, so a file in a nested
                         // folder is listed again for every ancestor. GetLatestConfigFiles later
                         // collapses these duplicates by name.
-                        var x = GetFiles(folder, filename);
-                        if (x != null)
+                        var foundFiles = GetFiles(folder, filename);
+                        if (foundFiles != null)
                         {
-                            allFiles.AddRange(x);
+                            allFiles.AddRange(foundFiles);
                         }
                     }
                 }
