@@ -107,21 +107,21 @@ namespace Lantedor.Upgrades
                 // --local
                 var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
-                var roaming = new StringBuilder(260);
-                SHGetFolderPath(IntPtr.Zero, CSIDL_PROFILE, IntPtr.Zero, 0, roaming);
-                var roamingPath = roaming.ToString();
+                var profileBuffer = new StringBuilder(260);
+                SHGetFolderPath(IntPtr.Zero, CSIDL_PROFILE, IntPtr.Zero, 0, profileBuffer);
+                var profilePath = profileBuffer.ToString();
 
-                var localRoamingRoot = Path.GetDirectoryName(roamingPath);
-                if (localRoamingRoot == null)
+                var profilesRoot = Path.GetDirectoryName(profilePath);
+                if (profilesRoot == null)
                 {
                     return;
                 }
 
-                var directories = Directory.GetDirectories(localRoamingRoot);
+                var directories = Directory.GetDirectories(profilesRoot);
                 foreach (var directory in directories)
                 {
                     // "Local" is the only one we care about
-                    var appLocal = local.Replace(roamingPath + "\\", "");
+                    var appLocal = local.Replace(profilePath + "\\", "");
 
                     var companyPath = Path.Combine(directory, appLocal);
                     var isolated = Path.Combine(companyPath, IsolatedStorage);
@@ -185,8 +185,8 @@ namespace Lantedor.Upgrades
 
                 var latest = GetLatestConfigFiles(files);
 
-                var documentsFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                var lantedorFolderPath = Path.Combine(documentsFolder, LantedorQualaZoPatrollerOptionsFolder);
+                var commonAppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                var lantedorFolderPath = Path.Combine(commonAppDataFolder, LantedorQualaZoPatrollerOptionsFolder);
                 CopyFiles(latest, lantedorFolderPath);
             }
             catch (Exception e)
