@@ -4,7 +4,7 @@
  * entries. Each metadata file then goes through every recording handler. If its output copy
  * already exists and -f is absent, its entry is instead rebuilt from the output folder. All
  * resulting entries go to every summarizer. Handler and summarizer lists are set on the object
- * before DoStuff runs, and handlers are initialized once before the first test case.
+ * before Run runs, and handlers are initialized once before the first test case.
  */
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,7 @@ namespace RecordingAnalyzer
         /// file path. Test cases are kept in a SortedList keyed by ID, so they are processed in ID
         /// order, not in argument or index order.
         /// </summary>
-        public void DoStuff(string[] args)
+        public void Run(string[] args)
         {
             string outDir = null;
             List<string> inputIndexFiles = new List<string>();

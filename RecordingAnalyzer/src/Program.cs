@@ -29,7 +29,7 @@ namespace RecordingAnalyzer
                 // Instantiate application as objects defined in application xml
                 IApplicationContext ctx = ContextRegistry.GetContext();
                 MainApp mainApp = (MainApp)ctx.GetObject("MAIN_APP");
-                mainApp.DoStuff(args);
+                mainApp.Run(args);
             }
             catch (Exception e)
             {

@@ -120,7 +120,7 @@ namespace RecordingAnalyzer.Tests
             WriteNavDiagLog("nav_http_log.txt");
             string tc = WriteTestCase("nav1", "recording.nav_diag.files=nav_http_log.txt");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             Properties meta = Analyzed("nav1");
             Assert.Equal("1", meta.GetProperty("recording.nav_diag.files.count"));
@@ -140,7 +140,7 @@ namespace RecordingAnalyzer.Tests
             WriteUbx("rec_ubx-streaming.ubx");
             string tc = WriteTestCase("ubx1", "recording.ubx.files=rec_ubx-streaming.ubx");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             Properties meta = Analyzed("ubx1");
             Assert.Equal("6", meta.GetProperty("recording.ubx.TotalRawMessageCount"));
@@ -160,7 +160,7 @@ namespace RecordingAnalyzer.Tests
             File.WriteAllLines(Path.Combine(_dir, "RUNS_a", "a1.properties"), new[] { "recording.nav_diag.files=../nav_http_log.txt" });
             File.WriteAllLines(Path.Combine(_dir, "RUNS.txt"), new[] { "RUNS_a/a1.properties", "" });
 
-            MainApp().DoStuff(new[] { "-o", Out, "-i", Path.Combine(_dir, "RUNS.txt") });
+            MainApp().Run(new[] { "-o", Out, "-i", Path.Combine(_dir, "RUNS.txt") });
 
             string[] csv = File.ReadAllLines(Path.Combine(Out, "recording_analysis_summary.csv"));
             Assert.StartsWith("test_case_id,input_metadata_file,", csv[0]);
@@ -176,14 +176,14 @@ namespace RecordingAnalyzer.Tests
         {
             WriteNavDiagLog("nav_http_log.txt");
             string tc = WriteTestCase("nav2", "recording.nav_diag.files=nav_http_log.txt");
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
             string saved = Path.Combine(Out, "nav2", "nav2.properties");
             File.AppendAllText(saved, "marker=kept\n");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
             Assert.Equal("kept", Analyzed("nav2").GetProperty("marker"));
 
-            MainApp().DoStuff(new[] { "-o", Out, "-f", tc });
+            MainApp().Run(new[] { "-o", Out, "-f", tc });
             Assert.Null(Analyzed("nav2").GetProperty("marker"));
             Assert.Equal("true", Analyzed("nav2").GetProperty("nav_diag_pvt_data_present"));
         }
@@ -197,7 +197,7 @@ namespace RecordingAnalyzer.Tests
                 "2024-05-14 09:30:00.000,GET,http://localhost/v1/wt-periods,OK,\"1b0c1b451b50\"" });
             string tc = WriteTestCase("wt1", "recording.nav_diag.files=wt_http_log.txt");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             string[] rows = File.ReadAllLines(Path.Combine(Out, "wt1", "nav-diag_wt-periods.tsv"));
             Assert.Equal(new[] { "3", "0" }, rows[1].Split('\t').Skip(1).Take(2));
@@ -209,7 +209,7 @@ namespace RecordingAnalyzer.Tests
         {
             string tc = WriteTestCase("gone", "recording.nav_diag.files=missing_http_log.txt");
 
-            var e = Assert.Throws<FileNotFoundException>(() => MainApp().DoStuff(new[] { "-o", Out, tc }));
+            var e = Assert.Throws<FileNotFoundException>(() => MainApp().Run(new[] { "-o", Out, tc }));
 
             Assert.Contains("missing_http_log.txt", e.Message);
             Assert.False(File.Exists(Path.Combine(Out, "gone", "gone.properties")));
@@ -222,7 +222,7 @@ namespace RecordingAnalyzer.Tests
             File.AppendAllLines(Path.Combine(_dir, "nav_http_log.txt"), new[] { "2024-05-14 09:30:09.500,GET,localhost/v1/navigation,OK,\"\"" });
             string tc = WriteTestCase("nav3", "recording.nav_diag.files=nav_http_log.txt");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             Assert.Equal("true", Analyzed("nav3").GetProperty("nav_diag_pvt_data_present"));
         }
@@ -235,7 +235,7 @@ namespace RecordingAnalyzer.Tests
                 "2024-05-14 09:30:00.000,GET,http://localhost/v1/diagnostic/can-obd2/stats,OK,\"a:500;b:1000;c:10;d:12;e:50;f:50;g:0;h:0;i:5;j:20\"" });
             string tc = WriteTestCase("one", "recording.nav_diag.files=one_http_log.txt");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             Properties meta = Analyzed("one");
             Assert.Equal("X:1.5,Y:-2.5,Z:3", meta.GetProperty("settings.imuMisalignment.end"));
@@ -254,7 +254,7 @@ namespace RecordingAnalyzer.Tests
             File.WriteAllLines(Path.Combine(_dir, "mid_http_log.txt"), rows);
             string tc = WriteTestCase("mid", "recording.nav_diag.files=mid_http_log.txt");
 
-            MainApp().DoStuff(new[] { "-o", Out, tc });
+            MainApp().Run(new[] { "-o", Out, tc });
 
             string kml = File.ReadAllText(Path.Combine(Out, "mid", "nav_pvt_v2.kml"));
             Assert.Equal(4, kml.Split(new[] { "<Point>" }, StringSplitOptions.None).Length - 1);
@@ -269,7 +269,7 @@ namespace RecordingAnalyzer.Tests
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
             try
             {
-                MainApp().DoStuff(new[] { "-o", Out, tc });
+                MainApp().Run(new[] { "-o", Out, tc });
             }
             finally
             {
