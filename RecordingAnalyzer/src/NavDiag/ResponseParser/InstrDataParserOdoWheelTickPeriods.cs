@@ -58,7 +58,7 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
 
                 // Integer division: payloadLength 14 gives (14-6)/2 = 4 periods, while an odd
                 // length such as 15 gives 3 and leaves the last byte unread.
-                int count = (payloadLength - 6) / 2;
+                int count = (payloadLength - MIN_PAYLOAD_LENGTH) / 2;
                 instrData.WheelTickPeriods = new ushort[count];
                 for (int i = 0; i < count; i++)
                 {
