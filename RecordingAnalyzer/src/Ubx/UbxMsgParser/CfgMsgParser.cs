@@ -45,9 +45,9 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
                 msg.msgId = reader.ReadByte();
                 // A 2-byte message leaves config null and msgIdCfgSz at 0. An 8-byte message reads
                 // six more bytes, giving msgIdCfgSz 6.
-                if (length > 0x02)
+                if (length > MessageSizeMin)
                 {
-                    msg.config = new byte[length - 0x02];
+                    msg.config = new byte[length - MessageSizeMin];
                     for (int i = 0x00; i < msg.config.Length; i++)
                     {
                         msg.config[i] = reader.ReadByte();
