@@ -60,12 +60,12 @@ namespace RecordingAnalyzer.Ubx.UbxMsgParser
             }
 
             // Integer division drops any partial trailing word.
-            int numMeasurements = (length - 8) / 4;
+            int numMeasurements = (length - MinMessageSize) / 4;
 
             for (int i = 0; i < numMeasurements; ++i)
             {
                 // Word i starts after the 8-byte header, at offset + 8 + 4*i.
-                UInt32 data = BitConverter.ToUInt32(buffer, offset +i * 4 + 8);
+                UInt32 data = BitConverter.ToUInt32(buffer, offset +i * 4 + MinMessageSize);
 
                 SensorDataType type = (SensorDataType)(data >> 24);
                 int rawValue = (int) (data & 0x00FFFFFF);
