@@ -144,16 +144,16 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
                     int high = chars[i];
                     int low = chars[i + 1];
 
-                    int a = _mapChar2Int[high];
-                    int b = _mapChar2Int[low];
+                    int highNibble = _mapChar2Int[high];
+                    int lowNibble = _mapChar2Int[low];
 
                     // A non-hex character aborts the conversion, so no partial packet is decoded.
-                    if (a < 0 || b < 0)
+                    if (highNibble < 0 || lowNibble < 0)
                     {
                         throw new Exception("Invalid chars: '" + high + "' or '" + low + "'");
                     }
 
-                    wr.WriteByte((byte)((a << 4) | b));
+                    wr.WriteByte((byte)((highNibble << 4) | lowNibble));
                 }
 
                 return wr.ToArray();
