@@ -109,9 +109,7 @@ namespace QualaZo.Common.Utilities.Geometry
             int width = Width + 2 * xMargin;
             int height = Height + 2 * yMargin;
 
-            RectangleWithSlope rv = new RectangleWithSlope(left, top, width, height, Slope);
-
-            return rv;
+            return new RectangleWithSlope(left, top, width, height, Slope);
         }
 
         /// <summary>
@@ -137,9 +135,7 @@ namespace QualaZo.Common.Utilities.Geometry
             int bottom = Bottom(left) + yBottomMargin;
             int height = bottom - top;
 
-            RectangleWithSlope rv = new RectangleWithSlope(left, top, width, height, Slope);
-
-            return rv;
+            return new RectangleWithSlope(left, top, width, height, Slope);
         }
 
         /// <summary>
@@ -192,9 +188,7 @@ namespace QualaZo.Common.Utilities.Geometry
             int top = midLeft.Y - height / 2;
 
             //Create plate location
-            RectangleWithSlope rv = new RectangleWithSlope(left, top, width, height, slope);
-
-            return rv;
+            return new RectangleWithSlope(left, top, width, height, slope);
         }
 
         /// <summary>
