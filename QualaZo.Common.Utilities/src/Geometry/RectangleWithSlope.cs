@@ -175,7 +175,7 @@ namespace QualaZo.Common.Utilities.Geometry
             int dy = midRight.Y - midLeft.Y;
             // Integer midpoints truncate toward zero. Vertical midpoints give a slope of 0 instead
             // of dividing by zero.
-            float slope = dx == 0 ? 0.0f : (float)dy / (float)dx;
+            float slope = dx == 0 ? 0.0f : (float)dy / dx;
 
             // The side heights are inclusive pixel counts, so corners at y = 5 and y = 8 give 4.
             int dyLeft = Math.Abs(sorted[0].Y - sorted[1].Y) + 1;
