@@ -236,16 +236,16 @@ namespace QualaZo.Common.Utilities.Files
         private string IndentText(string pText)
         {
             //Apply the indenting and time stamp
-            string line = String.Empty;
+            string prefix = String.Empty;
             if (_printTime)
             {
-                line = "(" + DateTime.Now.ToString("yyyy/MMM/dd HH:mm:ss:ffff") + ") ";
+                prefix = "(" + DateTime.Now.ToString("yyyy/MMM/dd HH:mm:ss:ffff") + ") ";
             }
 
             // The prefix is built once here and then reused for every line of the text.
             for (int i = 0; i < _indentLevel; i++)
             {
-                line = line + _indentSize;
+                prefix = prefix + _indentSize;
             }
 
             //Insert this after each newline
@@ -254,11 +254,11 @@ namespace QualaZo.Common.Utilities.Files
             // pText throws, and the catch in WriteLine turns that into a count of 0.
             string[] lines = pText.Split(new char[] { '\n' });
             string outputText = string.Empty;
-            foreach (string LINE in lines)
+            foreach (string textLine in lines)
             {
                 // For "a\r\nb" at level 1 with no timestamp, this gives "   a\r\n   b\r\n". Text
                 // ending in a newline adds one extra prefixed empty line.
-                outputText = outputText + line + LINE + Environment.NewLine;
+                outputText = outputText + prefix + textLine + Environment.NewLine;
             }
 
             return outputText;
