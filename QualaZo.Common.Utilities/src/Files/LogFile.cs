@@ -21,7 +21,7 @@ namespace QualaZo.Common.Utilities.Files
         /// Added once per indent level to the line prefix, so level 2 puts six spaces after the
         /// timestamp.
         /// </summary>
-        private const string _indentSize = "   ";
+        private const string _indentUnit = "   ";
         
         private string _fileName;
         private bool _append;
@@ -245,7 +245,7 @@ namespace QualaZo.Common.Utilities.Files
             // The prefix is built once here and then reused for every line of the text.
             for (int i = 0; i < _indentLevel; i++)
             {
-                prefix = prefix + _indentSize;
+                prefix = prefix + _indentUnit;
             }
 
             //Insert this after each newline
