@@ -75,8 +75,8 @@ namespace QualaZo.Common.Utilities.Files
             List<string> listImagePaths = new List<string>();
             // Only files directly inside the folder are listed; subfolders are not searched, and a
             // folder that does not exist makes GetFiles throw.
-            string[] filesInfo = Directory.GetFiles(directory);
-            foreach (string filePath in filesInfo)
+            string[] filePaths = Directory.GetFiles(directory);
+            foreach (string filePath in filePaths)
             {
                 string extension = Path.GetExtension(filePath);
                 if (extension != null)
