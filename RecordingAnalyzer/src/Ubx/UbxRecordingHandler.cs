@@ -314,7 +314,7 @@ namespace RecordingAnalyzer.Ubx
 
                 case ParserState.LenLow:
                     CalculateRunningChecksum(data);
-                    m_expectedLength = (UInt16)data;
+                    m_expectedLength = data;
                     m_parserState++;
                     break;
 
