@@ -46,13 +46,13 @@ namespace QualaZo.Common.Utilities.Geometry
             get
             {
                 // Example: a stored π/2 reads back as 90.
-                return _angle * (180.0 / Math.PI);
+                return _angle * Constants.RadianToDegree;
             }
             set
             {
                 // Setting 180 stores π; the setter replaces the stored value rather than adding to
                 // it.
-                _angle = value * (Math.PI / 180.0);
+                _angle = value * Constants.DegreeToRadian;
             }
         }
 
@@ -65,12 +65,12 @@ namespace QualaZo.Common.Utilities.Geometry
             {
                 // MapDegree is the degree value with its sign flipped, so a stored π/2 reads as
                 // -90.
-                return -_angle * (180.0 / Math.PI);
+                return -_angle * Constants.RadianToDegree;
             }
             set
             {
                 // A map reading of 90 stores -π/2, the exact inverse of the getter.
-                _angle = -value * (Math.PI / 180.0);
+                _angle = -value * Constants.DegreeToRadian;
             }
         }
 
@@ -121,7 +121,7 @@ namespace QualaZo.Common.Utilities.Geometry
         public Angle(double pDegree)
         {
             // The single-argument form takes degrees, not radians: new Angle(180) stores π.
-            _angle = pDegree * (Math.PI / 180.0);
+            _angle = pDegree * Constants.DegreeToRadian;
         }
 
         /// <summary>

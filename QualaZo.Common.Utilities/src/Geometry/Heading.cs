@@ -61,12 +61,12 @@ namespace QualaZo.Common.Utilities.Geometry
             get
             {
                 // The converted degree value is wrapped into (-180, 180] by GetNormalizedDegree.
-                return GetNormalizedDegree(_heading * (180.0 / Math.PI));
+                return GetNormalizedDegree(_heading * Constants.RadianToDegree);
             }
             set
             {
                 // set the heading and normalize it
-                _heading = value * (Math.PI / 180.0);
+                _heading = value * Constants.DegreeToRadian;
                 Normalize();
             }
         }
@@ -80,12 +80,12 @@ namespace QualaZo.Common.Utilities.Geometry
             {
                 // Example: a stored 0 reads as 90, a stored π/2 reads as 0, and a stored π gives
                 // -90, which is wrapped to 270.
-                return GetNormalizedMapDegree(((0.5 * Math.PI) - _heading) * (180.0 / Math.PI));
+                return GetNormalizedMapDegree(((0.5 * Math.PI) - _heading) * Constants.RadianToDegree);
             }
             set
             {
                 // set the heading and normalize it
-                _heading = (0.5 * Math.PI) - (value * (Math.PI / 180.0));
+                _heading = (0.5 * Math.PI) - (value * Constants.DegreeToRadian);
                 // Setting a map degree of 0 stores π/2, the inverse of the getter.
                 Normalize();
             }
@@ -137,7 +137,7 @@ namespace QualaZo.Common.Utilities.Geometry
         {
             // The one-argument constructor takes degrees: Heading(270) stores 3π/2, which
             // Normalize turns into -π/2.
-            _heading = pDegree * (Math.PI / 180.0);
+            _heading = pDegree * Constants.DegreeToRadian;
             Normalize();
         }
 
