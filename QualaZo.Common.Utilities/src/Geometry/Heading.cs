@@ -80,12 +80,12 @@ namespace QualaZo.Common.Utilities.Geometry
             {
                 // Example: a stored 0 reads as 90, a stored π/2 reads as 0, and a stored π gives
                 // -90, which is wrapped to 270.
-                return GetNormalizedMapDegree(((0.5 * Math.PI) - _heading) * Constants.RadianToDegree);
+                return GetNormalizedMapDegree((Constants.PiOver2 - _heading) * Constants.RadianToDegree);
             }
             set
             {
                 // set the heading and normalize it
-                _heading = (0.5 * Math.PI) - (value * Constants.DegreeToRadian);
+                _heading = Constants.PiOver2 - (value * Constants.DegreeToRadian);
                 // Setting a map degree of 0 stores π/2, the inverse of the getter.
                 Normalize();
             }
@@ -327,11 +327,11 @@ namespace QualaZo.Common.Utilities.Geometry
         private static double GetNormalizedRadian(double a)
         {
             // substract 2*pi multiple
-            double ajusted = a % (2.0 * Math.PI);
+            double ajusted = a % Constants.PiTimes2;
 
             // get it on the correct side and to a correct branch
-            for (; ajusted <= -Math.PI; ajusted += (2.0 * Math.PI)) ;
-            for (; ajusted > Math.PI; ajusted -= (2.0 * Math.PI)) ;
+            for (; ajusted <= -Math.PI; ajusted += Constants.PiTimes2) ;
+            for (; ajusted > Math.PI; ajusted -= Constants.PiTimes2) ;
 
             return ajusted;
         }
