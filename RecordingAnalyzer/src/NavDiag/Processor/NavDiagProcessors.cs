@@ -249,8 +249,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
             {
                 // The first record decides the begin label, with the same dictionary lookup and
                 // fallback as the other reporters.
-                string rateChoice = vehiculeDico.ContainsKey(msgList[0].vehicleType.Value) ? vehiculeDico[msgList[0].vehicleType.Value] : "Unkown";
-                _metadata.PutProperty(PROP_KEY_VEHICLETYPE_BEGIN, rateChoice);
+                string vehicleTypeChoice = vehiculeDico.ContainsKey(msgList[0].vehicleType.Value) ? vehiculeDico[msgList[0].vehicleType.Value] : "Unkown";
+                _metadata.PutProperty(PROP_KEY_VEHICLETYPE_BEGIN, vehicleTypeChoice);
             }
             else
             {
@@ -261,8 +261,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // arrived.
             if (msgList.Count > 1)
             {
-                string rateChoice = vehiculeDico.ContainsKey(msgList[msgList.Count - 1].vehicleType.Value) ? vehiculeDico[msgList[msgList.Count - 1].vehicleType.Value] : "Unkown";
-                _metadata.PutProperty(PROP_KEY_VEHICLETYPE_END, rateChoice);
+                string vehicleTypeChoice = vehiculeDico.ContainsKey(msgList[msgList.Count - 1].vehicleType.Value) ? vehiculeDico[msgList[msgList.Count - 1].vehicleType.Value] : "Unkown";
+                _metadata.PutProperty(PROP_KEY_VEHICLETYPE_END, vehicleTypeChoice);
             }
             else
             {
