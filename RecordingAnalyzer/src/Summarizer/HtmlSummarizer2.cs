@@ -200,8 +200,8 @@ namespace RecordingAnalyzer.Summarizer
             p.Start();
             bool exited;
             // Wait for process exit with 30s timeout
-            uint cpt = 30;
-            // cpt is decremented after the test, so the body runs at most 31 times, with
+            uint secondsLeft = 30;
+            // secondsLeft is decremented after the test, so the body runs at most 31 times, with
             // one-second waits each.
             do
             {
@@ -211,7 +211,7 @@ namespace RecordingAnalyzer.Summarizer
                     break;
                 }
             }
-            while (cpt-- > 0);
+            while (secondsLeft-- > 0);
             if (!exited)
             {
                 LOGGER.Warn("GNUPLOT failed to exit");
