@@ -123,7 +123,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
             }
         }
 
-        // Named by the row-change delegate of BackOfficeDataSet.3.Designer.cs; no table raises it.
+        // Named by the row-change delegate of BackOfficeDataSet.RowChangeDelegates.Designer.cs; no table raises it.
         public class UsersRowChangeEvent : global::System.EventArgs {
         }
 
@@ -424,7 +424,7 @@ namespace Lantedor.QualaZo.Data.DataSet {
             }
         }
 
-        // Named by the row-change delegate of BackOfficeDataSet.3.Designer.cs; no table raises it.
+        // Named by the row-change delegate of BackOfficeDataSet.RowChangeDelegates.Designer.cs; no table raises it.
         public class UserLoginsRowChangeEvent : global::System.EventArgs {
         }
 

@@ -1,4 +1,4 @@
--- caller: DataSet/BackOfficeDataSet.Designer.cs (SearchReads), DataSet/BackOfficeDataSet.4.cs; procs below
+-- caller: DataSet/BackOfficeDataSet.Designer.cs (SearchReads), DataSet/BackOfficeDataSet.SearchesAndUpdates.cs; procs below
 EXEC(N'CREATE FUNCTION [dbo].[StringToGuidList]
 (
     @List nvarchar(max)
@@ -21,7 +21,7 @@ BEGIN
     RETURN
 END');
 
--- caller: BackOfficeDataSet.5.cs WriteRecordAttribute (command built in BackOfficeDataSet.3.cs InitializeCommands)
+-- caller: BackOfficeDataSet.SharedHelpers.cs WriteRecordAttribute (command built in BackOfficeDataSet.CommandsAndReads.cs InitializeCommands)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateAttribute_Write]
     @AttributeName nvarchar(255),
     @Value nvarchar(max),
@@ -35,7 +35,7 @@ INSERT INTO dbo.Attributes (attributeID, attributeName, value)
 VALUES (@AttributeID, @AttributeName, @Value)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs WriteCamera
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs WriteCamera
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateCamera_Write]
     @CameraName nvarchar(255),
     @SourceName nvarchar(255),
@@ -57,7 +57,7 @@ BEGIN
 END
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.Designer.cs WriteVehicle (ReadID) and BackOfficeDataSet.4.cs WriteHit (HitID)
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs WriteVehicle (ReadID) and BackOfficeDataSet.SearchesAndUpdates.cs WriteHit (HitID)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateEntityAttribute_Write]
     @ReadID uniqueidentifier = NULL,
     @HitID uniqueidentifier = NULL,
@@ -74,7 +74,7 @@ IF @HitID IS NOT NULL
     INSERT INTO dbo.HitAttributes (hitID, attributeID) VALUES (@HitID, @AttributeID)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs WriteCameraImage
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs WriteCameraImage
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateImage_Write]
     @TimeStamp datetime,
     @Purpose nvarchar(50),
@@ -111,7 +111,7 @@ INSERT INTO dbo.Images (imageID, timeStamp, cameraID, readID, purpose, data, arc
 VALUES (@ImageID, @TimeStamp, @CameraID, @ReadID, @Purpose, @Data, NULL, @Watermark)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.Designer.cs WriteVehicle (0 = read already there, 1 = written, >1 = error)
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs WriteVehicle (0 = read already there, 1 = written, >1 = error)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateRead_Write]
     @TimeStamp datetime,
     @Source nvarchar(50),
@@ -154,7 +154,7 @@ VALUES (@ReadID, @TimeStamp, ISNULL(@Source, N''''), @PlateOrPrimaryIdentifier, 
     CASE WHEN ISNULL(@IsEdited, 0) = 0 THEN 0 ELSE 1 END)
 RETURN 1');
 
--- caller: BackOfficeDataSet.2.cs WriteCameraTireImage
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs WriteCameraTireImage
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateTireImage_Write]
     @TimeStamp datetime,
     @Purpose nvarchar(50) = NULL,
@@ -172,7 +172,7 @@ INSERT INTO dbo.TireImages (tireImageID, timeStamp, cameraID, purpose, data, arc
 VALUES (@TireImageID, @TimeStamp, @CameraID, @Purpose, @data, @ArcLengthDistance)
 RETURN 0');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (WriteLink: Parent, PlateNumber; WriteReadLink: NewRead, Parent)
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (WriteLink: Parent, PlateNumber; WriteReadLink: NewRead, Parent)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateVehicleLink_Write]
     @Parent uniqueidentifier,
     @PlateNumber nvarchar(50) = NULL,
@@ -197,7 +197,7 @@ IF @NewRead IS NOT NULL
     INSERT INTO dbo.ReadLinks (readID, linkID) VALUES (@NewRead, @Parent)
 RETURN 0');
 
--- caller: BackOfficeDataSet.3.cs ReadAllDatabaseInfo
+-- caller: BackOfficeDataSet.CommandsAndReads.cs ReadAllDatabaseInfo
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetAllDatabaseInfo_Read]
 AS
 SET NOCOUNT ON
@@ -205,7 +205,7 @@ SELECT versionGuid, databaseUpdateDate
 FROM dbo.DatabaseInfo
 ORDER BY databaseUpdateDate');
 
--- caller: BackOfficeDataSet.2.Designer.cs GetReadAttributes (ReadID) / ReadAttributes(Guid) (HitID); columns read by ordinal 1 and 2
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs GetReadAttributes (ReadID) / ReadAttributes(Guid) (HitID); columns read by ordinal 1 and 2
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetAttributesByHotListOrUserOrRead_Read]
     @ReadID uniqueidentifier = NULL,
     @HitID uniqueidentifier = NULL
@@ -218,7 +218,7 @@ WHERE (@ReadID IS NOT NULL
    OR (@HitID IS NOT NULL
        AND A.attributeID IN (SELECT HA.attributeID FROM dbo.HitAttributes AS HA WHERE HA.hitID = @HitID))');
 
--- caller: BackOfficeDataSet.2.Designer.cs ReadCameraInfo/ReadCameraInfoReader (CameraID), BackOfficeDataSet.3.cs ReadCameras (CameraID NULL)
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs ReadCameraInfo/ReadCameraInfoReader (CameraID), BackOfficeDataSet.CommandsAndReads.cs ReadCameras (CameraID NULL)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetCameras_Read]
     @CameraID uniqueidentifier = NULL
 AS
@@ -227,7 +227,7 @@ SELECT cameraID, unitID, ISNULL(name, N'''') AS name, ISNULL(sourceName, N'''') 
 FROM dbo.Cameras
 WHERE @CameraID IS NULL OR cameraID = @CameraID');
 
--- caller: BackOfficeDataSet.2.Designer.cs ReadHit, BackOfficeDataSet.2.cs GetHitsFromReadId/GetHitsFromVehicle, BackOfficeDataSet.3.cs ReadAllHits/ReadHit
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs ReadHit, BackOfficeDataSet.WritesAndDeletes.cs GetHitsFromReadId/GetHitsFromVehicle, BackOfficeDataSet.CommandsAndReads.cs ReadAllHits/ReadHit
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetHits_Read]
     @HitID uniqueidentifier = NULL,
     @ReadID uniqueidentifier = NULL
@@ -244,7 +244,7 @@ WHERE (@HitID IS NULL OR hitID = @HitID)
   AND (@ReadID IS NULL OR readID = @ReadID)
 ORDER BY dateTimeStamp');
 
--- caller: BackOfficeDataSet.2.Designer.cs ReadHotlistCategory (HotListCategoryId), BackOfficeDataSet.Designer.cs ReadHitCategory (HotlistCategory), BackOfficeDataSet.3.cs ReadAllHotlistCategories
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs ReadHotlistCategory (HotListCategoryId), BackOfficeDataSet.Designer.cs ReadHitCategory (HotlistCategory), BackOfficeDataSet.CommandsAndReads.cs ReadAllHotlistCategories
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetHotlistCategories_Read]
     @HotListCategoryId uniqueidentifier = NULL,
     @HotlistCategory nvarchar(255) = NULL
@@ -256,7 +256,7 @@ WHERE (@HotListCategoryId IS NULL OR hotlistCategoryID = @HotListCategoryId)
   AND (@HotlistCategory IS NULL OR hotlistCategory = @HotlistCategory)
 ORDER BY hotlistCategory');
 
--- caller: BackofficeDataset.cs ReadCameraImage (ReadID, Purpose), BackOfficeDataSet.3.cs ReadCameraImage(Guid) (ImageID); 8 columns, read by ordinal 0,1,2,5,6,7
+-- caller: BackofficeDataset.cs ReadCameraImage (ReadID, Purpose), BackOfficeDataSet.CommandsAndReads.cs ReadCameraImage(Guid) (ImageID); 8 columns, read by ordinal 0,1,2,5,6,7
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetImagesRead]
     @ReadID uniqueidentifier = NULL,
     @Purpose nvarchar(50) = NULL,
@@ -282,7 +282,7 @@ FROM dbo.Hits AS H
 LEFT OUTER JOIN dbo.Reads AS R ON R.readID = H.readID
 ORDER BY H.dateTimeStamp DESC');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (LastX); no reader yet, same shape as the hits one
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (LastX); no reader yet, same shape as the hits one
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetLastXReadsPlateAndGuid]
     @LastX int
 AS
@@ -293,7 +293,7 @@ SELECT TOP (@LastX) readID, ISNULL(plateOrPrimaryIdentifier, N'''') AS plateOrPr
 FROM dbo.Reads
 ORDER BY timeStamp DESC');
 
--- caller: BackOfficeDataSet.3.cs ReadDatabaseInfo (newest row first)
+-- caller: BackOfficeDataSet.CommandsAndReads.cs ReadDatabaseInfo (newest row first)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetLatestDatabaseInfo_Read]
 AS
 SET NOCOUNT ON
@@ -301,7 +301,7 @@ SELECT TOP 1 versionGuid, databaseUpdateDate
 FROM dbo.DatabaseInfo
 ORDER BY databaseUpdateDate DESC');
 
--- caller: BackOfficeDataSet.Designer.cs ReadManualHotlistEntry (ManualHotlistEntryID), BackOfficeDataSet.3.cs ReadAllManualHotlistEntries
+-- caller: BackOfficeDataSet.Designer.cs ReadManualHotlistEntry (ManualHotlistEntryID), BackOfficeDataSet.CommandsAndReads.cs ReadAllManualHotlistEntries
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetManualHotlistEntries_Read]
     @ManualHotlistEntryID uniqueidentifier = NULL
 AS
@@ -312,7 +312,7 @@ FROM dbo.ManualHotlistEntries
 WHERE @ManualHotlistEntryID IS NULL OR manualHotlistEntryID = @ManualHotlistEntryID
 ORDER BY timeStamp');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (no parameters, result not read yet)
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (no parameters, result not read yet)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetMetadata]
 AS
 SET NOCOUNT ON
@@ -320,7 +320,7 @@ SELECT ConfigKey, ConfigValue
 FROM dbo.DBConfigs
 ORDER BY ConfigKey');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (no parameters, result not read yet)
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (no parameters, result not read yet)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetReadTypes]
 AS
 SET NOCOUNT ON
@@ -329,7 +329,7 @@ FROM dbo.Attributes
 WHERE attributeName = N''ReadType'' AND value IS NOT NULL
 ORDER BY ReadType');
 
--- caller: BackOfficeDataSet.Designer.cs ReadVehicle, BackOfficeDataSet.3.cs ReadExists; read by ordinal 0..19 (MobileTranslator.CreateVehicle)
+-- caller: BackOfficeDataSet.Designer.cs ReadVehicle, BackOfficeDataSet.CommandsAndReads.cs ReadExists; read by ordinal 0..19 (MobileTranslator.CreateVehicle)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetReads_Read]
     @ReadID uniqueidentifier = NULL
 AS
@@ -357,7 +357,7 @@ FROM dbo.UnitStates
 WHERE @UnitStateID IS NULL OR unitStateID = @UnitStateID
 ORDER BY timeStamp');
 
--- caller: BackOfficeDataSet.Designer.cs ReadUser (UserID) / ReadUsersByLoginName (Identifier), BackOfficeDataSet.3.cs ReadAllUsers; read by ordinal 0..10 (MobileTranslator.CreateUser)
+-- caller: BackOfficeDataSet.Designer.cs ReadUser (UserID) / ReadUsersByLoginName (Identifier), BackOfficeDataSet.CommandsAndReads.cs ReadAllUsers; read by ordinal 0..10 (MobileTranslator.CreateUser)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetUsers_Read]
     @UserID uniqueidentifier = NULL,
     @Identifier nvarchar(255) = NULL
@@ -371,7 +371,7 @@ WHERE (@UserID IS NULL OR userID = @UserID)
   AND (@Identifier IS NULL OR identifier = @Identifier)
 ORDER BY identifier');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (hitID, attributeName, flagOrder, flagValue); flag string of 0/1 characters, flagOrder = 0-based position
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (hitID, attributeName, flagOrder, flagValue); flag string of 0/1 characters, flagOrder = 0-based position
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_UpdateHitFlagAttribute]
     @hitID uniqueidentifier,
     @attributeName nvarchar(255),
@@ -403,7 +403,7 @@ ELSE
     UPDATE dbo.Attributes SET value = @value WHERE attributeID = @attributeID
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs UpdateCameraImage
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs UpdateCameraImage
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_UpdateImage_Write]
     @ImageID uniqueidentifier,
     @Data varbinary(max)
@@ -414,7 +414,7 @@ IF @@ROWCOUNT = 0
     RETURN 1
 RETURN 0');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (readID, attributeName, flagOrder, flagValue); flag string of 0/1 characters, flagOrder = 0-based position
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (readID, attributeName, flagOrder, flagValue); flag string of 0/1 characters, flagOrder = 0-based position
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_UpdateReadFlagAttribute]
     @readID uniqueidentifier,
     @attributeName nvarchar(255),
@@ -446,7 +446,7 @@ ELSE
     UPDATE dbo.Attributes SET value = @value WHERE attributeID = @attributeID
 RETURN 0');
 
--- caller: BackOfficeDataSet.3.cs InitializeCommands (PlateOrPrimaryIdentifier, Watermark, ReadID, Source); watermark and source kept when not given
+-- caller: BackOfficeDataSet.CommandsAndReads.cs InitializeCommands (PlateOrPrimaryIdentifier, Watermark, ReadID, Source); watermark and source kept when not given
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_UpdateReadPlate_Write]
     @PlateOrPrimaryIdentifier nvarchar(50),
     @Watermark varbinary(max) = NULL,
@@ -839,7 +839,7 @@ SELECT X.Value
 FROM dbo.XmlSettings AS X
 WHERE X.Name = @Name');
 
--- caller: BackOfficeDataSet.4.cs WriteDatabaseInfo
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs WriteDatabaseInfo
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateDatabaseInfo_Write]
     @versionGuid uniqueidentifier
 AS
@@ -848,7 +848,7 @@ INSERT INTO [dbo].[DatabaseInfo] ([versionGuid], [databaseUpdateDate])
 VALUES (@versionGuid, GETDATE())
 RETURN 0');
 
--- caller: BackOfficeDataSet.4.cs WriteManualHotlistEntry
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs WriteManualHotlistEntry
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateManualHotlistEntry_Write]
     @HotlistCategory nvarchar(255),
     @Plate nvarchar(50),
@@ -877,7 +877,7 @@ VALUES
     (@ManualHotlistEntryID, @TimeStamp, @Plate, @State, @HotlistCategoryID, @UserID, @ExpiryDays, @Comment, CONVERT(nvarchar(max), @Attributes))
 RETURN 0');
 
--- caller: BackOfficeDataSet.4.cs WriteHit
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs WriteHit
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateOrUpdateHit_Write]
     @ReadID uniqueidentifier,
     @MatchPlate nvarchar(50),
@@ -922,7 +922,7 @@ ELSE
         (@HitID, @ReadID, @DateTimeStamp, @HotlistCategoryID, @MatchPlate, @DisplayPlate, @MatchState, @UserAction, @AcceptedHitCanEnforce, @AcceptedHitCanNotEnforce, @Watermark)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs WriteUnitActivePeriod (same period rewritten every minute)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs WriteUnitActivePeriod (same period rewritten every minute)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateUnitActivePeriod_Write]
     @UnitID uniqueidentifier,
     @StartTime datetime,
@@ -939,7 +939,7 @@ ELSE
     VALUES (@UnitActiveID, @UnitID, @StartTime, @StopTime)
 RETURN 0');
 
--- caller: BackOfficeDataSet.4.cs/5.cs WriteUnitState (also from WriteVehicle, so a state may come twice)
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs/5.cs WriteUnitState (also from WriteVehicle, so a state may come twice)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateUnitState_Write]
     @UnitStateID uniqueidentifier,
     @TimeStamp datetime,
@@ -966,7 +966,7 @@ IF NOT EXISTS (SELECT 1 FROM [dbo].[UnitStates] WHERE [unitStateID] = @UnitState
         (@UnitStateID, @TimeStamp, @UnitID, @UserID, @Latitude, @Longitude, @Heading, @Speed, @StreetNumber, @StreetName, @City, @PostalCode, @BackwardIntersectionStreetName, @ForwardIntersectionStreetName, @RadiusOfCurvature, @ArcLengthDistance)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs WriteUserLogin (same login written at log-in and again at log-out)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs WriteUserLogin (same login written at log-in and again at log-out)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateUserLogin_Write]
     @UnitID uniqueidentifier,
     @UserID uniqueidentifier,
@@ -984,7 +984,7 @@ ELSE
     VALUES (@UserLoginID, @UserID, @UnitID, @LogInTime, @LogOutTime)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.Designer.cs WriteUser(IUser), BackOfficeDataSet.4.cs WriteUser(Guid, ...)
+-- caller: BackOfficeDataSet.VehicleWriteAndReaders.Designer.cs WriteUser(IUser), BackOfficeDataSet.SearchesAndUpdates.cs WriteUser(Guid, ...)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_CreateUser_Write]
     @Name nvarchar(255),
     @Identifier nvarchar(255),
@@ -1017,7 +1017,7 @@ ELSE
         (@UserID, @Name, @Identifier, @Password, @UserStatus, @PasswordExpiryDate, @NeedChangePassword, @UserType, @TenantId, @PrincipalId)
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs DeleteHitByGuid (hit, its attributes and its tire images)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs DeleteHitByGuid (hit, its attributes and its tire images)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_DeleteHitByGuid]
     @HitId uniqueidentifier
 AS
@@ -1035,7 +1035,7 @@ WHERE NOT EXISTS (SELECT 1 FROM [dbo].[HitAttributes] ha WHERE ha.[attributeID] 
 DELETE FROM [dbo].[Hits] WHERE [hitID] = @HitId
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs DeleteReadByGuid (read, its images, hits, attributes and links)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs DeleteReadByGuid (read, its images, hits, attributes and links)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_DeleteReadByGuid]
     @ReadId uniqueidentifier
 AS
@@ -1063,7 +1063,7 @@ DELETE FROM [dbo].[ReadLinks] WHERE [readID] = @ReadId
 DELETE FROM [dbo].[Reads] WHERE [readID] = @ReadId
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs DeleteUserByGuid (user, its reads as DeleteReadByGuid deletes them, its unit states and logins)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs DeleteUserByGuid (user, its reads as DeleteReadByGuid deletes them, its unit states and logins)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_DeleteUserByGuid_Write]
     @UserId uniqueidentifier
 AS
@@ -1084,7 +1084,7 @@ DELETE FROM [dbo].[UserLogins] WHERE [userID] = @UserId
 DELETE FROM [dbo].[Users] WHERE [userID] = @UserId
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs GetDeletableMlpiReads (reads with MLPI zone/row attributes that no hit uses; column readID)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs GetDeletableMlpiReads (reads with MLPI zone/row attributes that no hit uses; column readID)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetDeleteableMlpiReads]
     @ZoneId nvarchar(50) = NULL,
     @RowId nvarchar(50) = NULL
@@ -1106,7 +1106,7 @@ WHERE m.[ZoneId] IS NOT NULL
                   WHERE a.[attributeName] = N''VehicleOvertimeGUID'' AND a.[value] = CONVERT(nvarchar(36), m.[readID]))
 ORDER BY m.[timeStamp]');
 
--- caller: BackOfficeDataSet.2.cs GetReadCountPerMlpiZone (ordinals 0 zone id text, 2 row id text, 4 int count)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs GetReadCountPerMlpiZone (ordinals 0 zone id text, 2 row id text, 4 int count)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetReadCountPerZone]
 AS
 SET NOCOUNT ON
@@ -1125,7 +1125,7 @@ WHERE m.[ZoneId] IS NOT NULL
   AND m.[RowId] IS NOT NULL
 GROUP BY m.[ZoneId], m.[RowId]');
 
--- caller: BackOfficeDataSet.2.cs GetReadHitCount (3 result sets: orientation name + int count; manual read count; hit count)
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs GetReadHitCount (3 result sets: orientation name + int count; manual read count; hit count)
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_GetReadHitCount]
     @UserID uniqueidentifier,
     @UserLoginTime datetime
@@ -1152,7 +1152,7 @@ INNER JOIN [dbo].[Reads] rd ON rd.[readID] = h.[readID]
 WHERE rd.[userID] = @UserID
   AND h.[dateTimeStamp] >= @UserLoginTime');
 
--- caller: BackOfficeDataSet.2.cs/5.cs MarkReadAsUploaded
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs/5.cs MarkReadAsUploaded
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_MarkReadAsUploaded]
     @ReadID uniqueidentifier,
     @IsUploaded bit
@@ -1161,7 +1161,7 @@ SET NOCOUNT ON
 UPDATE [dbo].[Reads] SET [IsUploadedToCloud] = @IsUploaded WHERE [readID] = @ReadID
 RETURN 0');
 
--- caller: BackOfficeDataSet.2.cs/5.cs MarkTireImagesAsUploaded
+-- caller: BackOfficeDataSet.WritesAndDeletes.cs/5.cs MarkTireImagesAsUploaded
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_MarkTireImagesAsUploaded]
     @ReadID uniqueidentifier,
     @IsUploaded bit
@@ -1170,14 +1170,14 @@ SET NOCOUNT ON
 UPDATE [dbo].[Reads] SET [AreTireImagesUploadedToCloud] = @IsUploaded WHERE [readID] = @ReadID
 RETURN 0');
 
--- caller: BackOfficeDataSet.4.cs TruncateTireImageTable
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs TruncateTireImageTable
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_TruncateTireImagesTable]
 AS
 SET NOCOUNT ON
 TRUNCATE TABLE [dbo].[TireImages]
 RETURN 0');
 
--- caller: BackOfficeDataSet.4.cs UpdateUser
+-- caller: BackOfficeDataSet.SearchesAndUpdates.cs UpdateUser
 EXEC(N'CREATE PROCEDURE [dbo].[DEBUG_OE_UpdateUser_Write]
     @UserId uniqueidentifier,
     @Name nvarchar(255),
