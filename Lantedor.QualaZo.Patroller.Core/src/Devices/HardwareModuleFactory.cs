@@ -171,7 +171,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         {
             // The listener is bound to the module's fixed UDP port, so only one such listener can
             // hold that port at a time.
-            return new IPNavBoxModule(settings, lprUnitCandidates, messageManager, new UdpClientListener(IPNavBoxModule.m_udpPort, messageManager) as IUdpClientListener);
+            return new IPNavBoxModule(settings, lprUnitCandidates, messageManager, new UdpClientListener(IPNavBoxModule.m_udpPort, messageManager));
         }
 
         /// <summary>
