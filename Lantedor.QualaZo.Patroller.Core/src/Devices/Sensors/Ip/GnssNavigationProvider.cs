@@ -380,7 +380,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             {
                 GpsTimeUtc = time,
                 FixQuality = (FixQuality)gpsFix,
-                Distance = (long)distance,
+                Distance = distance,
                 Heading = new Heading(heading),
                 Speed = groundSpeed * MeterPerSecondToKmPerHour,
                 Coordinates = new Geometry.Coordinate(latitude, longitude),
