@@ -120,9 +120,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
             try
             {
                 var index = 0;
-                offsetData.X = (decimal)NumericConverter.ToInt(orderedData[index++], 0);
-                offsetData.Y = (decimal)NumericConverter.ToInt(orderedData[index++], 0);
-                offsetData.Z = (decimal)NumericConverter.ToInt(orderedData[index++], 0);
+                offsetData.X = NumericConverter.ToInt(orderedData[index++], 0);
+                offsetData.Y = NumericConverter.ToInt(orderedData[index++], 0);
+                offsetData.Z = NumericConverter.ToInt(orderedData[index++], 0);
             }
             catch (Exception)
             {
