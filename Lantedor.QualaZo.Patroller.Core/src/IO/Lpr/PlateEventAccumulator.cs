@@ -305,7 +305,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 }
                 catch
                 {
-                    ((IDisposable)proxy).Dispose();
+                    proxy.Dispose();
                     PlateReaders.Remove(proxy);
                     throw;
                 }
@@ -538,7 +538,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 proxy.NewTireImageReceived -= HandleNewTireImage;
             }
 
-            ((IDisposable)plateReader).Dispose();
+            plateReader.Dispose();
         }
 
         private void HandleTireImageRaised(global::QualaZo.Common.Objects.PlateReader.Service.Interface.TireImageEventArgs e)
@@ -675,7 +675,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                     // readers.
                     foreach (var plateReader in PlateReaders)
                     {
-                        ((IDisposable)plateReader).Dispose();
+                        plateReader.Dispose();
                     }
                 }
             }
