@@ -225,7 +225,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 					e.LicensePlate.LprCameraName,
 					e.LicensePlate.ContextCameraName,
 					double.NaN);
-				((PlateReaderServiceLicensePlate)manualReadCopy).SourceUrl = e.LicensePlate.SourceUrl;
+				manualReadCopy.SourceUrl = e.LicensePlate.SourceUrl;
 			}
 
 			m_tireImageValidator.PostponeReadOdometryComputation(manualReadCopy);
@@ -244,17 +244,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows
 				return;
 
 			// Only update the camera ID if the camera name is different between reads. (case change or sourceUrl change)
-			if (newPlate.LprCameraName != LprCameraName || ((PlateReaderServiceLicensePlate)newPlate).SourceUrl != m_context.CameraSelector.CameraSourceUrl)
+			if (newPlate.LprCameraName != LprCameraName || newPlate.SourceUrl != m_context.CameraSelector.CameraSourceUrl)
 			{
 				LprCameraName = newPlate.LprCameraName;
-				m_context.CameraSelector.UpdateCameraId(((PlateReaderServiceLicensePlate)newPlate).SourceUrl);
+				m_context.CameraSelector.UpdateCameraId(newPlate.SourceUrl);
 			}
 
 			// Retries selection when an earlier update did not yield a selected camera, even if
 			// name and URL are unchanged.
 			if (m_context.CameraSelector.IsCameraSelected == false)
 			{
-				m_context.CameraSelector.UpdateCameraId(((PlateReaderServiceLicensePlate)newPlate).SourceUrl);
+				m_context.CameraSelector.UpdateCameraId(newPlate.SourceUrl);
 			}
 		}
 
