@@ -108,8 +108,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
             // Convert.ToByte limits the value to 0..255. A value outside that range throws
             // OverflowException, and text that is empty or not a number throws FormatException. It
             // does not return the 0 used for non-OK statuses.
-            var criticalTemperature = Convert.ToByte(configValue);
-            return criticalTemperature;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Gets GPS accelerometer offset from NavBox. </summary>
@@ -184,8 +183,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var movingThreshold = Convert.ToByte(configValue);
-            return movingThreshold;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get GPS ready Timeout. </summary>
@@ -206,8 +204,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var readyTimeOut = Convert.ToByte(configValue);
-            return readyTimeOut;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get input type. </summary>
@@ -252,8 +249,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var maxSpeed = Convert.ToByte(configValue);
-            return maxSpeed;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get minimum speed sensitivity data. </summary>
@@ -274,8 +270,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var minSpeed = Convert.ToByte(configValue);
-            return minSpeed;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get the number of missed tags to issue a warning. </summary>
@@ -296,8 +291,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var nbTags = Convert.ToByte(configValue);
-            return nbTags;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Gets navigation data. </summary>
@@ -439,8 +433,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var attempts = Convert.ToByte(configValue);
-            return attempts;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get the number of RFID verification timeout. </summary>
@@ -461,8 +454,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var timeout = Convert.ToByte(configValue);
-            return timeout;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get the number of supported tags. </summary>
@@ -483,8 +475,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var nbTags = Convert.ToByte(configValue);
-            return nbTags;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get the number of wheel ticks per tag. </summary>
@@ -505,8 +496,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var nbTicks = Convert.ToByte(configValue);
-            return nbTicks;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get the percentage of missed tags to trigger a critical event. </summary>
@@ -527,8 +517,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var percentMissedTagsCritical = Convert.ToByte(configValue);
-            return percentMissedTagsCritical;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get pulse gain. </summary>
@@ -549,8 +538,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var pulseGain = Convert.ToByte(configValue);
-            return pulseGain;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get pulse offset. </summary>
@@ -625,8 +613,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var timeout = Convert.ToByte(configValue);
-            return timeout;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Get Nav Box software version for the server. </summary>
@@ -676,8 +663,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return 0;
             }
 
-            var warningTemperature = Convert.ToByte(configValue);
-            return warningTemperature;
+            return Convert.ToByte(configValue);
         }
 
         /// <summary> Set diagnostic mode. </summary>

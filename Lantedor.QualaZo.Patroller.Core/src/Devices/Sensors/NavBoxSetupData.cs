@@ -75,8 +75,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
         public override string ToString()
         {
-            var description = string.Format("{0}, {1}, {{{2}}}, {{{3}}}", State, Instruction, Outcome, GpsSensorState);
-            return description;
+            return string.Format("{0}, {1}, {{{2}}}, {{{3}}}", State, Instruction, Outcome, GpsSensorState);
         }
 
         /// <summary>

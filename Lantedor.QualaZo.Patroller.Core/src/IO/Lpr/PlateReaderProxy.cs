@@ -1390,8 +1390,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
                 return string.Empty;
             }
 
-            string description = string.Format(" [from {0} to '{1}' at '{2}']", m_applicationType, m_plateReaderName, m_endPointRemoteAddress);
-            return description;
+            return string.Format(" [from {0} to '{1}' at '{2}']", m_applicationType, m_plateReaderName, m_endPointRemoteAddress);
         }
 
         private void HandleBestPlateServiceChanged(object sender, LicensePlateReaderServiceChangedEventArgs e)

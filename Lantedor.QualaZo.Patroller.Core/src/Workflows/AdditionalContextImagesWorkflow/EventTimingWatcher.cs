@@ -234,8 +234,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         {
             var sum = 0;
             m_lastPeriods.ForEach(d => sum += d);
-            var average = sum / m_lastPeriods.Count;
-            return average;
+            return sum / m_lastPeriods.Count;
         }
 
         private static int s_operationNumber;

@@ -168,8 +168,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             // This prevents the speed to be updated if the position hasn't changed (video frame-rate is between 20-30 fps, while the receiving odometry frame rate is 10 fps).
             var speed = (m_odometries.First != null && m_odometries.First.Value.ArcLengthDistance != m_currentArcLength) ? odometry.Speed : 0;
 
-            var adjustedOdometry = new Odometry(odometry.TimeStamp, odometry.Location, odometry.Heading, speed, m_currentArcLength);
-            return adjustedOdometry;
+            return new Odometry(odometry.TimeStamp, odometry.Location, odometry.Heading, speed, m_currentArcLength);
         }
 
         private ConsecutiveOdometries FindConsecutiveOdometries(DateTime timestamp)
