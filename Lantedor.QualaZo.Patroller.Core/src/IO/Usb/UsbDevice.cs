@@ -245,15 +245,15 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Usb
         {
             if (Description.Equals("u-blox 6 GPS Receiver") && ProductId.Equals("01A6") && VendorId.Equals("1546"))
             {
-                return 9600;
+                return UsbKnownDevices.QualaZoNavBoxUBlox6GpsBaudRate;
             }
             if (Description.Equals("u-blox 5 GPS and GALILEO Receiver") && ProductId.Equals("01A5") && VendorId.Equals("1546"))
             {
-                return 9600;
+                return UsbKnownDevices.QualaZoNavBoxGpsBaudRate;
             }
             if (Description.Equals("Prolific USB-to-Serial Comm Port") && ProductId.Equals("2303") && VendorId.Equals("067B"))
             {
-                return 4800;
+                return UsbKnownDevices.GlobalSatBu353GpsBaudRate;
             }
 
             return 0;
