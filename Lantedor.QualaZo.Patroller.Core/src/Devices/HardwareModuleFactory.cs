@@ -244,22 +244,22 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         /// <returns>A new hardware module.</returns>
         private IHardwareModule BuildSerialSimulation(HardwareSettings settings, IMessageManager messageManager)
         {
-            var fileName1 = "Gps.log";
-            var path1 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName1);
-            var fileName2 = "NavBox.log";
-            var path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName2);
+            var gpsLogFileName = "Gps.log";
+            var gpsLogPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, gpsLogFileName);
+            var navBoxLogFileName = "NavBox.log";
+            var navBoxLogPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, navBoxLogFileName);
 
             // Both logs must exist; if either is missing, neither simulated port is created.
-            if (!File.Exists(path1) || (!File.Exists(path2)))
+            if (!File.Exists(gpsLogPath) || (!File.Exists(navBoxLogPath)))
             {
-                throw new FileNotFoundException($"File '{path1}' or '{path2}' not found.");
+                throw new FileNotFoundException($"File '{gpsLogPath}' or '{navBoxLogPath}' not found.");
             }
 
-            ISerialPort port1 = new SimulatedSerialPort(path1);
-            ISerialPort port2 = new SimulatedSerialPort(path2);
+            ISerialPort gpsPort = new SimulatedSerialPort(gpsLogPath);
+            ISerialPort navBoxPort = new SimulatedSerialPort(navBoxLogPath);
 
-            IGpsModule gpsModule = new GpsModule(port1, settings.GpsSettings);
-            ISerialNavBoxModule navBoxModule = new SerialNavBoxModule(port2, settings.SerialNavBoxSettings);
+            IGpsModule gpsModule = new GpsModule(gpsPort, settings.GpsSettings);
+            ISerialNavBoxModule navBoxModule = new SerialNavBoxModule(navBoxPort, settings.SerialNavBoxSettings);
 
             return new HardwareModule(gpsModule, navBoxModule, new IPNavBoxModule(), messageManager);
         }
