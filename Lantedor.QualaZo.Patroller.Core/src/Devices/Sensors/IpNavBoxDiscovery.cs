@@ -106,9 +106,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
             // Matches any component whose type contains "NAV_Board", ignoring case; the first
             // match wins.
-            var lpp = componentVersions != null ? componentVersions.FirstOrDefault(c => c.ComponentType.Contains("NAV_Board", StringComparison.InvariantCultureIgnoreCase)) : null;
+            var navBoardComponent = componentVersions != null ? componentVersions.FirstOrDefault(c => c.ComponentType.Contains("NAV_Board", StringComparison.InvariantCultureIgnoreCase)) : null;
             IPAddress mezzanineAddress;
-            if (lpp != null && IPAddress.TryParse(lpp.IpAddress, out mezzanineAddress))
+            if (navBoardComponent != null && IPAddress.TryParse(navBoardComponent.IpAddress, out mezzanineAddress))
             {
                 return mezzanineAddress;
             } 
