@@ -561,9 +561,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
             // This uses Int16 rather than Byte because the offset can be negative. The accepted
             // range is -32768..32767.
-            var pulseOffset = Convert.ToInt16(configValue);
-
-            return pulseOffset;
+            return Convert.ToInt16(configValue);
         }
 
         /// <summary> Get pulse polarity. </summary>
@@ -886,9 +884,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                     request.Accept = "text/html";
                     request.KeepAlive = false;
 
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                    return response;
+                    return (HttpWebResponse)request.GetResponse();
                 }
                 catch (WebException webEx)
                 {

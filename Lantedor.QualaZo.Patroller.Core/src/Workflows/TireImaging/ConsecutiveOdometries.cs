@@ -68,9 +68,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.TireImaging
             var deltaTic = timestamp.Subtract(m_previousOdometry.TimeStamp).TotalSeconds;
             // Linear interpolation. For example, 100 m at t = 0 s and 110 m at t = 1 s give 100 +
             // 0.25 * 10 / 1 = 102.5 m at t = 0.25 s.
-            var result = m_previousOdometry.ArcLengthDistance + (deltaTic * deltaDistance) / deltaTime;
-
-            return result;
+            return m_previousOdometry.ArcLengthDistance + (deltaTic * deltaDistance) / deltaTime;
         }
     }
 }
