@@ -459,7 +459,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 // Clean up some event handlers that wouldn't unregister themselves.
                 if (LiveAdapter?.SecurityCenterClient != null)
                 {
-                    ((IPlateListDataProvider)LiveAdapter.SecurityCenterClient).IsConnectedChanged -= OnSecurityCenterClientIsConnectedChanged;
+                    LiveAdapter.SecurityCenterClient.IsConnectedChanged -= OnSecurityCenterClientIsConnectedChanged;
                     // These handlers are detached before LiveAdapter is disposed further down,
                     // because the client would not remove them itself.
                     LiveAdapter.SecurityCenterClient.Error -= HandleGatewayProxyError;
@@ -673,7 +673,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // time-to-live becomes the database's read retention time.
             if (sender == m_curbSenseService)
             {
-                ((IDatabaseProvider)m_databaseAdapter).OverrideReadsRetentionTime(e.ReadsTimeToLive);
+                m_databaseAdapter.OverrideReadsRetentionTime(e.ReadsTimeToLive);
             }
         }
 

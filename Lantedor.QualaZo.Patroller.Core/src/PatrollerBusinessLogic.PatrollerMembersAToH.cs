@@ -412,7 +412,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             // The method returns false when the entry is not stored, so neither the database nor
             // the hit provider is touched.
-            var exists = ((IManualHotlistEntryReader)DatabaseInterop).ManualHotlistEntryExists(manualHotlistEntry);
+            var exists = DatabaseInterop.ManualHotlistEntryExists(manualHotlistEntry);
 
             if (!exists)
             {
@@ -571,7 +571,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             ///Restart-less: Since there is no way what SC allows to edit an existing hotlist entry.
             ///We delete the old entry while preserving its ID and then re-create it. This operation will lead in
             ///2 separate event to be emitted, One Removed and One Added.
-            var exists = ((IManualHotlistEntryReader)DatabaseInterop).ManualHotlistEntryExists(uneditedManualHotlistEntry);
+            var exists = DatabaseInterop.ManualHotlistEntryExists(uneditedManualHotlistEntry);
 
             // When the unedited entry is not stored, the method returns false and makes no change.
             if (!exists)
@@ -1283,11 +1283,11 @@ namespace Lantedor.QualaZo.Patroller.Core
             var wanteds = new List<NewWanted>();
             // Each key triggers a separate read, so the cost grows with the number of manual
             // entries.
-            var manualHotlistEntryKeys = ((IManualHotlistEntryReader)DatabaseInterop).SearchAllManualHotlistEntries();
+            var manualHotlistEntryKeys = DatabaseInterop.SearchAllManualHotlistEntries();
 
             foreach (var key in manualHotlistEntryKeys)
             {
-                var entry = ((IManualHotlistEntryReader)DatabaseInterop).ReadManualHotlistEntry(key);
+                var entry = DatabaseInterop.ReadManualHotlistEntry(key);
 
                 // The stored entry id is kept, so edits and deletes can later find the same row.
                 var wanted = new NewWanted(Guids.LprNewWantedRule, entry.ManualHotlistEntryId, entry.TimeStamp, entry.User.UserId)

@@ -130,13 +130,13 @@ namespace Lantedor.QualaZo.Patroller.Core
                 // Set only after the IMM adapter has been created, because VehicleProvider is
                 // assigned to it during adapter creation.
                 VehicleProvider.ReadType = PatrollerInstallationType.GetPatrollerReadTypes();
-                ((IProvider<IUnitStateListener>)UnitStateProvider).Add(this);
+                UnitStateProvider.Add(this);
                 CameraImageProvider.IsLprPaused = false;
 
                 // LiveAdapter is null when the WCF service is disabled or its setup failed.
                 if (LiveAdapter?.SecurityCenterClient != null)
                 {
-                    ((IPlateListDataProvider)LiveAdapter.SecurityCenterClient).IsConnectedChanged += OnLiveConnectedChanged;
+                    LiveAdapter.SecurityCenterClient.IsConnectedChanged += OnLiveConnectedChanged;
                 }
 
                 // Parsing and plate list events are wired only when the hit provider is a
