@@ -66,8 +66,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 }
 
                 // UTC keeps the value comparable across time-zone and daylight-saving changes.
-                DateTime lastWriteTime = File.GetLastWriteTimeUtc(filePath);
-                return lastWriteTime;
+                return File.GetLastWriteTimeUtc(filePath);
             }
         }
 

@@ -175,15 +175,13 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <inheritdoc/>
         public async Task<List<DeploymentRegion>> GetRegionsAsync(FeatureId featureId, CancellationToken cancellationToken = default)
         {
-            var regions = await DeploymentRegionDiscovery.GetRegionsAsync(featureId, cancellationToken).ConfigureAwait(false);
-            return regions;
+            return await DeploymentRegionDiscovery.GetRegionsAsync(featureId, cancellationToken).ConfigureAwait(false);
         }
 
         /// <inheritdoc/>
         public async Task<ServiceUrls> GetUrlsAsync(string regionId, FeatureId featureId, CancellationToken cancellationToken = default)
         {
-            var urls = await ServiceUrlsDiscovery.GetUrlsAsync(regionId, featureId, cancellationToken).ConfigureAwait(false);
-            return urls;
+            return await ServiceUrlsDiscovery.GetUrlsAsync(regionId, featureId, cancellationToken).ConfigureAwait(false);
         }
 
         #endregion

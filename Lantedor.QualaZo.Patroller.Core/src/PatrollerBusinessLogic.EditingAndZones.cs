@@ -513,8 +513,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 if (ZoneProvider == null)
                     return null;
-                PatrollerNamedPolygon2D polygon2D = ZoneProvider.ZoneState.CurrentPolygon.ToExternal(this);
-                return polygon2D;
+                return ZoneProvider.ZoneState.CurrentPolygon.ToExternal(this);
             }
             set
             {

@@ -357,8 +357,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             // The entry is only built in memory with the current UTC time and the logged user;
             // nothing is written to the database here.
-            NewWanted newWanted = new NewWanted(Guids.LprNewWantedRule, DateTime.UtcNow, LoggedUserId);
-            return newWanted;
+            return new NewWanted(Guids.LprNewWantedRule, DateTime.UtcNow, LoggedUserId);
         }
 
         /// <summary>
@@ -633,8 +632,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             ar.AsyncWaitHandle.WaitOne();
             // The cast requires the IAsyncResult to come from the matching Begin call; any other
             // type throws InvalidCastException.
-            bool value = ((AsyncResult<bool>)ar).Result;
-            return value;
+            return ((AsyncResult<bool>)ar).Result;
         }
 
         /// <summary>
@@ -646,8 +644,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public int EndGetCameraExposure(IAsyncResult ar)
         {
             ar.AsyncWaitHandle.WaitOne();
-            int value = ((AsyncResult<int>)ar).Result;
-            return value;
+            return ((AsyncResult<int>)ar).Result;
         }
 
         /// <summary>
@@ -660,8 +657,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             ar.AsyncWaitHandle.WaitOne();
             // Only a SnapshotAsyncResult is accepted here.
-            var value = ((SnapshotAsyncResult)ar).Result;
-            return value;
+            return ((SnapshotAsyncResult)ar).Result;
         }
 
         /// <summary>
@@ -675,8 +671,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             ar.AsyncWaitHandle.WaitOne();
             // The hit, read and tire-image queries all share ReportQueryAsyncResult, so any of
             // their handles is accepted by this cast.
-            IList<Guid> results = ((ReportQueryAsyncResult)ar).Results;
-            return results;
+            return ((ReportQueryAsyncResult)ar).Results;
         }
 
         /// <summary>
@@ -688,8 +683,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public IList<Guid> EndReadQuery(IAsyncResult ar)
         {
             ar.AsyncWaitHandle.WaitOne();
-            IList<Guid> results = ((ReportQueryAsyncResult)ar).Results;
-            return results;
+            return ((ReportQueryAsyncResult)ar).Results;
         }
 
         /// <summary>
@@ -701,8 +695,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         public IList<Guid> EndTireImageQuery(IAsyncResult ar)
         {
             ar.AsyncWaitHandle.WaitOne();
-            IList<Guid> results = ((ReportQueryAsyncResult)ar).Results;
-            return results;
+            return ((ReportQueryAsyncResult)ar).Results;
         }
 
         /// <summary>

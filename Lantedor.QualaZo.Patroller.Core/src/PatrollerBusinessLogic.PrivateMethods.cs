@@ -116,8 +116,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             // computed locally from the zone and the vehicle's arc length.
             if (vehicle.IsSharedRead)
             {
-                var result = await DownloadTireImagesAsync(query.VehicleId);
-                return result;
+                return await DownloadTireImagesAsync(query.VehicleId);
             }
             // Without a zone name or unit state, no odometry can be computed, so an empty list is
             // returned.

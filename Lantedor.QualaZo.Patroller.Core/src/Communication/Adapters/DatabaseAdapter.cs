@@ -1511,8 +1511,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
       {
          try
          {
-            UnitState state = m_databaseInterop.ReadUnitStateFromVehicleId(vehicleId);
-            return state;
+            return m_databaseInterop.ReadUnitStateFromVehicleId(vehicleId);
          }
          catch (Exception ex)
          {
@@ -1785,8 +1784,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                patrollerUsers = new Guid[] { logonUser.UserId };
 
             // Search user with patroller filter.
-            List<Guid> vehicleIds = m_databaseInterop.SearchVehiclesByDateUserAndUpload(fromDate, toDate, patrollerId, patrollerUsers, uploadedToCloud, tireImagesUploadedToCloud);
-            return vehicleIds;
+            return m_databaseInterop.SearchVehiclesByDateUserAndUpload(fromDate, toDate, patrollerId, patrollerUsers, uploadedToCloud, tireImagesUploadedToCloud);
          }
          catch (Exception exception)
          {

@@ -486,8 +486,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     lastLocation.SatelliteCount > 0 ? lastLocation.Heading : 0,
                     (lastLocation.SatelliteCount > 0) ? SystemUnitManager.PrintSpeed(lastLocation.Speed, SystemUnit, true) : string.Empty);
             }
-            var diag = new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_GPS, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
-            return diag;
+            return new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_GPS, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
         }
 
         /// <summary>
@@ -503,8 +502,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 dataStr = ignitionState.Value ? Language.STE_LABEL_IGNITION_ON : Language.STE_LABEL_IGNITION_OFF;
             }
 
-            var diag = new Diagnostic(Language.STE_LABEL_CATEGORY_IGNITION_STATE, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
-            return diag;
+            return new Diagnostic(Language.STE_LABEL_CATEGORY_IGNITION_STATE, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
         }
 
         /// <summary>
@@ -525,8 +523,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     (isOperational) ? SystemUnitManager.PrintSpeed(navData.SignedSpeed, SystemUnit, true) : string.Empty);
             }
 
-            var diag = new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_GPS, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
-            return diag;
+            return new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_GPS, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
         }
 
         /// <summary>
@@ -544,8 +541,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     SystemUnitManager.PrintSpeed(navData.SignedSpeed, SystemUnit, true));
             }
 
-            var diag = new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_ODOMETRY, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
-            return diag;
+            return new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_ODOMETRY, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
         }
 
         /// <summary>
@@ -563,8 +559,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     SystemUnitManager.PrintSpeed(lastOdometry.Speed, SystemUnit, true));
             }
 
-            var diag = new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_ODOMETRY, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
-            return diag;
+            return new Diagnostic(Language.STE_PATROLLER_OPTION_POSITIONING_ODOMETRY, isOperational ? DiagnosticState.Ok : DiagnosticState.Error, dataStr);
         }
 
         private void UpdateIgnitionDiagnostic(bool isOperational, bool? ignitionState)

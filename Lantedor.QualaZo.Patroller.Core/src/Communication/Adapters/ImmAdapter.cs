@@ -1071,8 +1071,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 				return null;
 			}
 
-			double[] exposures = info.Exposures;
-			return exposures;
+			return info.Exposures;
 		}
 
 		/// <summary>
