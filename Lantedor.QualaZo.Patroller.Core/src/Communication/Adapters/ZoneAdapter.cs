@@ -369,19 +369,19 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
             // Gateway bytes, when present, are written over the local zones.xml before parsing;
             // when absent, whatever file is already on disk is parsed instead.
-            var b = GetXmlSettingFromGateway(DataType.Zones);
-            if (b == null)
+            var zoneFileBytes = GetXmlSettingFromGateway(DataType.Zones);
+            if (zoneFileBytes == null)
             {
                 MessageManager.This.PostInfo("Zones Settings", "Could not download zones.xml file from SecurityCenter. Using existing file (if present).");
             }
             else
             {
-                var ow = Path.GetDirectoryName(Product.Location) + "\\" + DefaultZoneFilename;
+                var zoneFilePath = Path.GetDirectoryName(Product.Location) + "\\" + DefaultZoneFilename;
 
-                using (var lOw = new FileStream(ow, FileMode.Create))
+                using (var zoneFile = new FileStream(zoneFilePath, FileMode.Create))
                 {
-                    lOw.Write(b, 0, b.Length);
-                    lOw.Close();
+                    zoneFile.Write(zoneFileBytes, 0, zoneFileBytes.Length);
+                    zoneFile.Close();
                 }
                 m_gotZoneFromExternalSystem = true;
 
