@@ -571,10 +571,10 @@ namespace Lantedor.QualaZo.Patroller.Core
             eventHandler?.Invoke(this, EventArgs.Empty);
         }
 
-        private void OnOvertimesAutoSelectChanged(bool obj)
+        private void OnOvertimesAutoSelectChanged(bool isAutoselectActive)
         {
             Action<bool> eventHandler = OvertimesAutoSelectChanged;
-            eventHandler?.Invoke(obj);
+            eventHandler?.Invoke(isAutoselectActive);
         }
 
         private void OnOvertimeZoneChanged(object sender, ZoneChangedEventArgs zoneChangedEventArgs)
@@ -589,10 +589,10 @@ namespace Lantedor.QualaZo.Patroller.Core
             eventHandler?.Invoke(this, EventArgs.Empty);
         }
 
-        private void OnPermitsAutoSelectChanged(bool obj)
+        private void OnPermitsAutoSelectChanged(bool isAutoselectActive)
         {
             Action<bool> eventHandler = PermitsAutoSelectChanged;
-            eventHandler?.Invoke(obj);
+            eventHandler?.Invoke(isAutoselectActive);
         }
 
         private void OnPolygonChanged(object sender, PolygonChangedEventArgs polygonChangedEventArgs)
@@ -601,10 +601,10 @@ namespace Lantedor.QualaZo.Patroller.Core
             eventHandler?.Invoke(this, EventArgs.Empty);
         }
 
-        private void OnZonesAutoSelectChanged(bool obj)
+        private void OnZonesAutoSelectChanged(bool isAutoselectActive)
         {
             Action<bool> eventHandler = ZonesAutoSelectChanged;
-            eventHandler?.Invoke(obj);
+            eventHandler?.Invoke(isAutoselectActive);
         }
 
         /// <summary>

@@ -187,9 +187,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             SendInOvertimesChanged(this, InOvertimes);
         }
 
-        private void OnIsAutoselectActiveChanged(bool b)
+        private void OnIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            if (b)
+            if (isAutoselectActive)
             {
                 // Turning auto-select on drops any manual choice, so the next position evaluation
                 // is the one that picks the zone.
@@ -198,7 +198,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
 
             InOvertimes = new List<Zone>();
 
-            InvokeIsAutoselectActiveChanged(b);
+            InvokeIsAutoselectActiveChanged(isAutoselectActive);
             SendInOvertimesChanged(this, InOvertimes);
         }
 
@@ -280,9 +280,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
         }
 
         /// <inheritdoc cref="IOvertimeState.InvokeIsAutoselectActiveChanged"/>
-        public void InvokeIsAutoselectActiveChanged(bool obj)
+        public void InvokeIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            AutoSelectChanged?.Invoke(obj);
+            AutoSelectChanged?.Invoke(isAutoselectActive);
         }
 
         /// <inheritdoc cref="IOvertimeState.ResolveConflict"/>

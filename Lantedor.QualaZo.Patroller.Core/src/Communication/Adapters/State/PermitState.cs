@@ -169,9 +169,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             SendInPermitsChanged(this, InPermits);
         }
 
-        private void OnIsAutoselectActiveChanged(bool b)
+        private void OnIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            if (b)
+            if (isAutoselectActive)
             {
                 // Enabling auto-select clears any manual choice so that position decides again.
                 CurrentPermit = null;
@@ -179,7 +179,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
 
             InPermits = new List<Permit>();
 
-            InvokeIsAutoselectActiveChanged(b);
+            InvokeIsAutoselectActiveChanged(isAutoselectActive);
             SendInPermitsChanged(this, InPermits);
         }
 
@@ -251,9 +251,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
         }
 
         /// <inheritdoc cref="IPermitState.InvokeIsAutoselectActiveChanged"/>
-        public void InvokeIsAutoselectActiveChanged(bool obj)
+        public void InvokeIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            AutoSelectChanged?.Invoke(obj);
+            AutoSelectChanged?.Invoke(isAutoselectActive);
         }
 
         /// <inheritdoc cref="IPermitState.ResolveConflict"/>

@@ -164,9 +164,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
         public event InPolygonsChangedEventHandler InPolygonsChanged;
         public event Action<bool> IsAutoselectActiveChanged;
 
-        private void InvokeIsAutoselectActiveChanged(bool obj)
+        private void InvokeIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            IsAutoselectActiveChanged?.Invoke(obj);
+            IsAutoselectActiveChanged?.Invoke(isAutoselectActive);
         }
 
         private void SendInPolygonsChanged(PolygonsSelector sender)

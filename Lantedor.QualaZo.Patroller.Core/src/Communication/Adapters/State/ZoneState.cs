@@ -139,9 +139,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             InPolygonsChanged?.Invoke(arg1, arg2);
         }
 
-        private void OnIsAutoselectActiveChanged(bool b)
+        private void OnIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            InvokeIsAutoselectActiveChanged(b);
+            InvokeIsAutoselectActiveChanged(isAutoselectActive);
         }
 
         public void EvaluateCurrentPolygon(Point2D point2D)
@@ -208,9 +208,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             return m_polygonsSelector.GetSortedPolygons().FindAll(p => p.Zone != null);
         }
 
-        public void InvokeIsAutoselectActiveChanged(bool obj)
+        public void InvokeIsAutoselectActiveChanged(bool isAutoselectActive)
         {
-            AutoSelectChanged?.Invoke(obj);
+            AutoSelectChanged?.Invoke(isAutoselectActive);
         }
 
         public event Action<bool> AutoSelectChanged;
