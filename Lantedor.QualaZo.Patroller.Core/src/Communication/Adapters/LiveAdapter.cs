@@ -63,7 +63,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
             get
             {
                 // Always exactly one entry, which lets the connection handler read index 0.
-                var ret = new List<Diagnostic>(1);
+                var diagnostics = new List<Diagnostic>(1);
 
                 // After disposal this reports Error, because IsConnectedToGateway returns false
                 // once disposed.
@@ -72,9 +72,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     ? Language.STE_PATROLLER_DIAGNOSTICS_ROLE_CONNECTED
                     : Language.STE_PATROLLER_DIAGNOSTICS_ROLE_DISCONNECTED;
 
-                ret.Add(new Diagnostic(Language.STE_PATROLLER_OPTION_SECURITYCENTER_LIVE_CONNECTION, 
+                diagnostics.Add(new Diagnostic(Language.STE_PATROLLER_OPTION_SECURITYCENTER_LIVE_CONNECTION, 
                     state, description));
-                return ret;
+                return diagnostics;
             }
         }
 
