@@ -643,7 +643,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
         /// Gets the distance between two headings with respect of being the angle difference between two headings in the same direction.
         /// For instance, the difference between new heading = 10 and old heading = 350 is 20. But it is 340 in reverse order.
         /// </summary>
-        internal static int ComputeAbsoluteHeadignDifference(int oldHeading, int newHeading)
+        internal static int ComputeAbsoluteHeadingDifference(int oldHeading, int newHeading)
         {
             var absHeadingsSub = Math.Abs(oldHeading - newHeading);
             if (absHeadingsSub > 180)
@@ -849,7 +849,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
             // flag toggles.
             if (arcLengthDistance < 3)
             {
-                var headingDifference = ComputeAbsoluteHeadignDifference((int)m_oldGps.Heading.MapDegree, (int)m_currentGps.Heading.MapDegree);
+                var headingDifference = ComputeAbsoluteHeadingDifference((int)m_oldGps.Heading.MapDegree, (int)m_currentGps.Heading.MapDegree);
 
                 // a heading difference above 140 degrees indicates that the unit may have changed directions.
                 if (headingDifference >= 140)
@@ -957,11 +957,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Positioning
                         }
                     }
 
-                    var tempPosition = new Position(
+                    var mapMatchedPosition = new Position(
                                 mapMatchingPt.Location,
                                 mapMatchingPt.RoadHeading + new Lantedor.Geometry.Angle(arbitraryAngle))
                             { Timestamp = pUnitState.TimeStamp };
-                    pUnitState.Position = tempPosition;
+                    pUnitState.Position = mapMatchedPosition;
                     return;
                 }
             }
