@@ -626,9 +626,9 @@ namespace Lantedor.QualaZo.Patroller.Core
             // no camera selected.
             LivePlateReaderSelected = null;
             LiveCameraSelected = null;
-            // -1 for both due time and period stops the timer without disposing it, so
+            // Timeout.Infinite for both due time and period stops the timer without disposing it, so
             // StartLiveFeed can restart it.
-            m_liveTimer.Change(-1, -1);
+            m_liveTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
         }
 
         public void StopProcessingHit()

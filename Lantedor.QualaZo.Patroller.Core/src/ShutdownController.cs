@@ -97,7 +97,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
                 // A period of -1 ms makes this a single tick after the delay, for example a delay
                 // of 30 seconds gives one tick at 30 s. Calling this again restarts the countdown.
-                m_timer.Change(TimeSpan.FromSeconds(HardwareSettings.SettingsIcuShutdownDelay), TimeSpan.FromMilliseconds(-1));
+                m_timer.Change(TimeSpan.FromSeconds(HardwareSettings.SettingsIcuShutdownDelay), Timeout.InfiniteTimeSpan);
             }
         }
 
@@ -203,7 +203,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 MessageManager.This.PostWarning(ControllerName, "Offload still pending. Waiting 15 seconds more before shutdown.");
                 // Another one-shot tick. The same 15 s is used no matter what delay was
                 // configured.
-                m_timer.Change(TimeSpan.FromSeconds(15), TimeSpan.FromMilliseconds(-1));
+                m_timer.Change(TimeSpan.FromSeconds(15), Timeout.InfiniteTimeSpan);
             }
         }
 

@@ -275,7 +275,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
         {
             // A period of -1 ms makes the timer fire only once; the new due time replaces any
             // earlier one.
-            m_popupTimeout.Change(timeout, TimeSpan.FromMilliseconds(-1));
+            m_popupTimeout.Change(timeout, Timeout.InfiniteTimeSpan);
         }
 
         /// <summary>
