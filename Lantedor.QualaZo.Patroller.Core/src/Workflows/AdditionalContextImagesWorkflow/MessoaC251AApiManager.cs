@@ -28,17 +28,17 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                 throw new ArgumentNullException(nameof(auxCamDto));
             }
 
-            if (auxCamDto.IpAddress.IsValid() == null)
+            if (auxCamDto.IpAddress.NullIfEmpty() == null)
             {
                 throw new ArgumentException(nameof(auxCamDto.IpAddress));
             }
 
-            if (auxCamDto.UserName.IsValid() == null)
+            if (auxCamDto.UserName.NullIfEmpty() == null)
             {
                 throw new ArgumentException(nameof(auxCamDto.UserName));
             }
 
-            if (auxCamDto.Password.IsValid() == null)
+            if (auxCamDto.Password.NullIfEmpty() == null)
             {
                 throw new ArgumentException(nameof(auxCamDto.Password));
             }
@@ -79,7 +79,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
         /// <inheritdoc/>
         public async Task<AuxCamSetSettingsResult> ChangePassword(string newPassword, CancellationToken token)
         {
-            if (newPassword.IsValid() == null)
+            if (newPassword.NullIfEmpty() == null)
             {
                 throw new ArgumentException(nameof(newPassword));
             }
