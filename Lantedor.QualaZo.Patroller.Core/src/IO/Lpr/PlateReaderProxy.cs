@@ -10,6 +10,7 @@
  */
 using Lantedor.QualaZo.Common;
 using Lantedor.QualaZo.Common.Configuration;
+using Lantedor.QualaZo.Common.Constants;
 using Lantedor.QualaZo.Common.ServiceModel.Bindings;
 using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Diagnostics;
@@ -240,7 +241,7 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
             }
             else //...generate full WCF url
             {
-                scPlateReaderEndpoint = string.Format(CultureInfo.InvariantCulture, PlateReaderWcfAddressFormat, hostAddress, 4545);
+                scPlateReaderEndpoint = string.Format(CultureInfo.InvariantCulture, PlateReaderWcfAddressFormat, hostAddress, Constants.PlateReaderDefaultConnectionPort);
             }
             // Add endpoint...
             m_endPointRemoteAddress = new EndpointAddress(scPlateReaderEndpoint);
