@@ -114,7 +114,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             var platelistDataCount = PlateList.CountMatcherDataEntries(updateContext.LatestVersion, updateContext.LatestSchema);
 
             // Determine if new matcher data can be used to load the current plate list.
-            bool canUse = !SupportedByFuzzyMatcher((int)platelistDataCount);
+            bool canUse = !SupportedByFuzzyMatcher(platelistDataCount);
 
             // The matcher data is outdated, delete it since it won't be usable anyway.
             if (!canUse)
