@@ -146,7 +146,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Tasks
         {
             MessageManager.This.PostInfo("User Action", string.Format("Patroller '{0}' task button clicked.", Name));
 
-            var pageService = ((IWorkspace)Workspace).Services.Get<IPageService>();
+            var pageService = Workspace.Services.Get<IPageService>();
             if (pageService != null)
             {
                 var page = pageService.DisplayPage(Id);
