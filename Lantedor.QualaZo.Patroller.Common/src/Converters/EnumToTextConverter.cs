@@ -82,7 +82,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                         {
                             //Check for custom stringValue Enumeration 
                             // ReSharper disable once PossibleNullReferenceException
-                            EnumerationAttribute thisAttributes = enm.GetEnumerationAttribute() as EnumerationAttribute;
+                            EnumerationAttribute thisAttributes = enm.GetEnumerationAttribute();
                             string enumString;
 
                             if (thisAttributes != null)
@@ -129,7 +129,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                 // Regular enum. Value is treated as a numeric value when numeric is set to true
                 string value = string.Empty;
 
-                EnumerationAttribute attribute = theEnumValue.GetEnumerationAttribute() as EnumerationAttribute;
+                EnumerationAttribute attribute = theEnumValue.GetEnumerationAttribute();
                 // A hidden attribute leaves value empty, so the plain member name is used instead
                 // of the resource text.
                 if (attribute != null && attribute.Visible)
