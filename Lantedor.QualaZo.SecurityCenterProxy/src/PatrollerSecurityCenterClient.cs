@@ -834,7 +834,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                 return;
             }
 
-            var lprUnits = plateReadersInfo.Cast<PlateReaderInfo>().Select(i =>
+            var lprUnits = plateReadersInfo.Select(i =>
                 new PatrollerLprUnitInfo()
                 {
                     LprCamerasOrientations = ConvertForLpmService.ConvertEnums(i.CameraOrientationAssociations),
