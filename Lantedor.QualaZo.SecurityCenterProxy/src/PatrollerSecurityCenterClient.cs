@@ -604,8 +604,7 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
 
             try
             {
-                DateTime utcTime = m_proxy.GetDateTimeUtc();
-                return utcTime;
+                return m_proxy.GetDateTimeUtc();
             }
             catch (Exception ex)
             {
@@ -631,10 +630,9 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
             {
                 byte[] messageData = m_proxy.GetData(Lantedor.QualaZo.Common.Services.GeneratedProxy.DataType.Delta, false, false, outdatedHash, plateListId, senderId, ConvertForLpmService.Convert(xmlParser));
 
-                byte[] data = messageData;
-                return data == null
+                return messageData == null
                     ? null
-                    : GZipHelpers.DecompressBytesToBytes(data);
+                    : GZipHelpers.DecompressBytesToBytes(messageData);
             }
             catch (Exception ex)
             {
@@ -704,9 +702,8 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
             try
             {
                 byte[] messageData = m_proxy.GetSpecificDeltaPacket(oldHash, id, isHotlistFile, packetNb, totalNbPacket);
-                byte[] data = messageData;
 
-                return GZipHelpers.DecompressBytesToBytes(data);
+                return GZipHelpers.DecompressBytesToBytes(messageData);
             }
             catch (Exception ex)
             {
