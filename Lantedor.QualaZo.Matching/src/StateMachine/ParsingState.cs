@@ -155,8 +155,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             if (!useFastLoading) return false;
 
             // Do we have matcher data file available?
-            var dataExists = IsMatcherDataFileAvailable(updateContext.LatestVersion);
-            return dataExists;
+            return IsMatcherDataFileAvailable(updateContext.LatestVersion);
         }
 
         /// <summary>
