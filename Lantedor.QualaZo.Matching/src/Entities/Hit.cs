@@ -73,8 +73,7 @@ namespace Lantedor.QualaZo.Matching.Entities
             }
 
             // The plate number is passed for both of the first two arguments.
-            var hitRecord = new HitRecord(record.PlateNumber, record.PlateNumber, record.PlateState, record.Category, hitInformation, hitType);
-            return hitRecord;
+            return new HitRecord(record.PlateNumber, record.PlateNumber, record.PlateState, record.Category, hitInformation, hitType);
         }
 
         private static Type ExtractAttributeValueType(HotlistRecordAttribute attribute)
