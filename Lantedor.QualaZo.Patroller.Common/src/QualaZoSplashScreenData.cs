@@ -17,8 +17,7 @@ namespace Lantedor.QualaZo.Patroller.Common
             {
                 ImageSource logo = LoadImageSourceSafe(new System.Uri("pack://application:,,,/Lantedor.QualaZo.Resource.Images;Component/LogoQualaZo.png"));
 
-                var image = GenerateSplashImage(logo);
-                return image;
+                return GenerateSplashImage(logo);
             }
         }
 
