@@ -71,8 +71,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 				// Trimmed and lower-cased, so " Control " matches; names other than shift, alt and
 				// control add nothing.
 				string text2 = text.Trim().ToLower();
-				string text3 = text2;
-				switch (text3)
+				switch (text2)
 				{
 				case "shift":
 					modKeyValue = ModifierKeys.Shift;
