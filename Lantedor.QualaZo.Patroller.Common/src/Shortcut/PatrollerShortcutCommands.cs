@@ -66,12 +66,12 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 			ModifierKeys modKeyValue = ModifierKeys.None;
 			ModifierKeys modKeyValue2 = ModifierKeys.None;
 			ModifierKeys modKeyValue3 = ModifierKeys.None;
-			foreach (string text in modifierKeys)
+			foreach (string modifierPart in modifierKeys)
 			{
 				// Trimmed and lower-cased, so " Control " matches; names other than shift, alt and
 				// control add nothing.
-				string text2 = text.Trim().ToLower();
-				switch (text2)
+				string modifierName = modifierPart.Trim().ToLower();
+				switch (modifierName)
 				{
 				case "shift":
 					modKeyValue = ModifierKeys.Shift;
@@ -112,33 +112,33 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 						ModifierKey = (string)x.Element("ModifierKey"),
 						Key = (string)x.Element("Key")
 					}).ToList();
-				foreach (Item s_item in s_items)
+				foreach (Item item in s_items)
 				{
 					// Entries without a command or with a key name KeyConverter cannot parse are
 					// dropped silently.
-					if (string.IsNullOrEmpty(s_item.Command) || string.IsNullOrEmpty(s_item.Key) || !TypeDescriptor.GetConverter(typeof(Key)).IsValid(s_item.Key))
+					if (string.IsNullOrEmpty(item.Command) || string.IsNullOrEmpty(item.Key) || !TypeDescriptor.GetConverter(typeof(Key)).IsValid(item.Key))
 					{
 						continue;
 					}
-					string[] array = (s_item.ModifierKey ?? string.Empty).Split('+');
+					string[] modifierParts = (item.ModifierKey ?? string.Empty).Split('+');
 					// Dropped only when every part is invalid, so "Control+Foo" is kept as Control
 					// alone.
-					if (!(array[0] == string.Empty) && array.All((string t) => !TypeDescriptor.GetConverter(typeof(ModifierKeys)).IsValid(t)))
+					if (!(modifierParts[0] == string.Empty) && modifierParts.All((string t) => !TypeDescriptor.GetConverter(typeof(ModifierKeys)).IsValid(t)))
 					{
 						continue;
 					}
 					// The Windows modifier has no slot, so such an entry cannot be matched and is skipped.
-					if (array.Any((string t) => t.Trim().ToLower() == "windows" || t.Trim().ToLower() == "win"))
+					if (modifierParts.Any((string t) => t.Trim().ToLower() == "windows" || t.Trim().ToLower() == "win"))
 					{
 						continue;
 					}
-					Key keyValue = (Key)KeyConverter.ConvertFromString(s_item.Key);
-					var modifierKeys = GetModifierKeys(array);
+					Key keyValue = (Key)KeyConverter.ConvertFromString(item.Key);
+					var modifierKeys = GetModifierKeys(modifierParts);
 					// First entry wins: a later line with the same combination is ignored, not an
 					// error.
 					if (!Shortcuts.ContainsKey((keyValue, modifierKeys)))
 					{
-						Shortcuts.Add((keyValue, modifierKeys), s_item.Command);
+						Shortcuts.Add((keyValue, modifierKeys), item.Command);
 					}
 				}
 			}
