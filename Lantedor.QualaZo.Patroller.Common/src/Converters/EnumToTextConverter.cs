@@ -60,7 +60,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                 // Flag enum
                 StringBuilder stringBuilder = new StringBuilder();
 
-                Array enumTypes = theEnumValue.GetValues();
+                Array definedValues = theEnumValue.GetValues();
 
                 // Flags with value of 0 are filtered out later on the foreach loop if showNone is set to false
                 if (enumValue > 0 && ignoreFlags == false)
@@ -68,7 +68,7 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                     // Each defined member whose bits are all present is listed, so composite
                     // members and the zero member (0 & v == 0) match too; e.g. Read|Write = 3 with
                     // a ReadWrite = 3 member lists Read, Write, ReadWrite.
-                    foreach (Enum enm in enumTypes)
+                    foreach (Enum enm in definedValues)
                     {
                         long longEnm = System.Convert.ToInt64(enm);
                         if (longEnm == 0 && showNone == false)
@@ -205,8 +205,8 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
             object[] customAttributes = type.GetCustomAttributes(typeof(EnumerationTypeAttribute), false);
             if (customAttributes.Length > 0)
             {
-                var enumerationStringType = (EnumerationTypeAttribute)customAttributes[0];
-                isNumeric = enumerationStringType.IsNumeric;
+                var enumerationTypeAttribute = (EnumerationTypeAttribute)customAttributes[0];
+                isNumeric = enumerationTypeAttribute.IsNumeric;
             }
             return isNumeric;
         }
