@@ -42,8 +42,8 @@ namespace Lantedor.QualaZo.Patroller.Common
         /// </summary>
         protected ImageSource GenerateSplashImage()
         {
-            var templateImage = Resource.Images.ImageProvider.GetImageSource(Resource.Images.SplashImage.Logo);
-            return GenerateSplashImage(templateImage);
+            var logo = Resource.Images.ImageProvider.GetImageSource(Resource.Images.SplashImage.Logo);
+            return GenerateSplashImage(logo);
         }
 
         /// <summary>
