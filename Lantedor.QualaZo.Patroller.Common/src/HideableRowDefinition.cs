@@ -24,7 +24,7 @@ namespace Lantedor.QualaZo.Patroller.Common
         static HideableRowDefinition()
         {
             HeightProperty.OverrideMetadata(typeof(HideableRowDefinition),
-                                           new FrameworkPropertyMetadata(new GridLength(1, GridUnitType.Star), null, CoerceWidth));
+                                           new FrameworkPropertyMetadata(new GridLength(1, GridUnitType.Star), null, CoerceHeight));
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Lantedor.QualaZo.Patroller.Common
         /// <summary>
         /// Coerce callback for the height property
         /// </summary>
-        private static object CoerceWidth(DependencyObject obj, object nValue)
+        private static object CoerceHeight(DependencyObject obj, object nValue)
         {
             var def = (HideableRowDefinition)obj;
 
