@@ -64,7 +64,7 @@ namespace Lantedor.QualaZo.Matching.Xml
 		{
 			// Splitting and trimming follow the same rules as DecodePermits; the items are polygon
 			// guid strings when used by permits and zones.
-			var pCollection = new Collection<string>();
+			var polygonNames = new Collection<string>();
 			string trimmed = pRawData.Trim(' ', '\n', '\r');
 			string[] items = trimmed.Split(',');
 
@@ -72,11 +72,11 @@ namespace Lantedor.QualaZo.Matching.Xml
 			{
 				if (!string.IsNullOrEmpty(item))
 				{
-					pCollection.Add(item);
+					polygonNames.Add(item);
 				}
 			}
 
-			return pCollection;
+			return polygonNames;
 		}
 		/// <summary>
 		/// Encodes the collection into the sequence "X1,Y1,0 X2,Y2,0 ..."
