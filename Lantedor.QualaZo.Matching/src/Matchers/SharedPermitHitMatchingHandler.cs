@@ -176,10 +176,10 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             foreach (var plate in matchedPlatesRead)
             {
-                var v = records.FirstOrDefault(item => item.Value.PlateNumber == plate.PlateNumber);
+                var matchingRecord = records.FirstOrDefault(item => item.Value.PlateNumber == plate.PlateNumber);
                 // An empty Guid key means FirstOrDefault found no record.
-                if (v.Key != Guid.Empty)
-                    records.Remove(v.Key);
+                if (matchingRecord.Key != Guid.Empty)
+                    records.Remove(matchingRecord.Key);
             }
 
             return records.Keys.ToList();
