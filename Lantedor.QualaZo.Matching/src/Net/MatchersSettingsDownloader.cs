@@ -174,25 +174,25 @@ namespace Lantedor.QualaZo.Matching.Net
         private static bool CompareMatchersSettings(ExtendedMatcherSettings x, ExtendedMatcherSettings y, string matcherSettingsName)
         {
             var comparer = new ExtendedMatcherSettingsEqualityComparer();
-            var isEquals = !comparer.Equals(x, y);
-            if (isEquals)
+            var hasChanged = !comparer.Equals(x, y);
+            if (hasChanged)
             {
                 Logger.Matching.TraceEvent(TraceEventType.Warning, 0, "Matchers settings of {0} have changed.", matcherSettingsName);
             }
 
-            return isEquals;
+            return hasChanged;
         }
 
         private static bool CompareMatchersSettings(SimpleMatcherSettings x, SimpleMatcherSettings y, string matcherSettingsName)
         {
             var comparer = new SimpleMatcherSettingsEqualityComparer();
-            var isEquals = !comparer.Equals(x, y);
-            if (isEquals)
+            var hasChanged = !comparer.Equals(x, y);
+            if (hasChanged)
             {
                 Logger.Matching.TraceEvent(TraceEventType.Warning, 0, "Matchers settings of {0} have changed.", matcherSettingsName);
             }
 
-            return isEquals;
+            return hasChanged;
         }
 
         /// <summary>
