@@ -39,27 +39,27 @@ namespace Lantedor.QualaZo.Matching.Matchers
         /// </remarks>
         public static IEnumerable<Hit> FilterAndOrderHits(IEnumerable<Hit> hits, Vehicle read)
         {
-            var hitsDictionary = new List<Hit>();
+            var orderedHits = new List<Hit>();
             // Materialised once, so the hits sequence is enumerated only once although it is
             // filtered four times below.
             var allHits = hits.ToList();
 
             // filter hits
-            hitsDictionary.AddRange(FilterMatchedPlatesByState(allHits.Where(h => h is HotlistHit &&
+            orderedHits.AddRange(FilterMatchedPlatesByState(allHits.Where(h => h is HotlistHit &&
                                                                 ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.Covert), read));
 
             // Hide hits come first and Cover hits second; hits of any other covert type or hit
             // kind are dropped from the result.
-            hitsDictionary.AddRange(UpdateMultipleHitIndex(allHits.Where(h => h is HotlistHit &&
+            orderedHits.AddRange(UpdateMultipleHitIndex(allHits.Where(h => h is HotlistHit &&
                                                                 ((HotlistHit)h).PlateList.Schema.IsCovert == CovertType.VISIBLE)));
 
             // select valid permits. 
-            hitsDictionary.AddRange(allHits.Where(h => h is PermitListHit));
+            orderedHits.AddRange(allHits.Where(h => h is PermitListHit));
 
             // process overtime and shared permit hits together.
-            hitsDictionary.AddRange(allHits.Where(h => h is OvertimeHit || h is PermitRestrictionHit || h is SharedPermitHit));
+            orderedHits.AddRange(allHits.Where(h => h is OvertimeHit || h is PermitRestrictionHit || h is SharedPermitHit));
 
-            return hitsDictionary;
+            return orderedHits;
         }
 
         /// <summary>
@@ -82,18 +82,18 @@ namespace Lantedor.QualaZo.Matching.Matchers
             {
                 // Hits are dropped only when both states are non-empty and differ; this comparison
                 // is case-sensitive, unlike the one in HotlistHitMatchingHandler.
-                var recordPlateState = read.State;
+                var readPlateState = read.State;
 
                 //Filter by state if state exists on the record
-                if (!string.IsNullOrEmpty(recordPlateState) && !string.IsNullOrEmpty(hit.MatchedPlate.PlateState) &&
-                    recordPlateState != hit.MatchedPlate.PlateState)
+                if (!string.IsNullOrEmpty(readPlateState) && !string.IsNullOrEmpty(hit.MatchedPlate.PlateState) &&
+                    readPlateState != hit.MatchedPlate.PlateState)
                 {
                     Logger.Matching.TraceEvent(
                     System.Diagnostics.TraceEventType.Information,
                     0,
                     "Skipping hit because plate state doesn't match. Plate = {0}. RecordState = {1}, PlateState = {2}",
                     read.PlateNumber,
-                    recordPlateState,
+                    readPlateState,
                     hit.MatchedPlate.PlateState);
                 }
                 else
