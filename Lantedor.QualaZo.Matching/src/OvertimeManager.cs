@@ -224,10 +224,10 @@ namespace Lantedor.QualaZo.Matching
                     // The extra day covers the partial current day. For example, with 3 days at
                     // 14:00 the start is midnight four days back, so the window is 110 hours.
                     var loadReadFromDate = DateTime.Today.AddDays(-(longTermZone.LongTermOvertimeInDays + 1));
-                    int reaLoadWindow = (int)(DateTime.Now - loadReadFromDate).TotalHours;
+                    int loadWindowHours = (int)(DateTime.Now - loadReadFromDate).TotalHours;
                     
                     // Long Term Overtime is only supporting a certain number of hours. We will load only those.
-                    m_overtimeMatcher.LoadReadsFromLongTermZone(reaLoadWindow, longTermZone.Name);
+                    m_overtimeMatcher.LoadReadsFromLongTermZone(loadWindowHours, longTermZone.Name);
             
                     // Long Term Overtime already loaded the reads. We also need to load any non Long Term overtime reads.
                     m_overtimeMatcher.LoadReads((int)m_matchingOptions.OvertimePersistence.TotalHours, true);
