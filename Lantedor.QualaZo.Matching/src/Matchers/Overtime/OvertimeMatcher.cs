@@ -482,8 +482,8 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
         /// <summary>
         /// Sets the matcher settings.
         /// </summary>
-        /// <param name="ocr">The supported OCR blackberry.</param>
-        /// <param name="perLength">The per length Blackberry values.</param>
+        /// <param name="ocr">The supported OCR equivalences.</param>
+        /// <param name="perLength">The per length fuzzy matching settings.</param>
         /// <param name="necessaryCommonLength">The necessary common length.</param>
         /// <param name="necessaryContiguousLength">The necessary contiguous length.</param>
         public void SetMatcherSettings(string[] ocr, IFuzzyMatchingSettings[] perLength, int necessaryCommonLength, int necessaryContiguousLength)
