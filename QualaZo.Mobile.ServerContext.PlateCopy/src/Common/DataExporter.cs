@@ -402,8 +402,8 @@ namespace QualaZo.Mobile.ServerContext.Common
             Logger.TraceInformation("Variable replacement of {0} with one of {1} values ...", variable, values.Count);
             foreach (var value in values)
             {
-                var var = variable + @"\(" + value.Key + @"\)";
-                content = ReplaceVariable(content, var, value.Value);
+                var attributeVariable = variable + @"\(" + value.Key + @"\)";
+                content = ReplaceVariable(content, attributeVariable, value.Value);
             }
             return content;
         }
