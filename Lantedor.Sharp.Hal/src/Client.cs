@@ -590,15 +590,15 @@ namespace Lantedor.Sharp.Hal
                 return null;
             }
             //some aux inputs may or may not be present, make sure the array is the right size
-            var auxInputsSplit = reply.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Length;
+            var auxInputCount = reply.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Length;
             // Sized from the count of non-empty '|'-separated fields. "True|False|True" gives
             // three entries, and "True||False" gives two, because the empty field is dropped and
             // the later inputs shift down.
-            var auxInputs = new Boolean[auxInputsSplit];
+            var auxInputs = new Boolean[auxInputCount];
 
             // Element i-1 holds field i. The reply is split again on each pass with the same
             // options, so the indices line up with the count above.
-            for (int i = 1; i <= auxInputsSplit; i++)
+            for (int i = 1; i <= auxInputCount; i++)
             {
                 //keep x in 1 based index because firmware is 1 based
                 auxInputs[i - 1] = CommandManager.ConvertReply<Boolean>(reply.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries)[i - 1]);
