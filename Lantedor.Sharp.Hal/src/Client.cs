@@ -1108,9 +1108,9 @@ namespace Lantedor.Sharp.Hal
             var reply = SafeWriteToPipe("GetModemConfig()");
             // The struct starts at its default values before the reply, null included, is handed
             // to ConvertFromStringToStruct.
-            CommandManager.ModemConfig parameter = new CommandManager.ModemConfig();
-            Lantedor.Sharp.Hal.Gpio.CommandManager.ConvertFromStringToStruct(reply, ref parameter, FirmwareSeparator, FirmwareNewLine);
-            return parameter;
+            CommandManager.ModemConfig modemConfig = new CommandManager.ModemConfig();
+            Lantedor.Sharp.Hal.Gpio.CommandManager.ConvertFromStringToStruct(reply, ref modemConfig, FirmwareSeparator, FirmwareNewLine);
+            return modemConfig;
         }
 
         public CommandManager.ModemStatusType SetModemMode(Lantedor.Sharp.Hal.Gpio.CommandManager.ModemModeType modemMode)
@@ -1140,9 +1140,9 @@ namespace Lantedor.Sharp.Hal
         public CommandManager.ModemMetrics GetModemMetrics()
         {
             var reply = SafeWriteToPipe("GetModemMetrics()");
-            CommandManager.ModemMetrics parameter = new CommandManager.ModemMetrics();
-            Lantedor.Sharp.Hal.Gpio.CommandManager.ConvertFromStringToStruct(reply, ref parameter, FirmwareSeparator, FirmwareNewLine);
-            return parameter;
+            CommandManager.ModemMetrics modemMetrics = new CommandManager.ModemMetrics();
+            Lantedor.Sharp.Hal.Gpio.CommandManager.ConvertFromStringToStruct(reply, ref modemMetrics, FirmwareSeparator, FirmwareNewLine);
+            return modemMetrics;
         }
 
         public Boolean SendModemCommand(String commandText, Int32 timeout, out String parameter)
