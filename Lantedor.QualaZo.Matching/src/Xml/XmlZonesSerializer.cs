@@ -94,11 +94,11 @@ namespace Lantedor.QualaZo.Matching.Xml
 		internal static void SavePolygonsNames(XmlNode pParent, XmlDocument pDocument, Zone pZone)
 		{
 			// Zones with no polygons write no polygons element.
-			var col = ZoneManager.This.Polygons.GetPolygons(pZone);
-			if (col.Count != 0)
+			var polygons = ZoneManager.This.Polygons.GetPolygons(pZone);
+			if (polygons.Count != 0)
 			{
 				XmlElement polygonNode = pDocument.CreateElement(NodePolygonsName);
-				polygonNode.AppendChild(pDocument.CreateTextNode(XmlPolygonsSerializer.EncodePolygonsNames(col)));
+				polygonNode.AppendChild(pDocument.CreateTextNode(XmlPolygonsSerializer.EncodePolygonsNames(polygons)));
 				pParent.AppendChild(polygonNode);
 			}
 		}
