@@ -163,10 +163,10 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 // so later near-duplicates match it.
                 if (matchedPlates[0] is NullMatchedPlate)
                 {
-                    var hr = new HotlistRecord(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, String.Empty, new HotlistRecordAttribute[0]);
-                    records.Add(potentialHitReadId, hr);
+                    var hotlistRecord = new HotlistRecord(potentialHitVehicle.PlateNumber, potentialHitVehicle.State, String.Empty, new HotlistRecordAttribute[0]);
+                    records.Add(potentialHitReadId, hotlistRecord);
 
-                    plateListMatcher.AddPlateListRecord(PlateListVersion, hr);
+                    plateListMatcher.AddPlateListRecord(PlateListVersion, hotlistRecord);
                 }
             }
 
