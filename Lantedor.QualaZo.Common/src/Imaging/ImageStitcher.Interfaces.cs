@@ -32,6 +32,6 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// Splits an image built by StitchCameraImages back into its source images.
         /// </summary>
         List<CameraImage> UnStitchImages(CameraImage image);
-        bool ValidateIsImageBlackAsync(CameraImage image, bool useCompressedImage = false);
+        bool ValidateIsImageBlack(CameraImage image, bool useCompressedImage = false);
     }
 }

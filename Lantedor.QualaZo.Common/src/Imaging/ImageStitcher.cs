@@ -181,7 +181,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         /// <param name="image">Image to validate.</param>
         /// <param name="useCompressedImage"></param>
         /// <returns>Returns false if the image is not black, true otherwise.</returns>
-        public bool ValidateIsImageBlackAsync(CameraImage image, bool useCompressedImage = false)
+        public bool ValidateIsImageBlack(CameraImage image, bool useCompressedImage = false)
         {
             Guard.ArgumentNotNull(image, nameof(image));
 

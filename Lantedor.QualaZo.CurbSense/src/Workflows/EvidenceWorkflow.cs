@@ -730,7 +730,7 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                         {
                             // Black detection runs only on overview images. Every other camera
                             // type is always uploaded.
-                            isBlackImage = m_imageStitcher.ValidateIsImageBlackAsync(image.Item1, true);
+                            isBlackImage = m_imageStitcher.ValidateIsImageBlack(image.Item1, true);
                         }
 
                         if (!isBlackImage)
