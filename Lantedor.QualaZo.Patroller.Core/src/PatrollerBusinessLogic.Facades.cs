@@ -632,7 +632,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                     // Each new hit gets this read as its read, so the hit does not build its own
                     // copy of the vehicle.
                     hits = localHits
-                           .Select(h => (PatrollerBusinessLogicHit)new PatrollerBusinessLogicHit(h, this, messageManager))
+                           .Select(h => new PatrollerBusinessLogicHit(h, this, messageManager))
                            .Cast<Hit>()
                            .ToList();
                 }

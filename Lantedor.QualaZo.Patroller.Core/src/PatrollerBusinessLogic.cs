@@ -414,7 +414,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             // Forcing an offload before exit takes effect only when an offload type other than
             // None is configured; the setting alone is not enough.
-            get { return SettingsManager.SettingForceOffloadBeforeExit && ((OffloadType)SettingsManager.SettingOffloadType) != OffloadType.None; }
+            get { return SettingsManager.SettingForceOffloadBeforeExit && SettingsManager.SettingOffloadType != OffloadType.None; }
         }
 
         /// Gets the Hal client.

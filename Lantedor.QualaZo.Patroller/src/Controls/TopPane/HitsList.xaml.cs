@@ -92,7 +92,7 @@ namespace Lantedor.QualaZo.Patroller.Controls.TopPane
                 return;
 
             //Find the first scrollviewer of the list
-            var scrollViewer = this.FindFirstVisualChildOfType<ScrollViewer>() as ScrollViewer;
+            var scrollViewer = this.FindFirstVisualChildOfType<ScrollViewer>();
             if (scrollViewer == null)
                 return;
 
