@@ -155,7 +155,7 @@ namespace RenteRen.Geocoding
 		{
 			// The single langCode is applied to all four parts, zip included. A null string leaves
 			// that part null.
-			if ((country != (string) null))
+			if (country != null)
 			{
 				mCountry = new PostalAddressItem(country, langCode);
 			}
@@ -163,7 +163,7 @@ namespace RenteRen.Geocoding
             {
                 mCountry = null;
             }
-			if ((city != (string) null))
+			if (city != null)
 			{
 				mCity = new PostalAddressItem(city, langCode);
 			}
@@ -171,7 +171,7 @@ namespace RenteRen.Geocoding
             {
                 mCity = null;
             }
-			if ((zip != (string) null))
+			if (zip != null)
 			{
 				mZip = new PostalAddressItem(zip, langCode);
 			}
@@ -179,7 +179,7 @@ namespace RenteRen.Geocoding
             {
                 mZip = null;
             }
-			if ((place != (string) null))
+			if (place != null)
 			{
 				mPlace = new PostalAddressItem(place, langCode);
 			}
