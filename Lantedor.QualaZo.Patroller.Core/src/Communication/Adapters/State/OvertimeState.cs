@@ -343,9 +343,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             }
         }
 
-        private void SendInOvertimesChanged(OvertimeState arg1, IEnumerable<Zone> arg2)
+        private void SendInOvertimesChanged(OvertimeState sender, IEnumerable<Zone> inOvertimes)
         {
-            InOvertimesChanged?.Invoke(arg1, arg2);
+            InOvertimesChanged?.Invoke(sender, inOvertimes);
         }
 
         /// <summary>

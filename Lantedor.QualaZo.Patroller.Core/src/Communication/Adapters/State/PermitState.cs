@@ -302,9 +302,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             }
         }
 
-        private void SendInPermitsChanged(PermitState arg1, IEnumerable<Permit> arg2)
+        private void SendInPermitsChanged(PermitState sender, IEnumerable<Permit> inPermits)
         {
-            InPermitsChanged?.Invoke(arg1, arg2);
+            InPermitsChanged?.Invoke(sender, inPermits);
         }
 
         #endregion Internal functions

@@ -134,9 +134,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.State
             OnInPolygonsChanged(this, InPolygons);
         }
 
-        private void OnInPolygonsChanged(ZoneState arg1, IEnumerable<NamedPolygon2D> arg2)
+        private void OnInPolygonsChanged(ZoneState sender, IEnumerable<NamedPolygon2D> inPolygons)
         {
-            InPolygonsChanged?.Invoke(arg1, arg2);
+            InPolygonsChanged?.Invoke(sender, inPolygons);
         }
 
         private void OnIsAutoselectActiveChanged(bool isAutoselectActive)
