@@ -118,13 +118,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 if (ZoneMode == ZoneModeType.BackOffice)
                     return true;
 
-                var hProvider = Provider.HitProvider;
-                if (hProvider == null)
+                var hitProvider = Provider.HitProvider;
+                if (hitProvider == null)
                 {
                     return false;
                 }
 
-                return hProvider.UseOvertime || SettingsManager.SettingUsePermit;
+                return hitProvider.UseOvertime || SettingsManager.SettingUsePermit;
             }
         }
 
@@ -431,36 +431,36 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
                     var sb = new StringBuilder();
                     sb.AppendFormat("Retained {0} zones are:\n", ZoneManager.This.Zones.Count);
-                    foreach (var q in ZoneManager.This.Zones)
+                    foreach (var zone in ZoneManager.This.Zones)
                     {
                         // The tag reads "[LTO (n days)]" for long-term overtime zones, "[OT]" for
                         // other overtime zones, and nothing for the rest.
-                        sb.AppendLine("'{0}'{1}".FormatEx(q.Name,
-                            (q.IsZoneOvertime ? q.IsLongTermOvertime ? "  [LTO (" + q.LongTermOvertimeInDays + " days)]" : "  [OT]" : "")));
+                        sb.AppendLine("'{0}'{1}".FormatEx(zone.Name,
+                            (zone.IsZoneOvertime ? zone.IsLongTermOvertime ? "  [LTO (" + zone.LongTermOvertimeInDays + " days)]" : "  [OT]" : "")));
                     }
 
                     sb.AppendLine();
                     sb.AppendFormat("Retained {0} permits are:\n", ZoneManager.This.Permits.Count);
-                    foreach (var q in ZoneManager.This.Permits)
+                    foreach (var permit in ZoneManager.This.Permits)
                     {
-                        sb.AppendLine("'{0}' [{1}]".FormatEx(q.Name, q.UniqueId));
+                        sb.AppendLine("'{0}' [{1}]".FormatEx(permit.Name, permit.UniqueId));
                     }
 
                     sb.AppendLine();
                     sb.AppendFormat("Retained {0} polygons are:\n", ZoneManager.This.Polygons.Count);
-                    foreach (var q in ZoneManager.This.Polygons)
+                    foreach (var polygon in ZoneManager.This.Polygons)
                     {
                         // A polygon tied to a permit is shown with the permit; the zone is shown
                         // only when there is no permit.
-                        string infos = (q.Permit != null ? " => permit: " + q.Permit.Name : (q.Zone != null ? " => zone: " + q.Zone.Name : string.Empty));
-                        sb.AppendLine("'{0}' ({1} places) [{2}]{3}".FormatEx(q.Name, q.Capacity, q.UniqueId, infos));
+                        string infos = (polygon.Permit != null ? " => permit: " + polygon.Permit.Name : (polygon.Zone != null ? " => zone: " + polygon.Zone.Name : string.Empty));
+                        sb.AppendLine("'{0}' ({1} places) [{2}]{3}".FormatEx(polygon.Name, polygon.Capacity, polygon.UniqueId, infos));
                     }
 
                     sb.AppendLine();
                     sb.AppendFormat("Retained {0} MLPIs are:\n", ZoneManager.This.Mlpis.Count);
-                    foreach (var q in ZoneManager.This.Mlpis)
+                    foreach (var mlpi in ZoneManager.This.Mlpis)
                     {
-                        sb.AppendLine("'{0}' ({1} locations) [{2}]".FormatEx(q.Name, q.Locations.Count, q.UniqueId));
+                        sb.AppendLine("'{0}' ({1} locations) [{2}]".FormatEx(mlpi.Name, mlpi.Locations.Count, mlpi.UniqueId));
                     }
 
                     MessageManager.This.PostInfo("Zones Settings", "Zones.XML File contents:\n" + sb);
