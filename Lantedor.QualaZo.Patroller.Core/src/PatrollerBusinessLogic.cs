@@ -194,8 +194,8 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 // The button tag is matched as exact, case-sensitive text; any tag other than
                 // "Left", "Right" or "Both", null included, maps to Single.
-                var counter = GetFormManager<LiveReadsFormManager>();
-                switch (counter.CameraButtonTag)
+                var liveReadsFormManager = GetFormManager<LiveReadsFormManager>();
+                switch (liveReadsFormManager.CameraButtonTag)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
                     case "Right": return PatrollerLeftRightMode.Right;
@@ -220,9 +220,9 @@ namespace Lantedor.QualaZo.Patroller.Core
                     return PatrollerLeftRightMode.Single;
                 }
 
-                var counter = GetFormManager<LiveReadsFormManager>();
+                var liveReadsFormManager = GetFormManager<LiveReadsFormManager>();
                 // Any desired mode other than "Left" or "Right", null included, maps to Both.
-                switch (counter.DesiredLeftRightMode)
+                switch (liveReadsFormManager.DesiredLeftRightMode)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
                     case "Right": return PatrollerLeftRightMode.Right;
@@ -350,10 +350,10 @@ namespace Lantedor.QualaZo.Patroller.Core
         {
             get
             {
-                var counter = GetFormManager<LiveReadsFormManager>();
+                var liveReadsFormManager = GetFormManager<LiveReadsFormManager>();
                 // Unlike CurrentLeftRightMode, this does not check the LPR camera count, so it can
                 // report Left, Right or Both even when the current mode is Single.
-                switch (counter.DesiredLeftRightMode)
+                switch (liveReadsFormManager.DesiredLeftRightMode)
                 {
                     case "Left": return PatrollerLeftRightMode.Left;
                     case "Right": return PatrollerLeftRightMode.Right;
