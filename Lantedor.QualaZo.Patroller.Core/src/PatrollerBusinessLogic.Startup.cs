@@ -210,17 +210,17 @@ namespace Lantedor.QualaZo.Patroller.Core
 
             // Setup
             var sqlOperation = new SqlDirectOperation(qualaZoDatabase, masterDatabase);
-            var disk = new SqlInterop(m_messageManager, sqlOperation, PatrollerInstallationType.SupportsWheelImaging());
-            DatabaseInterop = disk;
+            var sqlInterop = new SqlInterop(m_messageManager, sqlOperation, PatrollerInstallationType.SupportsWheelImaging());
+            DatabaseInterop = sqlInterop;
 
-            m_databaseAdapter = new DatabaseAdapter(disk, new ActiveDirectoryAdapter());
+            m_databaseAdapter = new DatabaseAdapter(sqlInterop, new ActiveDirectoryAdapter());
             DatabaseProvider = m_databaseAdapter;
 
             // On a database error, this returns before the unit, user, device, positioning and IMM
             // providers are created. InitializeAsync then stops at its database connection check.
-            if (disk.DatabaseException != null)
+            if (sqlInterop.DatabaseException != null)
             {
-                DatabaseException = disk.DatabaseException;
+                DatabaseException = sqlInterop.DatabaseException;
                 return;
             }
 
