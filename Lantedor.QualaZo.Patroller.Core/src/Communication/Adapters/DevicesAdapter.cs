@@ -576,8 +576,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                 return;
             }
 
-            var serialNavDiag = BuildIgnitionDiagnostic(isOperational, ignitionState);
-            OnDiagnosticStateChanged(serialNavDiag);
+            var ignitionDiagnostic = BuildIgnitionDiagnostic(isOperational, ignitionState);
+            OnDiagnosticStateChanged(ignitionDiagnostic);
         }
 
         private void UpdateNavBoxGps(NavigationData navData)
