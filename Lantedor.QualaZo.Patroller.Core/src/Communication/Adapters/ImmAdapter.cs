@@ -1226,8 +1226,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 			if (vehicleLocation == null)
 			{
 				//If we have no position, use the override or the default
-				Vector2D heading = m_overrideTranslation ?? new Vector2D(DefaultPlateDistance, DefaultPlateDistance);
-				Position position = m_providerProvider.UnitStateProvider?.GetTranslatedPosition(unitState, heading);
+				Vector2D translation = m_overrideTranslation ?? new Vector2D(DefaultPlateDistance, DefaultPlateDistance);
+				Position position = m_providerProvider.UnitStateProvider?.GetTranslatedPosition(unitState, translation);
 				if (position != null)
 				{
 					vehicleLocation = position.Location;
@@ -2179,8 +2179,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
 			//If we have an override for position translation, use it.
 			//Otherwise, try to use the values from CustomFields.
-			Vector2D heading = m_overrideTranslation ?? TryGetVehicleOffsetFromBestPlate(bestPlate, unitState) ?? GetDefaultVehicleOffset(plateReaderName, lprCameraName);
-			Position translatedPosition = m_providerProvider.UnitStateProvider.GetTranslatedPosition(unitState, heading);
+			Vector2D translation = m_overrideTranslation ?? TryGetVehicleOffsetFromBestPlate(bestPlate, unitState) ?? GetDefaultVehicleOffset(plateReaderName, lprCameraName);
+			Position translatedPosition = m_providerProvider.UnitStateProvider.GetTranslatedPosition(unitState, translation);
 			return translatedPosition?.Location;
 		}
 
@@ -2217,14 +2217,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 					break;
 			}
 
-			var tup = new Tuple<string, string>(plateReaderName, lprCameraName);
+			var readerCameraPair = new Tuple<string, string>(plateReaderName, lprCameraName);
 
 			bool alreadyLoggedForThisCamera;
 
 			// The fallback warning is logged once per reader and camera pair.
-			if (!m_loggedCarOffsetOnce.TryGetValue(tup, out alreadyLoggedForThisCamera) || !alreadyLoggedForThisCamera)
+			if (!m_loggedCarOffsetOnce.TryGetValue(readerCameraPair, out alreadyLoggedForThisCamera) || !alreadyLoggedForThisCamera)
 			{
-				m_loggedCarOffsetOnce[tup] = true;
+				m_loggedCarOffsetOnce[readerCameraPair] = true;
 				m_messageManager.PostWarning(SourceName, $"Could not retrieve CarOffset from CustomFields. Will use a default heading ({angle.Degree} degrees) at {DefaultPlateDistance}m for camera {plateReaderName}, {lprCameraName}. This will only be logged once.");
 			}
 
