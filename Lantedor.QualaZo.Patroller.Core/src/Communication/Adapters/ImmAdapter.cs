@@ -2827,14 +2827,13 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
 
 				foreach (OrientationPerCameraSettings orientationPerCameraSetting in settings.SettingCamerasOrientation)
 				{
-					OrientationPerCameraSettings value = orientationPerCameraSetting;
 					// Matching is by orientation only, not by host.
-					if (connectedCameras.IsConnected(value.CameraOrientation))
+					if (connectedCameras.IsConnected(orientationPerCameraSetting.CameraOrientation))
 						continue;
 
-					string orientationCamera = value.CameraOrientation.ToString();
+					string orientationCamera = orientationPerCameraSetting.CameraOrientation.ToString();
 
-					EnumerationAttribute attr = value.CameraOrientation.GetEnumerationAttribute();
+					EnumerationAttribute attr = orientationPerCameraSetting.CameraOrientation.GetEnumerationAttribute();
 					if (attr != null && attr.ResourceId != null)
 					{
 						orientationCamera = LanguageHelper.GetString(attr.ResourceId);
