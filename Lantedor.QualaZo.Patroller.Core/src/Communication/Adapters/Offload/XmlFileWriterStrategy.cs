@@ -365,10 +365,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload
         private static IEnumerable<TData> GetData<TData>(IEnumerable<TData> newData, IEnumerable<TData> pendingData,
             IComparer<TData> dataComparer) where TData : class
         {
-            var data = newData;
-            var records = pendingData;
-
-            var sync = new SourcesSynchronizer<TData>(data, records, dataComparer);
+            var sync = new SourcesSynchronizer<TData>(newData, pendingData, dataComparer);
 
             foreach (var datum in sync)
             {
