@@ -677,9 +677,9 @@ namespace Lantedor.QualaZo.Patroller.Core
         private void UpdatePatrollerNameIfChanged()
         {
             // If the server name matches the local unit name, there is nothing to reconcile.
-            bool localhostOrIpAddressPatrollerName = string.Equals(PatrollerSettings.PatrollerSpecificSettings[0].Name, SettingsManager.SettingUnitName);
+            bool serverNameMatchesUnitName = string.Equals(PatrollerSettings.PatrollerSpecificSettings[0].Name, SettingsManager.SettingUnitName);
 
-            if (!localhostOrIpAddressPatrollerName)
+            if (!serverNameMatchesUnitName)
             {
                 DateTime lastWriteConfigurationSetting = QualazoServices.Get<IConfigurationService>().ClientSideLastWrite;
 
