@@ -801,7 +801,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             {
                 foreach (Common.Entities.DownloadInfo item in SystemInfoProvider.DownloadInfo(includeCovert))
                 {
-                    result.Add(item.ToInternal());
+                    result.Add(item.ToExternal());
                 }
             }
 

@@ -93,7 +93,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         private PlatelistsUpdateCompletedEventArgs BuildPlatelistsUpdateCompletedEventArgs(Common.Matching.PlatelistsUpdateCompletedEventArgs e)
         {
             var facadeInfos = new List<DownloadInfo>();
-            e.DownloadInfos.ToList().ForEach(di => facadeInfos.Add(di.ToInternal()));
+            e.DownloadInfos.ToList().ForEach(di => facadeInfos.Add(di.ToExternal()));
             return new PlatelistsUpdateCompletedEventArgs(e.StartDateTime, e.EndDateTime, facadeInfos);
         }
 
@@ -308,7 +308,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 return;
             // A read whose LifeStatus is still the default is converted from its facade. Otherwise
             // the vehicle is reloaded from the database by read id.
-            var vehicle = read.LifeStatus == default(LifeStatus) ? read.ToExternal(DatabaseProvider, UnitProvider) : DatabaseProvider.ReadVehicle(read.Id);
+            var vehicle = read.LifeStatus == default(LifeStatus) ? read.ToInternal(DatabaseProvider, UnitProvider) : DatabaseProvider.ReadVehicle(read.Id);
             if (vehicle == null)
                 return;
             // Order matters here: the old read is dropped from the hit provider, counters,

@@ -1053,7 +1053,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 return null;
             }
 
-            Vehicle vehicle = read.ToExternal(DatabaseProvider, UnitProvider);
+            Vehicle vehicle = read.ToInternal(DatabaseProvider, UnitProvider);
             Vehicle firstMatchingVehicle = HitProvider.GetFirstMatchingVehicle(vehicle);
 
             if (firstMatchingVehicle != null)
@@ -1188,7 +1188,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 return null;
             }
 
-            Vehicle vehicle = read.ToExternal(DatabaseProvider, UnitProvider);
+            Vehicle vehicle = read.ToInternal(DatabaseProvider, UnitProvider);
 
             Vehicle lastMatchingVehicle = HitProvider.GetLastSeenVehicle(vehicle);
 

@@ -216,7 +216,7 @@ namespace Lantedor.QualaZo.Patroller.Core
 
         public void LprImageClicked(Common.Facades.Read read, Common.Facades.LprImageClickedSource source)
         {
-            var vehicle = read.ToExternal(DatabaseProvider, UnitProvider);
+            var vehicle = read.ToInternal(DatabaseProvider, UnitProvider);
             LprImageClickedSourceForm form = (LprImageClickedSourceForm)source;
 
             HandleLprImageClicked(new LprImageClickedEventArgs(form, vehicle));

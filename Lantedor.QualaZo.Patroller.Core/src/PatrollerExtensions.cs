@@ -170,7 +170,7 @@ namespace Lantedor.QualaZo.Patroller.Core
         /// <summary>
         /// Returns null if the database, unit provider or read is missing.
         /// </summary>
-        public static Vehicle ToExternal(this Read read, IDatabaseProvider database, IUnitProvider unitProvider)
+        public static Vehicle ToInternal(this Read read, IDatabaseProvider database, IUnitProvider unitProvider)
         {
             if (database == null || unitProvider == null || read == null)
                 return null;
@@ -222,7 +222,7 @@ namespace Lantedor.QualaZo.Patroller.Core
                 // also avoids endless recursion.
                 vehicle.FirstSeen = read.FirstSeen.Id == read.Id
                     ? vehicle
-                    : ToExternal(read.FirstSeen, database, unitProvider);
+                    : ToInternal(read.FirstSeen, database, unitProvider);
             }
             else
             {
@@ -243,7 +243,7 @@ namespace Lantedor.QualaZo.Patroller.Core
             return new CameraImage(dateTime, sourceName, cameraName, bytes, bytes.Length);
         }
 
-        public static PatrollerDownloadInfo ToInternal(this QualaZo.Common.Entities.DownloadInfo di)
+        public static PatrollerDownloadInfo ToExternal(this QualaZo.Common.Entities.DownloadInfo di)
         {
             return new PatrollerDownloadInfo
             {
@@ -284,12 +284,12 @@ namespace Lantedor.QualaZo.Patroller.Core
                 var lastRead = orderedReads.LastOrDefault();
                 if (lastRead != null)
                 {
-                    vehicle = lastRead.ToExternal(database, unitProvider);
+                    vehicle = lastRead.ToInternal(database, unitProvider);
 
                     // Load the first seen if there are many and if the FirstSeen is not the LastRead
                     if (firstSeenRead != null && lastRead != firstSeenRead)
                     {
-                        firstSeen = firstSeenRead.ToExternal(database, unitProvider);
+                        firstSeen = firstSeenRead.ToInternal(database, unitProvider);
                     }
                 }
             }
