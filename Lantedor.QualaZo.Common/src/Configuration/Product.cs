@@ -36,11 +36,11 @@ namespace Lantedor.QualaZo.Common.Configuration
             {
                 // GetEntryAssembly is null when the code is called from unmanaged code; the
                 // executing assembly's location is then used instead.
-                var processPath = Assembly.GetEntryAssembly();
-                if (processPath == null)
+                var entryAssembly = Assembly.GetEntryAssembly();
+                if (entryAssembly == null)
                     return Assembly.GetExecutingAssembly().Location;
 
-                return processPath.Location;
+                return entryAssembly.Location;
             }
         }
 
