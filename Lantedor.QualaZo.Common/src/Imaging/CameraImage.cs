@@ -276,10 +276,10 @@ namespace Lantedor.QualaZo.Common.Imaging
         {
             get
             {
-                var offset = BitPerPixel / 8 * Width;
-                var fill = (4 - offset % 4) % 4; // we should never have more than 3.
+                var bytesPerLine = BitPerPixel / 8 * Width;
+                var fill = (4 - bytesPerLine % 4) % 4; // we should never have more than 3.
 
-                return offset + fill;
+                return bytesPerLine + fill;
             }
         }
 
