@@ -39,7 +39,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             }
 
             int compressedSize;
-            byte[] returnValue;
+            byte[] compressedBytes;
 
             using (var memoryStream = new MemoryStream(m_compressedData.Length))
             {
@@ -52,10 +52,10 @@ namespace Lantedor.QualaZo.Common.Imaging
                 return null;
             }
 
-            returnValue = new byte[compressedSize];
-            Buffer.BlockCopy(m_compressedData, 0, returnValue, 0, compressedSize);
+            compressedBytes = new byte[compressedSize];
+            Buffer.BlockCopy(m_compressedData, 0, compressedBytes, 0, compressedSize);
 
-            return returnValue;
+            return compressedBytes;
         }
 
         /// <summary>
@@ -126,19 +126,19 @@ namespace Lantedor.QualaZo.Common.Imaging
                     return null;
                 }
 
-                var returnValue = new ImageContainer(bitmapData.Width, bitmapData.Height, bitmapData.Stride, isColor);
+                var uncompressedImage = new ImageContainer(bitmapData.Width, bitmapData.Height, bitmapData.Stride, isColor);
 
-                if (returnValue.Data == null)
+                if (uncompressedImage.Data == null)
                 {
                     return null;
                 }
 
                 IntPtr imagePointer = bitmapData.Scan0;
-                Marshal.Copy(imagePointer, returnValue.Data, 0, returnValue.Data.Length);
+                Marshal.Copy(imagePointer, uncompressedImage.Data, 0, uncompressedImage.Data.Length);
 
                 temporarybitmap.UnlockBits(bitmapData);
 
-                return returnValue;
+                return uncompressedImage;
             }
         }
 
@@ -239,25 +239,25 @@ namespace Lantedor.QualaZo.Common.Imaging
             // GDI+ will not pad the image correctly if the width is not a multiple of four. Instead, it will make the stride multiple of four by appending
             // some extra bytes at the end of each line. The resulting image, appears as a diagonal skewed image. By giving a padded image, the line are
             // correctly aligned.
-            IImage tmpImage = pImage;
+            IImage paddedImage = pImage;
             int originalStride = pImage.Stride;
 
             if (originalStride % 4 != 0)
             {
                 int paddedStride = originalStride + (4 - originalStride % 4) % 4;
-                tmpImage = new ImageContainer(pImage.Width, pImage.Height, paddedStride, pImage.IsColour);
+                paddedImage = new ImageContainer(pImage.Width, pImage.Height, paddedStride, pImage.IsColour);
 
                 int inputIndex = 0;
                 int outputIndex = 0;
                 for (var i = 0; i < pImage.Height; i++)
                 {
-                    Buffer.BlockCopy(pImage.Data, inputIndex, tmpImage.Data, outputIndex, originalStride);
+                    Buffer.BlockCopy(pImage.Data, inputIndex, paddedImage.Data, outputIndex, originalStride);
                     inputIndex += originalStride;
                     outputIndex += paddedStride;
                 }
             }
 
-            return CompressPaddedImage(pStream, tmpImage, pImageFormat);
+            return CompressPaddedImage(pStream, paddedImage, pImageFormat);
         }
 
         #endregion
