@@ -343,29 +343,29 @@ namespace Lantedor.QualaZo.Common.Math
             var averageErrorSq = 0.0;
             for( var i = 0; i < m_points.Count; ++i )
             {
-                var pt1 = (LsPoint)m_points[i];
+                var lsPoint = (LsPoint)m_points[i];
                 // Error is refreshed for disabled points too, so GetPointError reports how far a
                 // rejected pair lies from the current fit.
-                pt1.TestPoint = pt1.P * m_transform;
+                lsPoint.TestPoint = lsPoint.P * m_transform;
                 // Stored error is weighted, so a heavier point needs a smaller distance to produce
                 // the same error.
-                pt1.ErrorSq = pt1.Weight * pt1.TestPoint.GetDistanceSq( pt1.Q );
+                lsPoint.ErrorSq = lsPoint.Weight * lsPoint.TestPoint.GetDistanceSq( lsPoint.Q );
 
-                if( !pt1.Enabled )
+                if( !lsPoint.Enabled )
                 {
                     continue;
                 }
 
-                averageErrorSq += pt1.ErrorSq;
+                averageErrorSq += lsPoint.ErrorSq;
 
                 // Strictly greater is needed to replace the maximum, so on ties the earliest index
                 // is kept; with all errors zero the index stays -1.
-                if( maxErrorSq >= pt1.ErrorSq )
+                if( maxErrorSq >= lsPoint.ErrorSq )
                 {
                     continue;
                 }
 
-                maxErrorSq = pt1.ErrorSq; // maximum error
+                maxErrorSq = lsPoint.ErrorSq; // maximum error
                 m_maxErrorIndex = i;
             }
 
