@@ -89,13 +89,13 @@ public class Formatter
 		}
 
 		// make up the new string
-		var tmpStrCmd = string.Empty;
+		var ocrEquivalentString = string.Empty;
 		foreach (var t in strChar)
 		{
-			tmpStrCmd += t;
+			ocrEquivalentString += t;
 		}
 
-		return tmpStrCmd;
+		return ocrEquivalentString;
 	}
 
 	/// <summary>
