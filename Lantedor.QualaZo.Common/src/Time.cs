@@ -37,21 +37,21 @@ namespace Lantedor.QualaZo.Common
             string[] Hms = pTime.Split(':');
             if (Hms.Length != 2)
                 return null; // invalid
-            int[] retval = new int[2];
+            int[] hourMinute = new int[2];
             // Non-numeric text such as "ab:10" returns null, as do a bad colon count and an
             // out-of-range number; leading zeros are fine,
             // and "07" reads as 7.
-            if (!int.TryParse(Hms[0], out retval[0]))
+            if (!int.TryParse(Hms[0], out hourMinute[0]))
                 return null; // invalid
             // Hours must fall in 0–23, so "24:00" and "-1:00" both return null before the minutes
             // are read.
-            if (retval[0] < 0 || retval[0] > 23)
+            if (hourMinute[0] < 0 || hourMinute[0] > 23)
                 return null; // invalid
-            if (!int.TryParse(Hms[1], out retval[1]))
+            if (!int.TryParse(Hms[1], out hourMinute[1]))
                 return null; // invalid
-            if (retval[1] < 0 || retval[1] > 59)
+            if (hourMinute[1] < 0 || hourMinute[1] > 59)
                 return null;// invalid
-            return retval;
+            return hourMinute;
         }
 
         /// <summary>
