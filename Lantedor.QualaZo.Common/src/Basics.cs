@@ -117,8 +117,8 @@ namespace Lantedor.QualaZo.Common
         public static Lantedor.Geolocation.Heading Heading(Lantedor.Geometry.Segment2D s)
         {
             // The segment's From point sets the factor, as in Length and LengthSq.
-            var c = new Conversion(s.From);
-            return c.GetHeading(s);
+            var conversion = new Conversion(s.From);
+            return conversion.GetHeading(s);
         }
 
         /// <summary>
