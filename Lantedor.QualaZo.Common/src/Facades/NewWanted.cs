@@ -96,13 +96,13 @@ namespace Lantedor.QualaZo.Common.Facades
         {
             // Only an ICloneable record gets a copy of its own. Any other non-null HotlistRecord
             // becomes null in the clone and is not shared by reference.
-            var removedWantedCloneable = HotlistRecord as ICloneable;
+            var cloneableRecord = HotlistRecord as ICloneable;
             // The four-argument constructor is used so that HotlistEntryId is carried over. The
             // three-argument one would reset it to Guid.Empty.
             return new NewWanted(HotlistId, HotlistEntryId, TimeStamp, UserId)
             {
                 ExpirationDuration = ExpirationDuration,
-                HotlistRecord = removedWantedCloneable != null ? removedWantedCloneable.Clone() : null
+                HotlistRecord = cloneableRecord != null ? cloneableRecord.Clone() : null
             };
         }
 
