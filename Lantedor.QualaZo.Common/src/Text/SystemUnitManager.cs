@@ -116,10 +116,10 @@ public static class SystemUnitManager
 	/// <returns></returns>
 	public static string PrintDistance(double distanceInMeters, SystemUnitType systemUnit, bool includeUnit)
 	{
-		var convert = ConvertDistanceToSystemUnit(distanceInMeters, systemUnit);
+		var convertedDistance = ConvertDistanceToSystemUnit(distanceInMeters, systemUnit);
 		// One decimal with invariant culture keeps "." as the separator on every locale, so 12.34
 		// m becomes "12.3" or "40.5" in feet.
-		var distance = convert.ToString("F1", CultureInfo.InvariantCulture);
+		var distance = convertedDistance.ToString("F1", CultureInfo.InvariantCulture);
 		var unit = GetDistanceUnit(systemUnit);
 		// With the unit a space comes before it, giving "12.3 m".
 		return includeUnit ? string.Format("{0} {1}", distance, unit) : distance;
@@ -134,9 +134,9 @@ public static class SystemUnitManager
 	/// <returns></returns>
 	public static string PrintSpeed(double speedInKmph, SystemUnitType systemUnit, bool includeUnit)
 	{
-		var convert = ConvertSpeedToSystemUnit(speedInKmph, systemUnit);
+		var convertedSpeed = ConvertSpeedToSystemUnit(speedInKmph, systemUnit);
 		// 50 km/h in Imperial becomes 31.07, printed as "31.1".
-		var speed = convert.ToString("F1", CultureInfo.InvariantCulture);
+		var speed = convertedSpeed.ToString("F1", CultureInfo.InvariantCulture);
 		var unit = GetSpeedUnit(systemUnit);
 		return includeUnit ? string.Format("{0} {1}", speed, unit) : speed;
 	}
