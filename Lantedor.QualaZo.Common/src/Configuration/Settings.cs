@@ -816,8 +816,8 @@ namespace Lantedor.QualaZo.Common.Configuration
             //If structure is tagged with the SettingsAttribute, return all variables.
             foreach (var attribute in Type.GetCustomAttributes(true))
             {
-                var pAttribute = attribute as SettingsAttribute;
-                if (pAttribute != null)
+                var settingsAttribute = attribute as SettingsAttribute;
+                if (settingsAttribute != null)
                 {
                     return AllStructVariables(pObject);
                 }
