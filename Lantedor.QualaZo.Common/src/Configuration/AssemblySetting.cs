@@ -706,20 +706,20 @@ namespace Lantedor.QualaZo.Common.Configuration
         private void OutputVariablesRecursive(string id)
         {
             // Sorting through Path and then updating values.
-            SortedList<string, Variable> pListBundle = new SortedList<string, Variable>();
+            SortedList<string, Variable> variablesByPath = new SortedList<string, Variable>();
             StringBuilder allVariables = new StringBuilder();
 
             foreach (var variable in Variables)
             {
                 // SortedList.Add throws on a duplicate path.
-                pListBundle.Add(variable.Path, variable);
+                variablesByPath.Add(variable.Path, variable);
             }
 
             // IsVersionAllowed ends up false if producing the output changed any variable's
             // interface value.
             IsVersionAllowed = true;
 
-            foreach (Variable variable in pListBundle.Values)
+            foreach (Variable variable in variablesByPath.Values)
             {
                 string uiValue = Convert.ToString(variable.UserInterfaceValue);
 
@@ -1008,7 +1008,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             configFile.AppendChild(rootNode);
             rootNode.AppendChild(app);
 
-            SortedList<string, Variable> pListBundle = new SortedList<string, Variable>();
+            SortedList<string, Variable> variablesByPath = new SortedList<string, Variable>();
 
             foreach (var variable in Variables)
             {
@@ -1016,14 +1016,14 @@ namespace Lantedor.QualaZo.Common.Configuration
                 // an empty document, so that file is deleted.
                 if (pFileName == FileName)
                 {
-                    pListBundle.Add(variable.Path, variable);
+                    variablesByPath.Add(variable.Path, variable);
                 }
             }
 
             // IsVersionAllowed stays true only if writing left every interface value unchanged.
             IsVersionAllowed = true;
 
-            foreach (Variable variable in pListBundle.Values)
+            foreach (Variable variable in variablesByPath.Values)
             {
                 string uiValue = Convert.ToString(variable.UserInterfaceValue);
 
