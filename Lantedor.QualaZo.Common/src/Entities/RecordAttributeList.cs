@@ -117,9 +117,9 @@ namespace Lantedor.QualaZo.Common.Entities
             m_attributes = new List<RecordAttribute>();
             // A null dictionary throws here. Keys are trimmed by the RecordAttribute constructor,
             // so two keys that differ only in surrounding spaces become duplicates.
-            foreach (var recordAttribute in dico)
+            foreach (var entry in dico)
             {
-                m_attributes.Add(new RecordAttribute(recordAttribute.Key, recordAttribute.Value));
+                m_attributes.Add(new RecordAttribute(entry.Key, entry.Value));
             }
         }
 
