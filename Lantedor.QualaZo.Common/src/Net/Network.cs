@@ -172,12 +172,12 @@ namespace Lantedor.QualaZo.Common.Net
             foreach (NetworkInterface iface in networkInterfaces)
             {
                 IPInterfaceProperties properties = iface.GetIPProperties();
-                foreach (UnicastIPAddressInformation add in properties.UnicastAddresses)
+                foreach (UnicastIPAddressInformation unicastAddress in properties.UnicastAddresses)
                 {
                     //Keep IPv4 addresses that are neither link-local nor loopback
-                    if (add.Address.AddressFamily == AddressFamily.InterNetwork && !add.Address.ToString().StartsWith("169.254.") && !IPAddress.IsLoopback(add.Address))
+                    if (unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && !unicastAddress.Address.ToString().StartsWith("169.254.") && !IPAddress.IsLoopback(unicastAddress.Address))
                     {
-                        listIp.Add(add.Address.ToString());
+                        listIp.Add(unicastAddress.Address.ToString());
                     }
                 }
             }
