@@ -47,10 +47,10 @@ namespace Lantedor.QualaZo.Common.Entities
         public NamedPolygon2D GetById(Guid id)
         {
             // Compares string forms, which gives the same result as comparing the Guids directly.
-            var polygon = this.Where(p => p.UniqueId.ToString() == id.ToString());
+            var matchingPolygons = this.Where(p => p.UniqueId.ToString() == id.ToString());
 
             // Returns the first match; later polygons with the same id are never reached.
-            foreach (var namedPolygon2D in polygon)
+            foreach (var namedPolygon2D in matchingPolygons)
                 return namedPolygon2D;
 
             return null;
