@@ -168,13 +168,13 @@ namespace Lantedor.QualaZo.Common
         /// <summary>
         /// Returns an array of all the values in the specified enum type.
         /// </summary>
-        /// <param name="enumType">An instance of an enum, it doesn't matter which value.</param>
+        /// <param name="enumValue">An instance of an enum, it doesn't matter which value.</param>
         /// <returns>
         /// An array of all the values in the specified enum type.
         /// </returns>
-        public static Array GetValues(this Enum enumType)
+        public static Array GetValues(this Enum enumValue)
         {
-            var type = enumType.GetType();
+            var type = enumValue.GetType();
             // An enum's public static fields are exactly its named members; the instance field
             // holding the value is excluded. Reflection doesn't promise field order, unlike
             // Enum.GetValues, which sorts by value.
