@@ -53,15 +53,15 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
         public static AttributeCollection Convert(this Attribute[] attributes)
         {
             // A null array yields an empty AttributeCollection rather than null.
-            var ret = new AttributeCollection();
+            var attributeCollection = new AttributeCollection();
             if (attributes == null)
-                return ret;
+                return attributeCollection;
             foreach(var attribute in attributes.ToList())
             {
-                ret.Add(Convert(attribute));
+                attributeCollection.Add(Convert(attribute));
             }
 
-            return ret;
+            return attributeCollection;
         }
 
         public static Attribute[] Convert(this AttributeCollection attributes)
@@ -124,17 +124,17 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
 
         public static TranslationCollection Convert(this Translation[] translations)
         {
-            var ret = new TranslationCollection();
+            var translationCollection = new TranslationCollection();
             // Null input gives an empty TranslationCollection, matching the attribute array
             // conversion.
             if (translations == null)
-                return ret;
+                return translationCollection;
             foreach (var translation in translations.ToList())
             {
-                ret.Add(Convert(translation));
+                translationCollection.Add(Convert(translation));
             }
 
-            return ret;
+            return translationCollection;
         }
 
         #endregion
