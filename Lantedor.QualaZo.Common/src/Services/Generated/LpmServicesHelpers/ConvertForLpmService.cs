@@ -139,23 +139,23 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
 
         #endregion
 
-        public static CameraOrientationType ConvertEnum(this Common.Enumerations.CameraOrientationType o)
+        public static CameraOrientationType ConvertEnum(this Common.Enumerations.CameraOrientationType cameraOrientation)
         {
             // Enum.ToObject keeps the underlying number, not the name. A common value of 2 becomes
             // the proxy member whose value is 2, or an unnamed value if there is none, and no
             // exception is thrown.
-            return (CameraOrientationType)Enum.ToObject(typeof(CameraOrientationType), o);
+            return (CameraOrientationType)Enum.ToObject(typeof(CameraOrientationType), cameraOrientation);
         }
 
         /// <summary>
         /// Converts a Dictionary'string, Enumerations.CameraOrientationType' to a Dictionnary'string, GeneratedProxy.CameraOrientationType'
         /// </summary>
-        public static System.Collections.Generic.Dictionary<string, CameraOrientationType> ConvertEnums(this System.Collections.Generic.Dictionary<string, Common.Enumerations.CameraOrientationType> o)
+        public static System.Collections.Generic.Dictionary<string, CameraOrientationType> ConvertEnums(this System.Collections.Generic.Dictionary<string, Common.Enumerations.CameraOrientationType> cameraOrientations)
         {
             // Keys are kept and each value goes through ConvertEnum. The new dictionary uses the
             // default string comparer, and a null dictionary makes ToDictionary throw
             // ArgumentNullException.
-            return o.ToDictionary(something => something.Key, something => something.Value.ConvertEnum());
+            return cameraOrientations.ToDictionary(entry => entry.Key, entry => entry.Value.ConvertEnum());
         }
     }
 }
