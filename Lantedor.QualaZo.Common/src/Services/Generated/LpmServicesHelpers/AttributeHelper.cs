@@ -27,10 +27,10 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
                 // The array is rebuilt on every pass: the current contents are copied to a list,
                 // one cloned translation is appended, and the list is written back. After n
                 // translations the clone holds n clones in source order.
-                var ts = clone.Translations == null ? new List<Translation>() : clone.Translations.ToList();
-                ts.Add(translation.Clone());
+                var translations = clone.Translations == null ? new List<Translation>() : clone.Translations.ToList();
+                translations.Add(translation.Clone());
 
-                clone.Translations = ts.ToArray();
+                clone.Translations = translations.ToArray();
             }
 
             return clone;
