@@ -36,14 +36,14 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
             {
                 // The count is trusted as read. A negative count leaves the array empty.
                 var numberOfLprUnits = stream.DeserializeInt32();
-                var lprCameras = new List<PatrollerLprUnitInfo>();
+                var lprUnits = new List<PatrollerLprUnitInfo>();
                 for (int i = 0; i < numberOfLprUnits; i++)
                 {
-                    lprCameras.Add(PatrollerLprUnitInfoHelper.Deserialize(stream));
+                    lprUnits.Add(PatrollerLprUnitInfoHelper.Deserialize(stream));
                 }
 
                 // Before 1.3, LprUnits stays null, as set by the private Deserialize.
-                patrollerInfo.LprUnits = lprCameras.ToArray();
+                patrollerInfo.LprUnits = lprUnits.ToArray();
                 patrollerInfo.LastPatrollerNameUpdated = stream.DeserializeDateTime();
             }
             return patrollerInfo;
