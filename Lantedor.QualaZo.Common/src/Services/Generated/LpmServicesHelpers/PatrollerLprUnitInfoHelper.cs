@@ -19,14 +19,14 @@ namespace Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers
             };
 
             // The count of camera-orientation pairs comes first, ahead of the pairs themselves.
-            var numberOflprUnits = stream.DeserializeInt32();
-            for (int i = 0; i < numberOflprUnits; i++)
+            var cameraCount = stream.DeserializeInt32();
+            for (int i = 0; i < cameraCount; i++)
             {
-                var lprUnitName = stream.DeserializeString();
+                var cameraName = stream.DeserializeString();
                 var orientationType = (CameraOrientationType)stream.DeserializeInt32();
 
                 // Dictionary.Add throws if two entries carry the same camera name.
-                lprUnitInfo.LprCamerasOrientations.Add(lprUnitName, orientationType);
+                lprUnitInfo.LprCamerasOrientations.Add(cameraName, orientationType);
             }
 
             lprUnitInfo.SoftwareVersion = stream.DeserializeString();
