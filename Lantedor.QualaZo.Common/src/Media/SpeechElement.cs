@@ -95,9 +95,9 @@ namespace Lantedor.QualaZo.Common.Media
         /// <param name="culture">Voice language.</param>
         public static void SetVoice(string name, CultureInfo culture)
         {
-            using (var interim = new SpeechSynthesizer())
+            using (var synth = new SpeechSynthesizer())
             {
-                var voice = interim
+                var voice = synth
                     .GetInstalledVoices()
                     .Where(o => o.Enabled)
                     .Where(v => v.VoiceInfo.Name.Equals(name) && v.VoiceInfo.Culture.Equals(culture))
@@ -126,9 +126,9 @@ namespace Lantedor.QualaZo.Common.Media
             // none: exact culture, then same two-letter language, then any voice. For fr-CA with
             // only an enabled fr-FR voice, the first pass finds nothing and the second matches on
             // fr.
-            using (var interim = new SpeechSynthesizer())
+            using (var synth = new SpeechSynthesizer())
             {
-                var voice = interim
+                var voice = synth
                     .GetInstalledVoices()
                     .Where(o => o.Enabled)
                     .Where(v => v.VoiceInfo.Culture.Equals(culture))
@@ -137,7 +137,7 @@ namespace Lantedor.QualaZo.Common.Media
 
                 if (voice == null)
                 {
-                    voice = interim
+                    voice = synth
                     .GetInstalledVoices()
                     .Where(o => o.Enabled)
                     .Where(v => v.VoiceInfo.Culture.TwoLetterISOLanguageName.Equals(culture.TwoLetterISOLanguageName))
@@ -146,7 +146,7 @@ namespace Lantedor.QualaZo.Common.Media
 
                 if (voice == null)
                 {
-                    voice = interim
+                    voice = synth
                     .GetInstalledVoices()
                     .Where(o => o.Enabled)
                     .Select(v => v)                    
