@@ -949,22 +949,22 @@ namespace Lantedor.QualaZo.Common.Configuration
         {
             try
             {
-                string pValue = null;
+                string lengthText = null;
                 // An array is stored as "Path.Length" plus one entry per index. With no length key
                 // the array is treated as not configured.
                 if (AssemblySetting.AppSettings.ContainsKey(Path + ".Length"))
                 {
-                    pValue = AssemblySetting.AppSettings[Path + ".Length"];
+                    lengthText = AssemblySetting.AppSettings[Path + ".Length"];
                 }
 
-                if (pValue == null)
+                if (lengthText == null)
                 {
                     return null;
                 }
 
                 // This throws on a negative or non-numeric length, which the catch reports, and
                 // the method then returns null.
-                var output = CloneDefaultArray(int.Parse(pValue, CultureInfo.InvariantCulture));
+                var output = CloneDefaultArray(int.Parse(lengthText, CultureInfo.InvariantCulture));
                 for (int i = 0; i < output.Length; i++)
                 {
                     // Each index is read under the key "Path[i]". A missing or unparsable entry
@@ -1097,15 +1097,15 @@ namespace Lantedor.QualaZo.Common.Configuration
                 return ArraySettingsValue();
             }
 
-            string pValue = null;
+            string configText = null;
             // A missing key returns null, so the compiled-in value stays.
             if (AssemblySetting.AppSettings.ContainsKey(Path))
             {
-                pValue = AssemblySetting.AppSettings[Path];
+                configText = AssemblySetting.AppSettings[Path];
             }
                 
 
-            if (pValue == null)
+            if (configText == null)
             {
                 return null;
             }
@@ -1115,25 +1115,25 @@ namespace Lantedor.QualaZo.Common.Configuration
                 switch (Type.ToString())
                 {
                     case "System.Boolean":
-                        return bool.Parse(pValue);
+                        return bool.Parse(configText);
                     case "System.String":
-                        return pValue;
+                        return configText;
                     case "System.Byte":
-                        return byte.Parse(pValue, CultureInfo.InvariantCulture);
+                        return byte.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Int16":
-                        return short.Parse(pValue, CultureInfo.InvariantCulture);
+                        return short.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Int32":
-                        return int.Parse(pValue, CultureInfo.InvariantCulture);
+                        return int.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Int64":
-                        return long.Parse(pValue, CultureInfo.InvariantCulture);
+                        return long.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Single":
-                        return float.Parse(pValue, CultureInfo.InvariantCulture);
+                        return float.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Double":
-                        return double.Parse(pValue, CultureInfo.InvariantCulture);
+                        return double.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.Decimal":
-                        return decimal.Parse(pValue, CultureInfo.InvariantCulture);
+                        return decimal.Parse(configText, CultureInfo.InvariantCulture);
                     case "System.DateTime":
-                        return DateTime.Parse(pValue, CultureInfo.InvariantCulture);
+                        return DateTime.Parse(configText, CultureInfo.InvariantCulture);
                     default:
                         if (Type.IsEnum)
                         {
@@ -1141,9 +1141,9 @@ namespace Lantedor.QualaZo.Common.Configuration
                             {
                                 // An unknown name falls back to None when the enum defines it.
                                 // Otherwise it logs a warning and returns null.
-                                if (EnumExtension.IsDefined(Type, pValue))
+                                if (EnumExtension.IsDefined(Type, configText))
                                 {
-                                    return Enum.Parse(Type, pValue);
+                                    return Enum.Parse(Type, configText);
                                 }
                                 else if (EnumExtension.IsDefined(Type, "None"))
                                 {
@@ -1151,12 +1151,12 @@ namespace Lantedor.QualaZo.Common.Configuration
                                 }
                                 else
                                 {
-                                    MessageManager.This.PostWarning("Settings", string.Format("Enum {0} does not contain the value {1} anymore, remove it from the config file", Path, pValue));
+                                    MessageManager.This.PostWarning("Settings", string.Format("Enum {0} does not contain the value {1} anymore, remove it from the config file", Path, configText));
                                 }
                             }
                             catch
                             {
-                                MessageManager.This.PostError("Settings", string.Format("Enum {0} Problem parsing {1}, remove it from the config file or setting value to None if possible.", Path, pValue));
+                                MessageManager.This.PostError("Settings", string.Format("Enum {0} Problem parsing {1}, remove it from the config file or setting value to None if possible.", Path, configText));
                                 if (EnumExtension.IsDefined(Type, "None"))
                                 {
                                     return Enum.Parse(Type, "None");
@@ -1173,7 +1173,7 @@ namespace Lantedor.QualaZo.Common.Configuration
             catch (Exception ex)
             {
                 // A bad value is logged and the setting keeps its current value.
-                MessageManager.This.PostError("Settings", string.Format("Error parsing the config file setting ({0}) for {1}", pValue, Path), ex);
+                MessageManager.This.PostError("Settings", string.Format("Error parsing the config file setting ({0}) for {1}", configText, Path), ex);
             }
 
             return null;
