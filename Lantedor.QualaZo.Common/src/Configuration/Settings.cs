@@ -1014,10 +1014,10 @@ namespace Lantedor.QualaZo.Common.Configuration
 
             // Convert.ToDecimal throws OverflowException for values beyond decimal's range, such
             // as very large doubles.
-            var val = Convert.ToDecimal(value);
-            var lim = Convert.ToDecimal(limit);
+            var decimalValue = Convert.ToDecimal(value);
+            var decimalLimit = Convert.ToDecimal(limit);
 
-            return val < lim ? -1 : val > lim ? 1 : 0;
+            return decimalValue < decimalLimit ? -1 : decimalValue > decimalLimit ? 1 : 0;
         }
 
         private void Init(Variable pParent, string pPath, AssemblySetting pAssemblySetting, Type pType)
