@@ -137,9 +137,7 @@ namespace Lantedor.QualaZo.Common.Imaging
         public static string DefaultCalibrationDirectory()
         {
             var startupPath = AppDomain.CurrentDomain.BaseDirectory;
-            var calibFilePath = Path.Combine(startupPath, "Calibration");
-
-            return calibFilePath;
+            return Path.Combine(startupPath, "Calibration");
         }
 
         public static string LprCalibrationFileName(int cameraIndex)

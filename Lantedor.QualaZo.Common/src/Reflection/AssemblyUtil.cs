@@ -52,8 +52,7 @@ namespace Lantedor.QualaZo.Common.Reflection
             get
             {
                 AppDomain myDomain = AppDomain.CurrentDomain;
-                Assembly[] lAssemblies = myDomain.GetAssemblies();
-                return lAssemblies;
+                return myDomain.GetAssemblies();
             }
         }
 
@@ -66,8 +65,7 @@ namespace Lantedor.QualaZo.Common.Reflection
         {
             string assemblyLocation = Assembly.GetExecutingAssembly().Location; // current assembly path
             string folderPath = Path.GetDirectoryName(assemblyLocation);
-            string fullPath = Path.Combine(folderPath, pRelativePath);
-            return fullPath;
+            return Path.Combine(folderPath, pRelativePath);
         }
 
         /// <summary>
