@@ -74,11 +74,11 @@ namespace Lantedor.QualaZo.Common
             // Only the reference latitude (Y) matters, because a degree of longitude shrinks with
             // its cosine. Example: at 45°, 40075017 × 0.7071 / 360 ≈ 78715 m, against ≈ 111319 m
             // at the equator; latitude always uses 40007863 / 360 ≈ 111133 m.
-            double x = EquatorialCircumference * System.Math.Cos(pReferencePoint.Y * System.Math.PI / 180) / 360;
-            DegreeToMeterX = x;
-            // At ±90° the cosine is not exactly zero, so x is about 6.8e-12 and this factor about
+            double degreeToMeterX = EquatorialCircumference * System.Math.Cos(pReferencePoint.Y * System.Math.PI / 180) / 360;
+            DegreeToMeterX = degreeToMeterX;
+            // At ±90° the cosine is not exactly zero, so degreeToMeterX is about 6.8e-12 and this factor about
             // 1.5e11 rather than a division by zero.
-            MeterToDegreeX = 1 / x;
+            MeterToDegreeX = 1 / degreeToMeterX;
         }
 
         /// <summary>
