@@ -165,23 +165,23 @@ namespace Lantedor.QualaZo.Common.Imaging
                                                           (int)((((((pWidthInInches) * pImage.HorizontalResolution)) / pImage.Width) * pImage.Height)), null, System.IntPtr.Zero);
         }
 
-        public static Image ConvertImageSourceToSystemDrawingImage(BitmapSource srs)
+        public static Image ConvertImageSourceToSystemDrawingImage(BitmapSource source)
         {
-            if (srs == null) return null;
+            if (source == null) return null;
 
-            int width = srs.PixelWidth;
-            int height = srs.PixelHeight;
-            if (srs.Format != System.Windows.Media.PixelFormats.Bgra32)
-                srs = new FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
+            int width = source.PixelWidth;
+            int height = source.PixelHeight;
+            if (source.Format != System.Windows.Media.PixelFormats.Bgra32)
+                source = new FormatConvertedBitmap(source, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             // The stride is the row width in whole bytes per pixel, for example 24 bpp at 100
             // pixels wide gives 300.
-            int stride = width * ((srs.Format.BitsPerPixel + 7) / 8);
+            int stride = width * ((source.Format.BitsPerPixel + 7) / 8);
             // The pixels are read as 32-bit BGRA from the unmanaged buffer, and the returned Bitmap
             // is an independent copy, so the buffer is freed here.
             IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(height * stride);
             try
             {
-                srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), intPtr, height * stride, stride);
+                source.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), intPtr, height * stride, stride);
                 using (var wrapped = new System.Drawing.Bitmap(width, height, stride, PixelFormat.Format32bppArgb, intPtr))
                     return new System.Drawing.Bitmap(wrapped);
             }
