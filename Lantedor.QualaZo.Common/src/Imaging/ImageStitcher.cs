@@ -118,7 +118,7 @@ namespace Lantedor.QualaZo.Common.Imaging
             // order top left, top right, bottom left, bottom right, which matches the order
             // Stitch2x2 draws its inputs. With an odd size the last row or column is dropped; for
             // example 1281 by 961 gives quarters of 640 by 480.
-            var imagesRes = new List<CameraImage>();
+            var quarterImages = new List<CameraImage>();
 
             var halfX = image.Width / 2;
             var halfY = image.Height / 2;
@@ -152,10 +152,10 @@ namespace Lantedor.QualaZo.Common.Imaging
                         Rectangle boundsBottomRight = new Rectangle(halfX, halfY, halfX, halfY);
                         bmpBottomRight = bmp.Clone(boundsBottomRight, bmp.PixelFormat);
 
-                        imagesRes.Add(ConvertBitmapToCameraImage(bmpTopLeft, image.TimeStamp, image.SourceName, image.CameraName));
-                        imagesRes.Add(ConvertBitmapToCameraImage(bmpTopRight, image.TimeStamp, image.SourceName, image.CameraName));
-                        imagesRes.Add(ConvertBitmapToCameraImage(bmpBottomLeft, image.TimeStamp, image.SourceName, image.CameraName));
-                        imagesRes.Add(ConvertBitmapToCameraImage(bmpBottomRight, image.TimeStamp, image.SourceName, image.CameraName));
+                        quarterImages.Add(ConvertBitmapToCameraImage(bmpTopLeft, image.TimeStamp, image.SourceName, image.CameraName));
+                        quarterImages.Add(ConvertBitmapToCameraImage(bmpTopRight, image.TimeStamp, image.SourceName, image.CameraName));
+                        quarterImages.Add(ConvertBitmapToCameraImage(bmpBottomLeft, image.TimeStamp, image.SourceName, image.CameraName));
+                        quarterImages.Add(ConvertBitmapToCameraImage(bmpBottomRight, image.TimeStamp, image.SourceName, image.CameraName));
                     }
 
                 }
@@ -172,7 +172,7 @@ namespace Lantedor.QualaZo.Common.Imaging
                 if (bmpBottomRight != null) bmpBottomRight.Dispose();
             }
 
-            return imagesRes;
+            return quarterImages;
         }
 
         /// <summary>
