@@ -47,17 +47,17 @@ namespace RecordingAnalyzer.NavDiag.Processor
             }
         }
         
-        private void WriteInstrData(InstrDataOdoControlFsm data1, InstrDataOdoCalibStep data2,
-                                    InstrDataOdoComputeFinalParams data3)
+        private void WriteInstrData(InstrDataOdoControlFsm controlFsm, InstrDataOdoCalibStep calibStep,
+                                    InstrDataOdoComputeFinalParams finalParams)
         {
             // Rows from the same record share this value, so several rows can carry the same
             // elapsed time.
             WriteField(((NavDiagProcessContext) _procCtxt).ElapsedTimeInSec);
             // First group, four columns: state, flags, gain index and offset from the control
             // state-machine item.
-            if (data1 != null)
+            if (controlFsm != null)
             {
-                WriteField(data1.state);
+                WriteField(controlFsm.state);
             }
             else
             {
@@ -65,25 +65,25 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 // headers.
                 WriteField("");
             }
-            if (data1 != null)
+            if (controlFsm != null)
             {
-                WriteField(data1.flags);
+                WriteField(controlFsm.flags);
             }
             else
             {
                 WriteField("");
             }
-            if (data1 != null)
+            if (controlFsm != null)
             {
-                WriteField(data1.odo_gain_idx);
+                WriteField(controlFsm.odo_gain_idx);
             }
             else
             {
                 WriteField("");
             }
-            if (data1 != null)
+            if (controlFsm != null)
             {
-                WriteField(data1.odo_offset);
+                WriteField(controlFsm.odo_offset);
             }
             else
             {
@@ -91,9 +91,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
             }
             // Second group, six columns from the calibration step item, ending with its own
             // mid_mean.
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.flags);
+                WriteField(calibStep.flags);
             }
             else
             {
@@ -101,41 +101,41 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 // empty.
                 WriteField("");
             }
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.stable_time);
+                WriteField(calibStep.stable_time);
             }
             else
             {
                 WriteField("");
             }
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.speed_mmps);
+                WriteField(calibStep.speed_mmps);
             }
             else
             {
                 WriteField("");
             }
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.odo_sig_min_mv);
+                WriteField(calibStep.odo_sig_min_mv);
             }
             else
             {
                 WriteField("");
             }
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.odo_sig_max_mv);
+                WriteField(calibStep.odo_sig_max_mv);
             }
             else
             {
                 WriteField("");
             }
-            if (data2 != null)
+            if (calibStep != null)
             {
-                WriteField(data2.mid_mean);
+                WriteField(calibStep.mid_mean);
             }
             else
             {
@@ -144,138 +144,138 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // Third group, seventeen columns from the final parameters item. Its mid_mean is the
             // third field from the end of this group, separate from the calibration step's
             // mid_mean.
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.amp_max);
+                WriteField(finalParams.amp_max);
             }
             else
             {
                 // A control or calibration step item leaves all seventeen of these columns empty.
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.dig_sig_hyst_frac);
+                WriteField(finalParams.dig_sig_hyst_frac);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.amp_thres);
+                WriteField(finalParams.amp_thres);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.gain_nom);
+                WriteField(finalParams.gain_nom);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.gain_stat);
+                WriteField(finalParams.gain_stat);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.gain_ratio);
+                WriteField(finalParams.gain_ratio);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.amp_stat);
+                WriteField(finalParams.amp_stat);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.amp_stat_adj);
+                WriteField(finalParams.amp_stat_adj);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.hyst_calc);
+                WriteField(finalParams.hyst_calc);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.hyst_adj_fact);
+                WriteField(finalParams.hyst_adj_fact);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.hyst);
+                WriteField(finalParams.hyst);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.delta_err);
+                WriteField(finalParams.delta_err);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.mid_stat);
+                WriteField(finalParams.mid_stat);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.offset_stat);
+                WriteField(finalParams.offset_stat);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.mid_mean);
+                WriteField(finalParams.mid_mean);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.offset_nom);
+                WriteField(finalParams.offset_nom);
             }
             else
             {
                 WriteField("");
             }
-            if (data3 != null)
+            if (finalParams != null)
             {
-                WriteField(data3.cfg_odo_off_cor);
+                WriteField(finalParams.cfg_odo_off_cor);
             }
             else
             {
