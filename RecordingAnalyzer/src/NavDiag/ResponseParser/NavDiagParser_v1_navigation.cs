@@ -48,25 +48,25 @@ nav_state=6
             string[] fields = SplitFields(httpResponse);
 
             // Step 2 - Retrieve values and store them in an instance of navigation data
-            NavigationData vmd = new NavigationData();
+            NavigationData navigationData = new NavigationData();
             // Each read advances i, so adding or removing a line shifts every later field.
             int i = 0;
             // Kept as the raw text, which in the sample is still URL-encoded, e.g. %3A for colons.
-            vmd.NavTime = GetField(fields, i++);
-            vmd.Longitude = ParseDouble(GetField(fields, i++));
-            vmd.Latitude = ParseDouble(GetField(fields, i++));
-            vmd.Altitude = ParseDouble(GetField(fields, i++));
-            vmd.Speed = ParseDouble(GetField(fields, i++));
-            vmd.Heading = ParseDouble(GetField(fields, i++));
-            vmd.Distance = ParseUInt(GetField(fields, i++));
-            vmd.Direction = ParseUInt(GetField(fields, i++));
-            vmd.IgnitionState = ParseUInt(GetField(fields, i++));
-            vmd.MobilityState = ParseUInt(GetField(fields, i++));
-            vmd.FixType = ParseUInt(GetField(fields, i++));
-            vmd.NumberSV = ParseUInt(GetField(fields, i++));
-            vmd.NavState = ParseUInt(GetField(fields, i++));
+            navigationData.NavTime = GetField(fields, i++);
+            navigationData.Longitude = ParseDouble(GetField(fields, i++));
+            navigationData.Latitude = ParseDouble(GetField(fields, i++));
+            navigationData.Altitude = ParseDouble(GetField(fields, i++));
+            navigationData.Speed = ParseDouble(GetField(fields, i++));
+            navigationData.Heading = ParseDouble(GetField(fields, i++));
+            navigationData.Distance = ParseUInt(GetField(fields, i++));
+            navigationData.Direction = ParseUInt(GetField(fields, i++));
+            navigationData.IgnitionState = ParseUInt(GetField(fields, i++));
+            navigationData.MobilityState = ParseUInt(GetField(fields, i++));
+            navigationData.FixType = ParseUInt(GetField(fields, i++));
+            navigationData.NumberSV = ParseUInt(GetField(fields, i++));
+            navigationData.NavState = ParseUInt(GetField(fields, i++));
 
-            return vmd;
+            return navigationData;
         }
     }
 }
