@@ -55,12 +55,12 @@ namespace RecordingAnalyzer.Ubx.Processor
                 NAV
             };
 
-            public SpeedSource ss;
+            public SpeedSource speedSource;
             public int speed = 0;
 
-            public HnrPvtSpeedData(SpeedSource _ss, int _groundSpeed)
+            public HnrPvtSpeedData(SpeedSource _speedSource, int _groundSpeed)
             {
-                this.ss = _ss;
+                this.speedSource = _speedSource;
                 this.speed = _groundSpeed;
             }
         }
@@ -182,7 +182,7 @@ namespace RecordingAnalyzer.Ubx.Processor
                 double sec = (double)(entry.Key - firstItow) / 1000.0;
                 WriteField(sec);
 
-                if(entry.Value.ss == HnrPvtSpeedData.SpeedSource.HNR)
+                if(entry.Value.speedSource == HnrPvtSpeedData.SpeedSource.HNR)
                 {
                     // Multiplying mm/s by 0.0036 gives km/h, so 10000 mm/s becomes 36 km/h; the
                     // raw mm/s values follow after the source label.
@@ -200,7 +200,7 @@ namespace RecordingAnalyzer.Ubx.Processor
 
                 }
 
-                if (entry.Value.ss == HnrPvtSpeedData.SpeedSource.NAV)
+                if (entry.Value.speedSource == HnrPvtSpeedData.SpeedSource.NAV)
                 {
                     WriteField(hnrSpeed * 0.0036);      // mm/s -> km/h
                     WriteField(entry.Value.speed * 0.0036);    // mm/s -> km/h
