@@ -565,18 +565,18 @@ namespace RecordingAnalyzer.Core
             LLApoint lla2 = listPoints.Last();
             string ts = ((lla1.ITOW - _firstITOW) * 0.001).ToString("0.000");
             // Only the first and last points set the range; speeds in between are not consulted.
-            int mss = Math.Min(lla2.GroundSpeedMmPerSec, lla1.GroundSpeedMmPerSec);
-            int mse = Math.Max(lla2.GroundSpeedMmPerSec, lla1.GroundSpeedMmPerSec);
+            int minSpeedMmPerSec = Math.Min(lla2.GroundSpeedMmPerSec, lla1.GroundSpeedMmPerSec);
+            int maxSpeedMmPerSec = Math.Max(lla2.GroundSpeedMmPerSec, lla1.GroundSpeedMmPerSec);
             // The lower bound rounds down and the upper bound rounds up to band multiples. Speeds
             // 5000 and 5500 give 2778 and 5556 mm/s, shown as "10-20" km/h.
-            string debugDescription = UnitsUtils.MmPerSecToKmPerHr(mss / _deltaMmPerSec * _deltaMmPerSec).ToString("N0") + "-" + UnitsUtils.MmPerSecToKmPerHr(((mse + _deltaMmPerSec - 1) / _deltaMmPerSec * _deltaMmPerSec)).ToString("N0");
+            string debugDescription = UnitsUtils.MmPerSecToKmPerHr(minSpeedMmPerSec / _deltaMmPerSec * _deltaMmPerSec).ToString("N0") + "-" + UnitsUtils.MmPerSecToKmPerHr(((maxSpeedMmPerSec + _deltaMmPerSec - 1) / _deltaMmPerSec * _deltaMmPerSec)).ToString("N0");
 
             byte r, g, b;
             // The hue is the lower bound in km/h divided by 100, capped at 100 km/h, at full
             // saturation and value. 10 km/h gives a hue of about 0.1, which converts to r 255, g
             // 153, b 0. Both 0 km/h and 100 km/h or more give hue 0 or 1, and both map to pure
             // red.
-            ColorUtils.HSVToRGB(Math.Min(UnitsUtils.MmPerSecToKmPerHr(mss / _deltaMmPerSec * _deltaMmPerSec), 100) * 0.01, 1.0, 1.0, out r, out g, out b);
+            ColorUtils.HSVToRGB(Math.Min(UnitsUtils.MmPerSecToKmPerHr(minSpeedMmPerSec / _deltaMmPerSec * _deltaMmPerSec), 100) * 0.01, 1.0, 1.0, out r, out g, out b);
             // This entry exists only to reuse FixTypeEntry's colour formatting for the line style
             // and the heading.
             FixTypeEntry entry = new FixTypeEntry("Speed", 255, r, g, b);
@@ -606,11 +606,11 @@ namespace RecordingAnalyzer.Core
             {
                 // Speed in mm/s times 1e-6 gives km/s, so the vector length in km is the distance
                 // covered in one second; 10000 mm/s draws a 10 m line.
-                double mms = lla.GroundSpeedMmPerSec * 0.000001; // millimeters-per-sec to kilometers-per-sec
+                double kmPerSec = lla.GroundSpeedMmPerSec * 0.000001; // millimeters-per-sec to kilometers-per-sec
                 double slat, plon;
                 // DistanceFromPoint returns latitude first; the coordinates below put it back into
                 // KML's longitude,latitude order. Both ends reuse the fix's altitude.
-                DistanceUtils.DistanceFromPoint(lla.Latitude, lla.Longitude, lla.MotionHeading, mms, out slat, out plon);
+                DistanceUtils.DistanceFromPoint(lla.Latitude, lla.Longitude, lla.MotionHeading, kmPerSec, out slat, out plon);
 
                 _outStream.WriteLine("    <LineString>");
                 _outStream.Write("      <coordinates>");
