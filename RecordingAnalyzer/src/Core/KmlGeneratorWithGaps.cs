@@ -283,7 +283,7 @@ namespace RecordingAnalyzer.Core
             _outStream.WriteLine("        <tr><td>Ground&nbsp;Speed</td><td>" + UnitsUtils.MmPerSecToKmPerHr(lla.GroundSpeedMmPerSec).ToString("N1") + " km/h</td></tr>");
             if (lla.VehicleHeading != null)
                 _outStream.WriteLine("        <tr><td>Vehicle&nbsp;Heading</td><td>" + (lla.VehicleHeading != null ? ((double)lla.VehicleHeading).ToString("N1") : null) + "°</td></tr>");
-            _outStream.WriteLine("        <tr><td>Motion&nbsp;Heading</td><td>" + ((double)lla.MotionHeading).ToString("N1") + "°</td></tr>");
+            _outStream.WriteLine("        <tr><td>Motion&nbsp;Heading</td><td>" + lla.MotionHeading.ToString("N1") + "°</td></tr>");
             if (lla.NumberOfSatellites != null)
                 _outStream.WriteLine("        <tr><td>SV&nbsp;Used</td><td>" + lla.NumberOfSatellites + "</td></tr>");
             if (lla.PositionDOP != null)

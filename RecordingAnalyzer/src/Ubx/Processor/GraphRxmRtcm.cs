@@ -100,11 +100,11 @@ namespace RecordingAnalyzer.Ubx.Processor
             double elapsedTimeSec = ((UbxProcessContext)(object)_procCtxt).ElapsedTimeInSec;
 
             RtcmMessageStats stats;
-            if (!m_typeStatsDictionary.TryGetValue((uint)data.MsgType, out stats))
+            if (!m_typeStatsDictionary.TryGetValue(data.MsgType, out stats))
             {
                 stats = new RtcmMessageStats();
                 stats.messageTimes = new List<double>();
-                m_typeStatsDictionary[(uint)data.MsgType] = stats;
+                m_typeStatsDictionary[data.MsgType] = stats;
             }
 
 
