@@ -269,8 +269,7 @@ namespace RecordingAnalyzer.Ubx.Processor
                 double p1Speed = _lstPoints[p0 + 1].Speed;
                 
                 // Take linear interpolation
-                double interpolatedSpeed = p0Speed + (p1Speed - p0Speed) * (iTOW - p0Itow) / (p1Itow - p0Itow);
-                return interpolatedSpeed;
+                return p0Speed + (p1Speed - p0Speed) * (iTOW - p0Itow) / (p1Itow - p0Itow);
             }
 
             /// <summary>
