@@ -435,8 +435,8 @@ namespace Lantedor.QualaZo.Patroller
         /// <summary>
         /// Actions after Patroller has been initialized.
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnPatrollerInitialized(Task obj)
+        /// <param name="initializationTask"></param>
+        private void OnPatrollerInitialized(Task initializationTask)
         {
             // Download handlers are attached only after initialization; UnsubscribePatroller
             // removes them along with the others.
