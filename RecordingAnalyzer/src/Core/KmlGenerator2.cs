@@ -238,17 +238,17 @@ namespace RecordingAnalyzer.Core
 
             // Set once the first segment has been opened; after the loop it tells whether a
             // segment is left to close.
-            bool restart = false;
+            bool trackStarted = false;
             StringBuilder sbLL = new StringBuilder();
             byte curFixType = 0;
 
             foreach (LLApoint lla in _listPoints)
             {
-                if (!restart)
+                if (!trackStarted)
                 {
                     WriteBeginTrack(curFixType = lla.FixType);
                     sbLL.Clear();
-                    restart = true;
+                    trackStarted = true;
                 }
 
                 sbLL.Append(lla.Longitude.ToString(CultureInfo.InvariantCulture));
@@ -272,7 +272,7 @@ namespace RecordingAnalyzer.Core
                 }
             }
             // With no points no segment was opened, so the Track folder is written empty.
-            if (restart)
+            if (trackStarted)
             {
                 WriteEndTrack(sbLL);
             }
