@@ -94,15 +94,15 @@ namespace RecordingAnalyzer.Summarizer
         /// </summary>
         internal static ICollection<string> GetHeaders(List<TestCaseEntry> lstTC)
         {
-            HashSet<string> lstHeaders = new HashSet<string>();
+            HashSet<string> headers = new HashSet<string>();
             foreach (TestCaseEntry tc in lstTC)
             {
                 foreach (var kvp in tc.Metadata)
                 {
-                    lstHeaders.Add(kvp.Key);
+                    headers.Add(kvp.Key);
                 }
             }
-            return lstHeaders;
+            return headers;
         }
     }
 }
