@@ -97,7 +97,7 @@ namespace RecordingAnalyzer.Ubx.Processor
 
             _hasData = true;
 
-            double elapsedTimeSec = ((UbxProcessContext)(object)_procCtxt).ElapsedTimeInSec;
+            double elapsedTimeSec = ((UbxProcessContext)_procCtxt).ElapsedTimeInSec;
 
             RtcmMessageStats stats;
             if (!m_typeStatsDictionary.TryGetValue(data.MsgType, out stats))
