@@ -25,9 +25,9 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
 
         public int SourceLine { get; set; } = DEFAULT_INSTR_DATA_SRC_LINE;
 
-        public byte Category => 0x20;
+        public byte Category => InstrData.WEBS_INSTR_CATEGORY_CANBUS;
 
-        public byte RecordType => 0x0B;
+        public byte RecordType => InstrData.WEBS_INSTR_RECORD_BYTES;
 
         public void Initialize(Core.Properties metadata)
         {

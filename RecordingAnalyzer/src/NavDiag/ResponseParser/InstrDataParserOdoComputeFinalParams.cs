@@ -25,9 +25,9 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
         /// Shares Category and RecordType with the calib-step and control-FSM parsers, so the
         /// source-line check in ParseInstrData is what tells these records apart.
         /// </summary>
-        public byte Category => 0x10;
+        public byte Category => InstrData.WEBS_INSTR_CATEGORY_ODO;
 
-        public byte RecordType => 0x0B;
+        public byte RecordType => InstrData.WEBS_INSTR_RECORD_BYTES;
 
         public void Initialize(Core.Properties metadata)
         {

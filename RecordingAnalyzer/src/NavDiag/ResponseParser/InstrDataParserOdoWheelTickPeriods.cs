@@ -21,9 +21,9 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
 
         public int SourceLine { get; set; } = DEFAULT_INSTR_DATA_SRC_LINE;
 
-        public byte Category => 0x40;
+        public byte Category => InstrData.WEBS_INSTR_CATEGORY_ODO_TICKS;
 
-        public byte RecordType => 0x0B;
+        public byte RecordType => InstrData.WEBS_INSTR_RECORD_BYTES;
 
         public void Initialize(Core.Properties metadata)
         {

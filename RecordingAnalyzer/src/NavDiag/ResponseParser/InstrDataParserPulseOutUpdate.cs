@@ -25,9 +25,9 @@ namespace RecordingAnalyzer.NavDiag.ResponseParser
         /// Category and RecordType identify the record family; SourceLine must also match before
         /// the body is read.
         /// </summary>
-        public byte Category => 0x02;
+        public byte Category => InstrData.WEBS_INSTR_CATEGORY_PULSE_OUT;
 
-        public byte RecordType => 0x0B;
+        public byte RecordType => InstrData.WEBS_INSTR_RECORD_BYTES;
 
         public void Initialize(Core.Properties metadata)
         {
