@@ -33,7 +33,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             EsfMeasData parsedData = _procCtxt.ParsedRecord as EsfMeasData;
             // Only key 0x10 is checked here; each axis is looked up separately, so a record can
             // pass this check and still leave empty cells.
-            if (parsedData == null || (!parsedData.Data.ContainsKey((SensorDataType)0x10)))
+            if (parsedData == null || (!parsedData.Data.ContainsKey(SensorDataType.ACCEL_X)))
             {
                 return;
             }

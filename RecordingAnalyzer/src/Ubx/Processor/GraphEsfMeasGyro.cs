@@ -35,7 +35,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             EsfMeasData parsedData = _procCtxt.ParsedRecord as EsfMeasData;
             // Only key 0x05 is checked; the four written values are looked up one by one and may
             // each come out empty.
-            if (parsedData == null || (!parsedData.Data.ContainsKey((SensorDataType)0x05)))
+            if (parsedData == null || (!parsedData.Data.ContainsKey(SensorDataType.GYRO_Z)))
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             EsfMeasData parsedData = _procCtxt.ParsedRecord as EsfMeasData;
             // Records of another type, or without key 0x0B, are skipped and write no row.
             if (parsedData == null ||
-                (!parsedData.Data.ContainsKey((SensorDataType)0x0B)))
+                (!parsedData.Data.ContainsKey(SensorDataType.SPEED)))
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             EsfMeasData parsedData = _procCtxt.ParsedRecord as EsfMeasData;
             // This check makes the direct indexer read below safe; without it, a missing key would
             // throw KeyNotFoundException.
-            if (parsedData == null || (!parsedData.Data.ContainsKey((SensorDataType)0x0A)))
+            if (parsedData == null || (!parsedData.Data.ContainsKey(SensorDataType.SPEED_TICK)))
             {
                 return;
             }
@@ -43,7 +43,7 @@ namespace RecordingAnalyzer.Ubx.Processor
             WriteField(parsedData.TimeTag);
 
             // Data Type (Index: 0x0A)
-            int value = parsedData.Data[(SensorDataType)0x0A];
+            int value = parsedData.Data[SensorDataType.SPEED_TICK];
             // Worked example: a value of 0x800005 writes 5 and 1, and 0x000005 writes 5 and 0.
             // Bits above 23 appear in neither column.
             WriteField((value & 0x7FFFFF)); // Bit0 ~ Bit22
