@@ -427,9 +427,7 @@ namespace Lantedor.QualaZo.Patroller
         /// </summary>
         public override IList<Type> GetPlugins<T>()
         {
-            var plugins = m_pluginsProvider.EnumeratePlugins<T>("Patroller.Modules.xml");
-
-            return plugins;
+            return m_pluginsProvider.EnumeratePlugins<T>("Patroller.Modules.xml");
         }
 
         /// <summary>
