@@ -760,9 +760,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
 
                     // Example: "4605" is 0x4605, giving severity 1 (Error), source 3 (GPS) and
                     // message 5 ("No input selected").
-                    int sv = value >> 14;
-                    int seq = (value >> 9) & 31;
-                    int nofs = (value >> 0) & 511;
+                    int entrySeverity = value >> 14;
+                    int sourceId = (value >> 9) & 31;
+                    int messageId = (value >> 0) & 511;
 
                     string context = items[i + 3];
 
@@ -771,14 +771,14 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                         sb.Append(Environment.NewLine);
                     }
 
-                    if (sv < severity)
+                    if (entrySeverity < severity)
                     {
-                        severity = sv;
+                        severity = entrySeverity;
                     }
 
-                    string message = ToDiagnosticMessage(nofs);
+                    string message = ToDiagnosticMessage(messageId);
 
-                    sb.AppendFormat("{0} {1}: {2} src={3} msg={4} context={5}", dateAndTime, seconds, sv == 0 ? "Critical" : sv == 1 ? "Error" : sv == 2 ? "Warning" : sv == 3 ? "Info" : "???", ToDiagnosticSource(seq), message, context);
+                    sb.AppendFormat("{0} {1}: {2} src={3} msg={4} context={5}", dateAndTime, seconds, entrySeverity == 0 ? "Critical" : entrySeverity == 1 ? "Error" : entrySeverity == 2 ? "Warning" : entrySeverity == 3 ? "Info" : "???", ToDiagnosticSource(sourceId), message, context);
                 }
 
                 switch (severity)
