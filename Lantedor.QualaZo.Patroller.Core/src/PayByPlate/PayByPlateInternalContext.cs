@@ -821,7 +821,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             {
                 // When not connected, m_isUsingPayByPlatePermit keeps the false value its callers
                 // set before calling here.
-                Xit(SyncFailureType.ConnectionError);
+                ReportVerificationFailure(SyncFailureType.ConnectionError);
                 if (!m_pluginProxy.IsConnectedOrConnecting)
                 {
                     m_pluginProxy.Open();
@@ -843,16 +843,16 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                 }
                 catch (EndpointNotFoundException)
                 {
-                    Xit(SyncFailureType.ConnectionError, m_pluginProxy);
+                    ReportVerificationFailure(SyncFailureType.ConnectionError, m_pluginProxy);
                 }
                 catch (TimeoutException)
                 {
-                    Xit(SyncFailureType.Timeout, m_pluginProxy);
+                    ReportVerificationFailure(SyncFailureType.Timeout, m_pluginProxy);
                 }
                 catch (Exception ex)
                 {
                     m_logger.TraceError(ex, "Exception during VerifyContainerRelatedToPBP.");
-                    Xit(SyncFailureType.Other);
+                    ReportVerificationFailure(SyncFailureType.Other);
                 }
                 finally
                 {
@@ -862,21 +862,21 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             catch (EndpointNotFoundException ex)
             {
                 m_logger.TraceError(ex, "Endpoint not found");
-                Xit(SyncFailureType.ConnectionError, m_pluginProxy);
+                ReportVerificationFailure(SyncFailureType.ConnectionError, m_pluginProxy);
             }
             catch (TimeoutException ex)
             {
                 m_logger.TraceError(ex, "Timeout");
-                Xit(SyncFailureType.Timeout, m_pluginProxy);
+                ReportVerificationFailure(SyncFailureType.Timeout, m_pluginProxy);
             }
             catch (Exception ex)
             {
                 m_logger.TraceError(ex, "Exception during VerifyContainerRelatedToPBP.");
-                Xit(SyncFailureType.Other);
+                ReportVerificationFailure(SyncFailureType.Other);
             }
         }
 
-        private void Xit(SyncFailureType failure, PayByPlateServerPluginProxy proxyToClose = null)
+        private void ReportVerificationFailure(SyncFailureType failure, PayByPlateServerPluginProxy proxyToClose = null)
         {
             if (proxyToClose != null)
             {
