@@ -118,8 +118,8 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
                 // dereference it assume a proxy exists whenever UsePayByPlate is true.
                 if (urilist != null && urilist.Count > 0)
                 {
-                    var epl = urilist.Select(uri => new EndpointAddress(uri)).ToList();
-                    m_pluginProxy = new PayByPlateServerPluginProxy(epl);
+                    var endpoints = urilist.Select(uri => new EndpointAddress(uri)).ToList();
+                    m_pluginProxy = new PayByPlateServerPluginProxy(endpoints);
                     SubscribeProxy();
                     // Handlers are attached before Open, so connection events raised during
                     // opening are not missed.
