@@ -430,7 +430,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             // Ignition and navigation state are published even for packets that the caller later
             // rejects for having no fix or no satellites.
             IgnitionState.Value = ignitionStatus;
-            NavigationState.Value = (NavigationState)(int)navState;
+            NavigationState.Value = (NavigationState)navState;
 
             return receivedPosition;
         }
