@@ -52,9 +52,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         /// <summary>
         /// Constructor
         /// </summary>
-        public OdometrySettingsForm(ISerialNavBoxModule navBoxModuleModule)
+        public OdometrySettingsForm(ISerialNavBoxModule navBoxModule)
         {
-            m_navBoxModule = navBoxModuleModule;
+            m_navBoxModule = navBoxModule;
             m_navBoxModule.OdometryUpdated += OnUpdatedUI;
             m_navBoxModule.ParameterRefreshed += OnParameterRefreshed;
             m_timerInitialization = new Timer();

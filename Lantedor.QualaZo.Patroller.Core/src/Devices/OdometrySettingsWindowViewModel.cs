@@ -110,9 +110,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
 #endregion
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public OdometrySettingsWindowViewModel(ISerialNavBoxModule navBoxModuleModule)
+        public OdometrySettingsWindowViewModel(ISerialNavBoxModule navBoxModule)
         {
-            m_navBoxModule = navBoxModuleModule;
+            m_navBoxModule = navBoxModule;
 
             CalibrationStarted = false;
             // Handlers are attached before the requests go out, so an early reply is not missed.
