@@ -60,12 +60,12 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
             var componentVersions = new ComponentFirmwareVersion[] { };
             try
             {
-                bool breaksCompat;
+                bool serviceNotFound;
                 string compatibilityStatus;
-                bool success = SharpConfigurationMediator.TrySetConfiguration(host, "Patroller", compatibleApiVersions, out breaksCompat, out compatibilityStatus);
-                // A compatibility break still lets the version query through; only an outright
-                // failure skips it.
-                if (success || breaksCompat)
+                bool success = SharpConfigurationMediator.TrySetConfiguration(host, "Patroller", compatibleApiVersions, out serviceNotFound, out compatibilityStatus);
+                // A unit without the configuration service still gets the version query; any
+                // other failure skips it.
+                if (success || serviceNotFound)
                 {
                     var hostName = host;
                     int port = 4545;
