@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.ServiceModel;
+using Lantedor.QualaZo.Common.Constants;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
 using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.IO.Lpr;
@@ -68,7 +69,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 if (success || serviceNotFound)
                 {
                     var hostName = host;
-                    int port = 4545;
+                    int port = Constants.PlateReaderDefaultConnectionPort;
                     // "host:port" overrides the default port 4545; an unparsable port leaves port
                     // as 0.
                     if (host.Contains(":"))
