@@ -48,14 +48,14 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
             int destWidth = (int)System.Math.Round(sourceWidth * nPercentW);
             int destHeight = (int)System.Math.Round(sourceHeight * nPercentH);
 
-            var b = new Bitmap(destWidth, destHeight);
-            var g = Graphics.FromImage(b);
-            g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+            var resizedImage = new Bitmap(destWidth, destHeight);
+            var graphics = Graphics.FromImage(resizedImage);
+            graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
-            g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
-            g.Dispose();
+            graphics.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
+            graphics.Dispose();
 
-            return b;
+            return resizedImage;
         }
     }
 }
