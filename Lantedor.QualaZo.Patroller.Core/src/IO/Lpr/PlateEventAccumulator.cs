@@ -204,18 +204,18 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr
         private PlateReaderServiceExtended CreateProxy(string hostName, IEnumerable<OrientationPerCameraSettings> orientationPerCameraSetting, ApplicationType applicationType)
         {
             bool success;
-            bool sharpExisted;
+            bool serviceNotFound;
             string message;
 
             // The host must get the patroller configuration before a proxy is built; the out
             // values decide below whether to go ahead.
-            success = SharpConfigurationMediator.TrySetConfiguration(hostName, "Patroller", new [] { "v201309" }, out sharpExisted, out message);
+            success = SharpConfigurationMediator.TrySetConfiguration(hostName, "Patroller", new [] { "v201309" }, out serviceNotFound, out message);
 
-            // The proxy is built either when configuration succeeded or when sharpExisted is set;
+            // The proxy is built either when configuration succeeded or when serviceNotFound is set;
             // in the second case only a warning is logged and the connection is attempted anyway.
-            if (success || sharpExisted)
+            if (success || serviceNotFound)
             {
-                if (sharpExisted)
+                if (serviceNotFound)
                 {
                     MessageManager.This.PostWarning(
                         "CreateProxy",
