@@ -61,9 +61,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                     // Sets the read timeout before each read; a TimeoutException is only logged
                     // and the data is dropped.
                     SerialPort.ReadTimeout = 1000;
-                    var str = SerialPort.ReadExisting();
+                    var receivedData = SerialPort.ReadExisting();
                     m_errorCount = 0;
-                    RaiseRawDataReceived(str);
+                    RaiseRawDataReceived(receivedData);
                 }
             }
             catch (TimeoutException ex)

@@ -233,8 +233,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
         {
             // Line breaks are stripped before logging and buffering, but the handlers receive the
             // raw line unchanged.
-            var str = line.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            Tracer.TraceEvent(TraceEventType.Verbose, (int)m_submoduleType, "IN: " + str);
+            var lineWithoutBreaks = line.Replace("\r", string.Empty).Replace("\n", string.Empty);
+            Tracer.TraceEvent(TraceEventType.Verbose, (int)m_submoduleType, "IN: " + lineWithoutBreaks);
 
             lock (m_stateLock)
             {
@@ -244,8 +244,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
 
             // Input made only of line breaks still marks data as received but adds nothing to the
             // buffer.
-            if (!string.IsNullOrEmpty(str))
-                BufferChanged(str);
+            if (!string.IsNullOrEmpty(lineWithoutBreaks))
+                BufferChanged(lineWithoutBreaks);
 
             var handler = RawDataReceived;
             if (handler != null)
