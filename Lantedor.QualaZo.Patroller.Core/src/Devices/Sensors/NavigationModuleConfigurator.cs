@@ -122,8 +122,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
             try
             {
-                var tagSupported = NavClient.GetNumberOfSupportedTags();
-                builder.AppendLine("SupportedTags = {0}\t - The number of tags currently in operation.", tagSupported);
+                var supportedTagCount = NavClient.GetNumberOfSupportedTags();
+                builder.AppendLine("SupportedTags = {0}\t - The number of tags currently in operation.", supportedTagCount);
 
                 var tagWheelTicks = NavClient.GetNumberOfWheelTicksPerTag();
                 builder.AppendLine("TicksPerTag = {0}\t - Number of wheel ticks per tag read sent to the GPS (for dead reckoning).", tagWheelTicks);
