@@ -395,7 +395,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
 
             var uri = new Uri(m_baseUri + $"{ClientProtocolVersion}/setup");
             var response = ExecuteStandardRequest("GET", uri, true, timeOut);
-            var calvalue = GetContent("setup", response);
+            var setupContent = GetContent("setup", response);
             response.Close();
 
             // A non-OK status returns null rather than an empty object, so callers must check for
@@ -406,7 +406,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors
                 return null;
             }
 
-            var data = NavBoxSetupData.Parse(calvalue, ClientProtocolVersion);
+            var data = NavBoxSetupData.Parse(setupContent, ClientProtocolVersion);
             if (data.IsDefault)
             {
                 m_logger.PostWarning(LogCategory, "QualaZo Navigation: Could not parse setup data properly.");
