@@ -300,16 +300,16 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                         {
                             // IPAddress.Parse accepts only a literal IP address; a host name
                             // throws and is logged below.
-                            var messoaParameter = new MessoaC251A(IPAddress.Parse(address), port, credential, MessageManager.This);
-                            var uri = messoaParameter.Uri;
-                            var credentials = messoaParameter.Credentials;
+                            var cameraApi = new MessoaC251A(IPAddress.Parse(address), port, credential, MessageManager.This);
+                            var uri = cameraApi.Uri;
+                            var credentials = cameraApi.Credentials;
 
                             var connectionParameters = new ConnectionParameters(uri, credentials)
                             {
                                 RtpTransport = RtpTransportProtocol.UDP
                             };
 
-                            camera = new MessoaExternalCamera(cameraName, messoaParameter, initString, MessageManager.This, new RtspClient(connectionParameters));
+                            camera = new MessoaExternalCamera(cameraName, cameraApi, initString, MessageManager.This, new RtspClient(connectionParameters));
                             break;
                         }
 
