@@ -170,7 +170,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                     return;
                 }
 
-                decimal distance;
+                decimal calibratedScale;
                 using (CalibrateOdometryForm calibrateForm = new CalibrateOdometryForm())
                 {
                     if (calibrateForm.ShowDialog() != DialogResult.OK)
@@ -186,18 +186,18 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices
                     if (!calibrateForm.IsMetric)
                         scale *= 1.6093440055847168; // miles → km
 
-                    distance = (decimal)scale;
+                    calibratedScale = (decimal)scale;
                 }
 
                 // Out-of-range results are rejected with a message, and the current Scale is left
                 // unchanged.
-                if (distance < 0 || distance > 100)
+                if (calibratedScale < 0 || calibratedScale > 100)
                 {
                     MessageBox.Show(String.Format("Scale has to be between [{0}, {1}]", 0, 100));
                     return;
                 }
 
-                Scale = distance;
+                Scale = calibratedScale;
             }
             finally
             {
