@@ -105,7 +105,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             // Reception time is taken before any parsing so the time delta does not include the
             // parse cost.
             DateTime dateTimeReceivedUtc = m_dateTimeProvider.GetUtcNowDateTime();
-            var futurePosition = string.Empty;
+            var receivedText = string.Empty;
             try
             {
                 IAsyncResult ar = resultArgs.Result;
@@ -119,9 +119,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                     // The ASCII string is used only for the marker check and the warning text; the
                     // fields are parsed from the raw bytes. A packet shorter than 4 bytes makes
                     // Substring throw, which lands in the catch below.
-                    futurePosition = Encoding.ASCII.GetString(receivedBytes);
+                    receivedText = Encoding.ASCII.GetString(receivedBytes);
                     // If it starts with "srpX", this is a NAV-PVT device positing packet.
-                    if (futurePosition.Substring(0, 4) == m_packetBeginningMarker)
+                    if (receivedText.Substring(0, 4) == m_packetBeginningMarker)
                     {
                         // Returns null for a packet whose type is not 1; a short or out-of-range
                         // packet throws instead and is logged once below.
@@ -158,7 +158,7 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
                 {
                     m_receptionAlreadyFailed = true;
 
-                    Logger.PostWarning(ModuleName, "GNSS position reception failed. The warning will only be logged once. The value of the received string is '" + futurePosition + "'. Exception message is " + ex.Message + ". ", ex);
+                    Logger.PostWarning(ModuleName, "GNSS position reception failed. The warning will only be logged once. The value of the received string is '" + receivedText + "'. Exception message is " + ex.Message + ". ", ex);
                 }
             }
             finally
