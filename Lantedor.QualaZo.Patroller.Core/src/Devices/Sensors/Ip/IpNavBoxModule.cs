@@ -351,11 +351,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Devices.Sensors.Ip
             // This calculation, determining the time interval between polls,
             // offers two main benefits. It minimizes the communication between Patroller+OdService, and it
             // guarantees smooth state of calls to the `GetNavBoxDataTimeout`.
-            var now = DateTime.UtcNow.Millisecond;
+            var currentMillisecond = DateTime.UtcNow.Millisecond;
             // Aligns each poll to the next .000 or .500 of the UTC second. Example: at 200 ms it
             // waits 300 (lands on 500); at 700 ms it waits 300 (lands on 1000); at 500 ms it waits
             // the full 500.
-            var waitDuration = now < GetNavBoxDataTimeout ? GetNavBoxDataTimeout - now : 1000 - now;
+            var waitDuration = currentMillisecond < GetNavBoxDataTimeout ? GetNavBoxDataTimeout - currentMillisecond : 1000 - currentMillisecond;
 
             return Task.Delay(waitDuration, token);
         }
