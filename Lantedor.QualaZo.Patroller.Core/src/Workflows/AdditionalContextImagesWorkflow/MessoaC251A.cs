@@ -191,9 +191,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
             {
                 try
                 {
-                    var updateSettingsResult = await apiManager.ChangePassword(Credentials.Password, token);
+                    var changePasswordResult = await apiManager.ChangePassword(Credentials.Password, token);
 
-                    if (updateSettingsResult.RequestStatus == AuxCamApiRequestStatus.Success)
+                    if (changePasswordResult.RequestStatus == AuxCamApiRequestStatus.Success)
                     {
                         // At least 10s between changing de Default password to the Camera and
                         // reading it's settings. Otherwise the OOB API Update seems to be too slow and we get
