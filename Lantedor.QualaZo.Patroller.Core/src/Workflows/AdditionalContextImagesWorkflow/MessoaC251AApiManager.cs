@@ -103,8 +103,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
                     var data = await response.Content.ReadAsStringAsync();
                     token.ThrowIfCancellationRequested();
 
-                    var setCam = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(data);
-                    var isChangePassSuccessful = setCam[camPwSettingName] != null && setCam[camPwSettingName].Count > 0 && setCam[camPwSettingName][0].Equals("ok", StringComparison.InvariantCultureIgnoreCase);
+                    var settingResults = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(data);
+                    var isChangePassSuccessful = settingResults[camPwSettingName] != null && settingResults[camPwSettingName].Count > 0 && settingResults[camPwSettingName][0].Equals("ok", StringComparison.InvariantCultureIgnoreCase);
 
                     if (isChangePassSuccessful)
                     {
@@ -158,11 +158,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkf
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    var setCam = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(responseContent);
+                    var settingResults = JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(responseContent);
 
                     MessageManager.This.PostDebugInfo("AdditionalContextImages", $"SET CAMERA settings result for Aux Camera `{m_dto.IpAddress}`: {responseContent}");
 
-                    foreach (var cameraSetting in setCam)
+                    foreach (var cameraSetting in settingResults)
                     {
                         var settingName = cameraSetting.Key;
                         (string status, string value) settingResult;
