@@ -185,10 +185,10 @@ namespace Lantedor.QualaZo.Patroller.Core.ReadFusing
                         if (m_disposed)
                             break;
 
-                        var o = item.Item2;
+                        var queuedObject = item.Item2;
                         // Handlers run on the output thread, one item at a time. A slow handler
                         // delays every later item past its deadline.
-                        LatencyReached?.Invoke(this, new MaxLatencyReachedEventArgs<T>(o));
+                        LatencyReached?.Invoke(this, new MaxLatencyReachedEventArgs<T>(queuedObject));
                     }
                 }
                 catch (ThreadAbortException)
