@@ -316,9 +316,9 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Lpr.Elsag
             // Bitmap.Clone throw.
             var cropRect = new Rectangle(elsagRead.PlateXStart, elsagRead.PlateYStart, plateWidth, plateHeight);
             var src = new Bitmap(raw);
-            var target = src.Clone(cropRect, src.PixelFormat);
+            var plateImage = src.Clone(cropRect, src.PixelFormat);
 
-            return ConvertToPlateReaderServiceRawImage(target);
+            return ConvertToPlateReaderServiceRawImage(plateImage);
         }
 
         /// <summary>
