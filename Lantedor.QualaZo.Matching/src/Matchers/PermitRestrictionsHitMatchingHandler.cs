@@ -68,7 +68,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
             var matchedPlates = new List<MatchedPlate>();
             var permitListHits = new List<PermitListHit>();
 
-            var isHit = true;
+            var hasNoPermitListHit = true;
             var restrictedZone = GetRestrictedZoneById(read);
             // True when any restriction of the zone reserves 'no permit', whether or not that
             // restriction is active at the read time. It switches hit generation so that effective
@@ -135,7 +135,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
             // the closest plate is not stored for it.
             if (permitListHits.Any())
             {
-                isHit = false;
+                hasNoPermitListHit = false;
             }
 
             var hits = new List<Hit>();
@@ -196,7 +196,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             // The closest plate is stored only when no permit list hit and no shared permit hit
             // was produced. It is stored even if a restriction hit was raised.
-            if (isHit && !isSharedPermitMatch)
+            if (hasNoPermitListHit && !isSharedPermitMatch)
             {
                 SaveReadClosestMatchedPlateInMetadata(matchedPlates, read);
             }
