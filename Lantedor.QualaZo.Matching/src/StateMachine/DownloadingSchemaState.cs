@@ -122,7 +122,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             PlateListSchema localSchema;
             // Exceptions are ignored here because the download below can still recover; a failure
             // leaves both schemas null.
-            TryLoadLocalSchema(updateContext, updateContext.CurrentPlateList.Version, ignoredException: true, plateListSchema: out localSchema);
+            TryLoadLocalSchema(updateContext, updateContext.CurrentPlateList.Version, ignoreExceptions: true, plateListSchema: out localSchema);
             updateContext.LocalSchema = updateContext.LatestSchema = localSchema;
 
             // Download failure goes to error before the local schema for the latest version is
@@ -134,7 +134,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             }
 
             //The local is successful, compare remote schema with local schema
-            if (!TryLoadLocalSchema(updateContext, updateContext.LatestVersion, ignoredException: false, plateListSchema: out localSchema))
+            if (!TryLoadLocalSchema(updateContext, updateContext.LatestVersion, ignoreExceptions: false, plateListSchema: out localSchema))
             {
                 // TryLoadLocalSchema already moved to completed or deleted when it failed.
                 return;
@@ -166,7 +166,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
         private void HandleLocalPlateList(UpdateContext updateContext)
         {
             PlateListSchema localSchema;
-            bool canLoadLocalSchema = TryLoadLocalSchema(updateContext, updateContext.CurrentPlateList.Version, ignoredException: false, plateListSchema: out localSchema);
+            bool canLoadLocalSchema = TryLoadLocalSchema(updateContext, updateContext.CurrentPlateList.Version, ignoreExceptions: false, plateListSchema: out localSchema);
             if (!canLoadLocalSchema)
             {
                 return;
@@ -220,10 +220,10 @@ namespace Lantedor.QualaZo.Matching.StateMachine
         /// </summary>
         /// <param name="updateContext">The current context for this step</param>
         /// <param name="plateListVersion">The plate list version to write the schema</param>
-        /// <param name="ignoredException">True if we must ignore exceptions (because we will handle them with download logic), False if we have to recover by ourselves</param>
+        /// <param name="ignoreExceptions">True if we must ignore exceptions (because we will handle them with download logic), False if we have to recover by ourselves</param>
         /// <param name="plateListSchema">The plate list schema parsed</param>
         /// <returns></returns>
-        private bool TryLoadLocalSchema(UpdateContext updateContext, PlateListVersion plateListVersion, bool ignoredException, out PlateListSchema plateListSchema)
+        private bool TryLoadLocalSchema(UpdateContext updateContext, PlateListVersion plateListVersion, bool ignoreExceptions, out PlateListSchema plateListSchema)
         {
             try
             {
@@ -234,7 +234,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             {
                 Logger.Matching.TraceEvent(TraceEventType.Warning, 0, "Exception when loading the local schema for platelist {0} : {1}", updateContext.CurrentPlateList.Signature, e.Message);
 
-                if (!ignoredException)
+                if (!ignoreExceptions)
                 {
                     // Recovers by rewriting the schema file from the schema in memory and ending
                     // as completed.
