@@ -50,8 +50,8 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             // Plates with the same number and state are merged first so each plate is checked once
             // per read.
-            var mergeMatchedPlateByCategories = MergeHitWithSameCategory(matchedPlates);
-            return FindPermitSharingHit(mergeMatchedPlateByCategories, read);
+            var mergedMatchedPlates = MergeHitWithSameCategory(matchedPlates);
+            return FindPermitSharingHit(mergedMatchedPlates, read);
         }
 
         private static IEnumerable<MatchedPlate> MergeHitWithSameCategory(IEnumerable<MatchedPlate> matchedPlates)
@@ -113,13 +113,13 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             // Prefers the hit whose plate equals the read, then any hit, then a permit-bearing
             // plate equal to the read, then the first such plate.
-            var matchedPlateSameAsRead = sharedPermitHits.FirstOrDefault(sph => sph.MatchedPlate.PlateNumber == read.PlateNumber);
-            if (matchedPlateSameAsRead != null) return matchedPlateSameAsRead.MatchedPlate;
+            var hitWithPlateSameAsRead = sharedPermitHits.FirstOrDefault(sph => sph.MatchedPlate.PlateNumber == read.PlateNumber);
+            if (hitWithPlateSameAsRead != null) return hitWithPlateSameAsRead.MatchedPlate;
 
             if (sharedPermitHits.Any()) return sharedPermitHits[0].MatchedPlate;
 
-            var mpRead = matchedPlatesWithPermitId.FirstOrDefault(mp => mp.PlateNumber == read.PlateNumber);
-            if (mpRead != null) return mpRead;
+            var permitPlateSameAsRead = matchedPlatesWithPermitId.FirstOrDefault(mp => mp.PlateNumber == read.PlateNumber);
+            if (permitPlateSameAsRead != null) return permitPlateSameAsRead;
 
             if (matchedPlatesWithPermitId.Any()) return matchedPlatesWithPermitId[0];
 
