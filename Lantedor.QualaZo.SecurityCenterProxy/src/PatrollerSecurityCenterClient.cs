@@ -1298,11 +1298,11 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                             break;
 
                         var unitStatusData = PositionDataAdapter.Build((UnitState)data);
-                        var state = m_proxy.ProcessPatrollerPosition(m_patrollerInfo, unitStatusData, out bool successOperation);
+                        var failureReason = m_proxy.ProcessPatrollerPosition(m_patrollerInfo, unitStatusData, out bool successOperation);
 
                         if (successOperation) break;
 
-                        switch (state)
+                        switch (failureReason)
                         {
                             case Lantedor.QualaZo.Common.Services.GeneratedProxy.FailureReason.ConversionError:
                                 MessageManager.This.PostError(ClientMessageSourceName, "Failed to process position on the server. Error converting position.");
@@ -1402,9 +1402,9 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                 bool receivedFaultExceptionFromMatcher = false;
                 if (e is FaultException lantedorException)
                 {
-                    if (lantedorException.Code?.Name is var desc)
+                    if (lantedorException.Code?.Name is var faultCodeName)
                     {
-                        if (desc == "LantedorWcfSecurityPluginFault")
+                        if (faultCodeName == "LantedorWcfSecurityPluginFault")
                         {
                             receivedFaultExceptionFromMatcher = true;
                         }
