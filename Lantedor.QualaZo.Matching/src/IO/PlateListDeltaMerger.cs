@@ -40,9 +40,9 @@ namespace Lantedor.QualaZo.Matching.IO
             {
                 using (IPlateListWriter writer = PlateListWriterFactory.New(schema, mergeFilename))
                 {
-                    using (FileStream dstream = new FileStream(deltaFileName, FileMode.Open, FileAccess.Read))
+                    using (FileStream deltaFileStream = new FileStream(deltaFileName, FileMode.Open, FileAccess.Read))
                     {
-                        using (IDeltaParser deltaFileReader = DeltaParserFactory.New(schema, dstream))
+                        using (IDeltaParser deltaFileReader = DeltaParserFactory.New(schema, deltaFileStream))
                         {
                             deltaCounters = Merge(reader, deltaFileReader, writer);
                         }
