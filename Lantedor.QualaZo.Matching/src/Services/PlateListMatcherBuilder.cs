@@ -265,7 +265,7 @@ namespace Lantedor.QualaZo.Matching.Services
                     // We delete in case the file are corrupted so they get re-downloaded on the next download cycle
                     LocalFilePathBuilder.DeleteFiles(plateListVersion);
                 }
-                catch (Exception dataE)
+                catch (Exception deleteException)
                 {
                     Logger.Matching.TraceEvent(
                         TraceEventType.Error,
@@ -273,7 +273,7 @@ namespace Lantedor.QualaZo.Matching.Services
                         "Unable to delete the PlateList files of {0} {1}: {2}. PlateList should be updated at the next file transfer.",
                         plateListVersion.PlateListType,
                         plateListVersion.Id,
-                        dataE.Message);
+                        deleteException.Message);
                 }
             }
 
