@@ -40,12 +40,12 @@ namespace Lantedor.QualaZo.Matching.Xml
 			{
 				try
 				{
-					var pr = new PermitRestriction();
-					XmlPermitsSerializer.DecodePermits(permitRestrictionXnode.Attributes[AttributeNames].Value, pr.Names);
-					pr.Hours = XmlHoursSerializer.Load(permitRestrictionXnode);
-					pr.Days = XmlDaysSerializer.Load(permitRestrictionXnode);
-					pr.YearValidityRange = XmlYearValidityRangeSerializer.Load(permitRestrictionXnode);
-					pZone.PermitRestrictions.Add(pr);
+					var permitRestriction = new PermitRestriction();
+					XmlPermitsSerializer.DecodePermits(permitRestrictionXnode.Attributes[AttributeNames].Value, permitRestriction.Names);
+					permitRestriction.Hours = XmlHoursSerializer.Load(permitRestrictionXnode);
+					permitRestriction.Days = XmlDaysSerializer.Load(permitRestrictionXnode);
+					permitRestriction.YearValidityRange = XmlYearValidityRangeSerializer.Load(permitRestrictionXnode);
+					pZone.PermitRestrictions.Add(permitRestriction);
 				}
 				catch (Exception inner)
 				{
