@@ -384,8 +384,8 @@ namespace Lantedor.QualaZo.Data.DataSet
             var hotlistAttributes = new List<HotlistRecordAttribute>(pManualHotlistEntry.HotlistRecord);
             var recordAttributes = hotlistAttributes.Select(a => new RecordAttribute(a.Key, a.Value)).ToList();             
             XmlSerializer serializer = new XmlSerializer(typeof(List<RecordAttribute>));
-            StringWriter sww = new StringWriter();
-            serializer.Serialize(sww, recordAttributes);
+            StringWriter attributesWriter = new StringWriter();
+            serializer.Serialize(attributesWriter, recordAttributes);
             
             DbCommand cmd = QualazoDatabase.GetStoredProcedureCommand("DEBUG_OE_CreateManualHotlistEntry_Write");
             QualazoDatabase.Database.AddInParameter(cmd, "HotlistCategory", DbType.String, pManualHotlistEntry.HotlistRecord.Category);
@@ -400,7 +400,7 @@ namespace Lantedor.QualaZo.Data.DataSet
             const int bcnExpireMaximumDays = 20000;
             QualazoDatabase.Database.AddInParameter(cmd, "ExpiryDays", DbType.Int32, pManualHotlistEntry.ExpirationInDays > bcnExpireMaximumDays ? bcnExpireMaximumDays : pManualHotlistEntry.ExpirationInDays);
             QualazoDatabase.Database.AddInParameter(cmd, "Comment", DbType.String, pManualHotlistEntry.Comment);
-            QualazoDatabase.Database.AddInParameter(cmd, "Attributes", DbType.Xml, sww.ToString());
+            QualazoDatabase.Database.AddInParameter(cmd, "Attributes", DbType.Xml, attributesWriter.ToString());
             QualazoDatabase.Database.AddParameter(cmd, "RETURN_VALUE", DbType.Int32, ParameterDirection.ReturnValue, string.Empty, DataRowVersion.Default, null);
 
             if (pDbTransaction != null)
