@@ -54,7 +54,7 @@ namespace Lantedor.QualaZo.Data.Queries
 
         private static string BuildHitsCountQuery()
         {
-            var hitType = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
+            var userActionCsv = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
 
             return string.Format("SELECT  " +
                                  "COUNT(hitID) " +
@@ -69,7 +69,7 @@ namespace Lantedor.QualaZo.Data.Queries
                                  "AND          a.value != '{1}') " +
                                  "AND    h.userAction in ({2}) " +
                                  (SettingsManager.SettingIsOffloadIncremental ? "AND     h.datetimestamp > @PreviousBackupOperationTime " : string.Empty),
-                "hide_coverttype", 1, hitType);
+                "hide_coverttype", 1, userActionCsv);
         }
 
         private static string BuildNoReadCountQuery()
@@ -90,7 +90,7 @@ namespace Lantedor.QualaZo.Data.Queries
 
         private static string BuildReadsAndHitsCountQuery()
         {
-            var hitType = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
+            var userActionCsv = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
 
             var offloadIncremental =
                 SettingsManager.SettingIsOffloadIncremental ? "AND R.timestamp > @PreviousBackupOperationTime " : string.Empty;
@@ -123,7 +123,7 @@ namespace Lantedor.QualaZo.Data.Queries
                            "        AND          A.value != '1' " +
                            "    ) " +
                            "    AND H.userAction in (" +
-                           hitType +
+                           userActionCsv +
                            ") " +
                            offloadIncremental);
             builder.Append("UNION " +
@@ -141,7 +141,7 @@ namespace Lantedor.QualaZo.Data.Queries
                            "        AND         A.value = CAST(R.readid as nvarchar(50)) " +
                            "    ) " +
                            "     WHERE H.userAction in (" +
-                           hitType +
+                           userActionCsv +
                            ") " +
                            offloadIncremental);
             builder.Append(") AS T");
@@ -174,7 +174,7 @@ namespace Lantedor.QualaZo.Data.Queries
 
         private static string BuildReadsOfHitsCountQuery()
         {
-            var hitType = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
+            var userActionCsv = SettingsManager.SettingOffloadEventTypes.HitsToUserActionTypeCsv();
             return string.Format("SELECT " +
                                  "    DISTINCT COUNT(*) " + "\r\n" +
                                  "                    FROM       " + "\r\n" +
@@ -209,7 +209,7 @@ namespace Lantedor.QualaZo.Data.Queries
                                  "                            {5} " + "\r\n" +
                                  "                    ) AS T",
                                  "hide_coverttype", 1,
-                                 hitType, SettingsManager.SettingIsOffloadIncremental ? "AND r1.timestamp > @PreviousBackupOperationTime " : string.Empty,
+                                 userActionCsv, SettingsManager.SettingIsOffloadIncremental ? "AND r1.timestamp > @PreviousBackupOperationTime " : string.Empty,
                                  "VehicleOvertimeGUID", SettingsManager.SettingIsOffloadIncremental ? "AND r2.timestamp > @PreviousBackupOperationTime " : string.Empty);
         }
     }
