@@ -213,9 +213,9 @@ namespace Lantedor.QualaZo.Matching.Entities
                 if (permitRule != null)
                 {
                     // Search all the permit rules for association that refer to the provided permit rule.
-                    foreach (var relatedZone in permitRule.PermitRestrictions)
+                    foreach (var permitRestriction in permitRule.PermitRestrictions)
                     {
-                        var relatedPermits = relatedZone.Names;
+                        var relatedPermits = permitRestriction.Names;
 
                         foreach (string permit in relatedPermits)
                         {
