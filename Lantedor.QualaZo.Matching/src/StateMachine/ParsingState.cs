@@ -268,7 +268,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                 var decryptedFile = localFilePath + Constants.DecryptedPlateListFileExtension;
                 PrepareDecryptedFile(updateContext.CurrentPlateList, decryptedFile);
 
-                var parsingDuration = DateTime.Now;
+                var parsingStart = DateTime.Now;
                 Timer updateTimer = null;
                 using (var plateListReader = PlateListReaderFactory.New(updateContext.CurrentPlateList.Identity, updateContext.LatestSchema, localFilePath))
                 {
@@ -363,7 +363,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                         }
                     }
 
-                    LogDuration(parsingDuration, updateContext.CurrentPlateList, entriesCount);
+                    LogDuration(parsingStart, updateContext.CurrentPlateList, entriesCount);
                 }
                 // EndUpdate is reached only on success. On any exception, the catch below resets
                 // the list to zero entries and rethrows.
@@ -407,7 +407,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                     return;
                 }
 
-                var parsingDuration = DateTime.Now;
+                var parsingStart = DateTime.Now;
 
                 UpdateInProgressCount(updateContext, 0);
 
@@ -440,7 +440,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                        HotlistMatcherBuilder.FuzzyMatcherThreshold.ToString("N0", CultureInfo.InvariantCulture));
                 }
 
-                LogDuration(parsingDuration, updateContext.CurrentPlateList, updateContext.CurrentPlateList.Count);
+                LogDuration(parsingStart, updateContext.CurrentPlateList, updateContext.CurrentPlateList.Count);
             }
             finally
             {
