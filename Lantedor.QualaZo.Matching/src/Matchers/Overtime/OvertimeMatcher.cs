@@ -784,9 +784,9 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
             var similarReads = new List<Vehicle>();
 
             // Start after the last read to speed up the performance dramatically.
-            int indexOfReadToAdd = GetLightReadIndex(newRead.VehicleId) + 1;
+            int firstNewerReadIndex = GetLightReadIndex(newRead.VehicleId) + 1;
 
-            for (int i = indexOfReadToAdd; i < m_overtimeReads.Count; i++)
+            for (int i = firstNewerReadIndex; i < m_overtimeReads.Count; i++)
             {
                 var testRead = m_overtimeReads[i];
                 if (m_vehicleComparer.Compare(testRead, newRead))
@@ -954,11 +954,11 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
         /// <remarks>Must be called within a lock</remarks>
         private OvertimeHit RematchOvertime(Vehicle editedRead)
         {
-            var allReads = GetSimilarReads(editedRead);
+            var similarReads = GetSimilarReads(editedRead);
 
             // An edited read whose newer similar reads already carry a violation raises no hit at
             // all.
-            if (allReads.Any(sr => sr.NumberOfViolation > 0))
+            if (similarReads.Any(sr => sr.NumberOfViolation > 0))
             {
                 // Limitation. We assume that the read being edited has not already produced a hit. No hit is generated.
                 Logger.Matching.TraceEvent(TraceEventType.Warning, 0,
@@ -969,7 +969,7 @@ namespace Lantedor.QualaZo.Matching.Matchers.Overtime
 
             // Newer similar reads are tried in list order, that is, oldest first. The first hit
             // found is returned.
-            foreach (var otherRead in allReads)
+            foreach (var otherRead in similarReads)
             {
                 int lightReadIndex = GetLightReadIndex(otherRead.VehicleId);
 
