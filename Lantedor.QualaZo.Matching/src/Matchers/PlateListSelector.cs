@@ -20,24 +20,24 @@ namespace Lantedor.QualaZo.Matching.Matchers
         {
             var allPermits = FindPermits(plateListManager, read);
 
-            var activeHotlists = new List<PlateList>();
-            activeHotlists.AddRange(FindActiveHotlists(plateListManager));
-            activeHotlists.AddRange(allPermits.ActivePlateLists);
+            var activePlateLists = new List<PlateList>();
+            activePlateLists.AddRange(FindActiveHotlists(plateListManager));
+            activePlateLists.AddRange(allPermits.ActivePlateLists);
 
-            var inactiveHotlists = new List<PlateList>();
-            inactiveHotlists.AddRange(FindInactiveHotlists(plateListManager));
-            inactiveHotlists.AddRange(allPermits.InactivePlateLists);
+            var inactivePlateLists = new List<PlateList>();
+            inactivePlateLists.AddRange(FindInactiveHotlists(plateListManager));
+            inactivePlateLists.AddRange(allPermits.InactivePlateLists);
 
-            return new HitMatchingPlateLists(activeHotlists, inactiveHotlists);
+            return new HitMatchingPlateLists(activePlateLists, inactivePlateLists);
         }
 
         /// <summary>
         /// Only hotlists with a matcher whose id is in the given list are kept; ids with no
         /// matching list are ignored.
         /// </summary>
-        public static HitMatchingPlateLists FindHotlists(PlateListManager plateListManager, IList<Guid> hotlists)
+        public static HitMatchingPlateLists FindHotlists(PlateListManager plateListManager, IList<Guid> hotlistIds)
         {
-            return new HitMatchingPlateLists(FindHotlists(plateListManager).Where(pl => hotlists.Contains(pl.Identity.Id)));
+            return new HitMatchingPlateLists(FindHotlists(plateListManager).Where(pl => hotlistIds.Contains(pl.Identity.Id)));
         }
 
         public static IEnumerable<PlateList> FindHotlists(PlateListManager plateListManager)
