@@ -70,9 +70,9 @@ namespace Lantedor.QualaZo.Matching.Matchers
 
             try
             {
-                var hits = plateList.FindPlate(read);
+                var matchedPlates = plateList.FindPlate(read);
                 List<PlateListHit> hotlistHitCollection = new List<PlateListHit>();
-                hotlistHitCollection.AddRange(ProcessMatchedPlates(plateList, read, hits));
+                hotlistHitCollection.AddRange(ProcessMatchedPlates(plateList, read, matchedPlates));
 
                 Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] Read {1} ({2}) processed in {3} ms.",
                                            plateList.Signature,
