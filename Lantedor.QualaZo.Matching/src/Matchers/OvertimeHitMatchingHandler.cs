@@ -39,7 +39,7 @@ namespace Lantedor.QualaZo.Matching.Matchers
                 return new List<OvertimeHit>();
             }
 
-            var match = new List<OvertimeHit>();
+            var overtimeHits = new List<OvertimeHit>();
 
             // The zone is looked up by full name on every read. An unknown name skips the read and
             // does not throw.
@@ -47,14 +47,14 @@ namespace Lantedor.QualaZo.Matching.Matchers
             if (zone == null)
             {
                 Logger.Matching.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "Overtime zone '{0}' is not available. No overtime hit check for Read {1} {2}.", read.ZoneFullName, read.PlateNumber, read.State);
-                return match;
+                return overtimeHits;
             }
             // Inactive zones are checked before AddRead, so reads made outside zone hours are
             // never stored and cannot start an overtime count later.
             if (!zone.IsActive(read.TimeStamp))
             {
                 Logger.Matching.TraceEvent(System.Diagnostics.TraceEventType.Warning, 0, "Overtime zone '{0}' is not active on {1} at {2}. No overtime hit check for Read {3} {4}.", read.ZoneFullName, read.TimeStamp.ToShortDateString(), read.TimeStamp.ToLongTimeString(), read.PlateNumber, read.State);
-                return match;
+                return overtimeHits;
             }
 
             // AddRead both stores the read and returns a hit. It returns null when no earlier read
@@ -68,10 +68,10 @@ namespace Lantedor.QualaZo.Matching.Matchers
             else
             {
                 Logger.Matching.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "Overtime found for Read {0} {1}. Violation count = {2}", read.PlateNumber, read.State, read.NumberOfViolation);
-                match.Add(matchOvertime);
+                overtimeHits.Add(matchOvertime);
             }
 
-            return match;
+            return overtimeHits;
         }
 
         public override IEnumerable<Hit> Process(HitMatchingPlateLists plateLists, Vehicle read)
