@@ -1103,8 +1103,8 @@ namespace Lantedor.QualaZo.SecurityCenterProxy
                         if (!IsConnected || ServerDatabaseIsDown || CommunicationDenied)
                             break;
 
-                        var persistObject = (HitEvent)data;
-                        Guid id = persistObject.HitId;
+                        var hitEvent = (HitEvent)data;
+                        Guid id = hitEvent.HitId;
 
                         Hit hitData = m_database.ReadHit(id);
                         if (hitData != null)
