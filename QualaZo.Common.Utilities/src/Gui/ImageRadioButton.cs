@@ -706,10 +706,10 @@ namespace QualaZo.Common.Utilities.Gui
         /// </summary>
         protected void EnabledChangedHandler(object sender, EventArgs e)
         {
-            Control parent = sender as Control;
-            if(parent != null)
+            Control partner = sender as Control;
+            if(partner != null)
             {
-                Enabled = parent.Enabled;
+                Enabled = partner.Enabled;
             }
         }
 
