@@ -63,9 +63,9 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 			{
 				return (ModKeyValue1: ModifierKeys.None, ModKeyValue2: ModifierKeys.None, ModKeyValue3: ModifierKeys.None);
 			}
-			ModifierKeys modKeyValue = ModifierKeys.None;
-			ModifierKeys modKeyValue2 = ModifierKeys.None;
-			ModifierKeys modKeyValue3 = ModifierKeys.None;
+			ModifierKeys shiftModifier = ModifierKeys.None;
+			ModifierKeys controlModifier = ModifierKeys.None;
+			ModifierKeys altModifier = ModifierKeys.None;
 			foreach (string modifierPart in modifierKeys)
 			{
 				// Trimmed and lower-cased, so " Control " matches; names other than shift, alt and
@@ -74,18 +74,18 @@ namespace Lantedor.QualaZo.Patroller.Common.Shortcut
 				switch (modifierName)
 				{
 				case "shift":
-					modKeyValue = ModifierKeys.Shift;
+					shiftModifier = ModifierKeys.Shift;
 					break;
 				case "alt":
-					modKeyValue3 = ModifierKeys.Alt;
+					altModifier = ModifierKeys.Alt;
 					break;
 				case "control":
 				case "ctrl":
-					modKeyValue2 = ModifierKeys.Control;
+					controlModifier = ModifierKeys.Control;
 					break;
 				}
 			}
-			return (ModKeyValue1: modKeyValue, ModKeyValue2: modKeyValue2, ModKeyValue3: modKeyValue3);
+			return (ModKeyValue1: shiftModifier, ModKeyValue2: controlModifier, ModKeyValue3: altModifier);
 		}
 
 		public static string GetShortcutCommand((Key KeyValue, (ModifierKeys ModKeyValue1, ModifierKeys ModKeyValue2, ModifierKeys ModKeyValue3) ModifierKeys) modifierKeysAndKey)
