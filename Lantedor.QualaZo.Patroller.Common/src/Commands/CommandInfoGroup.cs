@@ -84,8 +84,8 @@ namespace Lantedor.QualaZo.Patroller.Common.Commands
             int iResult = 0;
             if (obj is ICommandInfoGroup)
             {
-                var c = (ICommandInfoGroup)obj;
-                iResult = Priority.CompareTo(c.Priority);
+                var other = (ICommandInfoGroup)obj;
+                iResult = Priority.CompareTo(other.Priority);
             }
             return iResult;
         }
