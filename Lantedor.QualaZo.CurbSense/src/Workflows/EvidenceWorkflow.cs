@@ -739,19 +739,19 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                             // The image is decoded once and re-encoded as JPEG on each attempt, so
                             // every retry sends a fresh stream from position 0. The loop ends only
                             // on success or when the token cancels it.
-                            using (var ms1 = new MemoryStream(image.Item1.CompressedData))
-                            using (var img = new Bitmap(ms1))
+                            using (var compressedImageStream = new MemoryStream(image.Item1.CompressedData))
+                            using (var img = new Bitmap(compressedImageStream))
                             {
                                 while (!imageUploaded)
                                 {
-                                    using (var ms2 = new MemoryStream())
+                                    using (var jpegStream = new MemoryStream())
                                     {
-                                        img.Save(ms2, ImageFormat.Jpeg);
+                                        img.Save(jpegStream, ImageFormat.Jpeg);
                                         // Rewinds the stream so the upload reads the JPEG from its
                                         // start rather than from the end of the write.
-                                        ms2.Position = 0;
+                                        jpegStream.Position = 0;
 
-                                        imageUploaded = await TryUploadImageAsync(readId, read.CurbSenseCityId.Value, ms2, img.Width, img.Height, image.Item2, cancellationToken).ConfigureAwait(false);
+                                        imageUploaded = await TryUploadImageAsync(readId, read.CurbSenseCityId.Value, jpegStream, img.Width, img.Height, image.Item2, cancellationToken).ConfigureAwait(false);
                                     }
                                 }
                             }
