@@ -510,13 +510,13 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
                     {
                         // Cutoff is now minus the time to live; for example, with a one-hour time
                         // to live, a read stamped 90 minutes ago is discarded.
-                        DateTime readTimeToLive = DateTime.UtcNow - ReadsTimeToLive;
+                        DateTime oldestAllowedTimestamp = DateTime.UtcNow - ReadsTimeToLive;
 
-                        if (vehicle.TimeStamp.ToUniversalTime() < readTimeToLive)
+                        if (vehicle.TimeStamp.ToUniversalTime() < oldestAllowedTimestamp)
                         {
                             m_currentRead.IsInErrorMode = true;
                             Logger.TraceInformation(
-                                $"{TracePrefix} skips uploading read with id '{m_currentRead.ReadId}' because it's older than time to live period ({ReadsTimeToLive}). Read timestamp '{vehicle.TimeStamp.ToUniversalTime().ToString("u", System.Globalization.CultureInfo.InvariantCulture)}' is older than '{readTimeToLive.ToString("u", System.Globalization.CultureInfo.InvariantCulture)}'.");
+                                $"{TracePrefix} skips uploading read with id '{m_currentRead.ReadId}' because it's older than time to live period ({ReadsTimeToLive}). Read timestamp '{vehicle.TimeStamp.ToUniversalTime().ToString("u", System.Globalization.CultureInfo.InvariantCulture)}' is older than '{oldestAllowedTimestamp.ToString("u", System.Globalization.CultureInfo.InvariantCulture)}'.");
                             DiscardCurrentRead(true);
                             vehicle = null;
                         }
