@@ -116,21 +116,21 @@ namespace QualaZo.Common.Utilities.Factory
             // Candidates are tried in a fixed order: the relative path as given, then under bin\,
             // then under LPR\. The first file that exists wins, even if a later candidate also
             // exists.
-            string path2 = AssemblyUtil.FullPath(@"bin\" + pRelativePath);
-            string path3 = AssemblyUtil.FullPath("LPR\\" + pRelativePath);
+            string binPath = AssemblyUtil.FullPath(@"bin\" + pRelativePath);
+            string lprPath = AssemblyUtil.FullPath("LPR\\" + pRelativePath);
 
             Assembly assembly = null;
             if (File.Exists(path))
             {
                 assembly = Assembly.LoadFile(path);
             }
-            else if (File.Exists(path2))
+            else if (File.Exists(binPath))
             {
-                assembly = Assembly.LoadFile(path2);
+                assembly = Assembly.LoadFile(binPath);
             }
-            else if (File.Exists(path3))
+            else if (File.Exists(lprPath))
             {
-                assembly = Assembly.LoadFile(path3);
+                assembly = Assembly.LoadFile(lprPath);
             }
             // The message names only the first candidate path and mentions the two subfolders in
             // words.
