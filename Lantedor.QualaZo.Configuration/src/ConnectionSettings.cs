@@ -123,10 +123,10 @@ namespace Lantedor.QualaZo.Configuration
                 {
                     // Entries are searched in array order, so when two cameras share a direction
                     // the earlier one wins.
-                    foreach (var type in SettingCamerasOrientation)
+                    foreach (var cameraSetting in SettingCamerasOrientation)
                     {
-                        if (type.CameraOrientation == orientation)
-                            return type;
+                        if (cameraSetting.CameraOrientation == orientation)
+                            return cameraSetting;
                     }
                 }
 
@@ -180,12 +180,12 @@ namespace Lantedor.QualaZo.Configuration
             var dict = new Dictionary<string, CameraOrientationType>();
             if (HasCameras)
             {
-                foreach (var k in SettingCamerasOrientation)
+                foreach (var cameraSetting in SettingCamerasOrientation)
                 {
                     // Dictionary.Add throws ArgumentException when two entries share a name and
                     // ArgumentNullException when a name is null, so entries must have distinct,
                     // non-null names for this to succeed.
-                    dict.Add(k.LprCameraName, k.CameraOrientation);
+                    dict.Add(cameraSetting.LprCameraName, cameraSetting.CameraOrientation);
                 }
             }
             return dict;
@@ -210,13 +210,13 @@ namespace Lantedor.QualaZo.Configuration
         {
             if (HasCameras)
             {
-                foreach (var type in SettingCamerasOrientation)
+                foreach (var cameraSetting in SettingCamerasOrientation)
                 {
                     // string.Equals is ordinal and case sensitive, so "Lpr Camera" and "lpr
                     // camera" differ. The entry's own name is the receiver of the call, so it must
                     // be non-null.
-                    if (type.LprCameraName.Equals(lprCameraName))
-                        return type.CameraOrientation;
+                    if (cameraSetting.LprCameraName.Equals(lprCameraName))
+                        return cameraSetting.CameraOrientation;
                 }
             }
             // An unknown name gets Front, the same answer as a camera actually set to Front.
