@@ -301,14 +301,14 @@ namespace Lantedor.QualaZo.Configuration
         {
             if (obj is ConnectionSettings)
             {
-                var objCS = (ConnectionSettings)obj;
+                var other = (ConnectionSettings)obj;
 
-                if (objCS == default(ConnectionSettings))
+                if (other == default(ConnectionSettings))
                     return this == default(ConnectionSettings);
 
                 // Delegates to the == operator, so Equals follows the same host and entry-by-entry
                 // rules.
-                return this == objCS;
+                return this == other;
             }
             
             return false;
