@@ -118,8 +118,8 @@ namespace Lantedor.QualaZo.DataSharing
 
             // Unlike permit and zone changes, a polygon change always reports the change itself,
             // never the current combined state.
-            var currentRuleSelection = SelectionFactory.New(e);
-            RaiseRuleChanged(currentRuleSelection);
+            var selection = SelectionFactory.New(e);
+            RaiseRuleChanged(selection);
         }
 
         /// <inheritdoc />
