@@ -163,7 +163,7 @@ namespace NavigationDiagnostics.ViewModels
                 // so whole days do not appear.
                 TimeSpan ts = TimeSpan.FromMilliseconds(m_rtcmEventStopWatch.ElapsedMilliseconds);
 
-                RtcmMessageInterval = String.Format(String.Format(String.Format("Time since last message: {0}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds)));
+                RtcmMessageInterval = String.Format("Time since last message: {0}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
                 RaisePropertyChanged("RtcmMessageInterval");
             }
         }
