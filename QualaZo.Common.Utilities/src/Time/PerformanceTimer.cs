@@ -277,12 +277,12 @@ namespace QualaZo.Common.Utilities.Time
             // The interval ends at the Stop reading if stopped, otherwise now. Example: peek at
             // 1,000,000 and a read at 1,050,000 at 10,000,000 per second gives "name 5 ms", and
             // peek moves to 1,050,000.
-            long delta_ticks = _stopTicks > 0 ? _stopTicks : Ticks;
+            long endTicks = _stopTicks > 0 ? _stopTicks : Ticks;
 
             if (_frequency <= 0)
                 return;
-            TimeSpan diff = new TimeSpan((long)((double)(delta_ticks - _peekTicks) / _frequency * TimeSpan.TicksPerSecond));
-            _peekTicks = delta_ticks;
+            TimeSpan diff = new TimeSpan((long)((double)(endTicks - _peekTicks) / _frequency * TimeSpan.TicksPerSecond));
+            _peekTicks = endTicks;
             // A newline goes only between entries, never before the first.
             _markers += (_markers == string.Empty ? string.Empty : "\n") + pMarker + " " + diff.TotalMilliseconds + " ms";
         }
