@@ -515,9 +515,9 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
 
                 // The last argument carries an error count from 0 to 2: one for an upload error
                 // and one for a polling error.
-                var uploaded = (m_uploadIsInError ? 1 : 0) + (m_pollingIsInError ? 1 : 0);
+                var errorCount = (m_uploadIsInError ? 1 : 0) + (m_pollingIsInError ? 1 : 0);
 
-                Progress = new UploadProgress(pending, completed, 0, uploaded);
+                Progress = new UploadProgress(pending, completed, 0, errorCount);
 
                 ProgressChanged?.Invoke(this, new UploadStatusEventArgs(Progress));
             }
