@@ -436,16 +436,16 @@ namespace QualaZo.Common.Utilities.Geometry
             // This is the closed-form solution of the normal equations for Q ≈ s·R·P + t.
             double translationX = (_a * _f - _b * _d + _c * _e) / _denominator;
             double translationY = (_a * _g - _c * _d - _b * _e) / _denominator;
-            // These are scale×cos and scale×sin of the rotation, stored under swapped names. The
-            // axes built below form the matrix [[sinTheta, −cosTheta], [cosTheta, sinTheta]].
-            double sinTheta = (_d - _b * translationX - _c * translationY) / _a;
-            double cosTheta = (_e + _c * translationX - _b * translationY) / _a;
+            // These are scale×cos and scale×sin of the rotation. The axes built below form the
+            // matrix [[scaledCos, −scaledSin], [scaledSin, scaledCos]].
+            double scaledCos = (_d - _b * translationX - _c * translationY) / _a;
+            double scaledSin = (_e + _c * translationX - _b * translationY) / _a;
             // A zero scale would map every point onto the translation.
-            if (sinTheta == 0 && cosTheta == 0)            // if cannot compute angle, fit is invalid
+            if (scaledCos == 0 && scaledSin == 0)            // if cannot compute angle, fit is invalid
 				return;
             _transform = new LinearTransform2d(
-                new Vector2d(sinTheta, cosTheta),
-                new Vector2d(-cosTheta, sinTheta),
+                new Vector2d(scaledCos, scaledSin),
+                new Vector2d(-scaledSin, scaledCos),
                 new Vector2d(translationX, translationY));
 		}
 
