@@ -1404,16 +1404,16 @@ namespace NavigationDiagnostics.ViewModels
             string runsFile = Path.Combine(m_ScenarioPath, ALL_RUNS_FILENAME);
             // Built from TestCaseCollection after the removal, so the remaining lines keep the
             // collection order.
-            string newFile = "";
+            string runsFileContent = "";
             foreach (var item in TestCaseCollection)
             {
                 // Strips the folder prefix: with the folder C:\S, the path
                 // C:\S\RUNS_A\RUN\A.properties becomes RUNS_A\RUN\A.properties.
-                newFile = newFile + item.FilePath.Replace(m_ScenarioPath + "\\", "") + Environment.NewLine;
+                runsFileContent = runsFileContent + item.FilePath.Replace(m_ScenarioPath + "\\", "") + Environment.NewLine;
             }
             // Only the index is rewritten here. Unsaved field edits of other cases are not written
             // to their property files.
-            File.WriteAllText(runsFile, newFile);
+            File.WriteAllText(runsFile, runsFileContent);
         }
 
         /// <summary>
@@ -1518,7 +1518,7 @@ namespace NavigationDiagnostics.ViewModels
         {
             // re-write runs file
             string runsFile = Path.Combine(m_ScenarioPath, ALL_RUNS_FILENAME);
-            string newFile = "";
+            string runsFileContent = "";
 
             // After this clear, currentPropItemPersist still refers to an instance no longer in
             // the collection. The loop at the end updates that instance directly, so the colours
@@ -1531,7 +1531,7 @@ namespace NavigationDiagnostics.ViewModels
 
                 // The same prefix stripping as in OnDeleteTestCase, so each line is stored
                 // relative to the scenario folder.
-                newFile = newFile + item.FilePath.Replace(m_ScenarioPath + "\\", "") + Environment.NewLine;
+                runsFileContent = runsFileContent + item.FilePath.Replace(m_ScenarioPath + "\\", "") + Environment.NewLine;
 
                 // make persisting collection separate instance from TestCaseCollection
                 var copy = new PropertyFileItem(item.Name, item.FilePath);
@@ -1545,7 +1545,7 @@ namespace NavigationDiagnostics.ViewModels
             }
             // Written once, after the loop. If any WriteToFile throws first, RUNS.txt keeps its
             // previous content.
-            File.WriteAllText(runsFile, newFile);
+            File.WriteAllText(runsFile, runsFileContent);
 
             // The selected case's counterpart takes every edited value, so each of its fields
             // recolours to black.
