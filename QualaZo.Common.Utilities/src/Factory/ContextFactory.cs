@@ -51,30 +51,30 @@ namespace QualaZo.Common.Utilities.Factory
 
             // All three candidates are built from the folder of this executing assembly with the
             // same fixed file name; the branches below try them in this order.
-            string pluginInPath1 = String.Format(@"{0}\{1}.dll",
+            string pluginPath = String.Format(@"{0}\{1}.dll",
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "QualaZo.LPR");
-            string path2Bin = String.Format(@"{0}\bin\{1}.dll",
+            string binPluginPath = String.Format(@"{0}\bin\{1}.dll",
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "QualaZo.LPR");
-            string pluginInPath3 = String.Format(@"{0}\LPR\{1}.dll",
+            string lprPluginPath = String.Format(@"{0}\LPR\{1}.dll",
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "QualaZo.LPR");
             Assembly contextAssembly = null;
-            if (File.Exists(pluginInPath1))
+            if (File.Exists(pluginPath))
             {
-                contextAssembly = Assembly.LoadFile(pluginInPath1);
+                contextAssembly = Assembly.LoadFile(pluginPath);
             }
-            else if (File.Exists(path2Bin))
+            else if (File.Exists(binPluginPath))
             {
-                contextAssembly = Assembly.LoadFile(path2Bin);
+                contextAssembly = Assembly.LoadFile(binPluginPath);
             }
-            else if (File.Exists(pluginInPath3))
+            else if (File.Exists(lprPluginPath))
             {
-                contextAssembly = Assembly.LoadFile(pluginInPath3);
+                contextAssembly = Assembly.LoadFile(lprPluginPath);
             }
 
             // The message names only the first candidate and mentions the two subfolders in words.
             if (null == contextAssembly)
                 throw new FileNotFoundException(String.Format("Cannot load context at Path: {0} and subdirectories \\bin or \\LPR.",
-                    pluginInPath1));
+                    pluginPath));
             // The name passed is the fixed "QualaZo.LPR", which neither starts with the Mini.
             // prefix nor contains either excluded word, so on this path the key comparison always
             // runs.
