@@ -494,8 +494,8 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Communication
                 // and aborts client creation.
                 if (string.IsNullOrEmpty(m_logOffUrl) || m_logOffStsUrl != stsUrl)
                 {
-                    var tmpLogOffUrl = await GetLogOffUrlAsync(stsUrl, cancellationToken).ConfigureAwait(operation == AuthenticationOperation.LogOn);
-                    m_logOffUrl = tmpLogOffUrl;
+                    var logOffUrl = await GetLogOffUrlAsync(stsUrl, cancellationToken).ConfigureAwait(operation == AuthenticationOperation.LogOn);
+                    m_logOffUrl = logOffUrl;
                     m_logOffStsUrl = stsUrl;
                 }
 
