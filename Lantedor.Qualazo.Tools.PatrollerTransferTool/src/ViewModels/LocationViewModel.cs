@@ -79,10 +79,10 @@ namespace Lantedor.Qualazo.Tools.PatrollerTransferTool.ViewModels
                 // The root keeps its trailing separator, e.g. a base directory of
                 // C:\Tools\Transfer\ gives C:\, and Contains needs an exact string match against
                 // the entries LoadFixedDrives returns.
-                var driveLetter = Path.GetPathRoot(applicationDirectory);
+                var driveRootPath = Path.GetPathRoot(applicationDirectory);
                 List<string> fixedDrives = LoadDrives.LoadFixedDrives();
 
-                if (fixedDrives.Contains(driveLetter))
+                if (fixedDrives.Contains(driveRootPath))
                 {
                     return true;
                 }
