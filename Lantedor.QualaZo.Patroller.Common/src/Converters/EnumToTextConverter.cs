@@ -82,19 +82,19 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                         {
                             //Check for custom stringValue Enumeration 
                             // ReSharper disable once PossibleNullReferenceException
-                            EnumerationAttribute thisAttributes = enm.GetEnumerationAttribute();
+                            EnumerationAttribute enumerationAttribute = enm.GetEnumerationAttribute();
                             string enumString;
 
-                            if (thisAttributes != null)
+                            if (enumerationAttribute != null)
                             {
                                 // Members marked not Visible are left out of the list, but their
                                 // bits still count toward other matches.
-                                if (!thisAttributes.Visible)
+                                if (!enumerationAttribute.Visible)
                                 {
                                     continue; // Skip this one
                                 }
 
-                                enumString = !isNumeric ? LanguageHelper.GetString(thisAttributes.ResourceId) : longEnm.ToString();
+                                enumString = !isNumeric ? LanguageHelper.GetString(enumerationAttribute.ResourceId) : longEnm.ToString();
                             }
                             else
                             {
@@ -116,10 +116,10 @@ namespace Lantedor.QualaZo.Patroller.Common.Converters
                 else
                 {
                     //Check for custom stringValue Enumeration 
-                    EnumerationAttribute thisAttributes = theEnumValue.GetEnumerationAttribute();
+                    EnumerationAttribute enumerationAttribute = theEnumValue.GetEnumerationAttribute();
                     // With ignoreFlags the combined value is shown as one item, using its number,
                     // its visible resource text or the framework's own comma-separated name.
-                    stringBuilder.Append(isNumeric ? enumValue.ToString() : thisAttributes != null && thisAttributes.Visible ? LanguageHelper.GetString(thisAttributes.ResourceId) : theEnumValue.ToString());
+                    stringBuilder.Append(isNumeric ? enumValue.ToString() : enumerationAttribute != null && enumerationAttribute.Visible ? LanguageHelper.GetString(enumerationAttribute.ResourceId) : theEnumValue.ToString());
                 }
 
                 return stringBuilder.ToString();
