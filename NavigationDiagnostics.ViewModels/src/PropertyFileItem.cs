@@ -167,8 +167,8 @@ namespace NavigationDiagnostics.ViewModels
                     line += Environment.NewLine;
                     // GetBytes does not emit the byte-order mark despite the true flag, so each
                     // line is plain UTF-8 text.
-                    Byte[] info = new UTF8Encoding(true).GetBytes(line);
-                    fs.Write(info, 0, info.Length);
+                    Byte[] lineBytes = new UTF8Encoding(true).GetBytes(line);
+                    fs.Write(lineBytes, 0, lineBytes.Length);
                 }
             }
         }
