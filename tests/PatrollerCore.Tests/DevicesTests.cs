@@ -285,5 +285,14 @@ namespace PatrollerCore.Tests
 
             listener.Verify(l => l.BeginReceive(), Times.Never);
         }
+
+        [Fact]
+        public void RealSerialPortWatchdogTickAfterDisposeDoesNotThrow()
+        {
+            // A tick already queued on the thread pool runs after Dispose disposed the timer.
+            var port = new RealSerialPort();
+            port.Dispose();
+            typeof(RealSerialPort).GetMethod("OnTimerTick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(port, new object[] { null });
+        }
     }
 }

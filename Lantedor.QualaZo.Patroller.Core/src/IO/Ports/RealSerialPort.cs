@@ -257,10 +257,22 @@ namespace Lantedor.QualaZo.Patroller.Core.IO.Ports
                     // Swallow it.
                 }
             }
+            catch (ObjectDisposedException)
+            {
+                // Ignore the exception if it's because Dispose ran during the tick.
+            }
             finally
             {
-                // Rearm the timer after every reset attempt, whatever its outcome.
-                m_timer.Change(UnresponsivenessTimeout, InfiniteTimeout);
+                // Rearm the timer after every reset attempt, whatever its outcome, unless Dispose
+                // has disposed it.
+                try
+                {
+                    m_timer.Change(UnresponsivenessTimeout, InfiniteTimeout);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Swallow it.
+                }
             }
         }
 
