@@ -323,6 +323,28 @@ namespace PatrollerCore.Tests
             }
         }
 
+        // A Desktop folder that is missing fails the zip, and the completion still says so.
+        [Fact]
+        public void DiagnosticZipThatCannotBeWrittenIsReportedFailed()
+        {
+            var generator = new DiagnosticZipFileGenerator(false, new PlateReaderInfo[0]);
+            GenerateZipFileEventArgs completed = null;
+            var done = new ManualResetEventSlim();
+            generator.GenerateZipFileCompleted += (sender, e) => { completed = e; done.Set(); };
+            var desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(Path.GetTempPath(), "Missing" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                generator.GenerateZipFileAsync();
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+                Assert.Equal(CreationResult.Failed, completed.Result);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
+            }
+        }
+
         // The engine's vehicle hub joined as PatrollerBusinessLogic.AddToEventHubs joins it (it does
         // not load under Mono): the camera adapter, built and initialized as the engine does, provides
         // and the given listener listens; the camera units (plate event accumulator) are replaced.

@@ -67,14 +67,27 @@ namespace Lantedor.QualaZo.Patroller.Core.Diagnostics
                 // The main zip must be fully written before the camera entries are appended to it
                 // in Update mode.
                 createQualazoDiagnosticTask.Wait();
+                var result = createQualazoDiagnosticTask.Result;
 
-                GenerateCameraDiagnostics(sourcePath);
+                try
+                {
+                    GenerateCameraDiagnostics(sourcePath);
+                }
+                catch (Exception)
+                {
+                    // A zip that could not be opened again, or a camera package that could not be
+                    // added, is still reported: failed if the zip itself failed, else partial.
+                    if (result != CreationResult.Failed)
+                    {
+                        result = CreationResult.PartiallySucceeded;
+                    }
+                }
 
                 // A shared folder is passed only when wheel imaging is supported; otherwise it is
                 // empty.
                 var sharedFolder = m_supportWheelImaging ? SettingsManager.SettingFolder : string.Empty;
                 //Gets highest level folder path for debugging live images
-                OnGenerateZipFileCompleted(new GenerateZipFileEventArgs(createQualazoDiagnosticTask.Result, fileName, sharedFolder)); 
+                OnGenerateZipFileCompleted(new GenerateZipFileEventArgs(result, fileName, sharedFolder)); 
             });
         }
 
