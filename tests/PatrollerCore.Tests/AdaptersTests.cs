@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Data.SqlClient;
+using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Xml.Linq;
@@ -163,6 +165,54 @@ namespace PatrollerCore.Tests
                 SettingsManager.SettingOffloadUseEncryption = useEncryption;
                 SettingsManager.SettingOffloadPublicKey = publicKey;
                 OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static IEnumerable<PatrollerReadData> ReadsFailingAfterOne()
+        {
+            yield return new PatrollerReadData { ReadId = Guid.NewGuid(), PlateNumber = "ABC1234", TimestampUtc = DateTime.UtcNow };
+            throw (SqlException)FormatterServices.GetUninitializedObject(typeof(SqlException));
+        }
+
+        // A reads query that fails partway fails the incremental offload, which keeps its last
+        // offload time, so the next run still sends the reads not sent.
+        [Fact]
+        public void OffloadWhoseReadsQueryFailsKeepsTheLastOffloadTime()
+        {
+            var folder = TempFolder();
+            OffloadAdapter.OffloadFolder = folder;
+            var offloadType = SettingsManager.SettingOffloadType;
+            var eventTypes = SettingsManager.SettingOffloadEventTypes;
+            SettingsManager.SettingOffloadType = OffloadType.LocalFile;
+            SettingsManager.SettingOffloadEventTypes = OffloadEventType.Read;
+            QualazoServices.Register(Mock.Of<IConfigurationService>());
+            var database = new Mock<IDatabaseInterop> { DefaultValue = DefaultValue.Empty };
+            database.Setup(d => d.GetLastOffloadTime()).Returns(DateTime.Now.AddDays(-1));
+            database.Setup(d => d.GetAllUnits()).Returns(new[] { new PatrollerInfo { PatrollerName = "Unit 7" } });
+            database.Setup(d => d.GetReads(It.IsAny<Guid>(), It.IsAny<DateTime?>(), It.IsAny<bool>(), It.IsAny<bool>())).Returns(ReadsFailingAfterOne());
+            var statuses = new BlockingCollection<OffloadStatusType>();
+            try
+            {
+                using (var offload = new OffloadAdapter(database.Object, Mock.Of<IImmAdapter>(), null, null, null, Mock.Of<IMessageManager>()))
+                {
+                    offload.OffloadChanged += (provider, e) => statuses.Add(e.OffloadStatus);
+                    Assert.True(SpinWait.SpinUntil(() => offload.OffloadAvailable, TimeSpan.FromSeconds(10)));
+                    offload.Offload(OffloadType.LocalFile, OffloadExitType.None, false);
+
+                    OffloadStatusType status;
+                    while (statuses.TryTake(out status, TimeSpan.FromSeconds(30)) && status != OffloadStatusType.None)
+                        Assert.NotEqual(OffloadStatusType.Succeeded, status);
+                    Assert.Equal(OffloadStatusType.None, status);
+                    database.Verify(d => d.UpdateLastOffloadTime(It.IsAny<DateTime>()), Times.Never);
+                }
+            }
+            finally
+            {
+                SettingsManager.SettingOffloadType = offloadType;
+                SettingsManager.SettingOffloadEventTypes = eventTypes;
+                OffloadAdapter.OffloadFolder = null;
+                QualazoServices.Clear();
                 Directory.Delete(folder, true);
             }
         }

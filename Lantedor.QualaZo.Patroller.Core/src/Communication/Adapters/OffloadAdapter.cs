@@ -1887,10 +1887,10 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     }
                     catch (SqlException e)
                     {
-                        // A SQL error while reading ends the read loop but not the run. It is
-                        // logged as info, the partial batch below is still closed and queued, and
-                        // the count returned covers only what was written.
+                        // A SQL error while reading fails the run, so the last offload time is
+                        // kept and the next incremental run sends again the reads not read here.
                         m_messageManager.PostInfo(LogSourceName, e.Message);
+                        throw;
                     }
 
                     if (eventsBatch > 0)
