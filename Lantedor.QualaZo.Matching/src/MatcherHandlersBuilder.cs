@@ -45,11 +45,12 @@ namespace Lantedor.QualaZo.Matching
         public TimeSpan SharedPermitViolation { get; set; }
 
         /// <summary>
-        /// SharedPermitViolation is not passed on here, so only DuplicateHitDelay and the given
-        /// options reach the handlers.
+        /// SharedPermitViolation goes to the shared permit matching, DuplicateHitDelay and the given
+        /// options to the handlers.
         /// </summary>
         internal MatchingHandlers Build(MatchingOptions matchingOptions, IOvertimeMatcher overtimeMatcher)
         {
+            SharedPermitHitMatchingHandler.ViolationInterval = SharedPermitViolation;
             return new MatchingHandlers(m_databaseProvider, DuplicateHitDelay, overtimeMatcher, matchingOptions);
         }
     }

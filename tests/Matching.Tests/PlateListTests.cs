@@ -134,6 +134,38 @@ namespace Matching.Tests
             }
         }
 
+        // The builder's shared permit violation span (two hours by default) is the window in which
+        // another read of the same permit makes a hit.
+        [Fact]
+        public void VehicleReadAnHourAgoOnTheSamePermitIsASharedPermitHit()
+        {
+            using (var fixture = new MatchingFixture(new MatchingOptions { UsePermits = true, UseSharedPermits = true }))
+            {
+                var parser = new TextParser();
+                parser.Attributes.Add(new Attribute { Key = "PlateNumber", IsMandatory = true });
+                parser.Attributes.Add(new Attribute { Key = "PlateState" });
+                parser.Attributes.Add(new Attribute { Key = "PermitID" });
+                WritePermitList(fixture, "Residents", parser, "ABC1234,QC,R-10", "DEF5678,QC,R-10");
+                var firstCar = new Vehicle(DateTime.Now.AddHours(-1), null, null, ReadSourceType.MobileCamera, "DEF5678", null);
+                fixture.Database.Setup(d => d.GetPermitSharingVehicleList("ABC1234", "R-10", It.Is<DateTime>(from => from <= firstCar.TimeStamp))).Returns(new List<Guid> { firstCar.VehicleId });
+                fixture.Database.Setup(d => d.ReadVehicle(firstCar.VehicleId)).Returns(firstCar);
+                fixture.Database.Setup(d => d.ReadVehicle(firstCar.VehicleId, It.IsAny<bool>())).Returns(firstCar);
+
+                using (var hitManager = new HitManager(fixture.Context))
+                {
+                    hitManager.Initialize(false, null, null);
+                    var hits = new List<LegacyHit>();
+                    hitManager.HitChanged += (source, e) => hits.Add(e.Hit);
+                    var read = MatchingFixture.Read("ABC1234", readType: ReadType.Permit);
+                    read.State = "QC";
+                    read.PermitName = "Residents";
+                    hitManager.CheckVehicleForHits(read);
+
+                    Assert.Equal(firstCar.VehicleId.ToString(), Assert.Single(hits).HitRecord["VehicleRead"]);
+                }
+            }
+        }
+
         /// <summary>Gateway hotlists come as records of a 16-bit length and the record's bytes.</summary>
         private static byte[] Records(params string[] records)
         {
