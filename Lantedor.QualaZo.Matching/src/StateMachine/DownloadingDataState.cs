@@ -180,10 +180,10 @@ namespace Lantedor.QualaZo.Matching.StateMachine
 
             if (mustReloadPlateListFromDisk)
             {
-                Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] - Plate list will be updated from the disk: Latest hash = {1}. Current hash = {2}", updateContext.CurrentPlateList.Signature, latestVersion.FileInfo.Hash, currentVersion.FileInfo.Hash);
+                Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] - Plate list will be updated from the disk: Latest hash = {1}. Current hash = {2}", updateContext.CurrentPlateList.Signature, latestVersion.FileInfo?.Hash, currentVersion.FileInfo?.Hash);
 
 
-                if (updateContext.IsLocalUpdate && !string.Equals(currentVersion.FileInfo.Hash, latestVersion.FileInfo.Hash))
+                if (updateContext.IsLocalUpdate && !string.Equals(currentVersion.FileInfo?.Hash, latestVersion.FileInfo?.Hash))
                 {
                     // This is a local update and can only be a full file update
                     updateContext.CurrentPlateList.DownloadInfo.PlateListUpdateType = PlateListUpdateType.Full;
