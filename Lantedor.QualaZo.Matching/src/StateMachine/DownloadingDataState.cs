@@ -182,6 +182,7 @@ namespace Lantedor.QualaZo.Matching.StateMachine
             {
                 Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] - Plate list will be updated from the disk: Latest hash = {1}. Current hash = {2}", updateContext.CurrentPlateList.Signature, latestVersion.FileInfo?.Hash, currentVersion.FileInfo?.Hash);
 
+                UpdateDownloadInfo(updateContext);
 
                 if (updateContext.IsLocalUpdate && !string.Equals(currentVersion.FileInfo?.Hash, latestVersion.FileInfo?.Hash))
                 {
@@ -190,7 +191,6 @@ namespace Lantedor.QualaZo.Matching.StateMachine
                     Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "[{0}] - This is a Standalone full update.", updateContext.CurrentPlateList.Signature);
                 }
 
-                UpdateDownloadInfo(updateContext);
                 GoToParsingState(updateContext);
             }
             else
