@@ -179,8 +179,9 @@ namespace Lantedor.QualaZo.Matching.Timers
                 // A derived class may return a negative span when the target time is already past.
                 var dueTime = CalculateNextDueTime();
                 // This avoids exceptions when trying to change the timer to due to some DST changes or date time modifications
-                // If the next due time is negative we can force a check
-                dueTime = Math.Max(dueTime, TimeSpan.FromSeconds(0));
+                // If the next due time is negative we can force a check; an infinite (-1 ms) due time stays infinite
+                if (dueTime != Timeout.InfiniteTimeSpan)
+                    dueTime = Math.Max(dueTime, TimeSpan.FromSeconds(0));
 
                 Logger.Matching.TraceEvent(TraceEventType.Verbose, 0, "Rescheduling {0} in {1}. Due time is {2}.", GetType().Name, dueTime.Format(), DateTime.Now.Add(dueTime).ToLongTimeString());
 
