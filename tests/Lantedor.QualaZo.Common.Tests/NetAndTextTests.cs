@@ -1,7 +1,11 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Net;
+using Lantedor.QualaZo.Common.Networking;
 using Lantedor.QualaZo.Common.Text;
 using Lantedor.QualaZo.Common.Text.RegularExpressions;
 using Xunit;
@@ -53,6 +57,18 @@ namespace Lantedor.QualaZo.Common.Tests
             Assert.Equal(new[] { 7, 5 }, Time.GetHourMinute("07:05"));
             Assert.Null(Time.GetHourMinute("ab:10"));
             Assert.Null(Time.GetHourMinute("10:"));
+        }
+
+        [Fact]
+        public void ListenerOnAPortItCannotBindReportsTheBindFailure()
+        {
+            using (var taken = new UdpClient { ExclusiveAddressUse = true })
+            {
+                taken.Client.Bind(new IPEndPoint(IPAddress.Any, 0));
+                var port = ((IPEndPoint)taken.Client.LocalEndPoint).Port;
+
+                Assert.Throws<SocketException>(() => new UdpClientListener(port, MessageManager.This).BeginReceive());
+            }
         }
     }
 }

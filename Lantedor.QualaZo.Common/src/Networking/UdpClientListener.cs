@@ -5,7 +5,7 @@
  * datagram arrives, Receive raises the event with event args built from the async result, and
  * EndReceive turns that result into the payload bytes. Each BeginReceive arms only one receive, so
  * it must be called again for every further packet. Setup failures in the constructor are logged
- * as warnings instead of thrown.
+ * as warnings, then thrown to the caller.
  */
 using System;
 using System.Net;
@@ -67,9 +67,10 @@ namespace Lantedor.QualaZo.Common.Networking
             }
             catch (Exception ex)
             {
-                // The exception is swallowed, so the object is still constructed; the warning uses
-                // the UdpClient type name as its source.
+                // The exception is passed on, so no listener without a bound client is returned;
+                // the warning uses the UdpClient type name as its source.
                 Logger.PostWarning(nameof(UdpClient), $"Failed to create a new Udp Client. {ex.Message}");
+                throw;
             }
         }
 
