@@ -75,11 +75,14 @@ namespace Lantedor.QualaZo.Common
         public static Location Deserialize(BinaryReader stream)
         {
             // The argument order fixes the read order: longitude first, then latitude, then civic
-            // number, then street name. This must stay in step with Serialize.
+            // number, then street name, then the snapped point. This must stay in step with
+            // Serialize.
             return new Location(SerializationHelper.DeserializeDouble(stream), SerializationHelper.DeserializeDouble(stream))
             {
                 CivicNumber = SerializationHelper.DeserializeInt32(stream),
-                StreetName = SerializationHelper.DeserializeString(stream)
+                StreetName = SerializationHelper.DeserializeString(stream),
+                SnappedX = SerializationHelper.DeserializeDouble(stream),
+                SnappedY = SerializationHelper.DeserializeDouble(stream)
             };
         }
 
@@ -175,12 +178,14 @@ namespace Lantedor.QualaZo.Common
         /// <param name="stream">The stream to serialize this object in.</param>
         public void Serialize(BinaryWriter stream)
         {
-            // Only X, Y, CivicNumber and StreetName are written. SnappedX and SnappedY are not
-            // written, so after a round trip they come back equal to X and Y.
+            // X, Y, CivicNumber and StreetName are written, then SnappedX and SnappedY, so a round
+            // trip gives back an equal location.
             SerializationHelper.SerializeDouble(stream, X);
             SerializationHelper.SerializeDouble(stream, Y);
             SerializationHelper.SerializeInt32(stream, CivicNumber);
             SerializationHelper.SerializeString(stream, StreetName);
+            SerializationHelper.SerializeDouble(stream, SnappedX);
+            SerializationHelper.SerializeDouble(stream, SnappedY);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Lantedor.QualaZo.Common.Entities;
 using Plate = Lantedor.QualaZo.Common.Facades.Plate;
 using Xunit;
@@ -29,6 +30,17 @@ namespace Lantedor.QualaZo.Common.Tests
             var location = new MlpiLocation { Name = "Lot A|Row 2", Delimiter = "|" };
 
             Assert.Equal(new List<string> { "Lot A", "Row 2" }, ((MlpiLocation)location.Clone()).GetChildren());
+        }
+
+        [Fact]
+        public void LocationReadBackKeepsItsSnappedPoint()
+        {
+            var location = new Location(-73.5674, 45.5018) { SnappedX = -73.5671, SnappedY = 45.5015, CivicNumber = 12, StreetName = "Main St" };
+            var stream = new MemoryStream();
+            location.Serialize(new BinaryWriter(stream));
+            stream.Position = 0;
+
+            Assert.Equal(location, Location.Deserialize(new BinaryReader(stream)));
         }
     }
 }
