@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Lantedor.QualaZo.Common.Identity;
+using Lantedor.QualaZo.Common.Interfaces.Identity;
+using Lantedor.QualaZo.Common.Security.Permissions;
+using Newtonsoft.Json;
 using Lantedor.QualaZo.Common.Entities;
 using Plate = Lantedor.QualaZo.Common.Facades.Plate;
 using Xunit;
@@ -41,6 +45,26 @@ namespace Lantedor.QualaZo.Common.Tests
             stream.Position = 0;
 
             Assert.Equal(location, Location.Deserialize(new BinaryReader(stream)));
+        }
+
+        [Fact]
+        public void UserJsonReadBackKeepsItsIdentity()
+        {
+            var user = new SecurityCenterUser(Guid.NewGuid(), "Jane Doe", "JDOE", "secret", AccessLevelType.Admin, new[] { new RecordAttribute("Badge", "42") });
+            var cloudUser = new CloudUser("jdoe", "tenant-1", "principal-1", "Jane Doe");
+            var settings = new JsonSerializerSettings { Converters = { new UserConverter() } };
+
+            var read = JsonConvert.DeserializeObject<IUser>(JsonConvert.SerializeObject(user), settings);
+            var readCloud = (CloudUser)JsonConvert.DeserializeObject<IUser>(JsonConvert.SerializeObject(cloudUser), settings);
+
+            Assert.Equal(user.ToString(), read.ToString());
+            Assert.Equal(user.UserId, read.UserId);
+            Assert.Equal("secret", read.Password);
+            Assert.Equal("42", read.Attributes["Badge"]);
+            Assert.Equal(cloudUser.UserId, readCloud.UserId);
+            Assert.Equal(cloudUser.ToString(), readCloud.ToString());
+            Assert.Equal("tenant-1", readCloud.TenantId);
+            Assert.Equal("principal-1", readCloud.PrincipalId);
         }
     }
 }

@@ -41,23 +41,24 @@ namespace Lantedor.QualaZo.Common.Identity
       IUser user;
 
       // The concrete type must be chosen before populating, since Populate cannot create an
-      // instance of the interface.
+      // instance of the interface. Its read-only identity properties can only be given through
+      // its constructor.
       switch ((UserType)type)
       {
         case UserType.SecurityCenter:
-          user = new SecurityCenterUser();
+        default:
+          user = new SecurityCenterUser((Guid?)jsonObject["UserId"] ?? Guid.Empty, (string)jsonObject["FullName"], (string)jsonObject["LoginName"],
+            (string)jsonObject["Password"], jsonObject["AccessLevel"]?.ToObject<AccessLevelType>(serializer) ?? default(AccessLevelType),
+            jsonObject["Attributes"]?.ToObject<List<RecordAttribute>>(serializer));
           break;
 
         case UserType.Cloud:
-          user = new CloudUser();
-          break;
-
-        default:
-          user = new SecurityCenterUser();
+          user = new CloudUser((string)jsonObject["LoginName"], (string)jsonObject["TenantId"], (string)jsonObject["PrincipalId"],
+            (string)jsonObject["FullName"], (Guid?)jsonObject["UserId"] ?? Guid.Empty);
           break;
       }
 
-      // Populate the object properties
+      // Populate the settable object properties
       serializer.Populate(jsonObject.CreateReader(), user);
 
       return user;
