@@ -216,7 +216,7 @@ namespace Data.Tests
 
             Assert.Equal(new[] { lpr, context, tire1, tire2 }, evidences.Select(e => e.Item1));
             Assert.Equal(new[] { "Lpr", "Context", "Overview", "Overview" }, evidences.Select(e => e.Item2));
-            Assert.Empty(await provider.GetReadEvidencesAsync(readId, tireImageOnly: true));
+            Assert.Equal(new[] { tire1, tire2 }, (await provider.GetReadEvidencesAsync(readId, tireImageOnly: true)).Select(e => e.Item1));
         }
     }
 }

@@ -89,25 +89,26 @@ namespace Lantedor.QualaZo.CurbSense.Implementations.Data
             var images = new List<Tuple<CameraImage, string>>(30);
             CameraImage overviewImage = null;
             cancellationToken.ThrowIfCancellationRequested();
-            // When tireImageOnly is true nothing is read, so the method returns an empty list.
+            // When tireImageOnly is true the Lpr and Context images are skipped, so only the tire
+            // images split from the overview image are returned.
             if (!tireImageOnly)
             {
                 // The awaits run one after another, so only one task adds to the list at a time
                 // even though List is not thread-safe.
                 await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.LPR), "Lpr")), cancellationToken).ConfigureAwait(false);
                 await Task.Run(() => images.Add(new Tuple<CameraImage, string>(Store.ReadVehicleImage(readId, ImagePurposeType.Context), "Context")), cancellationToken).ConfigureAwait(false);
-                // Images are added in a fixed order: Lpr, then Context, then one entry per piece
-                // split from the overview image, all tagged "Overview".
-                await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Overview), cancellationToken).ConfigureAwait(false);
-                if (overviewImage != null)
+            }
+            // Images are added in a fixed order: Lpr, then Context, then one entry per piece
+            // split from the overview image, all tagged "Overview".
+            await Task.Run(() => overviewImage = Store.ReadVehicleImage(readId, ImagePurposeType.Overview), cancellationToken).ConfigureAwait(false);
+            if (overviewImage != null)
+            {
+                // A null overview image skips splitting, but a null Lpr or Context image is
+                // still added as a tuple holding null.
+                List<CameraImage> tires = m_imageStitcher.UnStitchImages(overviewImage);
+                foreach (CameraImage tire in tires)
                 {
-                    // A null overview image skips splitting, but a null Lpr or Context image is
-                    // still added as a tuple holding null.
-                    List<CameraImage> tires = m_imageStitcher.UnStitchImages(overviewImage);
-                    foreach (CameraImage tire in tires)
-                    {
-                        images.Add(new Tuple<CameraImage, string>(tire, "Overview"));
-                    }
+                    images.Add(new Tuple<CameraImage, string>(tire, "Overview"));
                 }
             }
 
