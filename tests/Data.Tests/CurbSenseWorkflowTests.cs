@@ -132,6 +132,49 @@ namespace Data.Tests
             }
         }
         [Fact]
+        public async Task Failed_evidence_image_upload_waits_before_it_is_sent_again()
+        {
+            var readId = Guid.NewGuid();
+            byte[] jpeg;
+            using (var bitmap = new Bitmap(8, 6))
+            using (var stream = new MemoryStream())
+            {
+                bitmap.Save(stream, ImageFormat.Jpeg);
+                jpeg = stream.ToArray();
+            }
+            var read = new Vehicle(readId, DateTime.UtcNow, new Unit("Unit 1", UnitId), null, ReadSourceType.None, "ABC123", null) { CurbSenseCityId = 7 };
+            var marked = new TaskCompletionSource<bool>();
+            var data = new Mock<ICurbSenseEntitiesDataProvider>();
+            data.Setup(d => d.GetReadAsync(readId, false, It.IsAny<CancellationToken>())).ReturnsAsync(read);
+            data.Setup(d => d.GetReadEvidencesAsync(readId, false, It.IsAny<CancellationToken>()))
+                .ReturnsAsync(new List<Tuple<CameraImage, string>> { Tuple.Create(new CameraImage(DateTime.UtcNow, "Sharp", "Left", jpeg, jpeg.Length), "Lpr") });
+            data.Setup(d => d.MarkReadEvidencesAsUploadedAsync(readId, true, It.IsAny<CancellationToken>()))
+                .Returns(() => { marked.TrySetResult(true); return Task.CompletedTask; });
+            var timer = new Mock<ITimer>();
+            timer.SetupProperty(t => t.Interval, 10000);
+            var uploads = new ConcurrentQueue<DateTime>();
+
+            // The first image upload fails with 400; the next one succeeds.
+            using (var server = new LocalServer((request, body) =>
+            {
+                if (request.HttpMethod == "GET") return Tuple.Create(200, "[{\"readId\":\"" + readId + "\"}]");
+                if (!request.Url.AbsolutePath.EndsWith("/images")) return Tuple.Create(200, "{}");
+                uploads.Enqueue(DateTime.UtcNow);
+                return Tuple.Create(uploads.Count == 1 ? 400 : 200, "{}");
+            }))
+            using (var workflow = new EvidenceWorkflow(Context(server.Url, data.Object), timer.Object, new Mock<IImageStitcher>().Object))
+            {
+                workflow.Start();
+                timer.Raise(t => t.Elapsed += null, new TimeElapsedEventArgs(DateTime.Now));
+
+                Assert.Same(marked.Task, await Task.WhenAny(marked.Task, Task.Delay(10000)));
+                DateTime[] times = uploads.ToArray();
+                Assert.Equal(2, times.Length);
+                Assert.True(times[1] - times[0] >= TimeSpan.FromMilliseconds(900), (times[1] - times[0]).ToString());
+                workflow.Stop();
+            }
+        }
+        [Fact]
         public async Task Options_pushed_by_the_service_start_the_read_upload_to_its_city_with_their_time_to_live()
         {
             var readId = Guid.NewGuid();

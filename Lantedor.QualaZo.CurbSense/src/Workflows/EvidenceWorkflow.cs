@@ -599,6 +599,9 @@ namespace Lantedor.QualaZo.CurbSense.Workflows
             }
 
             m_logger.TraceEvent(TraceEventType.Error, 0, $"Image upload failed for readId '{readId}'. HTTP StatusCode: {serverResponse?.Response.StatusCode.ToString() ?? "Unknown!"}.");
+            // Any other failure waits RetryUploadDelay before the caller retries, so a failing
+            // server is not called again at once.
+            await Task.Delay(RetryUploadDelay, cancellationToken).ConfigureAwait(false);
             return false;
         }
 
