@@ -626,10 +626,11 @@ namespace Lantedor.Sharp.Hal.Gpio
         {
             obj = null;
 
-            // In disconnected mode every reply counts as valid and obj stays null, whatever the
-            // expected type.
+            // In disconnected mode every reply counts as valid and obj holds the expected type's
+            // default value (0, 0.0, false, an enum's zero value; null for a reference type).
             if (DisconnectedMode)
             {
+                obj = ExpectedType.IsValueType ? Activator.CreateInstance(ExpectedType) : null;
                 return true;
             }
             if (Data == null)
@@ -776,7 +777,7 @@ namespace Lantedor.Sharp.Hal.Gpio
                 throw new ArgumentException("Malformed parameter in reply string.");
             }
 
-            // In disconnected mode obj is null, so 0 is returned instead of unboxing it.
+            // In disconnected mode 0 is returned, the default value that obj then holds.
             if (DisconnectedMode)
                 return 0;
             else
@@ -1423,7 +1424,7 @@ namespace Lantedor.Sharp.Hal.Gpio
         private void SendCommand(string CommandText, bool IsExpectingParameter, out string Parameter)
         {
             // In disconnected mode nothing is written and Parameter stays null.
-            // ValidateAndConvertReply then reports success with a null object.
+            // ValidateAndConvertReply then reports success with the expected type's default value.
             if (DisconnectedMode)
             {
                 Parameter = null;

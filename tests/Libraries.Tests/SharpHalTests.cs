@@ -144,6 +144,18 @@ namespace Libraries.Tests
             Assert.Equal(new[] { "R_GET_VERSION,1.2", "EVENT_OVER_TEMP_ALARM" }, messages);
         }
 
+        // A board in disconnected mode sends nothing and answers each typed query with the
+        // type's default value.
+        [Fact]
+        public void DisconnectedBoardAnswersTypedQueriesWithDefaults()
+        {
+            using (var board = new CommandManager("COM1", 9600) { DisconnectedMode = true })
+            {
+                Assert.Equal(0.0, board.GetVoltage(CommandManager.VoltagePoint._3_3V));
+                Assert.False(board.TestIoExpander(CommandManager.IoExpanderDevice._PS));
+            }
+        }
+
         [Fact]
         public void IlluminatorIsClassifiedByItsIdVoltage()
         {
