@@ -1082,16 +1082,18 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             // the same readiness check, so they are re-queued if the map is still not ready.
             if (m_pendingHits.Count > 0)
             {
-                AddHitsOnMap(m_pendingHits);
-                // The list is cleared after the loop, because AddHitsOnMap enumerates
-                // m_pendingHits itself; clearing it during iteration would break the enumeration.
+                // The list is copied and cleared before the replay, so a hit queued again by
+                // AddHitOnMap stays queued and is not added to the list being enumerated.
+                var pendingHits = m_pendingHits.ToArray();
                 m_pendingHits.Clear();
+                AddHitsOnMap(pendingHits);
             }
 
             if (m_pendingReads.Count > 0)
             {
-                AddReadsOnMap(m_pendingReads);
+                var pendingReads = m_pendingReads.ToArray();
                 m_pendingReads.Clear();
+                AddReadsOnMap(pendingReads);
             }
         }
 
