@@ -389,9 +389,9 @@ namespace Lantedor.QualaZo.Patroller.Controls.Layers
         /// </returns>
         private bool IsNextWaypointReached(Position position)
         {
-            // Position must not be empty to compute distance
+            // Position must not be empty to compute distance; an empty one is no waypoint
             if (position.Location.IsEmpty)
-                return true;
+                return false;
 
             double currentBearing = position.Heading.MapDegree;
 
