@@ -244,6 +244,22 @@ namespace RecordingAnalyzer.Tests
         }
 
         [Fact]
+        public void LoneSettingRecordGivesBothBeginAndEnd()
+        {
+            File.WriteAllLines(Path.Combine(_dir, "dr_http_log.txt"), new[] { "timestamp,method,URL,status_code,response",
+                "2024-05-14 09:30:00.000,GET,http://localhost/v1/setup/dead-reckoning-type,OK,\"1\"",
+                "2024-05-14 09:30:00.000,GET,http://localhost/v1/setup/odometer/gain,OK,\"250\"" });
+            string tc = WriteTestCase("dr", "recording.nav_diag.files=dr_http_log.txt");
+
+            MainApp().Run(new[] { "-o", Out, tc });
+
+            Properties meta = Analyzed("dr");
+            Assert.Equal("Enabled", meta.GetProperty("settings.deadReckoningType.begin"));
+            Assert.Equal("Enabled", meta.GetProperty("settings.deadReckoningType.end"));
+            Assert.Equal("250", meta.GetProperty("settings.odoGain.end"));
+        }
+
+        [Fact]
         public void NavigationTrackGoesOnPastMidnight()
         {
             var rows = new List<string> { "timestamp,method,URL,status_code,response" };

@@ -58,9 +58,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_DEADRECKONINGTYPE_BEGIN, "Unkown");
             }
 
-            // End is only filled when there are two or more records; a single record leaves it
-            // "Unkown".
-            if (msgList.Count > 1)
+            // End comes from the last record, so a single record fills both begin and end.
+            if (msgList.Count > 0)
             {
                 var label = deadReckoningDico.ContainsKey(msgList[msgList.Count - 1].deadReckoningType.Value) ? deadReckoningDico[msgList[msgList.Count - 1].deadReckoningType.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_DEADRECKONINGTYPE_END, label);

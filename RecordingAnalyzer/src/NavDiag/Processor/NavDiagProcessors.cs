@@ -58,8 +58,7 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // and only CanExtId records are kept.
             CanExtId rec = _procCtxt.ParsedRecord as CanExtId;
             if (rec == null) return;
-            // Duplicates are kept, so two identical records still count as two toward the
-            // end-value rule in Close.
+            // Duplicates are kept, so two identical records still count as two.
             msgList.Add(rec);
         }
 
@@ -80,9 +79,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_CANIDTYPE_BEGIN, "Unkown");
             }
 
-            // The end value is taken only when there are two or more records. With exactly one
-            // record, the begin key gets its label and the end key gets "Unkown".
-            if (msgList.Count > 1)
+            // The end value is taken from the last record. With exactly one record, the begin
+            // and end keys get the same label.
+            if (msgList.Count > 0)
             {
                 string idChoice = canIdDico.ContainsKey(msgList[msgList.Count - 1].useExtId.Value) ? canIdDico[msgList[msgList.Count - 1].useExtId.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_CANIDTYPE_END, idChoice);
@@ -135,9 +134,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
             // Example: provider IDs 7, 7, 12 give begin "7" and end "12". With no records, both
             // keys get "Unkown".
             _metadata.PutProperty(PROP_KEY_CANPROVID_BEGIN, (msgList.Count > 0 ? msgList[0].providerId.ToString() : "Unkown"));
-            // The end key needs at least two records, so a lone record with ID 7 sets begin to "7"
-            // and end to "Unkown".
-            _metadata.PutProperty(PROP_KEY_CANPROVID_END, (msgList.Count > 1 ? msgList[msgList.Count - 1].providerId.ToString() : "Unkown"));
+            // The end key takes the last record, so a lone record with ID 7 sets both to "7".
+            _metadata.PutProperty(PROP_KEY_CANPROVID_END, (msgList.Count > 0 ? msgList[msgList.Count - 1].providerId.ToString() : "Unkown"));
 
             base.Close();
         }
@@ -193,9 +191,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_CANBAUDRATE_BEGIN, "Unkown");
             }
 
-            // The same two-record rule as the other reporters applies, so a single CanBaudrate
-            // record leaves the end value as "Unkown".
-            if (msgList.Count > 1)
+            // As in the other reporters, a single CanBaudrate record gives the end value too.
+            if (msgList.Count > 0)
             {
                 string rateChoice = canBaudrateDico.ContainsKey(msgList[msgList.Count - 1].baudrateIdx.Value) ? canBaudrateDico[msgList[msgList.Count - 1].baudrateIdx.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_CANBAUDRATE_END, rateChoice);
@@ -257,9 +254,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_VEHICLETYPE_BEGIN, "Unkown");
             }
 
-            // The last record gives the end label only when at least two VehicleType records
-            // arrived.
-            if (msgList.Count > 1)
+            // The last record gives the end label, so one VehicleType record gives both labels.
+            if (msgList.Count > 0)
             {
                 string vehicleTypeChoice = vehiculeDico.ContainsKey(msgList[msgList.Count - 1].vehicleType.Value) ? vehiculeDico[msgList[msgList.Count - 1].vehicleType.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_VEHICLETYPE_END, vehicleTypeChoice);

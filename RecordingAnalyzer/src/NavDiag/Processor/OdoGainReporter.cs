@@ -36,10 +36,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         public override void Close()
         {
-            // End requires at least two records; zero records give "Unkown" for both keys, one
-            // record gives "Unkown" for end only.
+            // Zero records give "Unkown" for both keys; one record gives its gain for both.
             _metadata.PutProperty(PROP_KEY_ODOGAIN_BEGIN, (msgList.Count > 0) ? msgList[0].gain.ToString() : "Unkown");
-            _metadata.PutProperty(PROP_KEY_ODOGAIN_END, (msgList.Count > 1) ? msgList[msgList.Count - 1].gain.ToString() : "Unkown");
+            _metadata.PutProperty(PROP_KEY_ODOGAIN_END, (msgList.Count > 0) ? msgList[msgList.Count - 1].gain.ToString() : "Unkown");
             base.Close();
         }
     }

@@ -49,9 +49,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_ODOHISTCORR_BEGIN, "Unkown");
             }
 
-            // End needs at least two records; with only one it reads "Unkown" while begin has a
-            // value.
-            if (msgList.Count > 1)
+            // End comes from the last record, so a single record gives begin and end alike.
+            if (msgList.Count > 0)
             {
                 float value = (float)msgList[msgList.Count - 1].histCorr.Value / 64.0f * 100.0f;
                 _metadata.PutProperty(PROP_KEY_ODOHISTCORR_END, value.ToString("0.0"));

@@ -36,9 +36,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         public override void Close()
         {
-            // Begin needs one record and end needs two, so a single record leaves end as "Unkown".
+            // Begin and end each need one record, so a single record fills both.
             _metadata.PutProperty(PROP_KEY_ODOHIST_BEGIN, (msgList.Count > 0) ? msgList[0].hysteresis.ToString() : "Unkown");
-            _metadata.PutProperty(PROP_KEY_ODOHIST_END, (msgList.Count > 1) ? msgList[msgList.Count - 1].hysteresis.ToString() : "Unkown");
+            _metadata.PutProperty(PROP_KEY_ODOHIST_END, (msgList.Count > 0) ? msgList[msgList.Count - 1].hysteresis.ToString() : "Unkown");
             base.Close();
         }
     }

@@ -36,10 +36,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
 
         public override void Close()
         {
-            // With one record only begin gets the value; end stays "Unkown" until a second record
-            // arrives.
+            // With one record both begin and end get its value.
             _metadata.PutProperty(PROP_KEY_ODOOFFSET_BEGIN, (msgList.Count > 0) ? msgList[0].offset.ToString() : "Unkown");
-            _metadata.PutProperty(PROP_KEY_ODOOFFSET_END, (msgList.Count > 1) ? msgList[msgList.Count - 1].offset.ToString() : "Unkown");
+            _metadata.PutProperty(PROP_KEY_ODOOFFSET_END, (msgList.Count > 0) ? msgList[msgList.Count - 1].offset.ToString() : "Unkown");
             base.Close();
         }
     }

@@ -59,8 +59,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_ODORFID_BEGIN, "Unkown");
             }
 
-            // Requires two records for end; with one, only begin is labelled.
-            if (msgList.Count > 1)
+            // End comes from the last record; with one, it labels both begin and end.
+            if (msgList.Count > 0)
             {
                 var label = odoRfidDico.ContainsKey(msgList[msgList.Count - 1].odoRfid.Value) ? odoRfidDico[msgList[msgList.Count - 1].odoRfid.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_ODORFID_END, label);

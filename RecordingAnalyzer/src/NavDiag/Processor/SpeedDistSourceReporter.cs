@@ -58,8 +58,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_SPEEDDISTSOURCE_BEGIN, "Unkown");
             }
 
-            // End is written only when at least two records arrived; otherwise it is "Unkown".
-            if (msgList.Count > 1)
+            // End is written from the last record when any arrived; otherwise it is "Unkown".
+            if (msgList.Count > 0)
             {
                 var label = speedDistSourceDico.ContainsKey(msgList[msgList.Count - 1].speedDistSource.Value) ? speedDistSourceDico[msgList[msgList.Count - 1].speedDistSource.Value] : "Unkown";
                 _metadata.PutProperty(PROP_KEY_SPEEDDISTSOURCE_END, label);

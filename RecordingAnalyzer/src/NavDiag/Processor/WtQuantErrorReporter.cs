@@ -1,7 +1,7 @@
 /*
  * Reports the quantization error from the first and last WtQuantizationError records, divided by
  * 1000. Process gathers records of that type in order. Close converts the first to begin and the
- * last to end, using "Unkown" when too few records arrived.
+ * last to end, using "Unkown" when no record arrived.
  */
 using System.Collections.Generic;
 
@@ -48,8 +48,8 @@ namespace RecordingAnalyzer.NavDiag.Processor
                 _metadata.PutProperty(PROP_KEY_WTQUANTERR_BEGIN, "Unkown");
             }
 
-            // End needs two or more records, so one record leaves end as "Unkown".
-            if (msgList.Count > 1)
+            // End comes from the last record, so one record gives both begin and end.
+            if (msgList.Count > 0)
             {
                 var value = (double)msgList[msgList.Count - 1].quantErr.Value / 1000.0;
                 _metadata.PutProperty(PROP_KEY_WTQUANTERR_END, value.ToString());

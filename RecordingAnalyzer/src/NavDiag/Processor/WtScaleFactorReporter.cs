@@ -37,9 +37,9 @@ namespace RecordingAnalyzer.NavDiag.Processor
         public override void Close()
         {
             // The cast to double comes before the division, so it is done in floating point:
-            // 1002500 gives 1.0025. End needs two records; with one it reads "Unkown".
+            // 1002500 gives 1.0025. With one record begin and end are the same.
             _metadata.PutProperty(PROP_KEY_WTSCALEFACTOR_BEGIN, (msgList.Count > 0) ? ((double)msgList[0].scaleFactor.Value/1000000).ToString() : "Unkown");
-            _metadata.PutProperty(PROP_KEY_WTSCALEFACTOR_END, (msgList.Count > 1) ? ((double)msgList[msgList.Count - 1].scaleFactor.Value/1000000).ToString() : "Unkown");
+            _metadata.PutProperty(PROP_KEY_WTSCALEFACTOR_END, (msgList.Count > 0) ? ((double)msgList[msgList.Count - 1].scaleFactor.Value/1000000).ToString() : "Unkown");
             base.Close();
         }
     }
