@@ -40,5 +40,17 @@ namespace Mapping.Tests
             Assert.True(key == null);
             Assert.False(attribute as KeyAttribute == null);
         }
+
+        [Fact]
+        public unsafe void NativeAddressKeepsItsStringsUntilTheCallerFreesThem()
+        {
+            CBAddress natAddress = new CBAddress();
+            new PostalAddress(null, "Lyon", "69001", null, Constants.AttCode.FrenchName).ToNative(&natAddress, true);
+
+            Assert.Equal("Lyon", StrConv.ToManaged(natAddress.city, -1, true));
+            Assert.Equal("69001", StrConv.ToManaged(natAddress.zip, -1, true));
+            MemoryUtil.Dispose(natAddress.city);
+            MemoryUtil.Dispose(natAddress.zip);
+        }
     }
 }

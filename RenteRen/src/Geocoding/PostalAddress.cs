@@ -307,13 +307,12 @@ namespace RenteRen.Geocoding
             natAddress->eCityCode = (EB_LANGUAGE_CODE)(mCity != null ? mCity.LanguageCode : Carto.Constants.AttCode.AnyLang);
             natAddress->ePlaceCode = (EB_LANGUAGE_CODE)(mPlace != null ? mPlace.LanguageCode : Carto.Constants.AttCode.AnyLang);
             // Country, city, zip and place are each converted with the toUTF8 choice. An absent
-            // part becomes a null pointer.
+            // part becomes a null pointer; the caller frees the strings with MemoryUtil.Dispose
+            // once the native call is done.
             if (mCountry != null)
             {
                 sbyte* natStr = StrConv.ToNative(mCountry.Name, 0, toUTF8);
                 natAddress->country = natStr;
-                if (natStr != null)
-                    MemoryUtil.Dispose(natStr);
             }
             else
                 natAddress->country = null;
@@ -322,8 +321,6 @@ namespace RenteRen.Geocoding
             {
                 sbyte* natStr = StrConv.ToNative(mCity.Name, 0, toUTF8);
                 natAddress->city = natStr;
-                if (natStr != null)
-                    MemoryUtil.Dispose(natStr);
             }
             else
                 natAddress->city = null;
@@ -332,8 +329,6 @@ namespace RenteRen.Geocoding
             {
                 sbyte* natStr = StrConv.ToNative(mZip.Name, 0, toUTF8);
                 natAddress->zip = natStr;
-                if (natStr != null)
-                    MemoryUtil.Dispose(natStr);
             }
             else
                 natAddress->zip = null;
@@ -342,8 +337,6 @@ namespace RenteRen.Geocoding
             {
                 sbyte* natStr = StrConv.ToNative(mPlace.Name, 0, toUTF8);
                 natAddress->place = natStr;
-                if (natStr != null)
-                    MemoryUtil.Dispose(natStr);
                 // placeEStreet is zeroed on both branches, so callers always get 0 there.
                 natAddress->sPlaceEStreet.placeEStreet = 0;
             }

@@ -162,6 +162,10 @@ namespace RenteRen.Geocoding
       CBAddress natAddress = new CBAddress();
       address.ToNative(&natAddress, true);
       uint count = CBGeoCoder.Find(mGeoCoder, &natAddress, options.mMaxNbItems);
+      if (natAddress.country != null) MemoryUtil.Dispose(natAddress.country);
+      if (natAddress.city != null) MemoryUtil.Dispose(natAddress.city);
+      if (natAddress.zip != null) MemoryUtil.Dispose(natAddress.zip);
+      if (natAddress.place != null) MemoryUtil.Dispose(natAddress.place);
       PostalAddressRes[] rows = new PostalAddressRes[count];
       for (uint i = 0; i < count; i++)
       {
