@@ -118,7 +118,8 @@ namespace RenteRen.Routing
                     }
                     else if (mNatPointLocs != null)
                     {
-                        if (mTripOptimizer->getNbInputLocations() > 0)
+                        // Without the optimizer the location count is unknown, so nothing is freed.
+                        if (mTripOptimizer != null && mTripOptimizer->getNbInputLocations() > 0)
                         {
                             for (ushort i = 0; (i < mTripOptimizer->getNbInputLocations()); ++i)
                             { RenteRen.Utils.WPF.Utils.ReleaseMemory(mNatPointLocs[i], 25, null); }
