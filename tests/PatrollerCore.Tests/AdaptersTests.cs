@@ -23,6 +23,7 @@ using Lantedor.QualaZo.Common.Facades;
 using Lantedor.QualaZo.Common.Imaging;
 using Lantedor.QualaZo.Common.Interfaces.Identity;
 using Lantedor.QualaZo.Common.ServiceProvider;
+using Lantedor.QualaZo.Common.Services;
 using Lantedor.QualaZo.Common.Services.Generated.LpmServicesHelpers;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy.PlateReaderWCF;
@@ -301,6 +302,40 @@ namespace PatrollerCore.Tests
             finally
             {
                 SettingsManager.SettingContextFileName = contextFileName;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // The pay-by-plate status is looked up by the key (plate and state) under which it is stored.
+        [Fact]
+        public void ClickedReadIsExportedWithItsPayByPlateStatus()
+        {
+            var folder = TempFolder();
+            try
+            {
+                var template = Path.Combine(folder, "Template.xml");
+                File.WriteAllText(template, "<Read>%PlateStatus%</Read>");
+                PlateCopySettings.TemplateFile = template;
+                PlateCopySettings.ExportDirectory = folder;
+                PlateCopySettings.FileName = "Read";
+                PlateCopySettings.UseClipboard = false;
+                PlateCopySettings.OnlyOnHits = false;
+                PlateCopySettings.ClearExportedDataOnStartup = false;
+                var payByPlate = new Mock<IPayByPlateService>();
+                payByPlate.Setup(p => p.GetPlateStatus("ABC123|QC")).Returns(PlateStatus.Expired);
+                QualazoServices.Register(payByPlate.Object);
+
+                using (var context = new PlateCopyContext())
+                {
+                    var read = new Vehicle(Guid.NewGuid(), DateTime.Now, new Unit("Unit 1", Guid.NewGuid()), null, ReadSourceType.MobileCamera, "ABC123", null) { State = "QC" };
+                    context.HandleLprImageClicked(new LprImageClickedEventArgs(LprImageClickedSourceForm.LiveRead, read));
+                }
+
+                Assert.Equal("<Read>Expired</Read>", File.ReadAllText(Path.Combine(folder, "Read.xml")));
+            }
+            finally
+            {
+                QualazoServices.Clear();
                 Directory.Delete(folder, true);
             }
         }

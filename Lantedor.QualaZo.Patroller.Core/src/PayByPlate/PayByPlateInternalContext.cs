@@ -315,8 +315,7 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
         #region IService implementation
 
         /// <summary>
-        /// The lookup uses the raw plate number as the key, whereas writes use PlateKey() from the
-        /// vehicle.
+        /// The key is the vehicle's PlateKey(), as the writes use it.
         /// </summary>
         public PlateStatus GetPlateStatus(string plateNumber)
         {

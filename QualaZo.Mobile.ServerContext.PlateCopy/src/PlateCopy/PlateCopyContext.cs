@@ -127,7 +127,7 @@ namespace QualaZo.Mobile.ServerContext.PlateCopy
             PlateStatus plateStatus = PlateStatus.None;
             if (isPayByPlateConnected && !string.IsNullOrEmpty(e.Vehicle.PlateNumber))
             {
-                plateStatus = m_payByPlateService.GetPlateStatus(e.Vehicle.PlateNumber);
+                plateStatus = m_payByPlateService.GetPlateStatus(e.Vehicle.PlateKey());
             }
 
             // Export the data to a file.
