@@ -281,7 +281,7 @@ namespace PatrollerCore.Tests
             try
             {
                 var template = Path.Combine(folder, "Template.xml");
-                File.WriteAllText(template, "<Read><Plate>%Plate%</Plate><State>%State%</State></Read>");
+                File.WriteAllText(template, "<Read><Plate>%Plate%</Plate><State>%State%</State><Status>%PlateStatus%</Status></Read>");
                 PlateCopySettings.TemplateFile = template;
                 PlateCopySettings.ExportDirectory = folder;
                 PlateCopySettings.FileName = "Read";
@@ -289,6 +289,10 @@ namespace PatrollerCore.Tests
                 PlateCopySettings.OnlyOnHits = false;
                 PlateCopySettings.ClearExportedDataOnStartup = false;
                 SettingsManager.SettingContextFileName = "QualaZo.Mobile.ServerContext.PlateCopy";
+                // The pay-by-plate status is looked up by the key (plate and state) under which it is stored.
+                var payByPlate = new Mock<IPayByPlateService>();
+                payByPlate.Setup(p => p.GetPlateStatus("ABC123|QC")).Returns(PlateStatus.Expired);
+                QualazoServices.Register(payByPlate.Object);
 
                 using (var contextManager = new ContextManager(null, null))
                 {
@@ -297,44 +301,11 @@ namespace PatrollerCore.Tests
                 }
 
                 var exported = File.ReadAllText(Path.Combine(folder, "Read.xml"));
-                Assert.Contains("<Plate>ABC123</Plate><State>QC</State>", exported);
+                Assert.Contains("<Plate>ABC123</Plate><State>QC</State><Status>Expired</Status>", exported);
             }
             finally
             {
                 SettingsManager.SettingContextFileName = contextFileName;
-                Directory.Delete(folder, true);
-            }
-        }
-
-        // The pay-by-plate status is looked up by the key (plate and state) under which it is stored.
-        [Fact]
-        public void ClickedReadIsExportedWithItsPayByPlateStatus()
-        {
-            var folder = TempFolder();
-            try
-            {
-                var template = Path.Combine(folder, "Template.xml");
-                File.WriteAllText(template, "<Read>%PlateStatus%</Read>");
-                PlateCopySettings.TemplateFile = template;
-                PlateCopySettings.ExportDirectory = folder;
-                PlateCopySettings.FileName = "Read";
-                PlateCopySettings.UseClipboard = false;
-                PlateCopySettings.OnlyOnHits = false;
-                PlateCopySettings.ClearExportedDataOnStartup = false;
-                var payByPlate = new Mock<IPayByPlateService>();
-                payByPlate.Setup(p => p.GetPlateStatus("ABC123|QC")).Returns(PlateStatus.Expired);
-                QualazoServices.Register(payByPlate.Object);
-
-                using (var context = new PlateCopyContext())
-                {
-                    var read = new Vehicle(Guid.NewGuid(), DateTime.Now, new Unit("Unit 1", Guid.NewGuid()), null, ReadSourceType.MobileCamera, "ABC123", null) { State = "QC" };
-                    context.HandleLprImageClicked(new LprImageClickedEventArgs(LprImageClickedSourceForm.LiveRead, read));
-                }
-
-                Assert.Equal("<Read>Expired</Read>", File.ReadAllText(Path.Combine(folder, "Read.xml")));
-            }
-            finally
-            {
                 QualazoServices.Clear();
                 Directory.Delete(folder, true);
             }
