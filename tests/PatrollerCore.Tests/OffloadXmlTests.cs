@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -8,18 +9,56 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using Lantedor.LicensePlateManagement.Common.Enumerations;
+using Lantedor.QualaZo.Common.Data;
+using Lantedor.QualaZo.Common.Diagnostics;
+using Lantedor.QualaZo.Common.Enumerations;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters;
 using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
+using Lantedor.QualaZo.Configuration;
 using Lantedor.QualaZo.Patroller.Core.Xml.Serialization;
+using Moq;
 using Xunit;
 
 namespace PatrollerCore.Tests
 {
     // Part 015, the XML offload: its timestamps keep their fixed form whatever the culture, and a
     // hit's attributes are copied without their namespace declarations.
+    [Collection(nameof(AdaptersTests))]
     public class OffloadXmlTests
     {
+        // Server offload with no live client starts no sender thread, so a file left queued fails
+        // the run instead of keeping it waiting until someone cancels it.
+        [Fact]
+        public void ServerOffloadWithoutALiveClientFailsInsteadOfWaitingForever()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "Offload" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Left.offload"), "x");
+            OffloadAdapter.OffloadFolder = folder;
+            var offloadType = SettingsManager.SettingOffloadType;
+            SettingsManager.SettingOffloadType = OffloadType.LiveTransfer;
+            var statuses = new BlockingCollection<OffloadStatusType>();
+            try
+            {
+                using (var offload = new OffloadAdapter(new Mock<IDatabaseInterop> { DefaultValue = DefaultValue.Empty }.Object, Mock.Of<IImmAdapter>(), null, null, null, Mock.Of<IMessageManager>()))
+                {
+                    offload.OffloadChanged += (provider, e) => statuses.Add(e.OffloadStatus);
+                    offload.Offload(OffloadType.LiveTransfer, OffloadExitType.None, false);
+
+                    OffloadStatusType status;
+                    while (statuses.TryTake(out status, TimeSpan.FromSeconds(10)) && status == OffloadStatusType.Started) { }
+                    Assert.Equal(OffloadStatusType.Failed, status);
+                }
+            }
+            finally
+            {
+                SettingsManager.SettingOffloadType = offloadType;
+                OffloadAdapter.OffloadFolder = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void OffloadTimestampsKeepTheirSlashesAndColonsInACultureWithDots()
         {

@@ -2202,8 +2202,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Communication.Adapters
                     m_messageManager.PostInfo(LogSourceName, "Waiting for offloaded files transmission to finish.");
 
                     // Index 0 is the error event, 1 finished and 2 cancellation; only 1 counts as
-                    // a completed transmission.
-                    var waitResult = WaitHandle.WaitAny(new WaitHandle[] { m_errorSendingOffloadFilesEvent.WaitHandle, m_finishedSendingOffloadFilesEvent.WaitHandle, cancellationToken.WaitHandle });
+                    // a completed transmission. Without a sender thread nothing drains the queue, so
+                    // files still queued take the error path at once instead of a wait without end.
+                    var waitResult = m_threadSendOffloadData == null && !m_finishedSendingOffloadFilesEvent.IsSet ? 0 : WaitHandle.WaitAny(new WaitHandle[] { m_errorSendingOffloadFilesEvent.WaitHandle, m_finishedSendingOffloadFilesEvent.WaitHandle, cancellationToken.WaitHandle });
                     if (waitResult != 1)
                     {
                         //Reset event signaling end of transmission queue in case there were files to be transmitted. Should not occur in normal transaction.
