@@ -204,6 +204,9 @@ namespace Lantedor.QualaZo.Patroller.Core.PayByPlate
             // permit is selected.
             if (requiresLookup && m_isUsingPayByPlatePermit && isAccepted)
             {
+                // Marked as a failed lookup until a lookup result replaces it, so a lookup that
+                // is not made (service not connected) or throws leaves no stale status.
+                m_plateStatusCache[hit.Vehicle.PlateKey()] = PlateStatus.InternalProviderError;
                 ConfirmHitValidity(hit);
             }
             else
