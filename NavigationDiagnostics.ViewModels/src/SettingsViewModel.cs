@@ -963,8 +963,8 @@ namespace NavigationDiagnostics.ViewModels
         /// On connect it reads every model, recolours the odometer fields, rebuilds the vehicle
         /// type flags and raises their names. On disconnect it only greys the odometer fields.
         /// Either way it then raises every display string, model and bit property and resyncs the
-        /// input radio buttons. After a disconnect, the view therefore redraws from the last values
-        /// read.
+        /// input and speed/distance source radio buttons. After a disconnect, the view therefore
+        /// redraws from the last values read.
         /// </summary>
         private void OnConnectionStateChange(bool isConnected)
         {
@@ -1089,6 +1089,7 @@ namespace NavigationDiagnostics.ViewModels
             RaisePropertyChanged("NavInstrumentationEnabled_RESERVED_BIT7");
 
             UpdateSpeedInputSelection();
+            UpdateSpeedpulseSourceSelection();
         }
 
         private void UdpStreamingClient_UdpPacketReceived(object sender, UdpPacket pkt)
