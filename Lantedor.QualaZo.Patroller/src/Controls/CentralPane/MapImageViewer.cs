@@ -781,8 +781,8 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
                 if (positioningOptions != null)
                 {
                     var mappingType = (MappingType)positioningOptions["MappingType"];
-                    // If no engine can be built, mapping is switched off both for this session and
-                    // in the user setting, so the next start does not retry.
+                    // If no engine can be built and configured, mapping is switched off both for
+                    // this session and in the user setting, so the next start does not retry.
                     if (LoadMappingEngine(mappingType))
                     {
                         LoadMapControlOptions();
@@ -1064,10 +1064,15 @@ namespace Lantedor.QualaZo.Patroller.Controls.CentralPane
             catch (Exception exception)
             {
                 ApplicationDiagnostic.Trace("Unable to build the desired mapping engine", exception);
+
+                // An engine that failed while being configured was not given to the map control:
+                // it is released as in Dispose, and failure is reported.
+                UnsubscribeMapEngine();
+                ((IDisposable)m_mapEngine)?.Dispose();
+                m_mapEngine = null;
             }
 
-            // Success means an engine was built; an exception thrown after the build still returns
-            // true with a partly configured engine.
+            // Success means an engine was built, configured and given to the map control.
             return m_mapEngine != null;
         }
 
