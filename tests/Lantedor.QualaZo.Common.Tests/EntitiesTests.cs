@@ -22,6 +22,14 @@ namespace Lantedor.QualaZo.Common.Tests
         }
 
         [Fact]
+        public void AttributeWithNullValueIsFoundInASet()
+        {
+            var attributes = new HashSet<RecordAttribute> { new RecordAttribute("Badge", null), new RecordAttribute() };
+
+            Assert.Contains(new RecordAttribute("Badge", null), attributes);
+        }
+
+        [Fact]
         public void WholeDayHoursAreAllDayAndAMidnightStopPrintsAs24()
         {
             Assert.True(default(Hours).AllDay);

@@ -144,9 +144,8 @@ namespace Lantedor.QualaZo.Common.Entities
         /// <returns>The hash value of this object instance.</returns>
         public override int GetHashCode()
         {
-            // Throws if Key or Value is null, even though Equals accepts nulls. Using these
-            // attributes in a hash set or as dictionary keys needs both to be set.
-            return Key.GetHashCode() ^ Value.GetHashCode();
+            // A null Key or Value hashes as 0, since Equals also accepts nulls.
+            return (Key?.GetHashCode() ?? 0) ^ (Value?.GetHashCode() ?? 0);
         }
 
         /// <summary>
