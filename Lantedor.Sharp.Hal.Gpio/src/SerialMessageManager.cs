@@ -223,8 +223,9 @@ namespace Lantedor.Sharp.Hal.Gpio
                 }
                 catch (Exception)
                 {
-                    // Any read failure ends this thread; the next Start runs a new one.
-                    break;
+                    // Only a closed port (Stop) ends this thread, and the next Start runs a new
+                    // one; a throwing MessageReady handler or another read failure is skipped.
+                    if (!_SerialPort.IsOpen) break;
                 }
             }
         }
