@@ -262,9 +262,12 @@ namespace Lantedor.Sharp.Hal.Gpio
                     // middle of a reply also completes it.
                     if (msg.ToUpperInvariant().Contains(okMsg) || msg.ToUpperInvariant().Contains(errorMsg))
                     {
-                        OnMessageReady(msg);
-                        Log("RX: " + msg);
+                        // Cleared before the handlers run, so a throwing handler does not get the
+                        // same reply again on the next poll.
+                        string reply = msg;
                         msg = "";
+                        OnMessageReady(reply);
+                        Log("RX: " + reply);
                     }
                     // Polls every 1 ms because ReadExisting does not block.
                     Thread.Sleep(1);
