@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
+using System.Xml;
 using System.Xml.Linq;
 using Lantedor.QualaZo.Common.Communication;
 using Lantedor.QualaZo.Common.Data;
@@ -121,6 +122,40 @@ namespace PatrollerCore.Tests
                 Assert.Equal(hit.HitId.ToString().ToUpper(), element.Element("HitID").Value);
                 Assert.Equal("ABC123", element.Element("Vehicle").Element("PlateNumber").Value);
                 Assert.Null(element.Element("ElapsedTime"));
+            }
+            finally
+            {
+                Assert.True(host.StopHosting());
+            }
+        }
+
+        [Fact]
+        public void SimpleHostListsAPendingHitRaisedWithAnAttributeKeyThatIsNoXmlName()
+        {
+            var read = new Vehicle(DateTime.Now, null, null, ReadSourceType.MobileCamera, "ABC123", null);
+            var database = new Fake<IDatabaseInterop>((name, args) => name == "ReadVehicle" ? read : null).Instance;
+            // The hit manager hands the raised hit to the host's pending-hits listener.
+            IHitListener pendingHits = null;
+            var hitManager = new Fake<IHitManager>((name, args) =>
+            {
+                if (name == "Add") pendingHits = (IHitListener)args[0];
+                if (name == "RegisterHit") pendingHits.HandleHitChanged(null, new HitChangedEventArgs((Hit)args[0]));
+                return null;
+            }).Instance;
+
+            var host = HostOnAFreePort(database, hitManager, out var address);
+            Assert.True(host.StartHosting());
+            try
+            {
+                var factory = new ChannelFactory<ISimpleHostContract>(new BasicHttpBinding(), address);
+                var channel = factory.CreateChannel();
+                channel.RaiseHit(Guid.NewGuid(), "ABC123", "QC", "Stolen", HitColorEnum.Red, "{\"2nd Read\":\"Yes\",\"Make\":\"Ford\"}");
+                var answer = channel.GetLastPendingHits(Guid.Empty);
+                factory.Close();
+
+                var attributes = XDocument.Parse(answer).Root.Element("Hits").Element("Hit").Element("Attributes");
+                Assert.Equal("Ford", attributes.Attribute("Make").Value);
+                Assert.Contains(attributes.Attributes(), a => XmlConvert.DecodeName(a.Name.LocalName) == "2ndRead" && a.Value == "Yes");
             }
             finally
             {

@@ -313,9 +313,9 @@ namespace Lantedor.QualaZo.Patroller.Core.Sdk
             foreach (var attribute in attributeList)
             {
                 // Keys become XML attribute names with the spaces removed, for example "Plate
-                // Type" becomes PlateType. Any other character that is invalid in an XML name
-                // makes SetAttribute throw.
-                xmlAttributesElement.SetAttribute(attribute.Key.Replace(" ", ""), attribute.Value);
+                // Type" becomes PlateType. Any other character that is invalid in an XML name is
+                // encoded as _xHHHH_ (XmlConvert.DecodeName gives the key back).
+                xmlAttributesElement.SetAttribute(XmlConvert.EncodeLocalName(attribute.Key.Replace(" ", "")), attribute.Value);
             }
         }
 
