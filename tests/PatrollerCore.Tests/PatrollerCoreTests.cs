@@ -18,6 +18,7 @@ using Lantedor.QualaZo.Patroller.Core.Communication.Adapters.Offload;
 using Lantedor.QualaZo.Patroller.Core.ReadFusing;
 using Lantedor.QualaZo.Patroller.Core.Utilities;
 using Lantedor.QualaZo.Patroller.Core.Workflows.AdditionalContextImagesWorkflow;
+using Lantedor.QualaZo.Patroller.Core.Xml.Serialization;
 using Lantedor.QualaZo.Common.Diagnostics;
 using Lantedor.QualaZo.Common.Services.GeneratedProxy;
 using Lantedor.QualaZo.Common.Xml;
@@ -540,6 +541,26 @@ namespace PatrollerCore.Tests
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void HitAttributesKeepTextWrittenAsCdataOrPreservedWhitespace()
+        {
+            var hit = new HitXml();
+            using (var reader = System.Xml.XmlReader.Create(new StringReader("<Hit><Attributes><Attribute name=\"Note\"><![CDATA[a < b]]></Attribute></Attributes></Hit>")))
+            {
+                reader.MoveToContent();
+                hit.Deserialize(reader);
+            }
+            hit.Attributes = hit.Attributes.Replace("</Attributes>", "<Attribute name=\"Gap\" xml:space=\"preserve\"> </Attribute></Attributes>");
+            var text = new StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                hit.Serialize(writer);
+            }
+
+            var attributes = XElement.Parse(text.ToString(), LoadOptions.PreserveWhitespace).Elements().Single().Elements().ToList();
+            Assert.Equal(new[] { "a < b", " " }, attributes.Select(a => a.Value));
         }
     }
 }

@@ -78,8 +78,11 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml
                         endProcessing = true;
                         break;
                     case XmlNodeType.Text:
-                        // WriteString escapes markup characters. Other node types such as CDATA
-                        // and comments are dropped by the default case.
+                    case XmlNodeType.CDATA:
+                    case XmlNodeType.SignificantWhitespace:
+                        // CDATA and significant whitespace are written as text. WriteString escapes
+                        // markup characters. Other node types such as comments are dropped by the
+                        // default case.
                         xmlWriter.WriteString(xmlNode.Value);
                         endProcessing = true;
                         break;
@@ -100,8 +103,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml
         /// </summary>
         private static void ImportNodes(XmlWriter xmlWriter, XmlNode xmlNode, string prefix, string ns)
         {
-            // Every element is re-created under prefix and namespace. Text is copied, and all
-            // other node types are silently skipped.
+            // Every element is re-created under prefix and namespace. Text, CDATA and significant
+            // whitespace are copied as text, and all other node types are silently skipped.
             switch (xmlNode.NodeType)
             {
                 case XmlNodeType.Element:
@@ -126,6 +129,8 @@ namespace Lantedor.QualaZo.Patroller.Core.Xml
                     xmlWriter.WriteEndElement();
                     break;
                 case XmlNodeType.Text:
+                case XmlNodeType.CDATA:
+                case XmlNodeType.SignificantWhitespace:
                     xmlWriter.WriteString(xmlNode.Value);
                     break;
             }
